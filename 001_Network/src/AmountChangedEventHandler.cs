@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback raised when an amount changes.
+/// </summary>
+public delegate void AmountChangedEventHandler(AmountChangedEventArgs _Args);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless signal to apply the store.
+/// </summary>
+public delegate void ApplyStoreEventHandler();

@@ -1,0 +1,21 @@
+using UnityEngine;
+using Extensions;
+
+public class AtlasManager : AbstractAtlasManager
+{
+    /// <summary>
+    /// Touching this type runs the static constructor; the created component's Awake then sets
+    /// instance.
+    /// </summary>
+    static AtlasManager()
+    {
+        PluginUtility.CreateSinglton<AtlasManager>();
+    }
+
+    public static AtlasManager instance { get; set; }
+
+    void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+
+
+public delegate void CollectionStateUpdatedEventHandler(CollectionStateUpdatedEventArgs _Args);
+
+/// <summary>
+/// Event: Collection state updated
+/// </summary>
+public class CollectionStateUpdatedEventArgs : ServerEventArgs
+{
+	/// <summary>
+	/// Which collection tier changed.
+	/// </summary>
+	public CollectionType Type
+	{
+		get;
+		private set;
+	}
+
+	public CollectionState State
+	{
+		get;
+		private set;
+	}
+
+	/// <summary>
+	/// Timestamp and duration as longs; the unit is not set here.
+	/// </summary>
+	public long LastUpdateTimestamp
+	{
+		get;
+		private set;
+	}
+
+	public long Duration
+	{
+		get;
+		private set;
+	}
+
+	public CollectionStateUpdatedEventArgs(CollectionType _Type, CollectionState _State, long _LastUpdateTimestamp, long _Duration)
+	{
+		Type = _Type;
+		State = _State;
+		LastUpdateTimestamp = _LastUpdateTimestamp;
+		Duration = _Duration;
+	}
+}

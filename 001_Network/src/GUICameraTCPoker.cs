@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class GUICameraTCPoker : GUICamera
+{
+  private TCPoker TCPoker
+  {
+    get { return GetTable<TCPoker>(); }
+  }
+
+  public bool CameraZoomed { get; private set; }
+
+  public void ShowPlace(int _Place, bool _Zoom)
+  {
+    // Zoom is only honoured when settings exist and allow it.
+    _Zoom &= TCPoker.Settings != null && TCPoker.Settings.ZoomCamera;
+    CameraZoomed = _Zoom;
+
+    if (_Zoom)
+    {
+      // Relies on the table states for each seat being consecutive after TopLeft and after
+      // TablePlace1, so _Place is a zero-based offset.
+      TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.TopLeft + _Place);
+    }
+    else
+    {
+      TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.TablePlace1 + _Place);
+    }
+  }
+
+  public void Spectate()
+  {
+    CameraZoomed = false;
+    TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.Spectate);
+  }
+}

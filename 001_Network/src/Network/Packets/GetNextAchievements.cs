@@ -1,0 +1,58 @@
+using System;
+using System.Xml.Linq;
+using UnityEngine;
+
+namespace Network.Packets
+{
+	public class GetNextAchievements : Packet
+	{
+		private Achievement[] m_Achieves;
+
+		/// <summary>
+		/// _Count goes into the -n flag and sets how many upcoming achievements the server returns.
+		/// </summary>
+		public GetNextAchievements(int _Count, Action<Achievement[]> _Success, Action<string> _Failed)
+			: base(
+				string.Format(
+					"GETNEXTACHIEVEMENTS -n{0}",
+					_Count),
+				_Failure: _Failed, _ByPassWaitingQueue: true)
+		{
+			Success = delegate
+			          {
+				          if (_Success != null)
+					          _Success(m_Achieves);
+			          };
+		}
+
+		public override void ResponseParser(XContainer _Packet)
+		{
+			try
+			{
+				XElement _RElement = _Packet.SelectSingleElement("/R/R");
+				if (_RElement == null)
+					return;
+
+				XAttribute _Code = _RElement.Attribute("CODE");
+				if (_Code == null)
+					throw new Exception("Error in GETACHIEVEMENTS response format: Cant find 'CODE' attribute in R node");
+
+				// Error response
+				if (_Code.Value == "ERROR")
+					ErrorMSG = _RElement.GetStrAttr("MSG");
+				// Success response
+				else if (_Code.Value == "OK")
+				{
+					// Parses the same ACHIEVEMENTS/ACHIEVEMENT layout as GetAchievements.
+					m_Achieves = Achievement.ParseAll(_Packet.SelectElements("/R/P/ACHIEVEMENTS/ACHIEVEMENT"));
+					IsOK = true;
+				}
+			}
+			catch (Exception e)
+			{
+				Print.LogException(e);
+				ErrorMSG = Language.Get("ERROR_INVALID_RESPONSE_FORMAT");
+			}
+		}
+	}
+}

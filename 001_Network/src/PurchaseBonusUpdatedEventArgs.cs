@@ -1,0 +1,20 @@
+/// <summary>
+/// Carries an updated purchase bonus.
+/// </summary>
+public class PurchaseBonusUpdatedEventArgs : ServerEventArgs
+{
+	public PurchaseBonusUpdatedEventArgs()
+	{
+	}
+
+	/// <summary>
+	/// This constructor relies on the base class's parameterless constructor, unlike the other
+	/// server events.
+	/// </summary>
+	public PurchaseBonusUpdatedEventArgs(PurchaseBonus _Bonus)
+	{
+		this.PurchaseBonus = _Bonus;
+	}
+
+	public PurchaseBonus PurchaseBonus { get; set; }
+}

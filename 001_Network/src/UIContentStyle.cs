@@ -1,0 +1,9 @@
+/// <summary>
+/// Modal is zero, so a default content style is Modal.
+/// </summary>
+public enum UIContentStyle
+{
+    Modal,
+    NewsFeed,
+    Table
+}

@@ -1,0 +1,256 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A list entry that wraps one item node under an optional divider strip; its height is the divider
+/// height plus the item's measured height.
+/// </summary>
+public class UIGrouppedItem : UINode
+{
+    private UINode m_Item;
+
+    private int m_GroupId;
+
+    private UIStyle m_ElementBody;
+
+    private UIStyle m_ElementBottom;
+
+    private UIStyle m_Frame;
+
+    private bool m_Last;
+
+    private string m_Divider;
+
+    private UIImage m_Background;
+
+    private UINode m_DividerNode;
+
+    private UIText m_DividerText;
+
+    private bool m_NoDivider;
+
+    private bool m_DividerIsOnLeftSide;
+
+    public event Action GroupChanged;
+
+    public int GroupId
+    {
+        get
+        {
+            return this.m_GroupId;
+        }
+        set
+        {
+            if (this.m_GroupId != value)
+            {
+                this.m_GroupId = value;
+                bool flag = this.GroupChanged != null;
+                if (flag)
+                {
+                    this.GroupChanged();
+                }
+            }
+        }
+    }
+
+    public int Index
+    {
+        get;
+        set;
+    }
+
+    public bool Last
+    {
+        get
+        {
+            return this.m_Last;
+        }
+        set
+        {
+            bool flag = this.m_Last != value;
+            if (flag)
+            {
+                this.m_Last = value;
+                this.UpdateBackground();
+            }
+        }
+    }
+
+    public bool NoDivider
+    {
+        get
+        {
+            return this.m_NoDivider;
+        }
+        set
+        {
+            bool flag = this.m_NoDivider != value;
+            if (flag)
+            {
+                this.m_NoDivider = value;
+                this.UpdateDivider();
+            }
+        }
+    }
+
+    public string Divider
+    {
+        get
+        {
+            return this.m_Divider;
+        }
+        set
+        {
+            bool flag = this.m_Divider != value;
+            if (flag)
+            {
+                this.m_Divider = value;
+                this.UpdateDivider();
+            }
+        }
+    }
+
+    /// <summary>
+    /// _NoSeparator becomes NoDivider; when true no divider node is ever created, so later Divider
+    /// assignments have no effect.
+    /// </summary>
+    public static UIGrouppedItem Create(UINode _Parent, string _ID, Rect _Rect, UINode _Item, int _GroupId, int _Index, bool _Last, bool _NoSeparator, bool _DividerIsOnLeftSide, UIStyle _BodyBackground, UIStyle _LastElementBackground, UIStyle _FrameStyle)
+    {
+        UIGrouppedItem uIGrouppedItem = UITools.CreateObject<UIGrouppedItem>(_Parent, _ID);
+        uIGrouppedItem.Create(_Rect, _Item, _GroupId, _Index, _Last, _NoSeparator, _DividerIsOnLeftSide, _BodyBackground, _LastElementBackground, _FrameStyle);
+        return uIGrouppedItem;
+    }
+
+    private void Create(Rect _Rect, UINode _Item, int _GroupId, int _Index, bool _Last, bool _NoDivider, bool _DividerIsOnLeftSide, UIStyle _BodyBackground, UIStyle _LastElementBackground, UIStyle _FrameStyle)
+    {
+        base.Create(_Rect);
+        this.m_Item = _Item;
+        this.m_GroupId = _GroupId;
+        this.Index = _Index;
+        this.m_Last = _Last;
+        // Set through the property before m_DividerNode exists; UpdateDivider then runs with a
+        // null divider node, so it must tolerate that.
+        this.NoDivider = _NoDivider;
+        this.m_ElementBody = _BodyBackground;
+        this.m_ElementBottom = _LastElementBackground;
+        this.m_Frame = _FrameStyle;
+        this.m_DividerIsOnLeftSide = _DividerIsOnLeftSide;
+        // Created before UpdateDivider runs so the final height is applied to the background as
+        // well.
+        this.m_Background = UIImage.Create(this, "background", base.RectInLCS, null, false);
+        bool flag = this.m_Frame != null;
+        if (flag)
+        {
+            UIFrame.Create(this, "frame", base.RectInLCS, _FrameStyle);
+        }
+        // The divider node is created only here; turning NoDivider off later does not create it.
+        bool flag2 = !_NoDivider;
+        if (flag2)
+        {
+            this.m_DividerNode = UIImage.Create(this, "separator", new Rect(0f, 0f, base.RectInLCS.width, 2f), UIRender.GetStyle("news_feed_background_line"), false);
+        }
+        bool flag3 = this.m_Item.IsNotNULL();
+        if (flag3)
+        {
+            base.LinkChild(this.m_Item);
+        }
+        // Lays out the divider, measures the item and sets this node's height; must come after the
+        // child is linked.
+        this.UpdateDivider();
+    }
+
+    /// <summary>
+    /// The last element's background is 4 units taller than the row, e.g. a 60-high row gets a
+    /// 64-high bottom image, so its bottom edge can extend below the row.
+    /// </summary>
+    private void UpdateBackground()
+    {
+        Rect rect = base.RectInLCS;
+        bool flag = this.m_Frame != null;
+        if (flag)
+        {
+            rect = this.m_Frame.RemovePaddingFromRect(rect, UIStyleStateType.Normal);
+        }
+        bool last = this.Last;
+        if (last)
+        {
+            this.m_Background.Rect = new Rect(rect.x, rect.y, rect.width, rect.height + 4f);
+            this.m_Background.ImageStyle = this.m_ElementBottom;
+        }
+        else
+        {
+            this.m_Background.Rect = rect;
+            this.m_Background.ImageStyle = this.m_ElementBody;
+        }
+    }
+
+    /// <summary>
+    /// A null caption keeps a 2-unit line; a caption grows the strip to 24 and creates the text
+    /// once, afterwards only its text changes.
+    /// </summary>
+    private void UpdateDivider()
+    {
+        bool flag = !this.NoDivider;
+        if (flag)
+        {
+            bool flag2 = this.Divider == null;
+            if (flag2)
+            {
+                this.SetHeight(this.m_DividerNode, 2f);
+                bool flag3 = this.m_DividerText.IsNotNULL();
+                if (flag3)
+                {
+                    this.m_DividerText.Remove(-1f);
+                }
+            }
+            else
+            {
+                bool flag4 = this.m_DividerText.IsNULL();
+                if (flag4)
+                {
+                    this.SetHeight(this.m_DividerNode, 24f);
+                    UIStyle style;
+                    if (this.m_DividerIsOnLeftSide)
+                    {
+                        style = UIRender.GetStyle("news_feed_block_divider_text_left");
+                    }
+                    else
+                    {
+                        style = UIRender.GetStyle("news_feed_block_divider_text_right");
+                    }
+                    this.m_DividerText = UIText.Create(this.m_DividerNode, "divider_text", this.m_DividerNode.RectInLCS, this.Divider, style, false, null);
+                }
+                else
+                {
+                    this.m_DividerText.Text = this.Divider;
+                }
+            }
+        }
+        // The item is placed right below the divider: with a 24-high caption and an item measuring
+        // 100, the item sits at y=24 and this node becomes 124 high.
+        float num = this.m_DividerNode.IsNotNULL() ? this.m_DividerNode.Rect.height : 0f;
+        bool flag5 = this.m_Item.IsNotNULL();
+        if (flag5)
+        {
+            // Measured with unlimited height so the item reports its natural height; it is then
+            // inset 4 units on each side.
+            UIBaseLayoutControl.Measure(this.m_Item, new Vector2(base.Rect.width, float.PositiveInfinity));
+            Vector2 desiredSize = UIBaseLayoutControl.GetDesiredSize(this.m_Item);
+            this.m_Item.Rect = new Rect(4f, num, base.Rect.width - 8f, desiredSize.y);
+            num += desiredSize.y;
+        }
+        this.SetHeight(this, num);
+        bool flag6 = this.m_Background.IsNotNULL();
+        if (flag6)
+        {
+            this.UpdateBackground();
+        }
+    }
+
+    private void SetHeight(UINode _Node, float _Height)
+    {
+        Rect rectInLCS = _Node.RectInLCS;
+        rectInLCS.height = _Height;
+        _Node.RectInLCS = rectInLCS;
+    }
+}

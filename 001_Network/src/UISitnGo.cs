@@ -1,0 +1,343 @@
+using Gaming.Tournaments;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Quick-start tournament dialog with buy-in, place awards, optional weekly points and a category
+/// wheel. Subclasses supply GameID and MaxAwardPlaces.
+/// </summary>
+public class UISitnGo : UIDialogNotificationContent
+{
+  private const float COL1_POS_X_WEEK = 35f;
+  private const float COL2_POS_X_WEEK = 182f;
+  private const float COL3_POS_X_WEEK = 347f;
+  private const float COL1_POS_X = 40f;
+  private const float COL2_POS_X = 295f;
+  private const float COL1_WIDTH_WEEK = 105f;
+  private const float COL2_WIDTH_WEEK = 130f;
+  private const float COL3_WIDTH_WEEK = 150f;
+  private const float COL1_WIDTH = 175f;
+  private const float COL2_WIDTH = 155f;
+  private const string SEP_STR = "•";
+  private const float SEP_WIDTH = 20f;
+  private const float SEP1_POS_X_WEEK = 152f;
+  private const float SEP2_POS_X_WEEK = 332f;
+  private const float SEP1_POS_X = 247f;
+  private const float ROWS_PADDING_Y = 7f;
+  private const float ROW_HEIGHT = 38f;
+  private const float ROW_MARGIN = 1f;
+  /// <summary>
+  /// Empty until the wheel reports a category; the play button looks the category up by this id.
+  /// </summary>
+  private string m_CategoryID = string.Empty;
+  private UIText m_TitleBuyIn;
+  private UIText[] m_PlaceText;
+  private UINode[] m_Separator1;
+  private UINode[] m_Separator2;
+  private UIText[] m_PlaceChips;
+  private UILabel[] m_PlacePoints;
+  /// <summary>
+  /// Non-null switches the layout to the three-column weekly variant.
+  /// </summary>
+  protected WeeklyTournamentInfo m_Tournament;
+
+  protected virtual GameID GameID
+  {
+    get
+    {
+      return GameID.INVALID;
+    }
+  }
+
+  protected virtual int MaxAwardPlaces
+  {
+    get
+    {
+      return 0;
+    }
+  }
+
+  /// <summary>
+  /// True whenever CreateBannerNode is non-null, which this class always returns.
+  /// </summary>
+  protected virtual bool WithBanner
+  {
+    get
+    {
+      return this.CreateBannerNode != null;
+    }
+  }
+
+  protected override System.Action<Rect> CreateBannerNode
+  {
+    get
+    {
+      return (System.Action<Rect>) (_Rect => this.CreateBanner((UINode) this, _Rect, this.GetBannerColor(), this.GetTitle(), this.GetSubtitle()));
+    }
+  }
+
+  protected override System.Func<Rect, Rect> CreateInnerContentNode
+  {
+    get
+    {
+      return new System.Func<Rect, Rect>(this.CreateInnerFrameContent);
+    }
+  }
+
+  protected override System.Func<Rect, Rect> CreateTextsNode
+  {
+    get
+    {
+      return new System.Func<Rect, Rect>(this.CreateTexts);
+    }
+  }
+
+  protected override System.Func<Rect, Rect> CreateButtonsNode
+  {
+    get
+    {
+      return (System.Func<Rect, Rect>) (_Rect =>
+      {
+        this.CreateButtons((UIDialogNotificationContent) this, _Rect, this.GetButtons());
+        return _Rect;
+      });
+    }
+  }
+
+  private float Col1PosX
+  {
+    get
+    {
+      if (!this.IsWeeklyTnNow)
+        return 40f;
+      return 35f;
+    }
+  }
+
+  private float Col2PosX
+  {
+    get
+    {
+      if (!this.IsWeeklyTnNow)
+        return 295f;
+      return 182f;
+    }
+  }
+
+  private float Col1Width
+  {
+    get
+    {
+      if (!this.IsWeeklyTnNow)
+        return 175f;
+      return 105f;
+    }
+  }
+
+  private float Col2Width
+  {
+    get
+    {
+      if (!this.IsWeeklyTnNow)
+        return 155f;
+      return 130f;
+    }
+  }
+
+  private float Sep1PosX
+  {
+    get
+    {
+      if (!this.IsWeeklyTnNow)
+        return 247f;
+      return 152f;
+    }
+  }
+
+  private bool IsWeeklyTnNow
+  {
+    get
+    {
+      return this.m_Tournament != null;
+    }
+  }
+
+  public override void Create(Rect _Rect, System.Action _Close)
+  {
+    // Per-place arrays must exist before base.Create builds the content that fills them.
+    this.m_PlaceText = new UIText[this.MaxAwardPlaces];
+    this.m_Separator1 = new UINode[this.MaxAwardPlaces];
+    this.m_Separator2 = new UINode[this.MaxAwardPlaces];
+    this.m_PlaceChips = new UIText[this.MaxAwardPlaces];
+    this.m_PlacePoints = new UILabel[this.MaxAwardPlaces];
+    base.Create(_Rect, _Close);
+  }
+
+  private void OnUpdateCategory(string _CategoryID)
+  {
+    // Skips redundant updates when the wheel repeats the same category.
+    if (_CategoryID == this.m_CategoryID)
+      return;
+    Categories sitnGoCategories = TournamentManager.Instance.GetSitnGoCategories(this.GameID);
+    ITournamentCategory tournamentCategory = (ITournamentCategory) sitnGoCategories.GetCategoryByID(_CategoryID);
+    sitnGoCategories.Current = (Category) tournamentCategory;
+    this.m_CategoryID = _CategoryID;
+    string buyIn = UISitnGo.GetTitleBuyIn(Utility.ToDisplayCurrencyString((double) tournamentCategory.TournamentBuyIn, true, false, false, true, false), Utility.ToDisplayCurrencyString((double) tournamentCategory.TournamentFee, true, false, false, true, false));
+    if (this.m_TitleBuyIn.IsNotNULL())
+      this.m_TitleBuyIn.Text = buyIn;
+    // Places with zero award hide their whole row. GetPlaceStrings holds only three entries, so
+    // MaxAwardPlaces above three fails when rows are built.
+    for (int index = 0; index < this.MaxAwardPlaces; ++index)
+    {
+      long num = tournamentCategory.PlaceAward(index);
+      this.m_PlaceText[index].gameObject.SetActive(num != 0L);
+      this.m_Separator1[index].gameObject.SetActive(num != 0L);
+      this.m_PlaceChips[index].gameObject.SetActive(num != 0L);
+      this.m_PlaceChips[index].Text = Utility.ToDisplayCurrencyString((double) num, true, false, false, true, false);
+      if (this.IsWeeklyTnNow)
+      {
+        // Weekly mode expects a PokerSitNGoCategory; points show only when both points and chips
+        // are non-zero.
+        long weeklyTnPoints = (tournamentCategory as PokerSitNGoCategory).WeeklyTnPointsAward[index];
+        this.m_Separator2[index].gameObject.SetActive(weeklyTnPoints != 0L && num != 0L);
+        this.m_PlacePoints[index].gameObject.SetActive(weeklyTnPoints != 0L && num != 0L);
+        this.m_PlacePoints[index].Text = weeklyTnPoints.ToString();
+      }
+    }
+  }
+
+  private UIDialogNotificationContent.BannerColor GetBannerColor()
+  {
+    if (!this.IsWeeklyTnNow)
+      return UIDialogNotificationContent.BannerColor.Blue;
+    return UIDialogNotificationContent.BannerColor.Yellow;
+  }
+
+  private string GetTitle()
+  {
+    if (!this.IsWeeklyTnNow)
+      return Language.Get("TOURNAMENTS_SITNGO_CAPTION", false, (string) null);
+    return TournamentManager.Instance.WeeklySchedule.Current.Title;
+  }
+
+  private string GetSubtitle()
+  {
+    if (!this.IsWeeklyTnNow)
+      return string.Empty;
+    return Language.Get("TOURNAMENTS_WEEKLY_DESCRIPTION_SHORT", false, (string) null).ToUpperInvariant();
+  }
+
+  private string[] GetPlaceStrings()
+  {
+    return new string[3]
+    {
+      Language.Get("TOURNAMENTS_SITNGO_FIRST_PLACE", false, (string) null).ToUpperInvariant(),
+      Language.Get("TOURNAMENTS_SITNGO_SECOND_PLACE", false, (string) null).ToUpperInvariant(),
+      Language.Get("TOURNAMENTS_SITNGO_THIRD_PLACE", false, (string) null).ToUpperInvariant()
+    };
+  }
+
+  /// <summary>
+  /// Fee caption is drawn half-transparent and the "buy-in+fee" value fully opaque; the value
+  /// argument closes the caption font and reopens one so the tags stay balanced.
+  /// </summary>
+  private static string GetTitleBuyIn(string _BuyIn, string _Fee)
+  {
+    return Utility.StringFormat("<font color=\"#FFFFFF80\">" + Language.Get("TOURNAMENTS_SITNGO_TITLE_FEE", false, (string) null).ToUpperInvariant() + "</font>", new object[1]{ (object) ("</font><font color=\"#FFFFFFFF\">" + Utility.StringFormat("{0}+{1}", new object[2]{ (object) _BuyIn, (object) _Fee }) + "</font><font color=\"#FFFFFFFF\">") });
+  }
+
+  private Rect CreateInnerFrameContent(Rect _Rect)
+  {
+    // Without a banner everything shifts 13 up.
+    float num1 = !this.WithBanner ? -13f : 0.0f;
+    float num2 = 50f + num1;
+    // Bottom strip height: 14 padding plus 38 per row plus 1 between rows; three places give 14 +
+    // 114 + 2 = 130.
+    float num3 = 14f + (float) this.MaxAwardPlaces * 38f + (float) (this.MaxAwardPlaces - 1) * 1f;
+    // Frame height: 100 below the strips for the wheel, plus top offset, the 52 and 30 strips and
+    // the bottom strip.
+    _Rect.height = 100f + num2 - num1 + 52f + 30f + num3;
+    UINode uiNode = UINode.Create((UINode) this, "inner_frame", _Rect);
+    UIUtils.CreateInnerFrame(uiNode, uiNode.RectInLCS, (System.Action<UINode, Rect>) null, false, (UIInnerFrameDesc) null, (UIInnerFrameDesc) null);
+    // Centres a 505-wide strip; 252.5 is half of it.
+    float x = uiNode.RectInLCS.center.x - 252.5f;
+    Rect _Rect1 = new Rect(x, num2, 505f, (float) 52);
+    UIImage.Create(uiNode, "top", _Rect1, UIRender.GetStyle("background_transparent_top"));
+    float y1 = num2 + 52f + 2f;
+    Rect _Rect2 = new Rect(x, y1, 505f, (float) 30);
+    UIImage.Create(uiNode, "middle", _Rect2, UIRender.GetStyle("background_transparent_middle"));
+    float y2 = y1 + 30f + 2f;
+    Rect _Rect3 = new Rect(x, y2, 505f, num3);
+    UIImage.Create(uiNode, "bottom", _Rect3, UIRender.GetStyle("background_transparent_bottom"));
+    UIImage.Create(uiNode, "triangle", new Rect(uiNode.RectInLCS.center.x - 12f, y2 + num3, 24f, 16f), UIRender.GetStyle("background_transparent_triangle"));
+    this.CreateContentTop(uiNode, _Rect1);
+    this.CreateContentMiddle(uiNode, _Rect2);
+    this.CreateContentBottom(uiNode, _Rect3);
+    // Wheel sits 22 below the triangle end, offset back by num1 when there is no banner.
+    float num4 = (float) ((double) y2 + (double) num3 - (double) num1 + 22.0);
+    UIBuyInWheelSitnGo.Create(uiNode, "tournament_wheel", new Rect(uiNode.RectInLCS.center.x - 275f, num4, 550f, 50f), new System.Action<string>(this.OnUpdateCategory), this.GameID);
+    return _Rect;
+  }
+
+  private void CreateContentTop(UINode _Parent, Rect _Rect)
+  {
+    UINode uiNode = UINode.Create(_Parent, "top", _Rect);
+    // Shows the template with empty values until OnUpdateCategory fills them in.
+    this.m_TitleBuyIn = UIText.Create(uiNode, "title", new Rect(uiNode.RectInLCS.center.x - 225f, uiNode.RectInLCS.center.y - 20f, 450f, 40f), UISitnGo.GetTitleBuyIn(string.Empty, string.Empty), UIRender.GetStyle("sitngo_buyin_title"), false, new int?());
+  }
+
+  private void CreateContentMiddle(UINode _Parent, Rect _Rect)
+  {
+    UINode uiNode = UINode.Create(_Parent, "middle", _Rect);
+    uiNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+    UIStyle style1 = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_center") : UIRender.GetStyle("sitngo_buyin_column_title_left");
+    UIText.Create(uiNode, "column_place", new Rect(this.Col1PosX, 0.0f, this.Col1Width, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE", false, (string) null).ToUpperInvariant(), style1, false, new int?());
+    UIStyle style2 = UIRender.GetStyle("sitngo_buyin_column_title_center");
+    // Chips header is 20 wider on each side than the chips column it heads.
+    UIText.Create(uiNode, "column_chips", new Rect(this.Col2PosX - 20f, 0.0f, this.Col2Width + 40f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS", false, (string) null).ToUpperInvariant(), style2, false, new int?());
+    if (!this.IsWeeklyTnNow)
+      return;
+    UIText.Create(uiNode, "column_points", new Rect(347f, 0.0f, 150f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
+  }
+
+  private void CreateContentBottom(UINode _Parent, Rect _Rect)
+  {
+    UINode nParent = UINode.Create(_Parent, "bottom", _Rect);
+    nParent.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+    UIStyle style1 = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_center") : UIRender.GetStyle("sitngo_buyin_column_place_left");
+    UIStyle style2 = UIRender.GetStyle("sitngo_buyin_separator");
+    UIStyle style3 = UIRender.GetStyle("sitngo_buyin_column_chips");
+    UIStyle style4 = UIRender.GetStyle("sitngo_buyin_column_points");
+    for (int index = 0; index < this.MaxAwardPlaces; ++index)
+    {
+      // Rows start 7 down and step 39, one 38-high row plus 1 margin.
+      float y = (float) (7.0 + 39.0 * (double) index);
+      this.m_PlaceText[index] = UIText.Create(nParent, "column_place_" + (object) index, new Rect(this.Col1PosX, y, this.Col1Width, 38f), this.GetPlaceStrings()[index], style1, false, new int?());
+      this.m_Separator1[index] = UIText.Create(nParent, "separator_1_" + (object) index, new Rect(this.Sep1PosX, y, 20f, 38f), "•", style2, false, new int?());
+      this.m_PlaceChips[index] = UIText.Create(nParent, "column_chips_" + (object) index, new Rect(this.Col2PosX, y, this.Col2Width, 38f), string.Empty, style3, false, new int?());
+      if (this.IsWeeklyTnNow)
+      {
+        this.m_Separator2[index] = UIText.Create(nParent, "separator_2_" + (object) index, new Rect(332f, y, 20f, 38f), "•", style2, false, new int?());
+        this.m_PlacePoints[index] = UILabel.Create(nParent, "column_points_" + (object) index, new Rect(372f, y, 125f, 38f), string.Empty, style4, false, new int?());
+      }
+    }
+  }
+
+  private Rect CreateTexts(Rect _Rect)
+  {
+    _Rect.height = (float) 45;
+    _Rect = new RectOffset(15, 15, 0, 0).Remove(_Rect);
+    List<string> strings = new List<string>() { Language.Format("DIALOG_CHIPS_BALANCE", new object[1] { (object) Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true, false) }).ToUpperInvariant() };
+    if (this.IsWeeklyTnNow)
+      strings.Add(Language.Format("TOURNAMENTS_WEEKLY_POINTS_LONG_TEXT", new object[1] { (object) Account.instance.Info.WeeklyTnPoints }).ToUpperInvariant());
+    UITournamentRewardString.Create((UINode) this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), true);
+    return _Rect;
+  }
+
+  private UIContentButton[] GetButtons()
+  {
+    // Dialog stays open on press; PlaySitnGo gets the close action and the category chosen on the
+    // wheel.
+    return new UIContentButton[1]{ new UIContentButton() { Text = Language.Get("TOURNAMENTS_SITNGO_PLAY", false, (string) null), Type = UIContentButton.ButtonType.PositiveRadial, Delegate = (System.Action) (() => TableManager.Instance.PlaySitnGo(this.GameID, (ITournamentCategory) TournamentManager.Instance.GetSitnGoCategories(this.GameID).GetCategoryByID(this.m_CategoryID), this.m_Close)), DontCloseOnPress = true, HotKey = KeyCode.Return } };
+  }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Linq;
+
+/// <summary>
+/// Genies pay table: high symbols fill the top 58% and low symbols the rest.
+/// </summary>
+public class UISlotsPayTableItemsGenies : UISlotsPayTableItemsBase
+{
+    protected override void Create(Rect _Rect, SlotsType _SlotsType, SlotsPayoutInfo _PayoutInfo)
+    {
+        // Setup
+        base.Create(_Rect, _SlotsType, _PayoutInfo);
+
+        var rect1 = new Rect(0.0f, 0.0f, RectInLCS.width, RectInLCS.height * 0.58f);
+        // The low block starts 10 below the high block and takes the remaining height, e.g. height
+        // 500 gives 290 and 200.
+        var rect2 = new Rect(0.0f, rect1.height + 10.0f, RectInLCS.width, RectInLCS.height - rect1.height - 10.0f);
+
+        var itemInfo = new UISlotsPayTableItemsBase.PaytableItemInfo []
+        {
+            CreatePayTableItem(_PayoutInfo, '*', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'A', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'B', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'C', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'D', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'E', 1.0f),
+        }.Where(_Item => _Item != null).ToArray();
+
+        var itemSymbols = new UISlotsPayTableItemsBase.PaytableItemInfo[]
+        {
+            CreatePayTableItem(_PayoutInfo, 'a', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'b', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'c', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'd', 1.0f),
+            CreatePayTableItem(_PayoutInfo, 'e', 1.0f),
+        }.Where(_Item => _Item != null).ToArray();
+        CreateHighItemsViews(rect1, itemInfo);
+        CreateLowItemsViews(rect2, itemSymbols);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component with no members.
+/// </summary>
+public class PlayerPrefsPluginOSX : MonoBehaviour { }
