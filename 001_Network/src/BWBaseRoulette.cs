@@ -1,3 +1,4 @@
+using Network;
 /// <summary>
 /// MultiPlay is pinned to zero, so it is the default mode.
 /// </summary>

@@ -1,3 +1,4 @@
+using Network;
 public delegate void BoughtChipsEventHandler(BoughtChipsEventArgs _Args);
 public delegate void BoughtGoldEventHandler(BoughtGoldEventArgs _Args);
 public delegate void BoughtLotteryTicketsEventHandler(BoughtLotteryTicketsEventArgs _Args);

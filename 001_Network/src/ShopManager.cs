@@ -1,3 +1,4 @@
+using Network;
 public delegate void PurchaseBonusRankCompletedHandler(PurchaseBonusRankCompletedEventArgs _Args);
 public delegate void PurchaseBonusUpdatedHandler(PurchaseBonusUpdatedEventArgs _Args);
 /// <summary>

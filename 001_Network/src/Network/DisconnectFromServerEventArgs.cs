@@ -1,3 +1,5 @@
+public delegate void DisconnectedFromServerEventHandler(Network.DisconnectFromServerEventArgs _Args);
+
 namespace Network
 {
 	/// <summary>

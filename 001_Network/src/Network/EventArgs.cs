@@ -1,5 +1,8 @@
 using System;
 using UnityEngine;
+
+public delegate void CollectionUpdatedEventHandler(Network.CollectionUpdatedEventArgs _Args);
+
 namespace Network
 {
 

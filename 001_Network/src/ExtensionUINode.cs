@@ -1,0 +1,32 @@
+/// <summary>
+/// Null and identity checks that treat a destroyed engine object (a node whose GameObject was
+/// destroyed) as null, the way the engine's own comparison does; other objects compare by
+/// reference.
+/// </summary>
+public static class ExtensionUINode
+{
+	public static bool IsNULL(this object _Object)
+	{
+		UnityEngine.Object engineObject = _Object as UnityEngine.Object;
+		return engineObject is null ? _Object == null : engineObject == null;
+	}
+
+	public static bool IsNotNULL(this object _Object)
+	{
+		return !IsNULL(_Object);
+	}
+
+	public static bool IsEqual(this object _Object, object _Other)
+	{
+		bool isNull = IsNULL(_Object);
+		if (isNull || IsNULL(_Other))
+			return isNull && IsNULL(_Other);
+
+		return ReferenceEquals(_Object, _Other);
+	}
+
+	public static bool IsNotEqual(this object _Object, object _Other)
+	{
+		return !IsEqual(_Object, _Other);
+	}
+}
