@@ -1,3 +1,4 @@
+using Network;
 using System;
 
 public class BlackjackEventArgs : GameEventArgs

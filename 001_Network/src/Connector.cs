@@ -1,3 +1,4 @@
+using Network;
 using Network.Packets;
 using Network.Packets.Login;
 using System;

@@ -1,3 +1,4 @@
+using Network;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using Network;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Network;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

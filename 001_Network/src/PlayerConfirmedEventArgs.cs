@@ -1,3 +1,4 @@
+using Network;
 /// <summary>
 /// Raised when a player at the table is confirmed.
 /// </summary>

@@ -1,3 +1,4 @@
+using Network;
 /// <summary>
 /// Raised when a player joins; carries the full player info.
 /// </summary>

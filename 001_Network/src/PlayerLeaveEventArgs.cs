@@ -1,3 +1,4 @@
+using Network;
 /// <summary>
 /// Raised when a player leaves the table, identified by player ID.
 /// </summary>

@@ -19,7 +19,7 @@ using Subclasses = System.Collections.Generic.List<System.Type>;
 [XmlInclude(typeof(WeeklyTournamentLostRankEventArgs))]
 [XmlInclude(typeof(WeeklyTournamentStartedEventArgs))]
 [XmlInclude(typeof(RouletteSitNGoStartedEventArgs))]
-[XmlInclude(typeof(FriendOnlineEventArgs))]
+[XmlInclude(typeof(Network.FriendOnlineEventArgs))]
 [XmlInclude(typeof(MarathonBonusDayCompletedEventArgs))]
 [XmlInclude(typeof(QuestsNewDayStartedEventArgs))]
 [XmlInclude(typeof(SaleFinishedEventArgs))]

@@ -1,3 +1,4 @@
+using Network;
 using System.Xml.Linq;
 
 public class SlotsBetEventArgs : GameEventArgs

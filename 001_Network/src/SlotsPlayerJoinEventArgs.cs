@@ -1,3 +1,4 @@
+using Network;
 public class SlotsPlayerJoinEventArgs : GameEventArgs
 {
 	public PlayerInfo PlayerInfo

@@ -1,3 +1,4 @@
+using Network;
 public class SlotsPlayerLeaveEventArgs : GameEventArgs
 {
 	public ulong PlayerID

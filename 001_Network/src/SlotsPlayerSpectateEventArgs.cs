@@ -1,3 +1,4 @@
+using Network;
 public class SlotsPlayerSpectateEventArgs : GameEventArgs
 {
 	public readonly PlayerInfo PlayerInfo;

@@ -1,3 +1,4 @@
+using Network;
 using UnityEngine;
 
 public abstract class SlotsRound : Round {

@@ -1,3 +1,4 @@
+using Network;
 using System;
 using System.Xml.Linq;
 using System.Linq;

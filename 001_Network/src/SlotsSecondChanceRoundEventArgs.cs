@@ -1,3 +1,4 @@
+using Network;
 using System.Xml.Linq;
 using System.Linq;
 

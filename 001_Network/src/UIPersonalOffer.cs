@@ -1,3 +1,4 @@
+using Network;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

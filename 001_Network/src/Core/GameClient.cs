@@ -1,3 +1,4 @@
+using Network;
 namespace Core
 {
 using System;

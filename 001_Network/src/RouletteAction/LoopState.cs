@@ -1,3 +1,4 @@
+using Network;
 namespace RouletteAction
 {
     /// <summary>
