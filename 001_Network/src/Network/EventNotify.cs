@@ -16,7 +16,7 @@ namespace Network
 		/// Returns null when there is no /R/R node, no NOTIFY attribute, an unknown notify type, a
 		/// silent miss, or any exception while parsing.
 		/// </summary>
-		public override System.Action ParseEvent(long _Time, XContainer _Node)
+		public System.Action ParseEvent(long _Time, XContainer _Node)
 		{
 		    try
 		    {

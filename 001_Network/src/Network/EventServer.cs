@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Linq;
+using Core;
 
 namespace Network
 {
@@ -11,7 +12,7 @@ namespace Network
 		public EventServer()
 		{ }
 
-		public override System.Action ParseEvent(long _Time, XContainer _Node)
+		public System.Action ParseEvent(long _Time, XContainer _Node)
 		{
 		    try
 		    {

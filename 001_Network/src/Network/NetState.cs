@@ -3,7 +3,8 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
-using Mono.Security.Cryptography;
+using System.Security.Cryptography;
+using Core;
 
 namespace Network
 {
