@@ -1,0 +1,16 @@
+using System;
+
+namespace Network.Packets
+{
+    /// <summary>
+    /// Moves chips from the player's balance onto the poker table (buy-in or rebuy at the seat). The auto-rebuy choice goes as -r1/-r0 only when the player made one.
+    /// </summary>
+    public class SetPokerMoney : Packet
+    {
+        public SetPokerMoney(ulong _TableID, long _Amount, bool? _AutoRebuyEnabled, Action _Success = null, Action _Failed = null)
+            : base(string.Format("SETMONEY -d{0} -m{1}", _TableID, _Amount) + (_AutoRebuyEnabled.HasValue ? string.Format(" -r{0}", _AutoRebuyEnabled.Value ? 1 : 0) : string.Empty),
+                   _Success, _Failed)
+        {
+        }
+    }
+}
