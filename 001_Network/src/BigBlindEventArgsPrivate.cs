@@ -1,3 +1,6 @@
+using System.Xml.Linq;
+using Network;
+
 public delegate void BigBlindPrivateEventHandler(BigBlindEventArgsPrivate _Args);
 
 /// <summary>
@@ -20,5 +23,29 @@ public class BigBlindEventArgsPrivate : BigBlindEventArgs
 		: base(_DeskID, _PlayerID, _Value)
 	{
 		NextMinimalBet = _NextMinimalBet;
+	}
+
+	/// <summary>
+	/// The server asks this player to post the big blind (private code 5); NEXTMINBET is the
+	/// smallest bet after it.
+	/// </summary>
+	public BigBlindEventArgsPrivate(XContainer _Node) : base(_Node, _Node.SelectSingleElement(PrivatePokerEventArgs.PRIVATE_MESSAGE_PATH))
+	{
+		NextMinimalBet = _Node.SelectSingleElement(PrivatePokerEventArgs.PRIVATE_MESSAGE_PATH).GetLongAttr("NEXTMINBET", 0L);
+	}
+
+	public BigBlindEventArgsPrivate(BigBlindEventArgsPrivate _Original) : base(_Original)
+	{
+		NextMinimalBet = _Original.NextMinimalBet;
+	}
+
+	public override GameEventArgs Clone()
+	{
+		return new BigBlindEventArgsPrivate(this);
+	}
+
+	public override void Invoke()
+	{
+		EventSink.InvokeBigBlindPrivate(this);
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Network;
 
 /// <summary>
 /// Holds back event handlers in a queue until the round chooses to release them, then replays them

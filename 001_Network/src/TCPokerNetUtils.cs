@@ -1,4 +1,3 @@
-using RestKit;
 using System;
 using System.Xml.Linq;
 

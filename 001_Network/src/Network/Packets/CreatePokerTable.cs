@@ -31,7 +31,7 @@ namespace Network.Packets
 			command += string.Format("-T{0} ", (uint)_GameID);
 
 			// bet or difficulty
-			if (_DeskSelectionType == PokerDeskSelectionType.Bet)
+			if (_DeskSelectionType == PokerDeskSelectionType.Inserts)
 			{
 				command += string.Format("-b{0} ", _MinBet);
 			}

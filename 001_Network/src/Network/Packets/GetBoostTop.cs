@@ -15,7 +15,7 @@ namespace Network.Packets
 		/// ID.
 		/// </summary>
 		public GetBoostTop(Action<PlayerInfo[], Dictionary<string, PlayerInfo[]>> _Success, Action<string> _Failed)
-			: base("TNBOOSTGETTOP", _Failure: _Failed, _ByPassWaitingQueue: true)
+			: base("TNBOOSTGETTOP", null, _Failed)
 		{
 			Success = delegate
 			          {
@@ -42,11 +42,11 @@ namespace Network.Packets
 				// Success response
 				else if (_Code.Value == "OK")
 				{
-					XElement[] _CategoryNodeList = _Packet.SelectElements("/R/P/TN_BOOST/TOP/CATEGORY");
+					var _CategoryNodeList = _Packet.SelectElements("/R/P/TN_BOOST/TOP/CATEGORY");
 					foreach (XElement _CategoryNode in _CategoryNodeList)
 					{
 						var _ID = _CategoryNode.GetStrAttr("ID", string.Empty);
-						var _Players = PlayerInfo.ParseAll(_CategoryNode.SelectElements("PLAYER"));
+						var _Players = PlayerInfo.ParseAll(_CategoryNode.SelectElements("PLAYER"), GameID.POKER);
 						// Category "0" holds the overall best players; every other ID goes into
 						// the map.
 						if (_ID == "0")

@@ -1,5 +1,4 @@
 using System;
-using Network.Packages;
 using System.Xml.Linq;
 
 namespace Network.Packets

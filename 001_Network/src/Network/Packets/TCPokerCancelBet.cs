@@ -1,4 +1,3 @@
-using Network.Packages;
 
 namespace Network.Packets
 {
