@@ -34,8 +34,8 @@ public sealed class OmahaSettings : PokerSettings {
 	}
 
 	public override PokerTableDifficulty TableDifficulty {
-		// Stored under a device-wide key, not per player, with Simple as the default.
-		get { return (PokerTableDifficulty)PlayerPrefsController.GetInt("OMAHA_TABLE_DIFFICULTY", (int)PokerTableDifficulty.Simple); }
+		// Stored under a device-wide key, not per player, with Easy as the default.
+		get { return (PokerTableDifficulty)PlayerPrefsController.GetInt("OMAHA_TABLE_DIFFICULTY", (int)PokerTableDifficulty.Easy); }
 		set { PlayerPrefsController.SetInt("OMAHA_TABLE_DIFFICULTY", (int)value); }
 	}
 

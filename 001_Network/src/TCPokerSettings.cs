@@ -1,12 +1,11 @@
-using Network.Packets.Login;
-using IBettingGames;
+using Network.Packets;
 
 public class TCPokerSettings : GameSettings
 {
     /// <summary>
     /// Every construction replaces the static Instance with the newest settings.
     /// </summary>
-    public TCPokerSettings(ResponseArgs _Response)
+    public TCPokerSettings(Login.ResponseArgs _Response)
         : base(GameID.TCPOKER, _Response)
     {
         Instance = this;
