@@ -1,4 +1,22 @@
 using System;
+using Network;
+
+public delegate void BlackjackPlayerActionEventHandler(BlackjackPlayerActionEventArgs _Args);
+public delegate void BlackjackPlayerBetEventHandler(BlackjackPlayerBetEventArgs _Args);
+public delegate void BlackjackPlayerDecisionEventHandler(BlackjackPlayerDecisionEventArgs _Args);
+public delegate void BlackjackPlayerDoubleEventHandler(BlackjackPlayerDoubleEventArgs _Args);
+public delegate void BlackjackPlayerHitEventHandler(BlackjackPlayerHitEventArgs _Args);
+public delegate void BlackjackPlayerInsureEventHandler(BlackjackPlayerInsureEventArgs _Args);
+public delegate void BlackjackPlayerJoinEventHandler(BlackjackPlayerJoinEventArgs _Args);
+public delegate void BlackjackPlayerLeaveEventHandler(BlackjackPlayerLeaveEventArgs _Args);
+public delegate void BlackjackPlayerSplitEventHandler(BlackjackPlayerSplitEventArgs _Args);
+public delegate void BlackjackPlayerStandEventHandler(BlackjackPlayerStandEventArgs _Args);
+public delegate void BlackjackStateBetsEventHandler(BlackjackStateBetsEventArgs _Args);
+public delegate void BlackjackStateCheckEventHandler(BlackjackStateCheckEventArgs _Args);
+public delegate void BlackjackStateDealEventHandler(BlackjackStateDealEventArgs _Args);
+public delegate void BlackjackStateIdleEventHandler(BlackjackStateIdleEventArgs _Args);
+public delegate void BlackjackStateInsureEventHandler(BlackjackStateInsureEventArgs _Args);
+public delegate void BlackjackStateResultEventHandler(BlackjackStateResultEventArgs _Args);
 
 public class BlackjackEventArgs : GameEventArgs
 {

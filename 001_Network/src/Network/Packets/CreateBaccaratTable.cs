@@ -7,6 +7,12 @@ namespace Network.Packets
 	{
 		private BaccaratTableInfo m_Table;
 
+		public CreateBaccaratTable(string _CategoryID, bool _Private, Action<TableInfo> _Success, Action<string> _Failed, Action _Cancel, bool _Resend)
+			: base(string.Format("BACCARAT_CREATETABLE -c{0} -P{1}", _CategoryID, _Private ? 1 : 0), null, _Failed, _Cancel, _Resend)
+		{
+			this.Success = () => { if (_Success != null) _Success(this.m_Table); };
+		}
+
 		public override void ResponseParser(XContainer _Packet)
 		{
 			try

@@ -7,6 +7,12 @@ namespace Network.Packets
     {
         private TableInfo m_Table = null;
 
+        public CreateBlackjackTable(string _CategoryID, bool _Private, Action<TableInfo> _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("BLACKJACK_CREATETABLE -c{0} -P{1}", _CategoryID, _Private ? 1 : 0), null, _Failed, _Cancel)
+        {
+            Success = () => { if (_Success != null) _Success(m_Table); };
+        }
+
     /// <summary>
     /// An ERROR code keeps the server's MSG. OK needs a desk that parses as a blackjack table,
     /// otherwise it throws. Any exception logs and replaces ErrorMSG with the generic format

@@ -7,6 +7,12 @@ namespace Network.Packets
     {
         private TableInfo m_Table = null;
 
+        public JoinBlackjackTable(ulong _TableID, int? _Place, long _Amount, bool _AutoRebuy, Action<TableInfo> _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("BLACKJACK_JOIN -d{0} -m{1} -r{2}", _TableID, _Amount, _AutoRebuy ? 1 : 0) + (_Place.HasValue ? string.Format(" -p{0}", _Place) : string.Empty), null, _Failed, _Cancel)
+        {
+            Success = () => { if (_Success != null) _Success(m_Table); };
+        }
+
         /// <summary>
         /// IsOK is set only when the desk actually parses, so an OK reply without a usable DESK
         /// still counts as a failure.

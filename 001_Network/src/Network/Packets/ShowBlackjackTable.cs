@@ -8,9 +8,9 @@ namespace Network.Packets
         TableInfo m_Table = null;
 
     /// <summary>
-    /// Failures are reported through the named str_Failed parameter; no cancel handler is given.
+    /// Failures are reported through the failure handler; no cancel handler is given.
     /// </summary>
-    public ShowBlackjackTable(ulong _TableID, Action<TableInfo> _Success, Action<string> _Failed) : base(string.Format("BLACKJACK_SHOWTABLE -d{0}", _TableID),str_Failed: _Failed)
+    public ShowBlackjackTable(ulong _TableID, Action<TableInfo> _Success, Action<string> _Failed) : base(string.Format("BLACKJACK_SHOWTABLE -d{0}", _TableID), null, _Failed)
         {
             Success = () => { if (_Success != null) _Success(m_Table);};
         }

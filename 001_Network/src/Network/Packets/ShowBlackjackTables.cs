@@ -12,7 +12,7 @@ namespace Network.Packets
         /// "BLACKJACK_SHOWTABLES -c5".
         /// </summary>
         public ShowBlackjackTables(string _CategoryID, Action<TableInfo[]> _Success, Action<string> _Failed)
-            : base(string.Format("BLACKJACK_SHOWTABLES -c{0}", _CategoryID), str_Failed: _Failed)
+            : base(string.Format("BLACKJACK_SHOWTABLES -c{0}", _CategoryID), null, _Failed)
         {
             Success = () => { if (_Success != null) _Success(m_Tables); };
         }
