@@ -3,20 +3,6 @@ using System.Collections;
 using GameActions;
 
 /// <summary>
-/// Represents a bet types of Cell
-/// </summary>
-public enum BccCellType
-{
-    PLAYER,
-    TIE,
-    BANK,
-    PLAYERPAIR,
-    BANKPAIR,
-
-    UNKNOWN
-}
-
-/// <summary>
 /// One bet cell of one seat; it locates chips and runs the highlight fade.
 /// </summary>
 public class BaccaratCell : BaseCell, IChipTo, IChipFrom
