@@ -1,4 +1,4 @@
-using AltLinq;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using GameActions;

@@ -1,5 +1,5 @@
 using Network;
-using Network.Packet;
+using static Network.Packet;
 using Network.Packets;
 using System;
 using UnityEngine;

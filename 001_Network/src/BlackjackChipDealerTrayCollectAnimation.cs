@@ -1,4 +1,4 @@
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Flies chips from the table into the dealer tray stacks one after another in arcs, capping the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Network.Packets.Login;
+using static Network.Packets.Login;
 
 /// <summary>
 /// Instance points to the most recently constructed settings object.

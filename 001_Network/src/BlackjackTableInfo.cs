@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using UnityEngine;
-using _XmlUtils = Network.XmlUtils;
 
 /// <summary>
 /// Client view of a blackjack table's state, read from the server's XML.

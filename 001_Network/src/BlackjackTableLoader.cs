@@ -1,10 +1,9 @@
 using System;
 
-using Facebook.Unity;
 
 using Network;
 using Network.Packets;
-using Network.Packet;
+using static Network.Packet;
 
 /// <summary>
 /// INFO: Class determines game specific load steps,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Plugins;
 
 public class GUIBaccaratMiscellaneous : UINode
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 
 public class GUIBaccaratTabloControl: MonoBehaviour
 {

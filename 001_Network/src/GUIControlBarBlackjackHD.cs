@@ -1,8 +1,3 @@
-using Melnero.P31.Blackjack.Api.Enums;
-using Melnero.P31.Blackjack.Dtos;
-using Melnero.P31.Shared.Data;
-using P31.ExchangeConfig.Model;
-using P31.ExchangeConfig.Types;
 using UnityEngine;
 
 public class GUIControlBarBlackjackHD : GUIControlBarBlackjack

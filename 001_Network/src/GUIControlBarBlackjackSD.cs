@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Melnero.P31.Blackjack.Api.Enums;
-using P31.ExchangeConfig.Model;
-using P31.ExchangeConfig.Types;
 
-using Hand = Melnero.P31.Blackjack.Dtos.Hand;
 using UnityEngine.Profiling;
 
 public class GUIControlBarBlackjackSD : GUIControlBarBlackjack

@@ -1,4 +1,4 @@
-using ExternalApp;
+using static ExternalApp;
 using UnityEngine;
 using System.Collections;
 

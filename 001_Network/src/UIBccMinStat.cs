@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Random = UnityEngine.Random;
-using I2.Loc;
 using System.Globalization;
 
 /// <summary>

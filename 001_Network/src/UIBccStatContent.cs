@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using P31.GUI.Extensions;
 
-using MIVENOR.Extensions;
 
 /// <summary>
 /// Stat screen body: a header, then the big road across the full width, the three derived roads
