@@ -43,9 +43,9 @@ namespace Languages {
             if (m_AllDescriptors == null) {
                 // This order decides which language wins a duplicate native name.
                 m_AllDescriptors = new Descriptor[] {
-                    new Hindi(), new Thai(), new Arabic(), new Hebrew(), new German(), new Greek(), new English(), new Spanish(), new French(), new Italian(),
-                    new Malay(), new Dutch(), new Norwegian(), new Portuguese(), new Russian(), new Swedish(), new Turkish(), new Vietnamese(), new Czech(), new Danish(),
-                    new Romanian(), new Hungarian(), new Indonesian(), new BrazilianPortuguese(), new Korean(), new Japanese(), new SimplifiedChinese(), new TraditionalChinese()
+                    new Hi(), new Th(), new Ar(), new He(), new De(), new El(), new En(), new Es(), new Fr(), new It(),
+                    new Ms(), new Nl(), new No(), new Pt(), new Ru(), new Sv(), new Tr(), new Vi(), new Cs(), new Da(),
+                    new Ro(), new Hu(), new Id(), new PtBr(), new Ko(), new Ja(), new ZhChs(), new ZhCht()
                 };
             }
             return m_AllDescriptors;

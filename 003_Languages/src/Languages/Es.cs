@@ -1,0 +1,16 @@
+namespace Languages {
+	public class Es : Descriptor {
+		public override string Name {
+			get {
+				return "es";
+			}
+		}
+		public override NumericCategory IdentifyNumericCategory ( long _Number ) {
+			if ( _Number == 1 ) {
+				//ONE			1
+				return NumericCategory.ONE;
+			}
+			return base.IdentifyNumericCategory( _Number );
+		}
+	}
+}
