@@ -153,7 +153,7 @@ public class ServerEventArgs : EventArgs, INewsFeedView, UIGrouppedEventsList.IG
 	}
 
 	/// <summary> Mark as read </summary>
-	public virtual ServerEventArgs DeleteEvent(Action _Sended)
+	public virtual ServerEventArgs DeleteEvent(Action _Sended = null)
 	{
 		// Local events and events already removed or being sent return at once, so one event never
 		// sends more than one delete request.
