@@ -364,7 +364,7 @@ public class BaccaratDealer : Dealer
 			return;
 			}}
 		);
-		Trigger("WaitForDecision", _Immediate: true);
+		Trigger("WaitForDecision");
 	}
 
 	public void TakeChipsFromTray(int _ChipsInHand, int _HandIndex, int _TrayIndex, Action _OnTakeChips = null, Action _OnStagedChips = null, bool _Instant = false, Action _OnStart = null, Action _OnFinish = null)

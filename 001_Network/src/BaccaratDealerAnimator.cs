@@ -622,8 +622,8 @@ public class BaccaratDealerAnimator : MonoBehaviour
 
             if (!reseted)
             {
-                m_Bcc.TableSetup.DiscardCardsBox.Reset(m_Bcc.Session.Table.Shoe, _DealCards.Length);
-                m_Bcc.TableSetup.BaccarjallaNohoose.Reset(m_Bcc.Session.Table.Shoe);
+                m_Bcc.TableSetup.DiscardCardsBox.Reset((m_Bcc.Session.Table as BaccaratTableInfo).Shoe, _DealCards.Length);
+                m_Bcc.TableSetup.BaccarjallaNohoose.Reset((m_Bcc.Session.Table as BaccaratTableInfo).Shoe);
                 if (m_DealerCardHand.YellowCard != null)
                 {
                     m_Bcc.TableSetup.BaccarjallaNohoose.ResetYellowCardNumber();
@@ -668,7 +668,7 @@ public class BaccaratDealerAnimator : MonoBehaviour
                 continue;
             }
 
-            if (card.PlaceType == BaccaratCardPlaceInfo.CardOwner.BANKER)
+            if (card.PlaceType == BaccaratCardPlaceInfo.CardOwner.BANK)
             {
                 dealB = card;
                 continue;
