@@ -9,7 +9,7 @@ public class BaccaratDealerWaitForCondition : GameActions.GameAction
 	private Action m_OnStart;
 	private bool m_Instant;
 	
-	public BaccaratDealerWaitForCondition(Baccarat _Bcc, ExitCondition _ExitCondition, Action _OnStart, bool _Instant)
+	public BaccaratDealerWaitForCondition(Baccarat _Bcc, ExitCondition _ExitCondition, Action _OnStart = null, bool _Instant = false)
 	{
 		m_Bcc = _Bcc;
 		m_ExitCondition = _ExitCondition;

@@ -11,7 +11,7 @@ public class BlackjackDealerWait : GameActions.GameAction {
   private System.Action m_OnStart;
   private System.Action m_OnFinish;
 
-  public BlackjackDealerWait( Blackjack _BJ, System.Action _OnStart, System.Action _OnFinish, bool _Instant ) {
+  public BlackjackDealerWait( Blackjack _BJ, System.Action _OnStart, System.Action _OnFinish, bool _Instant = false ) {
     m_Instant = _Instant;
     m_BJ = _BJ;
 

@@ -18,7 +18,7 @@ public class BlackjackHumanDealerDealAction : GameActions.GameAction {
   private System.Action m_OnStart;
   private System.Action m_OnFinish;
 
-  public BlackjackHumanDealerDealAction( Blackjack _BJ, CardInfo _CardInfo, System.Action _OnStart, System.Action _OnFinish, bool _Instant, BlackjackDealerAnimator.Hand _Hand, bool _TakeAfterHit ) {
+  public BlackjackHumanDealerDealAction( Blackjack _BJ, CardInfo _CardInfo, System.Action _OnStart, System.Action _OnFinish, bool _Instant, BlackjackDealerAnimator.Hand _Hand, bool _TakeAfterHit = false ) {
     m_Instant = _Instant;
     m_BJ = _BJ;
     m_CardInfo = _CardInfo;
