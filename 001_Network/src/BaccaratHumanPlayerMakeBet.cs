@@ -78,7 +78,7 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 
 	private bool m_Stopped;
 
-	public BaccaratHumanPlayerMakeBet(PlayerBaccarat _Player, PlayerHands _PlayerHands, Baccarat _Baccarat, IChipInfoData _ChipInfo, ChipStoreBaccarat _ChipStore, List<BetRequest> _BetRequests, IChipTray _ChipTray, IChipFrom _ChipSource, Action _OnStart, Action _OnStageChips, Action _OnFinish)
+	public BaccaratHumanPlayerMakeBet(PlayerBaccarat _Player, PlayerHands _PlayerHands, Baccarat _Baccarat, IChipInfoData _ChipInfo, ChipStoreBaccarat _ChipStore, List<BetRequest> _BetRequests, IChipTray _ChipTray, IChipFrom _ChipSource, Action _OnStart = null, Action _OnStageChips = null, Action _OnFinish = null)
 	{
 		m_OnStageChips = _OnStageChips;
 		m_PlayerHands = _PlayerHands;

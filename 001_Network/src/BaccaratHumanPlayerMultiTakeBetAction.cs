@@ -26,7 +26,7 @@ public class BaccaratHumanPlayerMultiTakeBetAction : GameActions.GameAction
 
 	private Action m_OnTakeLast;
 
-	public BaccaratHumanPlayerMultiTakeBetAction(PlayerBase _Player, List<BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest> _Stacks, BaccaratDealerAnimator _DealerAnimator, Baccarat _Baccarat, Action _OnStart, Action<BccCellType, List<Chip>> _OnTakeChips, Action _OnFinish, Action _OnTakeLast = null)
+	public BaccaratHumanPlayerMultiTakeBetAction(PlayerBase _Player, List<BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest> _Stacks, BaccaratDealerAnimator _DealerAnimator, Baccarat _Baccarat, Action _OnStart = null, Action<BccCellType, List<Chip>> _OnTakeChips = null, Action _OnFinish = null, Action _OnTakeLast = null)
 	{
 		m_OnStart = _OnStart;
 		m_OnTakeChips = _OnTakeChips;

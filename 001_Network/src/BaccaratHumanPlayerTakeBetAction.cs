@@ -61,7 +61,7 @@ public class BaccaratHumanPlayerTakeBetAction : GameAction
 	private HandTakeBetAction     m_HandAction;
 
 	public BaccaratHumanPlayerTakeBetAction(PlayerBase _Player, PlayerHands _PlayerHands, List<TakeBetActionPass> _Requests, IChipTray _Tray, BaccaratDealerAnimator _DealerAnimator
-		, Baccarat _Baccarat, Action _OnStart, Action<BccCellType, List<Chip>> _OnTakeChips, Action _OnFinish, Action _OnTakeLast = null)
+		, Baccarat _Baccarat, Action _OnStart = null, Action<BccCellType, List<Chip>> _OnTakeChips = null, Action _OnFinish = null, Action _OnTakeLast = null)
 	{
 		m_OnStart         = _OnStart;
 		m_OnTakeChips     = _OnTakeChips;
