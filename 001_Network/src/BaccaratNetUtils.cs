@@ -51,7 +51,7 @@ public class BaccaratNetUtils
                 {
                     // TIMEOUT and COUNTDOWN arrive in milliseconds and default to 0. For example,
                     // 15000 becomes 15 seconds.
-                    var args = new BaccaratStateBetsEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, ignoreEmptyPlace:true),
+                    var args = new BaccaratStateBetsEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, _ExceptReserved:true),
                                                                     _Node.GetLongAttr("TIMEOUT", 0L) / 1000f, _Node.GetLongAttr("COUNTDOWN", 0L) / 1000f, ShoeInfo.ParseShoe(_Node.SelectSingleElement("SHOE")), id);
                     
                     return () => EventBuffer.Enqueue(args);
@@ -73,7 +73,7 @@ public class BaccaratNetUtils
                     var bankerPair = result.GetIntAttr("BANKER_PAIR") == 1;
                     var dealPlaces = BaccaratCardPlaceInfo.ParseAll(_Node.SelectElements("CARD_DEAL"));
 
-                    var args = new BaccaratDealEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, ignoreEmptyPlace:true), dealPlaces, winner, bankerPair, playerPair,
+                    var args = new BaccaratDealEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, _ExceptReserved:true), dealPlaces, winner, bankerPair, playerPair,
                                                                ShoeInfo.ParseShoe(_Node.SelectSingleElement("SHOE")), id);
 
                     return () => EventBuffer.Enqueue(args);
@@ -83,7 +83,7 @@ public class BaccaratNetUtils
             case "decision":
                 {
                     var decision = _Node.SelectSingleElement("DECISION");
-                    var args = new BaccaratDecisionEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, ignoreEmptyPlace:true), decision.GetULongAttr("PLAYER_ID"),
+                    var args = new BaccaratDecisionEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, _ExceptReserved:true), decision.GetULongAttr("PLAYER_ID"),
                                                              BaccaratCardPlaceInfo.ParseAll(decision.SelectElements("CARD_PLACE")),
                                                              _Node.GetLongAttr("TIMEOUT", 0L) / 1000f, _Node.GetLongAttr("COUNTDOWN", 0L) / 1000f, ShoeInfo.ParseShoe(_Node.SelectSingleElement("SHOE")), id);
 
@@ -96,7 +96,7 @@ public class BaccaratNetUtils
                     var winner = resultItem.GetEnumAttr("WINNER", BccCellType.UNKNOWN, true);
                     var playerPair = resultItem.GetIntAttr("PLAYER_PAIR") == 1;
                     var bankerPair = resultItem.GetIntAttr("BANKER_PAIR") == 1;
-                    var args = new BaccaratStateResultsEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, ignoreEmptyPlace:true), bankerPair, playerPair,
+                    var args = new BaccaratStateResultsEventArgs(_TableID, _Node.GetLongAttr("DEAL_ID"), PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), GameID.BACCARAT, _ExceptReserved:true), bankerPair, playerPair,
                         winner, ShoeInfo.ParseShoe(_Node.SelectSingleElement("SHOE")), id);
 
                     return () => EventBuffer.Enqueue(args);
