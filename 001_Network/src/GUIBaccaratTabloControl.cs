@@ -258,7 +258,7 @@ public class GUIBaccaratTabloControl: MonoBehaviour
 			{
 				if (_Cell != null && _Cell.PlaceIndex == m_Bcc.ManualPlayer.PlaceIndex
 					&& m_HoveredCell == _Cell
-					&& m_Bcc.SelectedChipType != ChipType._UNDEF_)
+					&& m_Bcc.SelectedChipType != ChipType.Unknown)
 				{
 					long _Bet = m_Bcc.GetChipCostByType(m_Bcc.SelectedChipType);
 
