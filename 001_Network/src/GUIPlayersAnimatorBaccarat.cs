@@ -198,7 +198,7 @@ public class GUIPlayersAnimatorBaccarat : GUIPlayersAnimatorBase<Baccarat>
 	private GUIPlayerViewPortraitSimple CreatePlayerView(PlayerBaccarat _Player)
 	{
 		// Seats 0 to 2 face left, seats 3 and 4 face right.
-		return GUIPlayerViewPortraitSimple.Instantiate(null, new Rect(0,0,PlayerViewRectSize.x,PlayerViewRectSize.y), Table, _Player, _Player.PlaceIndex <= PLAYER_ACCOUNT_PLACE ? PlayerViewOrientation.left : PlayerViewOrientation.right);
+		return GUIPlayerViewPortraitSimple.Instantiate(null, new Rect(0,0,PlayerViewRectSize.x,PlayerViewRectSize.y), Table, _Player, _Player.PlaceIndex <= PLAYER_ACCOUNT_PLACE ? PlayerViewOrientation.LEFT : PlayerViewOrientation.RIGHT);
 	}
 
 	private void UpdateViewFade()

@@ -139,7 +139,7 @@ public class GUIPlayersAnimatorBlackjack : GUIPlayersAnimatorBase<Blackjack>
 		private GUIPlayerViewPortraitBlackjack CreatePlayerView(PlayerBlackjack _Player)
 		{
 			// The seat at index 0 faces left; all other seats face right.
-			PlayerViewOrientation orientation = _Player.PlaceIndex < 1 ? PlayerViewOrientation.Left : PlayerViewOrientation.Right;
+			PlayerViewOrientation orientation = _Player.PlaceIndex < 1 ? PlayerViewOrientation.LEFT : PlayerViewOrientation.RIGHT;
 			return GUIPlayerViewPortraitBlackjack.Instantiate(null,
 				new Rect(0.0f, 0.0f, PlayerViewRectSize.x, PlayerViewRectSize.y),
 				Table, _Player, orientation);
