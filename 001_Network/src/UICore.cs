@@ -143,6 +143,7 @@ public enum UIShaderType
     Blend,
     Opaque,
     Font,
+    Transparent,
 }
 public enum UIStyleStateType
 {
@@ -150,6 +151,17 @@ public enum UIStyleStateType
     Hover,
     Active,
     Focused,
+    Idle = Normal,
+    Selected,
+    Disabled,
+    Highlighted,
+    On,
+    Pressed,
+    Inactive,
+    Over,
+    Hovering,
+    Disable,
+    BlockRage,
 }
 [Flags]
 public enum UISuffix : byte
@@ -158,6 +170,9 @@ public enum UISuffix : byte
     HD      = 1 << 0,
     Retina  = 1 << 1,
     VIP     = 1 << 2,
+    Vip2    = 1 << 3,
+    Scale   = 1 << 4,
+    Pro     = 1 << 5,
 }
 public enum UITextEffect
 {

@@ -64,6 +64,7 @@ public enum NotificationStyle
 public enum PerspectiveRendererType
 {
 	Auto,
+	Autodetection = Auto,
 	Opaque,
 	Blend,
 	Additive

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using UIPool;
+using static UIPool;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

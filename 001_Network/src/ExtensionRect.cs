@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public static class ExtensionRect
+{
+	public static bool IsNaN(this Rect _Rect)
+	{
+		return float.IsNaN(_Rect.x) || float.IsNaN(_Rect.y) || float.IsNaN(_Rect.width) || float.IsNaN(_Rect.height);
+	}
+
+	/// <summary>
+	/// A rect with a negative or infinite side, or an infinite corner.
+	/// </summary>
+	public static bool IsInvalid(this Rect _Rect)
+	{
+		return _Rect.width < 0f || _Rect.height < 0f || float.IsInfinity(_Rect.x) || float.IsInfinity(_Rect.y) || float.IsInfinity(_Rect.width) || float.IsInfinity(_Rect.height);
+	}
+
+	public static bool ApproximatelyEquals(Rect _A, Rect _B)
+	{
+		return Mathf.Approximately(_A.x, _B.x) && Mathf.Approximately(_A.y, _B.y) && Mathf.Approximately(_A.width, _B.width) && Mathf.Approximately(_A.height, _B.height);
+	}
+
+	/// <summary>
+	/// (x, y, width, height), the layout shaders take a rect in.
+	/// </summary>
+	public static Vector4 ToVector4(this Rect _Rect)
+	{
+		return new Vector4(_Rect.x, _Rect.y, _Rect.width, _Rect.height);
+	}
+
+	/// <summary>
+	/// The world-space bounds of a rect given in the transform's local space.
+	/// </summary>
+	public static Rect TransformRect(this Rect _Rect, Transform _Transform)
+	{
+		Vector3 a = _Transform.TransformPoint(new Vector3(_Rect.xMin, _Rect.yMin, 0f));
+		Vector3 b = _Transform.TransformPoint(new Vector3(_Rect.xMax, _Rect.yMin, 0f));
+		Vector3 c = _Transform.TransformPoint(new Vector3(_Rect.xMin, _Rect.yMax, 0f));
+		Vector3 d = _Transform.TransformPoint(new Vector3(_Rect.xMax, _Rect.yMax, 0f));
+
+		return Rect.MinMaxRect(
+			Mathf.Min(Mathf.Min(a.x, b.x), Mathf.Min(c.x, d.x)),
+			Mathf.Min(Mathf.Min(a.y, b.y), Mathf.Min(c.y, d.y)),
+			Mathf.Max(Mathf.Max(a.x, b.x), Mathf.Max(c.x, d.x)),
+			Mathf.Max(Mathf.Max(a.y, b.y), Mathf.Max(c.y, d.y)));
+	}
+}
