@@ -1,0 +1,50 @@
+using Languages;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HubsUtilityTests
+    {
+        [Fact]
+        public void AmountsPrintAsTheScreensShowThem()
+        {
+            // Chip labels and stakes: compact, no sign.
+            Assert.Equal("999", Utility.CashToCompactString(999));
+            Assert.Equal("1.5K", Utility.CashToCompactString(1500));
+            Assert.Equal("25K", Utility.CashToCompactString(25000));
+            Assert.Equal("1M", Utility.CashToCompactString(999960));
+            Assert.Equal("1.25M", Utility.CashToCompact2String(1250000));
+            Assert.Equal("$1K/$2K", Utility.TwoBetsString(1000, 2000));
+            // Balances and pots: dollar sign, thousands grouped or compact.
+            Assert.Equal("$1,234,567", Utility.ToDisplayCurrencyString(1234567, false, false, true, true, false));
+            Assert.Equal("$1.5K", Utility.ToDisplayCurrencyString(1500, true, false, false, true));
+            Assert.Equal("-$2,500", Utility.ToDisplayCurrencyString(-2500, false, false, true, true, false));
+            Assert.Equal("2.5", Utility.ToDisplayCurrencyString(2.5, false, false, false));
+            Assert.Equal("$1,234,567", 1234567.0.ToString("C", Utility.CurrencyFormatInfo));
+            Assert.Equal("∞", Utility.ToDisplayCurrencyString(double.PositiveInfinity));
+        }
+
+        [Fact]
+        public void FormatKeepsABadFormatInsteadOfThrowing()
+        {
+            Assert.Equal("You win $5!", "You win ${0}!".StringFormat(5));
+            Assert.Equal("You win {1}!", "You win {1}!".StringFormat(5));
+            Assert.Equal("KEY_42", Utility.CombineKey("KEY_", "42"));
+            Assert.Equal("KEY_42", Utility.CombineKey("KEY", "42"));
+        }
+
+        [Fact]
+        public void PluralRuleOfADescriptorPicksTheForm()
+        {
+            var russian = new Ru();
+            Assert.Equal(Descriptor.NumericCategory.ONE, russian.IdentifyNumericCategory(21));
+            Assert.Equal(Descriptor.NumericCategory.FEW, russian.IdentifyNumericCategory(23));
+            Assert.Equal(Descriptor.NumericCategory.MANY, russian.IdentifyNumericCategory(12));
+            var english = new En();
+            Assert.Equal(Descriptor.NumericCategory.ONE, english.IdentifyNumericCategory(1));
+            Assert.Equal(Descriptor.NumericCategory.OTHER, english.IdentifyNumericCategory(0));
+            Assert.True(Descriptor.IsPresent("EN"));
+            Assert.Equal("he", Descriptor.GetNativeToCode(UnityEngine.RuntimePlatform.Android)["iw"]);
+        }
+    }
+}
