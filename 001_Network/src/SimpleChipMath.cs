@@ -63,7 +63,7 @@ public class SimpleChipMath : ChipMath
 
             // Costs with no matching chip type are skipped, so the list can be worth less than the
             // chosen values.
-            if ( CType != ChipType.None )
+            if ( CType != ChipType.Unknown )
             {
                 Ret.Add ( CType );
             }

@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ChipsSystem;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -43,6 +47,198 @@ namespace Game.Tests
             Assert.False(graph.IsChanging);
             Assert.Equal(new[] { "start Hidden>Shown@Shown", "finish Hidden>Shown", "start Shown>Pressed@Pressed",
                 "finish Shown>Pressed", "start Pressed>Pressed@Pressed" }, log);
+        }
+        #endregion
+
+        #region Splines
+        static SplineSerialized Line(Vector3 _From, Vector3 _To, Vector3 _Tangent)
+        {
+            var asset = ScriptableObject.CreateInstance<SplineSerialized>();
+            asset.Nodes = new[] { new SplineNode { Position = _From, Tangent = _Tangent }, new SplineNode { Position = _To, Tangent = _Tangent } };
+            return asset;
+        }
+
+        [Fact]
+        public void SplineAssetGivesPositionsAtConstantSpeed()
+        {
+            // Zero tangents make the Hermite curve ease in and out along the x axis.
+            var hermite = Line(Vector3.zero, new Vector3(10, 0, 0), Vector3.zero).GetSpline();
+            Assert.Equal(1.5625f, hermite.Get(0.25f).x, 3);
+
+            var even = new ConstantVelocitySpline3(hermite, 10);
+            Assert.Equal(10f, even.Length, 3);
+            Assert.Equal(2.5f, even.Get(0.25f).x, 1);
+            Assert.Equal(new Vector3(10, 0, 0), even.Get(1f));
+
+            // A straight path keeps only its two ends once the points in line are dropped.
+            var points = SplineUtility.FromTo(even, 0.1f);
+            Assert.Equal(new[] { Vector3.zero, new Vector3(10, 0, 0) }, points);
+            Assert.Empty(SplineUtility.FromTo(even, 0.8f, 0.2f));
+        }
+
+        [Fact]
+        public void CurvedSplinesPassThroughTheirInnerPointsAndKeepTheBends()
+        {
+            var p = new[] { new Vector3(-1, 0, 0), Vector3.zero, new Vector3(4, 4, 0), new Vector3(8, 0, 0), new Vector3(9, 0, 0) };
+            var catmull = new CatmullRomSpline3(CatmullRomSpline3.Kind.Centripetal, p);
+            Assert.True(Vector3.Distance(p[1], catmull.Get(0f)) < 1e-4f);
+            Assert.True(Vector3.Distance(p[2], catmull.Get(0.5f)) < 1e-3f);
+            Assert.True(Vector3.Distance(p[3], catmull.Get(2f)) < 1e-4f);
+            Assert.Equal(Vector3.zero, new CatmullRomSpline3(CatmullRomSpline3.Kind.Chordal, p[1], p[2], p[3]).Get(0.5f));
+
+            var bezier = new QuadraticBezierSpline3(Vector3.zero, new Vector3(5, 10, 0), new Vector3(10, 0, 0));
+            Assert.Equal(new Vector3(5, 5, 0), bezier.Get(0.5f));
+            var bent = SplineUtility.FromTo(bezier, 0.1f);
+            Assert.True(bent.Count > 2);
+            Assert.Equal(Vector3.zero, bent.First());
+            Assert.Equal(new Vector3(10, 0, 0), bent.Last());
+        }
+        #endregion
+
+        #region States pool
+        class TimedState : IState
+        {
+            readonly List<string> m_Log;
+            readonly string m_Name;
+            public TimedState(string _Name, float _Start, float _Stop, List<string> _Log) { m_Name = _Name; StartTime = _Start; StopTime = _Stop; m_Log = _Log; }
+            public bool IsInited { get; set; }
+            public float StartTime { get; private set; }
+            public float StopTime { get; private set; }
+            public void Start() { m_Log.Add(m_Name + " start"); }
+            public void Stop() { m_Log.Add(m_Name + " stop"); }
+            public void Update(float _Time) { m_Log.Add(m_Name + " @" + _Time); }
+        }
+
+        [Fact]
+        public void StatesPoolRunsItsStatesOnTheClock()
+        {
+            var log = new List<string>();
+            var pool = new StatesPool();
+            pool.Add(new TimedState("bets", 0f, 2f, log));
+            pool.Add(new TimedState("spin", 3f, 5f, log));
+            pool.Add(new TimedState("payout", 5f, 9f, log));
+
+            pool.Update(1f);
+            pool.Update(2.5f);
+            Assert.Null(pool.Current);
+            pool.Update(6f);
+            Assert.Equal(new[] { "bets start", "bets @1", "bets stop", "spin start", "spin stop", "payout start", "payout @6" }, log);
+            Assert.Equal(1, pool.Length);
+        }
+
+        [Fact]
+        public void StatesPoolStopsEveryStateOrDropsTheUnstarted()
+        {
+            var log = new List<string>();
+            var pool = new StatesPool();
+            pool.Add(new TimedState("a", 0f, 5f, log));
+            pool.Add(new TimedState("b", 5f, 9f, log));
+            pool.Start(1f);
+            pool.StopCurrent();
+            Assert.Equal(new[] { "a start", "a stop", "b start", "b stop" }, log);
+
+            log.Clear();
+            pool.Add(new TimedState("c", 0f, 5f, log));
+            pool.Add(new TimedState("d", 5f, 9f, log));
+            pool.Start(1f);
+            pool.StopAll();
+            Assert.Equal(new[] { "c start", "c stop" }, log);
+            Assert.Null(pool.First);
+        }
+        #endregion
+
+        #region Chip exchange
+        class ChipCosts : IChipInfoProvider, IChipInfoData
+        {
+            readonly Dictionary<ChipType, long> m_Costs = new Dictionary<ChipType, long>();
+            public ChipCosts(params long[] _Costs) { for (int i = 0; i < _Costs.Length; ++i) m_Costs[(ChipType)(i + 1)] = _Costs[i]; }
+            public long[] ChipCategories() { return m_Costs.Values.ToArray(); }
+            public ChipType GetChipTypeByCost(long _Cost) { return m_Costs.FirstOrDefault(_P => _P.Value == _Cost).Key; }
+            public long GetChipCostByType(ChipType _Type) { return m_Costs.TryGetValue(_Type, out var cost) ? cost : 0; }
+            public float ChipWidth() { return 1f; }
+            public int GetMaxChipNominalTextLength() { return 3; }
+        }
+
+        static readonly ChipCosts Costs = new ChipCosts(1, 5, 25, 100, 500);
+
+        [Fact]
+        public void ChipExchangerSplitsAnAmountIntoTheFewestChips()
+        {
+            var chips = new DefaultChipExchanger(Costs).Exchange(130);
+            Assert.Equal(new[] { ChipType.Yellow, ChipType.Blue, ChipType.Green }, chips);
+            Assert.Equal(chips, ChipMath.ChangeChips(Costs, 130, true));
+            Assert.Equal(new[] { ChipType.Yellow, ChipType.Blue, ChipType.Green },
+                ChipMath.ChangeDownChips(Costs, Enumerable.Repeat(ChipType.Green, 26).ToList()));
+        }
+
+        [Fact]
+        public void ChipExchangeRulesForLimitsAndAmountsThatDoNotSplit()
+        {
+            // More than the largest chip times the limit: the greedy fallback, capped at the limit.
+            Assert.Equal(new[] { ChipType.Purple, ChipType.Purple, ChipType.Purple }, new DefaultChipExchanger(Costs).Exchange(2000, 3));
+            // No exact split: the greedy fallback, and one smallest chip when nothing fits.
+            var noOnes = new ChipCosts(5, 25, 100);
+            Assert.Equal(new[] { ChipType.Green, ChipType.Red }, new DefaultChipExchanger(noOnes).Exchange(33));
+            Assert.Equal(new[] { ChipType.Red }, new DefaultChipExchanger(noOnes).Exchange(3));
+            // The maximum exchanger prefers the small chips within the limit.
+            Assert.Equal(Enumerable.Repeat(ChipType.Red, 12), new MaximumChipExchanger(Costs).Exchange(12, 20));
+            Assert.Empty(ChipMath.ChangeChips(Costs, 0, true));
+        }
+
+        [Fact]
+        public void FulFillExchangerRestacksOverTheLimitAndKeepsTheValue()
+        {
+            var exchanger = new FulFillChipExchanger(Costs);
+            var stack = new List<ChipType> { ChipType.Yellow, ChipType.Red, ChipType.Red, ChipType.Red, ChipType.Red, ChipType.Red };
+            var restacked = exchanger.Exchange(stack, 3);
+            Assert.Equal(new[] { ChipType.Yellow, ChipType.Green }, restacked);
+            Assert.Equal(6, stack.Count);
+            var underLimit = exchanger.Exchange(stack, 10);
+            Assert.Equal(stack, underLimit);
+        }
+        #endregion
+
+        #region Tracks
+        static Track CompressedTrack()
+        {
+            var data = new MemoryStream();
+            var w = new BinaryWriter(data);
+            w.Write(true);                       // compressed layout
+            w.Write(1); w.Write(3); w.Write(2);  // start, end and fall keys
+            w.Write(true);                       // optimized
+            w.Write(17);                         // winning zone
+            foreach (var f in new float[] { 0, 0, 0, 6, 6, 6 }) w.Write(f);
+            w.Write(1); w.Write((short)2); w.Write((byte)Track.BallSoundType.WOOD_STRIKE); w.Write((byte)51);
+            w.Write(5);
+            foreach (ushort x in new ushort[] { 0, 10923, 21845, 32768, 43690 }) { w.Write(x); w.Write((ushort)0); w.Write((ushort)65535); }
+            w.Write(5);
+            foreach (ushort a in new ushort[] { 0, 58254, 63715, 1820, 3641 }) w.Write(a);
+            w.Write(2f);
+            data.Position = 0;
+            return new Track(0, new BinaryReader(data));
+        }
+
+        [Fact]
+        public void TrackReadsARecordedSpinAndSamplesBallAndWheel()
+        {
+            var track = CompressedTrack();
+            Assert.Equal(17, track.WinZone);
+            Assert.Equal(2f / 60f, track.AnimationDuration, 4);
+            Assert.Equal(1f / 60f, track.FallDuration, 4);
+
+            // Times count from the start key (frame 1, x = 1).
+            var ball = track.ApproximateBallPosition(0.5f / 60f);
+            Assert.Equal(1.5f, ball.x, 2);
+            Assert.Equal(6f, ball.z, 2);
+            Assert.Equal(Track.BallSoundType.WOOD_STRIKE, track.GetBallSound(1f / 60f));
+            Assert.Equal(0.2f, track.ApproximateBallVolume(1f / 60f), 2);
+            Assert.Equal(-1f, track.ApproximateBallVolume(1f / 60f));
+            Assert.True(Vector3.Distance(new Vector3(3, 0, 6), track.ApproximateBallPosition(1f)) < 1e-3f);
+
+            // 350 to 10 degrees crosses zero forwards; after the end key the wheel turns on.
+            Assert.Equal(360f, track.ApproximateWheelAngle(1.5f / 60f), 0);
+            Assert.Equal(20f * 60f, track.ApproximateWheelSpeed(1.1f / 60f), 1f);
+            Assert.Equal(10f + Mathf.Rad2Deg * 2f, track.ApproximateWheelAngle(1f + 2f / 60f), 0);
         }
         #endregion
     }
