@@ -195,6 +195,9 @@ namespace UnityEngine
             current = previous;
         }
 
+        // Color and depth go to the render texture the color buffer belongs to.
+        public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) { targetTexture = colorBuffer.m_Texture; }
+
         public void SetReplacementShader(Shader shader, string replacementTag) { }
         public void ResetReplacementShader() { }
 

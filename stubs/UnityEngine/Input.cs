@@ -32,6 +32,7 @@ namespace UnityEngine
         public static bool anyKey { get { return s_Held.Count > 0; } }
         public static bool anyKeyDown { get { return s_Down.Count > 0; } }
         public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
+        public static LocationService location { get; } = new LocationService();
         public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
 
         public static Touch GetTouch(int index) { return s_Touches[index]; }

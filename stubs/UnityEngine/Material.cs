@@ -40,6 +40,16 @@ namespace UnityEngine
         }
         public int passCount { get { return 1; } }
 
+        Dictionary<string, string> m_Tags = new Dictionary<string, string>();
+
+        public void SetOverrideTag(string tag, string val) { m_Tags[tag] = val; }
+        public string GetTag(string tag, bool searchFallbacks) { return GetTag(tag, searchFallbacks, string.Empty); }
+        public string GetTag(string tag, bool searchFallbacks, string defaultValue)
+        {
+            string v;
+            return m_Tags.TryGetValue(tag, out v) ? v : defaultValue;
+        }
+
         public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
         public bool HasProperty(int nameID) { return (object)m_Shader != null; }
 
@@ -97,6 +107,7 @@ namespace UnityEngine
         {
             m_Properties = m_Properties.Copy();
             m_Keywords = new HashSet<string>(m_Keywords);
+            m_Tags = new Dictionary<string, string>(m_Tags);
         }
     }
 }

@@ -22,6 +22,11 @@ namespace UnityEngine
         public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; } = true;
 
+        public RenderBuffer colorBuffer { get { return new RenderBuffer { m_Texture = this }; } }
+        public RenderBuffer depthBuffer { get { return new RenderBuffer { m_Texture = this }; } }
+
+        public void SetGlobalShaderProperty(string propertyName) { Shader.SetGlobalTexture(propertyName, this); }
+
         public bool Create() { m_Created = true; return true; }
         public void Release() { m_Created = false; }
         public bool IsCreated() { return m_Created; }
@@ -40,6 +45,11 @@ namespace UnityEngine
         {
             if ((object)temp != null) temp.Release();
         }
+    }
+
+    public struct RenderBuffer
+    {
+        internal RenderTexture m_Texture;
     }
 
     public enum RenderTextureFormat
