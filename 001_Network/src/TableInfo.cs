@@ -270,7 +270,7 @@ public class TableInfo
 
                 // Slots tables with NONE or an undefined slots type are dropped by returning null,
                 // so ParseAll skips them.
-                return ((t.SlotsType == SlotsType.NONE || !Enum.IsDefined(typeof(SlotsType), t.SlotsType)) ? null : t);
+                return ((t.SlotsType == SlotsType.INVALID || !Enum.IsDefined(typeof(SlotsType), t.SlotsType)) ? null : t);
 
             case GameID.SBPOKER: // Space Poker
                 return new SBPokerTableInfo(_Table);
