@@ -268,7 +268,7 @@ public class TableInfo
             case GameID.SLOTS: // Slots
                 SlotsTableInfo t = new SlotsTableInfo(_Table);
 
-                // Slots tables with NONE or an undefined slots type are dropped by returning null,
+                // Slots tables with INVALID or an undefined slots type are dropped by returning null,
                 // so ParseAll skips them.
                 return ((t.SlotsType == SlotsType.INVALID || !Enum.IsDefined(typeof(SlotsType), t.SlotsType)) ? null : t);
 
