@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using P31RestKit;
-using P31.Utils;
 
 /// <summary>
 /// Board of shared cards. Slots are created once, one per common card, and later only opened,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
+using Object = System.Object;
 
 /// <summary>
 /// A UI tree node: holds its local rect, draw depth, inherited colour and attributes, focus ID and

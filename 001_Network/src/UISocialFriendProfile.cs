@@ -1,4 +1,3 @@
-using P31;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
 using UnityEngine;

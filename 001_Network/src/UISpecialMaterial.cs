@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using P31.Extensions;
 
-using Pooling;
 
 /// <summary>
 /// This material should be used inside other UI elements to create complicated UI elements with, for instance, masks.

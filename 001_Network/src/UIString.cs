@@ -7,7 +7,6 @@ using System.Linq;
 using UnityEngine;
 using HtmlAgilityPack;
 
-using P31.Extensions;
 
 public class UIString: IEnumerable<CharHunk>
 {

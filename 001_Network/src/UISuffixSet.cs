@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using P31.Extensions;
 
 public struct UISuffixSet
 {
