@@ -36,7 +36,7 @@ public static class ExtensionJson
 
 		try
 		{
-			Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+			Type type = System.Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
 			if (type.IsEnum)
 			{
 				return (T)ToEnum(type, value);

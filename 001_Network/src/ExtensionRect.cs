@@ -44,4 +44,22 @@ public static class ExtensionRect
 			Mathf.Max(Mathf.Max(a.x, b.x), Mathf.Max(c.x, d.x)),
 			Mathf.Max(Mathf.Max(a.y, b.y), Mathf.Max(c.y, d.y)));
 	}
+
+	public static Vector2 GetMin(this Rect _Rect)
+	{
+		return new Vector2(_Rect.xMin, _Rect.yMin);
+	}
+
+	public static Vector2 GetSize(this Rect _Rect)
+	{
+		return new Vector2(_Rect.width, _Rect.height);
+	}
+
+	/// <summary>
+	/// One over each side, 0 for a side of no length.
+	/// </summary>
+	public static Vector2 GetSafeInvSize(this Rect _Rect)
+	{
+		return new Vector2(Mathf.Approximately(_Rect.width, 0f) ? 0f : 1f / _Rect.width, Mathf.Approximately(_Rect.height, 0f) ? 0f : 1f / _Rect.height);
+	}
 }

@@ -518,7 +518,7 @@ public class UIDraggable : UINode {
     /// Shifts the content and the spring target together, so a running spring carries on
     /// undisturbed.
     /// </summary>
-    public void UpdateOffsetWithSpringTarget(Vector2 _Delta, bool _FireEvents) {
+    public void UpdateOffsetWithSpringTarget(Vector2 _Delta, bool _FireEvents = false) {
         if(ExtensionUINode.IsNotNULL(m_Movable)) {
             m_Movable.Offset += _Delta;
             m_SpringTarget += _Delta;

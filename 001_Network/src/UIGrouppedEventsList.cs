@@ -96,7 +96,7 @@ public class UIGrouppedEventsList : UINode
 
     public static UIGrouppedEventsList Create(UINode _Parent, string _ID, Rect _Rect, Dictionary<int, GroupDescr> _Groups, Func<float, IGroupItem, int, UINode> _CreateItem, List<IGroupItem> _Items)
 	{
-		UIGrouppedEventsList gEvents = _Parent.CreateObject<UIGrouppedEventsList>(_ID);
+		UIGrouppedEventsList gEvents = UITools.CreateObject<UIGrouppedEventsList>(_Parent, _ID);
 		gEvents.Create(_Rect, _Groups, _CreateItem, _Items);
 		return gEvents;
 	}

@@ -830,7 +830,7 @@ public class UINode : UINodeObserver, INodeObservable
         }
 	}
 
-	public void EnableAttribute(Int32 _TypeID, Boolean _Value)
+	public void EnableAttribute(Int32 _TypeID, Boolean _Value = true)
 	{
 		if (IsEnabledAttribute(_TypeID) == _Value)
 		{

@@ -189,7 +189,7 @@ public class UIRender : MonoBehaviour
 		{
 			if (m_DefaultFont == null)
 			{
-				m_DefaultFont = Resources.GetBuiltinResource<Font>("Arial.ttf");
+				m_DefaultFont = Font.CreateDynamicFontFromOSFont("Arial", DEFAULT_FONT_SIZE);
 			}
 			return m_DefaultFont;
 		}

@@ -18,12 +18,12 @@ public struct UISize
 		height	= _Height;
 	}
 
-	public static explicit operator UISize(Vector2 _Size)
+	public static implicit operator UISize(Vector2 _Size)
 	{
 		return new UISize(_Size.x, _Size.y);
 	}
 
-	public static implicit operator Vector2(UISize _Size)
+	public static explicit operator Vector2(UISize _Size)
 	{
 		return new Vector2(_Size.width, _Size.height);
 	}

@@ -586,7 +586,7 @@ public class UIString: IEnumerable<CharHunk>
     /// The first character is always kept, even when it alone exceeds _maxWidth. The scan stops at
     /// the first character that would overflow.
     /// </summary>
-    public UIString Truncate(UIStyle.FontData _FontData, float _maxWidth, bool _TruncateBeginning)
+    public UIString Truncate(UIStyle.FontData _FontData, float _maxWidth, bool _TruncateBeginning = false)
     {
         var result = new UIString();
 

@@ -835,7 +835,7 @@ public class UIStyle
 		}
 	}
 
-	public Rect RemovePaddingFromRect(Rect _Rect, UIStyleStateType _StyleType)
+	public Rect RemovePaddingFromRect(Rect _Rect, UIStyleStateType _StyleType = UIStyleStateType.Normal)
 	{
 		if (PixelPerfect)
 		{
