@@ -328,7 +328,7 @@ public class UIBadge : UIButton
 
 	private Rect CalcRect(string _Text)
 	{
-		if (Style.IsNullOrNone())
+		if (UIStyle.IsNullOrNone(Style))
 		{
 			return Rect.zero;
 		}

@@ -23,7 +23,7 @@ public struct UISize
 		return new UISize(_Size.x, _Size.y);
 	}
 
-	public static explicit operator Vector2(UISize _Size)
+	public static implicit operator Vector2(UISize _Size)
 	{
 		return new Vector2(_Size.width, _Size.height);
 	}

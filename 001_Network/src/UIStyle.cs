@@ -823,7 +823,7 @@ public class UIStyle
 
 	#region packing / unpacking padding
 
-	public Rect AddPaddingToRect(Rect _Rect, UIStyleStateType _StyleType)
+	public Rect AddPaddingToRect(Rect _Rect, UIStyleStateType _StyleType = UIStyleStateType.Normal)
 	{
 		if (PixelPerfect)
 		{
