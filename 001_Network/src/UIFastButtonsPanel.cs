@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Network.API.UI.Tables;
 using UnityEngine;
 
 public class UIFastButtonsPanel : UINode

@@ -2,7 +2,7 @@ using Network;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 using Network.Packets;
 using UnityEngine;
 using Object = UnityEngine.Object;
