@@ -9,4 +9,29 @@ public static class ExtensionTransform
 	{
 		return _Rect.TransformRect(_Transform);
 	}
+
+	/// <summary>
+	/// The world-space box holding a box given in this transform's local space.
+	/// </summary>
+	public static Bounds TransformBounds(this Transform _Transform, Bounds _Bounds)
+	{
+		return TransformBounds(_Transform, _Bounds, Matrix4x4.identity);
+	}
+
+	/// <summary>
+	/// The box, in the space the matrix maps world points into, holding a local box.
+	/// </summary>
+	public static Bounds TransformBounds(this Transform _Transform, Bounds _Bounds, Matrix4x4 _Space)
+	{
+		Matrix4x4 matrix = _Space * _Transform.localToWorldMatrix;
+		Vector3 min = _Bounds.min;
+		Vector3 max = _Bounds.max;
+
+		Bounds result = new Bounds(matrix.MultiplyPoint(min), Vector3.zero);
+		for (int i = 1; i < 8; i++)
+		{
+			result.Encapsulate(matrix.MultiplyPoint(new Vector3((i & 1) != 0 ? max.x : min.x, (i & 2) != 0 ? max.y : min.y, (i & 4) != 0 ? max.z : min.z)));
+		}
+		return result;
+	}
 }

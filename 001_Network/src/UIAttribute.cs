@@ -49,8 +49,9 @@ public abstract class UIAttribute
             return null;
         }
 
-        // Types must have a public constructor taking one UINode, otherwise this throws.
-        return Activator.CreateInstance(_Type, _Root) as UIAttribute;
+        // Types must have a public constructor taking one UINode, otherwise this throws. The root
+        // goes in an array: alone, its implicit bool conversion would pick the nonPublic overload.
+        return Activator.CreateInstance(_Type, new object[] { _Root }) as UIAttribute;
     }
 
     /// <summary>
