@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Kingdoms.UIExtensions;
 public class UIIndicatorsBlock : UINode
 {
 	private UIChargeIndicator m_ChargeIndicator;
