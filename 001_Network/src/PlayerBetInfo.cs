@@ -18,7 +18,7 @@ public class PlayerBetInfo
 
 	public PlayerBetInfo(XElement _Bet)
 	{
-		PlayerID = _Bet.GetULongAttr("PLAYER_ID", PlayerInfo.INVALID_ID);
+		PlayerID = _Bet.GetULongAttr("PLAYER_ID");
 	}
 
 	/// <summary>
