@@ -7,14 +7,6 @@ using UnityEditor;
 #endif
 
 
-public interface IAnimatableTransition
-{
-	float AnimPhase { get; }
-
-	float AnimDuration { get; }
-}
-
-
 public class SMAnimTransition : SMTransition, IAnimatableTransition
 {
 	public List<AnimationClip> Clips = new List<AnimationClip>();

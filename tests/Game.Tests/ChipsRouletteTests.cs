@@ -50,6 +50,59 @@ namespace Game.Tests
         }
         #endregion
 
+        #region State machine asset
+        class LoggedTransition : SMTransition
+        {
+            public List<string> Log;
+            public override void OnStart(SMState _Src, SMState _Dst) { base.OnStart(_Src, _Dst); Log.Add(_Src.Name + ">" + _Dst.Name); }
+        }
+
+        [Fact]
+        public void StateMachineAssetTakesTheCheapestPathOneEdgePerUpdate()
+        {
+            var log = new List<string>();
+            var asset = ScriptableObject.CreateInstance<SMGraph>();
+            SMState State(string _Name)
+            {
+                var state = ScriptableObject.CreateInstance<SMState>();
+                state.Name = _Name;
+                asset.States.Add(state);
+                return state;
+            }
+            void Edge(SMState _Src, SMState _Dst, float _Weight)
+            {
+                var edge = ScriptableObject.CreateInstance<SMEdge>();
+                edge.Src = _Src; edge.Dst = _Dst;
+                var transition = ScriptableObject.CreateInstance<LoggedTransition>();
+                transition.Log = log; transition.Weight = _Weight;
+                edge.Transition = transition;
+                asset.Edges.Add(edge);
+            }
+            SMState idle = State("Idle"), zoom = State("Zoom"), table = State("Table"), wheel = State("Wheel");
+            Edge(idle, wheel, 5f);
+            Edge(idle, zoom, 1f);
+            Edge(zoom, table, 1f);
+            Edge(table, wheel, 1f);
+
+            // Loading the asset builds its transition map, as Unity does for an asset on disk.
+            var graph = UnityEngine.Object.Instantiate(asset);
+            var finished = new List<string>();
+            graph.OnTransitionFinish += _T => finished.Add(_T.Dst.Name);
+            graph.Init("Idle");
+            graph.Goto("Wheel");
+            for (int i = 0; i < 4; ++i) graph.DoUpdate();
+
+            Assert.Equal(new[] { "Idle>Zoom", "Zoom>Table", "Table>Wheel" }, log);
+            Assert.Equal(new[] { "Zoom", "Table", "Wheel" }, finished);
+            Assert.Equal("Wheel", graph.CurState.Name);
+            Assert.Null(graph.CurTransition);
+            // No edge leads back: the state is set at once, with no transition.
+            graph.Goto("Idle");
+            Assert.Equal("Idle", graph.CurState.Name);
+            Assert.Equal(3, log.Count);
+        }
+        #endregion
+
         #region Splines
         static SplineSerialized Line(Vector3 _From, Vector3 _To, Vector3 _Tangent)
         {
