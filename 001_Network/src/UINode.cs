@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
+using Object = System.Object;
 
 /// <summary>
 /// A UI tree node: holds its local rect, draw depth, inherited colour and attributes, focus ID and
@@ -829,7 +830,7 @@ public class UINode : UINodeObserver, INodeObservable
         }
 	}
 
-	public void EnableAttribute(Int32 _TypeID, Boolean _Value)
+	public void EnableAttribute(Int32 _TypeID, Boolean _Value = true)
 	{
 		if (IsEnabledAttribute(_TypeID) == _Value)
 		{
