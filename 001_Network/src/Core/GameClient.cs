@@ -9,6 +9,7 @@ using UnityEngine;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using DnsEndPoint = global::DnsEndPoint;
 
 public class GameClient : MonoBehaviour
     /*================================================*/
@@ -44,7 +45,7 @@ public class GameClient : MonoBehaviour
 
     private readonly List<Int32> m_CMResolveFailMap = new List<Int32>();
 
-    private DnsEndPoint m_EndPoint = new DnsEndPoint("203.0.113.40", 2043);
+    private DnsEndPoint m_EndPoint = new DnsEndPoint(AppConfig.CM4_SERVER_HOST, 2043);
 
     private volatile Network.NetState m_NetState = null;
 
