@@ -149,7 +149,7 @@ public class BaccaratStatInfo
         foreach (string name in _Types.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
         {
             BccCellType type;
-            if (Enum.TryParse(name, true, out type) && type != BccCellType.UNKNOWN)
+            if (Enum.TryParse(name, true, out type) && Enum.IsDefined(typeof(BccCellType), type) && type != BccCellType.UNKNOWN)
                 result.Add(type);
         }
         return result;
