@@ -4,7 +4,6 @@ using System.Linq;
 #endif
 using UnityEngine;
 using JetBrains.Annotations;
-using UnityEngine.Assertions;
 
 public class BlackjackStateInsureEventArgs : BlackjackEventArgs
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-using UnityEngine.Profiling;
 
 public class GUIControlBarBlackjackSD : GUIControlBarBlackjack
 {
