@@ -1,4 +1,3 @@
-using Games.SBPoker;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
-using ASL.DotNetExtensions.Collection;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// The local player's seat at a poker table: reacts to private server events (blinds, ante, cards,

@@ -1,5 +1,4 @@
 using System;
-using Utils;
 
 /// <summary>
 /// Practice-mode player: only keeps seat, money and display fields, with no event subscriptions or

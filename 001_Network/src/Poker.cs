@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Network;
-using Downloads;
 
 public class Poker : PokerEventBased
 {

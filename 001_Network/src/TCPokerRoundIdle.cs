@@ -1,4 +1,3 @@
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Idle stage: only empties the table.

@@ -316,3 +316,33 @@ namespace Game.Tests
 	}
 }
 #endif
+
+namespace Game.Tests
+{
+	using System.Linq;
+	using System.Xml.Linq;
+	using Xunit;
+
+	public class PokerTournamentTests
+	{
+		[Fact]
+		public void MTTPayoutTablesFromLoginAreOrderedAndFoundByTheCategoryTableID()
+		{
+			var login = XElement.Parse("<P><MTT_PAYOUT_TABLES>" +
+				"<TABLE ID=\"7\"><PAYOUT PLACE_MIN=\"4\" PLACE_MAX=\"10\" PERCENT=\"0.05\"/><PAYOUT PLACE_MIN=\"1\" PERCENT=\"0.5\"/></TABLE>" +
+				"<TABLE ID=\"8\"/></MTT_PAYOUT_TABLES></P>");
+			var data = new MTTData();
+			data.SetPayouts(MTTData.PayoutTable.ParseAll(login.SelectElements("MTT_PAYOUT_TABLES/TABLE")));
+			var category = MTTRegistrationCategoryInfo.ParseAll(XElement.Parse(
+				"<ACTIVE><MTT CATEGORY_ID=\"2\" ROOM=\"1\" REGISTERED=\"40\" CAPACITY=\"100\" PRIZE_POOL=\"5000\" PAYOUT_TABLE_ID=\"7\"/></ACTIVE>").Elements("MTT")).Single();
+
+			var table = data.GetPayoutTable(category.PayoutTableID);
+			Assert.Equal(new[] { 1, 4 }, table.OrderedPayouts.Select(_Payout => _Payout.PlaceMin));
+			Assert.Equal(1, table.OrderedPayouts[0].PlaceMax);
+			Assert.Equal(10, table.RewardedPlaces);
+			Assert.Equal(0, data.GetPayoutTable(8).RewardedPlaces);
+			Assert.Null(data.GetPayoutTable(9));
+			Assert.Equal(MTTStatus.NOT_REGISTERED, data.Status);
+		}
+	}
+}
