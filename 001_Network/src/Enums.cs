@@ -191,7 +191,9 @@ public enum PokerDeskSelectionType
 {
 	Inserts,
 	Simple,
-	Difficulty
+	Difficulty,
+	Buyin,
+	Category
 }
 
 public enum PokerPartyType

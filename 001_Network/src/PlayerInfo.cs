@@ -315,7 +315,7 @@ public class PlayerInfo
 	}
 
 	/// <summary>
-	/// POKER and TEXAS_POKER share PokerPlayerInfo. Any other id builds the base class.
+	/// POKER and OMAHA share PokerPlayerInfo. Any other id builds the base class.
 	/// </summary>
 	public static PlayerInfo Parse(XElement _Player, GameID _GID)
 	{
@@ -323,11 +323,11 @@ public class PlayerInfo
 		{
 		case GameID.ROULETTE: return new RoulettePlayerInfo(_Player);
 		case GameID.POKER:
-		case GameID.TEXAS_POKER: return new PokerPlayerInfo(_Player);
+		case GameID.OMAHA: return new PokerPlayerInfo(_Player);
 		case GameID.BLACKJACK: return new BlackjackPlayerInfo(_Player);
 		case GameID.BACCARAT: return new BaccaratPlayerInfo(_Player);
-		case GameID.THREE_CARD_POKER: return new ThreeCardPokerPlayerInfo(_Player);
-		case GameID.SB_POKER: return new SBPokerPlayerInfo(_Player);
+		case GameID.TCPOKER: return new ThreeCardPokerPlayerInfo(_Player);
+		case GameID.SBPOKER: return new SBPokerPlayerInfo(_Player);
 		default: return new PlayerInfo(_Player);
 		}
 	}

@@ -15,6 +15,6 @@ public delegate void SBPokerRoundDecisionEventHandler(SBPokerRoundDecisionEventA
 public delegate void SBPokerRoundIdleEventHandler(SBPokerRoundIdleEventArgs _Args);
 public delegate void SBPokerRoundResultEventHandler(SBPokerRoundResultEventArgs _Args);
 /// <summary>
-/// Same members in the same order as TCPokerScreenMode, so equal names share numbers.
+/// Stored as an int in the SB settings; its own order, apart from TCPokerScreenMode.
 /// </summary>
 public enum SBPokerScreenMode { LeftChat, RightChat, SplitButtons, CenterChat, CenterChatReflect, DownChat, OpenChat }

@@ -15,7 +15,3 @@ public delegate void TCPokerRoundBetsEventHandler(TCPokerRoundBetsEventArgs _Arg
 public delegate void TCPokerRoundDecisionEventHandler(TCPokerRoundDecisionEventArgs _Args);
 public delegate void TCPokerRoundIdleEventHandler(TCPokerRoundIdleEventArgs _Args);
 public delegate void TCPokerRoundResultEventHandler(TCPokerRoundResultEventArgs _Args);
-/// <summary>
-/// Mirrors SBPokerScreenMode member for member.
-/// </summary>
-public enum TCPokerScreenMode { LeftChat, RightChat, SplitButtons, CenterChat, CenterChatReflect, DownChat, OpenChat }

@@ -116,7 +116,7 @@ public abstract class UIRaiseBet : UINode
                 _raiseBet = UITools.CreateObject<UIRaiseBetHDBlackjack>(_Group, _ID);
             }
 
-            if (_GameID == GameID.HOLDEM)
+            if (_GameID == GameID.POKER)
             {
                 _raiseBet = UITools.CreateObject<UIRaiseBetHD>(_Group, _ID);
             }
@@ -128,7 +128,7 @@ public abstract class UIRaiseBet : UINode
                 _raiseBet = UITools.CreateObject<UIRaiseBetSDBlackjack>(_Group, _ID);
             }
 
-            if (_GameID == GameID.HOLDEM)
+            if (_GameID == GameID.POKER)
             {
                 _raiseBet = UITools.CreateObject<UIRaiseBetSD>(_Group, _ID);
             }
