@@ -1,7 +1,5 @@
 using Network;
 using Network.Packets;
-using Project.Common;
-using SimpleJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

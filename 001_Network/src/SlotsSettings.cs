@@ -1,4 +1,4 @@
-using Network.Packets.Login;
+using static Network.Packets.Login;
 using UnityEngine;
 
 public class SlotsSettings : GameSettings

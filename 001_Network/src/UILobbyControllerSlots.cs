@@ -2,12 +2,10 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using Common.Serialization;
 
 using Network;
 using Network.Packets;
 
-using XMLMessageManager = XMLMessageManager_Slots;
 
 public class UILobbyControllerSlots : UILobbyController
 {

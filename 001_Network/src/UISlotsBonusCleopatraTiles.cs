@@ -1,4 +1,3 @@
-using Spin;
 using System;
 using System.Collections;
 using System.Collections.Generic;

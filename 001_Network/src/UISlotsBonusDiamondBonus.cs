@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Spin;
 using UnityEngine;
 
 /// <summary>

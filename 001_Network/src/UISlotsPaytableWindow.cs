@@ -1,5 +1,3 @@
-using Solvaren.UILib;
-using Solvaren.UILib.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using ExternalApp;
 using UnityEngine;
 
 /// <summary>

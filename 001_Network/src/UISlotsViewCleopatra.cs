@@ -1,4 +1,3 @@
-using Spin;
 using UnityEngine;
 
 /// <summary>

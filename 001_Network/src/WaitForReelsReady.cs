@@ -1,7 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
-using S = UISlots;
-using J = UISlotsJackpot;
 
 public class WaitForReelsReady : CustomYieldInstruction
 {
