@@ -32,6 +32,9 @@ public abstract class PokerBase : Table
 		LeftChat,
 		RightChat,
 		DownChat,
+		Default = Left,
+		DefaultChat = LeftChat,
+		DownRightChat = DownChat,
 	}
 	
 	//--------------------------------------------------------------------------
