@@ -7,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public abstract class MenuLobbyPoker : MenuLobby, IUIPokerTableFilter {
 	private const float PROFILE_WIDTH = 244.0f;
+	protected const float SPACING = SEPARATOR_WIDTH;
+	protected const float BACK_BUTTON_WIDTH = 200.0f;
 	private PokerDeskSelectionType m_DeskSelectionType;
 	private UILobbyControllerGarbetia m_LobbyController = null;
 	private UIPokerBuyInWheel m_BuyInWheel = null;

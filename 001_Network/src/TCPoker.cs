@@ -15,3 +15,7 @@ public delegate void TCPokerRoundBetsEventHandler(TCPokerRoundBetsEventArgs _Arg
 public delegate void TCPokerRoundDecisionEventHandler(TCPokerRoundDecisionEventArgs _Args);
 public delegate void TCPokerRoundIdleEventHandler(TCPokerRoundIdleEventArgs _Args);
 public delegate void TCPokerRoundResultEventHandler(TCPokerRoundResultEventArgs _Args);
+
+public class TCPoker : SceneTable
+{
+}

@@ -1,0 +1,25 @@
+using System.Xml.Linq;
+
+/// <summary>
+/// A boost tournament desk type: buy-in, fee and the largest pot it can reach. Sorted by buy-in.
+/// </summary>
+public class PokerBoostCategory : PokerCategory
+{
+	public long TournamentBuyIn { get; set; }
+
+	public long TournamentFee { get; set; }
+
+	public long MaxPot;
+
+	public override long SortValue
+	{
+		get { return TournamentBuyIn; }
+	}
+
+	public PokerBoostCategory(XElement _Category) : base(_Category)
+	{
+		TournamentBuyIn = _Category.GetLongAttr("TN_BUYIN", 0L);
+		TournamentFee = _Category.GetLongAttr("TN_FEE", 0L);
+		MaxPot = _Category.GetLongAttr("MAX_POT", 0L);
+	}
+}
