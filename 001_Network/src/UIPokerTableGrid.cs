@@ -153,7 +153,7 @@ public abstract class UIPokerTableGrid : UITableGrid, IUIPokerTableFilter
 																															PokerController.UpdateVIP((PokerTableVIP)_State);
 																															if(VipManager.instance.VipEnabled == false)
 																															{
-																																if(_State == (int)PokerTableVIP.VIPTablesOnly || _State == (int)PokerTableVIP.VIPAnything)
+																																if(_State == (int)PokerTableVIP.OnlyVIP || _State == (int)PokerTableVIP.All)
 																																{
 																																	((UISelectButtonHover)Buttons[UILobbyControllerGarbetia.FilterButtonType.VIPTables]).CurrentState=(int)PokerTableVIP.DoNotShowVIP;
 																																	PokerController.UpdateVIP(PokerTableVIP.DoNotShowVIP);
