@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+/// <summary>
+/// The description of one party kind (/R/P/BRAWL_TYPES/BRAWL_TYPE of the login reply): its
+/// titles, rules text and picture.
+/// </summary>
+public class PartyData
+{
+    public PokerPartyType Type;
+    public string ShortTitle;
+    public string FullTitle;
+    public string ShortDescription;
+    public string FullDescription;
+    public string PicID;
+
+    public PartyData(XElement _Node)
+    {
+        Type = _Node.GetEnumAttr("TYPE", PokerPartyType.None, true);
+        ShortTitle = _Node.GetStrAttr("SHORT_TITLE", string.Empty);
+        FullTitle = _Node.GetStrAttr("TITLE", ShortTitle);
+        ShortDescription = _Node.GetStrAttr("SHORT_DESCR", string.Empty);
+        FullDescription = _Node.GetStrAttr("DESCR", ShortDescription);
+        PicID = _Node.GetStrAttr("PIC_ID", Type.ToString().ToLowerInvariant());
+    }
+
+    public static PartyData[] ParseAll(IEnumerable<XElement> _Nodes)
+    {
+        return _Nodes == null ? new PartyData[0] : _Nodes.Select(_Node => new PartyData(_Node)).ToArray();
+    }
+}
