@@ -28,6 +28,8 @@ namespace UnityEngine
         }
 
         public static string version { get { return Engine.Version; } }
+        public static string identifier { get; set; } = "com.casino.client";
+        public static string productName { get; set; } = "Casino";
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
