@@ -46,5 +46,20 @@ namespace Game.Tests
             Assert.True(Descriptor.IsPresent("EN"));
             Assert.Equal("he", Descriptor.GetNativeToCode(UnityEngine.RuntimePlatform.Android)["iw"]);
         }
+
+        [Fact]
+        public void ShippedProjectSettingsPointEveryHostAtThisMachine()
+        {
+            var asset = UnityEngine.Resources.Load(Project.PROJECT_FILE_NAME) as UnityEngine.TextAsset;
+            Assert.NotNull(asset);
+            var project = new Project(System.Xml.Linq.XDocument.Parse(asset.text).SelectSingleElement("PROJECT"));
+            Assert.Equal("127.0.0.1", project.CM4_SERVER_HOST);
+            Assert.Equal("127.0.0.1", project.AUTOMATION_DOMAIN_NAME);
+            Assert.Equal(new[] { "http://127.0.0.1/stats" }, project.STATISTIC_HOSTS);
+            Assert.Equal(GameID.POKER, project.APP_ID);
+            Assert.Contains(GameID.SLOTS, project.GAMES_ID);
+            // A required element that is missing stops the parse.
+            Assert.ThrowsAny<System.Exception>(() => new Project(System.Xml.Linq.XElement.Parse("<PROJECT><VERSION>1.0</VERSION></PROJECT>")));
+        }
     }
 }
