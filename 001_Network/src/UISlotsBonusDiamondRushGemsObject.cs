@@ -12,7 +12,7 @@ UISlotsBonusDiamondRushGemsObject : UISlotsBonusObject
     {
         // Prefabs are numbered from 1, so index 0 loads slots_bonus_item_1.
         var resourceName = string.Format("Bonus/DiamondRushGems/slots_bonus_item_{0}", _Index + 1);
-        var node = _Group.InstantiateNode<UISlotsBonusDiamondRushGemsObject>(_Rect, resourceName, UITools.NodeScaleMode.Fit);
+        var node = UITools.InstantiateNode<UISlotsBonusDiamondRushGemsObject>(_Group, _Rect, resourceName, UITools.NodeScaleMode.Fit);
         if (node.IsNotNULL())
         {
             node.Create(_Rect, TextAnchor.LowerCenter, _Action);

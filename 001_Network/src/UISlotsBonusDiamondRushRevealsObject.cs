@@ -15,7 +15,7 @@ UISlotsBonusDiamondRushRevealsObject : UISlotsBonusObject
     {
         // Prefabs are numbered from 1, so index 0 loads slots_bonus_item_1.
         string resourceName = string.Format("Bonus/DiamondRushReveals/slots_bonus_item_{0}", _Index + 1);
-        var node = _Group.InstantiateNode<UISlotsBonusDiamondRushRevealsObject>(_Rect, resourceName, UITools.NodeScaleMode.Fit);
+        var node = UITools.InstantiateNode<UISlotsBonusDiamondRushRevealsObject>(_Group, _Rect, resourceName, UITools.NodeScaleMode.Fit);
         if (node.IsNotNULL())
         {
             node.Create(_Rect, TextAnchor.MiddleCenter, _Action);
