@@ -1,3 +1,4 @@
+global using Core;
 using Network;
 namespace Core
 {
