@@ -45,7 +45,7 @@ public class UIButton : UILabel
     Boolean m_Pressed = false;                      // Нажата ли кнопка в данный момент
     KeyCode m_HotKey = 0;                      // Горячая клавиша, закрепленная за кнопкой
 
-    public static UIButton Create(UINode _Group, String _ID, Rect _Rect, String _Text, UIStyle _Style, Action _Action, UIButtonHoverModificator _HoverModificator = null)
+    public static UIButton Create(UINode _Group, String _ID, Rect _Rect, String _Text, UIStyle _Style, Action _Action = null, UIButtonHoverModificator _HoverModificator = null)
     {
         return Create(_Group, _ID, _Rect, _Text, true, _Style, _Action, _HoverModificator);
     }

@@ -284,7 +284,7 @@ public class UIDraggable : UINode {
         Recenter(GetClosestChild(), _Instant);
     }
 
-    public void Recenter(int _Index, bool _Instant) {
+    public void Recenter(int _Index, bool _Instant = false) {
         List<UINode> childs = m_Movable.GetChilds();
         // An index outside the child list falls back to the closest child.
         UINode target = _Index >= 0 && _Index < childs.Count ? childs[_Index] : GetClosestChild();

@@ -26,6 +26,37 @@ public class UINodeObserver : MonoBehaviour
 		return node;
 	}
 
+	/// <summary>
+	/// A node from the pool, linked under the parent.
+	/// </summary>
+	protected static T CreateObject<T>(UINode _Parent, string _ID) where T : UINode
+	{
+		return UITools.CreateObject<T>(_Parent, _ID);
+	}
+
+	/// <summary>
+	/// Null checks that see a destroyed engine object as null.
+	/// </summary>
+	protected static bool IsNULL(object _Object)
+	{
+		return ExtensionUINode.IsNULL(_Object);
+	}
+
+	protected static bool IsNotNULL(object _Object)
+	{
+		return ExtensionUINode.IsNotNULL(_Object);
+	}
+
+	protected static bool IsEqual(object _Object, object _Other)
+	{
+		return ExtensionUINode.IsEqual(_Object, _Other);
+	}
+
+	protected static bool IsNotEqual(object _Object, object _Other)
+	{
+		return ExtensionUINode.IsNotEqual(_Object, _Other);
+	}
+
 	public void Observe(INodeObservable _Observable)
 	{
 		if (_Observable != null && !m_Observables.Contains(_Observable))
