@@ -557,8 +557,8 @@ public class UIButton : UILabel
                             Boolean _Condition,
                             UIStyle _Style,
                             Action _Action,
-                            KeyCode _HotKey,
-                            UIButtonHoverModificator _HoverModificator)
+                            KeyCode _HotKey = KeyCode.None,
+                            UIButtonHoverModificator _HoverModificator = null)
     {
         Create(_Rect);
         if (_PreContent != null)

@@ -97,7 +97,7 @@ public class UIDefaultAvatar : UINode
 		}
 		// Must follow page creation so the draggable's bounds cover every page built.
 		m_AvatarsView.Movable.ApplyBoundChildRectToSelf();
-		m_AvatarsView.EnableAttribute(UIAttributeClipping.ID, enable: true);
+		m_AvatarsView.EnableAttribute(UIAttributeClipping.ID, true);
 	}
 
 	private void LoadAvatars()

@@ -5,7 +5,7 @@ using System.Linq;
 public class UIElementsPool<T> : INodeObservable, IDisposable where T : UINode {
     private readonly Dictionary<string, Queue<T>> m_Cache = new Dictionary<string, Queue<T>>();
 
-    public UIElementsPool(UINode _Observer) {
+    public UIElementsPool(UINode _Observer = null) {
         if (_Observer.IsNotNULL()) {
             _Observer.Observe(this);
         }

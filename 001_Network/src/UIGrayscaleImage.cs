@@ -61,7 +61,7 @@ public class UIGrayscaleImage : UIImage
 	/*==============================================================================*/
 	private void Create(Rect _Rect, UIStyle _Style, float _Phase, bool _AlwaysOnScreen)
 	{
-		Create(_Rect, UIStyleStateType.Normal, _AnchorByRenderer: false, _Style, _AlwaysOnScreen);
+		Create(_Rect, UIStyleStateType.Normal, false, _Style, _AlwaysOnScreen);
 		m_Phase = _Phase;
 	}
 

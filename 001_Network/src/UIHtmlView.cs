@@ -135,7 +135,7 @@ public class UIHtmlView : UINode
                 // Parsing runs as a nested coroutine on this node so it stops together with this
                 // view's coroutines.
                 yield return StartCoroutine(dom.ParseCoroutine(this));
-                bool flag5 = dom.Error != UIHtml.Error.NoError;
+                bool flag5 = dom.Error != UIHtml.DOM.ERROR.NONE;
                 if (flag5)
                 {
                     this.OnError(Language.Get("ERROR_CANT_LOAD_DATA", false, null));

@@ -7,7 +7,7 @@ using UnityEngine;
 /// buttons.
 /// </summary>
 [UIPool.PoolType]
-public class UILabel : UINode
+public class UILabel : UINode, IImage
 {
 	protected UIImage m_Image;
 	protected UIText m_Text;
@@ -119,6 +119,51 @@ public class UILabel : UINode
 	{
 		get { return m_Image; }
 	}
+
+	#region IImage (the label's image)
+
+	public bool ImageIsValid
+	{
+		get { return m_Image.IsNULL() || m_Image.ImageIsValid; }
+	}
+
+	public bool SpriteOnScreen
+	{
+		get { return m_Image.IsNotNULL() && m_Image.SpriteOnScreen; }
+		set
+		{
+			if (m_Image.IsNotNULL())
+			{
+				m_Image.SpriteOnScreen = value;
+			}
+		}
+	}
+
+	public UIStyle ImageStyle
+	{
+		get { return Style; }
+		set { Style = value; }
+	}
+
+	public event Action OnSpriteStateChanged
+	{
+		add
+		{
+			if (m_Image.IsNotNULL())
+			{
+				m_Image.OnSpriteStateChanged += value;
+			}
+		}
+		remove
+		{
+			if (m_Image.IsNotNULL())
+			{
+				m_Image.OnSpriteStateChanged -= value;
+			}
+		}
+	}
+
+	#endregion
 
 	public UIText Label
 	{

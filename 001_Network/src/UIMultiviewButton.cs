@@ -133,7 +133,7 @@ public class UIMultiviewButton : UIButton
 			float num = (AppConfig.IS_HD ? 38 : 56);
 			// Label sits at an offset of 56 (38 in HD) from the negated top of _Rect, with height
 			// 32 (21 in HD).
-			UIText.Create(this, "button_screens_label", new Rect(RectInLCS.xMin, (0f - _Rect.yMin) + num, RectInLCS.width, height), Language.Get("SCREENS_MENU_TITLE"), style, _WithShadow: false);
+			UIText.Create(this, "button_screens_label", new Rect(RectInLCS.xMin, (0f - _Rect.yMin) + num, RectInLCS.width, height), Language.Get("SCREENS_MENU_TITLE"), style, false);
 		}
 		if (_WithFrame)
 		{

@@ -61,7 +61,7 @@ public class UINode : UINodeObserver, INodeObservable
 
 	private                  UIEventType m_SupportEvents = UIEventType.Invalid;
 
-	public static UINode Create(UINode _Parent, String _ID, Rect _Rect, Boolean _Centered = false)
+	public static UINode Create(UINode _Parent, String _ID, Rect _Rect = default(Rect), Boolean _Centered = false)
 	{
 		UINode node = UITools.CreateObject<UINode>(_Parent, _ID);
 

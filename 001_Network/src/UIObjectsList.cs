@@ -168,7 +168,7 @@ public class UIObjectsList : UINode
         SearchObjects(m_Query, _Reset);
     }
 
-    public void SearchManual(string _Query, bool _Reset)
+    public void SearchManual(string _Query, bool _Reset = true)
     {
         SearchObjects(_Query, _Reset);
     }

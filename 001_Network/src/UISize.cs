@@ -28,6 +28,11 @@ public struct UISize
 		return new Vector2(_Size.width, _Size.height);
 	}
 
+	public static UISize operator *(UISize _Size, float _Scale)
+	{
+		return new UISize(_Size.width * _Scale, _Size.height * _Scale);
+	}
+
 	public static bool operator ==(UISize _A, UISize _B)
 	{
 		return _A.width == _B.width && _A.height == _B.height;

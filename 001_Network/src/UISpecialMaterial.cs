@@ -24,7 +24,7 @@ public class UISpecialMaterial: UIMaterial
     /// Keeps the load delegates; the serialized material field is filled lazily on first read when
     /// it is still empty.
     /// </summary>
-    public UISpecialMaterial(Func<UIMaterial, Material> _LoadMaterial, Func<UIMaterial, bool, Shader> _LoadShader, UIAttribute[] _Attributes, bool _CanFallback) : base(_Attributes)
+    public UISpecialMaterial(Func<UIMaterial, Material> _LoadMaterial, Func<UIMaterial, bool, Shader> _LoadShader, UIAttribute[] _Attributes, bool _CanFallback = false) : base(_Attributes)
     {
         m_LoadMaterial = _LoadMaterial;
         m_LoadShader = _LoadShader;

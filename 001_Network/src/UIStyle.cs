@@ -787,7 +787,7 @@ public class UIStyle
 		return state != null ? state.ImageName : string.Empty;
 	}
 
-	public UISize GetSpriteSize(UIStyleStateType _StyleType, UISuffix _Suffix = UISuffix.None)
+	public UISize GetSpriteSize(UIStyleStateType _StyleType = UIStyleStateType.Normal, UISuffix _Suffix = UISuffix.None)
 	{
 		UIStyleState state = FindState(_StyleType);
 		return state != null ? state.GetScreenSize(Overflow, PixelPerfect, _Suffix) : new UISize(0f, 0f);

@@ -173,7 +173,7 @@ public class UITextField : UINode
 
 	private static bool IsMobileKeyboard
 	{
-		get { return Application.isMobilePlatform; }
+		get { return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer; }
 	}
 
 	#endregion

@@ -308,7 +308,7 @@ public class UIUtils
 	/// <param name="_Rect">Frame position and size.</param>
 	/// <param name="_Style">Frame style.</param>
 	/// <param name="_Dark">If set to <c>true</c> use dark version of background</param>
-	public static void CreateDialogFrame(UINode _Group, string _ID, Rect _Rect, UIStyle _Style, bool _Dark)
+	public static void CreateDialogFrame(UINode _Group, string _ID, Rect _Rect, UIStyle _Style, bool _Dark = false)
 	{		
 		CreateDialogFrame(_Group, _ID, _Rect, _Style, UIRender.GetStyle(_Dark ? "dialog_background_dark" : "dialog_background"), UIStyle.none, UIStyle.none);
 	}	
