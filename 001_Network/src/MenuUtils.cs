@@ -171,7 +171,7 @@ public static class MenuUtils
 		};
 	}
 
-	public static bool IsTable(MultiviewNode _Node)
+	public static bool IsTable(this MultiviewNode _Node)
 	{
 		Table table = _Node as Table;
 		// Tutorial tables do not count as tables here.
