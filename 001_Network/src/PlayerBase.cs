@@ -5,7 +5,7 @@ using UnityEngine;
 /// seat. Each game's seat (manual, host or tutorial) derives from it; the table creates the seat,
 /// calls Initialize when the player sits down and Unitialize when the seat goes.
 /// </summary>
-public abstract class PlayerBase : MonoBehaviour
+public abstract class PlayerBase : UINodeObserver
 {
 	#region Values
 

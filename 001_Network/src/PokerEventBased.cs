@@ -256,6 +256,48 @@ public abstract class PokerEventBased : PokerBase
         UpdatePotLabel(State.TableMoney);
     }
 
+    public override bool GetRectForPlayer(PlayerBase _Player, ref Rect _Rect)
+    {
+        if (_Player == null || _Player.Leave || _Player.Info == null || PlayersAnimator.IsNULL())
+        {
+            return false;
+        }
+
+        GUIPlayerViewPortraitPoker view = PlayersAnimator.GetPlayerView(_Player.Info.ID);
+        if (view.IsNULL())
+        {
+            return false;
+        }
+
+        _Rect = view.RectInWCS;
+        return true;
+    }
+
+    public override UINode GetGiftView(ulong _PlayerID)
+    {
+        GUIPlayerViewPortraitPoker view = PlayersAnimator.IsNotNULL() ? PlayersAnimator.GetPlayerView(_PlayerID) : null;
+        return view.IsNULL() ? null : view.GiftView;
+    }
+
+    /// <summary>
+    /// Shows the oldest queued chat notification in the free-chat bubble once the previous one
+    /// has gone; while the chat itself is open the notifications are dropped, as the chat shows
+    /// them.
+    /// </summary>
+    protected override void LoadMessage()
+    {
+        if (GUIFreeChatMsg.IsNULL() || GUIFreeChatMsg.Active)
+        {
+            return;
+        }
+
+        ChatText text = DequeueChatMessage();
+        if (text != null && (ScreenAnimator.IsNULL() || !ScreenAnimator.IgnoreFreeChatNotification))
+        {
+            GUIFreeChatMsg.ProcessMessage(text);
+        }
+    }
+
     #endregion
 
     #region Players
