@@ -78,7 +78,7 @@ public abstract class GUIPokerScreen : UINode
             {
                 m_HighlightLabel.gameObject.SetActive(false);
             }
-            else if (Table.HighlightedCardCombination != CardCombination.StraitFlashRoyal &&
+            else if (Table.HighlightedCardCombination != CardCombination.RoyalFlush &&
                 Table.HighlightedCardCombination != CardCombination.HighCard)
             {
                 // Shows the combination index as the label text.

@@ -143,7 +143,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 		// Updates that arrive while the dialog frame is not built are ignored.
 		if (m_Combinations.IsNULL()) return;
 
-		if (_Combination == CardCombination.NONE)
+		if (_Combination == CardCombination.None)
 		{
 			m_Combinations.ResetCombinationCards();
 			m_Combinations.RevertToNormalState();
@@ -177,7 +177,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 		List<CardCombinationInfo> cardsCombinations = new List<CardCombinationInfo>();
 
 		// Entries are listed strongest first, and that order is the order they are displayed.
-		cardsCombinations.Add(new CardCombinationInfo(CardCombination.STRAIGHT_FLUSH, new List<CardInfo>
+		cardsCombinations.Add(new CardCombinationInfo(CardCombination.StraightFlush, new List<CardInfo>
 		{
 			new CardInfo(CardSuite.Hearts, CardValue.King),
 			new CardInfo(CardSuite.Hearts, CardValue.Queen),
@@ -186,7 +186,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 			new List<int> {0, 1, 2},
 			"POKER_PLAYER_STRAIGHT_FLUSH"));
 
-		cardsCombinations.Add(new CardCombinationInfo(CardCombination.THREE_OF_KIND, new List<CardInfo>
+		cardsCombinations.Add(new CardCombinationInfo(CardCombination.ThreeOfKind, new List<CardInfo>
 		{
 			new CardInfo(CardSuite.Clubs, CardValue.Queen),
 			new CardInfo(CardSuite.Spades, CardValue.Queen),
@@ -195,7 +195,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 			new List<int> { 0, 1, 2 },
 			"POKER_PLAYER_THREE_OF_KIND"));
 
-		cardsCombinations.Add(new CardCombinationInfo(CardCombination.STRAIGHT, new List<CardInfo>
+		cardsCombinations.Add(new CardCombinationInfo(CardCombination.Straight, new List<CardInfo>
 		{
 			new CardInfo(CardSuite.Hearts, CardValue.Queen),
 			new CardInfo(CardSuite.Clubs, CardValue.Jack),
@@ -204,7 +204,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 			new List<int> { 0, 1, 2 },
 			"POKER_PLAYER_STRAIGHT"));
 
-		cardsCombinations.Add(new CardCombinationInfo(CardCombination.FLUSH, new List<CardInfo>
+		cardsCombinations.Add(new CardCombinationInfo(CardCombination.Flush, new List<CardInfo>
 		{
 			new CardInfo(CardSuite.Diamonds, CardValue.Jack),
 			new CardInfo(CardSuite.Diamonds, CardValue.Ten),
@@ -213,7 +213,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 			new List<int> { 0, 1, 2 },
 			"POKER_PLAYER_FLUSH"));
 
-		cardsCombinations.Add(new CardCombinationInfo(CardCombination.PAIR, new List<CardInfo>
+		cardsCombinations.Add(new CardCombinationInfo(CardCombination.Pair, new List<CardInfo>
 		{
 			new CardInfo(CardSuite.Hearts, CardValue.Jack),
 			new CardInfo(CardSuite.Spades, CardValue.Jack),
@@ -222,7 +222,7 @@ public class UIDialogTCPokerCardCombinations : UINode
 			new List<int> { 0, 1 },
 			"POKER_PLAYER_PAIR"));
 
-		cardsCombinations.Add(new CardCombinationInfo(CardCombination.HIGH_CARD, new List<CardInfo>
+		cardsCombinations.Add(new CardCombinationInfo(CardCombination.HighCard, new List<CardInfo>
 		{
 			new CardInfo(CardSuite.Diamonds, CardValue.Queen),
 			new CardInfo(CardSuite.Clubs, CardValue.Six),

@@ -62,7 +62,7 @@ public class UIPokerCardCombinations : UICardCombinations
     /// </summary>
     private void CheckCondition(CardCombination _Combination)
     {
-        if (_Combination == CardCombination.NoCombination)
+        if (_Combination == CardCombination.None)
         {
             this.RevertToNormalState();
         }
@@ -70,7 +70,7 @@ public class UIPokerCardCombinations : UICardCombinations
         {
             this.HighlightCombination(_Combination);
         }
-        else if (_Combination != CardCombination.NoCombination && _Combination != CardCombination.HighCard)
+        else if (_Combination != CardCombination.None && _Combination != CardCombination.HighCard)
         {
             this.HighlightCombination(_Combination);
         }
@@ -213,7 +213,7 @@ public class UIPokerCardCombinations : UICardCombinations
             new CardInfo(CardSuite.Clubs, CardValue.Three)
         }, new List<int>() { 0, 1, 2, 3 }, "POKER_PLAYER_TWO_PAIRS"));
 
-        list.Add(new CardCombinationInfo(CardCombination.OnePair, new List<CardInfo>()
+        list.Add(new CardCombinationInfo(CardCombination.Pair, new List<CardInfo>()
         {
             new CardInfo(CardSuite.Hearts, CardValue.Nine),
             new CardInfo(CardSuite.Diamonds, CardValue.Nine),
