@@ -20,7 +20,7 @@ public class PlayerTutorialPoker : PlayerPoker
     public override double Stake { get; set; }
     public override string State { get; set; }
 
-    public override void Initialize(Table _Table, PlayerInfo _Info, bool _Created)
+    public override void Initialize(Table _Table, PlayerInfo _Info, bool _Created = false)
     {
         base.Initialize(_Table, _Info, _Created);
 

@@ -102,7 +102,7 @@ public class PokerTutorial : PokerBase, IEventPresenter
 			}
 		}
 
-		PokerTutorial tutorialScreen = slot.CreateAndAttachView<PokerTutorial>(_Switch);
+		PokerTutorial tutorialScreen = MenuUtils.CreateAndAttachView<PokerTutorial>(slot, _Switch);
 		tutorialScreen.Create();
 	}
 
@@ -187,6 +187,34 @@ public class PokerTutorial : PokerBase, IEventPresenter
 
 	protected override void LoadMessage()
 	{
+	}
+
+	public override bool GetRectForPlayer(PlayerBase _Player, ref Rect _Rect)
+	{
+		GUIPlayerViewPortraitPoker view = GetPlayerView(_Player);
+		if (view.IsNULL())
+			return false;
+		_Rect = view.RectInWCS;
+		return true;
+	}
+
+	public override UINode GetGiftView(ulong _PlayerID)
+	{
+		GUIPlayerViewPortraitPoker view = m_PlayerViewSelf.IsNotNULL() && m_PlayerViewSelf.Player.Info.ID == _PlayerID ? m_PlayerViewSelf : null;
+		return view.IsNULL() ? null : view.GiftView;
+	}
+
+	/// <summary>
+	/// The scripted seats; John and Smith share an ID, so they are told apart by their player.
+	/// </summary>
+	private GUIPlayerViewPortraitPoker GetPlayerView(PlayerBase _Player)
+	{
+		foreach (GUIPlayerViewPortraitPoker view in new[] { m_PlayerViewSelf, m_PlayerViewJohn, m_PlayerViewSmith })
+		{
+			if (view.IsNotNULL() && view.Player == _Player)
+				return view;
+		}
+		return null;
 	}
 	
 	public override bool EnableMiscButtons
@@ -557,7 +585,7 @@ public class PokerTutorial : PokerBase, IEventPresenter
 				frameRect,
 				(frame, windowRect) =>
 					{
-						m_CardCombinations = UIPokerCardCombinations.Create(frame, "combinations_content", windowRect);
+						m_CardCombinations = UIPokerCardCombinations.Create(frame, "combinations_content", windowRect, this);
 						return m_CardCombinations.Rect;
 					},
 				null, 

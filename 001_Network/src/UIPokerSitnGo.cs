@@ -23,7 +23,7 @@ public class UIPokerSitnGo : UISitnGo
 
         this.m_Tournament = TournamentManager.Instance.WeeklySchedule.Current;
         // The GameID property is always POKER, so this read never runs here.
-        if (this.GameID == GameID.UNKNOWN)
+        if (this.GameID == GameID.INVALID)
         {
             TournamentManager.Instance.WeeklySchedule.Read();
         }

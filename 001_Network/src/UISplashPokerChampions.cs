@@ -60,12 +60,12 @@ public class UISplashPokerChampions : UISplash
 	{
 		base.DoUpdate();
 
-		if (IsNotNULL(m_ProgressBar))
+		if (m_ProgressBar.IsNotNULL())
 		{
 			m_ProgressBar.Progress = m_Progress;
 		}
 
-		if (IsNotNULL(m_Suits) && IsNotNULL(m_SuitsParent))
+		if (m_Suits.IsNotNULL() && m_SuitsParent.IsNotNULL())
 		{
 			// Cycles through five steps of 0.5 s; the revealed width is 0, 1/4, 2/4, 3/4 and the
 			// full sprite.

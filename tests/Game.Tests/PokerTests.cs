@@ -344,5 +344,13 @@ namespace Game.Tests
 			Assert.Null(data.GetPayoutTable(9));
 			Assert.Equal(MTTStatus.NOT_REGISTERED, data.Status);
 		}
+
+		[Fact]
+		public void DeskTypesTellTournamentsAndShootoutRoundsApart()
+		{
+			Assert.All(new[] { DeskType.SITNGO, DeskType.SHOOTOUT_ROUND_2, DeskType.BOOST, DeskType.MTT }, _Type => Assert.True(_Type.IsTournament()));
+			Assert.All(new[] { DeskType.REGULAR, DeskType.PRIVATE, DeskType.NEWBIE }, _Type => Assert.False(_Type.IsTournament()));
+			Assert.Equal(new[] { 1, 2, 3, 0 }, new[] { DeskType.SHOOTOUT_ROUND_1, DeskType.SHOOTOUT_ROUND_2, DeskType.SHOOTOUT_ROUND_3, DeskType.SITNGO }.Select(_Type => _Type.ToShootoutRound()));
+		}
 	}
 }
