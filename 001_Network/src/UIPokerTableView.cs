@@ -711,7 +711,7 @@ class UIPokerTableView : UIBaseTableView
         // The button is placed by the style for the play button even when the view style is used
         // later, so both styles are taken to share a sprite size.
         Rect rect = new Rect(300 - style.SpriteSize.width * 0.5f, Origin.RectInLCS.yMin + 7 + (AppConfig.IS_HD ? -10 : 10), style.SpriteSize.width, style.SpriteSize.height);
-        m_PlayButton = UIButton.Create(Origin, "playButton", ScaleRect(rect), string.Empty, style);
+        m_PlayButton = UIButton.Create(Origin, "playButton", ScaleRect(rect), string.Empty, style, null);
         if (this.TableInfo.IsPro)
         {
             var crownStyle = UIRender.GetStyle("lobby_play_pokertable_button_crown");
