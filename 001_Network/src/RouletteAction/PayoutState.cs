@@ -7,7 +7,7 @@ using RouletteAction;
 
 namespace RouletteAction
 {
-    class PayoutState : RouletteAction.IState
+    class PayoutState : IState
     {
         private const float repeatBetsTime = 0.5f;
 
@@ -349,7 +349,7 @@ namespace RouletteAction
             return num;
         }
 
-        private class WeightAnimationState : RouletteAction.IState
+        private class WeightAnimationState : IState
         {
             public const float STAY_ANONCE_TIME = 0.5f;
 
@@ -590,7 +590,7 @@ namespace RouletteAction
             }
         }
 
-        private class CheckTotalBetState : RouletteAction.IState
+        private class CheckTotalBetState : IState
         {
             public CheckTotalBetState(Roulette _Roulette, float _StartTime, float _StopTime, PlayerInfo[] _Players, RouletteBetInfo[] _Bets)
             {
@@ -642,7 +642,7 @@ namespace RouletteAction
             }
         }
 
-        private class PayoutWinChips : RouletteAction.IState
+        private class PayoutWinChips : IState
         {
             private List<ChipType> m_WinChipsTypeList;
 
@@ -902,7 +902,7 @@ namespace RouletteAction
             }
         }
 
-        private class PushChipsCascadeState : RouletteAction.IState
+        private class PushChipsCascadeState : IState
         {
             private bool m_Done;
 
@@ -1152,7 +1152,7 @@ namespace RouletteAction
             }
         }
 
-        private class PayoutSubState : RouletteAction.IState
+        private class PayoutSubState : IState
         {
             public PayoutSubState(Roulette _Roulette, float _StartTime, float _StopTime, ChipAnimator.Group _Group, bool _FadeOut, System.Action<ChipAnimator.Group> _Delegate)
             {
@@ -1289,7 +1289,7 @@ namespace RouletteAction
             }
         }
 
-        private class PayoutToPlayerState : RouletteAction.IState
+        private class PayoutToPlayerState : IState
         {
             private RouletteBetInfo[] m_Bets;
 

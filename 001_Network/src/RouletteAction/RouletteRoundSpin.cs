@@ -159,8 +159,8 @@ namespace RouletteAction
 						long payout = (chip.Payout > 0) ? ((int)((chip.Cell as Cell).CountWin (chip.Cost, m_Roulette.Result)) + chip.Cost) : 0;
 						if (payout > 0) 
 						{
-							(chip.Owner as PlayerRoulette).RememberRepeatedChips (new RouletteAction.Round.BetInfo2[] {
-								new RouletteAction.Round.BetInfo2 (chip.Cost, chip.Cell as Cell) 
+							(chip.Owner as PlayerRoulette).RememberRepeatedChips (new BetInfo2[] {
+								new BetInfo2 (chip.Cost, chip.Cell as Cell) 
 							});
 						}
 					}                    

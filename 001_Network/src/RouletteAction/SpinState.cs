@@ -1,5 +1,4 @@
 using UnityEngine;
-using Print = RouletteAction.Print;
 using System.Collections.Generic;
 
 namespace RouletteAction

@@ -18,6 +18,12 @@ namespace Network.Packets
 
         private TableInfo m_Table;
         #endregion
+
+        public CreateRouletteTable(string _CategoryID, RouletteType _Type, bool _Private, Action<TableInfo> _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("ROULETTE_CREATETABLE -c{0} -t{1} -P{2}", _CategoryID, _Type, _Private ? 1 : 0), null, _Failed, _Cancel, true)
+        {
+            Success = () => { if (_Success != null) _Success(m_Table); };
+        }
         #region Parsers
 
         public override void ResponseParser(XContainer _Packet)

@@ -18,6 +18,15 @@ namespace Network.Packets
 
         private TableInfo m_Table;
         #endregion
+
+        /// <summary>
+        /// Sits at the table with _Amount chips; a null _Place lets the server pick the seat.
+        /// </summary>
+        public JoinRouletteTable(ulong _TableID, int? _Place, long _Amount, Action<TableInfo> _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("ROULETTE_JOIN -d{0} -m{1}", _TableID, _Amount) + (_Place.HasValue ? string.Format(" -p{0}", _Place) : string.Empty), null, _Failed, _Cancel, true)
+        {
+            Success = () => { if (_Success != null) _Success(m_Table); };
+        }
         #region Parsers
 
         public override void ResponseParser(XContainer _Packet)

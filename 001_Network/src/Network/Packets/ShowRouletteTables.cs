@@ -17,6 +17,19 @@ namespace Network.Packets
 
         private TableInfo[] m_Tables;
         #endregion
+
+        /// <summary>
+        /// Lists up to _Count tables of the wheel types and category; the flags choose whether
+        /// empty, full, public and private tables are listed.
+        /// Example: "ROULETTE_SHOWTABLES -tEuropean,French -c3 -e1 -f0 -u1 -r1 -n20".
+        /// </summary>
+        public ShowRouletteTables(RouletteType[] _Types, string _CategoryID, bool _ShowEmpty, bool _ShowFull, bool _ShowPublic, bool _ShowPrivate, int _Count,
+            Action<TableInfo[]> _Success, Action<string> _Failed)
+            : base(string.Format("ROULETTE_SHOWTABLES -t{0} -c{1} -e{2} -f{3} -u{4} -r{5} -n{6}", GenerateTablesList(_Types), _CategoryID,
+                _ShowEmpty ? 1 : 0, _ShowFull ? 1 : 0, _ShowPublic ? 1 : 0, _ShowPrivate ? 1 : 0, _Count), null, _Failed, null, true)
+        {
+            Success = () => { if (_Success != null) _Success(m_Tables); };
+        }
         #region Utils
         private static string GenerateTablesList(RouletteType[] _Types)
         {
