@@ -8,6 +8,44 @@ namespace Network
     public class RouletteNetUtils
     {
         /// <summary>
+        /// One roulette desk EVENT into the action that queues its event for the table; unknown
+        /// types, and the sit'n'go state read with its spin, give null.
+        /// <code>
+        /// &lt;DESK ID="12" GID="..."&gt;&lt;EVENT TYPE="spin" ID="7" TIMEOUT="20000" NUMBER="17" .../&gt;&lt;EVENT TYPE="sitngo" ROUND="2" ISOVER="0"/&gt;&lt;/DESK&gt;
+        /// </code>
+        /// </summary>
+        public static System.Action Parse(ulong _TableID, XElement _Event)
+        {
+            GameEventArgs args;
+            switch (_Event.GetStrAttr("TYPE", string.Empty).ToLowerInvariant())
+            {
+                case "join":
+                    args = new PlayerJoinEventArgs(_TableID, PlayerInfo.Parse(_Event.SelectSingleElement("PLAYER"), GameID.ROULETTE));
+                    break;
+                case "leave":
+                case "standup":
+                    args = new PlayerLeaveEventArgs(_TableID, _Event.SelectSingleElement("PLAYER").GetULongAttr("ID"));
+                    break;
+                case "bets":
+                    args = new PlayerBetsEventArgs(_TableID, PlayerBetInfo.ParseAll(_Event.SelectElements("BETS/BET"), GameID.ROULETTE));
+                    break;
+                case "confirm":
+                    args = new PlayerConfirmedEventArgs(_TableID, _Event.SelectSingleElement("PLAYER").GetULongAttr("ID"));
+                    break;
+                case "spin":
+                    XElement sitngo = _Event.Parent == null ? null : _Event.Parent.Elements("EVENT").FirstOrDefault(_Node => _Node.GetStrAttr("TYPE", string.Empty).ToLowerInvariant() == "sitngo");
+                    args = ParseSpinEvent(_TableID, _Event, sitngo);
+                    break;
+                case "sitngo_result":
+                    args = new RouletteSitngoResultEventArgs(_TableID, PlayerSitngoWinner.ParsePlayerSitngoWinners(_Event.SelectElements("WINNERS/PLAYER")));
+                    break;
+                default:
+                    return null;
+            }
+            return () => EventBuffer.Enqueue(args);
+        }
+
+        /// <summary>
         /// TIMEOUT arrives in milliseconds and is floored at 0, e.g. 2500 gives 2.5 s and -100
         /// gives 0. The sit-and-go state is null when no state event is given.
         /// </summary>
