@@ -98,11 +98,11 @@ public class MenuBarHD : UIMenuBar
 			{
 				switch (AppConfig.DEFAULT_GAME_ID)
 				{
-				case GameID.BlackJack:
-				case GameID.Roulette:
-				case GameID.Baccarat:
-				case GameID.TCPoker:
-				case GameID.SBPoker:
+				case GameID.BLACKJACK:
+				case GameID.ROULETTE:
+				case GameID.BACCARAT:
+				case GameID.TCPOKER:
+				case GameID.SBPOKER:
 					return 2;
 				}
 			}
@@ -144,7 +144,7 @@ public class MenuBarHD : UIMenuBar
 		{
 			// The mask is shown outside multiview and during a slot switch, so it stays visible
 			// while the switch animates.
-			return (MultiviewManager.Instance.CurrentSlot == MultiviewSlot.NONE) ||
+			return (MultiviewManager.Instance.CurrentSlot == MultiviewSlot.ALL) ||
 			       MultiviewManager.Instance.IsSwitching;
 		}
 	}
@@ -389,7 +389,7 @@ public class MenuBarHD : UIMenuBar
 		bool showTitle = false;
 		GameID gameID = Account.instance.CurrentGame;
 
-		if (MultiviewManager.Instance.CurrentSlot != MultiviewSlot.NONE)
+		if (MultiviewManager.Instance.CurrentSlot != MultiviewSlot.ALL)
 		{
 			Table table = MultiviewManager.Instance.CurrentView as Table;
 			if (table.IsNotNULL() && !table.IsTutorial)
@@ -462,21 +462,21 @@ public class MenuBarHD : UIMenuBar
 	{
 		switch (_GameID)
 		{
-		case GameID.Roulette:
+		case GameID.ROULETTE:
 			return UIRender.GetStyle("roulettist_title_hd");
-		case GameID.BlackJack:
+		case GameID.BLACKJACK:
 			return UIRender.GetStyle("blackjack_title_hd");
-		case GameID.Baccarat:
+		case GameID.BACCARAT:
 			return UIRender.GetStyle("baccarat_title_hd");
-		case GameID.Holdem:
+		case GameID.POKER:
 			return VipManager.instance.VipSkinEnabled ? UIRender.GetStyle("garbetia_title_vip_hd") : UIRender.GetStyle("garbetia_title_hd");
-		case GameID.Omaha:
+		case GameID.OMAHA:
 			return VipManager.instance.VipSkinEnabled ? UIRender.GetStyle("omaha_title_vip_hd") : UIRender.GetStyle("omaha_title_hd");
-		case GameID.TCPoker:
+		case GameID.TCPOKER:
 			return UIRender.GetStyle("tcpoker_title_hd");
-		case GameID.SBPoker:
+		case GameID.SBPOKER:
 			return UIRender.GetStyle("sbpoker_title_hd");
-		case GameID.Slots:
+		case GameID.SLOTS:
 			return UIRender.GetStyle("slots_title_hd");
 		}
 

@@ -72,7 +72,7 @@ public abstract class MenuBase : MultiviewNode
 								UINode content = _CreateContent(_FrameRect, false);
 								_Frame.LinkChild(content);
 								return content.Rect;
-							}, null, new RectOffset(0, 0, 9, 0));
+							}, null, new RectOffset(0, 0, 9, 0), false);
 						UIImage.Create(data, "dialog_arrow", Rect.MinMaxRect(
 							targetX / 0.75f - (arrowSize.width / 2f),
 							_DialogRect.yMin - arrowSize.height,
@@ -252,7 +252,7 @@ public abstract class MenuBase : MultiviewNode
 
 	protected virtual void OnCreateMenu()
 	{
-		UIUtils.CreateBackground(this, AppConfig.IS_HD ? UIUtils.EBackroundType.STATIC : UIUtils.EBackroundType.NONE);
+		if (AppConfig.IS_HD) UIUtils.CreateBackground(this, UIUtils.EBackroundType.Main);
 		m_MenuNode = UINode.Create(this, "menu_node", RectInLCS);
 
 		// In multiview the signals menu gets no SD bar, so m_MenuBar stays null there and the

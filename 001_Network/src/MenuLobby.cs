@@ -224,21 +224,21 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		{
 			switch (AppConfig.DEFAULT_GAME_ID)
 			{
-			case GameID.Blackjack:
+			case GameID.BLACKJACK:
 				return UIRender.GetStyle("lobby_blackjack_label");
-			case GameID.Omaha:
+			case GameID.OMAHA:
 				return UIRender.GetStyle("lobby_omaha_label");
-			case GameID.Texas:
+			case GameID.POKER:
 				return UIRender.GetStyle("lobby_poker_label");
-			case GameID.Roulette:
+			case GameID.ROULETTE:
 				return UIRender.GetStyle("lobby_roulette_label");
-			case GameID.Baccarat:
+			case GameID.BACCARAT:
 				return UIRender.GetStyle("lobby_baccarat_label");
-			case GameID.ThreeCardPoker:
+			case GameID.TCPOKER:
 				return UIRender.GetStyle("lobby_baccarat_label");
-			case GameID.SBPoker:
+			case GameID.SBPOKER:
 				return UIRender.GetStyle("lobby_baccarat_label");
-			case GameID.Slots:
+			case GameID.SLOTS:
 				return UIRender.GetStyle("lobby_baccarat_label");
 			default:
 				return UIRender.GetStyle("lobby_poker_label");
@@ -476,21 +476,21 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 	{
 		switch (_GameID)
 		{
-		case GameID.Roulette:
+		case GameID.ROULETTE:
 			return MenuUtils.CreateAndAttachView<MenuLobbyRoulette>(_Slot, _Switch);
-		case GameID.Blackjack:
+		case GameID.BLACKJACK:
 			return MenuUtils.CreateAndAttachView<MenuLobbyBlackjack>(_Slot, _Switch);
-		case GameID.Texas:
+		case GameID.POKER:
 			return MenuUtils.CreateAndAttachView<MenuLobbyTexas>(_Slot, _Switch);
-		case GameID.Omaha:
+		case GameID.OMAHA:
 			return MenuUtils.CreateAndAttachView<MenuLobbyOmaha>(_Slot, _Switch);
-		case GameID.ThreeCardPoker:
+		case GameID.TCPOKER:
 			return MenuUtils.CreateAndAttachView<MenuLobbyThreeCardPoker>(_Slot, _Switch);
-		case GameID.SBPoker:
+		case GameID.SBPOKER:
 			return MenuUtils.CreateAndAttachView<MenuLobbySBPoker>(_Slot, _Switch);
-		case GameID.Baccarat:
+		case GameID.BACCARAT:
 			return MenuUtils.CreateAndAttachView<MenuLobbyBaccarat>(_Slot, _Switch);
-		case GameID.Slots:
+		case GameID.SLOTS:
 			return MenuUtils.CreateAndAttachView<MenuLobbySlots>(_Slot, _Switch);
 		default:
 			return null;

@@ -242,7 +242,7 @@ public abstract class MenuMain : MenuBase
 				return false;
 			}
 
-			if (MultiviewManager.Instance.CurrentSlot == MultiviewSlot.NONE)
+			if (MultiviewManager.Instance.CurrentSlot == MultiviewSlot.ALL)
 				return false;
 
 			if (!UIPlayNowTutorial.NeedToShow)

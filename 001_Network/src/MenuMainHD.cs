@@ -76,13 +76,13 @@ public class MenuMainHD : MenuMain, IUILobbyView
 			// icon.
 			switch (Account.instance.CurrentGame)
 			{
-				case GameID.NLH: return UIRender.GetStyle("poker_button_play_now_icon_hd");
-				case GameID.PLO: return UIRender.GetStyle("omaha_button_play_now_icon_hd");
+				case GameID.POKER: return UIRender.GetStyle("poker_button_play_now_icon_hd");
+				case GameID.OMAHA: return UIRender.GetStyle("omaha_button_play_now_icon_hd");
 				case GameID.BLACKJACK: return UIRender.GetStyle("blackjack_button_play_now_icon_hd");
 				case GameID.ROULETTE: return UIRender.GetStyle("button_play_now_icon_hd");
 				case GameID.BACCARAT: return UIRender.GetStyle("baccarat_button_play_now_icon_hd");
-				case GameID.Threecardpoker: return UIRender.GetStyle("tcpoker_button_play_now_icon_hd");
-				case GameID.SpanishBlackjack: return UIRender.GetStyle("sbpoker_button_play_now_icon_hd");
+				case GameID.TCPOKER: return UIRender.GetStyle("tcpoker_button_play_now_icon_hd");
+				case GameID.SBPOKER: return UIRender.GetStyle("sbpoker_button_play_now_icon_hd");
 				case GameID.SLOTS: return UIRender.GetStyle("slots_button_play_now_icon_hd");
 
 				default: return null;
@@ -203,8 +203,8 @@ public class MenuMainHD : MenuMain, IUILobbyView
 
 		switch (Account.instance.CurrentGame)
 		{
-			case GameID.NLH:
-			case GameID.PLO:
+			case GameID.POKER:
+			case GameID.OMAHA:
 				// Both poker variants share one controller type, and only it gets Init with the
 				// game id.
 				UILobbyControllerGarbetia garbetia = gameObject.AddComponent<UILobbyControllerGarbetia>();
@@ -223,10 +223,10 @@ public class MenuMainHD : MenuMain, IUILobbyView
 			case GameID.BACCARAT:
 				m_LobbyController = gameObject.AddComponent<UILobbyControllerBaccarat>();
 				break;
-			case GameID.Threecardpoker:
+			case GameID.TCPOKER:
 				m_LobbyController = gameObject.AddComponent<UILobbyControllerThreeCardPoker>();
 				break;
-			case GameID.SpanishBlackjack:
+			case GameID.SBPOKER:
 				m_LobbyController = gameObject.AddComponent<UILobbyControllerSBPoker>();
 				break;
 			case GameID.SLOTS:

@@ -63,11 +63,11 @@ public class MenuMainSD : MenuMain
 			switch (Account.instance.CurrentGame)
 			{
 				case GameID.BLACKJACK: return UIRender.GetStyle("blackjack_button_play_now_icon");
-				case GameID.PLO: return UIRender.GetStyle("omaha_button_play_now_icon");
+				case GameID.OMAHA: return UIRender.GetStyle("omaha_button_play_now_icon");
 				case GameID.ROULETTE: return UIRender.GetStyle("button_play_now_icon");
 				case GameID.BACCARAT: return UIRender.GetStyle("baccara_button_play_now_icon");
-				case GameID.Threecardpoker: return UIRender.GetStyle("tcpoker_button_play_now_icon");
-				case GameID.SpanishBlackjack: return UIRender.GetStyle("sbpoker_button_play_now_icon");
+				case GameID.TCPOKER: return UIRender.GetStyle("tcpoker_button_play_now_icon");
+				case GameID.SBPOKER: return UIRender.GetStyle("sbpoker_button_play_now_icon");
 				case GameID.SLOTS: return UIRender.GetStyle("slots_button_play_now_icon");
 
 				// Any game without its own case, including NLH, gets the poker icon.
@@ -86,10 +86,10 @@ public class MenuMainSD : MenuMain
 			{
 				case GameID.BLACKJACK: return UIRender.GetStyle("blackjack_button_lobby_icon");
 				case GameID.ROULETTE: return UIRender.GetStyle("button_lobby_icon");
-				case GameID.PLO: return UIRender.GetStyle("omaha_button_lobby_icon");
+				case GameID.OMAHA: return UIRender.GetStyle("omaha_button_lobby_icon");
 				case GameID.BACCARAT: return UIRender.GetStyle("baccarat_button_lobby_icon");
-				case GameID.Threecardpoker: return UIRender.GetStyle("tcpoker_button_lobby_icon");
-				case GameID.SpanishBlackjack: return UIRender.GetStyle("sbpoker_button_lobby_icon");
+				case GameID.TCPOKER: return UIRender.GetStyle("tcpoker_button_lobby_icon");
+				case GameID.SBPOKER: return UIRender.GetStyle("sbpoker_button_lobby_icon");
 				case GameID.SLOTS: return UIRender.GetStyle("slots_button_lobby_icon");
 
 				default: return UIRender.GetStyle("poker_button_lobby_icon");

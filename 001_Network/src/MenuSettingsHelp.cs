@@ -80,9 +80,9 @@ public class MenuSettingsHelp : MenuBase
 			MenuSettingsHelp.m_DialogInstance = MenuBase.TryInstantiatePanel(create, MenuSettingsHelp.TypeToMenuKind(_Type), null);
 			// A null dialog means full view mode: the cached view is reused when it exists,
 			// otherwise created.
-			if (MenuSettingsHelp.m_DialogInstance.IsNULL<UIDialogModal>())
+			if (MenuSettingsHelp.m_DialogInstance.IsNULL())
 			{
-				if (MenuSettingsHelp.m_MenuInstances[windowType].IsNULL<MenuSettingsHelp>())
+				if (MenuSettingsHelp.m_MenuInstances[windowType].IsNULL())
 				{
 					MenuSettingsHelp.m_MenuInstances[windowType] = MenuUtils.CreateAndAttachView<MenuSettingsHelp>(MultiviewSlot.TOP_LEFT, true);
 					MenuSettingsHelp.m_MenuInstances[windowType].Create(_Type, _Start, _Preload, _GameID);
@@ -102,12 +102,12 @@ public class MenuSettingsHelp : MenuBase
 
 	public static bool HasDialog()
 	{
-		return !MenuSettingsHelp.m_DialogInstance.IsNULL<UIDialogModal>();
+		return !MenuSettingsHelp.m_DialogInstance.IsNULL();
 	}
 
 	public static void DestroyDialog()
 	{
-		if (!MenuSettingsHelp.m_DialogInstance.IsNULL<UIDialogModal>())
+		if (!MenuSettingsHelp.m_DialogInstance.IsNULL())
 		{
 			MenuSettingsHelp.m_DialogInstance.Remove(false);
 		}
@@ -125,7 +125,7 @@ public class MenuSettingsHelp : MenuBase
 			{
 				UISettingsHelp.WindowType current = enumerator.Current;
 				UINode node = MenuSettingsHelp.m_MenuInstances[current];
-				if (!node.IsNULL<UINode>())
+				if (!node.IsNULL())
 				{
 					node.Remove(-1f);
 				}
@@ -145,9 +145,9 @@ public class MenuSettingsHelp : MenuBase
 	{
 		// Rebuilds the content when the game changes, because the UISettingsHelp is created for
 		// one GameID; otherwise it only switches the page.
-		if (this.m_SettingsHelp.IsNULL<UISettingsHelp>() || this.m_GameID != (GameID?)_GameID)
+		if (this.m_SettingsHelp.IsNULL() || this.m_GameID != (GameID?)_GameID)
 		{
-			if (!this.m_SettingsHelp.IsNULL<UISettingsHelp>())
+			if (!this.m_SettingsHelp.IsNULL())
 			{
 				this.m_SettingsHelp.Remove(-1f);
 			}

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Core;
 
 /// <summary>
 /// Profile setup shown after registration: nickname, avatar photo, location, then a play button.
@@ -59,7 +60,7 @@ public class MenuSetupProfile : MultiviewNode
 		{
 			text
 		});
-		if (!this.m_LocationButton.IsNULL<UIButton>() && this.m_LocationButton.Text != text)
+		if (!this.m_LocationButton.IsNULL() && this.m_LocationButton.Text != text)
 		{
 			this.m_LocationButton.Text = text;
 		}
@@ -98,7 +99,7 @@ public class MenuSetupProfile : MultiviewNode
 
 	private void OnKeyboardRectChanged(Rect _rect)
 	{
-		if (!this.m_MoveGroup.IsNULL<UINode>())
+		if (!this.m_MoveGroup.IsNULL())
 		{
 			// Keeps the fields above the keyboard: the offset is keyboard top minus 455, limited
 			// to 0..-85.

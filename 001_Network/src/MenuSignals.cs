@@ -71,9 +71,9 @@ public class MenuSignals : MenuBase
 			{
 				MenuSignals.m_DialogInstance = MenuBase.TryInstantiatePanel(create, UIMenuBar.MenuKind.SIGNALS, null);
 			}
-			if (MenuSignals.m_DialogInstance.IsNULL<UIDialogModal>())
+			if (MenuSignals.m_DialogInstance.IsNULL())
 			{
-				if (MenuSignals.m_MenuInstance.IsNULL<MenuSignals>())
+				if (MenuSignals.m_MenuInstance.IsNULL())
 				{
 					MenuSignals.m_MenuInstance = MenuUtils.CreateAndAttachView<MenuSignals>(MultiviewSlot.TOP_RIGHT, _Switch);
 					MenuSignals.m_MenuInstance.Create(_Start, _Player, _Preload, _Category);
@@ -82,7 +82,7 @@ public class MenuSignals : MenuBase
 				{
 					MenuUtils.AttachView(MultiviewSlot.TOP_RIGHT, MenuSignals.m_MenuInstance, _Switch);
 					// Only reopens when the content exists.
-					if (!MenuSignals.m_MenuInstance.m_Signals.IsNULL<UISignals>())
+					if (!MenuSignals.m_MenuInstance.m_Signals.IsNULL())
 					{
 						MenuSignals.m_MenuInstance.m_Signals.Open(_Start, _Player, _Category);
 					}
@@ -97,12 +97,12 @@ public class MenuSignals : MenuBase
 
 	public static bool HasDialog()
 	{
-		return !MenuSignals.m_DialogInstance.IsNULL<UIDialogModal>();
+		return !MenuSignals.m_DialogInstance.IsNULL();
 	}
 
 	public static void DestroyDialog()
 	{
-		if (!MenuSignals.m_DialogInstance.IsNULL<UIDialogModal>())
+		if (!MenuSignals.m_DialogInstance.IsNULL())
 		{
 			MenuSignals.m_DialogInstance.Remove(false);
 		}
@@ -111,7 +111,7 @@ public class MenuSignals : MenuBase
 
 	public static void DestroyInstance()
 	{
-		if (!MenuSignals.m_MenuInstance.IsNULL<MenuSignals>())
+		if (!MenuSignals.m_MenuInstance.IsNULL())
 		{
 			MenuSignals.m_MenuInstance.Remove(-1f);
 		}
@@ -121,7 +121,7 @@ public class MenuSignals : MenuBase
 	public override void OnShow()
 	{
 		base.OnShow();
-		if (!this.m_Signals.IsNULL<UISignals>())
+		if (!this.m_Signals.IsNULL())
 		{
 			this.m_Signals.OnShow();
 		}
@@ -130,7 +130,7 @@ public class MenuSignals : MenuBase
 	public override void OnHide()
 	{
 		base.OnHide();
-		if (!this.m_Signals.IsNULL<UISignals>())
+		if (!this.m_Signals.IsNULL())
 		{
 			this.m_Signals.OnHide();
 		}

@@ -2,6 +2,7 @@ using System;
 using Kingdoms.UIExtensions;
 using UnityEngine;
 using Network.Packets;
+using Core;
 
 public class UIDialogBuddyAdd
 {

@@ -26,6 +26,9 @@ public class UIDialogModal : UIDialog
 		CanClose = 1,
 		Recenter = 2,
 		CreateBackground = 4,
+		// A modal panel dims what lies behind it; a movable one is kept centred as the screen changes.
+		IsModal = CreateBackground,
+		IsMovable = Recenter,
 	}
 
 	private string m_ID;

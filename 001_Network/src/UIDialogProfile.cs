@@ -3,6 +3,7 @@ using System;
 
 using Network;
 using Network.Packets;
+using Core;
 
 /// <summary>
 /// Profile dialog keyed by player ID, parented to the table when there is one, otherwise to the

@@ -1,6 +1,7 @@
 using Network.Packets;
 using System;
 using UnityEngine;
+using Core;
 
 public class UIDialogPropertyGroupItems
 {

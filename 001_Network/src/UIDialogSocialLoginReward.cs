@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Network;
 using Network.Packets;
+using Core;
 
 public class UIDialogSocialLoginReward
 {

@@ -32,7 +32,7 @@ public class UIGameSelector : UINode {
     private const float MANUAL_CLOSE_SPEED = 30f;
 
     // ------------------------------------------------------------------------------------------------------------------
-    private GameID m_GameID = GameID.Unknown;
+    private GameID m_GameID = GameID.INVALID;
     private GameSelectorState m_State = GameSelectorState.CLOSED;
 
     private Rect m_Rect;

@@ -41,15 +41,15 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 				return;
 			}
 			this.m_GameID = value;
-			if (this.m_Logo.IsNotNULL<UIImage>())
+			if (this.m_Logo.IsNotNULL())
 			{
 				this.m_Logo.ImageStyle = this.LogoStyle;
 			}
-			if (this.m_Icon.IsNotNULL<UIImage>())
+			if (this.m_Icon.IsNotNULL())
 			{
 				this.m_Icon.ImageStyle = this.ActiveIconStyle;
 			}
-			if (this.m_Title.IsNotNULL<UIText>())
+			if (this.m_Title.IsNotNULL())
 			{
 				this.m_Title.Text = this.TitleText;
 			}
@@ -60,11 +60,11 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		get
 		{
-			return (!this.m_Logo.IsNotNULL<UIImage>()) ? 0f : this.m_Logo.Offset.y;
+			return (!this.m_Logo.IsNotNULL()) ? 0f : this.m_Logo.Offset.y;
 		}
 		set
 		{
-			if (this.m_Logo.IsNotNULL<UIImage>())
+			if (this.m_Logo.IsNotNULL())
 			{
 				Vector2 offset = this.m_Logo.Offset;
 				offset.y = value;
@@ -77,11 +77,11 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		get
 		{
-			return (!this.m_Logo.IsNotNULL<UIImage>()) ? 0f : this.m_Logo.RectInLCS.height;
+			return (!this.m_Logo.IsNotNULL()) ? 0f : this.m_Logo.RectInLCS.height;
 		}
 		set
 		{
-			if (this.m_Logo.IsNotNULL<UIImage>())
+			if (this.m_Logo.IsNotNULL())
 			{
 				Rect rectInLCS = this.m_Logo.RectInLCS;
 				rectInLCS.height = value;
@@ -94,7 +94,7 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		set
 		{
-			if (this.m_Icon.IsNotNULL<UIImage>())
+			if (this.m_Icon.IsNotNULL())
 			{
 				Vector2 offset = this.m_Icon.Offset;
 				offset.y = value;
@@ -107,7 +107,7 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		get
 		{
-			return (!this.m_Icon.IsNotNULL<UIImage>()) ? 0f : this.m_Icon.RectInLCS.height;
+			return (!this.m_Icon.IsNotNULL()) ? 0f : this.m_Icon.RectInLCS.height;
 		}
 	}
 
@@ -115,7 +115,7 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		set
 		{
-			if (this.m_DefaultIcon.IsNotNULL<UIImage>() && this.m_DefaultIcon.gameObject.activeSelf != value)
+			if (this.m_DefaultIcon.IsNotNULL() && this.m_DefaultIcon.gameObject.activeSelf != value)
 			{
 				this.m_DefaultIcon.gameObject.SetActive(value);
 			}
@@ -130,11 +130,11 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		set
 		{
-			if (this.m_DefaultIcon.IsNotNULL<UIImage>())
+			if (this.m_DefaultIcon.IsNotNULL())
 			{
 				this.m_DefaultIcon.Alpha = value;
 			}
-			if (this.m_DefaultIconPivot.IsNotNULL<UINode>())
+			if (this.m_DefaultIconPivot.IsNotNULL())
 			{
 				this.m_DefaultIconPivot.transform.localScale = new Vector3(value, value, 1f);
 			}
@@ -212,7 +212,7 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 	{
 		set
 		{
-			if (this.m_Burger.IsNotNULL<UIGameSelectorBurger>())
+			if (this.m_Burger.IsNotNULL())
 			{
 				this.m_Burger.Phase = value;
 			}
@@ -221,11 +221,11 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 
 	public void SetAdditionalContentVisible(bool _Value)
 	{
-		if (this.m_Icon.IsNotNULL<UIImage>())
+		if (this.m_Icon.IsNotNULL())
 		{
 			this.m_Icon.gameObject.SetActive(_Value);
 		}
-		if (this.m_Title.IsNotNULL<UIText>())
+		if (this.m_Title.IsNotNULL())
 		{
 			this.m_Title.gameObject.SetActive(_Value);
 		}

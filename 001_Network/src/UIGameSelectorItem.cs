@@ -107,21 +107,21 @@ public class UIGameSelectorItem : UINode
 		// ids give UIStyle.none, which callers check before building an image.
 		switch (_GameID)
 		{
-		case GameID.PS:
+		case GameID.POKER:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_poker_icon_select") : UIRender.GetStyle("casino_poker_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_poker_icon_selected") : UIRender.GetStyle("casino_poker_icon_selected_hd"));
-		case GameID.PO:
+		case GameID.OMAHA:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_omaha_icon_select") : UIRender.GetStyle("casino_omaha_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_omaha_icon_selected") : UIRender.GetStyle("casino_omaha_icon_selected_hd"));
-		case GameID.BJ:
+		case GameID.BLACKJACK:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_blackjack_icon_select") : UIRender.GetStyle("casino_blackjack_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_blackjack_icon_selected") : UIRender.GetStyle("casino_blackjack_icon_selected_hd"));
-		case GameID.LC:
+		case GameID.ROULETTE:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_roulette_icon_select") : UIRender.GetStyle("casino_roulette_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_roulette_icon_selected") : UIRender.GetStyle("casino_roulette_icon_selected_hd"));
-		case GameID.BC:
+		case GameID.BACCARAT:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_baccarat_icon_select") : UIRender.GetStyle("casino_baccarat_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_baccarat_icon_selected") : UIRender.GetStyle("casino_baccarat_icon_selected_hd"));
-		case GameID.TP:
+		case GameID.TCPOKER:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_tcpoker_icon_select") : UIRender.GetStyle("casino_tcpoker_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_tcpoker_icon_selected") : UIRender.GetStyle("casino_tcpoker_icon_selected_hd"));
-		case GameID.PSB:
+		case GameID.SBPOKER:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_sbpoker_icon_select") : UIRender.GetStyle("casino_sbpoker_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_sbpoker_icon_selected") : UIRender.GetStyle("casino_sbpoker_icon_selected_hd"));
-		case GameID.SL:
+		case GameID.SLOTS:
 			return (!_Active) ? ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_slots_icon_select") : UIRender.GetStyle("casino_slots_icon_select_hd")) : ((!AppConfig.IS_HD) ? UIRender.GetStyle("casino_slots_icon_selected") : UIRender.GetStyle("casino_slots_icon_selected_hd"));
 		default:
 			return UIStyle.none;
@@ -134,15 +134,15 @@ public class UIGameSelectorItem : UINode
 		// no logo.
 		switch (_GameID)
 		{
-		case GameID.PS:
+		case GameID.POKER:
 			return (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_title_poker") : UIRender.GetStyle("casino_title_poker_hd");
-		case GameID.PO:
+		case GameID.OMAHA:
 			return (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_title_omaha") : UIRender.GetStyle("casino_title_omaha_hd");
-		case GameID.BJ:
+		case GameID.BLACKJACK:
 			return (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_title_blackjack") : UIRender.GetStyle("casino_title_blackjack_hd");
-		case GameID.LC:
+		case GameID.ROULETTE:
 			return (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_title_roulette") : UIRender.GetStyle("casino_title_roulette_hd");
-		case GameID.BC:
+		case GameID.BACCARAT:
 			return (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_title_baccarat") : UIRender.GetStyle("casino_title_baccarat_hd");
 		default:
 			return UIStyle.none;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using AltLinq;
 using Utils;
+using Core;
 
 /// <summary>
 /// Lobby controller for poker: keeps table filters in the per-game settings, asks the server for
@@ -23,7 +24,7 @@ public class UILobbyControllerGarbetia : UILobbyController
     /// </summary>
     ulong m_DefaultTableID = ulong.MaxValue;
 
-    GameID m_GameID = GameID.NONE;
+    GameID m_GameID = GameID.INVALID;
     public override GameID GameID { get { return m_GameID; } }
 
     protected virtual PokerSettings Settings { get { return GameSettings.Get<PokerSettings>(GameID); } }

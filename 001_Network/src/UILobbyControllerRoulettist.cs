@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Network.Packets;
 using Network;
+using Core;
 
 public class UILobbyControllerRoulettist : UILobbyController
 {

@@ -15,7 +15,9 @@ public abstract class UIMenuBar : UINode
 		SIGNALS,
 		HELP,
 		SETTINGS,
-		OTHER
+		OTHER,
+		// No menu selected.
+		NON
 	}
 
 	protected readonly Dictionary<MenuKind, UINode> m_Buttons = new Dictionary<MenuKind, UINode>();

@@ -113,7 +113,7 @@ public class UIMenuBarSD : UIMenuBar
             Rect playerCountRect;
             switch (AppConfig.APP_ID)
             {
-                case GameID.ROULETTIST:
+                case GameID.ROULETTE:
                     // Only the counter's Y changes per game to sit under that game's logo; X
                     // centres a 307-wide box, shifted 14 left.
                     playerCountRect = new Rect((UICamera.width - 307f) * 0.5f - 14f, 59f, 307f, 24f);
@@ -140,7 +140,7 @@ public class UIMenuBarSD : UIMenuBar
     {
         switch (AppConfig.APP_ID)
         {
-            case GameID.ROULETTIST:
+            case GameID.ROULETTE:
                 return UIRender.GetStyle("roulettist_title");
             case GameID.BLACKJACK:
                 return UIRender.GetStyle("blackjack_title");
@@ -154,9 +154,9 @@ public class UIMenuBarSD : UIMenuBar
                     return UIRender.GetStyle("garbetia_title_vip");
                 }
                 return UIRender.GetStyle("garbetia_title");
-            case GameID.TOURNAMENT_POKER:
+            case GameID.TCPOKER:
                 return UIRender.GetStyle("tcpoker_title");
-            case GameID.SPORT_BETTING_POKER:
+            case GameID.SBPOKER:
                 return UIRender.GetStyle("sbpoker_title");
             case GameID.SLOTS:
                 return UIRender.GetStyle("slots_title");

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Core;
 
 internal class UIMessages : UINode
 {
@@ -205,7 +206,7 @@ internal class UIMessages : UINode
 		{
 			// Every network callback checks IsNULL because the screen may be closed before the
 			// reply arrives.
-			if (!IsNULL())
+			if (!this.IsNULL())
 			{
 				MessageThread[] array = _Threads;
 				foreach (MessageThread messageThread in array)
@@ -234,7 +235,7 @@ internal class UIMessages : UINode
 					{
 						GameClient.instance.Send(new FindUsers(_Player.ID, delegate(PlayerInfo[] _Players)
 						{
-							if (!IsNULL())
+							if (!this.IsNULL())
 							{
 								// An empty lookup result yields null, so no thread is
 								// auto-selected.
@@ -242,7 +243,7 @@ internal class UIMessages : UINode
 							}
 						}, delegate(string _Error)
 						{
-							if (!IsNULL())
+							if (!this.IsNULL())
 							{
 								Print.LogError(_Error);
 								performThreads(_Threads, _Player);
@@ -255,7 +256,7 @@ internal class UIMessages : UINode
 			}
 		}, delegate(string _Error)
 		{
-			if (!IsNULL())
+			if (!this.IsNULL())
 			{
 				Print.LogError(_Error);
 				m_Content.RemoveAllNodes();
@@ -582,7 +583,7 @@ internal class UIMessages : UINode
 
 	private void FindThreads(string _Query, int _QueryID, bool _Reset, UIObjectsList.ResponseDelegate _Response)
 	{
-		if (!IsNULL())
+		if (!this.IsNULL())
 		{
 			ArrayList arrayList = new ArrayList();
 			if (m_Threads != null)
@@ -700,7 +701,7 @@ internal class UIMessages : UINode
 			form.AddField("support_id", firstContact.ID.ToString());
 		}
 		// The screen may have closed while waiting, so the upload stops before loading the file.
-		if (IsNULL())
+		if (this.IsNULL())
 		{
 			yield break;
 		}
@@ -925,7 +926,7 @@ internal class UIMessages : UINode
 			}
 			GameClient.instance.Send(new GetMessageThread(_ThreadID, _LastMsgID, delegate(MessageThread _Thread)
 			{
-				if (!IsNULL())
+				if (!this.IsNULL())
 				{
 					bool _Changed = false;
 					_Thread.AssignPlayersWithFriendManager();

@@ -196,13 +196,13 @@ public class UIPlayerProfile : UILinkedList
             switch(AppConfig.APP_ID)
             {
                 case GameID.POKER:
-                case GameID.VIDEO_POKER:
+                case GameID.OMAHA:
                     UIPlayerProfilePokerBestHand.Create(_Group, "best_hand", _Rect, m_Player, cardSize, halfCardSize, playtimeSize, AppConfig.APP_ID);
                     break;
                 case GameID.BLACKJACK:
                     UIPlayerProfileBlackjackBestHand.Create(_Group, "best_hand", _Rect, m_Player, cardSize, halfCardSize, playtimeSize);
                     break;
-                case GameID.TEXAS_HOLDEM:
+                case GameID.TCPOKER:
                 case GameID.SLOTS:
                     UIPlayerProfileChipsBestHand.Create(_Group, "best_hand", _Rect, m_Player, cardSize);
                     break;

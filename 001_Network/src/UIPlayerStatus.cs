@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Core;
 
 [UIPool.PoolType]
 public class UIPlayerStatus : UIPlayerTextField

@@ -216,7 +216,7 @@ public abstract class UIPopupElement : UINode
     protected virtual HidingMode GetHidingMode(MultiviewSlot _CurrentMultiviewSlot)
     {
         // A None slot, or any slot other than the linked one, means fading.
-        if (_CurrentMultiviewSlot == MultiviewSlot.None || _CurrentMultiviewSlot != GetLinkedMultiviewSlot())
+        if (_CurrentMultiviewSlot == MultiviewSlot.ALL || _CurrentMultiviewSlot != GetLinkedMultiviewSlot())
             return HidingMode.FADE;
         return HidingMode.MOVE;
     }

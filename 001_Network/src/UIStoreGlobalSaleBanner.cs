@@ -58,7 +58,7 @@ public class UIStoreGlobalSaleBanner : UIStoreItemView, AdvertisingManager.IBann
         UIButton.Create(this, "button", RectInLCS, string.Empty, null, delegate {
             // Coin items open the coins page; every other type opens the gems page.
             StatisticManager.LogGlobalSaleBannerStats(BannerStatsEventType.AREA_BTN_CLICKED, "lobby_center", m_SaleTimeOver, _SaleID);
-            MenuStore.Instantiate((_ItemType != StoreItem.ItemType.COINS) ? UIStore.PageType.STORE_GEMS : UIStore.PageType.STORE_COINS, null, null, false);
+            MenuStore.Instantiate((_ItemType != StoreItem.ItemType.COINS) ? UIStore.PageType.Chips : UIStore.PageType.Coins, null, null, false);
         }, null);
         UIStyle frameStyle = UIUtils.GetWindowFrameStyle(_Close != null);
         UIFrame.Create(this, "frame", frameStyle.AddPaddingToRect(RectInLCS, UIStyleStateType.Normal), frameStyle);

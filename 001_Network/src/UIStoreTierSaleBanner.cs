@@ -198,7 +198,7 @@ public class UIStoreTierSaleBanner : UIStoreItemView, AdvertisingManager.IBanner
 			null,
 			()=>{
 				StatisticManager.LogTierSaleBannerStats(BannerStatsEventType.AREA_BTN_CLICKED, "lobby_center", m_Item.SaleTimeOver, m_Item.ItemID);
-				MenuStore.Instantiate(m_Item.Type == StoreItem.ItemType.COINS ? UIStore.PageType.COINS : UIStore.PageType.CHIPS, StoreItem.SelectItemByID(m_Item.ItemID));
+				MenuStore.Instantiate(m_Item.Type == StoreItem.ItemType.COINS ? UIStore.PageType.Coins : UIStore.PageType.Chips, StoreItem.SelectItemByID(m_Item.ItemID));
 		});
 
 		// Capped at 260 units, or 70% of the width when that is smaller.
@@ -213,7 +213,7 @@ public class UIStoreTierSaleBanner : UIStoreItemView, AdvertisingManager.IBanner
 			true, true, true,
 			Language.Get("DAILY_QUESTS_DIALOG_BUTTON_JUMP").ToUpperInvariant(),
 			m_Skin.BuyButton,
-			()=>{MenuStore.Instantiate(m_Item.Type == StoreItem.ItemType.COINS ? UIStore.PageType.COINS : UIStore.PageType.CHIPS, StoreItem.SelectItemByID(m_Item.ItemID));},
+			()=>{MenuStore.Instantiate(m_Item.Type == StoreItem.ItemType.COINS ? UIStore.PageType.Coins : UIStore.PageType.Chips, StoreItem.SelectItemByID(m_Item.ItemID));},
 			UIButtonHoverModificator.AppearingEffect);
 
 		CreateFrame(m_Close);

@@ -165,7 +165,7 @@ public partial class UIStoreVip : UINode
 	{
 		m_VipEnabled = _VipEnabled;
 		m_DaysRemaining = _DaysRemaining;
-		if (IsNotNULL(m_VipStatusText))
+		if (m_VipStatusText.IsNotNULL())
 		{
 			m_VipStatusText.Text = _VipEnabled
 				? Language.Format("STORE_VIP_STATUS_VIP", _DaysRemaining)
@@ -239,7 +239,7 @@ public partial class UIStoreVip : UINode
 		// Only as many buttons as products, up to three; fewer products leave slots empty.
 		for (var _Index = 0; _Index < Mathf.Min(_Products.Count, MAX_ITEMS_COUNT); _Index++)
 		{
-			if (IsNotNULL(m_Loader))
+			if (m_Loader.IsNotNULL())
 			{
 				m_Loader.Remove(-1f);
 			}
@@ -315,7 +315,7 @@ public partial class UIStoreVip : UINode
 	private void ProductListReceived(PaymentManager.StoreData _StoreData)
 	{
 		// The reply can arrive after the page is gone; building buttons then is skipped.
-		if (IsNULL(this))
+		if (this.IsNULL())
 		{
 			return;
 		}

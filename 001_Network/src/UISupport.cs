@@ -41,28 +41,28 @@ public class UISupport : UINode
 
         switch (Account.instance.CurrentGame)
         {
-            case GameID.Omaha:
+            case GameID.OMAHA:
                 labels.Add("g_omaha");
                 break;
-            case GameID.Roulette:
+            case GameID.ROULETTE:
                 labels.Add("g_roullette");
                 break;
-            case GameID.BlackJack:
+            case GameID.BLACKJACK:
                 labels.Add("g_bj");
                 break;
-            case GameID.Baccarat:
+            case GameID.BACCARAT:
                 labels.Add("g_baccarat");
                 break;
-            case GameID.Set:
+            case GameID.CRAPS:
                 labels.Add("g_set");
                 break;
-            case GameID.SBandits:
+            case GameID.SBPOKER:
                 labels.Add("g_sb");
                 break;
-            case GameID.Slots:
+            case GameID.SLOTS:
                 labels.Add("g_slots");
                 break;
-            case GameID.Poker:
+            case GameID.POKER:
                 labels.Add("g_poker");
                 break;
         }

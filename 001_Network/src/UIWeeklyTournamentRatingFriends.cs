@@ -54,7 +54,7 @@ public class UIWeeklyTournamentRatingFriends : UINode
 		// IsNULL guard.
 		_Tournament.GetRatingAsync(true, (WeeklyTournamentPlace[] top) => 
 		{
-			if (IsNULL())
+			if (this.IsNULL())
 				return;
 
 			m_Top = top;
@@ -76,7 +76,7 @@ public class UIWeeklyTournamentRatingFriends : UINode
 	/// </summary>
 	void RecreateObjectList()
 	{
-		if (IsNULL())
+		if (this.IsNULL())
 			return;
 		if(m_ObjectList.IsNotNULL())
 			m_ObjectList.Remove();
@@ -193,7 +193,7 @@ public class UIWeeklyTournamentRatingFriends : UINode
 			initPromise.OnSuccess(() => 
 			{
 				// The node may have been destroyed while init was pending.
-				if(IsNULL()) 
+				if(this.IsNULL()) 
 					return;
 				var friendProm = socialManager.GetFriendsWithoutApp();
 				friendProm.OnSuccess((_FriendList)=>

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Core;
 
 /// <summary>
 /// Row for a friend who is not playing. It offers a one-shot invite that swaps the button for a
