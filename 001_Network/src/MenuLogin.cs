@@ -5,7 +5,6 @@ using UnityEngine;
 using Src.Scripts.Metrics;
 using Src.Scripts.Utils;
 using Promises;
-using Core;
 
 /// <summary>
 /// Login screen node. Shows email/password, guest and social login, or goes straight to auto-login,

@@ -2,7 +2,6 @@ using Network;
 using System;
 using UnityEngine;
 using Network.Packets;
-using Core;
 
 /// <summary>
 /// Registration screen for a new account: e-mail, password and confirmation, then connect, create

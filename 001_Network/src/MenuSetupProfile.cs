@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Profile setup shown after registration: nickname, avatar photo, location, then a play button.

@@ -2,7 +2,6 @@ using System;
 using Kingdoms.UIExtensions;
 using UnityEngine;
 using Network.Packets;
-using Core;
 
 public class UIDialogBuddyAdd
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Network;
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Gift purchase for one or several players; ID holds a format placeholder.

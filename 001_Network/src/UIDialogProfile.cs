@@ -3,7 +3,6 @@ using System;
 
 using Network;
 using Network.Packets;
-using Core;
 
 /// <summary>
 /// Profile dialog keyed by player ID, parented to the table when there is one, otherwise to the

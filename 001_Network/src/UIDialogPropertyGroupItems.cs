@@ -1,7 +1,6 @@
 using Network.Packets;
 using System;
 using UnityEngine;
-using Core;
 
 public class UIDialogPropertyGroupItems
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Network;
 using Network.Packets;
-using Core;
 
 public class UIDialogSocialLoginReward
 {

@@ -9,7 +9,6 @@ using Network.Messages;
 using Task = Network.Messages.Task;
 using System.Collections;
 using Kingdoms.Common;
-using Core;
 
 /// <summary>
 /// Base for a game's lobby screen. Views register themselves in the four sets, and this class sends

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using AltLinq;
 using Utils;
-using Core;
 
 /// <summary>
 /// Lobby controller for poker: keeps table filters in the per-game settings, asks the server for

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Network.Packets;
 using Network;
-using Core;
 
 public class UILobbyControllerRoulettist : UILobbyController
 {

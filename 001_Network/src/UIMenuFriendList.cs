@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Network.Packets;
-using Core;
 
 /// <summary> Friend Window representation </summary>
 public class UIMenuFriendList : UINode

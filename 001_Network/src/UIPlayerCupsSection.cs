@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Core;
 
 /// <summary>
 /// Tiled section of the cups a player has won, filled to whole rows with faint empty slots.

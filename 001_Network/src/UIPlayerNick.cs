@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Network.Packets;
-using Core;
 
 [UIPool.PoolType]
 public class UIPlayerNick : UIPlayerTextField

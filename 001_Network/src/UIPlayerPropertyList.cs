@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Network.Packets;
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Two-pane property browser: group list on the left, owned items of the selected group on the

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Network.Packets;
-using Core;
 
 /// <summary>
 /// Profile section showing one icon per visible property group, tiled in rows of at most five.

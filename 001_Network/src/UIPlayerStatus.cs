@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Core;
 
 [UIPool.PoolType]
 public class UIPlayerStatus : UIPlayerTextField

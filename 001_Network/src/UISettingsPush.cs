@@ -1,6 +1,5 @@
 using Network.Packets;
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Notification preferences page. It shows a loader until the server returns the current settings,

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Core;
 
 /// <summary>
 /// Row for a friend who is not playing. It offers a one-shot invite that swaps the button for a
@@ -39,7 +38,7 @@ public class UIWeeklyTournamentRatingInvitableFriendItem : UIObjectsListItem
 		{
 			// Only errors are handled. The button hides right after sending and does not wait for
 			// a server response.
-			Network.GameClient.instance.Send(new Network.Packets.InviteBuddyWeeklyTn(_Player.ID, null, (_Error)=>Print.LogError(_Error)));
+			Core.GameClient.instance.Send(new Network.Packets.InviteBuddyWeeklyTn(_Player.ID, null, (_Error)=>Print.LogError(_Error)));
 			inviteButton.gameObject.SetActive(false);
 			inviteLabel.gameObject.SetActive(true);
 		});
