@@ -59,5 +59,29 @@ public static partial class EventSink
 	public static event BaccaratStatUpdatedEventHanlder BaccaratStatUpdated;
 	public static void InvokeBaccaratStatUpdated(BaccaratStatUpdatedEventArgs _Args) { BaccaratStatUpdated?.Invoke(_Args); }
 
+	public static event BaccaratPlayerJoinEventHandler BaccaratPlayerJoin;
+	public static void InvokeBaccaratPlayerJoin(BaccaratPlayerJoinEventArgs _Args) { BaccaratPlayerJoin?.Invoke(_Args); }
+
+	public static event BaccaratPlayerLeaveEventHandler BaccaratPlayerLeave;
+	public static void InvokeBaccaratPlayerLeave(BaccaratPlayerLeaveEventArgs _Args) { BaccaratPlayerLeave?.Invoke(_Args); }
+
+	public static event BaccaratStateBetsEventHandler BaccaratStateBets;
+	public static void InvokeBaccaratStateBets(BaccaratStateBetsEventArgs _Args) { BaccaratStateBets?.Invoke(_Args); }
+
+	public static event BaccaratShuffleEventHanlder BaccaratShuffle;
+	public static void InvokeBaccaratShuffle(BaccaratShuffleEventArgs _Args) { BaccaratShuffle?.Invoke(_Args); }
+
+	public static event BaccaratDealEventHandler BaccaratDeal;
+	public static void InvokeBaccaratDeal(BaccaratDealEventArgs _Args) { BaccaratDeal?.Invoke(_Args); }
+
+	public static event BaccaratDescisionEventHandler BaccaratDecision;
+	public static void InvokeBaccaratDecision(BaccaratDecisionEventArgs _Args) { BaccaratDecision?.Invoke(_Args); }
+
+	public static event BaccaratPlayerFlipCardEventHandler BaccaratPlayerFlipCard;
+	public static void InvokeBaccaratPlayerFlipCard(BaccaratPlayerFlipCardEventArgs _Args) { BaccaratPlayerFlipCard?.Invoke(_Args); }
+
+	public static event BaccaratStateResultsEventHandler BaccaratStateResults;
+	public static void InvokeBaccaratStateResults(BaccaratStateResultsEventArgs _Args) { BaccaratStateResults?.Invoke(_Args); }
+
 	#endregion
 }
