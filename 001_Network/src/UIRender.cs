@@ -28,6 +28,7 @@ public class UIRender : MonoBehaviour
 	private static readonly Dictionary<string, UIStyle> m_Styles = new Dictionary<string, UIStyle>();
 	private static readonly Dictionary<string, UIAnimationClip> m_Animations = new Dictionary<string, UIAnimationClip>();
 	private static readonly Dictionary<Font, FontMetrics> m_FontMetrics = new Dictionary<Font, FontMetrics>();
+	private static readonly Dictionary<Font, int> m_FontMetricsMisses = new Dictionary<Font, int>();
 	private static readonly List<UIMaterial> m_Materials = new List<UIMaterial>();
 	private static readonly Dictionary<int, UILayout> m_Layouts = new Dictionary<int, UILayout>();
 	private static readonly Dictionary<int, Camera> m_LayoutCameras = new Dictionary<int, Camera>();
@@ -165,6 +166,14 @@ public class UIRender : MonoBehaviour
 		FontMetrics metrics;
 		if (!m_FontMetrics.TryGetValue(_Font, out metrics) || metrics == null)
 		{
+			// A font without metrics is looked for again at most once a frame.
+			int frame;
+			if (m_FontMetricsMisses.TryGetValue(_Font, out frame) && frame == Time.frameCount)
+			{
+				return null;
+			}
+			m_FontMetricsMisses[_Font] = Time.frameCount;
+
 			metrics = null;
 			foreach (FontMetrics candidate in FindObjectsOfType<FontMetrics>())
 			{
