@@ -346,6 +346,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MTTRatingListsStandingsByPlaceAndKeepsItsClockRunningUntilFinished()
+		{
+			var running = MTTRatingInfo.Parse(XElement.Parse("<MTT_DESCRIPTION PRIZE_POOL=\"900\" DURATION=\"60\">" +
+				"<PLAYERS><PLAYER PLACE=\"2\" ID=\"7\" NICK=\"b\" AMOUNT=\"50\" DESK=\"1\"/><PLAYER PLACE=\"1\" ID=\"8\" NICK=\"a\" AMOUNT=\"90\" DESK=\"2\"/></PLAYERS>" +
+				"<DESKS><DESK ID=\"2\" PLAYERS=\"1\"/><DESK ID=\"1\" PLAYERS=\"1\"/></DESKS></MTT_DESCRIPTION>"));
+			var finished = MTTRatingInfo.Parse(XElement.Parse("<MTT_DESCRIPTION FINISHED=\"1\" DURATION=\"60\"/>"));
+
+			Assert.Equal(new[] { "a", "b" }, running.Places.Select(_Place => _Place.Nick));
+			Assert.Equal(new[] { 1, 2 }, running.Desks.Select(_Desk => _Desk.ID));
+			Assert.True(running.Duration >= System.TimeSpan.FromSeconds(60));
+			Assert.Equal(System.TimeSpan.FromSeconds(60), finished.Duration);
+			Assert.Null(MTTRatingInfo.Parse(null));
+		}
+
+		[Fact]
 		public void DeskTypesTellTournamentsAndShootoutRoundsApart()
 		{
 			Assert.All(new[] { DeskType.SITNGO, DeskType.SHOOTOUT_ROUND_2, DeskType.BOOST, DeskType.MTT }, _Type => Assert.True(_Type.IsTournament()));
