@@ -17,7 +17,7 @@ public abstract class DealerPayChipsAction<TDealer> : GameActions.GameAction whe
     private DealerChipTrayCollection2           m_DealerTrays;
 
 	private PlayerAvatar    					m_PlayerAvatar;
-    private Cell								m_Cell;
+    private ChipsSystem.Cell								m_Cell;
 
     private long m_Amount;
     private Action<PlayerAvatar, ChipStack>     m_OnStackPlaced;
@@ -26,13 +26,13 @@ public abstract class DealerPayChipsAction<TDealer> : GameActions.GameAction whe
     /// Returns how many more won stacks the cell can hold; a result below 1 makes Start log an
     /// error and end the action.
     /// </summary>
-    protected abstract int GetMaxStacksCount(Cell _Cell);
+    protected abstract int GetMaxStacksCount(ChipsSystem.Cell _Cell);
     
-    protected abstract int DealerTakeChipsFromTray(TDealer _Dealer, PlayerAvatar _Player, Cell _Cell, ChipType _ChipType, int _ChipsCount, DealerChipTrayCollection2 _DealerTrays, Action<bool> _OnTakeChips, Action<bool> _OnStageChips);
+    protected abstract int DealerTakeChipsFromTray(TDealer _Dealer, PlayerAvatar _Player, ChipsSystem.Cell _Cell, ChipType _ChipType, int _ChipsCount, DealerChipTrayCollection2 _DealerTrays, Action<bool> _OnTakeChips, Action<bool> _OnStageChips);
 
-    protected abstract void DealerPayPlayerChips(TDealer _Dealer, PlayerAvatar _Player, Cell _Cell, Action<bool> _OnStageChips);
+    protected abstract void DealerPayPlayerChips(TDealer _Dealer, PlayerAvatar _Player, ChipsSystem.Cell _Cell, Action<bool> _OnStageChips);
 
-    public DealerPayChipsAction(long _Amount, TDealer _Dealer, DealerChipTrayCollection2 _DealerTrays, PlayerAvatar _PlayerAvatar, Cell _Cell, Action<PlayerAvatar, ChipStack> _OnStackPlaced = null)
+    public DealerPayChipsAction(long _Amount, TDealer _Dealer, DealerChipTrayCollection2 _DealerTrays, PlayerAvatar _PlayerAvatar, ChipsSystem.Cell _Cell, Action<PlayerAvatar, ChipStack> _OnStackPlaced = null)
 	{
 		m_Dealer = _Dealer;
         m_DealerTrays = _DealerTrays;
@@ -248,12 +248,12 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
     private DealerChipTrayCollection2           m_DealerTrays;
 
     private PlayerAvatar    					m_PlayerAatar;
-    private Cell[]								m_Cells;
+    private ChipsSystem.Cell[]								m_Cells;
 
     private List<Chip>              			m_ChipsInHand;
     private int                                 m_TrayIndex;
 
-    private List<Cell>                     	    m_CellsQueue;
+    private List<ChipsSystem.Cell>                     	    m_CellsQueue;
 
     private bool                                m_RightHand;
     
@@ -263,7 +263,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
     /// <summary>
     /// Starts a pickup while the hand is empty; _OnTakeChips receives which hand took the chips.
     /// </summary>
-    protected abstract void DealerTakeStack(TDealer _Dealer, Cell _Cell, int _ChipsCount, Action<bool> _OnTakeChips);
+    protected abstract void DealerTakeStack(TDealer _Dealer, ChipsSystem.Cell _Cell, int _ChipsCount, Action<bool> _OnTakeChips);
 
     protected abstract void DropChipsToTray(TDealer _Dealer, int _TrayIndex, int _ChipsCount, Action _OnStageChips);
 
@@ -271,9 +271,9 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
     /// Picks up another stack while already holding chips; returning false makes the dealer drop
     /// the held chips into the tray first.
     /// </summary>
-    protected abstract bool DealerTakeNextStack(TDealer _Dealer, Cell _Cell, int _ChipsCount, bool _RightHand, Action _OnStageChips, Action _OnTakeChips);
+    protected abstract bool DealerTakeNextStack(TDealer _Dealer, ChipsSystem.Cell _Cell, int _ChipsCount, bool _RightHand, Action _OnStageChips, Action _OnTakeChips);
 
-    public DealerStoreChipsAction(TDealer _Dealer, DealerChipTrayCollection2 _DealerTrays, PlayerAvatar _PlayerAvatar, Cell[] _Cells)
+    public DealerStoreChipsAction(TDealer _Dealer, DealerChipTrayCollection2 _DealerTrays, PlayerAvatar _PlayerAvatar, ChipsSystem.Cell[] _Cells)
 	{
 		m_Dealer = _Dealer;
         m_DealerTrays = _DealerTrays;
@@ -284,7 +284,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
 
 	public override void Start()
 	{
-        m_CellsQueue = new List<Cell>(m_Cells);
+        m_CellsQueue = new List<ChipsSystem.Cell>(m_Cells);
         if (m_CellsQueue.Count == 0) {
             Pop();
             return;
@@ -345,7 +345,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
     private void TakeNextStack()
     {
         int count;
-        Cell cell = TryGetNextCell(out count);
+        ChipsSystem.Cell cell = TryGetNextCell(out count);
 
         if (cell == null) {
             if (m_ChipsInHand != null) {
@@ -389,7 +389,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
         }
     }
 
-    void OnTakeChips(bool _RightHand, Cell _Cell)
+    void OnTakeChips(bool _RightHand, ChipsSystem.Cell _Cell)
     {
         m_RightHand = _RightHand;
         // Runs when the hand is null, since the chips were already dropped into the tray, and then
@@ -420,7 +420,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
     /// the caller drop the held chips; cells with no chips from this player are removed from the
     /// queue.
     /// </summary>
-    private Cell TryGetNextCell(out int _Count)
+    private ChipsSystem.Cell TryGetNextCell(out int _Count)
     {
         _Count = 0;
         int chipsInHandCount = (m_ChipsInHand == null) ? 0 : m_ChipsInHand.Count;
@@ -432,7 +432,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
 
         while(m_CellsQueue.Count > 0)
         {
-            Cell cell = m_CellsQueue[0];
+            ChipsSystem.Cell cell = m_CellsQueue[0];
             long cost = cell.ChipStack.GetTotalCostByOwner(m_PlayerAatar);
             if (cost <= 0)
             {

@@ -17,7 +17,7 @@ public class GUICameraSBPoker : GUICamera {
         if (_Zoom)
             Table.TableAnimator.GotoState((SBPokerTableSetupAnimator.TableState)((int)SBPokerTableSetupAnimator.TableState.Place0 + _Place));
         else
-            Table.TableAnimator.GotoState((SBPokerTableSetupAnimator.TableState)((int)SBPokerTableSetupAnimator.TableState.PlaceOverview0 + _Place));
+            Table.TableAnimator.GotoState((SBPokerTableSetupAnimator.TableState)((int)SBPokerTableSetupAnimator.TableState.BetPlace0 + _Place));
     }
     
     public void Spectate() {

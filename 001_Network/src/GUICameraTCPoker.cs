@@ -17,13 +17,13 @@ public class GUICameraTCPoker : GUICamera
 
     if (_Zoom)
     {
-      // Relies on the table states for each seat being consecutive after TopLeft and after
-      // TablePlace1, so _Place is a zero-based offset.
-      TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.TopLeft + _Place);
+      // Relies on the table states for each seat being consecutive after Place0 and after
+      // BetPlace0, so _Place is a zero-based offset.
+      TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.Place0 + _Place);
     }
     else
     {
-      TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.TablePlace1 + _Place);
+      TCPoker.TableAnimator.GotoState(TCPokerTableSetupAnimator.TableState.BetPlace0 + _Place);
     }
   }
 

@@ -392,7 +392,7 @@ public abstract class GUIControlBarTCPoker : UINode
 		long amount = m_Player.GetDoubleBetAmount();
 
 		// A zero or negative amount shows no label, not "0".
-		return amount > 0L ? amount.ToDisplayCurrencyString() : string.Empty;
+		return amount > 0L ? ((double)amount).ToDisplayCurrencyString() : string.Empty;
 	}
 
 	private string RepeatBetTextValue()
@@ -402,7 +402,7 @@ public abstract class GUIControlBarTCPoker : UINode
 
 		long amount = m_Player.GetRepeatBetAmount();
 
-		return amount > 0L ? amount.ToDisplayCurrencyString() : string.Empty;
+		return amount > 0L ? ((double)amount).ToDisplayCurrencyString() : string.Empty;
 	}
 
 

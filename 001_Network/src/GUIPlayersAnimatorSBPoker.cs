@@ -109,6 +109,6 @@ public class GUIPlayersAnimatorSBPoker : GUIPlayersAnimatorBase<SBPoker>
 	private GUIPlayerViewPortraitSimple CreatePlayerView(PlayerSBPoker _Player)
 	{
 		// Place 0 faces left, all higher places face right.
-		return GUIPlayerViewPortraitSimple.Instantiate(null, new Rect(0f, 0f, PlayerViewRectSize.x, PlayerViewRectSize.y), base.Table, _Player, (_Player.PlaceIndex >= 1) ? PlayerViewOrientation.Right : PlayerViewOrientation.Left);
+		return GUIPlayerViewPortraitSimple.Instantiate(null, new Rect(0f, 0f, PlayerViewRectSize.x, PlayerViewRectSize.y), base.Table, _Player, (_Player.PlaceIndex >= 1) ? PlayerViewOrientation.RIGHT : PlayerViewOrientation.LEFT);
 	}
 }

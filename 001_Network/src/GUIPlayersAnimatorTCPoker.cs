@@ -102,7 +102,7 @@ public class GUIPlayersAnimatorTCPoker : GUIPlayersAnimatorBase<TCPoker>
 														new Rect(0, 0, PlayerViewRectSize.x, PlayerViewRectSize.y),
 														Table,
 														_Player,
-														(_Player.PlaceIndex < 1 ? PlayerViewOrientation.Left : PlayerViewOrientation.Right));
+														(_Player.PlaceIndex < 1 ? PlayerViewOrientation.LEFT : PlayerViewOrientation.RIGHT));
 	}
 
 }

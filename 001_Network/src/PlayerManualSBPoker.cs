@@ -314,7 +314,7 @@ public class PlayerManualSBPoker : PlayerSBPoker {
 		// Highlights the cell whose bet this decision round is deciding.
 		SBPokerBetType _BetType = (Table.Round.Type == SBPokerRoundEventArgs.RoundType.Decision1) ? SBPokerBetType.FIRST : SBPokerBetType.SECOND;
 		SBPokerCell _Cell = Table.CellsManager.GetCell(PlaceIndex, _BetType);
-		_Cell.SetHighlightType(Cell.CellHighlightType.WIN_BLUE, UPDATE_BETS_TIMEOUT);
+		_Cell.SetHighlightType(ChipsSystem.Cell.CellHighlightType.WIN_BLUE, UPDATE_BETS_TIMEOUT);
 
 		if (OnRoundDecisionStarted != null)
 			OnRoundDecisionStarted();
@@ -337,7 +337,7 @@ public class PlayerManualSBPoker : PlayerSBPoker {
 
 		SBPokerCell[] _Cells = Table.CellsManager.GetPlayerCells(PlaceIndex);
 		foreach (SBPokerCell _Cell in _Cells)
-			_Cell.SetHighlightType(Cell.CellHighlightType.NONE, UPDATE_BETS_TIMEOUT);
+			_Cell.SetHighlightType(ChipsSystem.Cell.CellHighlightType.NONE, UPDATE_BETS_TIMEOUT);
 
 		if (OnRoundDecisionEnded != null)
 			OnRoundDecisionEnded();

@@ -83,7 +83,7 @@ public abstract class PlayerSBPoker : PlayerBase
         Table.CellsManager.UtilizeAllWonStacksByPlace(PlaceIndex);
         foreach (var cell in Table.CellsManager.GetPlayerCells(PlaceIndex))
         {
-            cell.SetHighlightType(Cell.CellHighlightType.NONE);
+            cell.SetHighlightType(ChipsSystem.Cell.CellHighlightType.NONE);
         }
     }
 
@@ -185,7 +185,7 @@ public abstract class PlayerSBPoker : PlayerBase
     /// </summary>
     public void UpdateBets(bool _Instant, params SBPokerBetType[] _BetTypes)
     {
-        Dictionary<Cell, long> cellsData = new Dictionary<Cell, long>();
+        Dictionary<ChipsSystem.Cell, long> cellsData = new Dictionary<ChipsSystem.Cell, long>();
 
         var cells = Table.CellsManager.GetPlayerCells(PlaceIndex);
         foreach (var cell in cells)

@@ -16,12 +16,12 @@ public class SBPokerBetsManager : BetsManager
 	/// <summary>
 	/// A cell that is not an SBPokerCell reaches the table as null.
 	/// </summary>
-	protected override AvailableBet GetAvailableBet(PlayerAvatar _Player, Cell _Cell, long _Amount, Cell _FromCell = null)
+	protected override AvailableBet GetAvailableBet(PlayerAvatar _Player, ChipsSystem.Cell _Cell, long _Amount, ChipsSystem.Cell _FromCell = null)
 	{
 		return m_Table.GetAvailableBet(_Player, _Cell as SBPokerCell, _Amount, _FromCell as SBPokerCell);
 	}
 
-	protected override long GetCancelableBet(PlayerAvatar _Player, Cell _Cell)
+	protected override long GetCancelableBet(PlayerAvatar _Player, ChipsSystem.Cell _Cell)
 	{
 		return m_Table.GetCancelableBet(_Player, _Cell as SBPokerCell);
 	}

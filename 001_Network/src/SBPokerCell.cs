@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// A betting cell bound to one seat place and one bet type, with extra stack slots for winnings.
 /// </summary>
-public class SBPokerCell : Cell
+public class SBPokerCell : ChipsSystem.Cell
 {
 	private int m_Place;
 

@@ -41,14 +41,14 @@ public class SBPokerCellsManager : CellsManager
 		}
 	}
 
-	public override void ShowError(Cell _Cell, AvailableBet.ErrorDescr _Error)
+	public override void ShowError(ChipsSystem.Cell _Cell, AvailableBet.ErrorDescr _Error)
 	{
 		m_Table.ShowBetError(_Cell as SBPokerCell, _Error as TCPokerBetResultError);
 	}
 
 	public void UtilizeAllWonStacks()
 	{
-		foreach (Cell cell in Cells)
+		foreach (ChipsSystem.Cell cell in Cells)
 		{
 			cell.UtilizeAllWonStacks();
 		}
@@ -62,7 +62,7 @@ public class SBPokerCellsManager : CellsManager
 		}
 	}
 
-	protected override Cell CreateCell(Transform _Transform, IChipExchanger _ChipExchanger)
+	protected override ChipsSystem.Cell CreateCell(Transform _Transform, IChipExchanger _ChipExchanger)
 	{
 		// Names look like "<type>_<place>", e.g. "ante1_2" gives FIRST at place 2; only the one
 		// character after the first underscore is read, so places are 0 to 9.

@@ -12,7 +12,7 @@ public class SBPokerDealerPayChipsAction : DealerPayChipsAction<SBPokerDealer>
 	/// Places above 1 are served with the right arm, places 0 and 1 with the left; lucky bets use a
 	/// separate take motion.
 	/// </summary>
-	protected override int DealerTakeChipsFromTray(SBPokerDealer _Dealer, PlayerAvatar _Player, Cell _Cell, ChipType _ChipType, int _ChipsCount, DealerChipTrayCollection2 _DealerTrays, Action<bool> _OnTakeChips, Action<bool> _OnStageChips)
+	protected override int DealerTakeChipsFromTray(SBPokerDealer _Dealer, PlayerAvatar _Player, ChipsSystem.Cell _Cell, ChipType _ChipType, int _ChipsCount, DealerChipTrayCollection2 _DealerTrays, Action<bool> _OnTakeChips, Action<bool> _OnStageChips)
 	{
 		SBPokerCell obj = _Cell as SBPokerCell;
 		bool _RightArm = obj.Place > 1;
@@ -21,7 +21,7 @@ public class SBPokerDealerPayChipsAction : DealerPayChipsAction<SBPokerDealer>
 		return trayIndex;
 	}
 
-	protected override void DealerPayPlayerChips(SBPokerDealer _Dealer, PlayerAvatar _Player, Cell _Cell, Action<bool> _OnStageChips)
+	protected override void DealerPayPlayerChips(SBPokerDealer _Dealer, PlayerAvatar _Player, ChipsSystem.Cell _Cell, Action<bool> _OnStageChips)
 	{
 		_Dealer.PayPlayerChips(new SBPokerDealer.WinStackModifierDescriptor(_Cell as SBPokerCell, _Cell.WonChipStacksCount), _OnStageChips);
 	}
@@ -29,7 +29,7 @@ public class SBPokerDealerPayChipsAction : DealerPayChipsAction<SBPokerDealer>
 	/// <summary>
 	/// Remaining free win slots on the cell; zero when every "Win" position is taken.
 	/// </summary>
-	protected override int GetMaxStacksCount(Cell _Cell)
+	protected override int GetMaxStacksCount(ChipsSystem.Cell _Cell)
 	{
 		SBPokerCell obj = _Cell as SBPokerCell;
 		return obj.WonStacksMaxCount - obj.WonChipStacksCount;

@@ -20,7 +20,7 @@ public class SBPokerDealerStoreChipsAction : DealerStoreChipsAction<SBPokerDeale
 		m_OnPickupChipsSound = _OnPickupChipsSound;
 	}
 
-	protected override void DealerTakeStack(SBPokerDealer _Dealer, Cell _Cell, int _ChipsCount, Action<bool> _OnTakeChips)
+	protected override void DealerTakeStack(SBPokerDealer _Dealer, ChipsSystem.Cell _Cell, int _ChipsCount, Action<bool> _OnTakeChips)
 	{
 		_Dealer.TakePlayerChips(_Cell as SBPokerCell, _ChipsCount, _OnTakeChips);
 	}
@@ -30,7 +30,7 @@ public class SBPokerDealerStoreChipsAction : DealerStoreChipsAction<SBPokerDeale
 		_Dealer.DropChipsToTray(_TrayIndex, _ChipsCount, _OnStageChips);
 	}
 
-	protected override bool DealerTakeNextStack(SBPokerDealer _Dealer, Cell _Cell, int _ChipsCount, bool _RightHand, Action _OnStageChips, Action _OnTakeChips)
+	protected override bool DealerTakeNextStack(SBPokerDealer _Dealer, ChipsSystem.Cell _Cell, int _ChipsCount, bool _RightHand, Action _OnStageChips, Action _OnTakeChips)
 	{
 		SBPokerCell cell = _Cell as SBPokerCell;
 		// The dealer stays frozen until the return move ends, so other animations cannot take over

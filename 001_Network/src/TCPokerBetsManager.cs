@@ -17,12 +17,12 @@ public class TCPokerBetsManager : ChipsSystem.BetsManager
         Init(_Table, _Table.Screen, _Table.GUICamera, _Table.CellsManager, _Table.SoundStore);
     }
 
-    protected override AvailableBet GetAvailableBet(PlayerAvatar _Player, Cell _Cell, Int64 _Amount, Cell _FromCell = null)
+    protected override AvailableBet GetAvailableBet(PlayerAvatar _Player, ChipsSystem.Cell _Cell, Int64 _Amount, ChipsSystem.Cell _FromCell = null)
     {
         return m_Table.GetAvailableBet(_Player, _Cell as TCPokerCell, _Amount, _FromCell as TCPokerCell);
     }
 
-    protected override Int64 GetCancelableBet(PlayerAvatar _Player, Cell _Cell)
+    protected override Int64 GetCancelableBet(PlayerAvatar _Player, ChipsSystem.Cell _Cell)
     {
         return m_Table.GetCancelableBet(_Player, _Cell as TCPokerCell);
     }

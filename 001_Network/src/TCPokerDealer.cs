@@ -17,7 +17,7 @@ public class TCPokerDealerPayChipsAction : DealerPayChipsAction<TCPokerDealer>
 		m_AllCells = _AllCells;
     }
 
-    protected override int DealerTakeChipsFromTray(TCPokerDealer _Dealer, PlayerAvatar _Player, Cell _Cell, ChipType _ChipType, int _ChipsCount, DealerChipTrayCollection2 _DealerTrays, Action<bool> _OnTakeChips, Action<bool> _OnStageChips)
+    protected override int DealerTakeChipsFromTray(TCPokerDealer _Dealer, PlayerAvatar _Player, ChipsSystem.Cell _Cell, ChipType _ChipType, int _ChipsCount, DealerChipTrayCollection2 _DealerTrays, Action<bool> _OnTakeChips, Action<bool> _OnStageChips)
     {
         int count;
         TCPokerCell cell = _Cell as TCPokerCell;
@@ -25,7 +25,7 @@ public class TCPokerDealerPayChipsAction : DealerPayChipsAction<TCPokerDealer>
         return count;
     }
 
-    protected override void DealerPayPlayerChips(TCPokerDealer _Dealer, PlayerAvatar _Player, Cell _Cell, Action<bool> _OnStageChips)
+    protected override void DealerPayPlayerChips(TCPokerDealer _Dealer, PlayerAvatar _Player, ChipsSystem.Cell _Cell, Action<bool> _OnStageChips)
     {
         TCPokerCell cell = _Cell as TCPokerCell;
 
@@ -42,7 +42,7 @@ public class TCPokerDealerPayChipsAction : DealerPayChipsAction<TCPokerDealer>
         _Dealer.PayPlayerChips(new TCPokerDealer.WinStackModifierDescriptor(cell, cell.WonChipStacksCount, hasPlayBets) , _OnStageChips);
     }
 
-    protected override int GetMaxStacksCount(Cell _Cell)
+    protected override int GetMaxStacksCount(ChipsSystem.Cell _Cell)
     {
         TCPokerCell cell = _Cell as TCPokerCell;
         // ANTE always allows exactly one won stack; other cells allow their remaining free stack
@@ -197,7 +197,7 @@ public class TCPokerDealerStoreChipsAction : DealerStoreChipsAction<TCPokerDeale
 		m_OnPickupChipsSound = _OnPickupChipsSound;
 	}
 
-    protected override void DealerTakeStack(TCPokerDealer _Dealer, Cell _Cell, int _ChipsCount, Action<bool> _OnTakeChips)
+    protected override void DealerTakeStack(TCPokerDealer _Dealer, ChipsSystem.Cell _Cell, int _ChipsCount, Action<bool> _OnTakeChips)
     {
         _Dealer.TakePlayerChips(_Cell as TCPokerCell, _ChipsCount, _OnTakeChips);
     }
@@ -207,7 +207,7 @@ public class TCPokerDealerStoreChipsAction : DealerStoreChipsAction<TCPokerDeale
         _Dealer.DropChipsToTray(_TrayIndex, _ChipsCount, _OnStageChips);
     }
 
-    protected override bool DealerTakeNextStack(TCPokerDealer _Dealer, Cell _Cell, int _ChipsCount, bool _RightHand, Action _OnStageChips, Action _OnTakeChips)
+    protected override bool DealerTakeNextStack(TCPokerDealer _Dealer, ChipsSystem.Cell _Cell, int _ChipsCount, bool _RightHand, Action _OnStageChips, Action _OnTakeChips)
     {
         TCPokerCell cell = _Cell as TCPokerCell;
 
