@@ -32,7 +32,7 @@ public class TCPokerDealerPayChipsAction : DealerPayChipsAction<TCPokerDealer>
         bool hasPlayBets = false;
         // An ANTE payout checks whether the PLAY cell already has won stacks, so the stack can be
         // placed to allow for them.
-        if (cell.Type == TCPokerBetType.ANTE && m_AllCells != null && m_AllCells.Length > 0) {
+        if (cell.Type == TCPokerBetType.ANT && m_AllCells != null && m_AllCells.Length > 0) {
             TCPokerCell c = m_AllCells.FirstOrDefault(o => o.Type == TCPokerBetType.PLAY);
             if (c != null) {
                 hasPlayBets = c.WonChipStacksCount > 0;
@@ -47,7 +47,7 @@ public class TCPokerDealerPayChipsAction : DealerPayChipsAction<TCPokerDealer>
         TCPokerCell cell = _Cell as TCPokerCell;
         // ANTE always allows exactly one won stack; other cells allow their remaining free stack
         // slots.
-        return (cell.Type == TCPokerBetType.ANTE) ? 1 : (cell.WonStacksMaxCount - cell.WonChipStacksCount);
+        return (cell.Type == TCPokerBetType.ANT) ? 1 : (cell.WonStacksMaxCount - cell.WonChipStacksCount);
     }
 }
 
