@@ -510,7 +510,7 @@ public abstract class Table : MultiviewNode, UIChat.IDispatcher
     }
 
     /// <summary> Adds message to the chat. </summary>
-    public void AddChatText(ChatText _ChatText, bool _Notificate)
+    public void AddChatText(ChatText _ChatText, bool _Notificate = false)
     {
         // A message is dropped only when it has neither text nor a sticker; a negative StickerID
         // means no sticker.
