@@ -9,7 +9,7 @@ public class GUICameraSBPoker : GUICamera {
     // ------------------------------------------------------------------------
     // PUBLIC METHODS
 
-    public void ShowPlace(int _Place, bool _Zoom) {
+    public void ShowPlace(int _Place, bool _Zoom = false) {
         // Zoom only happens when requested and when table settings exist and allow it.
         _Zoom &= Table.Settings != null && Table.Settings.ZoomCamera;
         CameraZoomed = _Zoom;

@@ -335,7 +335,7 @@ public class PlayerManualSBPoker : PlayerSBPoker {
 
 		MakingDecision = false;
 
-		SBPokerCell[] _Cells = Table.CellsManager.GetPlayerCells(PlaceIndex);
+		SBPokerCell[] _Cells = Table.CellsManager.GetPlayerCells(PlaceIndex).ToArray();
 		foreach (SBPokerCell _Cell in _Cells)
 			_Cell.SetHighlightType(ChipsSystem.Cell.CellHighlightType.NONE, UPDATE_BETS_TIMEOUT);
 
