@@ -58,7 +58,7 @@ public class Ball : MonoBehaviour
 
     private Roulette m_Roulette;
 
-    private Shadow m_Shadow;
+    private ShadowReceiver m_Shadow;
 
     private Transform m_PrevModelParent;
 
@@ -385,7 +385,7 @@ public class Ball : MonoBehaviour
 
         m_Roulette = _Roulette;
 
-        m_Shadow = GetComponent<Shadow>();
+        m_Shadow = GetComponent<ShadowReceiver>();
 
         m_Shadow.Init(_Roulette.GUICamera.Camera);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using ArabicSupport;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using System.Linq;

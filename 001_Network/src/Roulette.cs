@@ -216,8 +216,6 @@ public class Roulette : SceneTable, IChipInfoData
 
 	public override Rect ChatButtonRect { get { return new Rect(); } }
 
-	protected override float FadeTime { get { return 0.5f; } }
-
 	#endregion
 
 	#region Events

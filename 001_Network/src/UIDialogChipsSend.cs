@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Network;
 using Network.Packets;
-using Network.Enums;
 
 #pragma warning disable 108
 

@@ -4,7 +4,6 @@ namespace ChipsSystem
     using System.Collections.Generic;
     using System.Linq;
     using UnityEngine;
-    using UnityEngine.Assertions;
     using GameActions;
 
     /// <summary>
