@@ -294,5 +294,22 @@ namespace Game.Tests
             Assert.Equal(10f + Mathf.Rad2Deg * 2f, track.ApproximateWheelAngle(1f + 2f / 60f), 0);
         }
         #endregion
+
+        #region Install tracking
+        [Fact]
+        public void PurchaseIsTrackedAfterLaunchWithSeventyPercentOfTheRevenueInDollars()
+        {
+            AppsFlyerBridge.Init("dev-key", "app-id", "");
+            AppsFlyerBridge.Purchase(42UL, "chips_pack_1", 10.0);
+
+            Assert.True(AppsFlyer.LaunchTracked);
+            Assert.Null(AppsFlyer.GCMProjectNumber);
+            var purchase = AppsFlyer.TrackedEvents.Last(_Event => _Event.Key == AFInAppEvents.PURCHASE).Value;
+            Assert.Equal("42", AppsFlyer.CustomerUserID);
+            Assert.Equal("chips_pack_1", purchase[AFInAppEvents.CONTENT_ID]);
+            Assert.Equal(7.0, double.Parse(purchase[AFInAppEvents.REVENUE]), 6);
+            Assert.Equal("USD", purchase[AFInAppEvents.CURRENCY]);
+        }
+        #endregion
     }
 }
