@@ -279,8 +279,7 @@ public class Roulette : SceneTable, IChipInfoData
 		Subscribe();
 		if (Session.IsSingle)
 			NewRound(new RouletteRoundIdle(this));
-		if (!TutorialMode || GUITutorial.CurrentAction > GUITutorial.TutorialAction.TUTORIAL_ENTRY)
-			GUITutorial.Init();
+		GUITutorial.Init();
 		IsInited = true;
 	}
 
