@@ -311,5 +311,39 @@ namespace Game.Tests
             Assert.Equal("USD", purchase[AFInAppEvents.CURRENCY]);
         }
         #endregion
+
+        #region Roulette categories
+        [Fact]
+        public void RouletteCategoriesFromTheLobbyAreSortedByTheirStraightUpLimits()
+        {
+            var lobby = System.Xml.Linq.XElement.Parse(
+                "<ROULETTE_LOBBY><TABLE_CATEGORIES>" +
+                "<CATEGORY ID='high' BALANCE_MIN='100000'><BUYIN MIN_BUYIN='5000'/>" +
+                "<CHIPS><CHIP VALUE='5000'/><CHIP VALUE='1000'/></CHIPS>" +
+                "<BETS TOTAL='500000'><BET NUMBERS='1' MIN_AMOUNT='1000' MAX_AMOUNT='50000'/>" +
+                "<BET NUMBERS='1' MIN_AMOUNT='1' MAX_AMOUNT='2'/><BET NUMBERS='18' MIN_AMOUNT='2000' MAX_AMOUNT='90000'/></BETS></CATEGORY>" +
+                "<CATEGORY ID='low'><CHIPS><CHIP VALUE='10'/></CHIPS><BETS><BET NUMBERS='2' MIN_AMOUNT='10' MAX_AMOUNT='20'/></BETS></CATEGORY>" +
+                "</TABLE_CATEGORIES></ROULETTE_LOBBY>");
+
+            var categories = Category.ParseAll<RouletteCategory>(lobby.Element("TABLE_CATEGORIES").Elements("CATEGORY")).Cast<RouletteCategory>().ToList();
+
+            // No straight-up bet in "low": its limits are zero, so it sorts first.
+            Assert.Equal(new[] { "low", "high" }, categories.Select(_Category => _Category.ID));
+            Assert.Equal(0.0, categories[0].Cell.MaxBet);
+            Assert.Equal(long.MaxValue, categories[0].MinBalance);
+            Assert.Equal(double.MaxValue, categories[0].Total);
+
+            var high = categories[1];
+            Assert.Equal(new long[] { 1000, 5000 }, high.Chips);
+            Assert.Equal(5000, high.Buyin.MinBuyin);
+            Assert.Equal(100000, high.MinBalance);
+            Assert.Equal(500000.0, high.Total);
+            // The first entry for a number count wins.
+            Assert.Equal(50000.0, high.Cell.MaxBet);
+            Assert.Equal(90000.0, high.Bets[18].MaxBet);
+            Assert.Equal(1000, high.SortValue);
+            Assert.Equal("$" + Utility.CashToCompactString(1000.0) + "/" + Utility.CashToCompactString(50000.0), high.BetsString());
+        }
+        #endregion
     }
 }
