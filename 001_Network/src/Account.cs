@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Globalization;
 using System.Text;
 using System.Linq;
-using Network.Packets.Login;
+using static Network.Packets.Login;
 using UnityEngine;
 using Network.Packets.CasinoPaydesk.Commands;
 using Network.Packets.Payment.Responses;
@@ -58,13 +58,13 @@ public class Account
     readonly SocialLoginRewardInfo  m_SocialLoginRewardInfo         = new SocialLoginRewardInfo();
 
             UINodeObserver          m_DialogHolder                  = null;
-            AccountStatus           m_Status                        = AccountStatus.Offline;
+            AccountStatus           m_Status                        = AccountStatus.Disconnect;
             bool                    m_DeclineFriendsRequests        = false;
 
             ABTest                  m_ABTest                        = ABTest.Default;
 
 
-            GameID                  m_CurrentGame                   = GameID.NONE;
+            GameID                  m_CurrentGame                   = GameID.INVALID;
             bool                    m_CasinoGameSelectWatched       = false;
             bool                    m_OmahaAdvancedHelpWatched      = false;
 
@@ -804,7 +804,7 @@ public class Account
         if (!ProLongAnimationSeen)
         {
             var amount = Info != null ? (long)Info.RealAmount : 0;
-            foreach (PokerCategory category in DeskCategoriesGroup.Poker.GetCategories(null).Cast<PokerCategory>())
+            foreach (PokerCategory category in DeskCategoriesGroup.Poker.GetCategories().Cast<PokerCategory>())
             {
                 if (category.IsPro && category.MinBalance <= amount)
                 {

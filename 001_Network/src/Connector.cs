@@ -1,6 +1,6 @@
 using Network;
 using Network.Packets;
-using Network.Packets.Login;
+using static Network.Packets.Login;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -284,7 +284,7 @@ public class Connector : MonoBehaviour
 		}
 		// Skipped while a table view is open, so an active table is not torn down by the
 		// background timeout.
-		if (GameClient.instance.IsConnected && !TableManager.Instance.HasTableView(null))
+		if (GameClient.instance.IsConnected && !TableManager.Instance.HasTableView())
 		{
 			GameClient.instance.DisconnectWithFireEvent(true, false, _Reason);
 		}

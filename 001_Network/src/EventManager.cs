@@ -410,7 +410,7 @@ public class EventManager : MonoBehaviour, IEventPresenter
 
 	private void EventSink_Crosslogin() {
 		// A relogin prompt appears only if the account is logged in and still connected.
-		if (Account.instance.Status != AccountStatus.NotLogged && GameClient.instance.IsConnected) {
+		if (Account.instance.Status != AccountStatus.Disconnect && GameClient.instance.IsConnected) {
 			MenuLogin.Relogin("MESSAGES_EVENT_CROSSLOGIN_TEXT", null);
 		}
 	}

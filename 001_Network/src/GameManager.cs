@@ -633,7 +633,7 @@ public class GameManager : MonoBehaviour
 
         // force relogin after FORCE_RELOGIN_TIMEOUT seconds since focus lose is account is initialized
         if ((float)DateTime.UtcNow.Subtract(m_FocusLoseTime).TotalSeconds > FORCE_RELOGIN_TIMEOUT
-            && Account.instance.Status != AccountStatus.Null)
+            && Account.instance.Status != AccountStatus.Disconnect)
         {
             MenuLogin.Instantiate();
         }
@@ -701,7 +701,7 @@ public class GameManager : MonoBehaviour
             Account.instance.TryToUseSharedLoginData();
             StartCoroutine(DelayOneFrame(() =>
             {
-                if (Account.instance != null && Account.instance.Status != AccountStatus.Null && GameClient.instance.IsConnected)
+                if (Account.instance != null && Account.instance.Status != AccountStatus.Disconnect && GameClient.instance.IsConnected)
                 {
                     MenuLogin.Instantiate(relogin: true, doAutologin: true);
                 }

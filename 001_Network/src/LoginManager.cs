@@ -99,7 +99,7 @@ public class LoginManager : MonoBehaviour {
                     (_Error) =>
                     {
                         sendLoginPacket.Fail(_Error.Error.Text);
-                        MenuUtils.ShowLoginErrorDialog(_Error);
+                        MenuUtils.ShowLoginErrorDialog(_Error, false);
                     },
                     () =>
                     {
@@ -126,7 +126,7 @@ public class LoginManager : MonoBehaviour {
                     (_Error) =>
                     {
                         sendLoginPacket.Fail(_Error.Error.Text);
-                        MenuUtils.ShowLoginErrorDialog(_Error);
+                        MenuUtils.ShowLoginErrorDialog(_Error, false);
                     },
                     () =>
                     {
@@ -223,7 +223,7 @@ public class LoginManager : MonoBehaviour {
                 // Any table that was not reopened, because it is unsupported or over the limit, is
                 // left on the server.
                 if (!isEnteredTable) {
-                    TableManager.Instance.Leave(tableInfo);
+                    TableManager.Instance.Leave(tableInfo, null);
                 }
             }
         }
@@ -321,7 +321,7 @@ public class LoginManager : MonoBehaviour {
         if(_Table.HasPlayer(Account.instance.ID) || _Table.IsSingle)
             TableManager.Instance.Play(_Table);
         else 
-            TableManager.Instance.Observe(_Table);
+            TableManager.Instance.Observe(_Table, MenuMain.Instantiate);
 
         return true;
     }
@@ -340,7 +340,7 @@ public class LoginManager : MonoBehaviour {
             (errorArgs) =>
             {
                 sendLoginPacket.Fail(errorArgs.Error.Text);
-                MenuUtils.ShowLoginErrorDialog(errorArgs);
+                MenuUtils.ShowLoginErrorDialog(errorArgs, false);
             },
             () =>
             {

@@ -53,6 +53,11 @@ namespace Network {
         if (_Fail != null) _Fail(Error); };
     }
 
+    protected Packet(string _Command, bool _ByPassWaitingQueue, Action _Success = null, Action<string> _Failure = null, Action _Cancel = null, bool _Resend = true)
+      : this(_Command, _Success, _Failure, _Cancel, _Resend) {
+      ByPassWaitingQueue = _ByPassWaitingQueue;
+    }
+
     protected Action Success { private get; set; }
     protected Action Failed { private get; set; }
     protected Action Cancel { private get; set; }
@@ -63,6 +68,10 @@ namespace Network {
     public int ID { get; private set; }
     public bool IsRequest { get; private set; }
     public bool Resend { get; private set; }
+    /// <summary>
+    /// Set by requests that may go out before the login reply (settings, friends, achievements).
+    /// </summary>
+    public bool ByPassWaitingQueue { get; private set; }
     public bool Resolved { get; set; }
     public double SendTime { get { return m_SendTime; } set { m_SendTime = value; } }
 

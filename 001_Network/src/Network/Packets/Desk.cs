@@ -7,6 +7,10 @@ namespace Network.Packets {
   /// </summary>
   public class Desk : Packet {
     TableInfo m_Table;
+    public Desk(ulong _TableID, bool _Resend, Action<TableInfo> _Success, Action<string> _Failed)
+      : base(string.Format("DESK -t{0}", _TableID), null, _Failed, null, _Resend) {
+      Success = delegate { if (_Success != null) _Success(m_Table); };
+    }
     public override void ResponseParser(XContainer _Packet) {
       try {
         XElement root = _Packet.SelectSingleElement("/R/R");

@@ -63,9 +63,9 @@ namespace Network.Packets
 				{
 					IsOK = true;
 
-					XElement[] _PlayerNodeList = _Packet.SelectElements("/R/P/PLAYERS/BDY");
+					var _PlayerNodeList = _Packet.SelectElements("/R/P/PLAYERS/BDY");
 
-					m_Players = PlayerInfo.ParseAll(_PlayerNodeList);
+					m_Players = PlayerInfo.ParseAll(_PlayerNodeList, GameID.INVALID);
 				}
 			}
 			catch (Exception e)

@@ -42,7 +42,7 @@ namespace Network.Packets
 				{
 					// Buddies are read from BLST/BDY nodes, the same BDY shape the search results
 					// use.
-					m_BuddyList = PlayerInfo.ParseAll(_Packet.SelectElements("/R/P/BLST/BDY"));
+					m_BuddyList = PlayerInfo.ParseAll(_Packet.SelectElements("/R/P/BLST/BDY"), GameID.INVALID);
 					IsOK = true;
 				}
 			}

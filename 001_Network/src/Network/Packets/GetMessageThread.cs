@@ -12,6 +12,16 @@ namespace Network.Packets
 	{
 		private MessageThread m_MessageThread;
 
+		public GetMessageThread(ulong _ThreadID, ulong? _LastMsgID, Action<MessageThread> _Success, Action<string> _Failed = null)
+			: base(string.Format("GETMESSAGETHREAD -t{0}", _ThreadID) + (_LastMsgID.HasValue ? " -m" + _LastMsgID.Value : string.Empty), null, _Failed)
+		{
+			Success = delegate
+			{
+				if (_Success != null)
+					_Success(m_MessageThread);
+			};
+		}
+
 		public override void ResponseParser(XContainer _Packet)
 		{
 			try

@@ -44,7 +44,7 @@ namespace Network.Packets
 				else if (_Code.Value == "OK")
 				{
 					// Strangers use the same BDY node shape as the buddy list.
-					m_Strangers = PlayerInfo.ParseAll(_Packet.SelectElements("/R/P/STRANGERS/BDY"));
+					m_Strangers = PlayerInfo.ParseAll(_Packet.SelectElements("/R/P/STRANGERS/BDY"), GameID.INVALID);
 					IsOK = true;
 				}
 			}

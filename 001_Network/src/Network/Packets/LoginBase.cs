@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Network.Buddies;
 using System.Linq;
 using System;
 
@@ -11,6 +10,27 @@ namespace Network.Packets
         private Login.ResponseArgs m_Response;
         private GameInfo m_Required;
         private string m_AuthToken;
+
+        /// <summary>
+        /// Every login verb carries the A/B tests, the statistics session, the protocol-log flag and
+        /// the Google Play flag; the reply goes to _Success as the parsed login or to _Failed with the
+        /// error, the required game and the token of an error reply.
+        /// </summary>
+        protected LoginBase(string _Command, Action<Login.ResponseArgs> _Success, Action<Login.ErrorArgs> _Failed, Action _Cancelled, bool _Resend)
+            : base(_Command + GetABTestParams() + GetClientSessionID() + GetServerProtocolLogs() + GetGooglePlayEnabled(), true, _Resend)
+        {
+            Success = delegate
+            {
+                if (_Success != null)
+                    _Success(m_Response);
+            };
+            Failed = delegate
+            {
+                if (_Failed != null)
+                    _Failed(new Login.ErrorArgs(Error, m_Required, m_AuthToken));
+            };
+            Cancel = _Cancelled;
+        }
 
         /// <summary>
         /// Returns " -T" followed by a comma-joined list of test names, for example " -TA,B", or an
@@ -80,7 +100,7 @@ namespace Network.Packets
             response.ThreeCardPokerCategories = Category.ParseAll<ThreeCardPokerCategory>(_Packet.SelectElements("/R/P/SET_POKER_LOBBY/TABLE_CATEGORIES/CATEGORY"));
             response.SBPokerCategories = Category.ParseAll<SBPokerCategory>(_Packet.SelectElements("/R/P/SPLIT_BET_POKER_LOBBY/TABLE_CATEGORIES/CATEGORY"));
             response.SlotsCategories = Category.ParseAll<SlotsCategory>(_Packet.SelectElements("/R/P/SLOTS_LOBBY/TABLE_CATEGORIES/CATEGORY"));
-            response.Player = PlayerInfo.Parse(_Packet.SelectSingleElement("/R/P/PLAYER"));
+            response.Player = PlayerInfo.Parse(_Packet.SelectSingleElement("/R/P/PLAYER"), GameID.INVALID);
             response.SitnGoTournamentCategories = new Dictionary<GameID, List<Category>>
             {
                 { GameID.POKER, Category.ParseAll<PokerSitNGoCategory>(_Packet.SelectElements("/R/P/TN_SNG_DESKTYPES/DESKTYPE")) },

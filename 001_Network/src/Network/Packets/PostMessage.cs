@@ -1,4 +1,3 @@
-using Network.Buddies;
 
 namespace Network.Packets
 {

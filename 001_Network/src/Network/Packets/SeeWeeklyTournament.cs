@@ -8,6 +8,14 @@ namespace Network.Packets
 {
 	public class SeeWeeklyTournament : Packet
 	{
+		public SeeWeeklyTournament (bool _Friends, int _TournamentID, Action<WeeklyTournamentPlace[], WeeklyTournamentRank[]> _Success, Action<string> _Failed)
+			: base (string.Format ("SEEWEEKLYTN -t{0} -f{1}", _TournamentID, _Friends ? 1 : 0), null, _Failed) {
+			Success = delegate {
+				if (_Success != null)
+					_Success (m_Top, m_Ranks);
+			};
+		}
+
 		public override void ResponseParser (XContainer _Packet) {
 			try {
 				XElement responseElement = _Packet.SelectSingleElement ("/R/R");

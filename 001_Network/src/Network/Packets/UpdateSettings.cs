@@ -9,6 +9,14 @@ namespace Network.Packets
 	/// </remarks>
 	public class UpdateSettings : Packet
 	{
+		public UpdateSettings (PushType _Type, bool _Value, Action<PushSettings> _Success, Action<string> _Failed = null)
+			: base (string.Format ("UPDATESETTINGS -t{0} -v{1}", (int)_Type, _Value ? 1 : 0), null, _Failed) {
+			Success = delegate {
+				if (_Success != null)
+					_Success (m_PushSettings);
+			};
+		}
+
 		public override void ResponseParser (XContainer _Packet) {
 			try {
 				XElement responseElement = _Packet.SelectSingleElement ("/R/R");
