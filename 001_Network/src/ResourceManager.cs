@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using MD5Utility;
+using System.Security.Cryptography;
 using UnityEngine;
 using ResourceFiles;
 using Hashtable = System.Collections.Hashtable;
