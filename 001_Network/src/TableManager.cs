@@ -545,7 +545,7 @@ public class TableManager : MonoBehaviour
         }
     }
 
-    private bool IsSupport(GameID _GameID)
+    public bool IsSupport(GameID _GameID)
     {
         return GetLoaderByGameID(_GameID) != null;
     }
