@@ -56,6 +56,21 @@ public class EaseFunction
 		return _From + (_To - _From) * Get(_Phase);
 	}
 
+	public Vector2 Get(Vector2 _From, Vector2 _To, float _Phase)
+	{
+		return _From + (_To - _From) * Get(_Phase);
+	}
+
+	public Vector3 Get(Vector3 _From, Vector3 _To, float _Phase)
+	{
+		return _From + (_To - _From) * Get(_Phase);
+	}
+
+	public Rect Get(Rect _From, Rect _To, float _Phase)
+	{
+		return new Rect(Get(_From.position, _To.position, _Phase), Get(_From.size, _To.size, _Phase));
+	}
+
 	public static EaseFunction FromType(Type _Type)
 	{
 		switch (_Type)

@@ -87,7 +87,7 @@ public class GameInviteEventArgs : ServerEventArgs
 					var categoryID = (this.TableInfo != null) ? this.TableInfo.CategoryID : null;
 					// An unsupported slots type or a null or empty category never matches, so the
 					// invite stays visible.
-					if (slots.IsNULL<Slots>() || slotsType == SlotsType.NONE || string.IsNullOrEmpty(categoryID))
+					if (slots.IsNULL<Slots>() || slotsType == SlotsType.INVALID || string.IsNullOrEmpty(categoryID))
 					{
 						return false;
 					}

@@ -24,7 +24,7 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 		get
 		{
 			// Null until Initialize has added a UILobbyControllerSlots.
-			return (!(base.Controller is UILobbyControllerSlots) ? null : ((UILobbyControllerSlots)base.Controller).Animator);
+			return (!(this.Controller is UILobbyControllerSlots) ? null : ((UILobbyControllerSlots)this.Controller).Animator);
 		}
 	}
 

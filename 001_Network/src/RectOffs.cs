@@ -8,6 +8,8 @@ using UnityEngine;
 [Serializable]
 public struct RectOffs
 {
+	public static readonly RectOffs zero = new RectOffs(0f, 0f, 0f, 0f);
+
 	public float left;
 	public float right;
 	public float top;

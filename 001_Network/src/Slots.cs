@@ -409,7 +409,7 @@ public class Slots : Table, IEventPresenter
     SlotsTableInfo slotsTableInfo = _State as SlotsTableInfo;
     // A table without type info gets an empty one, so line and colour lookups later never see
     // null.
-    this.m_TypeInfo = (!(slotsTableInfo != null) || slotsTableInfo.TypeInfo == null ? new SlotsTypeInfo((LineData[]) null) : slotsTableInfo.TypeInfo);
+    this.m_TypeInfo = (!(slotsTableInfo != null) || slotsTableInfo.TypeInfo == null ? new SlotsTypeInfo((System.Xml.Linq.XElement) null) : slotsTableInfo.TypeInfo);
     this.LoadLinesColors(this.m_TypeInfo.LineDatas);
     this.Session = _Session;
     this.State = _State;
@@ -511,7 +511,7 @@ public class Slots : Table, IEventPresenter
         if (this.m_Processes != null)
           this.m_Processes.Clear();
         this.SlotsSoundStore.Enabled = false;
-        new UISlotsLoader.LoaderFactory(this.SlotsType, (Action<IUISplash>) null, this.m_Animator, this.Slot).Instantiate(string.Empty, (Action<IUISplash>) (_Splash =>
+        new UISlotsLoader.LoaderFactory(this.SlotsType, (UISlotsTableView) null, this.m_Animator, this.Slot).Instantiate(string.Empty, (Action<IUISplash>) (_Splash =>
         {
           UISlotsLoader uiSlotsLoader = _Splash as UISlotsLoader;
           if (ExtensionUINode.IsNotNULL((UINode) uiSlotsLoader))
@@ -533,14 +533,14 @@ public class Slots : Table, IEventPresenter
   public void Standup()
   {
     UIProcessing.Instantiate();
-    GameClient.instance.Send((IPacket) new StandupSlots(this.Session.Table.ID, new Action(UIProcessing.DestroyInstance), (Action<string>) (_Error => UIProcessing.DestroyInstance()), new Action(UIProcessing.DestroyInstance)));
+    GameClient.instance.Send((Packet) new StandupSlots(this.Session.Table.ID, new Action(UIProcessing.DestroyInstance), (Action<string>) (_Error => UIProcessing.DestroyInstance()), new Action(UIProcessing.DestroyInstance)));
   }
 
   public void Spin(SlotsSpinType _SpinType)
   {
     if (this.Spectate)
     {
-      TableManager.Instance.Play((TableInfo) this.Session.Table, new int?(), (Action<bool>) null, new ExternalApp.Location?(), true, (EventHandler<PopUpEventArgs>) null);
+      TableManager.Instance.Play((TableInfo) this.Session.Table, new int?(), (Action) null, new ExternalApp.Location?(), true, (IUISplashFactory) null);
     }
     else
     {
@@ -610,9 +610,9 @@ public class Slots : Table, IEventPresenter
           // Free and second-chance spins ask the server to advance with SlotsNext instead of
           // placing a new bet.
           if (this.IsFreeSpin || this.IsSecondChanceSpin)
-            GameClient.instance.Send((IPacket) new SlotsNext(slotsTableInfo.ID, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
+            GameClient.instance.Send((Packet) new SlotsNext(slotsTableInfo.ID, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
           else
-            GameClient.instance.Send((IPacket) new SlotsBet(slotsTableInfo.ID, num, this.IsAutoSpin, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
+            GameClient.instance.Send((Packet) new SlotsBet(slotsTableInfo.ID, num, this.IsAutoSpin, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
         }));
       }
     }
@@ -839,7 +839,7 @@ public class Slots : Table, IEventPresenter
     if (!_Args.FromTable)
       return;
     UIProcessing.Instantiate();
-    GameClient.instance.Send((IPacket) new ObserveSlotsTable(this.Session.Table.ID, false, new int?(), (Action<TableInfo>) (_Table =>
+    GameClient.instance.Send((Packet) new ObserveSlotsTable(this.Session.Table.ID, false, new int?(), (Action<TableInfo>) (_Table =>
     {
       this.RefreshTable(_Table as SlotsTableInfo);
       UIProcessing.DestroyInstance();
@@ -1025,7 +1025,7 @@ public class Slots : Table, IEventPresenter
     // The next poll is scheduled before sending so DoUpdate does not fire one every frame while a
     // reply is pending.
     this.m_JackpotNextRefreshTime = Time.time + 20f;
-    GameClient.instance.Send((IPacket) new SlotsJackpotStats(this.CategoryID, this.SlotsType, (Action<SlotsJackpotInfo>) (_JackpotInfo =>
+    GameClient.instance.Send((Packet) new SlotsJackpotStats(this.CategoryID, this.SlotsType, (Action<SlotsJackpotInfo>) (_JackpotInfo =>
     {
       // A poll reply is ignored when data arrived from a spin within the last 20 s, or while
       // effects are queued. Either case would let an older snapshot replace newer figures on
@@ -1212,7 +1212,7 @@ public class Slots : Table, IEventPresenter
     GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(original);
     gameObject.transform.parent = this.transform;
     SoundStore component = gameObject.GetComponent<SlotsSoundStore>();
-    component.Initialize((GameEntity) this, this.Slot);
+    component.Initialize((Table) this, this.Slot);
     return component;
   }
 
@@ -1515,7 +1515,7 @@ public class Slots : Table, IEventPresenter
   private void ProcessBonusFinished(float _Delay)
   {
     if (this.TableInfo != null)
-      GameClient.instance.Send((IPacket) new SlotsNext(this.TableInfo.ID, this.DealID, (Action) (() =>
+      GameClient.instance.Send((Packet) new SlotsNext(this.TableInfo.ID, this.DealID, (Action) (() =>
       {
         if (!ExtensionUINode.IsNotNULL((UINode) this))
           return;
@@ -1734,7 +1734,7 @@ public class Slots : Table, IEventPresenter
     // Automatic spins wait for every dialog to close, and in multiview mode 1 they also wait until
     // this slot is in view. m_Spell stays set during that wait.
     yield return (object) new WaitWhile((Func<bool>) (() => DialogManager.instance.IsAnyDialogActive));
-    if (Account.instance.EnableMultiview && AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && (MultiviewManager.Instance.CurrentSlot != this.Slot && MultiviewManager.Instance.CurrentSlot != MultiviewSlot.INVALID))
+    if (Account.instance.EnableMultiview && AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && (MultiviewManager.Instance.CurrentSlot != this.Slot && MultiviewManager.Instance.CurrentSlot != MultiviewSlot.ALL))
     {
       this.m_Spell = true;
       yield return (object) new WaitUntil((Func<bool>) (() =>

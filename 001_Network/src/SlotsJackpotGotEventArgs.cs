@@ -101,9 +101,9 @@ public class SlotsJackpotGotEventArgs : ServerEventArgs
 
 	public override bool HasValidView(UIContentStyle _Style)
 	{
-		// Valid only for NewsFeed or Table, a defined SlotsType other than SLOTS_NONE, and a known
+		// Valid only for NewsFeed or Table, a defined SlotsType other than INVALID, and a known
 		// category that has a Buyin.
-		if ((_Style == UIContentStyle.NewsFeed || _Style == UIContentStyle.Table) && Enum.IsDefined(typeof(SlotsType), this.SlotsType) && this.SlotsType != SlotsType.SLOTS_NONE && DeskCategoriesGroup.Slots != null && DeskCategoriesGroup.Slots.GetCategoryByID(this.CategoryID) != null && DeskCategoriesGroup.Slots.GetCategoryByID(this.CategoryID).Buyin != null)
+		if ((_Style == UIContentStyle.NewsFeed || _Style == UIContentStyle.Table) && Enum.IsDefined(typeof(SlotsType), this.SlotsType) && this.SlotsType != SlotsType.INVALID && DeskCategoriesGroup.Slots != null && DeskCategoriesGroup.Slots.GetCategoryByID(this.CategoryID) != null && DeskCategoriesGroup.Slots.GetCategoryByID(this.CategoryID).Buyin != null)
 		{
 			return true;
 		}

@@ -16,7 +16,7 @@ public class UIMutableButton : UIButton {
     private IEnumerator m_SetActiveRoutine;
     
     public static UIMutableButton Create(UINode _Group, string _ID, Rect _Rect, System.Action _Action, UIStyle _ActiveStyle,
-                                         UIStyle _InactiveStyle, UIStyle _ContentImageStyle, string _Text) {
+                                         UIStyle _InactiveStyle, UIStyle _ContentImageStyle, string _Text = null) {
         var result = UITools.CreateObject<UIMutableButton>(_Group, _ID);
         result.Create(_Rect, _Action, _ActiveStyle, _InactiveStyle, _ContentImageStyle, _Text);
         return result;
@@ -76,7 +76,7 @@ public class UIMutableButton : UIButton {
         m_ActiveStyle = _ActiveStyle;
         m_InactiveStyle = _InactiveStyle;
 
-        Create(_Rect, null, _Text, null, UIStyleStateType.Normal, m_IsActive, _ActiveStyle, _Action);
+        Create(_Rect, null, _Text, null, UIStyleStateType.Normal, m_IsActive, _ActiveStyle, _Action, KeyCode.None, null);
 
         if (_ContentImageStyle != null && _ContentImageStyle != UIStyle.none) {
             m_ContentImage = UIImage.Create(this, "icon", _ContentImageStyle.RemovePaddingFromRect(RectInLCS,

@@ -18,6 +18,14 @@ public struct UISize
 		height	= _Height;
 	}
 
+	/// <summary>
+	/// Width over height.
+	/// </summary>
+	public float Aspect
+	{
+		get { return width / height; }
+	}
+
 	public static implicit operator UISize(Vector2 _Size)
 	{
 		return new UISize(_Size.x, _Size.y);
@@ -36,6 +44,11 @@ public struct UISize
 	public static bool operator !=(UISize _A, UISize _B)
 	{
 		return !(_A == _B);
+	}
+
+	public static UISize operator /(UISize _Size, float _Divisor)
+	{
+		return new UISize(_Size.width / _Divisor, _Size.height / _Divisor);
 	}
 
 	public override bool Equals(object _Object)

@@ -129,8 +129,8 @@ public class UISlotsBonusCleopatraTiles : UISlotsBonusSelect
 					_ID: "amount_label",
 					_Rect: new Rect(_Rect.x, _Rect.y + _Rect.height * 0.4f, _Rect.width, _Rect.height * 0.6f),
 					_Style: UIRender.GetStyle("slots_cleopatra_bonus_rules_top"),
-					_AddPlusIfPositive: true,
-					_IsPayout: true);
+					_Sign: true,
+					_SeparateThousands: true);
 			},
 			_AnimationDuration: 0.75f);
 
@@ -208,8 +208,8 @@ public class UISlotsBonusCleopatraTiles : UISlotsBonusSelect
 				UICamera.ScreenRectOffset.Add(this.RectInLCS),
 				sprite,
 				UIScaleMode.ScaleToFillCrop,
-				reflection: UIReflectType.None,
-				optimize: true);
+				_ReflectType: UIReflectType.None,
+				_AlphaIsTransparent: true);
 		}
 	}
 
@@ -219,7 +219,7 @@ public class UISlotsBonusCleopatraTiles : UISlotsBonusSelect
 		// reach the full area.
 		RectOffset itemsRectOffset = new RectOffset(260, 50, 250, 25);
 		RectOffs itemsTouchOffset = new RectOffs(-260.0f, 50.0f, -250.0f, 25.0f);
-		this.m_ItemsNode = UINode.Create(this, "items", itemsRectOffset.Remove(this.RectInLCS), local: false);
+		this.m_ItemsNode = UINode.Create(this, "items", itemsRectOffset.Remove(this.RectInLCS), _Centered: false);
 		this.m_ItemsNode.TouchOffset = itemsTouchOffset;
 		this.m_ItemsNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 

@@ -12,7 +12,7 @@ UISlotsBonusInfoDiamondRush : UISlotBonusInfo
 	Create(UINode _Group, string _ID, Rect _Rect, CreateContentDelegate _CreateContentDelegate, bool _Mirrored = false,
 		float _AnimationDuration = 0.75f)
 	{
-		var node = _Group.CreateObject<UISlotsBonusInfoDiamondRush>(_ID);
+		var node = UITools.CreateObject<UISlotsBonusInfoDiamondRush>(_Group, _ID);
 		node.Create(_Rect, _CreateContentDelegate, _Mirrored, _AnimationDuration);
 		return node;
 	}

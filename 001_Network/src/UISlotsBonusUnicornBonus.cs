@@ -99,8 +99,8 @@ public class UISlotsBonusUnicornBonus : UISlotsBonus
                 float iconWidth = iconHeight * iconStyle.SpriteSize.Aspect;
                 // Two icons sit side by side, meeting at the panel center, one per stage; each is
                 // grayed out once its stage's items open.
-                m_StageImages[0] = UIGrayscaleImage.Create(_Node, "icon_1", new Rect(_Rect.center.x - iconWidth, _Rect.y + _Rect.height * 0.4f, iconWidth, iconHeight), iconStyle);
-                m_StageImages[1] = UIGrayscaleImage.Create(_Node, "icon_2", new Rect(_Rect.center.x, _Rect.y + _Rect.height * 0.4f, iconWidth, iconHeight), iconStyle);
+                m_StageImages[0] = UIGrayscaleImage.Create(_Node, "icon_1", new Rect(_Rect.center.x - iconWidth, _Rect.y + _Rect.height * 0.4f, iconWidth, iconHeight), iconStyle, 1f);
+                m_StageImages[1] = UIGrayscaleImage.Create(_Node, "icon_2", new Rect(_Rect.center.x, _Rect.y + _Rect.height * 0.4f, iconWidth, iconHeight), iconStyle, 1f);
             }, 1f, 0.3f);
 
         // Payout

@@ -125,7 +125,7 @@ public class UISlotsCleopatraTilesItem : UISlotsBonusItem
 			_ID: "active",
 			_Rect: new Rect(this.RectInLCS.center - activeSize / 2.0f, activeSize),
 			_Style: activeStyle,
-			_CallBack: _Action,
+			_Text: string.Empty, _Action: _Action,
 			_HoverModificator: UIButtonHoverModificator.SoftDarkenColor);
 		// Hit area is a four-point polygon, so clicks on the transparent corners of the sprite are
 		// ignored.
@@ -135,18 +135,18 @@ public class UISlotsCleopatraTilesItem : UISlotsBonusItem
 
 		this.m_ActiveNode.gameObject.SetActive(false);
 		
-		this.m_PayoutPivot = UINode.Create(this, "payout_pivot", this.RectInLCS, local: true);
+		this.m_PayoutPivot = UINode.Create(this, "payout_pivot", this.RectInLCS, _Centered: true);
 		this.m_PayoutLabel = UIGlyphText.Create(
 			_Group: this.m_PayoutPivot,
 			_ID: "payout",
 			_Rect: this.m_PayoutPivot.RectInLCS,
 			_Text: string.Empty,
-			_AutoFitting: false,
-			_Anchor: TextAnchor.MiddleCenter,
-			_GetStyle: this.GetActiveGlyph,
-			_SymbolsOverride: ".1234567890$KMBTQ千萬億万亿#+",
-			_SpacingOverride: 0.0f,
-			_RoundOverride: 1.0f);
+			_Fit: false,
+			_Alignment: TextAnchor.MiddleCenter,
+			_GetCharacter: this.GetActiveGlyph,
+			_Charset: ".1234567890$KMBTQ千萬億万亿#+",
+			_Spacing: 0.0f,
+			_ScaleFactor: 1.0f);
 
         // Effect scale is relative to a 215-unit-wide tile.
         float fxScale = activeSize.width / 215.0f;

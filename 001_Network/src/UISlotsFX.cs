@@ -11,6 +11,8 @@ public class UISlotsFX : UIModel
 
     private Action m_Finished;          // Finished handler.
 
+    private UINode m_BackgroundNode;    // Node behind the effect.
+
     // Constructors
 
     /// <summary>
@@ -41,6 +43,20 @@ public class UISlotsFX : UIModel
     /// </summary>
     /// <value>The FX node.</value>
     public UINode FXNode { get; private set; }
+
+    /// <summary>
+    /// Gets the node behind the effect, covering the effect's rect (made on first use). Backdrops
+    /// such as dimmers go here, so they fade with the effect and stay under the model.
+    /// </summary>
+    public UINode BackgroundNode
+    {
+        get
+        {
+            if (m_BackgroundNode.IsNULL())
+                m_BackgroundNode = UINode.Create(this, "background_node", RectInLCS);
+            return m_BackgroundNode;
+        }
+    }
 
     /// <summary>
     /// Gets or sets a value indicating whether the package should be looped, when triggered.
@@ -76,7 +92,7 @@ public class UISlotsFX : UIModel
     }
 
     // Internal
-    protected void Create(Rect _Rect, string _FXID, float _Scale, int _Thickness)
+    protected void Create(Rect _Rect, string _FXID, float _Scale, int _Thickness = 1)
     {
         Create(_Rect, "FX/" + _FXID, null, null, Vector3.one * _Scale);
         if (Model != null)

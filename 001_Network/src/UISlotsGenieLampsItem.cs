@@ -87,7 +87,7 @@ public class UISlotsGenieLampsItem : UISlotsBonusItem
 		}
 
 		m_PayoutPivot			= UINode.Create(this, "payout_pivot", RectInLCS);
-		m_PayoutLabel			= UIGlyphText.Create(m_PayoutPivot, "payout", new RectOffset(0, 0, 5, 0).Remove(m_PayoutPivot.RectInLCS), string.Empty, false, TextAnchor.MiddleCenter, GetActiveGlyph);
+		m_PayoutLabel			= UIGlyphText.Create(m_PayoutPivot, "payout", new RectOffset(0, 0, 5, 0).Remove(m_PayoutPivot.RectInLCS), string.Empty, false, TextAnchor.MiddleCenter, GetActiveGlyph, ".1234567890$KMBTQ千萬億万亿");
 		m_PayoutLabel.EnableAttribute(m_AttributeColor = new UIAttributeColor(m_PayoutLabel));
 	}
 

@@ -28,7 +28,7 @@ public class UISlotsLogoCleopatra : UISlotsLogo
 			this,
 			"free_spins",
 			new Rect((this.RectInLCS.width - freeSpinSize.width) /2.0f, this.MinFreeSpinPosition, freeSpinSize.width, freeSpinSize.height),
-			local: false);
+			_Centered: false);
 		// Plate starts hidden and fully transparent so it can fade in later.
 		this.m_FreeSpinContainer.Alpha = 0.0f;
 		this.m_FreeSpinContainer.gameObject.SetActive(false);
@@ -41,9 +41,8 @@ public class UISlotsLogoCleopatra : UISlotsLogo
 			_Rect: new Rect(new Vector2(0.0f, 3.0f), this.m_FreeSpinContainer.RectInLCS.size),
 			_Text: string.Empty,
 			_Style: freeSpinStyle,
-			_AutoFitHeight: 80.0f,
-            _ShineSize: SHINE_SIZE,
-			_IsChanging: true);
+			_Angle: 80.0f,
+            _Size: SHINE_SIZE);
 
 		UIStyle logoStyle = UIRender.GetStyle("slots_cleopatra_logo");
 		UISize logoSize = logoStyle.SpriteSize;

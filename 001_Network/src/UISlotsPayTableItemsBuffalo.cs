@@ -15,23 +15,23 @@ public class UISlotsPayTableItemsBuffalo : UISlotsPayTableItemsBase
 
         PaytableItemInfo[] highPaytableItems = (new[]
         {
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.WILD), 
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.WILD_SYMBOL), 
             
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.HIGH[0]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.HIGH[1]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.HIGH[2]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.HIGH[3]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.HIGH[4]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.HIGH_SYMBOLS[0]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.HIGH_SYMBOLS[1]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.HIGH_SYMBOLS[2]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.HIGH_SYMBOLS[3]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.HIGH_SYMBOLS[4]),
         })
         .Where(_Item => _Item != null).ToArray();
 
         PaytableItemInfo[] lowPaytableItems = (new[]
         {
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.LOW[0]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.LOW[1]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.LOW[2]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.LOW[3]),
-            CreatePayTableItem(_PayoutInfo, SlotsItemsBuffalo.LOW[4]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.LOW_SYMBOLS[0]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.LOW_SYMBOLS[1]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.LOW_SYMBOLS[2]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.LOW_SYMBOLS[3]),
+            CreatePayTableItem(_PayoutInfo, SlotsUtils.LOW_SYMBOLS[4]),
         })
         .Where(_Item => _Item != null).ToArray();
 

@@ -102,7 +102,7 @@ public class UISlotsPaytableWindow : UISlotsWindow
 		m_Title = UIText.Create(_Group, "title", new Rect(_Rect.x, _Rect.y + 25f, _Rect.width, 40f), string.Empty, UIRender.GetStyle("slots_dialog_title"));
 		m_Subtitle = UIText.Create(_Group, "subtitle", new Rect(_Rect.x, _Rect.y + 65f, _Rect.width, 20f), string.Empty, UIRender.GetStyle("slots_dialog_subtitle"));
 		
-		m_PageView = UIPageView.Create(_Group, "page_view", new Rect(_Rect.x, _Rect.y + 85f, _Rect.width, _Rect.height - 210f));
+		m_PageView = UIPageView.Create(_Group, "page_view", new Rect(_Rect.x, _Rect.y + 85f, _Rect.width, _Rect.height - 210f), 0);
 
 		UIPageDots.Create(_Group, "page_dots", new Rect(_Rect.x, _Rect.yMax - 116f, _Rect.width, 20f), UIRender.GetStyle("slots_page_dot"), 2f, m_PageView.Scroll);
 

@@ -14,7 +14,7 @@ public class UISlotsTable : UIPerspectiveNode
     private bool m_Visible = false;
     private bool m_Narrow = false;
 
-    private SlotsType m_SlotsType = SlotsType.UNKNOWN;
+    private SlotsType m_SlotsType = SlotsType.INVALID;
 
     private UIText m_Jackpot = null;
     private UIText m_Header = null;
@@ -595,7 +595,7 @@ public class UISlotsTable : UIPerspectiveNode
 
         if (m_ReflectionRenderer != null)
         {
-            m_ReflectionRenderer.SetMainColor(_Available == true ? SlotsTextureManager.Instance.SlotsTableButtonAvailableColor : SlotsTextureManager.Instance.SlotsTableButtonUnavailableColor);
+            m_ReflectionRenderer.SetColor(_Available == true ? SlotsTextureManager.Instance.SlotsTableButtonAvailableColor : SlotsTextureManager.Instance.SlotsTableButtonUnavailableColor);
         }
     }
 

@@ -540,7 +540,7 @@ public abstract class UISlotsView : UINode {
 		}
 	}
 
-	public void StartHoldReels(int[] _Reels) {
+	public void StartHoldReels(params int[] _Reels) {
 		if (m_Reels.IsNULL() || _Reels == null) {
 			return;
 		}

@@ -220,7 +220,7 @@ public class UISlotsWindow : UINode
         base.Remove(_Delay);
     }
 
-    protected void Create(Rect _Rect, Texture2D _BlurTexture, CreateContentHandler _Content, Action _OnShow, Action _OnClose)
+    protected void Create(Rect _Rect, Texture2D _BlurTexture, CreateContentHandler _Content, Action _OnShow = null, Action _OnClose = null)
     {
         this.Create(_Rect);
 

@@ -14,6 +14,15 @@ namespace Network.Packets {
 
         #endregion
 
+        #region Constructors
+
+        public JoinSlotsTable(ulong _TableID, int? _Place, long _Amount, bool _AutoRebuy, Action<TableInfo> _Success, Action<string> _Failed, Action _Cancel)
+            : base(string.Format("SLOTS_JOIN -d{0} -m{1} -r{2}", _TableID, _Amount, _AutoRebuy ? 1 : 0) + (_Place.HasValue ? string.Format(" -p{0}", _Place) : string.Empty), null, _Failed, _Cancel, true) {
+            this.Success = () => { if (_Success != null) _Success(m_TableInfo); };
+        }
+
+        #endregion
+
         #region Packet Implementations
 
         /// <summary>
