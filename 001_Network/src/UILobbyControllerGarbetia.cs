@@ -23,7 +23,7 @@ public class UILobbyControllerGarbetia : UILobbyController
     /// </summary>
     ulong m_DefaultTableID = ulong.MaxValue;
 
-    GameID m_GameID = GameID.NONE;
+    GameID m_GameID = GameID.INVALID;
     public override GameID GameID { get { return m_GameID; } }
 
     protected virtual PokerSettings Settings { get { return GameSettings.Get<PokerSettings>(GameID); } }
