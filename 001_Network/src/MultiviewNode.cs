@@ -84,6 +84,15 @@ public abstract class MultiviewNode : UINode
 	}
 
 	/// <summary>
+	/// Seconds the view takes to fade when it comes on or leaves the screen; views that must switch
+	/// at once return zero.
+	/// </summary>
+	protected virtual float FadeTime
+	{
+		get { return 0.3f; }
+	}
+
+	/// <summary>
 	/// Moves the view and everything under it to a layer, so the slot's camera mask shows it.
 	/// </summary>
 	public virtual void SetLayer(int _Layer)

@@ -100,7 +100,7 @@ public class UISlotsBonusDiamondBonusGems : UISlotsBonusConveyer
             
             if (m_ItemsNode.IsNotNULL())
             {
-                m_ItemsNode.Recenter(m_CenteredItem, false);
+                m_ItemsNode.Recenter(m_CenteredItem);
             }
             
             // Rebuilds the slot half a list away from the centred one, out of view. With 7 items
