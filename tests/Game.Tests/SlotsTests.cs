@@ -1,5 +1,13 @@
 // The slots jobs' tests: the login's bet categories and a machine's payout table, read from the
-// server's XML through the project's own classes.
+// server's XML through the project's own classes; then the table session's packets and the desk
+// events parsed into a machine's rounds. Those wait in Pending.props for the shared core (Packet,
+// TableInfo, PlayerInfo, Language, EventSink) and compile once SLOTS_IN_BUILD is defined; that #if
+// goes when the slots files enter the build.
+#if SLOTS_IN_BUILD
+using System;
+using Network;
+using Network.Packets;
+#endif
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -7,7 +15,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class SlotsTests
+	public partial class SlotsTests
 	{
 		#region Bet categories
 
@@ -92,4 +100,171 @@ namespace Game.Tests
 
 		#endregion
 	}
+
+#if SLOTS_IN_BUILD
+	public partial class SlotsTests
+	{
+		#region Packets
+
+		[Fact]
+		public void SpinAndNextCarryTableBetAutoFlagAndDeal()
+		{
+			Assert.Matches(@"^SLOTS_BET -d5 -b40 -a1 -D77 -x\d+$", new SlotsBet(5, 40, true, 77).Data);
+			Assert.Matches(@"^SLOTS_BET -d5 -b40 -a0 -D78 -x\d+$", new SlotsBet(5, 40, false, 78).Data);
+			Assert.Matches(@"^SLOTS_NEXT -d5 -D77 -x\d+$", new SlotsNext(5, 77).Data);
+		}
+
+		/// <summary>
+		/// Observing reserves a place only on request, and a place is sent only with the reserve;
+		/// joining sends the amount, the auto-rebuy flag and the place when there is one.
+		/// </summary>
+		[Fact]
+		public void ObserveAndJoinSendThePlaceOnlyWhenItIsWanted()
+		{
+			Assert.Matches(@"^SLOTS_OBSERVE -d9 -r1 -p0 -x\d+$", new ObserveSlotsTable(9, true, 0, null, null, null).Data);
+			Assert.Matches(@"^SLOTS_OBSERVE -d9 -x\d+$", new ObserveSlotsTable(9, false, 0, null, null, null).Data);
+			Assert.Matches(@"^SLOTS_JOIN -d9 -m500 -r0 -p0 -x\d+$", new JoinSlotsTable(9, 0, 500, false, null, null, null).Data);
+			Assert.Matches(@"^SLOTS_JOIN -d9 -m500 -r1 -x\d+$", new JoinSlotsTable(9, null, 500, true, null, null, null).Data);
+		}
+
+		/// <summary>
+		/// The lobby's machines are numbered by their place in the reply and each has one seat.
+		/// </summary>
+		[Fact]
+		public void LobbyListNumbersMachinesInOrderWithOneSeatEach()
+		{
+			TableInfo[] tables = null;
+			var packet = new ShowSlotsTables("low", _Tables => tables = _Tables, null);
+			Assert.Matches(@"^SLOTS_LOBBY -clow -x\d+$", packet.Data);
+
+			packet.ResponseParser(XDocument.Parse(
+				"<R><R CODE=\"OK\"/><P><LOBBY>" +
+				"<DESK ID=\"3001\" GID=\"" + (uint)GameID.SLOTS + "\" SLOTS_TYPE=\"2\" PLACES=\"6\" CATEGORY=\"low\"/>" +
+				"<DESK ID=\"3002\" GID=\"" + (uint)GameID.SLOTS + "\" SLOTS_TYPE=\"6\" CATEGORY=\"low\"/>" +
+				"</LOBBY></P></R>"));
+			packet.Resolved = true;
+			packet.ResponseHandler();
+
+			Assert.Equal(new ulong[] { 0, 1 }, tables.Select(_Table => _Table.ID).ToArray());
+			Assert.All(tables, _Table => Assert.Equal(1, _Table.Places));
+			Assert.Equal(new[] { SlotsType.CLEOPATRA, SlotsType.DIAMOND_RUSH }, tables.Cast<SlotsTableInfo>().Select(_Table => _Table.SlotsType).ToArray());
+		}
+
+		[Fact]
+		public void LobbyErrorReachesTheFailureHandler()
+		{
+			string error = null;
+			var packet = new ShowSlotsTables("low", null, _Error => error = _Error);
+
+			packet.ResponseParser(XDocument.Parse("<R><R CODE=\"ERROR\" MSG=\"no such category\"/></R>"));
+			packet.Resolved = true;
+			packet.ResponseHandler();
+
+			Assert.Equal("no such category", error);
+		}
+
+		#endregion
+
+		#region Desk events
+
+		/// <summary>
+		/// Parses a desk event as NetUtils does and runs the table's queue as the machine's update does.
+		/// </summary>
+		static void Dispatch(ulong _Desk, string _Event)
+		{
+			EventBuffer.CleanListenTable(_Desk);
+			Action action = SlotsNetUtils.Parse(_Desk, XElement.Parse(_Event));
+			Assert.NotNull(action);
+			action();
+			Assert.True(EventBuffer.Update(_Desk));
+			EventBuffer.FinishListenTable(_Desk);
+		}
+
+		[Fact]
+		public void ResultRoundReachesTheMachineWithItsSpin()
+		{
+			SlotsResultRoundEventArgs result = null;
+			SlotsResultRoundEventHandler handler = _Args => result = _Args;
+			EventSink.SlotsResultRound += handler;
+			try
+			{
+				Dispatch(41,
+					"<EVENT TYPE=\"round\" ID=\"5\"><ROUND TYPE=\"RESULT\" DEAL_ID=\"900\"/>" +
+					"<SPIN BET=\"40\" PAYOUT=\"120\" FREE_SPIN=\"1\" EXTRA_FREE_SPINS=\"2\">" +
+					"<REELS><REEL FALL=\"3\" HOLD=\"1\"/><REEL FALL=\"7\"/></REELS>" +
+					"<LINES><LINE OFFSETS=\"01210\" SYMBOL=\"A\" LENGTH=\"3\" MULTIPLIER=\"3\" PAYOUT=\"120\"/></LINES>" +
+					"</SPIN></EVENT>");
+			}
+			finally
+			{
+				EventSink.SlotsResultRound -= handler;
+			}
+
+			Assert.NotNull(result);
+			Assert.Equal(41UL, result.TableID);
+			Assert.Equal(900L, result.DealID);
+			Assert.Equal(SlotsRoundType.RESULT, result.RoundType);
+			Assert.Equal(120L, result.SpinInfo.Payout);
+			Assert.True(result.SpinInfo.FreeSpin);
+			Assert.Equal(2, result.SpinInfo.ExtraFreeSpins);
+			Assert.Equal(new[] { true, false }, result.SpinInfo.ReelInfos.Select(_Reel => _Reel.Holded).ToArray());
+			Assert.Equal(new[] { 0, 1, 2, 1, 0 }, result.SpinInfo.LineInfos[0].Offsets);
+		}
+
+		/// <summary>
+		/// A unicorn bonus is parsed in two stages: each stage's reveals are its leading paying
+		/// units plus one.
+		/// </summary>
+		[Fact]
+		public void BonusRoundTakesTheShapeOfItsBonusType()
+		{
+			SlotsBonusRoundEventArgs bonus = null;
+			SlotsBonusRoundEventHandler handler = _Args => bonus = _Args;
+			EventSink.SlotsBonusRound += handler;
+			try
+			{
+				Dispatch(42,
+					"<EVENT TYPE=\"round\" ID=\"6\"><ROUND TYPE=\"BONUS\" DEAL_ID=\"901\"/>" +
+					"<BONUS BONUS_TYPE=\"UNICORN_BONUS\" SEED=\"17\" PAYOUT=\"300\">" +
+					"<STAGE><UNIT VALUE=\"5\"/><UNIT VALUE=\"10\"/><UNIT VALUE=\"0\"/><UNIT VALUE=\"7\"/></STAGE>" +
+					"<STAGE><UNIT VALUE=\"0\"/><UNIT VALUE=\"50\"/></STAGE>" +
+					"</BONUS></EVENT>");
+			}
+			finally
+			{
+				EventSink.SlotsBonusRound -= handler;
+			}
+
+			SlotsUnicornBonusRoundEventArgs unicorn = Assert.IsType<SlotsUnicornBonusRoundEventArgs>(bonus);
+			Assert.Equal(SlotsBonusType.UNICORN_BONUS, unicorn.BonusType);
+			Assert.Equal(17, unicorn.Seed);
+			Assert.Equal(3, unicorn.FirstStageReveals);
+			Assert.Equal(new[] { 2, 1, 0, -1 }, unicorn.FirstStageRewardInfos.Select(_Reward => _Reward.Reveals).ToArray());
+			Assert.Equal(1, unicorn.SecondStageReveals);
+		}
+
+		[Fact]
+		public void UnknownEventsAndRoundsQueueNothingForTheMachine()
+		{
+			Assert.Null(SlotsNetUtils.Parse(43, XElement.Parse("<EVENT TYPE=\"chat\" ID=\"1\"/>")));
+
+			// Round types are matched in their exact case; an unknown one queues an empty entry.
+			SlotsRoundEventArgs round = null;
+			SlotsRoundEventHandler handler = _Args => round = _Args;
+			EventSink.SlotsRound += handler;
+			try
+			{
+				Dispatch(43, "<EVENT TYPE=\"round\" ID=\"7\"><ROUND TYPE=\"spin\" DEAL_ID=\"1\"/></EVENT>");
+			}
+			finally
+			{
+				EventSink.SlotsRound -= handler;
+			}
+
+			Assert.Null(round);
+		}
+
+		#endregion
+	}
+#endif
 }
