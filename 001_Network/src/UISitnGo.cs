@@ -1,4 +1,3 @@
-using Gaming.Tournaments;
 using System.Collections.Generic;
 using UnityEngine;
 
