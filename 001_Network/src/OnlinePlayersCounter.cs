@@ -11,12 +11,13 @@ using UnityEngine;
 public class OnlinePlayersCounter : MonoBehaviour
 {
 	private const float REQUEST_INTERVAL = 60f;
+	private const float MIN_REQUEST_INTERVAL = 5f;
 
 	private static OnlinePlayersCounter m_Instance;
 
 	private Action<int> m_UpdatePlayersCount;
 	private float m_NextRequestTime;
-	private bool m_Waiting;
+	private float m_LastRequestTime = float.NegativeInfinity;
 
 	public static OnlinePlayersCounter instance
 	{
@@ -36,14 +37,15 @@ public class OnlinePlayersCounter : MonoBehaviour
 	public int PlayersCount { get; private set; }
 
 	/// <summary>
-	/// A new listener brings the next request forward to now.
+	/// A new listener brings the next request forward, to now or MIN_REQUEST_INTERVAL after the
+	/// last one.
 	/// </summary>
 	public event Action<int> UpdatePlayersCount
 	{
 		add
 		{
 			m_UpdatePlayersCount += value;
-			m_NextRequestTime = 0f;
+			m_NextRequestTime = Mathf.Min(m_NextRequestTime, m_LastRequestTime + MIN_REQUEST_INTERVAL);
 		}
 		remove
 		{
@@ -61,7 +63,7 @@ public class OnlinePlayersCounter : MonoBehaviour
 
 	private void Update()
 	{
-		if (m_UpdatePlayersCount == null || m_Waiting || Time.time < m_NextRequestTime)
+		if (m_UpdatePlayersCount == null || Time.time < m_NextRequestTime)
 		{
 			return;
 		}
@@ -71,17 +73,14 @@ public class OnlinePlayersCounter : MonoBehaviour
 			return;
 		}
 
-		m_Waiting = true;
+		// An unanswered request is simply asked again after the interval.
+		m_LastRequestTime = Time.time;
 		m_NextRequestTime = Time.time + REQUEST_INTERVAL;
-
-		OnlineCount request = new OnlineCount(OnCount);
-		request.Failed = () => { m_Waiting = false; };
-		GameClient.instance.Send(request);
+		GameClient.instance.Send(new OnlineCount(OnCount));
 	}
 
 	private void OnCount(int _Count)
 	{
-		m_Waiting = false;
 		PlayersCount = _Count;
 
 		if (m_UpdatePlayersCount != null)
