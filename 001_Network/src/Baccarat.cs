@@ -37,6 +37,8 @@ public class Baccarat : SceneTable, IChipInfoData
 	#region Values
 
 	private GUIControlBarBaccarat m_ControlBar;
+	private bool m_TutorialMode;
+	private bool m_TutorialDone;
 
 	#endregion
 
@@ -60,6 +62,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	public GUIPlayersAnimatorBaccarat GUIPlayersAnim { get; private set; }
 	public GUIBaccaratMiscellaneous Miscellaneous { get; private set; }
 	public GUIGameResultBaccarat HandStatus { get; private set; }
+	public GUIControlBarBaccarat ControlBar { get { return m_ControlBar; } }
 
 	public BaccaratSettings Settings { get { return BaccaratSettings.Instance; } }
 
@@ -71,9 +74,9 @@ public class Baccarat : SceneTable, IChipInfoData
 	public ChipType SelectedChipType { get; set; }
 
 	/// <summary>
-	/// The tutorial overlay is shown and the buttons under it are locked.
+	/// The tutorial overlay shows the account where to bet; the chip buttons under it are locked.
 	/// </summary>
-	public bool TutorialMode { get { return m_Tutorial.IsNotNULL() && m_Tutorial.IsPlaying; } }
+	public bool TutorialMode { get { return m_TutorialMode; } }
 
 	public bool Spectate
 	{
@@ -175,10 +178,42 @@ public class Baccarat : SceneTable, IChipInfoData
 		GameClient.instance.Send(new StandupBaccarat(Session.Table.ID, null, _Error => LogError(_Error), null));
 	}
 
+	/// <summary>
+	/// The first time betting opens for the account with nothing bet yet, the overlay shows the
+	/// cells; once hidden it does not come back at this table.
+	/// </summary>
+	public void ShowTutorial(PlayerManualBaccarat _Player)
+	{
+		if (m_TutorialMode || m_TutorialDone || m_Tutorial.IsNULL())
+			return;
+
+		if ((_Player.Actions & BaccaratPlayerAction.Bet) == 0 || _Player.GetTotalBets() > 0)
+			return;
+
+		m_TutorialMode = true;
+		m_Tutorial.ShowTutorial();
+	}
+
 	public void HideTutorial()
 	{
-		if (m_Tutorial.IsNotNULL())
-			m_Tutorial.HideTutorial();
+		if (!m_TutorialMode)
+			return;
+
+		m_TutorialMode = false;
+		m_TutorialDone = true;
+		m_Tutorial.HideTutorial();
+	}
+
+	public void ShowBetControl()
+	{
+		PlayerManualBaccarat player = ManualPlayer;
+		if (player != null)
+			m_BetControl.Show(player);
+	}
+
+	public void HideBetControl()
+	{
+		m_BetControl.Hide();
 	}
 
 	public PlayerChipTray GetPlayerTray(int _PlaceIndex)

@@ -45,6 +45,9 @@ public class Blackjack : SceneTable, IChipInfoData
 	public GUIScreenBlackjack Screen { get; private set; }
 	public GUIPlayersAnimatorBlackjack GUIPlayersAnim { get; private set; }
 	public GUIBlackjackMiscellaneous Miscellaneous { get; private set; }
+	public GUIControlBarBlackjack ControlBar { get { return m_ControlBar; } }
+
+	public PlayerManualBlackjack ManualPlayer { get { return Players.OfType<PlayerManualBlackjack>().FirstOrDefault(_Player => !_Player.Leave); } }
 
 	/// <summary>
 	/// Set while the dealer reveals and pays the previous deal; the seats hold their hands until it
@@ -154,6 +157,34 @@ public class Blackjack : SceneTable, IChipInfoData
 			return;
 
 		GameClient.instance.Send(new StandupBlackjack(Session.Table.ID, null, _Error => LogError(_Error), null));
+	}
+
+	/// <summary>
+	/// Each seat shows its turn's progress or not, as the account's actions now stand.
+	/// </summary>
+	public void UpdateProgressAvailabilities()
+	{
+		foreach (PlayerBlackjack player in Players.OfType<PlayerBlackjack>())
+			player.CheckProgressAvailability();
+	}
+
+	/// <summary>
+	/// True when the account has no seat or nothing to do now.
+	/// </summary>
+	public bool PlayerManualHasNotActions()
+	{
+		PlayerManualBlackjack player = ManualPlayer;
+		return player == null || player.PlayerHasNotActions;
+	}
+
+	public void SimpleWinSound()
+	{
+		m_SoundStore.PlaySfx2D("SimpleWin");
+	}
+
+	public void ChipsComeSound()
+	{
+		m_SoundStore.PlaySfx2D("ChipsCome");
 	}
 
 	public void ChipsRestakeSound(GameObject _Source)
