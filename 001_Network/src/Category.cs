@@ -7,7 +7,7 @@ using System.Xml.Linq;
 /// Lobby stake category of a game, as the login response lists them. Categories order by their
 /// SortValue (the smallest stake first).
 /// </summary>
-public abstract class Category : ICategory, IComparable<Category>
+public abstract partial class Category : ICategory, IComparable<Category>
 {
 	public string ID { get; set; }
 
