@@ -318,7 +318,7 @@ public class UIBoostTournament : UIDialogNotificationContent
 			Delegate            = () => 
 			{
 				// Looked up by the stored id at press time, so the last centred buy-in is played.
-				var category = TournamentManager.Instance.GetBoostCategories().GetCategoryByID(m_CategoryID);
+				var category = TournamentManager.Instance.GetBoostCategories().GetCategoryByID(m_CategoryID) as ITournamentCategory;
 				TableManager.Instance.PlayBoost(GameID.POKER, category, m_Close);
 			},
 			DontCloseOnPress    = true,

@@ -453,7 +453,7 @@ public class UIMTTTournament : UIDialogNotificationContent
         // real status. An unregistered or undefined player instead sees the finished state with a
         // Close button.
         if (_MTTTournamentInfo.ID == m_Tournament.ID)
-            if (TournamentManager.Instance.MTTStatus != MTTStatus.UNREGISTERED && TournamentManager.Instance.MTTStatus != MTTStatus.UNDEFINED)
+            if (TournamentManager.Instance.MTTStatus != MTTStatus.NOT_REGISTERED && TournamentManager.Instance.MTTStatus != MTTStatus.UNDEFINED)
                 m_Close.SafeInvoke();
             else
                 UpdateDialogState();

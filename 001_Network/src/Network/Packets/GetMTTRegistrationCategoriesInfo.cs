@@ -11,7 +11,7 @@ namespace Network.Packets
 		/// Asks for the registration categories of one tournament ID.
 		/// </summary>
 		public GetMTTRegistrationCategoriesInfo(int _TournamentID, Action<MTTRegistrationCategoryInfo[]> _Success,
-		                                        Action<string> _Failed)
+		                                        Action<string> _Failed = null)
 			: base(string.Format("MTT_GETACTIVEINFO -t{0}", _TournamentID), _Failure: _Failed, _ByPassWaitingQueue: true)
 		{
 			Success = delegate
