@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 
 using Network;
-using Network.Packet;
+using static Network.Packet;
 
 using P31.Extensions;
 
