@@ -73,7 +73,7 @@ public class UIPokerFloor : UIImage
             UIAttributeForceSuffix attribute = GetAttribute(UIAttributeForceSuffix.ID) as UIAttributeForceSuffix;
             // The VIP material is used when the skin is on globally or when this node forces VIP
             // graphics through its suffix attribute.
-            if (VipManager.instance.VipSkinEnabled || (attribute != null && (attribute.Suffix & UIForcedSuffix.VipGraphics) != 0))
+            if (VipManager.instance.VipSkinEnabled || (attribute != null && (attribute.Suffix & UISuffix.VIP) != 0))
                 return (Material)Object.Instantiate(ResourceManager.Load("PokerFloorMaterial-VIP"));
             else
                 return (Material)Object.Instantiate(ResourceManager.Load("PokerFloorMaterial"));
