@@ -179,8 +179,11 @@ public abstract class PokerEventBased : PokerBase
             BoardCards = UIBoardCards.Create(m_RootForBoardCards, this, new Vector2(0f, -35f));
         }
 
-        UIStyle potStyle = AppConfig.IS_HD ? UIRender.GetStyle("pot_back_left_hd") : UIRender.GetStyle("pot_back_left");
-        m_PotLabel = UILabel.Create(m_RootForBoardPot, "PotLabel", new Rect(-StakeSize.x / 2f, -StakeSize.y * 2f, StakeSize.x, StakeSize.y), string.Empty, potStyle);
+        if (m_PotLabel.IsNULL())
+        {
+            UIStyle potStyle = AppConfig.IS_HD ? UIRender.GetStyle("pot_back_left_hd") : UIRender.GetStyle("pot_back_left");
+            m_PotLabel = UILabel.Create(m_RootForBoardPot, "PotLabel", new Rect(-StakeSize.x / 2f, -StakeSize.y * 2f, StakeSize.x, StakeSize.y), string.Empty, potStyle);
+        }
         UpdatePotLabel(State != null ? State.TableMoney : 0d);
     }
 
