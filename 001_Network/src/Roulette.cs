@@ -216,8 +216,6 @@ public class Roulette : SceneTable, IChipInfoData
 
 	public override Rect ChatButtonRect { get { return new Rect(); } }
 
-	protected override float FadeTime { get { return 0.5f; } }
-
 	#endregion
 
 	#region Events
@@ -281,8 +279,7 @@ public class Roulette : SceneTable, IChipInfoData
 		Subscribe();
 		if (Session.IsSingle)
 			NewRound(new RouletteRoundIdle(this));
-		if (!TutorialMode || GUITutorial.CurrentAction > GUITutorial.TutorialAction.TUTORIAL_ENTRY)
-			GUITutorial.Init();
+		GUITutorial.Init();
 		IsInited = true;
 	}
 
