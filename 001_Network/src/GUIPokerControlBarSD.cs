@@ -178,9 +178,9 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
         {
             ButtonCall.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         }
-        if (ButtonRaise.CurrentType == GUIPokerScreenButton.ButtonType.Text)
+        if ((ButtonRaise as GUIPokerScreenButton).CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
-            ButtonRaise.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
+            (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         }
         if (ButtonCheck.CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
@@ -215,7 +215,7 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
             ButtonCall.CurrentType = _StakeConfig.Call > 0 ? GUIPokerScreenButton.ButtonType.Text : GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
 
             // Raise is enabled if either a raise or an opening bet is possible.
-            ButtonRaise.CurrentType = (_StakeConfig.Raise > 0 || _StakeConfig.Bet > 0) ? GUIPokerScreenButton.ButtonType.Text : GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
+            (ButtonRaise as GUIPokerScreenButton).CurrentType = (_StakeConfig.Raise > 0 || _StakeConfig.Bet > 0) ? GUIPokerScreenButton.ButtonType.Text : GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
             ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         }
     }
@@ -224,7 +224,7 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
     {
         ButtonFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         ButtonCall.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
-        ButtonRaise.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
+        (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         ButtonCheck.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
         ButtonCallAny.gameObject.SetActive(false);
@@ -243,7 +243,7 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
         m_DeferredActionButtonsActive = true;
 
         // Deferred actions never offer raise.
-        ButtonRaise.CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
+        (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disabled | GUIPokerScreenButton.ButtonType.Darkened;
     }
 
     /// <summary>
