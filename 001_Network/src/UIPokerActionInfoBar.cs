@@ -10,7 +10,7 @@ public class UIPokerActionInfoBar : UINode
     {
         get
         {
-            if (this.m_label.IsNotNULL<UILabel>())
+            if (this.m_label.IsNotNULL())
             {
                 return this.m_label.Text;
             }
@@ -18,7 +18,7 @@ public class UIPokerActionInfoBar : UINode
         }
         set
         {
-            if (this.m_label.IsNotNULL<UILabel>())
+            if (this.m_label.IsNotNULL())
             {
                 this.m_label.Text = value;
             }
@@ -53,14 +53,14 @@ public class UIPokerActionInfoBar : UINode
     /// </summary>
     public void Show()
     {
-        if (this.m_label.IsNotNULL<UILabel>())
+        if (this.m_label.IsNotNULL())
         {
             base.gameObject.SetActive(true);
         }
     }
     public void Hide()
     {
-        if (this.m_label.IsNotNULL<UILabel>())
+        if (this.m_label.IsNotNULL())
         {
             base.gameObject.SetActive(false);
         }

@@ -114,7 +114,7 @@ public class UIPokerCard : UINode, ICombinationCard
             return;
         }
         UIShineImage uIShineImage = this.m_Card as UIShineImage;
-        if (uIShineImage.IsNotNULL<UIShineImage>())
+        if (uIShineImage.IsNotNULL())
         {
             uIShineImage.Shine(_Duration);
         }
@@ -275,21 +275,21 @@ public class UIPokerCard : UINode, ICombinationCard
     }
     public void ResetCard()
     {
-        if (this.m_Back.IsNotNULL<UIImage>())
+        if (this.m_Back.IsNotNULL())
         {
             this.m_Back.ResetBones();
             this.m_Back.Color = Color.white;
         }
-        if (this.m_Card.IsNotNULL<UIImage>())
+        if (this.m_Card.IsNotNULL())
         {
             this.m_Card.ResetBones();
             this.m_Card.Color = Color.white;
         }
-        if (this.m_Highlight.IsNotNULL<UIImage>())
+        if (this.m_Highlight.IsNotNULL())
         {
             this.m_Highlight.ResetBones();
         }
-        if (this.m_Dim.IsNotNULL<UIImage>())
+        if (this.m_Dim.IsNotNULL())
         {
             this.m_Dim.ResetBones();
         }
