@@ -24,6 +24,20 @@ public class PokerReplay : PokerEventBased
 	}
 
 	/// <summary>
+	/// A replay is only left: it has no seat to stand up from or sit out of.
+	/// </summary>
+	protected override System.Collections.Generic.List<UIMenu.ButtonConfig> MenuButtonConfigs
+	{
+		get
+		{
+			return new System.Collections.Generic.List<UIMenu.ButtonConfig>
+			{
+				new UIMenu.ButtonConfig("GAME_MENU_LEAVE", () => Close(true))
+			};
+		}
+	}
+
+	/// <summary>
 	/// Opens the hand in a slot of its own (the one an open replay holds, else one without a
 	/// table); nothing opens for a missing hand.
 	/// </summary>
