@@ -167,16 +167,16 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		// opening again while in chat mode keeps the older saved mode.
 		m_Chat = UIChatHD.Instantiate(this, m_Table, "Chat", RectInLCS, m_ScreenAnimator.GetRectForCurrentMode(GUISBPokerScreenAnimatorHD.ButtonType.Chat), OnOpenChat, delegate
 		{
-			m_ScreenAnimator.ChangedMode(m_PrevScreenMode, _IsActive: true);
+			m_ScreenAnimator.ChangedMode(m_PrevScreenMode, _SaveInPrefs: true);
 		}, ChatResolver);
 		ChatButton = m_Chat.Chat;
 		UINode uINode = UINode.Create(this, "menu_node", m_ScreenAnimator.GetRectForCurrentMode(GUISBPokerScreenAnimatorHD.ButtonType.MenuButtons));
 		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		// The standup button sits at y 44 with height 48, so it overlaps the leave button by 4
 		// units.
-		UIControlBarButton2.Create(uINode, "leave_button", new Rect(0f, 0f, uINode.RectInLCS.width, 48f), Language.Get("GAME_MENU_LEAVE"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, delegate
+		UIControlBarButton2.Create(uINode, "leave_button", new Rect(0f, 0f, uINode.RectInLCS.width, 48f), Language.Get("GAME_MENU_LEAVE"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, delegate()
 		{
-			m_Table.QuitToMenu(_DefaultBehavior: false, m_Table.IsNotNULL() && !m_Table.Spectate);
+			m_Table.QuitToMenu(false, m_Table.IsNotNULL() && !m_Table.Spectate);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
 		UIControlBarButton2.Create(uINode, "standup_button", new Rect(0f, 44f, uINode.RectInLCS.width, 48f), Language.Get("GAME_MENU_STANDUP"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, StandupResolver, null, m_Table.StandupFromTable, UIButtonHoverModificator.BelowTextAppearingEffect);
 		m_ScreenAnimator.AddControl(GUISBPokerScreenAnimatorHD.ButtonType.MenuButtons, uINode);
@@ -211,14 +211,14 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		// Declared before assignment so the click delegate can read the button's own centre for
 		// the screenshot effect.
 		UIControlBarButton2 screenshotButton = null;
-		screenshotButton = UIControlBarButton2.Create(m_MiscButtons, "screenshot", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_screenshot_hd"), UIRender.GetStyle("game_control_button_misc_screenshot_inactive_hd"), () => ScreenshotResolver() && !TutorialIsPlaying(), null, delegate
+		screenshotButton = UIControlBarButton2.Create(m_MiscButtons, "screenshot", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_screenshot_hd"), UIRender.GetStyle("game_control_button_misc_screenshot_inactive_hd"), () => ScreenshotResolver() && !TutorialIsPlaying(), null, delegate()
 		{
 			TakeScreenshot(screenshotButton.RectInWCS.center);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
 		rect2.x += num2;
-		UIControlBarButton2.Create(m_MiscButtons, "lock_chat", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_lockchat_hd"), UIRender.GetStyle("game_control_button_misc_lockchat_inactive_hd"), () => !TutorialIsPlaying(), null, delegate
+		UIControlBarButton2.Create(m_MiscButtons, "lock_chat", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_lockchat_hd"), UIRender.GetStyle("game_control_button_misc_lockchat_inactive_hd"), () => !TutorialIsPlaying(), null, delegate()
 		{
-			UIDialogChatBlock.Instantiate(_Type: false, m_Table);
+			UIDialogChatBlock.Instantiate(false, m_Table);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
 		rect2.x += num2;
 		UIControlBarButton2.Create(m_MiscButtons, "layout_btn", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_layout_hd"), UIRender.GetStyle("game_control_button_misc_layout_inactive_hd"), () => !TutorialIsPlaying(), null, OnChangeLayoutClick, UIButtonHoverModificator.BelowTextAppearingEffect);
@@ -257,7 +257,7 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		if (!IsChatMode)
 		{
 			m_PrevScreenMode = m_ScreenAnimator.ScreenMode;
-			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.OpenChat, _IsActive: false, _Instant);
+			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.OpenChat, _SaveInPrefs: false, _Instant);
 		}
 	}
 
@@ -274,19 +274,19 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		switch (m_PrevScreenMode)
 		{
 		case SBPokerScreenMode.LeftChat:
-			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.RightChat, _IsActive: true);
+			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.RightChat, _SaveInPrefs: true);
 			break;
 		case SBPokerScreenMode.RightChat:
-			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.CenterChat, _IsActive: true);
+			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.CenterChat, _SaveInPrefs: true);
 			break;
 		case SBPokerScreenMode.CenterChat:
-			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.SplitButtons, _IsActive: true);
+			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.SplitButtons, _SaveInPrefs: true);
 			break;
 		case SBPokerScreenMode.SplitButtons:
-			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.CenterChatReflect, _IsActive: true);
+			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.CenterChatReflect, _SaveInPrefs: true);
 			break;
 		case SBPokerScreenMode.CenterChatReflect:
-			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.LeftChat, _IsActive: true);
+			m_ScreenAnimator.ChangedMode(SBPokerScreenMode.LeftChat, _SaveInPrefs: true);
 			break;
 		}
 	}

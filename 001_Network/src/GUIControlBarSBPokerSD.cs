@@ -123,7 +123,7 @@ public class GUIControlBarSBPokerSD : GUIControlBarSBPoker
 		{
 			new UIMenu.ButtonConfig("GAME_MENU_LEAVE", delegate
 			{
-				m_Table.QuitToMenu(_DefaultBehavior: false, m_Table.IsNotNULL() && !m_Table.Spectate);
+				m_Table.QuitToMenu(false, m_Table.IsNotNULL() && !m_Table.Spectate);
 			}),
 			new UIMenu.ButtonConfig("GAME_MENU_STANDUP", m_Table.StandupFromTable, () => !m_Table.Spectate),
 			new UIMenu.ButtonConfig("GAME_MENU_INVITE", delegate
