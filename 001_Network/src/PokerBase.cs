@@ -740,12 +740,12 @@ public abstract class PokerBase : Table
 	{
 		UIPokerFloor.Create
 		(
-			node: m_RootForBackground,
-			name: "PokerFloor",
-			rect: UICamera.ScreenRectOffset.Add(RectInLCS),
-			state: UIStyleStateType.Normal,
-			disableFirstFrame: false,
-			style: AppConfig.IS_HD ? UIRender.GetStyle("poker_floor_hd") : UIRender.GetStyle("poker_floor")
+			m_RootForBackground,
+			"PokerFloor",
+			UICamera.ScreenRectOffset.Add(RectInLCS),
+			UIStyleStateType.Normal,
+			false,
+			AppConfig.IS_HD ? UIRender.GetStyle("poker_floor_hd") : UIRender.GetStyle("poker_floor")
 		);
 	}
 	
@@ -813,9 +813,9 @@ public abstract class PokerBase : Table
 		// Shadow
 		var tableShadow = UINode.Create
 		(
-			node: m_RootForTableShadows,
-			name: "PokerTableShadow",
-			rect: new Rect
+			m_RootForTableShadows,
+			"PokerTableShadow",
+			new Rect
 			(
 				tableRect.xMin - 36,
 				tableRect.yMin + 31,
@@ -825,29 +825,29 @@ public abstract class PokerBase : Table
 		);
 		var tsLeft = UIImage.Create
 		(
-			node: tableShadow,
-			name: "left",
-			rect: new Rect
+			tableShadow,
+			"left",
+			new Rect
 			(
 				tableShadow.RectInLCS.x,
 				tableShadow.RectInLCS.y,
 				tableShadow.RectInLCS.width / 2,
 				tableShadow.RectInLCS.height
 			),
-			style: styleShadowL
+			styleShadowL
 		);
 		var tsRight = UIImage.Create
 		(
-			node: tableShadow,
-			name: "right",
-			rect: new Rect
+			tableShadow,
+			"right",
+			new Rect
 			(
 				tableShadow.RectInLCS.center.x,
 				tableShadow.RectInLCS.y,
 				tableShadow.RectInLCS.width / 2,
 				tableShadow.RectInLCS.height
 			),
-			style: styleShadowR
+			styleShadowR
 		);
 		
 		// Poker places
@@ -858,10 +858,10 @@ public abstract class PokerBase : Table
 		
 		UIPokerTable.Create
 		(
-			node: backTable,
-			name: "PokerTable",
-			rect: backTable.RectInLCS,
-			style: style
+			backTable,
+			"PokerTable",
+			backTable.RectInLCS,
+			style
 		);
 		
 		//

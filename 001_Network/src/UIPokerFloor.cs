@@ -6,11 +6,11 @@ using UnityEngine;
 public class UIPokerFloor : UIImage
 {
     #region UIPokerFloor: Creators
-    public static UIPokerFloor Create(UINode node, string name, Rect rect, UIStyleStateType state, bool disableFirstFrame, UIStyle style)
+    public static UIPokerFloor Create(UINode _Group, string _ID, Rect _Rect, UIStyleStateType _StyleState, bool _IsFrame, UIStyle _Style)
     {
-        UIPokerFloor uiPokerFloor = UITools.CreateObject<UIPokerFloor>(node, name);
+        UIPokerFloor uiPokerFloor = UITools.CreateObject<UIPokerFloor>(_Group, _ID);
 
-        uiPokerFloor.Create(rect, state, disableFirstFrame, style);
+        uiPokerFloor.Create(_Rect, _StyleState, _IsFrame, _Style);
 
         return uiPokerFloor;
     }

@@ -18,10 +18,10 @@ public class UIPokerTable : UINode
     bool m_SpriteEnabled;
     bool m_SpriteOnScreen;
 
-    public static UIPokerTable Create(UINode node, string name, Rect rect, UIStyle style)
+    public static UIPokerTable Create(UINode _Group, string _ID, Rect _Rect, UIStyle _Style)
     {
-        var obj = UITools.CreateObject<UIPokerTable>(node, name);
-        obj.Create(rect, style);
+        var obj = UITools.CreateObject<UIPokerTable>(_Group, _ID);
+        obj.Create(_Rect, _Style);
         return obj;
     }
 
