@@ -398,7 +398,7 @@ public abstract class PlayerSBPoker : PlayerBase
             Money += bet.Amount;
 
             SBPokerCell sbPokerCell = Table.CellsManager.GetCell(PlaceIndex, bet.Type);
-            PlayerAvatar.CancelBetToTray(new ChipsSystem.BetInfo(sbPokerCell, bet.Amount));
+            PlayerAvatar.CancelBetToTray(new ChipsSystem.BetInfo(sbPokerCell, bet.Amount), false);
         }
 
         // A decision ends this player's timer at once, whatever the choice.

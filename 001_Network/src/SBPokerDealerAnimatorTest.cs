@@ -147,7 +147,7 @@ public class SBPokerDealerAnimatorTest : MonoBehaviour
 
                     AvatarType player = m_Table.BetsManager.GetPlayer(i);
 
-                    player.CreateBetsFromTray(bets);
+                    player.CreateBetsFromTray(bets, false);
 
                     List<SBPokerDealerPayoutAction.PayoutInfo> payoutInfos = new List<SBPokerDealerPayoutAction.PayoutInfo>();
 
