@@ -32,7 +32,7 @@ public class PokerTableLoader : TableLoader<PokerTableState>
 	public override void PlayShootout(DeskType _Round, Action _Close)
 	{
 		// Without a free slot, TryFreeSlot receives a retry that re-enters PlayShootout.
-		if (!TryFreeSlot(new TableInfo { GameID = GameID.POKER, DeskType = _Round}, () => PlayShootout(_Round, _Close)))
+		if (!TryFreeSlot(new TableInfo { GameID = GameID.POKER, DeskType = _Round}, () => PlayShootout(_Round, _Close), null))
 		{
 			return;
 		}
@@ -47,7 +47,7 @@ public class PokerTableLoader : TableLoader<PokerTableState>
 					
 					MetricsManager.LogMetric(MetricsEventType.PLAYNOW_TN_SUCCESS, new Dictionary<string, object> { { "players", _Table.Players.Length.ToString() } });
 					
-					Play(_Table, null, null, false, true, null, _SplashInstance);
+					Play(_Table, null, null, false, true, null, _SplashInstance, null);
 				}, _Msg => OnRequestFailed(null, PlayNowErrorString, false, _SplashInstance), () => DestroySplash(null, _SplashInstance)));
 			}, null);
 		}, _Close);
