@@ -145,11 +145,11 @@ public abstract class GUIPlayerViewRouletteTournament : GUIPlayerView
 		{
 			switch (PlayerColor)
 			{
-				case (int)PlayerRoulette.PlayerColor.RED:		return UIRender.GetStyle("roulette_tournament_playerview_bank_red");
-				case (int)PlayerRoulette.PlayerColor.GREEN:		return UIRender.GetStyle("roulette_tournament_playerview_bank_green");
-				case (int)PlayerRoulette.PlayerColor.BLUE:		return UIRender.GetStyle("roulette_tournament_playerview_bank_blue");
-				case (int)PlayerRoulette.PlayerColor.YELLOW:	return UIRender.GetStyle("roulette_tournament_playerview_bank_yellow");
-				case (int)PlayerRoulette.PlayerColor.PURPLE:	return UIRender.GetStyle("roulette_tournament_playerview_bank_purple");
+				case (int)Roulette.BetChipColor.RED:		return UIRender.GetStyle("roulette_tournament_playerview_bank_red");
+				case (int)Roulette.BetChipColor.GREEN:		return UIRender.GetStyle("roulette_tournament_playerview_bank_green");
+				case (int)Roulette.BetChipColor.BLUE:		return UIRender.GetStyle("roulette_tournament_playerview_bank_blue");
+				case (int)Roulette.BetChipColor.ORANGE:	return UIRender.GetStyle("roulette_tournament_playerview_bank_yellow");
+				case (int)Roulette.BetChipColor.VIOLET:	return UIRender.GetStyle("roulette_tournament_playerview_bank_purple");
 				default:										return UIRender.GetStyle("roulette_tournament_playerview_bank_red");
 			}
 		}

@@ -118,11 +118,11 @@ public abstract class PlayerRoulette : PlayerBase, IPlayerColor
     {
         switch (ChipColor)
         {
-            case (int)Chip.Type.Pink:   return new Color(242f / 255f, 17f / 255f, 56f / 255f);
-            case (int)Chip.Type.Green:  return new Color(0f / 255f, 179f / 255f, 0f / 255f);
-            case (int)Chip.Type.Blue:   return new Color(0f / 255f, 162f / 255f, 255f / 255f);
-            case (int)Chip.Type.Orange: return new Color(255f / 255f, 144f / 255f, 0f / 255f);
-			case (int)Chip.Type.Purple: return new Color(204f / 255f, 0f / 255f, 255f / 255f);
+            case (int)Roulette.BetChipColor.RED:   return new Color(242f / 255f, 17f / 255f, 56f / 255f);
+            case (int)Roulette.BetChipColor.GREEN:  return new Color(0f / 255f, 179f / 255f, 0f / 255f);
+            case (int)Roulette.BetChipColor.BLUE:   return new Color(0f / 255f, 162f / 255f, 255f / 255f);
+            case (int)Roulette.BetChipColor.ORANGE: return new Color(255f / 255f, 144f / 255f, 0f / 255f);
+			case (int)Roulette.BetChipColor.VIOLET: return new Color(204f / 255f, 0f / 255f, 255f / 255f);
 			default: return _DefaultColor;
         }
     }

@@ -274,6 +274,10 @@ public class Roulette : SceneTable, IChipInfoData
 		if (!AppConfig.IS_HD)
 			CreateChat(RectInLCS, false);
 
+		GUIDeskInfoRoulette deskInfo = GetComponentInChildren<GUIDeskInfoRoulette>();
+		if (deskInfo != null)
+			deskInfo.Init(this);
+
 		UpdateAllPlayers(Session.Table.Players);
 
 		Subscribe();
