@@ -82,7 +82,7 @@ public class Roulette : SceneTable, IChipInfoData
 	#region Inspector Variables
 
 	[SerializeField] GUICameraRoulette m_Camera = null;
-	[SerializeField] GameSoundStore m_SoundStore = null;
+	[SerializeField] RouletteSoundStore m_SoundStore = null;
 	[SerializeField] RouletteTableAnimator m_TableAnimator = null;
 	[SerializeField] TableAnimationManager m_TableAnimation = null;
 	[SerializeField] TableConfig m_TableConfig = null;
@@ -131,7 +131,7 @@ public class Roulette : SceneTable, IChipInfoData
 	#region Properties
 
 	public new GUICameraRoulette GUICamera { get { return m_Camera; } }
-	public new GameSoundStore SoundStore { get { return m_SoundStore; } }
+	public new RouletteSoundStore SoundStore { get { return m_SoundStore; } }
 	public RouletteTableAnimator TableAnimator { get { return m_TableAnimator; } }
 	public TableAnimationManager TableAnimation { get { return m_TableAnimation; } }
 	public TableConfig TableConfig { get { return m_TableConfig; } }
