@@ -451,7 +451,7 @@ public class Ball : MonoBehaviour
 
 
 
-    public void Play(float _BeginTime, TrackListStore.TrackDesc _Track, float _Angle, float? _FinishTime = null)
+    public void Play(float _BeginTime, TrackListStore.TrackDesc _Track = null, float _Angle = 0f, float? _FinishTime = null)
 
     {
 

@@ -345,7 +345,7 @@ public class ChipAnimator : ChipAnimatorBase
         this.PlayBetAnimation(_Player, betInfo2.Amount, betInfo2.Cell, _Source, _ChipType, _Delay, _PayFromPlayerPlace, _Duration, _PlaySound, _Change);
     }
 
-    public void AddChipsWithoutAnimation(PlayerRoulette _Player, Cell _Cell, double _Money, bool _PlaySound, double _Change)
+    public void AddChipsWithoutAnimation(PlayerRoulette _Player, Cell _Cell, double _Money, bool _PlaySound, double _Change = 0.0)
     {
       this.PlayBetAnimation(_Player, _Money, _Cell, _Cell.transform.position, ChipType.Unknown, 0.0f, false, 0.0f, _PlaySound, _Change);
     }
@@ -948,7 +948,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     private Vector3 GetLoseChipPlace(ChipType _Type, bool _OpponentChip)
     {
-      using (List<ChipAnimator.BankPlaceDesc>.Enumerator enumerator = this.m_Roulette.TableConfig.ActiveConfig.LoseStacks.GetEnumerator())
+      using (IEnumerator<ChipAnimator.BankPlaceDesc> enumerator = ((IEnumerable<ChipAnimator.BankPlaceDesc>)this.m_Roulette.TableConfig.ActiveConfig.LoseStacks).GetEnumerator())
       {
         while (enumerator.MoveNext())
         {

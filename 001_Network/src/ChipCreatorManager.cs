@@ -289,6 +289,25 @@ public class ChipCreatorManager : MonoBehaviour
 		}
 
 		/// <summary>
+		/// The turn of a stack's chip when the stack has no known top.
+		/// </summary>
+		public float GetChipAngle(int _Index)
+		{
+			return GetChipAngle(_Index, int.MaxValue);
+		}
+
+		/// <summary>
+		/// Takes chips off the top.
+		/// </summary>
+		public void RemoveChips(int _Count)
+		{
+			int height = Mathf.Max(0, Height - _Count);
+			int[] colors = new int[height];
+			Array.Copy(Colors, colors, height);
+			SetHeight(height, colors);
+		}
+
+		/// <summary>
 		/// Gives the places back to the group; the label goes with the stack.
 		/// </summary>
 		public void Utilize()

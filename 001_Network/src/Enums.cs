@@ -23,7 +23,9 @@ public enum ChipType
 	Green,
 	Blue,
 	Yellow,
-	Purple
+	Purple,
+	// The count of chip types, Unknown included.
+	Num
 }
 
 public enum CollectionState

@@ -136,7 +136,7 @@ public class PlayerHost : PlayerRoulette
 				{
 					// A negative amount is passed on as a positive extra value, so -5 gives 5; a
 					// non-negative amount gives 0.
-					m_Roulette.ChipAnimator.AddChipsWithoutAnimation(this, betInfo.Cell, betInfo.Amount, isRepeatBet: false, (betInfo.Amount < 0.0) ? (0.0 - betInfo.Amount) : 0.0);
+					m_Roulette.ChipAnimator.AddChipsWithoutAnimation(this, betInfo.Cell, betInfo.Amount, false, (betInfo.Amount < 0.0) ? (0.0 - betInfo.Amount) : 0.0);
 				}
 				else if (betInfo.Amount >= 0.0)
 				{
@@ -146,7 +146,7 @@ public class PlayerHost : PlayerRoulette
 				{
 					// A negative amount on the animated path is added without animation and marked
 					// as a repeat bet, with its absolute value as the extra.
-					m_Roulette.ChipAnimator.AddChipsWithoutAnimation(this, betInfo.Cell, betInfo.Amount, isRepeatBet: true, 0.0 - betInfo.Amount);
+					m_Roulette.ChipAnimator.AddChipsWithoutAnimation(this, betInfo.Cell, betInfo.Amount, true, 0.0 - betInfo.Amount);
 				}
 			}
 			// The sum is checked again after chips are placed, so only a cell that already held a

@@ -75,7 +75,7 @@ public class Wheel : MonoBehaviour, ISample
 	/// Without a finish time there is no acceleration phase and the wheel keeps its start speed the
 	/// whole way.
 	/// </summary>
-	public void Play(float _BeginTime, TrackListStore.TrackDesc _Track, float _FinishTime = -1f)
+	public void Play(float _BeginTime, TrackListStore.TrackDesc _Track = null, float _FinishTime = -1f)
 	{
 		this.m_FinishTime = _FinishTime;
 		this.m_FinishWheelSpeed = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f;

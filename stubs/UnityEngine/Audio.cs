@@ -62,6 +62,7 @@ namespace UnityEngine
         public void UnPause() { m_Paused = false; }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 
         void IFrameTicker.Tick(float deltaTime)
         {

@@ -61,7 +61,7 @@ namespace RouletteAction
             {
                 // A chip wins only when Payout is positive; Wins then holds the cell's win for
                 // Cost plus the returned stake. A losing chip gets Wins 0.
-                item.Wins = item.Payout > 0L ? (item.Cell as Cell).CountWin(item.Cost, this.Roulette.Result) + item.Cost : 0L;
+                item.Wins = item.Payout > 0L ? (long)(item.Cell as Cell).CountWin(item.Cost, this.Roulette.Result) + item.Cost : 0L;
                 // A chip is linked to a player only if it won and its owner is still seated. Every
                 // other chip goes to the null-owner group, which is moved to the bank.
                 PlayerRoulette playerRouletteAnim = item.Wins != 0L && item.Owner != null && !item.Owner.Leave ? item.Owner as PlayerRoulette : null;
