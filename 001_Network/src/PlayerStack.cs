@@ -294,7 +294,7 @@ public class PlayerStack
         {
             var _Groups = _Chips.FindAll(_Chip => _Chip != null).GroupBy(_Chip => _Chip.Owner.Info, _Chip => _Chip, (_PlayerInfo, _GroupChips) =>
             {
-                return new wr<PlayerInfo, List<Chip>>(_PlayerInfo, _GroupChips.ToList());
+                return new { PlayerInfo = _PlayerInfo, Chips = _GroupChips.ToList() };
             });
             // Groups are ordered from cheapest to most expensive, so the largest owners are
             // handled last and absorb the rounding and the leftover slots.
