@@ -533,7 +533,7 @@ public class Roulette : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_GameActionSpin(GameActionSpinEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		SpinID = _Args.ID;
@@ -557,7 +557,7 @@ public class Roulette : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_PlayerBets(PlayerBetsEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		Action show = () => ShowBets(_Args.Bets);
@@ -583,7 +583,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	private void EventSink_PlayerJoin(PlayerJoinEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			SeatPlayer(_Args.Player, true);
 	}
 
@@ -592,7 +592,7 @@ public class Roulette : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_PlayerLeave(PlayerLeaveEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		PlayerRoulette player = GetPlayerByID(_Args.PlayerID) as PlayerRoulette;
@@ -607,7 +607,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	private void EventSink_PlayerConfirmed(PlayerConfirmedEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		PlayerRoulette player = GetPlayerByID(_Args.PlayerID) as PlayerRoulette;
@@ -617,7 +617,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	private void EventSink_RouletteSitngoResult(RouletteSitngoResultEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		GameOver = true;
