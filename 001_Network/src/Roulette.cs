@@ -73,12 +73,6 @@ public class Roulette : SceneTable, IChipInfoData
 
 	#endregion
 
-	#region Constants
-
-	private const float DEFAULT_ROUND_TIMEOUT = 30f;
-
-	#endregion
-
 	#region Inspector Variables
 
 	[SerializeField] GUICameraRoulette m_Camera = null;
@@ -527,9 +521,8 @@ public class Roulette : SceneTable, IChipInfoData
 	}
 
 	/// <summary>
-	/// A spin event with time left opens a round that bets first; one that is already due (the
-	/// spin of a round whose bets are closed) plays the spin, result and payout at once. The
-	/// very first event of a shared table only opens the betting.
+	/// Each spin event plays the spin of the round that just closed (its number, bets and
+	/// payouts), then opens the betting of the next round until the event's timeout.
 	/// </summary>
 	private void EventSink_GameActionSpin(GameActionSpinEventArgs _Args)
 	{
@@ -543,9 +536,10 @@ public class Roulette : SceneTable, IChipInfoData
 			m_SitngoPositions = _Args.SitngoState.Positions;
 		}
 
-		bool skipSpin = FirstSpin && !Session.IsSingle || _Args.Result == CellType.Unknown;
-		float timeout = Session.IsSingle ? DEFAULT_ROUND_TIMEOUT : _Args.Remaining;
-		NewRound(new RouletteRoundSpin(this, skipSpin, _Args.Result, timeout, _Args.Magic,
+		// The first event after sitting down only opens the betting: the spin it reports was
+		// played before the table was shown.
+		bool skipSpin = FirstSpin || _Args.Result == CellType.Unknown;
+		NewRound(new RouletteRoundSpin(this, skipSpin, _Args.Result, _Args.Remaining, _Args.Magic,
 			_Args.MinSpinTime, _Args.MaxSpinTime, _Args.Ball, _Args.BallDirection,
 			_Args.Players ?? new PlayerInfo[0], _Args.Bets, FirstSpin));
 		FirstSpin = false;
