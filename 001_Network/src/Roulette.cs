@@ -73,16 +73,10 @@ public class Roulette : SceneTable, IChipInfoData
 
 	#endregion
 
-	#region Constants
-
-	private const float DEFAULT_ROUND_TIMEOUT = 30f;
-
-	#endregion
-
 	#region Inspector Variables
 
 	[SerializeField] GUICameraRoulette m_Camera = null;
-	[SerializeField] GameSoundStore m_SoundStore = null;
+	[SerializeField] RouletteSoundStore m_SoundStore = null;
 	[SerializeField] RouletteTableAnimator m_TableAnimator = null;
 	[SerializeField] TableAnimationManager m_TableAnimation = null;
 	[SerializeField] TableConfig m_TableConfig = null;
@@ -131,7 +125,7 @@ public class Roulette : SceneTable, IChipInfoData
 	#region Properties
 
 	public new GUICameraRoulette GUICamera { get { return m_Camera; } }
-	public new GameSoundStore SoundStore { get { return m_SoundStore; } }
+	public new RouletteSoundStore SoundStore { get { return m_SoundStore; } }
 	public RouletteTableAnimator TableAnimator { get { return m_TableAnimator; } }
 	public TableAnimationManager TableAnimation { get { return m_TableAnimation; } }
 	public TableConfig TableConfig { get { return m_TableConfig; } }
@@ -273,6 +267,10 @@ public class Roulette : SceneTable, IChipInfoData
 		m_Dealer = GUIDealer.Instantiate(this);
 		if (!AppConfig.IS_HD)
 			CreateChat(RectInLCS, false);
+
+		GUIDeskInfoRoulette deskInfo = GetComponentInChildren<GUIDeskInfoRoulette>();
+		if (deskInfo != null)
+			deskInfo.Init(this);
 
 		UpdateAllPlayers(Session.Table.Players);
 
@@ -523,13 +521,12 @@ public class Roulette : SceneTable, IChipInfoData
 	}
 
 	/// <summary>
-	/// A spin event with time left opens a round that bets first; one that is already due (the
-	/// spin of a round whose bets are closed) plays the spin, result and payout at once. The
-	/// very first event of a shared table only opens the betting.
+	/// Each spin event plays the spin of the round that just closed (its number, bets and
+	/// payouts), then opens the betting of the next round until the event's timeout.
 	/// </summary>
 	private void EventSink_GameActionSpin(GameActionSpinEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		SpinID = _Args.ID;
@@ -539,9 +536,10 @@ public class Roulette : SceneTable, IChipInfoData
 			m_SitngoPositions = _Args.SitngoState.Positions;
 		}
 
-		bool skipSpin = FirstSpin && !Session.IsSingle || _Args.Result == CellType.Unknown;
-		float timeout = Session.IsSingle ? DEFAULT_ROUND_TIMEOUT : _Args.Remaining;
-		NewRound(new RouletteRoundSpin(this, skipSpin, _Args.Result, timeout, _Args.Magic,
+		// The first event after sitting down only opens the betting: the spin it reports was
+		// played before the table was shown.
+		bool skipSpin = FirstSpin || _Args.Result == CellType.Unknown;
+		NewRound(new RouletteRoundSpin(this, skipSpin, _Args.Result, _Args.Remaining, _Args.Magic,
 			_Args.MinSpinTime, _Args.MaxSpinTime, _Args.Ball, _Args.BallDirection,
 			_Args.Players ?? new PlayerInfo[0], _Args.Bets, FirstSpin));
 		FirstSpin = false;
@@ -553,7 +551,7 @@ public class Roulette : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_PlayerBets(PlayerBetsEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		Action show = () => ShowBets(_Args.Bets);
@@ -579,7 +577,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	private void EventSink_PlayerJoin(PlayerJoinEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			SeatPlayer(_Args.Player, true);
 	}
 
@@ -588,7 +586,7 @@ public class Roulette : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_PlayerLeave(PlayerLeaveEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		PlayerRoulette player = GetPlayerByID(_Args.PlayerID) as PlayerRoulette;
@@ -603,7 +601,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	private void EventSink_PlayerConfirmed(PlayerConfirmedEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		PlayerRoulette player = GetPlayerByID(_Args.PlayerID) as PlayerRoulette;
@@ -613,7 +611,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	private void EventSink_RouletteSitngoResult(RouletteSitngoResultEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		GameOver = true;
