@@ -74,6 +74,6 @@ public class UIDialogComplain
 
     private static void CreateInfoBlock(UINode _Group, Rect _Rect)
     {
-        UIPlayerProfileInfoBlock.Create(_Group, "PlayerInfoBlock", new Rect(_Rect.x + 15, _Rect.y + 15, _Rect.width, _Rect.height - 30), m_PlayerInfo, true);
+        UIPlayerProfileInfoBlock.Create(_Group, "PlayerInfoBlock", new Rect(_Rect.x + 15, _Rect.y + 15, _Rect.width, _Rect.height - 30), m_PlayerInfo, true, null);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Texture2D, with pixels stored in memory. LoadImage keeps the encoded bytes
-// and takes the size from the PNG or JPEG header; the pixels of a loaded image are left blank.
+// and takes the size from the PNG or JPEG header; the pixels of a loaded image are left blank. EncodeToPNG writes the pixels as a real PNG.
 using System;
 
 namespace UnityEngine
@@ -153,6 +153,47 @@ namespace UnityEngine
 
         // Keeps the file's bytes; the size comes from its header.
         internal byte[] encodedBytes { get { return m_Encoded; } }
+
+        // A real PNG (8-bit RGBA, rows top to bottom as the file wants them); a loaded PNG gives back its own bytes.
+        public byte[] EncodeToPNG()
+        {
+            if (m_Encoded != null && m_Encoded.Length > 8 && m_Encoded[0] == 0x89 && m_Encoded[1] == 'P') return (byte[])m_Encoded.Clone();
+            var raw = new System.IO.MemoryStream();
+            Color32[] p = Pixels;
+            for (int y = m_Height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < m_Width; x++) { Color32 c = p[y * m_Width + x]; raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a); }
+            }
+            var packed = new System.IO.MemoryStream();
+            using (var z = new System.IO.Compression.ZLibStream(packed, System.IO.Compression.CompressionLevel.Optimal, true)) raw.WriteTo(z);
+            var png = new System.IO.MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 }, 0, 8);
+            byte[] header = new byte[13];
+            PutInt(header, 0, m_Width); PutInt(header, 4, m_Height); header[8] = 8; header[9] = 6;
+            PngChunk(png, "IHDR", header);
+            PngChunk(png, "IDAT", packed.ToArray());
+            PngChunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void PutInt(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+
+        static void PngChunk(System.IO.Stream s, string type, byte[] data)
+        {
+            byte[] b = new byte[12 + data.Length];
+            PutInt(b, 0, data.Length);
+            for (int i = 0; i < 4; i++) b[4 + i] = (byte)type[i];
+            Buffer.BlockCopy(data, 0, b, 8, data.Length);
+            uint crc = 0xFFFFFFFFu;
+            for (int i = 4; i < 8 + data.Length; i++)
+            {
+                crc ^= b[i];
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
+            }
+            PutInt(b, 8 + data.Length, (int)~crc);
+            s.Write(b, 0, b.Length);
+        }
 
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
         public bool LoadImage(byte[] data, bool markNonReadable)
