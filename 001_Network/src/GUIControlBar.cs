@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Tournaments;
 using UnityEngine;
 
 public abstract class GUIControlBar : UINode

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using ChipsSystem;
-using DialogSystem;
 
 /// <summary>
 /// Base for the table's button layer: builds the popup menu, store and screenshot buttons on top,

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Src.Scripts.Metrics;
-using Src.Scripts.Utils;
 using Promises;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using Kingdoms.UIExtensions;
-using UnityEngine.Assertions;
 using Object = System.Object;
 
 public abstract class UIDialog : UINode

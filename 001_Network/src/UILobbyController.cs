@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Kingdoms.ShadyPool;
 using Kingdoms.UIExtensions;
 using UnityEngine;
 using Network.Packets;
-using Network.Messages;
-using Task = Network.Messages.Task;
 using System.Collections;
-using Kingdoms.Common;
 
 /// <summary>
 /// Base for a game's lobby screen. Views register themselves in the four sets, and this class sends

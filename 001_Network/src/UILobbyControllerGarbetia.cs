@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using AltLinq;
-using Utils;
+using System.Linq;
 
 /// <summary>
 /// Lobby controller for poker: keeps table filters in the per-game settings, asks the server for

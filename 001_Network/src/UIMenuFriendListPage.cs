@@ -1,9 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// One page of the friends list: keeps the player entries and, once created, one item per entry at
