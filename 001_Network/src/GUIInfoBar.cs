@@ -477,7 +477,7 @@ public class GUIInfoBarHD : GUIInfoBar {
             MenuBarHD.Instance.Opacity = FRAME_OPACITY;
 
         // Frame and MenuBarHD share FRAME_OPACITY so the two strips look like one.
-        var image = UIImage.Create(parent: m_InfoBar, nm: "frame", rect: new Rect(0.0f, 0.0f, Width, Height), _Style: UIRender.GetStyle("mainmenu_frame_blank"));
+        var image = UIImage.Create(_Group: m_InfoBar, _ID: "frame", _Rect: new Rect(0.0f, 0.0f, Width, Height), _Style: UIRender.GetStyle("mainmenu_frame_blank"));
         image.SetAlpha(FRAME_OPACITY);
 
         // Kept as the unfitted base style. Both CreateLabels and the font-size check fit from it,
@@ -641,7 +641,7 @@ public class GUIInfoBarHD : GUIInfoBar {
             // fitted style.
             Style  = new UIStyle(_Style) { Alignment = _Alignment };
 
-            Label  = UIText.Create(group: _Group, _ID: ID, rect: Rect, text: String(), _Style: Style);
+            Label  = UIText.Create(_Group: _Group, _ID: ID, _Rect: Rect, _Text: String(), _Style: Style);
             PrevVal = Label.Text;
         }
 
@@ -1015,7 +1015,7 @@ public class GUIInfoBarSD : GUIInfoBar {
         UIImage.Create(m_InfoBar, "border_separator_v", new Rect(minBetSep, 5, 6, 50), UIRender.GetStyle("lobby_border_separator_v_2"));
 
         UIPopupButtons popupButtons = UIPopupButtons.Create(m_InfoBar, "popup_buttons",
-                                                          _ButtonInstantiator: (_Group, _Action) => UIButton.Create(_Group, "main_button",
+                                                          _CreateMainButtonDelegate: (_Group, _Action) => UIButton.Create(_Group, "main_button",
                                                                                                                     new Rect(8, 6, 53, menuPanelRect.height - 16), string.Empty,
                                                                                                                     UIRender.GetStyle("game_panel_popup_buttons"),
                                                                                                                     _Action, UIButtonHoverModificator.AppearingEffect),
@@ -1029,7 +1029,7 @@ public class GUIInfoBarSD : GUIInfoBar {
 
         // store button state
          UIBadge.Create(m_InfoBar, "panel_count_store", new Vector2(62, 21), popupButtons.GetFullBadgeCount,
-                        () => popupButtons.IsMinorBadge() ? UIBadge.StateType.Minor : UIBadge.StateType.Product);
+                        () => popupButtons.IsMinorBadge() ? UIBadge.StateType.MINOR : UIBadge.StateType.MAJOR);
     }
 
     void                          CreateFaceButton()                    {

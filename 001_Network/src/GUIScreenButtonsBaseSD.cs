@@ -91,7 +91,7 @@ public abstract class GUIScreenButtonsBaseSD : UINode
             return button;
         }, null, Table.Slot);
 
-        UIBadge.Create(this, "panel_count_store", new Vector2(69, 39), () => m_PopupButtons.GetFullBadgeCount(), () => m_PopupButtons.IsMinorBadge() ? UIBadge.StateType.Attention : UIBadge.StateType.Normal, TextAnchor.MiddleRight, null, null, SIDE_BUTTONS_TRANSPARENCY);
+        UIBadge.Create(this, "panel_count_store", new Vector2(69, 39), () => m_PopupButtons.GetFullBadgeCount(), () => m_PopupButtons.IsMinorBadge() ? UIBadge.StateType.MINOR : UIBadge.StateType.MAJOR, TextAnchor.MiddleRight, null, null, SIDE_BUTTONS_TRANSPARENCY);
 
         CreateStoreButton("side_button_store", ShopButtonRect, SideButtonPlace.TOP, () =>
         {

@@ -300,7 +300,7 @@ public class MenuBarHD : UIMenuBar
 		UIBadge.Create(this, "panel_count_events",
 			new Vector2(PopupButtons.Offset.x + 64f, 16f),
 			PopupButtons.GetFullBadgeCount,
-			() => PopupButtons.IsMinorBadge() ? UIBadge.StateType.Minor : UIBadge.StateType.Normal);
+			() => PopupButtons.IsMinorBadge() ? UIBadge.StateType.MINOR : UIBadge.StateType.MAJOR);
 
 
 		// Title and selector are built after the buttons so that m_CentralRect is already filled

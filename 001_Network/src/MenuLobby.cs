@@ -581,7 +581,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			icon.IgnoreEvents = true;
 			return icon;
 		}, Slot, null, backgroundRect.y, true);
-		UIBadge.Create(m_FilterPanel, "panel_count_store", new Vector2(backgroundRect.x + 57f - 3f, 21f), popupButtons.GetFullBadgeCount, () => (!popupButtons.IsMinorBadge()) ? UIBadge.StateType.Major : UIBadge.StateType.Minor, TextAnchor.MiddleRight, null, null, 0.8f, 0.2f);
+		UIBadge.Create(m_FilterPanel, "panel_count_store", new Vector2(backgroundRect.x + 57f - 3f, 21f), popupButtons.GetFullBadgeCount, () => (!popupButtons.IsMinorBadge()) ? UIBadge.StateType.MAJOR : UIBadge.StateType.MINOR, TextAnchor.MiddleRight, null, null, 0.8f, 0.2f);
 	}
 
 	private void CreateFriendFilterMenu(UINode _Panel)

@@ -366,7 +366,7 @@ public class MenuTournaments : MultiviewNode
 			uinode.IgnoreEvents = true;
 			return uinode;
 		}, this.Slot, null, 35f, true);
-		UIBadge.Create(this, "panel_count_events", new Vector2(102f, 32f), new Func<int>(popupButtons.GetFullBadgeCount), new Func<UIBadge.StateType>(() => popupButtons.IsMinorBadge() ? UIBadge.StateType.DarkRedVariant : UIBadge.StateType.Default), TextAnchor.MiddleRight, null, null, 0.8f, 0.2f);
+		UIBadge.Create(this, "panel_count_events", new Vector2(102f, 32f), new Func<int>(popupButtons.GetFullBadgeCount), new Func<UIBadge.StateType>(() => popupButtons.IsMinorBadge() ? UIBadge.StateType.MINOR : UIBadge.StateType.MAJOR), TextAnchor.MiddleRight, null, null, 0.8f, 0.2f);
 	}
 
 	private void CreateTournamentsButtons(UINode _Parent)

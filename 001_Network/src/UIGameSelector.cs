@@ -489,8 +489,8 @@ public class UIGameSelector : UINode {
             }, delegate () {
                 return
                     DailyQuestManager.Instance.GetNewQuestsCount(_GameID) > 0 ?
-                    UIBadge.StateType.Highlighted :
-                    UIBadge.StateType.Connected;
+                    UIBadge.StateType.MAJOR :
+                    UIBadge.StateType.MINOR;
             });
         }, _Badge, true, true, UIPriority.Popup);
 

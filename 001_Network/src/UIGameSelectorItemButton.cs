@@ -234,11 +234,11 @@ public class UIGameSelectorItemButton : UIGameSelectorItem
             UIBadge.StateType result;
             if (this.IsGameEventsMinor(this.m_GameID))
             {
-                result = UIBadge.StateType.Minor;
+                result = UIBadge.StateType.MINOR;
             }
             else
             {
-                result = UIBadge.StateType.Normal;
+                result = UIBadge.StateType.MAJOR;
             }
             return result;
         }, TextAnchor.MiddleRight, null, delegate()

@@ -31,7 +31,7 @@ public class UIPopupButtons : UINode, IEventPresenter {
     private ButtonsAnimationState m_CurrentAnimation;
     private ButtonsAnimationState m_PrevAnimation;
 
-    public static UIPopupButtons Create(UINode _Group, string _ID, Func<UINode, Action, UIButton> _CreateMainButtonDelegate, Func<UINode, UINode> _CreateMainButtonAnimDelegate, MultiviewSlot? _Slot, Dictionary<ServerEventType, PopupShowType> _ButtonShowTypes, float _ButtonsTopOffset = 0, bool _ShowAnimatedNotifications = true) {
+    public static UIPopupButtons Create(UINode _Group, string _ID, Func<UINode, Action, UIButton> _CreateMainButtonDelegate, Func<UINode, UINode> _CreateMainButtonAnimDelegate, MultiviewSlot? _Slot, Dictionary<ServerEventType, PopupShowType> _ButtonShowTypes = null, float _ButtonsTopOffset = 0, bool _ShowAnimatedNotifications = true) {
         UIPopupButtons popup = UITools.CreateObject<UIPopupButtons>(_Group, _ID);
         popup.Create(_Group, _CreateMainButtonDelegate, _CreateMainButtonAnimDelegate, _Slot, _ButtonShowTypes, _ButtonsTopOffset, _ShowAnimatedNotifications);
         return popup;

@@ -276,7 +276,7 @@ public class UIPopupButton : UINode
             // IsMinor is set and returns true.
             UIBadge.Create(m_SmallButtonContent, "badge",
                 AppConfig.IS_HD ? new UnityEngine.Vector2(RectInLCS.xMax, RectInLCS.yMin + 6) : new UnityEngine.Vector2(RectInLCS.xMax - 2f, RectInLCS.yMin + 10), _Config.GetCount,
-                () => _Config.IsMinor != null && _Config.IsMinor() ? UIBadge.StateType.MinorNumber : UIBadge.StateType.Number,
+                () => _Config.IsMinor != null && _Config.IsMinor() ? UIBadge.StateType.MINOR : UIBadge.StateType.MAJOR,
                 UnityEngine.TextAnchor.MiddleRight, null, null,
                 0.8f, 0.2f);
         }
