@@ -9,7 +9,7 @@ public class GUICameraSBPoker : GUICamera {
     // ------------------------------------------------------------------------
     // PUBLIC METHODS
 
-    public void ShowPlace(int _Place, bool _Zoom) {
+    public void ShowPlace(int _Place, bool _Zoom = false) {
         // Zoom only happens when requested and when table settings exist and allow it.
         _Zoom &= Table.Settings != null && Table.Settings.ZoomCamera;
         CameraZoomed = _Zoom;
@@ -17,7 +17,7 @@ public class GUICameraSBPoker : GUICamera {
         if (_Zoom)
             Table.TableAnimator.GotoState((SBPokerTableSetupAnimator.TableState)((int)SBPokerTableSetupAnimator.TableState.Place0 + _Place));
         else
-            Table.TableAnimator.GotoState((SBPokerTableSetupAnimator.TableState)((int)SBPokerTableSetupAnimator.TableState.PlaceOverview0 + _Place));
+            Table.TableAnimator.GotoState((SBPokerTableSetupAnimator.TableState)((int)SBPokerTableSetupAnimator.TableState.BetPlace0 + _Place));
     }
     
     public void Spectate() {
