@@ -11,6 +11,23 @@ public static class ExtensionTransform
 	}
 
 	/// <summary>
+	/// The local-space bounds of a rect given in world space: the way back of TransformRect.
+	/// </summary>
+	public static Rect InverseTransformRect(this Transform _Transform, Rect _Rect)
+	{
+		Vector3 a = _Transform.InverseTransformPoint(new Vector3(_Rect.xMin, _Rect.yMin, 0f));
+		Vector3 b = _Transform.InverseTransformPoint(new Vector3(_Rect.xMax, _Rect.yMax, 0f));
+		Vector3 c = _Transform.InverseTransformPoint(new Vector3(_Rect.xMin, _Rect.yMax, 0f));
+		Vector3 d = _Transform.InverseTransformPoint(new Vector3(_Rect.xMax, _Rect.yMin, 0f));
+
+		return Rect.MinMaxRect(
+			Mathf.Min(Mathf.Min(a.x, b.x), Mathf.Min(c.x, d.x)),
+			Mathf.Min(Mathf.Min(a.y, b.y), Mathf.Min(c.y, d.y)),
+			Mathf.Max(Mathf.Max(a.x, b.x), Mathf.Max(c.x, d.x)),
+			Mathf.Max(Mathf.Max(a.y, b.y), Mathf.Max(c.y, d.y)));
+	}
+
+	/// <summary>
 	/// The world-space box holding a box given in this transform's local space.
 	/// </summary>
 	public static Bounds TransformBounds(this Transform _Transform, Bounds _Bounds)

@@ -1019,7 +1019,7 @@ public class GUIInfoBarSD : GUIInfoBar {
                                                                                                                     new Rect(8, 6, 53, menuPanelRect.height - 16), string.Empty,
                                                                                                                     UIRender.GetStyle("game_panel_popup_buttons"),
                                                                                                                     _Action, UIButtonHoverModificator.AppearingEffect),
-                                                          _IconInstantiator: _Group => {
+                                                          _CreateMainButtonAnimDelegate: _Group => {
                                                               UINode icon = UIImage.Create(_Group, "icon", new Rect(8, 26, 53, menuPanelRect.height - 16),
                                                                                            UIRender.GetStyle("game_menu_icon"), false);
                                                               icon.IgnoreEvents = true;

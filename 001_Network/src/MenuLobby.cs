@@ -256,7 +256,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		// HD builds use the main menu in place of a separate lobby view.
 		if (!AppConfig.IS_HD)
 		{
-			if (Account.instance.EnableMultiview && TableManager.Instance.HasTableView(null))
+			if (Account.instance.EnableMultiview && TableManager.Instance.HasTableView())
 			{
 				foreach (MultiviewNode view in MultiviewManager.Instance.Views)
 				{

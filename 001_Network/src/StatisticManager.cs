@@ -100,9 +100,31 @@ public partial class StatisticManager : LogDispatcher
 		LogEvent("multiview_status", "enabled", _Enabled);
 	}
 
-	public static void LogUIButtonClick(string _Button, string _Screen = null)
+	public static void LogUIButtonClick(string _Button, Dictionary<string, object> _Params = null)
 	{
-		LogEvent("ui_button_click", "button", _Button, "screen", _Screen);
+		LogEvent("ui_button_click", ButtonClickArgs(_Button, _Params).ToArray());
+	}
+
+	public static void LogUIButtonClick(string _Button, GameID _GameID, Dictionary<string, object> _Params = null)
+	{
+		var args = ButtonClickArgs(_Button, _Params);
+		args.Add("game");
+		args.Add(_GameID);
+		LogEvent("ui_button_click", args.ToArray());
+	}
+
+	private static List<object> ButtonClickArgs(string _Button, Dictionary<string, object> _Params)
+	{
+		var args = new List<object> { "button", _Button };
+		if (_Params != null)
+		{
+			foreach (var pair in _Params)
+			{
+				args.Add(pair.Key);
+				args.Add(pair.Value);
+			}
+		}
+		return args;
 	}
 
 	public static void LogButtonPressed(string _Button, Vector2 _Position)

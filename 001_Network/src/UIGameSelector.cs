@@ -106,7 +106,7 @@ public class UIGameSelector : UINode {
         m_Content.gameObject.SetActive(false);
         UIImage.Create(m_Content, "background", m_Content.RectInLCS, UIRender.GetStyle("casino_combobox_select"));
 
-        m_Items = UIDraggable.Create(m_Content, "items", new Rect(0, MinRect.height, MaxRect.width, MaxRect.height - MinRect.height), Vector2.up);
+        m_Items = UIDraggable.Create(m_Content, "items", new Rect(0, MinRect.height, MaxRect.width, MaxRect.height - MinRect.height), Vector2.up, UIDraggable.DraggableBehavior.None);
         m_Items.RecenterSpringForce = MANUAL_CLOSE_SPEED;
         m_Items.Movable.RectInLCS = new Rect(0, 0, MaxRect.width, MaxContentHeight);
 
