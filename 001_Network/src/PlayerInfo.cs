@@ -125,6 +125,7 @@ public class PlayerInfo
 	[Flags]
 	public enum PropertyFlag
 	{
+		None = 0,
 		Nick = 1,
 		Amount = 2,
 		Coins = 4,

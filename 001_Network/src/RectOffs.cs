@@ -27,6 +27,26 @@ public struct RectOffs
 	{
 	}
 
+	public static bool operator ==(RectOffs _A, RectOffs _B)
+	{
+		return _A.left == _B.left && _A.right == _B.right && _A.top == _B.top && _A.bottom == _B.bottom;
+	}
+
+	public static bool operator !=(RectOffs _A, RectOffs _B)
+	{
+		return !(_A == _B);
+	}
+
+	public override bool Equals(object _Other)
+	{
+		return _Other is RectOffs && this == (RectOffs)_Other;
+	}
+
+	public override int GetHashCode()
+	{
+		return left.GetHashCode() ^ (right.GetHashCode() << 2) ^ (top.GetHashCode() >> 2) ^ (bottom.GetHashCode() << 1);
+	}
+
 	public float Horizontal
 	{
 		get { return left + right; }

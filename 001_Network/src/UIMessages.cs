@@ -861,7 +861,7 @@ internal class UIMessages : UINode
 			}
 			if (m_ThreadView.IsNotNULL())
 			{
-				m_ThreadView.SearchAgainUsingLastQuery();
+				m_ThreadView.SearchAgainUsingLastQuery(false);
 			}
 			BeginSelectThread(_Thread);
 		}

@@ -168,7 +168,7 @@ public class UINewsFeed : UINode
 		var categoriesWidth = _Rect.width >= 1060 ? 335f : (305f + (_Rect.width - 884f) / 3.4f);
 		this.m_CategoryView = UINode.Create(this.m_Content, "category_view", new Rect(categoriesWidth-13, 0, contentRect.width-categoriesWidth+9, contentRect.height));
 
-		this.m_Categories = UIObjectsList.Create(this.m_Content, "categories_selector", new Rect(0, 0, categoriesWidth, contentRect.height), this.GetCategories, CreateCategory, this.m_CategorySelector = new UIObjectsList.SingleSelector(false, _Object => this.OnCategorySelect(_Object, false)), style: "news_feed_categories_selector");
+		this.m_Categories = UIObjectsList.Create(this.m_Content, "categories_selector", new Rect(0, 0, categoriesWidth, contentRect.height), this.GetCategories, CreateCategory, this.m_CategorySelector = new UIObjectsList.SingleSelector(false, _Object => this.OnCategorySelect(_Object, false)), _ObjectStyle: "news_feed_categories_selector");
 		this.m_Categories.SearchAgainUsingLastQuery(true);
 		this.m_Categories.Draggable.OnUpdate += this.OnUpdateCategories;
 
@@ -244,7 +244,7 @@ public class UINewsFeed : UINode
 				}
 			}
 			if (categoryVisibilityChanged)
-				this.m_Categories.SearchAgainUsingLastQuery(resetPosition: false);
+				this.m_Categories.SearchAgainUsingLastQuery(_Reset: false);
 			NewsFeedCategory selectedCategory = this.m_CategorySelector.SelectedItem as NewsFeedCategory;
 			bool selectMajor = GetUnreadMajorCount() > 0 && _Instant;
 			if (selectedCategory == null || selectMajor)
@@ -345,7 +345,7 @@ public class UINewsFeed : UINode
         if (currentCategory != null)
         {
             var categories = this.m_Categories.Items;
-            StatisticManager.LogNewsFeedState(categories, currentCategory.Type);
+            StatisticManager.LogNewsFeedState(categories.Cast<object>(), currentCategory.Type);
         }
     }
 

@@ -250,7 +250,7 @@ public class UIPlayerProfileLiteBase : UINode
                     {
                         _Text2 = Language.Get("OFFICIAL_SUPPORT");
                     }
-                    else if (this.m_State == PlayerInfo.State.Billing && this.m_Player.InGameTable != null)
+                    else if (this.m_State == PlayerInfo.State.InGame && this.m_Player.InGameTable != null)
                     {
                         _Text2 = Account.instance.GetTitleByGameID(this.m_Player.InGameTable.GameID);
                     }

@@ -8,7 +8,7 @@ public class UIPlayersList : UIObjectsList
     public static UIPlayersList Create(UINode _Group, string _ID, Rect _Rect, FindItemsDelegate _FindItems, CreateViewDelegate _CreateView, ISelector _Selector = null, string _ObjectStyle = "table_cell_toggle", string _BorderStyle = "table_cell_empty")
     {
         UIPlayersList node = UITools.CreateObject<UIPlayersList>(_Group, _ID);
-        node.Create(_Rect, _FindItems, _CreateView, _Selector, _ObjectStyle, _BorderStyle, true);
+        node.Create(_Rect, _FindItems, _CreateView, _Selector, _ObjectStyle, _BorderStyle, true, UIDraggable.DraggableBehavior.None, true);
         return node;
     }
 
@@ -37,14 +37,14 @@ public class UIPlayersList : UIObjectsList
                 PlayerInfo.State info1 = p1.GetState();
                 PlayerInfo.State info2 = p2.GetState();
 
-                if (info1 == PlayerInfo.State.Game) {
-                    if (info2 == PlayerInfo.State.Game) {
+                if (info1 == PlayerInfo.State.InGame) {
+                    if (info2 == PlayerInfo.State.InGame) {
                         return p1.Nick.CompareTo(p2.Nick);
                     } else {
                         return -1;
                     }
                 } else if (info1 == PlayerInfo.State.Lobby) {
-                    if (info2 == PlayerInfo.State.Game ) {
+                    if (info2 == PlayerInfo.State.InGame ) {
                         return 1;
                     } else if (info2 == PlayerInfo.State.Lobby) {
                         return p1.Nick.CompareTo(p2.Nick);
