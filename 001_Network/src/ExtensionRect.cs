@@ -45,6 +45,22 @@ public static class ExtensionRect
 			Mathf.Max(Mathf.Max(a.y, b.y), Mathf.Max(c.y, d.y)));
 	}
 
+	/// <summary>
+	/// The same rect moved down by an amount (up for a negative one).
+	/// </summary>
+	public static Rect AddY(this Rect _Rect, float _Amount)
+	{
+		return new Rect(_Rect.x, _Rect.y + _Amount, _Rect.width, _Rect.height);
+	}
+
+	/// <summary>
+	/// The middle of the top edge (the edge at yMin, as in the UI's layouts).
+	/// </summary>
+	public static Vector2 GetTopCenterPoint(this Rect _Rect)
+	{
+		return new Vector2(_Rect.center.x, _Rect.yMin);
+	}
+
 	public static Vector2 GetMin(this Rect _Rect)
 	{
 		return new Vector2(_Rect.xMin, _Rect.yMin);

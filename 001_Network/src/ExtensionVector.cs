@@ -30,6 +30,11 @@ public static class ExtensionVector
 		return new Vector2(_Vector.x, _Y);
 	}
 
+	public static bool IsNaN(this Vector3 _Vector)
+	{
+		return float.IsNaN(_Vector.x) || float.IsNaN(_Vector.y) || float.IsNaN(_Vector.z);
+	}
+
 	public static Vector3 ToVector3(this Vector2 _Vector, float _Z)
 	{
 		return new Vector3(_Vector.x, _Vector.y, _Z);

@@ -326,7 +326,7 @@ public class UIPlayerCollections : UINode
             int cmprResult = card.CompareTo(m_CollectionInfo.Value);
 
             UICollectionTopCard.TopCardState state = (cmprResult > 0 ? UICollectionTopCard.TopCardState.Inactive :
-                                                     (cmprResult < 0 ? UICollectionTopCard.TopCardState.Done : UICollectionTopCard.TopCardState.Active));
+                                                     (cmprResult < 0 ? UICollectionTopCard.TopCardState.Collected : UICollectionTopCard.TopCardState.Active));
 
             // This marks the card directly after the current value. After Ace it wraps round to
             // Two, which starts the next set.
@@ -665,7 +665,7 @@ public class UIPlayerCollections : UINode
             int cmprResult = card.Value.CompareTo(_Value);
 
             UICollectionTopCard.TopCardState state = (cmprResult > 0 ? UICollectionTopCard.TopCardState.Inactive :
-                                                     (cmprResult < 0 ? UICollectionTopCard.TopCardState.Done : UICollectionTopCard.TopCardState.Active));
+                                                     (cmprResult < 0 ? UICollectionTopCard.TopCardState.Collected : UICollectionTopCard.TopCardState.Active));
 
             card.SetState(_Type, state);
         }

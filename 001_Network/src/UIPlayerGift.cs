@@ -69,7 +69,7 @@ public class UIPlayerGift : UINode
 				enableCurGift = item != null;
 
 				if(item != null)
-					ChangeReflectType( flippable && m_Flip ? UIReflectType.Reflect : UIReflectType.Normal );
+					ChangeReflectType( flippable && m_Flip ? UIReflectType.Horizontal : UIReflectType.None );
 			}
 
 			if (m_DefGift.IsNotNULL())
@@ -164,7 +164,7 @@ public class UIPlayerGift : UINode
 		}
 
         this.m_CurGift = UINode.Create(this, "current_gift_container", this.RectInLCS, false);
-		this.m_CurGiftImage = UIWebImage.Create(m_CurGift, "curgift", this.RectInLCS, GetImageRequst(), false, true, UIScaleMode.ScaleToFit, m_Flip ? UIReflectType.Reflect : UIReflectType.Normal, UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT);
+		this.m_CurGiftImage = UIWebImage.Create(m_CurGift, "curgift", this.RectInLCS, GetImageRequst(), false, true, UIScaleMode.ScaleToFit, m_Flip ? UIReflectType.Horizontal : UIReflectType.None, UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT);
 
 		// The badge is created once and is not refreshed if the gift later changes.
 		Gift gift = m_GetProperty();

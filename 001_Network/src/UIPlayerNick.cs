@@ -40,7 +40,7 @@ public class UIPlayerNick : UIPlayerTextField
     {
         get
         {
-            return Localization.Language.Get("ENTER_NAME");
+            return Language.Get("ENTER_NAME");
         }
     }
 
@@ -143,7 +143,7 @@ public class UIPlayerNick : UIPlayerTextField
                 }
 
                 // A rejected nick restores the old value and tells the user.
-                UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Localization.Language.Get("ERROR"), Localization.Language.Get("LOGIN_ERROR_BAD_NICK"));
+                UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("LOGIN_ERROR_BAD_NICK"));
                 StatisticManager.LogErrorMessage("LOGIN_ERROR_BAD_NICK");
 
                 base.EditingConfirmed(_Text);

@@ -111,7 +111,7 @@ public class UIPlayerProfileStatistics : UINode
 				Action pressHandler = delegate
 				{
 					StatisticManager.LogUIProfileEvent(m_Player, this.m_Table, "goto_" + info.ID.ToString().ToLower());
-					ExternalApp.OpenApp(info.ID, this.m_Table.IsNotNULL() ? ExternalApp.Location.TableProfile : ExternalApp.Location.HallProfile);
+					ExternalApp.OpenApp(info.ID, this.m_Table.IsNotNULL() ? ExternalApp.Location.TABLE_PROFILE_OUR_GAMES : ExternalApp.Location.PROFILE_OUR_GAMES);
 				};
 				// The current app's icon has no press handler, so only the other apps open.
 				UIWebButton uIWebButton = UIWebButton.Create(this, "game_icon", rect, AtlasManager.instance.PrefetchGameIcon(info.IconID), UIRender.GetStyle("gameid_button_hover"), true, (info.ID != AppConfig.APP_ID) ? pressHandler : null, UIButtonHoverModificator.DarkenColor);
