@@ -6,8 +6,6 @@ using System.Text;
 using System.Linq;
 using static Network.Packets.Login;
 using UnityEngine;
-using Network.Packets.CasinoPaydesk.Commands;
-using Network.Packets.Payment.Responses;
 
 /// <summary>
 /// Singleton holding the signed-in player's account. Settings live in two stores:

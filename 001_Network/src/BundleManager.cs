@@ -1,5 +1,4 @@
 using System.Linq;
-using Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,8 +1,7 @@
 using System;
 using System.Xml.Linq;
-using ArabicSupport;
 using UnityEngine;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Player's progress on one collection as read from the server, with card counts per suit group.

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using ArabicSupport;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Definition of a collection type as sent by the server.

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Network.Packets;
-using Extensions;
 using UnityEngine;
 
 public class CollectionManager : MonoBehaviour

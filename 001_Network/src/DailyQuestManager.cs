@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
-using Network.Events;
 
 public class DailyQuestManager : MonoBehaviour
 {

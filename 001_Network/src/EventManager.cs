@@ -8,9 +8,8 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 
 using UnityEngine;
+using Network.Packets;
 
-using ServerAPI;
-using ServerAPI.Network.Packets;
 
 public class EventManager : MonoBehaviour, IEventPresenter
 {

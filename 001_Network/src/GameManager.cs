@@ -9,7 +9,6 @@ using UnityEngine;
 using Network;
 using Network.Packets;
 
-using P31RestKit;
 
 public class GameManager : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Holdem.Logic;
 using JetBrains.Annotations;
 using UnityEngine;
 using Component = UnityEngine.Component;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Xml.Linq;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 
 public class QuestInfo
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using Network;
 using static Network.Packet;
 
-using P31.Extensions;
 
 #region Table Loader
 /// <summary>

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using UnityEngine;
 
-using UI.Style;
 
 
 public class WeeklyTournamentInfo : TournamentInfo

@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 
-using UI.Style;
 
 
 public class WeeklyTournamentRank

@@ -1,4 +1,3 @@
-using Valdavio;
 
 namespace NewsFeed
 {
