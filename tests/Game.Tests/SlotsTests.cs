@@ -165,6 +165,78 @@ namespace Game.Tests
 
 		#endregion
 
+		#region Machine definition
+
+		/// <summary>
+		/// A machine's definition from the server: its type, reels that wrap round, its lines and
+		/// the win thresholds of its effects.
+		/// </summary>
+		[Fact]
+		public void MachineDefinitionReadsReelsLinesAndThresholds()
+		{
+			SlotsTypeInfo info = new SlotsTypeInfo(XElement.Parse(
+				"<TYPE_INFO ID=\"3\"><REELS><REEL SYMBOLS=\"AB*\"/><REEL SYMBOLS=\"ab\"/></REELS>" +
+				"<LINES><LINE OFFSETS=\"11111\"/><LINE OFFSETS=\"01210\"/></LINES>" +
+				"<ANIMATION_THRESHOLDS BIG_WIN=\"10\" HUGE_WIN=\"25\" SUPER_WIN=\"50\"/></TYPE_INFO>"));
+
+			Assert.Equal(SlotsType.BUFFALO, info.SlotsType);
+			Assert.Equal(2, info.RegularReelDatas.Length);
+			Assert.Equal('*', info.RegularReelDatas[0][2].ItemSymbol);
+			// Spinning runs past the end of a reel and starts it again.
+			Assert.Equal('A', info.RegularReelDatas[0][3].ItemSymbol);
+			Assert.Equal(2, info.LinesCount);
+			Assert.Equal(new[] { 0, 1, 2, 1, 0 }, info.LineDatas[1].Offsets);
+			Assert.Equal(new[] { 10, 25, 50 }, new[] { info.ThresholdInfo.BigWin, info.ThresholdInfo.HugeWin, info.ThresholdInfo.SuperWin });
+		}
+
+		/// <summary>
+		/// Lines with the same steps between reels, also mirrored, share a colour group; two lines
+		/// cross when they hold the same row on some reel.
+		/// </summary>
+		[Fact]
+		public void LinesGroupByTheirStepsAndCrossOnSharedRows()
+		{
+			LineData arch = new LineData(XElement.Parse("<LINE OFFSETS=\"01210\"/>"));
+			LineData valley = new LineData(XElement.Parse("<LINE OFFSETS=\"21012\"/>"));
+			LineData top = new LineData(XElement.Parse("<LINE OFFSETS=\"00000\"/>"));
+			LineData bottom = new LineData(XElement.Parse("<LINE OFFSETS=\"22222\"/>"));
+
+			Assert.True(LineData.Similar(arch, valley));
+			Assert.False(LineData.Similar(arch, top));
+			Assert.True(LineData.Similar(top, bottom));
+			Assert.True(LineData.Intersects(arch, top));
+			Assert.False(LineData.Intersects(top, bottom));
+			Assert.False(LineData.Intersects(arch, null));
+		}
+
+		#endregion
+
+		#region Jackpot
+
+		/// <summary>
+		/// The jackpot column asks for the machine's stats and shows a gap after each prize rank
+		/// that is followed by hidden places: ranks 1, 2 and 5 of 10 places hide two places after
+		/// rank 2 and four after rank 5.
+		/// </summary>
+		[Fact]
+		public void JackpotRanksMarkTheHiddenPlaces()
+		{
+			Assert.Matches(@"^SLOTS_JACKPOT_STATS -clow -t3 -l20 -x\d+$", new SlotsJackpotStats("low", SlotsType.BUFFALO, null).Data);
+
+			SlotsJackpotRankInfo[] ranks =
+			{
+				new SlotsJackpotRankInfo((PlayerInfo)null, 40, 5000, 1),
+				new SlotsJackpotRankInfo((PlayerInfo)null, 30, 2000, 2),
+				new SlotsJackpotRankInfo((PlayerInfo)null, 12, 500, 5),
+			};
+
+			Dictionary<int, int> gaps = SlotsJackpotRankInfo.GetRankGaps(ranks, 10);
+			Assert.Equal(new Dictionary<int, int> { { 1, 2 }, { 2, 4 } }, gaps);
+			Assert.Empty(SlotsJackpotRankInfo.GetRankGaps(ranks.Take(2).ToArray()));
+		}
+
+		#endregion
+
 		#region Desk events
 
 		/// <summary>
