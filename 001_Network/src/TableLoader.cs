@@ -441,7 +441,7 @@ public abstract class TableLoader<TState> : MonoBehaviour, ITableLoader
 		// becomes 50, then 100.
 		if (!_ChipsAmount.HasValue)
 		{
-			long defBuyIn = _Join.YourBuyIn;
+			long defBuyIn = (long)_Join.YourBuyIn;
 			
 			if(defBuyIn == 0)
 				defBuyIn = (long) Math.Min((_Join.Buyin.MinBuyin + _Join.Buyin.MaxBuyin) / 2D, Account.instance.Info.RealAmount);
@@ -817,8 +817,8 @@ public abstract class TableLoader<TState> : MonoBehaviour, ITableLoader
 	{
 		foreach (MultiviewSlot Slot in System.Enum.GetValues(typeof(MultiviewSlot)))
 		{
-			// NONE is not a real slot, so it is not queried.
-			if (Slot == MultiviewSlot.NONE)
+			// ALL is not a real slot, so it is not queried.
+			if (Slot == MultiviewSlot.ALL)
 				continue;
 			
 			MultiviewNode _ViewSlot = MultiviewManager.Instance.GetViewInSlot(Slot);

@@ -314,7 +314,7 @@ public class TableManager : MonoBehaviour
     {
         foreach (MultiviewSlot _Slot in Enum.GetValues(typeof(MultiviewSlot)))
         {
-            if (_Slot != MultiviewSlot.NONE && MenuUtils.IsTable(MultiviewManager.Instance.GetViewInSlot(_Slot)))
+            if (_Slot != MultiviewSlot.ALL && MenuUtils.IsTable(MultiviewManager.Instance.GetViewInSlot(_Slot)))
             {
                 if (_WherePlayerIsNotObserver)
                 {
