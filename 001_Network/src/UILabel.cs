@@ -63,6 +63,21 @@ public class UILabel : UINode, IImage
 	}
 
 	/// <summary>
+	/// The colour of the text alone.
+	/// </summary>
+	public virtual Color TextColor
+	{
+		get { return m_Text.IsNotNULL() ? m_Text.Color : Color.white; }
+		set
+		{
+			if (m_Text.IsNotNULL())
+			{
+				m_Text.Color = value;
+			}
+		}
+	}
+
+	/// <summary>
 	/// The style of the image.
 	/// </summary>
 	public UIStyle Style
