@@ -627,7 +627,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
             : Request2Style(new ImageRequest(string.Format(QUESTS_SOURCE, AppConfig.AUTOMATION_DOMAIN_NAME, _TypeId.ToString()), GetTargetWebImageScale()));
     }
 
-    public UIStyle PrefetchNotificationIcon(string _Icon, bool _Small)
+    public UIStyle PrefetchNotificationIcon(string _Icon, bool _Small = false)
     {
         var scale = GetTargetWebImageScale();
         if (_Small)

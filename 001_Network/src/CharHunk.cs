@@ -95,6 +95,14 @@ public class CharHunk : IEquatable<CharHunk>
 	}
 
 	/// <summary>
+	/// A hunk of another character written with the same font data.
+	/// </summary>
+	public CharHunk Clone(char _Character)
+	{
+		return new CharHunk(_Character, m_FontData);
+	}
+
+	/// <summary>
 	/// The code point of a hunk that holds exactly one, else 0 (a merged sequence).
 	/// </summary>
 	public int ToInt32()

@@ -78,4 +78,12 @@ public static class ExtensionRect
 	{
 		return new Vector2(Mathf.Approximately(_Rect.width, 0f) ? 0f : 1f / _Rect.width, Mathf.Approximately(_Rect.height, 0f) ? 0f : 1f / _Rect.height);
 	}
+
+	/// <summary>
+	/// The rect with its position and size multiplied by the scale.
+	/// </summary>
+	public static Rect Scale(this Rect _Rect, float _Scale)
+	{
+		return new Rect(_Rect.x * _Scale, _Rect.y * _Scale, _Rect.width * _Scale, _Rect.height * _Scale);
+	}
 }

@@ -158,20 +158,20 @@ public class UIChatText : UIChatNode
         {
             if (string.IsNullOrEmpty(chatText.Nick))
             {
-                this.m_Text = new UIString(chatText.Text, isDynamic: true).CombineSymbols();
+                this.m_Text = new UIString(chatText.Text).CombineSymbols();
             }
             else
             {
-                this.m_Text = new UIString(Utility.StringFormat("{0}: {1}", chatText.Nick, chatText.Text), isDynamic: true).CombineSymbols();
+                this.m_Text = new UIString(Utility.StringFormat("{0}: {1}", chatText.Nick, chatText.Text)).CombineSymbols();
             }
         }
         else
         {
-            this.m_Text =  new UIString(chatText.Text, isDynamic: true).CombineSymbols();
+            this.m_Text =  new UIString(chatText.Text).CombineSymbols();
 
             if (!string.IsNullOrEmpty(chatText.Nick))
             {
-                this.m_Nick = new UIString(chatText.Nick, 12, isDynamic: true).CombineSymbols();
+                this.m_Nick = new UIString(chatText.Nick, 12).CombineSymbols();
             }
         }
 
@@ -202,7 +202,7 @@ public class UIChatText : UIChatNode
 
         if (splitUIStrings.Length >= 2)
         {
-            UIString line2 = new UIString(null, true);
+            UIString line2 = new UIString((int?)null, true);
             for (int lineIndex = 1; lineIndex < splitUIStrings.Length; lineIndex++)
             {
                 line2.AppendRange(splitUIStrings[lineIndex]);

@@ -34,6 +34,12 @@ public enum UIEventType
     InputHold   = 1 << 8,
     Axis        = 1 << 9,
 
+    None        = Used,
+    Down        = TouchDown,
+    Up          = TouchUp,
+    Move        = TouchMove,
+    Scrolled    = Scroll,
+
     /// <summary>
     /// Bits 0 to 9 without Check: 1023 &amp; ~128 = 895.
     /// </summary>

@@ -345,7 +345,7 @@ public class UIDraggable : UINode {
         return GetClosestChild(m_Movable.Offset, _Selector);
     }
 
-    public void MoveToEnd(bool _Instant) {
+    public void MoveToEnd(bool _Instant = false) {
         Rect movableRect = m_Movable.Rect;
 
         Vector2 rectMax = new Vector2(movableRect.xMax, movableRect.yMax);
@@ -391,7 +391,7 @@ public class UIDraggable : UINode {
         }
     }
 
-    public void MoveBy(Vector2 _Movement, bool _Instant) {
+    public void MoveBy(Vector2 _Movement, bool _Instant = false) {
         // Moves smaller than one pixel on both axes are ignored and leave the current motion
         // running.
         if(Mathf.Abs(_Movement.x) < UICamera.pixelSize && Mathf.Abs(_Movement.y) < UICamera.pixelSize) {
@@ -417,7 +417,7 @@ public class UIDraggable : UINode {
         }
     }
 
-    public void MoveTo(UINode _Closest, bool _Instant) {
+    public void MoveTo(UINode _Closest, bool _Instant = false) {
         if(ExtensionUINode.IsNotNULL(_Closest)) {
             Vector2 movement = OffsetToTarget(_Closest, false);
 
@@ -529,7 +529,7 @@ public class UIDraggable : UINode {
         }
     }
 
-    public bool RestrictWithinBounds(bool _Instant) {
+    public bool RestrictWithinBounds(bool _Instant = false) {
         Vector2 constraint = CalculateConstrainOffset();
 
         if(constraint.magnitude > MOVEMENT_TRESHOLD) {

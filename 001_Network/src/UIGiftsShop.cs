@@ -366,7 +366,7 @@ public class UIGiftsShop : UINode
 
 		m_ItemsView.gameObject.SetActive(true);
 		m_Loader.gameObject.SetActive(false);
-		m_ItemsView.SearchAgainUsingLastQuery(_DelayedSearch: true);
+		m_ItemsView.SearchAgainUsingLastQuery();
 	}
 
 	/*==============================================================================*/

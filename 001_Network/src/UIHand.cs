@@ -156,7 +156,7 @@ public class UIHand : UINode
     /// <summary>
     /// Hides both hands first so only the chosen set is ever visible.
     /// </summary>
-    public void ShowAnnoyingTap(Vector2 _Crd, bool _TwoFinger)
+    public void ShowAnnoyingTap(Vector2 _Crd, bool _TwoFinger = false)
     {
         this.SetActiveHand(this.m_OneFingerSet, false);
         this.SetActiveHand(this.m_TwoFIngerSet, false);

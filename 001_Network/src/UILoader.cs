@@ -12,7 +12,7 @@ public class UILoader : UINode
     private UIStyle m_LabelStyle;
     private float m_RotationTime;
 
-    public static UILoader Create(UINode _Group, string _ID, Rect _Rect, string _Text, UIStyle _LoaderStyle = null, UIStyle _LabelStyle = null, float _RotationAngle = 0f)
+    public static UILoader Create(UINode _Group, string _ID, Rect _Rect, string _Text = null, UIStyle _LoaderStyle = null, UIStyle _LabelStyle = null, float _RotationAngle = 0f)
     {
         UILoader value = UITools.CreateObject<UILoader>(_Group, _ID);
         value.Create(_Rect, _Text, _LoaderStyle, _LabelStyle, _RotationAngle);

@@ -37,24 +37,34 @@ public class UINodeObserver : MonoBehaviour
 	/// <summary>
 	/// Null checks that see a destroyed engine object as null.
 	/// </summary>
-	protected static bool IsNULL(object _Object)
+	protected bool IsNULL(object _Object)
 	{
 		return ExtensionUINode.IsNULL(_Object);
 	}
 
-	protected static bool IsNotNULL(object _Object)
+	protected bool IsNotNULL(object _Object)
 	{
 		return ExtensionUINode.IsNotNULL(_Object);
 	}
 
-	protected static bool IsEqual(object _Object, object _Other)
+	protected bool IsEqual(object _Object, object _Other)
 	{
 		return ExtensionUINode.IsEqual(_Object, _Other);
 	}
 
-	protected static bool IsNotEqual(object _Object, object _Other)
+	protected bool IsNotEqual(object _Object, object _Other)
 	{
 		return ExtensionUINode.IsNotEqual(_Object, _Other);
+	}
+
+	/// <summary>
+	/// Whether this node draws with a VIP suffix forced on it (its own or inherited).
+	/// </summary>
+	public bool HasVipSuffix()
+	{
+		UINode node = this as UINode;
+		UIAttributeForceSuffix attribute = node != null ? node.GetAttribute(UIAttributeForceSuffix.ID) as UIAttributeForceSuffix : null;
+		return attribute != null && (attribute.Suffix & (UISuffix.VIP | UISuffix.Vip2)) != 0;
 	}
 
 	public void Observe(INodeObservable _Observable)

@@ -156,14 +156,14 @@ public class UIObjectsList : UINode
         if (m_ItemsView.IsNotNULL()) m_ItemsView.ResetMoves();
     }
 
-    public void UpdateOffset(Vector2 _DeltaOffset, bool _Immediate)
+    public void UpdateOffset(Vector2 _DeltaOffset, bool _Immediate = false)
     {
         if (m_ItemsView.IsNULL()) return;
         m_ItemsView.UpdateOffsetWithSpringTarget(_DeltaOffset);
         DisplayObjectItems(_Immediate);
     }
 
-    public void SearchAgainUsingLastQuery(bool _Reset)
+    public void SearchAgainUsingLastQuery(bool _Reset = false)
     {
         SearchObjects(m_Query, _Reset);
     }

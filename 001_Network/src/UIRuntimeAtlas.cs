@@ -35,6 +35,8 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	protected Dictionary<string, UIAtlasRect> m_Sprites = new Dictionary<string, UIAtlasRect>();
 	protected List<AtlasPage> m_AtlasList = new List<AtlasPage>();
 
+	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
+
 	private List<TexturePackOrder> m_Queue = new List<TexturePackOrder>();
 	private bool m_Initialized;
 
@@ -59,6 +61,24 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	#endregion
 
 	#region Public
+
+	protected UIRuntimeAtlas()
+	{
+		s_Atlases.Add(this);
+	}
+
+	/// <summary>
+	/// Frees the atlases of every runtime atlas (at most once a minute each unless forced), so
+	/// they are packed again from what is on screen.
+	/// </summary>
+	public static void DefragmentateAtlases(bool _Force = false)
+	{
+		s_Atlases.RemoveAll(_Atlas => _Atlas == null);
+		foreach (UIRuntimeAtlas atlas in s_Atlases.ToArray())
+		{
+			atlas.Defragmentation(_Force);
+		}
+	}
 
 	/// <summary>
 	/// Starts the first atlas; packing calls it too, so it may run more than once.

@@ -295,7 +295,7 @@ public class UIUtils
 	/// <summary>
 	/// Returns frame style for dialog window.
 	/// </summary>
-	public static UIStyle GetWindowFrameStyle(bool _CanClose)
+	public static UIStyle GetWindowFrameStyle(bool _CanClose = true)
 	{
 		return _CanClose ? UIRender.GetStyle(AppConfig.IS_HD ? "dialog_window_hd" : "dialog_window") : UIRender.GetStyle(AppConfig.IS_HD ? "dialog_frame_hd" : "dialog_frame");
 	}		
