@@ -68,7 +68,7 @@ public class UIMaskedCard : UIImage, ICombinationCard
 	private void Create(Rect _Rect, CardInfo _Card)
 	{
 		// A null card draws the card back style.
-		Create(_Rect, UIStyleStateType.Normal, _CreateEvents: false, UIRender.GetStyle("3d_" + ((_Card != null) ? _Card.ToString() : "Card_back")), _CreateBlockingCollider: true);
+		Create(_Rect, UIStyleStateType.Normal, false, UIRender.GetStyle("3d_" + ((_Card != null) ? _Card.ToString() : "Card_back")), true);
 	}
 
 	public void EnableDim()

@@ -47,7 +47,7 @@ public class UIMultiScreenLockButton : UINode
 		UIStyle style = UIRender.GetStyle("multiview_lock");
 		// The toggle is centred horizontally and sits a quarter sprite height above the centre;
 		// its callback forwards every state change to OnLockedChanged.
-		m_LockToggle = UIToggle.Create(this, "multiview_lock", new Rect(RectInLCS.center.x - style.SpriteSize.width * 0.5f, RectInLCS.center.y + 0.25f * style.SpriteSize.height, style.SpriteSize.width, style.SpriteSize.height), _Toggled: false, string.Empty, style, delegate(bool _State)
+		m_LockToggle = UIToggle.Create(this, "multiview_lock", new Rect(RectInLCS.center.x - style.SpriteSize.width * 0.5f, RectInLCS.center.y + 0.25f * style.SpriteSize.height, style.SpriteSize.width, style.SpriteSize.height), false, string.Empty, style, delegate(bool _State)
 		{
 			if (this.OnLockedChanged != null)
 			{

@@ -30,10 +30,10 @@ public class UISocialLoginRewardContent : UINode
 		base.Create(_Rect);
 		m_Return = _Return;
 		m_Amount = _Amount;
-		UIImage.Create(this, "bottom_bg", new Rect(0f, base.Rect.height - 140f + 12f, base.Rect.width, 140f), UIRender.GetStyle("dialog_enable_notifications_bg"), repeateWidth: false);
-		UIImage.Create(this, "flag", new Rect(0f, 30f, base.Rect.width - 10f, 108f), UIRender.GetStyle("social_login_reward_flag"), repeateWidth: false);
+		UIImage.Create(this, "bottom_bg", new Rect(0f, base.Rect.height - 140f + 12f, base.Rect.width, 140f), UIRender.GetStyle("dialog_enable_notifications_bg"), false);
+		UIImage.Create(this, "flag", new Rect(0f, 30f, base.Rect.width - 10f, 108f), UIRender.GetStyle("social_login_reward_flag"), false);
 		CreateFlagText(new Rect(0f, 30f, base.Rect.width, 108f));
-		UIImage.Create(this, "gift", new Rect(-130f, -80f, base.Rect.width, base.Rect.height), UIRender.GetStyle("social_login_reward_gift"), repeateWidth: false);
+		UIImage.Create(this, "gift", new Rect(-130f, -80f, base.Rect.width, base.Rect.height), UIRender.GetStyle("social_login_reward_gift"), false);
 		// Button is 400 wide and centred, sitting 90 above the 90-high bottom strip; for a height
 		// of 500 its top is at 320.
 		Rect rect = new Rect(base.Rect.width * 0.5f - 200f, base.Rect.height - 90f - 90f, 400f, 90f);

@@ -51,14 +51,14 @@ public class UISpecialOfferBanner : UINode, AdvertisingManager.IBanner
 	{
 		base.Create(_Rect);
 		m_Type = _OfferType;
-		UIImage.Create(this, "back", RectInLCS, UIRender.GetStyle("news_feed_offer_banner_background"), repeateWidth: false);
+		UIImage.Create(this, "back", RectInLCS, UIRender.GetStyle("news_feed_offer_banner_background"), false);
 		// The icon is square: its side is the height left over after 259 of fixed elements, capped
 		// at the width minus 20. For a 600x500 banner that gives min(241, 580) = 241.
 		float num = RectInLCS.height - 259f;
 		num = Mathf.Min(num, RectInLCS.width - 20f);
 		// The shine is placed relative to the icon's bottom edge, so it follows the computed icon
 		// size.
-		UIImage.Create(this, "shine", new Rect(RectInLCS.center.x - 232f, RectInLCS.yMin + 108f + num - 141f, 464f, 168f), UIRender.GetStyle("news_feed_offer_banner_highlight"), repeateWidth: false);
+		UIImage.Create(this, "shine", new Rect(RectInLCS.center.x - 232f, RectInLCS.yMin + 108f + num - 141f, 464f, 168f), UIRender.GetStyle("news_feed_offer_banner_highlight"), false);
 		float width = RectInLCS.width;
 		UIText.Create(this, "label_caption", new Rect(RectInLCS.center.x - width / 2f, 25f, width, 80f), GetTitle(), UIRender.GetStyle("specials_personal_offer_banner_title"));
 		UIImage.Create(this, "icon", new Rect(RectInLCS.center.x - num / 2f, RectInLCS.yMin + 108f, num, num), GetIcon());

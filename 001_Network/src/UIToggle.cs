@@ -33,7 +33,7 @@ public class UIToggle : UIButton
         bool _Enabled,
         string _Text,
         UIStyle _Style,
-        Action<bool> _Changed,
+        Action<bool> _Changed = null,
         UIButtonHoverModificator _HoverModificator = null)
     {
         // Convenience overload that always passes true for the condition argument.
