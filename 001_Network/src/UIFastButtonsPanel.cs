@@ -256,7 +256,7 @@ public class UIFastButtonsPanel : UINode
 
         var image = UIWebImage.Create(node, "sticker_button",
                                         new Rect(-0.5f * STICKER_SIZE.width, -STICKER_SIZE.height - 4, STICKER_SIZE.width, STICKER_SIZE.height),
-                                        AtlasManager.instance.PrefetchGenericImage(sticker.Preview), null, true, scaleMode: UIScaleMode.ScaleToFit);
+                                        AtlasManager.instance.PrefetchGenericImage(sticker.Preview), null, true, _ScaleMode: UIScaleMode.ScaleToFit);
         image.IgnoreEvents = true;
         m_StickerNodes[_StickerIndex] = node;
         m_StickerHoverZone[_StickerIndex] = new Rect(pos.x - 0.5f * HOVER_SIZE.width, pos.y - 0.5f * HOVER_SIZE.height, HOVER_SIZE.width, HOVER_SIZE.height);
