@@ -425,7 +425,7 @@ public class Baccarat : SceneTable, IChipInfoData
 
 	private void EventSink_PlayerJoin(BaccaratPlayerJoinEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			SeatPlayer(_Args.Player as BaccaratPlayerInfo, true);
 	}
 
@@ -434,7 +434,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_PlayerLeave(BaccaratPlayerLeaveEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		PlayerBase player = GetPlayerByID(_Args.PlayerID);
@@ -453,7 +453,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_StateBets(BaccaratStateBetsEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		BaccaratTableInfo info = BaccaratInfo;
@@ -482,7 +482,7 @@ public class Baccarat : SceneTable, IChipInfoData
 
 	private void EventSink_Shuffle(BaccaratShuffleEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		BaccaratInfo.Round = BaccaratTableInfo.RoundType.Shuffle;
@@ -496,7 +496,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_Deal(BaccaratDealEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		BaccaratTableInfo info = BaccaratInfo;
@@ -519,7 +519,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_Decision(BaccaratDecisionEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		BaccaratTableInfo info = BaccaratInfo;
@@ -537,7 +537,7 @@ public class Baccarat : SceneTable, IChipInfoData
 
 	private void EventSink_FlipCard(BaccaratPlayerFlipCardEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		SetActionsForAll(_Args.DealID, BaccaratPlayerAction.None, 0f, 0f);
@@ -549,7 +549,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_StateResults(BaccaratStateResultsEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		BaccaratTableInfo info = BaccaratInfo;

@@ -372,7 +372,7 @@ public class Blackjack : SceneTable, IChipInfoData
 
 	private void EventSink_PlayerJoin(BlackjackPlayerJoinEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		SeatPlayer(_Args.Player as BlackjackPlayerInfo, true);
@@ -383,7 +383,7 @@ public class Blackjack : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_PlayerLeave(BlackjackPlayerLeaveEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		PlayerBase player = GetPlayerByID(_Args.PlayerID);
@@ -398,7 +398,7 @@ public class Blackjack : SceneTable, IChipInfoData
 
 	private void EventSink_StateIdle(BlackjackStateIdleEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			StartRound(new BlackjackRoundIdle(this, _Args));
 	}
 
@@ -407,7 +407,7 @@ public class Blackjack : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_StateBets(BlackjackStateBetsEventArgs _Args)
 	{
-		if (!CheckEvent(_Args) || m_Round is BlackjackRoundBets)
+		if (!this.CheckEvent(_Args) || m_Round is BlackjackRoundBets)
 			return;
 
 		BlackjackStateResultEventArgs result = m_LastResult;
@@ -419,25 +419,25 @@ public class Blackjack : SceneTable, IChipInfoData
 
 	private void EventSink_StateDeal(BlackjackStateDealEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			StartRound(new BlackjackRoundDeal(_Args, this));
 	}
 
 	private void EventSink_StateInsure(BlackjackStateInsureEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			StartRound(new BlackjackRoundInsurance(_Args, this));
 	}
 
 	private void EventSink_StateCheck(BlackjackStateCheckEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			StartRound(new BlackjackRoundCheckInsurance(_Args, this));
 	}
 
 	private void EventSink_PlayerDecision(BlackjackPlayerDecisionEventArgs _Args)
 	{
-		if (CheckEvent(_Args))
+		if (this.CheckEvent(_Args))
 			StartRound(new BlackjackRoundDecisions(this, _Args));
 	}
 
@@ -446,7 +446,7 @@ public class Blackjack : SceneTable, IChipInfoData
 	/// </summary>
 	private void EventSink_StateResult(BlackjackStateResultEventArgs _Args)
 	{
-		if (!CheckEvent(_Args))
+		if (!this.CheckEvent(_Args))
 			return;
 
 		m_LastResult = _Args;
