@@ -78,4 +78,25 @@ public static class ExtensionRect
 	{
 		return new Vector2(Mathf.Approximately(_Rect.width, 0f) ? 0f : 1f / _Rect.width, Mathf.Approximately(_Rect.height, 0f) ? 0f : 1f / _Rect.height);
 	}
+
+	/// <summary>
+	/// Position and size multiplied by a factor (a layout drawn at one size placed at another).
+	/// </summary>
+	public static Rect Scale(this Rect _Rect, float _Factor)
+	{
+		return new Rect(_Rect.x * _Factor, _Rect.y * _Factor, _Rect.width * _Factor, _Rect.height * _Factor);
+	}
+
+	public static Rect AddXY(this Rect _Rect, float _X, float _Y)
+	{
+		return new Rect(_Rect.x + _X, _Rect.y + _Y, _Rect.width, _Rect.height);
+	}
+
+	/// <summary>
+	/// The same rect moved to a top edge, its size kept.
+	/// </summary>
+	public static Rect SetY(this Rect _Rect, float _Y)
+	{
+		return new Rect(_Rect.x, _Y, _Rect.width, _Rect.height);
+	}
 }

@@ -5,13 +5,13 @@
 /// </summary>
 public static class ExtensionUINode
 {
-	public static bool IsNULL(this object _Object)
+	public static bool IsNULL<T>(this T _Object)
 	{
 		UnityEngine.Object engineObject = _Object as UnityEngine.Object;
 		return engineObject is null ? _Object == null : engineObject == null;
 	}
 
-	public static bool IsNotNULL(this object _Object)
+	public static bool IsNotNULL<T>(this T _Object)
 	{
 		return !IsNULL(_Object);
 	}

@@ -410,7 +410,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	{
 		if (this.m_StateLabel.IsNotNULL())
 		{
-			this.m_StateLabel.TextStyle = UIRender.GetStyle(string.Format("game_opponent_state{0}", (base.HasVipSuffix() ? "_vip" : string.Empty)));
+			this.m_StateLabel.TextStyle = UIRender.GetStyle(string.Format("game_opponent_state{0}", (this.HasVipSuffix() ? "_vip" : string.Empty)));
 		}
 	}
 	private void AssignToNewPlace(UIPokerPlace _NewPlace)

@@ -53,7 +53,7 @@ public class UIBuyInWheelProCategories : UIBuyInWheel
 		// Inserts sit side by side along x, each starting where the previous one ended.
 		float posX = 0.0f;
 
-		CategoriesList list = DeskCategoriesGroup.PokerPro.GetCategories();
+		List<Category> list = DeskCategoriesGroup.PokerPro.GetCategories();
 
 		foreach (PokerCategory category in list)
 		{

@@ -7,14 +7,14 @@ using UnityEngine;
 public class UIBuyInWheelSitnGo : UIBuyInWheel
 {
 	private System.Action<string> m_UpdateCategory = null;
-	private GameID				  m_GameID = GameID.Poker;
+	private GameID				  m_GameID = GameID.POKER;
 
 	public static UIBuyInWheelSitnGo Create(UINode _Group,
 											string _ID,
 											Rect _Rect,
 											System.Action<string> _UpdateCategory,
 											GameID _GameID,
-											bool _IsHD)
+											bool _IsHD = false)
 	{
 		UIBuyInWheelSitnGo _Node = UITools.CreateObject<UIBuyInWheelSitnGo>(_Group, _ID);
 		_Node.Create(_Rect, _UpdateCategory, _GameID, _IsHD);
@@ -48,7 +48,7 @@ public class UIBuyInWheelSitnGo : UIBuyInWheel
 		// width.
 		float posX = 0.0f;
 
-		CategoriesList list = TournamentManager.Instance.GetSitnGoCategories(m_GameID).GetCategories();
+		List<Category> list = TournamentManager.Instance.GetSitnGoCategories(m_GameID).GetCategories();
 
 		foreach (Category category in list)
 		{

@@ -36,7 +36,7 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
     {
         // Only table info for the difficulty and category wheels is handled; any other selection
         // type, a missing label or a non-poker table leaves the text unchanged.
-        if ((this.m_DeskSelectionType == PokerDeskSelectionType.Difficulty || this.m_DeskSelectionType == PokerDeskSelectionType.Category) && this.m_TableInfo.IsNotNULL<UILabel>() && _Table is PokerTableInfo)
+        if ((this.m_DeskSelectionType == PokerDeskSelectionType.Difficulty || this.m_DeskSelectionType == PokerDeskSelectionType.Category) && this.m_TableInfo.IsNotNULL() && _Table is PokerTableInfo)
         {
             // Pro tables wrap the text in a colour tag, with the colour passed as argument {1}.
             string text = _Table.IsPro ? "<font color=\"{1}\">{0}</color>" : "{0}";
@@ -80,7 +80,7 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
             float num2 = 0f;
             // Category views use the same 129-wide layout, one per category returned with a null
             // argument.
-            foreach (PokerCategory current in this.Categories.GetCategories(null))
+            foreach (PokerCategory current in this.Categories.GetCategories())
             {
                 UIBuyinViewInserts uIBuyinViewInserts = UIBuyinViewInserts.Create(this.Draggable.Movable, "insert", new Rect(num2, 0f, 129f, this.Draggable.RectInLCS.height), this, current, this.m_IsHD);
                 num2 += uIBuyinViewInserts.RectInLCS.width;
@@ -110,7 +110,7 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
                         // The table text is cleared only when the wheel lands on a category other
                         // than the current one, so the existing buyin text stays when it lands
                         // where it already was.
-                        if (this.m_TableInfo.IsNotNULL<UILabel>() && this.Categories.Current.ID != ((UIBuyinViewInserts)target).Category.ID)
+                        if (this.m_TableInfo.IsNotNULL() && this.Categories.Current.ID != ((UIBuyinViewInserts)target).Category.ID)
                         {
                             this.m_TableInfo.Text = string.Empty;
                         }
@@ -123,7 +123,7 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
                     {
                         // The child index stands for the difficulty, the same mapping as in
                         // CreateLabels.
-                        if (this.m_TableInfo.IsNotNULL<UILabel>() && (int)this.Settings.TableDifficulty != i)
+                        if (this.m_TableInfo.IsNotNULL() && (int)this.Settings.TableDifficulty != i)
                         {
                             this.m_TableInfo.Text = string.Empty;
                         }
@@ -143,7 +143,7 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
     }
     public void UpdateDifficulty(PokerTableDifficulty _Difficulty, bool _Instant)
     {
-        if (this.m_DeskSelectionType == PokerDeskSelectionType.Difficulty && this.Draggable.IsNotNULL<UIDraggablePanelFixSize>())
+        if (this.m_DeskSelectionType == PokerDeskSelectionType.Difficulty && this.Draggable.IsNotNULL())
         {
             List<UINode> childs = this.Draggable.Movable.GetChilds();
             // The index is not range-checked, so a difficulty outside the created children throws.
@@ -152,7 +152,7 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
     }
     public void UpdateCategory(string _CategoryID, bool _Instant)
     {
-        if (this.m_DeskSelectionType == PokerDeskSelectionType.Category && this.Draggable.IsNotNULL<UIDraggablePanelFixSize>())
+        if (this.m_DeskSelectionType == PokerDeskSelectionType.Category && this.Draggable.IsNotNULL())
         {
             UIBuyinViewInserts uIBuyinViewInserts = null;
             // Every child is cast to UIBuyinViewInserts, which holds only while the wheel was
