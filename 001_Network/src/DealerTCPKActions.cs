@@ -181,7 +181,7 @@ public abstract class DealerPayChipsAction<TDealer> : GameActions.GameAction whe
     /// over to the per-frame step.
     /// </summary>
     private bool m_ChipsPlaced;
-    private List<Chip> m_Chips;
+    private List<ChipsSystem.Chip> m_Chips;
     private List<List<ChipUtils.ChipDescr>> m_ChipTypesToPay = new List<List<ChipUtils.ChipDescr>>();
 }
 
@@ -250,7 +250,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
     private PlayerAvatar    					m_PlayerAatar;
     private ChipsSystem.Cell[]								m_Cells;
 
-    private List<Chip>              			m_ChipsInHand;
+    private List<ChipsSystem.Chip>              			m_ChipsInHand;
     private int                                 m_TrayIndex;
 
     private List<ChipsSystem.Cell>                     	    m_CellsQueue;
@@ -383,7 +383,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
             }
         } else {
             DealerTakeStack(m_Dealer, cell, count, _RightHand => {
-                m_ChipsInHand = new List<Chip>();
+                m_ChipsInHand = new List<ChipsSystem.Chip>();
                 OnTakeChips(_RightHand, cell);
             });
         }
@@ -400,7 +400,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
             return;
         }
         long amount = _Cell.ChipStack.GetTotalCostByOwner(m_PlayerAatar);
-        List<Chip> chips = _Cell.ChipStack.RemoveChips(amount, m_PlayerAatar, DEALER_CHIPS_IN_HAND_LIMIT);
+        List<ChipsSystem.Chip> chips = _Cell.ChipStack.RemoveChips(amount, m_PlayerAatar, DEALER_CHIPS_IN_HAND_LIMIT);
         // New chips go to the front of the list, so the last element stays the top chip used to
         // choose the tray.
         m_ChipsInHand.InsertRange(0, chips);

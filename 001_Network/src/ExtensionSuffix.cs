@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-public static partial class ExtensionSuffix
+public static class ExtensionSuffix
 {
 	/// <summary>
 	/// The file-name part of each flag, lower case, each after the prefix: HD gives "hd",

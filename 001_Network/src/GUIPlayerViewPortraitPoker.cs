@@ -171,11 +171,11 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		// they fly in from the seat's centre, growing from scale 0.
 		if (_Instant)
 		{
-			m_ChipStack.MoveChips(localPosition, localPosition, 1f, 1f);
+			m_ChipStack.MoveChips(localPosition, localPosition, 1f, 1f, false, false);
 		}
 		else
 		{
-			m_ChipStack.MoveChips(t, localPosition, 0f, 1f);
+			m_ChipStack.MoveChips(t, localPosition, 0f, 1f, true, false);
 		}
 	}
 	public void DeletePlayerStake()

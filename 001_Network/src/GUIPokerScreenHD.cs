@@ -91,7 +91,7 @@ public class GUIPokerScreenHD : GUIPokerScreen
                     {
                         this.Table.SendMessageToChat(_Text);
                     }
-            });
+            }, false, false);
             // Typing is blocked until the table has a session with a non-zero table ID.
             m_Chat.TextField.TextField.IgnoreEvents = (Table.IsNULL() || (Table.Session == null) || (Table.Session.Table == null) || (Table.Session.Table.ID == 0));
             ChatButton = m_Chat;
