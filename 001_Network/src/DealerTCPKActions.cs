@@ -313,7 +313,7 @@ public abstract class DealerStoreChipsAction<TDealer> : GameActions.GameAction w
 
         if (m_ChipsInHand != null)
         {
-            foreach (Chip chip in m_ChipsInHand)
+            foreach (ChipsSystem.Chip chip in m_ChipsInHand)
             {
                 chip.Utilize();
             }

@@ -142,7 +142,7 @@ public class GUIPokerTutorialBalloon : UINode
     public UIButton NextButton { get { return m_ButtonNext; } }
 
     #region Factory
-    public static GUIPokerTutorialBalloon Instantiate(UINode _Parent, System.Action _BackButtonHandler, System.Action _NextButtonHandler, bool _NoButtonsStyle, bool _RightArrow)
+    public static GUIPokerTutorialBalloon Instantiate(UINode _Parent, System.Action _BackButtonHandler, System.Action _NextButtonHandler, bool _NoButtonsStyle = false, bool _RightArrow = false)
     {
         GUIPokerTutorialBalloon balloon = UITools.CreateObject<GUIPokerTutorialBalloon>(_Parent, "GUIPokerTutorialBalloon");
         balloon.Create(_Parent, _BackButtonHandler, _NextButtonHandler, _NoButtonsStyle, _RightArrow);

@@ -14,6 +14,12 @@ public class PartyData
     public string ShortDescription;
     public string FullDescription;
     public string PicID;
+    /// <summary>
+    /// Cards dealt to the board and to each player in this party kind (hold'em's 5 and 2 when the
+    /// reply leaves them out).
+    /// </summary>
+    public int CommonCardsCount;
+    public int PrivateCardsCount;
 
     public PartyData(XElement _Node)
     {
@@ -23,6 +29,8 @@ public class PartyData
         ShortDescription = _Node.GetStrAttr("SHORT_DESCR", string.Empty);
         FullDescription = _Node.GetStrAttr("DESCR", ShortDescription);
         PicID = _Node.GetStrAttr("PIC_ID", Type.ToString().ToLowerInvariant());
+        CommonCardsCount = _Node.GetIntAttr("COMMON_CARDS", 5);
+        PrivateCardsCount = _Node.GetIntAttr("PRIVATE_CARDS", 2);
     }
 
     public static PartyData[] ParseAll(IEnumerable<XElement> _Nodes)

@@ -161,15 +161,15 @@ public class PokerTableLoader : TableLoader<PokerTableState>
 		// The lock is held while the dialog is open and released in Return.
 		if (Lock != null) Lock.SetLock(true);
 
-		UIDialogModal dialog = UIDialogText.Instantiate("QUESTION_IS_NOVICE", Language.Get("DIALOG_QUESTION_IS_NOVICE_TITLE", false, null), string.Empty,
+		UIDialogModal dialog = UIDialogText.Instantiate("QUESTION_IS_NOVICE", Language.Get("DIALOG_QUESTION_IS_NOVICE_TITLE", false, null), string.Empty, new[] {
 			new UIContentButton { Text = Language.Get("DIALOG_QUIT_YES", false, null), Delegate = () => isNovice = false },
-			new UIContentButton { Text = Language.Get("DIALOG_QUIT_NO", false, null), Delegate = () => isNovice = true });
+			new UIContentButton { Text = Language.Get("DIALOG_QUIT_NO", false, null), Delegate = () => isNovice = true } });
 			
 		dialog.Return = () =>
 		{
 			if (Lock != null) Lock.SetLock(false);
 			
-			StatisticManager.LogNoviceAnswer(isNovice);
+			StatisticManager.LogNoviceAnswer(isNovice == true);
 			// Closing without a button leaves null, which is stored as novice and leads to the
 			// tutorial or help page. Only "yes" (false) continues to Play Now.
 			Settings.IsNovice = isNovice == true;

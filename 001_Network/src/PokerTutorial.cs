@@ -589,7 +589,7 @@ public class PokerTutorial : PokerBase, IEventPresenter
 						return m_CardCombinations.Rect;
 					},
 				null, 
-				(AppConfig.IS_HD) ? new RectOffset(5, 5, 4, 4) : new RectOffset(10, 15, 8, 8));
+				(AppConfig.IS_HD) ? new RectOffset(5, 5, 4, 4) : new RectOffset(10, 15, 8, 8), false);
 		}
 		
 		m_Balloon.SetTipText(Language.Get("POKER_TUTORIAL_TIP_3"));
@@ -1204,7 +1204,7 @@ public class PokerTutorial : PokerBase, IEventPresenter
 		}
 
 		Rect raiseButtonRect = m_PokerScreenPanel.ButtonRaise.RectInWCS;
-		yield return m_Finger.MoveAndClick(raiseButtonRect.center, 1f);
+		yield return m_Finger.MoveAndClick(raiseButtonRect.center, 1f, 0.3f);
 
 		m_RaiseControl = m_PokerScreenPanel.RaiseControlSlider;
 		m_RaiseControl.IgnoreEvents = true;
@@ -1215,7 +1215,7 @@ public class PokerTutorial : PokerBase, IEventPresenter
 		Vector2 fingerpos = m_RaiseControl.CenterForValue(20);
 		// The finger is shifted 15 units in y from the slider position each time it is placed.
 		fingerpos.y += 15f;
-		yield return m_Finger.MoveAndTouch(fingerpos, 0.5f);
+		yield return m_Finger.MoveAndTouch(fingerpos, 0.5f, 0.3f);
 		m_RaiseControl.Slider.Pressed = true;
 		while (time < 2f)
 		{

@@ -872,8 +872,8 @@ public abstract class UIRaiseBet : UINode
         while (Time.time < _StartTime + ALLIN_GLOWING_FRAME_DURATION)
         {
             var _OppStarRect = new RectOffset(6, 10, 4, 25).Remove(TransferAllIn.RectInLCS);
-            var _OppWinningStar = UIWinStar.Create(m_AllinStars, "star", _OppStarRect, UIRender.GetStyle("game_opponent_start").SpriteSize, 0.025f, fadingDuration: 0.5f);
-            _OppWinningStar.StartAnimation();
+            var _OppWinningStar = UIWinStar.Create(m_AllinStars, "star", _OppStarRect, UIRender.GetStyle("game_opponent_start").SpriteSize, 0.025f, _ShowTime: 0.5f);
+            _OppWinningStar.StartAnimation(0f);
 
             yield return new WaitForSeconds(ALLIN_GLOWING_FRAME_STAR_APPEARING_DELAY);
         }

@@ -76,7 +76,7 @@ public class UIShootout : UIDialogNotificationContent
     // them.
     _Rect.height = (float) 425;
     this.m_Root = UINode.Create((UINode) this, "inner_frame", _Rect, false);
-    UIUtils.CreateInnerFrame(this.m_Root, this.m_Root.RectInLCS, (System.Action<UINode, Rect>) null, false, (UIInnerFrameDesc) null, (UIInnerFrameDesc) null);
+    UIUtils.CreateInnerFrame(this.m_Root, this.m_Root.RectInLCS);
     // Left edge that centres a 777-wide strip on the frame centre.
     float x = this.m_Root.RectInLCS.center.x - 388.5f;
     Rect _Rect1 = new Rect(x, 82f, 777f, (float) 85);
@@ -330,7 +330,7 @@ public class UIShootout : UIDialogNotificationContent
     UIButton.Create(this.m_HelpButton, "button", new Rect(this.m_Root.RectInLCS.center.x + 388.5f - 60f, 82f, 60f, 60f), (string) null, (UIStyle) null, (System.Action) (() =>
     {
       // Icon is redrawn right after the move so it matches the new page before the drag finishes.
-      this.m_Drag.MoveTo(nTarget);
+      this.m_Drag.MoveTo(nTarget, false);
       nCreateIcon();
     }), (UIButtonHoverModificator) null);
     nCreateIcon();

@@ -257,7 +257,7 @@ public class UISitnGo : UIDialogNotificationContent
     // the bottom strip.
     _Rect.height = 100f + num2 - num1 + 52f + 30f + num3;
     UINode uiNode = UINode.Create((UINode) this, "inner_frame", _Rect);
-    UIUtils.CreateInnerFrame(uiNode, uiNode.RectInLCS, (System.Action<UINode, Rect>) null, false, (UIInnerFrameDesc) null, (UIInnerFrameDesc) null);
+    UIUtils.CreateInnerFrame(uiNode, uiNode.RectInLCS);
     // Centres a 505-wide strip; 252.5 is half of it.
     float x = uiNode.RectInLCS.center.x - 252.5f;
     Rect _Rect1 = new Rect(x, num2, 505f, (float) 52);

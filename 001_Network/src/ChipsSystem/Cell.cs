@@ -172,7 +172,7 @@ namespace ChipsSystem
             get { return m_WonChipStacks.Count; }
         }
 
-        public virtual void Init(ChipsFactory _ChipsFactory, MeshRenderer _Renderer, Vector3 _Posiiton, Quaternion _Rotation, IChipExchanger _ChipExchanger, int _StackLimit, float _ChipScale, CellStyle _Style, ChipStack.GetLabelValue _GetStackValue, System.Comparison<Chip> _StackChipsComparator)
+        public virtual void Init(ChipsFactory _ChipsFactory, MeshRenderer _Renderer, Vector3 _Posiiton, Quaternion _Rotation, IChipExchanger _ChipExchanger, int _StackLimit, float _ChipScale, CellStyle _Style, ChipStack.GetLabelValue _GetStackValue = null, System.Comparison<Chip> _StackChipsComparator = null)
         {
             m_ChipsFactory = _ChipsFactory;
             m_Renderer = _Renderer;
