@@ -100,7 +100,7 @@ public class UIButton : UILabel
                                     Boolean _MiniTile,
                                     String _Text,
                                     UIStyle _Style,
-                                    Action _Action,
+                                    Action _Action = null,
                                     UIButtonHoverModificator _HoverModificator = null,
                                     UIStyle _ShineStyle = null)
     {

@@ -71,22 +71,22 @@ public abstract class UIChatBlock : UINode
         switch (_GameID)
         {
             case default(GameID):
-            case GameID.Poker:
+            case GameID.OMAHA:
                 return UIChatBlockPoker.Create(_Group, _ID, _Rect, _OnPlayerRowMode, _Table);
 
-            case GameID.Roulette:
+            case GameID.ROULETTE:
                 return UIChatBlockRoulette.Create(_Group, _ID, _Rect, _OnPlayerRowMode, _Table);
 
-            case GameID.Blackjack:
+            case GameID.BLACKJACK:
                 return UIChatBlockBlackjack.Create(_Group, _ID, _Rect, _OnPlayerRowMode, _Table);
 
-            case GameID.Baccarat:
+            case GameID.BACCARAT:
                 return UIChatBlockBaccarat.Create(_Group, _ID, _Rect, _OnPlayerRowMode, _Table);
 
-            case GameID.TexasHoldem:
+            case GameID.TCPOKER:
                 return UIChatBlockTCPoker.Create(_Group, _ID, _Rect, _OnPlayerRowMode, _Table);
 
-            case GameID.SharedBank:
+            case GameID.SBPOKER:
                 return UIChatBlockSBPoker.Create(_Group, _ID, _Rect, _OnPlayerRowMode, _Table);
 
             default:
@@ -283,11 +283,11 @@ public abstract class UIChatBlock : UINode
 
         UIToggle leftToggle = UIToggle.Create(togglesGroup, "PlayerLockToggle",
             new Rect(110, 380, ALL_PLAYERS_TOGGLE_LABEL_HEIGHT, 80),
-            this.m_Table.ObserversMuted, string.Empty, UIRender.GetStyle("chat_block_locker_toggle"));
+            this.m_Table.ObserversMuted, string.Empty, UIRender.GetStyle("chat_block_locker_toggle"), null);
 
         UIToggle rightToggle = UIToggle.Create(togglesGroup, "PlayerLockToggle",
             new Rect(510, 380, ALL_PLAYERS_TOGGLE_LABEL_HEIGHT, 80),
-            this.m_Table.ObserversMuted, string.Empty, UIRender.GetStyle("chat_block_locker_toggle"));
+            this.m_Table.ObserversMuted, string.Empty, UIRender.GetStyle("chat_block_locker_toggle"), null);
 
         leftToggle.Condition = true;
         rightToggle.Condition = true;

@@ -272,19 +272,19 @@ public abstract class UIMiniButtons : UINode
                             LogButtonClick(MiniButtonType.Tutorial);
                             switch (Account.instance.CurrentGame)
                             {
-                                case GameID.TexasHoldem:
+                                case GameID.POKER:
                                     PokerTutorial.Instantiate(true, MultiviewSlot.ALL);
                                     break;
-                                case GameID.OmahaHoldem:
+                                case GameID.OMAHA:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
                                     break;
-                                case GameID.Blackjack:
+                                case GameID.BLACKJACK:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
                                     break;
                                 case GameID.FiveCardPoker:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
                                     break;
-                                case GameID.Baccarat:
+                                case GameID.BACCARAT:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
                                     break;
                                 case GameID.JacksOrBetter:

@@ -41,35 +41,35 @@ public abstract class UITableGrid : UITableCollection {
     /// </summary>
     public static UITableGrid Create(UINode _Group, string _ID, Rect _Rect, UILobbyController _Controller) {
         switch (_Controller.GameID) {
-        case GameID.Baccarat:
+        case GameID.BACCARAT:
             UIBaccaratTableGrid baccaratTableGrid = UITools.CreateObject<UIBaccaratTableGrid>(_Group, _ID);
             baccaratTableGrid.Create(_Rect, _Controller);
             return baccaratTableGrid;
-        case GameID.BlackJack:
+        case GameID.BLACKJACK:
             UIBlackjackTableGrid blackjackTableGrid = UITools.CreateObject<UIBlackjackTableGrid>(_Group, _ID);
             blackjackTableGrid.Create(_Rect, _Controller);
             return blackjackTableGrid;
-        case GameID.Roulette:
+        case GameID.ROULETTE:
             UIRouletteTableGrid rouletteTableGrid = UITools.CreateObject<UIRouletteTableGrid>(_Group, _ID);
             rouletteTableGrid.Create(_Rect, _Controller);
             return rouletteTableGrid;
-        case GameID.TexasPoker:
+        case GameID.POKER:
             UITexasTableGrid texasTableGrid = UITools.CreateObject<UITexasTableGrid>(_Group, _ID);
             texasTableGrid.Create(_Rect, _Controller);
             return texasTableGrid;
-        case GameID.OmahaPoker:
+        case GameID.OMAHA:
             UIOmahaTableGrid omahaTableGrid = UITools.CreateObject<UIOmahaTableGrid>(_Group, _ID);
             omahaTableGrid.Create(_Rect, _Controller);
             return omahaTableGrid;
-        case GameID.Slots:
+        case GameID.SLOTS:
             UISlotsTableGrid slotsTableGrid = UITools.CreateObject<UISlotsTableGrid>(_Group, _ID);
             slotsTableGrid.Create(_Rect, _Controller);
             return slotsTableGrid;
-        case GameID.ThreeCardPoker:
+        case GameID.TCPOKER:
             UIThreeCardPokerTableGrid threeCardPokerTableGrid = UITools.CreateObject<UIThreeCardPokerTableGrid>(_Group, _ID);
             threeCardPokerTableGrid.Create(_Rect, _Controller);
             return threeCardPokerTableGrid;
-        case GameID.SBPoker:
+        case GameID.SBPOKER:
             UISBPokerTableGrid sbPokerTableGrid = UITools.CreateObject<UISBPokerTableGrid>(_Group, _ID);
             sbPokerTableGrid.Create(_Rect, _Controller);
             return sbPokerTableGrid;

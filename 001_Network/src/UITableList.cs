@@ -329,38 +329,38 @@ public class UITableList : UITableCollection {
 
     private UIBaseTableView CreateTableView(TableInfo _Table) {
         switch (_Table.GameID) {
-            case GameID.Roulette:
+            case GameID.ROULETTE:
                 UIBaseTableView aRouletteView = UIRouletteTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 aRouletteView.EnableCtrls(false, .01f);
                 return aRouletteView;
 
-            case GameID.Poker:
-            case GameID.Holdem:
+            case GameID.POKER:
+            case GameID.OMAHA:
                 UIBaseTableView aPokerView = UIPokerTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 aPokerView.EnableCtrls(false, .01f);
                 return aPokerView;
 
-            case GameID.Blackjack:
+            case GameID.BLACKJACK:
                 UIBaseTableView aBlackjackView = UIBlackjackTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 aBlackjackView.EnableCtrls(false, .01f);
                 return aBlackjackView;
 
-            case GameID.Baccarat:
+            case GameID.BACCARAT:
                 UIBaseTableView aBaccaratView = UIBaccaratTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 aBaccaratView.EnableCtrls(false, .01f);
                 return aBaccaratView;
 
-            case GameID.ThreeCardPoker:
+            case GameID.TCPOKER:
                 UIBaseTableView aThreeCardView = UIThreeCardPokerTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 aThreeCardView.EnableCtrls(false, .01f);
                 return aThreeCardView;
 
-            case GameID.CARIBBEAN_POKER:
+            case GameID.SBPOKER:
                 UIBaseTableView anSBPoker = UISBPokerTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 anSBPoker.EnableCtrls(false, .01f);
                 return anSBPoker;
 
-            case GameID.Slots:
+            case GameID.SLOTS:
                 UIBaseTableView slots = UISlotsTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 slots.EnableCtrls(false, .01f);
                 return slots;
