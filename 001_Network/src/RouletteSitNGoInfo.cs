@@ -31,6 +31,6 @@ public class RouletteSitNGoInfo : TournamentInfo
 	{
 		// A table that is not active is logged as Soon. The timestamp is the start time while soon
 		// and the finish time otherwise, in Unix milliseconds.
-		StatisticManager.LogBannerStats(_Type, _PlaceID, ID.ToString(), "roulette_sitngo", -1.0, string.Empty, (!IsActive) ? BannerEventState.Soon : BannerEventState.Started, (!IsSoon) ? Utility.ConvertToUnixMilliTimeStamp(FinishTime) : Utility.ConvertToUnixMilliTimeStamp(StartTime));
+		StatisticManager.LogBannerStats(_Type, _PlaceID, ID.ToString(), "roulette_sitngo", -1.0, string.Empty, (!IsActive) ? BannerEventState.SOON : BannerEventState.ACTIVE, (!IsSoon) ? Utility.ConvertToUnixMilliTimeStamp(FinishTime) : Utility.ConvertToUnixMilliTimeStamp(StartTime));
 	}
 }
