@@ -18,7 +18,7 @@ public class DealerChipTray2
 
 	ChipType m_Type;
 	int m_ChipsCount;
-	Chip m_LastChip;
+	ChipsSystem.Chip m_LastChip;
 
 	ChipsFactory m_ChipsFactory;
 	IChipInfoProvider m_ChipInfoProvider;
@@ -73,7 +73,7 @@ public class DealerChipTray2
 	}
 
 
-	public List<Chip> RemoveChips(PlayerAvatar _Player, List<ChipUtils.ChipDescr> _ChipDescrs)
+	public List<ChipsSystem.Chip> RemoveChips(PlayerAvatar _Player, List<ChipUtils.ChipDescr> _ChipDescrs)
 	{
 		var chips = ChipUtils.CreateChips(m_ChipsFactory, _ChipDescrs, _Player, m_ChipScale);
 
@@ -97,7 +97,7 @@ public class DealerChipTray2
 	}
 
 
-	public void AddChips(List<Chip> _Chips)
+	public void AddChips(List<ChipsSystem.Chip> _Chips)
 	{
 		// Incoming chips are only counted; the objects themselves are handed back to the factory.
 		ChipsCount += _Chips.Count();
