@@ -1,8 +1,8 @@
 /// <summary>
-/// Avatar drawn as a style with optional text.
+/// What a player's avatar shows: the picture's style and, over it, a text (empty for none).
 /// </summary>
-public struct AvatarInfo
+public class AvatarInfo
 {
-    public UIStyle Style;
-    public string  Text;
+	public UIStyle Style;
+	public string Text;
 }

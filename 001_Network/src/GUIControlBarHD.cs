@@ -243,7 +243,7 @@ public class GUIControlBarHD : GUIControlBar
         UINode _Node2 = UINode.Create(m_SpinButton, "ball_node", new Rect(_Center.x - 2f, _Center.y - 13f, 0f, 0f), false);
         _Node2.transform.localEulerAngles = new Vector3(0f, 0f, -16f);
         m_SpinButtonBall = UIImage.Create(_Node2, "ball", new Rect(0f, 0f, 3f, 3f), UIRender.GetStyle("game_control_button_spin_ball"), false);
-        m_SpinButtonBall.DisablePixelPerfect();
+        ((UIImage)m_SpinButtonBall).DisablePixelPerfect();
         m_SpinButtonBallGlow = UINode.Create(m_SpinButtonBall, "glow_pivot", new Rect(1f, 1f, 0f, 0f), false);
         UIImage.Create(m_SpinButtonBallGlow, "glow", new Rect(-12f, -12f, 24f, 24f), UIRender.GetStyle("game_control_button_spin_ball_slow"), false).DisablePixelPerfect();
         // All spin decorations start hidden; only the base class shows them.

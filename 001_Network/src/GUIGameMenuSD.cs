@@ -32,7 +32,7 @@ public class GUIGameMenuSD : UINode
             new UIMenu.ButtonConfig("GAME_RESUME",()=>{ m_Menu.HideMenu();})
         );
 
-        _ButtonConfigs.Add(new UIMenu.ButtonConfig("GAME_MENU_SETTINGS", () => {	MenuSettingsHelp.Instantiate(_Table.GameID);}));
+        _ButtonConfigs.Add(new UIMenu.ButtonConfig("GAME_MENU_SETTINGS", () => {	MenuSettingsHelp.Instantiate(_Table.GameID, MenuSettingsHelp.Type.SETTINGS);}));
 
         float offsetMultiview = Account.instance.EnableMultiview ? OFFSET_MULTIVIEW : 0f;
         var menuRectPos = new Vector2(_Table.RectInLCS.width - MENU_OFFSET - offsetMultiview, 0);

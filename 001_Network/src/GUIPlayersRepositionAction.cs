@@ -176,14 +176,14 @@ public class GUIPlayersRepositionAction : GameAction
         {
             if (field.PlayerView.IsNULL() || !field.PlayerView.Player.InGame()) continue;
             this.m_Bcc.GetPlayerTray(field.PlayerView.Player.PlaceIndex).Refresh(field.PlayerView.Player, true);
-            this.m_Bcc.DealerAnimator.UpdateAllBets((field.PlayerView.Player as PlayerBaccarat), instant: true);
-            field.PlayerView.UpdateOrientation((field.PlayerView.Player.PlaceIndex <= 2) ? PlayerViewOrientation.Left : PlayerViewOrientation.Right);
+            this.m_Bcc.DealerAnimator.UpdateAllBets((field.PlayerView.Player as PlayerBaccarat), _Instant: true);
+            field.PlayerView.UpdateOrientation((field.PlayerView.Player.PlaceIndex <= 2) ? PlayerViewOrientation.LEFT : PlayerViewOrientation.RIGHT);
         }
 
         foreach(var field in this.m_PlayerViews)
         {
             // Final snap without an explicit position, so the view uses its own PlaceIndex.
-            this.m_Bcc.GUIPlayersAnim.SetupPlayerPosition(field.PlayerView.Player);
+            this.m_Bcc.GUIPlayersAnim.SetupPlayerPosition(field.PlayerView.Player, null);
         }
     }
 

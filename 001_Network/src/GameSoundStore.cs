@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Game;
 
 public class GameSoundStore : SoundStore
 {
@@ -24,6 +23,16 @@ public class GameSoundStore : SoundStore
     {
         string name = string.Format("PlayChips_Chips{0}", _ChipsInHandCount);
 		PlaySfx3D(_Source, name, false);
+    }
+
+    /// <summary>
+    /// The dealer's spoken line for a message: the voice clip named as the message, queued behind
+    /// the voices before it, while this table plays sounds.
+    /// </summary>
+    public void PlayVoice(string _MessageID)
+    {
+        if (ShouldPlaySounds)
+            SoundManager.instance.PlayVoiceByName(_MessageID);
     }
 
     public void ChipsInHandSound(int _ChipsInHandCount, GameObject _Source)

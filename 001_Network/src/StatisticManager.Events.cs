@@ -108,7 +108,7 @@ public partial class StatisticManager
 		LogEvent("daily_bonus_hide", "close", _CloseType);
 	}
 
-	public static void LogCollectionState(PlayerInfo _Player, double _TimeLeftMilliseconds, int _CollectionTypeID, double _Reward)
+	public static void LogCollectionState(PlayerInfo _Player, double _TimeLeftMilliseconds, ulong _CollectionTypeID, double _Reward)
 	{
 		LogEvent("collection_state", "player", _Player == null ? null : _Player.ID.ToString(), "time_left_ms", (long)_TimeLeftMilliseconds, "collection", _CollectionTypeID, "reward", _Reward);
 	}

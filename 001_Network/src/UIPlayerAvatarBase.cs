@@ -41,7 +41,7 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
         m_OnlineStatus = !m_CheckOnline || m_Profile == null || m_Profile.Online;
         m_HasComplaintAvatar = m_Profile != null && m_Profile.HasComplaint(ComplaintManager.ComplaintType.Avatar);
         UIStyle tRequest = GetImageRequest();
-        Create(_Rect, tRequest, UIRender.GetStyle("default_avatar"), false, _Mode);
+        Create(_Rect, tRequest, UIRender.GetStyle("default_avatar"), false, _Mode, UIReflectType.None, FadeAnimationType.FADE_IN_FADE_OUT);
         ChangeImageRequest(tRequest);
         SetColor();
     }

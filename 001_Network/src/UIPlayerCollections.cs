@@ -172,7 +172,7 @@ public class UIPlayerCollections : UINode
         UIUtils.CreateInnerFrame(this, RectInLCS, r =>
         {
             m_InnerGroup = UINode.Create(this, "root", r);
-            m_Loader = UILoader.Create(this, "loader", r);
+            m_Loader = UILoader.Create(this, "loader", r, string.Empty);
         });
 
         // Rows are indexed by DialogEvent plus one: row 0 is the initial table for
