@@ -23,7 +23,7 @@ public class UIDialogDisconnected : UINode
                     UITextPage errorPage; errorPage = UITextPage.Create(Frame, "text_page", FrameRect, UIContentStyle.Modal, Language.Get("UNABLE_TO_CONNECT_TITLE"), Language.Get("CONNECTION_ATTEMPT_FAILED"),
                         new UIContentButton[] { new UIContentButton() { Text = Language.Get("DIALOG_RETRY_BUTTON"), Delegate = () => { controller.Remove(-1); dialog.Remove(); _retry(); }  } });
                     return errorPage.Rect;
-                }), false, null, UIPriority.Infinity + 1, UIDialog.BehaviourType.Nothing);
+                }, null), false, null, UIPriority.Infinity, UIDialog.BehaviourType.Nothing);
     }
 
     void Create(UnityEngine.Rect _rect, Action _escape)

@@ -35,7 +35,7 @@ public class UIDialogEnablePushNotifications
                 {
                     UIEnablePushNotificationsContent content = UIEnablePushNotificationsContent.Create(_Frame, _FrameRect, okClickedAction);
                     return content.Rect;
-                }, closeClicked), priority: UIPriority.Dialog);
+                }, closeClicked), _Priority: UIPriority.Dialog);
 
         StatisticManager.LogDialogEnableNotificationsShown();
 

@@ -32,7 +32,7 @@ public class UIDialogGeneralTransaction
                 {
                     UIGeneralTransaction content = UIGeneralTransaction.Create(_Frame, _FrameRect, _Caption, _Text, _Value, _ActionButtonText, _Action, close, _ShowDefaultCloseButton);
                     return content.Rect;
-                }, close, UIRender.GetStyle("dialog_orange"), true, isFeatured: true), normalize: true, priority: UIPriority.Dialog, _ActionHideDialog: _Return, _onShowDialog: _ShowAction, _Behaviour: _BehaviourType);
+                }, close, UIRender.GetStyle("dialog_orange"), true), _Priority: UIPriority.Dialog, _Return: _Return, _ShowAction: _ShowAction, _BehaviourType: _BehaviourType);
         return dialog;
     }
 
@@ -53,7 +53,7 @@ public class UIDialogGeneralTransaction
                     {
                         UIGeneralTransaction content = UIGeneralTransaction.Create(_Frame, _FrameRect, _Caption, _Text, _Value, close);
                         return content.Rect;
-                    }, close, UIRender.GetStyle("dialog_orange"), true, isFeatured: true), normalize: true, priority: UIPriority.Dialog, _ActionHideDialog:_Return, _onShowDialog: _ShowAction, _Behaviour: _BehaviourType);
+                    }, close, UIRender.GetStyle("dialog_orange"), true), _Priority: UIPriority.Dialog, _Return: _Return, _ShowAction: _ShowAction, _BehaviourType: _BehaviourType);
         return dialog;
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Network;
+using Network.Packets;
 using UnityEngine;
 
 /// <summary>
@@ -51,7 +52,7 @@ public class UIDialogGift
                         _Failed(_OpenStore);
                     
                     close();
-                }), Type = _Gift.IsVIP ? UIContentButton.ButtonType.VIP : UIContentButton.ButtonType.Primary});
+                }), Type = _Gift.IsVIP ? UIContentButton.ButtonType.Golden : UIContentButton.ButtonType.Positive});
 
         // Expiration is in hours and shown as whole days, e.g. 72 shows 3; zero or less uses the
         // generic warning.
@@ -59,11 +60,11 @@ public class UIDialogGift
         dialog = UIDialogNotification.Instantiate(UIDialogNotificationContent.BannerColor.Red,
                                         Language.Get("SHOP_GIFT_PAGE").ToUpperInvariant(),
                                         null,
-                                        UIDialogNotificationContent.CreateInnerFrame(AtlasManager.instance.PrefetchStoreItemIcon(_Gift.Icon, true), isBigBanner: false, Size: new UISize(256, 256)),
-                                        UIDialogNotificationContent.CreateTexts(_Gift.Name, expiration),
-                                        _actionButtons: _Action => buttons.ToArray(),
-                                        _Behaviour: UIDialog.BehaviourType.HideIfHidden,
-                                        _observer: _Holder
+                                        UIDialogNotificationContent.CreateInnerFrame(AtlasManager.instance.PrefetchStoreItemIcon(_Gift.Icon, true), _IconSize: new UISize(256, 256)),
+                                        UIDialogNotificationContent.CreateTexts(_Gift.Name, expiration, false),
+                                        _Buttons: _Action => buttons.ToArray(),
+                                        _BehaviourType: UIDialog.BehaviourType.HideIfHidden,
+                                        _Holder: _Holder
                                         );
         return dialog;
     }
@@ -96,7 +97,7 @@ public class UIDialogGift
                     if (_Success != null)
                         _Success(_PropGift);
 
-                    if (ShopManager.instance)
+                    if (ShopManager.instance != null)
                         ShopManager.instance.AddToPopular(_Gift.TypeID);
                 }, (a) =>
                 {

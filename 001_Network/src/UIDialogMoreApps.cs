@@ -28,7 +28,7 @@ public class UIDialogMoreApps
 	public static bool CanShow { get { var enabledBannerGames = EnabledBannerGames; return enabledBannerGames != null && enabledBannerGames.Count() > 2; } }
 	private static IEnumerable<GameInfo> EnabledBannerGames { get
 		{
-			var games = Account.instance.GetGames(GameInfo.EnabledAsApp, GameInfo.ByPriorityAndCurAppsOrder());
+			var games = Account.instance.GetGames(GameInfo.EnabledAsApp, GameInfo.ByPriorityAndCurAppsOrder(true));
 			// Keeps the current app, games with no game list, and games listing some ID not in
 			// AppConfig.GAMES_ID.
 			return games == null ? null : games.Where(x => x.ID == AppConfig.APP_ID || x.Games == null || x.Games.Any(y => !AppConfig.GAMES_ID.Contains(y)));

@@ -173,7 +173,7 @@ public class UILobbyControllerRoulettist : UILobbyController
 		    {
                 if (tableCollection.IsNotNULL())
                 {
-                    tableCollection.UpdateTableView(null);
+                    tableCollection.UpdateTableView(null, true);
                 }
 		    }
 
@@ -250,7 +250,7 @@ public class UILobbyControllerRoulettist : UILobbyController
 						{
 							if (tableCollection.IsNotNULL())
 							{
-								tableCollection.UpdateTableView(null);
+								tableCollection.UpdateTableView(null, true);
 							}
 						}
 

@@ -582,7 +582,7 @@ public class UIMenuFriendList : UINode
 				}
 			};
 
-			GameClient.instance.Send<GetStrangers>(new GetStrangers(OnSuccess, OnError, 9));
+			GameClient.instance.Send(new GetStrangers(OnSuccess, OnError, 9));
 		}
 	}
 	// ----------------- //
