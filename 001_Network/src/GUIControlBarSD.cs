@@ -245,8 +245,8 @@ public class GUIControlBarSD : GUIControlBar
     {
         // European tables put the bets info button 85 units above the bottom with no padding.
         // Other tables use 130 units and 4 units of padding.
-        float _posy = UICamera.height - ((((RouletteTableInfo)m_Roulette.Session.Table).Type == ERouletteTable.European) ? 85 : 130);
-        float _padding = (((RouletteTableInfo)m_Roulette.Session.Table).Type == ERouletteTable.European) ? 0 : 4;
+        float _posy = UICamera.height - ((((RouletteTableInfo)m_Roulette.Session.Table).Type == RouletteType.European) ? 85 : 130);
+        float _padding = (((RouletteTableInfo)m_Roulette.Session.Table).Type == RouletteType.European) ? 0 : 4;
         return m_HelpButton.IsNotNULL() ? new Vector2(m_HelpButton.Rect.xMin + _padding, _posy) : new Vector2(UICamera.viewPort.xMax + _padding, _posy);
     }
 
@@ -758,7 +758,7 @@ public class GUIControlBarSD : GUIControlBar
         RouletteTableInfo _TableInfo = (RouletteTableInfo)m_Roulette.Session.Table;
 
         // For Am roulette it is placed inder the clear/raepeat/undo buttons.
-        if (_TableInfo.Type != ERouletteTable.European)
+        if (_TableInfo.Type != RouletteType.European)
         {
             return new Vector2(5f, UICamera.height - 125f);
         }

@@ -931,7 +931,7 @@ public abstract class GUIPlayerView : UINode
                     Print.LogError("The Table is null!");
                 }
             },
-            _LeftSide: _Orientation == PlayerViewOrientation.RIGHT, _isGiftButtonEnabled: _EnableGiftButton);
+            _Flip: _Orientation == PlayerViewOrientation.RIGHT, _EnableGiftButton: _EnableGiftButton);
     }
 
     /// <summary>
@@ -1121,10 +1121,7 @@ public abstract class GUIPlayerView : UINode
     protected void ShowMoneyChanged(UINode _Group, double _Diff, UnityEngine.Vector2 _StartWinMoneyPos, ref UILabel _WinLabel)
     {
         // The label has no currency symbol and no padding, so its measured size matches the text.
-        string moneyStr = Utility.ToDisplayCurrencyString(_Diff, _IgnoreSpace: true, 
-            _Pretty: false,
-            _AlignLeft:false,
-            _IgnoreCurrency:true);
+        string moneyStr = Utility.ToDisplayCurrencyString(_Diff);
 
         UIStyle textStyle = UIRender.GetStyle("game_opponent_win_baloon");
         // The label is created once and reused; each call resets its text, size, alpha, position

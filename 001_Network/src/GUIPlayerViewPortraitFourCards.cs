@@ -246,7 +246,7 @@ public class GUIPlayerViewPortraitFourCards : GUIPlayerViewPortraitPoker
 							// The target is re-read each frame in the card's own space, so the
 							// start point follows the table centre as the card moves.
 							Vector2 center = Table.RectInWCS.center;
-							card.localPosition = card.localPosition.SetXY(EaseFunction.EaseOut.Get(card.InverseTransformPoint(center), endPos, t));
+							card.localPosition = card.localPosition.SetXY(EaseFunction.EaseOut.Get((Vector2)card.InverseTransformPoint(center), endPos, t));
 						},
 						() =>
 						{ semaphore--; },
@@ -363,7 +363,7 @@ public class GUIPlayerViewPortraitFourCards : GUIPlayerViewPortraitPoker
 		float	totalHeight	= style.SpriteSize.height;
 
 		return new Rect(
-			Orientation == Orientation.VERTICAL ? -totalWidth / 2f + _Index * POCKET_CARDS_DISTANCE_X + 6 : totalWidth / 2f - style.SpriteSize.width - _Index * POCKET_CARDS_DISTANCE_X - 6,
+			Orientation == PlayerViewOrientation.LEFT ? -totalWidth / 2f + _Index * POCKET_CARDS_DISTANCE_X + 6 : totalWidth / 2f - style.SpriteSize.width - _Index * POCKET_CARDS_DISTANCE_X - 6,
 			-totalHeight / 2f,
 			style.SpriteSize.width,
 			style.SpriteSize.height
