@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using ChipsSystem;
+using Kingdoms.UIExtensions;
 
 /// <summary>
 /// Base for the table's button layer: builds the popup menu, store and screenshot buttons on top,

@@ -210,16 +210,16 @@ public abstract class MenuMain : MenuBase
 		if (m_MenuInstance.IsNULL())
 		{
 			if (AppConfig.IS_HD)
-				m_MenuInstance = CreateAndAttachView<MenuMainHD>(MultiviewSlot.TOP_LEFT, _Switch);
+				m_MenuInstance = MenuUtils.CreateAndAttachView<MenuMainHD>(MultiviewSlot.TOP_LEFT, _Switch);
 			else
-				m_MenuInstance = CreateAndAttachView<MenuMainSD>(MultiviewSlot.TOP_LEFT, _Switch);
+				m_MenuInstance = MenuUtils.CreateAndAttachView<MenuMainSD>(MultiviewSlot.TOP_LEFT, _Switch);
 
 			if (m_MenuInstance.IsNotNULL())
 				m_MenuInstance.Create(_Selected);
 		}
 		else
 		{
-			AttachView(MultiviewSlot.TOP_LEFT, m_MenuInstance, _Switch);
+			MenuUtils.AttachView(MultiviewSlot.TOP_LEFT, m_MenuInstance, _Switch);
 			m_MenuInstance.Select(_Selected);
 		}
 	}
