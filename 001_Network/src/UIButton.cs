@@ -290,6 +290,21 @@ public class UIButton : UILabel
         get { return m_Text.IsNotNULL() ? m_Text.Text : String.Empty; }
     }
 
+    /// <summary>
+    /// The colour of the caption (and of its hover copy).
+    /// </summary>
+    public Color TextColor
+    {
+        get { return m_Text.IsNotNULL() ? m_Text.Color : Color.white; }
+        set
+        {
+            if (m_Text.IsNotNULL())
+                m_Text.Color = value;
+            if (m_HoverText.IsNotNULL())
+                m_HoverText.Color = value;
+        }
+    }
+
     // Нажата ли данная кнопка
     public Boolean Pressed
     {

@@ -146,7 +146,7 @@ public class UIPlayerStatus : UIPlayerTextField
         if (_Player != null)
         {
             System.Collections.Generic.List<string> texts = new System.Collections.Generic.List<string>();           
-            foreach (GameInfo info in Account.instance.GetGames(_Info => true))
+            foreach (GameInfo info in Account.instance.GetGames(_Info => true, GameInfo.ByPriorityAndCurAppsOrder(true)))
             {
                 if (_Player.LaunchedApps.Contains(info.ID))
                 {

@@ -2,30 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Caption and callback for one balloon button; a null Action only closes the balloon.
-/// </summary>
-public class PopupButton
-{
-	#region C-tor
-
-	public PopupButton(string _Caption, System.Action _Action)
-	{
-		Caption = _Caption;
-		Action = _Action;
-	}
-
-    #endregion
-
-	#region Properties
-
-	public string Caption { get; private set; }
-
-	public System.Action Action { get; private set; }
-
-    #endregion
-}
-
-/// <summary>
 /// Speech-bubble menu drawn above a point with a tail pointing at it; it closes on any touch
 /// outside its rect or after any button is pressed.
 /// </summary>

@@ -207,7 +207,7 @@ public class UIPopupButtons : UINode, IEventPresenter {
             // Conditional events always get a notification, even when animated notifications are
             // turned off.
             if (m_ShowAnimatedNotifications || _Args is IConditionalEvent) {
-                UIPopupNotification notification = _Args.CreateView(m_MainButton, buttonToShown.RectInLCS) as UIPopupNotification;
+                UIPopupNotification notification = _Args.CreateView(m_MainButton, buttonToShown.RectInLCS, UIContentStyle.Table) as UIPopupNotification;
                 if (notification.IsNULL()) {
                     return;
                 }

@@ -63,7 +63,7 @@ public class UIPopupNotification : UINode
 	/// <summary>
 	/// TouchUp is only requested while a TouchDown position is stored.
 	/// </summary>
-	public override UIEventType SupportEvents => base.SupportEvents | UIEventType.TouchDown | (m_TouchPosition.HasValue ? UIEventType.TouchUp : UIEventType.None);
+	public override UIEventType SupportEvents => base.SupportEvents | UIEventType.TouchDown | (m_TouchPosition.HasValue ? UIEventType.TouchUp : UIEventType.Used);
 
 	/// <summary>
 	/// A missing image counts as loaded, so a notification without an icon or avatar does not wait.
@@ -209,7 +209,7 @@ public class UIPopupNotification : UINode
 		// hidden so nothing shows. It is switched off again afterwards, so the caller must
 		// activate it to display it.
 		base.gameObject.SetActive(value: true);
-		SetLayerVisibility(on: false);
+		SetLayerVisibility(_Visible: false);
 		// Waits at most 5 seconds, then goes on even if an image never loaded.
 		float timeLeft = 5f;
 		while (!IsImageLoaded && timeLeft > 0f)
@@ -217,7 +217,7 @@ public class UIPopupNotification : UINode
 			timeLeft -= Time.deltaTime;
 			yield return null;
 		}
-		SetLayerVisibility(on: true);
+		SetLayerVisibility(_Visible: true);
 		base.gameObject.SetActive(value: false);
 	}
 

@@ -24,7 +24,7 @@ public class UISettingsPush : UINode
 		Rect rectInLCS = new Rect(0f, 0f, base.RectInLCS.width, base.RectInLCS.height - 17f);
 		UIUtils.CreateInnerFrame(this, rectInLCS, delegate(Rect _layoutArea)
 		{
-			UILoader loader = UILoader.Create(this, "loader", _layoutArea);
+			UILoader loader = UILoader.Create(this, "loader", _layoutArea, string.Empty);
 			// The response can arrive after this page was destroyed, so both callbacks check that
 			// it still exists before touching the UI.
 			GameClient.instance.Send(new GetSettings(delegate(PushSettings _Response)

@@ -259,7 +259,8 @@ public abstract class UIStoreItemView : UINode
                 new Reward(
                     GetBonusGoods(_Item, StoreItem.ItemType.CHIPS), 
                     GetBonusGoods(_Item, StoreItem.ItemType.COINS),
-                    GetBonusGoods(_Item, StoreItem.ItemType.LOTTERY)
+                    GetBonusGoods(_Item, StoreItem.ItemType.LOTTERY),
+                    new Reward.Property[0]
                     ), 
                 Language.Get("POPUP_WELCOME_BONUS_TITLE"), 
                 PaymentManager.Instance.GetIcon(NewsFeed.SpecialOfferType.WELCOME_BONUS, -1), 

@@ -175,7 +175,7 @@ public partial class UIStoreVip : UINode
 
 	private void CreateScreensGallery(UINode _Node, Rect _Rect)
 	{
-		m_ScreensView = UIDraggable.Create(_Node, "ScreensView", _Rect, new Vector2(1f, 0f));
+		m_ScreensView = UIDraggable.Create(_Node, "ScreensView", _Rect, new Vector2(1f, 0f), UIDraggable.DraggableBehavior.None);
 		
 		UIScrollView.Create(_Node,
 			"scroll_view",
@@ -225,6 +225,17 @@ public partial class UIStoreVip : UINode
 		// covers all screens.
 		m_ScreensView.Movable.ApplyBoundChildRectToSelf();
 		m_ScreensView.EnableAttribute(UIAttributeClipping.ID);
+	}
+
+	/// <summary>
+	/// A screen of the gallery at its sprite's size, at the given x and centred in the gallery's
+	/// height.
+	/// </summary>
+	private void GetRectAndStyle(string[] _ScreenStyles, int _Index, float _OffsetX, out UIStyle _Style, out Rect _Rect)
+	{
+		_Style = UIRender.GetStyle(_ScreenStyles[_Index]);
+		UISize size = _Style.SpriteSize;
+		_Rect = new Rect(_OffsetX, 0.5f * (m_ScreensView.RectInLCS.height - size.height), size.width, size.height);
 	}
 
 	private void CreateBuyButtons(List<StoreTier> _Products)

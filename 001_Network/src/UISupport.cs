@@ -304,7 +304,7 @@ public class UISupport : UINode
 
             // The list fills itself through the query delegate, which hands back all categories at
             // once.
-            m_CategoriesList.SearchAgainUsingLastQuery();
+            m_CategoriesList.SearchAgainUsingLastQuery(true);
         }
     }
 

@@ -268,7 +268,7 @@ public class UISupportPageView : UINode
 
 			if (_IsEqual == false)
 			{
-				m_PageScroll.MoveTo(_Item);
+				m_PageScroll.MoveTo(_Item, false);
 			}
 
 			_Item.OnChangeSize += Item_OnSizeChanged;

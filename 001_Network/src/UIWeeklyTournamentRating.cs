@@ -101,7 +101,7 @@ public class UIWeeklyTournamentRating : UINode
 				// The dialog closes before the buy-in dialog opens.
 				if(_Close != null) _Close();
 				StatisticManager.LogTournamentBuyinOpen("weekly_tournament_rating");
-				UIDialogSitnGo.Instantiate(BackendResponses.GameID.POKER);
+				UIDialogSitnGo.Instantiate(GameID.POKER);
 			}, UIButtonHoverModificator.AppearingEffect);
 
 		}

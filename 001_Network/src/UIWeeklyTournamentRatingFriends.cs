@@ -46,7 +46,7 @@ public class UIWeeklyTournamentRatingFriends : UINode
 		m_Background.Color = BackgroundColor;
 		m_ContentNode = UINode.Create(this, "content", RectInLCS);
 
-		m_Loader = UILoader.Create(this, "loader", RectInLCS);
+		m_Loader = UILoader.Create(this, "loader", RectInLCS, string.Empty);
 
 		CreateHeaders();
 		m_Tournament = _Tournament;
@@ -149,7 +149,7 @@ public class UIWeeklyTournamentRatingFriends : UINode
 			}
 		}, null, null, "tournaments_rating_background_player", false);
 
-		m_ObjectList.SearchAgainUsingLastQuery();
+		m_ObjectList.SearchAgainUsingLastQuery(true);
 	}
 
 	void CreateHeaders()

@@ -81,7 +81,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
 
         m_Background   = UIImage.Create(this, "background", this.RectInLCS, UIRender.GetStyle("white_pattern"));
         m_Background.Color = BackgroundColor;
-        UILoader loader = UILoader.Create(this, "loader", RectInLCS);
+        UILoader loader = UILoader.Create(this, "loader", RectInLCS, string.Empty);
 
         m_TnInfo.GetRatingAsync(false, top => {
             if (this.IsNULL())
@@ -212,7 +212,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
                 value = (info.RightPosStart + y) * info.HeightDifferInverse - info.LeftPosStart;
             // UpdateOffset takes a delta, so the current offset is subtracted from the absolute
             // target.
-            m_LeftObjectList.UpdateOffset(new Vector2(0, value) - m_Left.Movable.Offset);
+            m_LeftObjectList.UpdateOffset(new Vector2(0, value) - m_Left.Movable.Offset, true);
             break;
         }
     }
@@ -328,7 +328,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
     /// </summary>
     private void MoveLeftToPos(float _Position)
     {
-        m_Left.MoveBy(new Vector2(0, - _Position + Rect.height - MY_VIEW_HEIGHT) - m_Left.Movable.Offset);
+        m_Left.MoveBy(new Vector2(0, - _Position + Rect.height - MY_VIEW_HEIGHT) - m_Left.Movable.Offset, false);
     }
 
     private static string GetHeaderText(int _PretendentsNumber, bool _IsTournamentActive)

@@ -31,7 +31,7 @@ public class UIWeeklyTournamentRatingPlayingFriendItem : UIObjectsListItem
             _Rect: new Rect(0, 6, RectInLCS.width, RectInLCS.height - 15),
             _Place: new WeeklyTournamentPlace() { PlaceNumber = _PlaceOverride, Player = _Place.Player },
             _Rank: _Rank,
-            _NestedRowsWidth: new float[] { 
+            _BlocksWidth: new float[] { 
                 110, 
                 RectInLCS.width - 545, 
                 220, 

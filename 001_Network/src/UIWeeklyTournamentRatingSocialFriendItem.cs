@@ -28,9 +28,7 @@ public class UIWeeklyTournamentRatingSocialFriendItem : UIObjectsListItem
             _Group: this,
             _ID: "avatar",
             _Rect: new Rect(20, 6, RectInLCS.height - 15, RectInLCS.height - 15),
-            _Image: AtlasManager.instance.PrefetchGenericImage(_Friend.PictureUrl), 
-            _AutoStart: true,
-            _AutoSetSize: true,
+            _Prefetch: AtlasManager.instance.PrefetchGenericImage(_Friend.PictureUrl), 
             _ScaleMode: UIScaleMode.ScaleToFit
         );
 
@@ -49,7 +47,7 @@ public class UIWeeklyTournamentRatingSocialFriendItem : UIObjectsListItem
             _Group: this,
             _ID: "nick",
             _Rect: new Rect(avatarNode.Rect.xMax, 0, RectInLCS.width - avatarNode.Rect.width - 250, RectInLCS.height),
-            _Value: _Friend.FullName,
+            _Text: _Friend.FullName,
             _Style: UIRender.GetStyle("tournaments_rating_player_nick"));
 
         // Both are declared before either is created because the invite callback captures both,
@@ -110,7 +108,7 @@ public class UIWeeklyTournamentRatingSocialFriendItem : UIObjectsListItem
             _Group: this,
             _ID: "invited_label",
             _Rect: new Rect(RectInLCS.width - 207, (RectInLCS.height - 20) / 2, 200, 20),
-            _Value: Language.Get("TOURNAMENT_INVITATION_SENT").ToUpperInvariant(),
+            _Text: Language.Get("TOURNAMENT_INVITATION_SENT").ToUpperInvariant(),
             _Style: UIRender.GetStyle("tournaments_rating_invited_label"));
 
         // Hidden until an invite succeeds.
