@@ -794,7 +794,7 @@ internal class UIMessages : UINode
 		{
 			return null;
 		}
-		MessageThread thread = GetThread(_Thread.Players, m_Threads);
+		MessageThread thread = GetThread(new List<PlayerInfo>(_Thread.Players), m_Threads);
 		if (thread == null)
 		{
 			m_Threads.Insert(0, thread = new MessageThread(_Thread.ID, _Thread.ReadLimit, 0, false, _Thread.Players, null, _Thread.Date));
