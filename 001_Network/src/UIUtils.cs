@@ -177,7 +177,7 @@ public class UIUtils
 	/// </summary>
 	/// <param name="_Parent">Parent node.</param>
 	/// <param name="_Rect">Node position.</param>
-	public static void CreateInnerFrame(UINode _Parent, Rect _Rect, Action<Rect> _Inner, bool _ForMultiview = false, UIStyle _CustomFrame = null, UIStyle _CustomTile = null)
+	public static void CreateInnerFrame(UINode _Parent, Rect _Rect, Action<Rect> _Inner = null, bool _ForMultiview = false, UIStyle _CustomFrame = null, UIStyle _CustomTile = null)
 	{
 		// A custom frame style takes precedence, and _ForMultiview is ignored when one is given.
 		UIStyle StyleFrame = _CustomFrame ?? (_ForMultiview ? UIRender.GetStyle("menu_inner_frame_multiview") : UIRender.GetStyle("menu_inner_frame"));
