@@ -25,6 +25,16 @@ public class GameSoundStore : SoundStore
 		PlaySfx3D(_Source, name, false);
     }
 
+    /// <summary>
+    /// The dealer's spoken line for a message: the voice clip named as the message, queued behind
+    /// the voices before it, while this table plays sounds.
+    /// </summary>
+    public void PlayVoice(string _MessageID)
+    {
+        if (ShouldPlaySounds)
+            SoundManager.instance.PlayVoiceByName(_MessageID);
+    }
+
     public void ChipsInHandSound(int _ChipsInHandCount, GameObject _Source)
     {
         string name = Utility.StringFormat("ChipsInHand_InHand{0}", _ChipsInHandCount);
