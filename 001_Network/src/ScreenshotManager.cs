@@ -70,32 +70,29 @@ public class ScreenshotManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Captures the rect of a node; with no _Done the shot opens the screenshot sharing dialog.
+	/// Captures the rect of a node; with no _Done the shot opens the screenshot sharing dialog. A
+	/// given _Texture is filled instead of a new texture: the shot is taken at the texture's scale
+	/// (its width over the node's) and the texture is sized to it.
 	/// </summary>
-	public void TakeNodeScreenshot(UINode _Node, Vector2 _Pivot, bool _WithoutUI = false, Action<Texture2D> _Done = null, Action _Failed = null)
+	public void TakeNodeScreenshot(UINode _Node, Vector2 _Pivot, bool _WithoutUI = false, Action<Texture2D> _Done = null, Texture2D _Texture = null)
 	{
 		if (_Node.IsNULL())
-		{
-			if (_Failed != null)
-				_Failed();
 			return;
-		}
-		TakeRegionScreenshot(_Node.RectInWCS, _Pivot, _WithoutUI, false, _Texture =>
+
+		Rect region = _Node.RectInWCS;
+		float scale = _Texture != null && region.width > 0f ? _Texture.width / region.width : 1f;
+		TakeScreenshot(_Screen =>
 		{
-			if (_Texture == null)
-			{
-				if (_Failed != null)
-					_Failed();
-			}
-			else if (_Done != null)
-			{
-				_Done(_Texture);
-			}
+			Texture2D texture = ReadRegion(_Screen, new Rect(region.position * scale, region.size * scale), _Texture);
+			RenderTexture.ReleaseTemporary(_Screen);
+			if (texture == null)
+				return;
+
+			if (_Done != null)
+				_Done(texture);
 			else
-			{
-				UIDialogScreenshot.Instantiate(_Texture);
-			}
-		});
+				UIDialogScreenshot.Instantiate(texture);
+		}, null, null, scale, 0f, _WithoutUI);
 	}
 
 	private IEnumerator CaptureRoutine(Action<RenderTexture> _Done, Action _Before, Action _After, float _Scale, float _Delay, bool _WithoutUI, Camera[] _Cameras, Action _Failed)
@@ -139,7 +136,7 @@ public class ScreenshotManager : MonoBehaviour
 			_Done(target);
 	}
 
-	private Texture2D ReadRegion(RenderTexture _Source, Rect _Region)
+	private Texture2D ReadRegion(RenderTexture _Source, Rect _Region, Texture2D _Target = null)
 	{
 		// Screen rects grow downwards, the texture's rows grow upwards.
 		Rect region = Rect.MinMaxRect(Mathf.Max(0f, _Region.xMin), Mathf.Max(0f, _Source.height - _Region.yMax), Mathf.Min(_Source.width, _Region.xMax), Mathf.Min(_Source.height, _Source.height - _Region.yMin));
@@ -148,7 +145,9 @@ public class ScreenshotManager : MonoBehaviour
 
 		RenderTexture previous = RenderTexture.active;
 		RenderTexture.active = _Source;
-		Texture2D texture = new Texture2D((int)region.width, (int)region.height, TextureFormat.RGB24, false);
+		Texture2D texture = _Target ?? new Texture2D((int)region.width, (int)region.height, TextureFormat.RGB24, false);
+		if (texture.width != (int)region.width || texture.height != (int)region.height)
+			texture.Resize((int)region.width, (int)region.height);
 		texture.ReadPixels(region, 0, 0, false);
 		texture.Apply(false);
 		RenderTexture.active = previous;
