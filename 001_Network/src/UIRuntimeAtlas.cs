@@ -38,6 +38,11 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	private List<TexturePackOrder> m_Queue = new List<TexturePackOrder>();
 	private bool m_Initialized;
 
+	/// <summary>
+	/// The atlases that are alive and enabled.
+	/// </summary>
+	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
+
 	#endregion
 
 	#region Properties
@@ -59,6 +64,18 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	#endregion
 
 	#region Public
+
+	/// <summary>
+	/// Defragments every live atlas, as a table load or a memory warning asks, so the sprites no
+	/// view uses any more give their room back.
+	/// </summary>
+	public static void DefragmentateAtlases(bool _Force = true)
+	{
+		foreach (UIRuntimeAtlas atlas in s_Atlases.ToArray())
+		{
+			atlas.Defragmentation(_Force);
+		}
+	}
 
 	/// <summary>
 	/// Starts the first atlas; packing calls it too, so it may run more than once.
@@ -212,6 +229,19 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	protected virtual void LateUpdate()
 	{
 		UpdateRenderQueue();
+	}
+
+	protected virtual void OnEnable()
+	{
+		if (!s_Atlases.Contains(this))
+		{
+			s_Atlases.Add(this);
+		}
+	}
+
+	protected virtual void OnDisable()
+	{
+		s_Atlases.Remove(this);
 	}
 
 	#endregion
