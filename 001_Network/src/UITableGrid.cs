@@ -61,7 +61,7 @@ public abstract class UITableGrid : UITableCollection {
             UIOmahaTableGrid omahaTableGrid = UITools.CreateObject<UIOmahaTableGrid>(_Group, _ID);
             omahaTableGrid.Create(_Rect, _Controller);
             return omahaTableGrid;
-        case GameID.Slots:
+        case GameID.SLOTS:
             UISlotsTableGrid slotsTableGrid = UITools.CreateObject<UISlotsTableGrid>(_Group, _ID);
             slotsTableGrid.Create(_Rect, _Controller);
             return slotsTableGrid;

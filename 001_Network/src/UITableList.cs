@@ -360,7 +360,7 @@ public class UITableList : UITableCollection {
                 anSBPoker.EnableCtrls(false, .01f);
                 return anSBPoker;
 
-            case GameID.Slots:
+            case GameID.SLOTS:
                 UIBaseTableView slots = UISlotsTableView.Create(TablesView.Movable, "table", m_MaxTableWidth, m_MaxTableHeight, Controller.SettingsUI, TablesView, Controller, _Table);
                 slots.EnableCtrls(false, .01f);
                 return slots;
