@@ -315,25 +315,31 @@ namespace Game.Tests
 			Assert.Equal(1, unicorn.SecondStageReveals);
 		}
 
+		/// <summary>
+		/// Idle, spin and pause rounds carry no payload of their own; events of other types are not
+		/// the machine's and give nothing to run.
+		/// </summary>
 		[Fact]
-		public void UnknownEventsAndRoundsQueueNothingForTheMachine()
+		public void PlainRoundsReachTheMachineAndOtherEventsAreIgnored()
 		{
 			Assert.Null(SlotsNetUtils.Parse(43, XElement.Parse("<EVENT TYPE=\"chat\" ID=\"1\"/>")));
 
-			// Round types are matched in their exact case; an unknown one queues an empty entry.
 			SlotsRoundEventArgs round = null;
 			SlotsRoundEventHandler handler = _Args => round = _Args;
 			EventSink.SlotsRound += handler;
 			try
 			{
-				Dispatch(43, "<EVENT TYPE=\"round\" ID=\"7\"><ROUND TYPE=\"spin\" DEAL_ID=\"1\"/></EVENT>");
+				Dispatch(43, "<EVENT TYPE=\"round\" ID=\"7\"><ROUND TYPE=\"PAUSE\" DEAL_ID=\"12\"/></EVENT>");
 			}
 			finally
 			{
 				EventSink.SlotsRound -= handler;
 			}
 
-			Assert.Null(round);
+			Assert.IsType<SlotsRoundEventArgs>(round);
+			Assert.Equal(SlotsRoundType.PAUSE, round.RoundType);
+			Assert.Equal(12L, round.DealID);
+			Assert.Null(round.PlayerInfo);
 		}
 
 		#endregion
