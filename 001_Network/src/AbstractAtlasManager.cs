@@ -627,10 +627,10 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
             : Request2Style(new ImageRequest(string.Format(QUESTS_SOURCE, AppConfig.AUTOMATION_DOMAIN_NAME, _TypeId.ToString()), GetTargetWebImageScale()));
     }
 
-    public UIStyle PrefetchNotificationIcon(string _Icon, bool _Small)
+    public UIStyle PrefetchNotificationIcon(string _Icon, bool isNewsFeed = false)
     {
         var scale = GetTargetWebImageScale();
-        if (_Small)
+        if (isNewsFeed)
             scale = GetSmallerScale(scale);
 
         return Request2Style(new ImageRequest(string.Format(NOTIFICATION_SOURCE, AppConfig.AUTOMATION_DOMAIN_NAME, _Icon), scale));

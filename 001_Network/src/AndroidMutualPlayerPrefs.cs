@@ -197,19 +197,19 @@ public class AndroidMutualPlayerPrefs : IMutualPlayerPrefs
 
 			if(type == GARBETIA_LOGIN_TYPE)
 			{
-				return (int)Platform.Type.Garbetia;
+				return (int)AccountType.Roulette;
 			}
 			else if(type == GUEST_LOGIN_TYPE)
 			{
-				return (int)Platform.Type.Guest;
+				return (int)AccountType.Guest;
 			}
 			else if(type == FACEBOOK_LOGIN_TYPE)
 			{
-                return (int)Platform.Type.Facebook;
+                return (int)AccountType.Facebook;
 			}
 			else if(type == ODNOKLASSNIKI_LOGIN_TYPE)
 			{
-				return (int)Platform.Type.Odnoklassniki;
+				return (int)AccountType.Odnoklassniki;
 			}
 			else
 			{

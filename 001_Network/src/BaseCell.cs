@@ -201,7 +201,7 @@ public abstract class BaseCell : MonoBehaviour
 			for(int j = 0; j < chips.Count; j ++) {
 				// The angle is taken from the seat index i, so after SwapPlaces a stack gets the
 				// angle of its new seat.
-				chips[j].transform.localRotation = Quaternion.Euler(-90f, m_ByPlaceStacks[i].Stack.GetChipAngle(i), 0);
+				chips[j].transform.localRotation = Quaternion.Euler(-90f, ChipCreatorManager.ChipStack.GetChipAngle(i, m_ByPlaceStacks.Count), 0);
 			}
 		}
 	}

@@ -5,7 +5,7 @@ using System.Linq;
 /// <summary>
 /// The stake categories of one game or tournament kind and the one the player has chosen.
 /// </summary>
-public class Categories
+public partial class Categories
 {
 	private readonly List<Category> m_Categories;
 	private readonly Func<Category> m_Default;

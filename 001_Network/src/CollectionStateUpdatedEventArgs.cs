@@ -38,6 +38,15 @@ public class CollectionStateUpdatedEventArgs : ServerEventArgs
 		private set;
 	}
 
+	/// <summary>
+	/// The update comes from an instant build, whose reply the collection manager applies itself.
+	/// </summary>
+	public bool Instant
+	{
+		get;
+		set;
+	}
+
 	public CollectionStateUpdatedEventArgs(CollectionType _Type, CollectionState _State, long _LastUpdateTimestamp, long _Duration)
 	{
 		Type = _Type;

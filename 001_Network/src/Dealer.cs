@@ -362,7 +362,7 @@ public class Dealer : MonoBehaviour
     /// Fails with a warning if there are more chips than bones. Chip i is parented to bone i, so
     /// the count must not exceed the bone list.
     /// </summary>
-    public void LinkChips(List<Chip> _Chips, bool _RightHand)
+    public void LinkChips(List<ChipsSystem.Chip> _Chips, bool _RightHand)
     {
         List<Transform> _Bones = _RightHand ? m_RHandChipsBones : m_LHandChipsBones;
 

@@ -107,21 +107,21 @@ public static class DeskCategoriesGroup
 	{
 		switch(_GameID)
 		{
-			case GameID.Roulette:		return Roulette;
+			case GameID.ROULETTE:		return Roulette;
 			
-			case GameID.Blackjack:		return Blackjack;
+			case GameID.BLACKJACK:		return Blackjack;
 
-            case GameID.Slots:			return Slots;
+            case GameID.SLOTS:			return Slots;
 			
-			case GameID.TexasHoldem:	return Poker;
+			case GameID.POKER:	return Poker;
 			
-			case GameID.SplitBetPoker:	return SBPoker;
+			case GameID.SBPOKER:	return SBPoker;
 			
-			case GameID.OmahaHoldem:	return Omaha;
+			case GameID.OMAHA:	return Omaha;
 			
-			case GameID.Baccarat:		return Baccarat;
+			case GameID.BACCARAT:		return Baccarat;
 			
-			case GameID.ThreeCardPoker:	return TCPoker;
+			case GameID.TCPOKER:	return TCPoker;
 		}
 		
 		return new Categories();

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class ExtensionTransform
+public static partial class ExtensionTransform
 {
 	/// <summary>
 	/// The world-space bounds of a rect given in this transform's local space.

@@ -13,7 +13,7 @@ namespace Network.Packets
 		/// Fetches cup counts for a player, keyed by cup ID; cancellation is reported through
 		/// _Canceled.
 		/// </summary>
-		public GetCups(ulong _ID, Action<Dictionary<int, int>> _Success, Action<string> _Failed, Action _Canceled)
+		public GetCups(ulong _ID, Action<Dictionary<int, int>> _Success, Action<string> _Failed = null, Action _Canceled = null)
 			: base(
 				string.Format(
 					"GETCUPS -p{0}",
