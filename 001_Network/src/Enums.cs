@@ -159,6 +159,7 @@ public enum MetricsEventType
 
 public enum MultiviewSlot
 {
+	NONE = -1,
 	ALL,
 	TOP_LEFT,
 	TOP_RIGHT,

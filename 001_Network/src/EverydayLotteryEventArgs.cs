@@ -72,7 +72,7 @@ public class EverydayLotteryEventArgs : ServerEventArgs
 		// When the lottery is unavailable the button only closes the dialog.
 		if (!RemoteConfig.LotteryUnavailable)
 		{
-			UIDialogLottery.Instantiate();
+			UIDialogLottery.Instantiate(true);
 		}
 	}
 

@@ -8,4 +8,9 @@ public static class ExtensionGameID
 	{
 		return _ID.ToString().ToLowerInvariant();
 	}
+
+	public static bool IsInvalid(this GameID _ID)
+	{
+		return _ID == GameID.INVALID;
+	}
 }

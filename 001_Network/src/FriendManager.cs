@@ -165,7 +165,7 @@ public class FriendManager : MonoBehaviour
 			UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("NO_FRIENDS_DIALOG_TITLE"), Language.Get("NO_FRIENDS_DIALOG_MESSAGE"),
 				new UIContentButton[] {
 				new UIContentButton() { Text = Language.Get("GENERAL_OK") },
-				new UIContentButton() { Text = Language.Get("FRIENDS_INVITE_DIALOG_INVITE_FRIENDS"), Type = UIContentButton.ButtonType.Positive, Delegate = () => { MenuFriends.Instantiate(InviteManager.IsSupport ? UIFriends.PageType.InviteOpponent : UIFriends.PageType.InviteFriends, null, false); } } },
+				new UIContentButton() { Text = Language.Get("FRIENDS_INVITE_DIALOG_INVITE_FRIENDS"), Type = UIContentButton.ButtonType.Positive, Delegate = () => { MenuFriends.Instantiate(InviteManager.IsSupport ? UIFriends.PageType.Invite_FB : UIFriends.PageType.Invite, null, false); } } },
 				true, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, false);
 		}
 		return hasFriends;

@@ -75,7 +75,7 @@ public class FriendOnlineManager : UINode
         if (!Account.instance.EnableFriendsOnlineStatuses || Time.time < m_LockTime)
             return;
 
-        if (!AppConfig.IS_HD && MultiviewManager.Instance.CurrentSlot == MultiviewManager.Slot.First)
+        if (!AppConfig.IS_HD && MultiviewManager.Instance.CurrentSlot == MultiviewSlot.TOP_LEFT)
             return;
 
         m_Notification = UIFriendOnlineNotification.Create(this, "notification_friend_online",

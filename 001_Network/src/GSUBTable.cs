@@ -173,8 +173,8 @@ public class GSUBTable
 			int result;
 			if (m_Dict.TryGetValue(origChar.ToInt32(), out result))
 			{
-				// Clone keeps the original character's data and changes only its code.
-				_Result.Append(origChar.Clone((char)result));
+				// The new hunk keeps the original character's font data and changes only its code.
+				_Result.Append(new CharHunk((char)result, origChar.FontData));
 				_Index++;
 				return true;
 			}

@@ -87,7 +87,7 @@ public class GameInviteEventArgs : ServerEventArgs
 					var categoryID = (this.TableInfo != null) ? this.TableInfo.CategoryID : null;
 					// An unsupported slots type or a null or empty category never matches, so the
 					// invite stays visible.
-					if (slots.IsNULL<Slots>() || slotsType == SlotsType.INVALID || string.IsNullOrEmpty(categoryID))
+					if (slots.IsNULL() || slotsType == SlotsType.INVALID || string.IsNullOrEmpty(categoryID))
 					{
 						return false;
 					}
@@ -167,7 +167,7 @@ public class GameInviteEventArgs : ServerEventArgs
 					}
 					case GameID.ROULETTE:
 					{
-						ITournamentCategory tournamentCategory = ((RouletteTableInfo)this.TableInfo).Category;
+						ITournamentCategory tournamentCategory = (ITournamentCategory)((RouletteTableInfo)this.TableInfo).Category;
 						return Language.Format("NOTIFICATION_TOURNAMENT_BUYIN_FEE", new object[]
 						{
 							Utility.ToDisplayCurrencyString((double)tournamentCategory.TournamentBuyIn, false, false, true, true, false),

@@ -81,7 +81,7 @@ public class HandTurnCardsAction : HandAction {
 
     protected override void StartImpl()
     {        
-        Hands.MoveRightHandTo(m_RightClosedCardPosition);
+        Hands.MoveRightHandTo(m_RightClosedCardPosition, FLY_TIME);
         Hands.PlayTurnCards();    
         FadeShow();        
     }

@@ -79,7 +79,7 @@ public class NewTableCategoryAvailableEventArgs : ServerEventArgs
 		Table currentTable = playingTables.FirstOrDefault((Table _Table) => !_Table.IsTemporal);
 		Account.instance.TryChangeCurrentGame(this.GameID, delegate(GameID _GameID)
 		{
-			if (currentTable.IsNULL<Table>())
+			if (currentTable.IsNULL())
 			{
 				MenuLobby.Instantiate();
 			}

@@ -13,7 +13,7 @@ public class PartyData
     public string FullTitle;
     public string ShortDescription;
     public string FullDescription;
-    public string PicID;
+    public int PicID;
 
     public PartyData(XElement _Node)
     {
@@ -22,7 +22,7 @@ public class PartyData
         FullTitle = _Node.GetStrAttr("TITLE", ShortTitle);
         ShortDescription = _Node.GetStrAttr("SHORT_DESCR", string.Empty);
         FullDescription = _Node.GetStrAttr("DESCR", ShortDescription);
-        PicID = _Node.GetStrAttr("PIC_ID", Type.ToString().ToLowerInvariant());
+        PicID = _Node.GetIntAttr("PIC_ID", (int)Type);
     }
 
     public static PartyData[] ParseAll(IEnumerable<XElement> _Nodes)

@@ -440,7 +440,7 @@ public abstract class TableLoader<TState> : MonoBehaviour, ITableLoader
 		// becomes 50, then 100.
 		if (!_ChipsAmount.HasValue)
 		{
-			long defBuyIn = _Join.YourBuyIn;
+			long defBuyIn = (long)_Join.YourBuyIn;
 			
 			if(defBuyIn == 0)
 				defBuyIn = (long) Math.Min((_Join.Buyin.MinBuyin + _Join.Buyin.MaxBuyin) / 2D, Account.instance.Info.RealAmount);

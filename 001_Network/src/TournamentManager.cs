@@ -259,7 +259,7 @@ public class TournamentManager : MonoBehaviour
         return AtlasManager.instance.PrefetchPartyLogo(data.PicID);
     }
 
-    public UIStyle GetPartyIcon(PokerPartyType _PartyType, bool _Small)
+    public UIStyle GetPartyIcon(PokerPartyType _PartyType, bool _Small = false)
     {
         var data = GetPartyData(_PartyType);
         if(data == null)

@@ -9,7 +9,7 @@ using UnityEngine;
 /// a new one is started (NewAtlasBehaviour) after freeable sprites were dropped; an order that
 /// still does not fit is reported to OnImageLoaded as failed.
 /// </summary>
-public abstract class UIRuntimeAtlas : MonoBehaviour
+public abstract partial class UIRuntimeAtlas : MonoBehaviour
 {
 	#region Structs / classes
 

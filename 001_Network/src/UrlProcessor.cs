@@ -621,7 +621,7 @@ public static class UrlProcessor
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_LOTTERY))
                         {
-                            UIDialogLottery.Instantiate(_ByUserRequest: true);
+                            UIDialogLottery.Instantiate(true);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_ACHIEVEMENTS))
                         {

@@ -14,7 +14,7 @@ namespace Network.Packets
 		/// The callback gets the overall top list and a map of the other categories keyed by their
 		/// ID.
 		/// </summary>
-		public GetBoostTop(Action<PlayerInfo[], Dictionary<string, PlayerInfo[]>> _Success, Action<string> _Failed)
+		public GetBoostTop(Action<PlayerInfo[], Dictionary<string, PlayerInfo[]>> _Success, Action<string> _Failed = null)
 			: base("TNBOOSTGETTOP", null, _Failed)
 		{
 			Success = delegate
