@@ -816,8 +816,8 @@ public abstract class TableLoader<TState> : MonoBehaviour, ITableLoader
 	{
 		foreach (MultiviewSlot Slot in System.Enum.GetValues(typeof(MultiviewSlot)))
 		{
-			// NONE is not a real slot, so it is not queried.
-			if (Slot == MultiviewSlot.NONE)
+			// ALL is not a real slot, so it is not queried.
+			if (Slot == MultiviewSlot.ALL)
 				continue;
 			
 			MultiviewNode _ViewSlot = MultiviewManager.Instance.GetViewInSlot(Slot);

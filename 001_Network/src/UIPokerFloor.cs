@@ -6,11 +6,11 @@ using UnityEngine;
 public class UIPokerFloor : UIImage
 {
     #region UIPokerFloor: Creators
-    public static UIPokerFloor Create(UINode node, string name, Rect rect, UIStyleStateType state, bool disableFirstFrame, UIStyle style)
+    public static UIPokerFloor Create(UINode _Group, string _ID, Rect _Rect, UIStyleStateType _StyleState, bool _IsFrame, UIStyle _Style)
     {
-        UIPokerFloor uiPokerFloor = UITools.CreateObject<UIPokerFloor>(node, name);
+        UIPokerFloor uiPokerFloor = UITools.CreateObject<UIPokerFloor>(_Group, _ID);
 
-        uiPokerFloor.Create(rect, state, disableFirstFrame, style);
+        uiPokerFloor.Create(_Rect, _StyleState, _IsFrame, _Style);
 
         return uiPokerFloor;
     }
@@ -73,7 +73,7 @@ public class UIPokerFloor : UIImage
             UIAttributeForceSuffix attribute = GetAttribute(UIAttributeForceSuffix.ID) as UIAttributeForceSuffix;
             // The VIP material is used when the skin is on globally or when this node forces VIP
             // graphics through its suffix attribute.
-            if (VipManager.instance.VipSkinEnabled || (attribute != null && (attribute.Suffix & UIForcedSuffix.VipGraphics) != 0))
+            if (VipManager.instance.VipSkinEnabled || (attribute != null && (attribute.Suffix & UISuffix.VIP) != 0))
                 return (Material)Object.Instantiate(ResourceManager.Load("PokerFloorMaterial-VIP"));
             else
                 return (Material)Object.Instantiate(ResourceManager.Load("PokerFloorMaterial"));
