@@ -170,7 +170,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                MenuLogin.Instantiate();
+                MenuLogin.Instantiate(true, false);
             }
         }
 
@@ -549,7 +549,7 @@ public class GameManager : MonoBehaviour
     public void RestartApp()
     {
         UIRuntimeAtlas.DefragmentateAtlases();
-        MenuLogin.Instantiate();
+        MenuLogin.Instantiate(true, false);
     }
 
     public void SendDeviceTrackInfo()
@@ -634,7 +634,7 @@ public class GameManager : MonoBehaviour
         if ((float)DateTime.UtcNow.Subtract(m_FocusLoseTime).TotalSeconds > FORCE_RELOGIN_TIMEOUT
             && Account.instance.Status != AccountStatus.Disconnect)
         {
-            MenuLogin.Instantiate();
+            MenuLogin.Instantiate(true, false);
         }
 
         OnReturnFocus();
@@ -679,7 +679,7 @@ public class GameManager : MonoBehaviour
                 newPort = currentServer.Port;
 
             GameClient.instance.SetLaunchServerInfo(new DnsEndPoint(newHost, newPort), nvc["clean"] == "1");
-            GameClient.instance.ChangeServer(string.Empty, true);
+            GameClient.instance.ChangeServer(string.Empty, true, false);
         }
         else if (nvc["cmd"] == "cm") // custom CM
         {
@@ -702,7 +702,7 @@ public class GameManager : MonoBehaviour
             {
                 if (Account.instance != null && Account.instance.Status != AccountStatus.Disconnect && GameClient.instance.IsConnected)
                 {
-                    MenuLogin.Instantiate(relogin: true, doAutologin: true);
+                    MenuLogin.Instantiate(true, false);
                 }
             }));
         }

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using NewsFeed;
 
 public abstract class PaymentManager : StoreItemsList
 {
@@ -921,7 +922,7 @@ public abstract class PaymentManager : StoreItemsList
             // raises an event, and one event is raised for each such day.
             for (int i = 0; i < _Old.Days.Count && i < _New.Days.Count; i++)
             {
-                if (_Old.Days[i].State == MarathonBonus.DayState.NONE && _New.Days[i].State == MarathonBonus.DayState.BOUGHT)
+                if (_Old.Days[i].State == MarathonBonus.DayState.EMPTY && _New.Days[i].State == MarathonBonus.DayState.BOUGHT)
                 {
                     EventSink.InvokeMarathonBonusDayCompleted(new MarathonBonusDayCompletedEventArgs(_Old.ID, _Old.Days[i].ID, _New.Days.Count));
                 }

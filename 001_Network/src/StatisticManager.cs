@@ -147,6 +147,11 @@ public partial class StatisticManager : LogDispatcher
 		LogEvent("tournament_list_open", "source", _Source);
 	}
 
+	public static void LogTournamentListOpen(string _Source, UITournamentsList.ButtonType? _Button)
+	{
+		LogEvent("tournament_list_open", "source", _Source, "button", _Button);
+	}
+
 	public static void LogTournamentBuyinOpen(string _Source)
 	{
 		LogEvent("tournament_buyin_open", "source", _Source);
@@ -190,9 +195,9 @@ public partial class StatisticManager : LogDispatcher
 		LogEvent("buy_button_clicked", "item", _ItemID);
 	}
 
-	public static void LogTiersLoadedSuccess(string _Group, int _Count)
+	public static void LogTiersLoadedSuccess(StoreItem.ItemType _Group, System.Collections.Generic.List<StoreTier> _Tiers)
 	{
-		LogEvent("tiers_loaded", "group", _Group, "count", _Count);
+		LogEvent("tiers_loaded", "group", _Group, "count", _Tiers == null ? 0 : _Tiers.Count);
 	}
 
 	public static void LogTiersLoadedFailed()

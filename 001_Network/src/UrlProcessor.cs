@@ -262,7 +262,7 @@ public static class UrlProcessor
                 {
                     OffersManager.RequestOfferwall(offerwallItem, () => {
                         UIProcessing.DestroyInstance();
-                        OffersManager.ShowOfferwall(offerwallItem);
+                        OffersManager.ShowOfferwall(offerwallItem, null, null);
                     }, () => {
                         failed(null);
                     });
@@ -415,7 +415,7 @@ public static class UrlProcessor
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_LOGIN))
                         {
-                            MenuLogin.Instantiate(_GuestVisible: false, _UsesKochavaTracker: true);
+                            MenuLogin.Instantiate(false, false);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_REDEEM))
                         {
@@ -429,7 +429,7 @@ public static class UrlProcessor
                         {
                             if (values["dialog"] == "1")
                             {
-                                GameManager.instance.DrawRateMeDialog();
+                                GameManager.instance.DrawRateMeDialog(null, null, null);
                             }
                             else
                             {
@@ -504,7 +504,7 @@ public static class UrlProcessor
                             // A missing or non-numeric "playerID" opens the messages page without
                             // a chat partner.
                             PlayerInfo _PlayerInfo = ulong.TryParse(values["playerID"], out _UserID) ? new PlayerInfo { ID = _UserID } : null;
-                            MenuSignals.Instantiate(UISignals.PageType.Messages, _PlayerInfo, _OpenChat: true);
+                            MenuSignals.Instantiate(UISignals.PageType.Messages, _PlayerInfo);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED))
                         {
@@ -519,7 +519,7 @@ public static class UrlProcessor
                                 PaymentManager.Instance.Request((PaymentManager.StoreData _StoreData) =>
                                 {
                                     UIProcessing.DestroyInstance();
-                                    MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Sale);
+                                    MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Sale);
                                 });
                             }
                         }
@@ -532,45 +532,45 @@ public static class UrlProcessor
                                 PaymentManager.Instance.Request((PaymentManager.StoreData _StoreData) =>
                                 {
                                     UIProcessing.DestroyInstance();
-                                    MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.SpecialOffers);
+                                    MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.SpecialOffers);
                                 });
                             }
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_TOURNAMENTS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Tournaments);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Tournaments);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_DAILY_QUESTS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.DailyQuests);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.DailyQuests);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_FRIENDS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Friends);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Friends);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_ACHIEVEMENTS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Achievements);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Achievements);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_COLLECTIONS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Collections);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Collections);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_GIFTS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Gifts);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Gifts);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_LEVEL))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Level);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Level);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_BONUSES))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Bonuses);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Bonuses);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_NEWS_FEED_CUSTOM))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.Custom);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.Custom);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_HELP))
                         {
@@ -613,7 +613,7 @@ public static class UrlProcessor
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_DAILY_QUESTS))
                         {
-                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, _Server: true, _Type: ServerEventType.DailyQuests);
+                            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, Account.instance.Info, true, false, ServerEventType.DailyQuests);
                         }
                         else if (CheckUrlCmd(uri, values, MATCH_CMD_DESKS))
                         {

@@ -48,7 +48,7 @@ public class WeeklyTournamentInfo : TournamentInfo
 			Title,
 			-1,
 			string.Empty,
-			IsActive ? BannerEventState.Active : BannerEventState.Off,
+			IsActive ? BannerEventState.ACTIVE : BannerEventState.NONE,
 			IsUpcoming ? Utility.ConvertToUnixMilliTimeStamp(StartTime) : Utility.ConvertToUnixMilliTimeStamp(FinishTime)
 		);
 	}

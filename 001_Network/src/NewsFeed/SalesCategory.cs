@@ -49,8 +49,7 @@ namespace NewsFeed
         {
             UIStyle imageStyle = AtlasManager.instance.PrefetchGenericImage(GetSalesBanner(_Appearance), int.MaxValue);
 
-            UIWebImage banner = UIWebImage.Create(_BannerNode, "banner", fadeAnimationType: UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT,
-                style: imageStyle);
+            UIWebImage banner = UIWebImage.Create(_BannerNode, "banner", new Rect(), imageStyle);
             
             // If the web image is not loaded yet, sizing waits for its state to change. The
             // handler removes itself, so it runs only once.
@@ -92,7 +91,7 @@ namespace NewsFeed
                 StatisticManager.LogGlobalSaleBannerStats(BannerStatsEventType.AREA_BTN_CLICKED, "news_feed_sales", PaymentManager.Instance.ActiveSale.SaleTimeOver, PaymentManager.Instance.ActiveSale.SaleID);
                 // The store page depends on the first sale entry. Coins open the coins page, and
                 // anything else opens the chips page.
-                MenuStore.Instantiate(PaymentManager.Instance.ActiveSale.FirstOrDefault().Key == StoreItem.ItemType.COINS ? UIStore.PageType.COINS : UIStore.PageType.CHIPS);
+                MenuStore.Instantiate(PaymentManager.Instance.ActiveSale.FirstOrDefault().Key == StoreItem.ItemType.COINS ? UIStore.PageType.Coins : UIStore.PageType.Chips);
             }
         }
 

@@ -71,10 +71,10 @@ namespace NewsFeed
 
             // The highlight is 100 wider than the icon, centred on it, and sits in the left half.
             UIImage.Create(banner, "icon_highlight", new Rect(0.5f * (0.5f * contentRect.width - iconSize) - 50, 0.5f * (contentRect.height + iconSize) - 153, iconSize + 100, 170f),
-                style: UIRender.GetStyle("news_feed_offer_banner_highlight"));
+                UIRender.GetStyle("news_feed_offer_banner_highlight"));
 
             UIImage.Create(banner, "icon", new Rect(0.5f * (0.5f * contentRect.width - iconSize), 0.5f * (contentRect.height - iconSize), iconSize, iconSize),
-                style: IconStyle);
+                IconStyle);
             // From here the content rect is the right half, which holds the title, timer and
             // button.
             contentRect.xMin = 0.5f * contentRect.width;
@@ -82,7 +82,7 @@ namespace NewsFeed
             // The title takes the top 35%. The timer block is centred in the next 35%, and the
             // button in the last 30%.
             UIText.Create(banner, "label_caption", new Rect(contentRect.x, contentRect.y, contentRect.width, 0.35f * contentRect.height),
-                text: TitleText, style: UIRender.GetStyle("news_feed_banner_offers"));
+                TitleText, UIRender.GetStyle("news_feed_banner_offers"));
 
             UINode timerNode = UINode.Create(banner, "timer_node", new Rect(contentRect.x, 0.35f * contentRect.height + 0.5f * (0.35f * contentRect.height - 83f), contentRect.width, 83f));
 
@@ -98,7 +98,7 @@ namespace NewsFeed
 
             UIButton.Create(banner, "button", new Rect(contentRect.center.x - 0.5f * buttonFactor,
                 0.7f * contentRect.height + 0.5f * (0.3f * contentRect.height - 50f), buttonFactor, 50f),
-                text: ButtonText, clickHandler: ButtonAction, style: UIRender.GetStyle("tournaments_window_button_play"));
+                ButtonText, UIRender.GetStyle("tournaments_window_button_play"), ButtonAction);
 
             // The offer is marked read every time its banner is built.
             if (PaymentManager.Instance != null)

@@ -46,7 +46,7 @@ namespace NewsFeed
                 {
                     foreach (var day in PaymentManager.Instance.MarathonBonus.Days)
                     {
-                        if (day.State == MarathonBonus.DayState.READY_TO_PURCHASE || day.State == MarathonBonus.DayState.FAILED)
+                        if (day.State == MarathonBonus.DayState.EMPTY || day.State == MarathonBonus.DayState.FAILED)
                             break;
 
                         if (day.State == MarathonBonus.DayState.BOUGHT)
@@ -101,9 +101,9 @@ namespace NewsFeed
                 var banner = UINode.Create(_Group, "event", bannerRect);
                 // The background is extended 4 down, then the frame padding is removed.
                 UIImage.Create(banner, "background", frame.RemovePaddingFromRect(new RectOffset(0, 0, 0, 4).Add(banner.RectInLCS), UIStyleStateType.Normal),
-                    style: UIRender.GetStyle("news_feed_offer_banner_background"));
+                    UIRender.GetStyle("news_feed_offer_banner_background"));
 
-                UIFrame.Create(banner, "frame", banner.RectInLCS, style: frame);
+                UIFrame.Create(banner, "frame", banner.RectInLCS, frame);
 
                 var itemWrapper = items[0] as SpecialOfferNewsFeedItemWrapper;
                 if (itemWrapper != null)

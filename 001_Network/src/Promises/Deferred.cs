@@ -32,6 +32,11 @@ namespace Promises
 			get { return m_State != State.Pending; }
 		}
 
+		public bool IsSuccess
+		{
+			get { return m_State == State.Succeeded; }
+		}
+
 		#region Settling
 
 		public void Success(TSuccess _Result)
