@@ -32,7 +32,7 @@ public abstract class PlayerBase : UINodeObserver
 
 	public abstract PlayerType Type { get; }
 
-	public GUIPlayerChatView ChatView { get; protected set; }
+	public GUIChatView ChatView { get; protected set; }
 
 	/// <summary>
 	/// The table keeps who is muted, by player ID, so the mark outlives the seat.

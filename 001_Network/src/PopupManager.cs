@@ -13,5 +13,7 @@ public enum PopupShowType
     DEFAULT,
     PERMANENT,
     IF_HAVE_BADGE,
-    NOT_CLICKABLE
+    NOT_CLICKABLE,
+    Active,
+    AppearAnimation
 }

@@ -1,9 +1,3 @@
-public enum PopupShowType
-{
-	Active,
-	AppearAnimation,
-}
-
 public class PopupButtonConfig
 {
 	#region Properties

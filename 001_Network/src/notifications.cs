@@ -721,7 +721,7 @@ public class TournamentWinEventArgs : ServerEventArgs
 
         if (_Table.IsNotNULL())
         {
-            _Table.QuitToMenu(_Complete: _Complete);
+            _Table.QuitToMenu(false, false, _Complete: _Complete);
         }
         else
         {
