@@ -35,8 +35,6 @@ public abstract partial class UIRuntimeAtlas : MonoBehaviour
 	protected Dictionary<string, UIAtlasRect> m_Sprites = new Dictionary<string, UIAtlasRect>();
 	protected List<AtlasPage> m_AtlasList = new List<AtlasPage>();
 
-	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
-
 	private List<TexturePackOrder> m_Queue = new List<TexturePackOrder>();
 	private bool m_Initialized;
 
@@ -79,18 +77,6 @@ public abstract partial class UIRuntimeAtlas : MonoBehaviour
 	public static void DefragmentateAtlases(bool _Force = false)
 	{
 		s_Atlases.RemoveAll(_Atlas => _Atlas == null);
-		foreach (UIRuntimeAtlas atlas in s_Atlases.ToArray())
-		{
-			atlas.Defragmentation(_Force);
-		}
-	}
-
-	/// <summary>
-	/// Defragments every live atlas, as a table load or a memory warning asks, so the sprites no
-	/// view uses any more give their room back.
-	/// </summary>
-	public static void DefragmentateAtlases(bool _Force = true)
-	{
 		foreach (UIRuntimeAtlas atlas in s_Atlases.ToArray())
 		{
 			atlas.Defragmentation(_Force);
