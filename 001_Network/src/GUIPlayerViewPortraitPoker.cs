@@ -171,11 +171,11 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		// they fly in from the seat's centre, growing from scale 0.
 		if (_Instant)
 		{
-			m_ChipStack.MoveChips(localPosition, localPosition, 1f, 1f);
+			m_ChipStack.MoveChips(localPosition, localPosition, 1f, 1f, false, false);
 		}
 		else
 		{
-			m_ChipStack.MoveChips(t, localPosition, 0f, 1f);
+			m_ChipStack.MoveChips(t, localPosition, 0f, 1f, true, false);
 		}
 	}
 	public void DeletePlayerStake()
@@ -410,7 +410,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	{
 		if (this.m_StateLabel.IsNotNULL())
 		{
-			this.m_StateLabel.TextStyle = UIRender.GetStyle(string.Format("game_opponent_state{0}", (base.HasVipSuffix() ? "_vip" : string.Empty)));
+			this.m_StateLabel.TextStyle = UIRender.GetStyle(string.Format("game_opponent_state{0}", (this.HasVipSuffix() ? "_vip" : string.Empty)));
 		}
 	}
 	private void AssignToNewPlace(UIPokerPlace _NewPlace)

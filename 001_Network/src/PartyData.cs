@@ -13,7 +13,13 @@ public class PartyData
     public string FullTitle;
     public string ShortDescription;
     public string FullDescription;
-    public string PicID;
+    public int PicID;
+    /// <summary>
+    /// Cards dealt to the board and to each player in this party kind (hold'em's 5 and 2 when the
+    /// reply leaves them out).
+    /// </summary>
+    public int CommonCardsCount;
+    public int PrivateCardsCount;
 
     public PartyData(XElement _Node)
     {
@@ -22,7 +28,9 @@ public class PartyData
         FullTitle = _Node.GetStrAttr("TITLE", ShortTitle);
         ShortDescription = _Node.GetStrAttr("SHORT_DESCR", string.Empty);
         FullDescription = _Node.GetStrAttr("DESCR", ShortDescription);
-        PicID = _Node.GetStrAttr("PIC_ID", Type.ToString().ToLowerInvariant());
+        PicID = _Node.GetIntAttr("PIC_ID", (int)Type);
+        CommonCardsCount = _Node.GetIntAttr("COMMON_CARDS", 5);
+        PrivateCardsCount = _Node.GetIntAttr("PRIVATE_CARDS", 2);
     }
 
     public static PartyData[] ParseAll(IEnumerable<XElement> _Nodes)

@@ -9,7 +9,7 @@ using UnityEngine;
 /// a new one is started (NewAtlasBehaviour) after freeable sprites were dropped; an order that
 /// still does not fit is reported to OnImageLoaded as failed.
 /// </summary>
-public abstract class UIRuntimeAtlas : MonoBehaviour
+public abstract partial class UIRuntimeAtlas : MonoBehaviour
 {
 	#region Structs / classes
 
@@ -35,10 +35,13 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	protected Dictionary<string, UIAtlasRect> m_Sprites = new Dictionary<string, UIAtlasRect>();
 	protected List<AtlasPage> m_AtlasList = new List<AtlasPage>();
 
-	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
-
 	private List<TexturePackOrder> m_Queue = new List<TexturePackOrder>();
 	private bool m_Initialized;
+
+	/// <summary>
+	/// The atlases that are alive and enabled.
+	/// </summary>
+	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
 
 	#endregion
 
@@ -232,6 +235,19 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	protected virtual void LateUpdate()
 	{
 		UpdateRenderQueue();
+	}
+
+	protected virtual void OnEnable()
+	{
+		if (!s_Atlases.Contains(this))
+		{
+			s_Atlases.Add(this);
+		}
+	}
+
+	protected virtual void OnDisable()
+	{
+		s_Atlases.Remove(this);
 	}
 
 	#endregion
