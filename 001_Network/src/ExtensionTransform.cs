@@ -51,12 +51,4 @@ public static partial class ExtensionTransform
 		}
 		return result;
 	}
-
-	/// <summary>
-	/// A world-space ray in this transform's local space.
-	/// </summary>
-	public static Ray InverseTransformRay(this Transform _Transform, Ray _Ray)
-	{
-		return new Ray(_Transform.InverseTransformPoint(_Ray.origin), _Transform.InverseTransformDirection(_Ray.direction));
-	}
 }

@@ -127,7 +127,7 @@ public class UICreatePrivateProTable : UIDialogNotificationContent {
 		CreateContentBottom(frame, rect2);
 
 		// The wheel is created last so its callback can fill the value texts created above.
-		UIBuyInWheelProCategories.Create(frame, "tournament_wheel", new Rect(frame.RectInLCS.center.x - 275f, 256f, 550f, 50f), OnUpdateCategory);
+		UIBuyInWheelProCategories.Create(frame, "tournament_wheel", new Rect(frame.RectInLCS.center.x - 275f, 256f, 550f, 50f), OnUpdateCategory, AppConfig.IS_HD);
 		
 		return _Rect;
 	}

@@ -7,6 +7,8 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 {
 	FriendshipRequestEventArgs m_Request;
 	FriendshipRequestEventArgs.RequestResult m_Result;
+	UINode m_ButtonsParent;
+	Rect m_ButtonsRect;
 	
 	public static UIFriendshipRequestNewsFeedView Create(UINode _Parent, string _ID, Rect _Rect, FriendshipRequestEventArgs _Request)
 	{
@@ -73,6 +75,8 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 	
 	void CreateButtons(UINode _Content, Rect _Rect)
 	{
+		m_ButtonsParent = _Content;
+		m_ButtonsRect = _Rect;
 		Rect declineRect = new Rect(_Rect.x, _Rect.y, _Rect.width / 2f, _Rect.height);
 		Rect acceptRect = new Rect(_Rect.x + _Rect.width / 2f, _Rect.y, _Rect.width / 2f, _Rect.height);
 		
@@ -109,5 +113,14 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 		UIStyle declineStyle = UIRender.GetStyle("dialog_game_notification_decline");
 		UIImage declineIcon = UIImage.Create(decline, "icon", new RectOffset(0, 0, 0, 2).Remove(new Rect(0f, 0f, declineRect.width, declineRect.height)), declineStyle, false);
 		declineIcon.IgnoreEvents = true;
+	}
+
+	/// <summary>
+	/// The removed buttons' slot shows the choice made until the request's new result rebuilds
+	/// the tile.
+	/// </summary>
+	void ButtonPressed(string _Text)
+	{
+		UIText.Create(m_ButtonsParent, "pressed_text", m_ButtonsRect, _Text, UIRender.GetStyle("news_feed_friendship_request_text"));
 	}
 }

@@ -56,7 +56,7 @@ public class UIGiftsShop : UINode
 		{
 			get
 			{
-				string cost = m_ShopItem.GetCost();
+				string cost = m_ShopItem.GetCost(1);
 				// The cost goes on its own line under the label only when there is one; an empty
 				// cost leaves just the label, with no trailing newline.
 				if (!string.IsNullOrEmpty(cost)) cost = "\n" + cost;
@@ -224,15 +224,15 @@ public class UIGiftsShop : UINode
 		(Rect _Area) =>
 		{
 			m_ItemsView = UIObjectsList.Create(this,
-				_ID: "group_item",
-				_Rect: _Area,
+				"group_item",
+				_Area,
 				FindItems,
 				CreateItemView,
-				_Style: "table_cell_toggle",
-				_EmptyStyle: "table_cell_empty",
-				_ClipContent: true,
-				_ScrollBehavior: UIDraggable.DraggableBehavior.None,
-				_IncreaseClipToFitControls: false);
+				null,
+				"table_cell_toggle",
+				"table_cell_empty",
+				true,
+				UIDraggable.DraggableBehavior.None);
 			// Hidden until a group is chosen; UpdateItemsView shows it after the loader delay.
 			m_ItemsView.gameObject.SetActive(false);
 			m_ItemsView.EnableAttribute(UIAttributeClipping.ID);

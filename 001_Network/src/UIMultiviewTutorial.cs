@@ -399,7 +399,7 @@ public class UIMultiviewTutorial : UINode
                 return _WindowRect;
             }, _Cancel);
 
-        }, UIDialog.PropertyFlag.AutoSize | UIDialog.PropertyFlag.Modal | UIDialog.PropertyFlag.Embedded, _Cancel, UIPriority.Dialog, null, UIDialog.BehaviourType.HideIfHidden);
+        }, UIDialogModal.PropertyFlag.Recenter | UIDialogModal.PropertyFlag.IsModal, _Cancel, UIPriority.Dialog, null, UIDialog.BehaviourType.HideIfHidden);
     }
 
     private IEnumerator BeginTutorialCoroutine()
