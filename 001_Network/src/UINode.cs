@@ -847,6 +847,16 @@ public class UINode : UINodeObserver, INodeObservable
         }
 	}
 
+	/// <summary>
+	/// Enables or disables the attribute and hands back this node's own attribute of that type
+	/// (null once disabled).
+	/// </summary>
+	public T EnableAttribute<T>(Int32 _TypeID, Boolean _Value = true) where T : UIAttribute
+	{
+		EnableAttribute(_TypeID, _Value);
+		return GetAttribute(_TypeID) as T;
+	}
+
 	public void EnableAttribute(UIAttribute _Attribute)
 	{
         if (_Attribute == null)
