@@ -515,7 +515,7 @@ public class Baccarat : SceneTable, IChipInfoData
 	}
 
 	/// <summary>
-	/// A player turns the cards of the deal; the others wait for the flip.
+	/// A player may turn the cards of the deal that lie face down; the dealer waits for the flip.
 	/// </summary>
 	private void EventSink_Decision(BaccaratDecisionEventArgs _Args)
 	{
@@ -531,7 +531,6 @@ public class Baccarat : SceneTable, IChipInfoData
 		if (decider != null)
 			decider.SetActions(_Args.DealID, BaccaratPlayerAction.Flip, _Args.Timeout, _Args.Countdown);
 
-		m_DealerAnimator.Deal(_Args.CardPlaces, -1, null, () => ShowScores(_Args.CardPlaces));
 		m_DealerAnimator.WaitForDecision();
 	}
 

@@ -301,12 +301,14 @@ public class Blackjack : SceneTable, IChipInfoData
 		GameObject seat = new GameObject("Player" + _Info.Place);
 		seat.transform.parent = transform;
 		PlayerBlackjack player = _Info.IsAccount ? (PlayerBlackjack)seat.AddComponent<PlayerManualBlackjack>() : seat.AddComponent<PlayerHostBlackjack>();
+		if (_Info.IsAccount)
+			Session.Spectate = false;
+
 		AddPlayer(player);
 		player.Initialize(this, _Info, _Created);
 
 		if (_Info.IsAccount)
 		{
-			Session.Spectate = false;
 			OnSpectate(false);
 			ShowPlace(false);
 		}
