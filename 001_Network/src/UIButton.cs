@@ -100,7 +100,7 @@ public class UIButton : UILabel
                                     Boolean _MiniTile,
                                     String _Text,
                                     UIStyle _Style,
-                                    Action _Action,
+                                    Action _Action = null,
                                     UIButtonHoverModificator _HoverModificator = null,
                                     UIStyle _ShineStyle = null)
     {
@@ -288,6 +288,21 @@ public class UIButton : UILabel
                 m_HoverText.Text = value;
         }
         get { return m_Text.IsNotNULL() ? m_Text.Text : String.Empty; }
+    }
+
+    /// <summary>
+    /// The colour of the caption (and of its hover copy).
+    /// </summary>
+    public Color TextColor
+    {
+        get { return m_Text.IsNotNULL() ? m_Text.Color : Color.white; }
+        set
+        {
+            if (m_Text.IsNotNULL())
+                m_Text.Color = value;
+            if (m_HoverText.IsNotNULL())
+                m_HoverText.Color = value;
+        }
     }
 
     // Нажата ли данная кнопка

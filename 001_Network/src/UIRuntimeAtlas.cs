@@ -38,6 +38,11 @@ public abstract partial class UIRuntimeAtlas : MonoBehaviour
 	private List<TexturePackOrder> m_Queue = new List<TexturePackOrder>();
 	private bool m_Initialized;
 
+	/// <summary>
+	/// The atlases that are alive and enabled.
+	/// </summary>
+	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
+
 	#endregion
 
 	#region Properties
@@ -59,6 +64,24 @@ public abstract partial class UIRuntimeAtlas : MonoBehaviour
 	#endregion
 
 	#region Public
+
+	protected UIRuntimeAtlas()
+	{
+		s_Atlases.Add(this);
+	}
+
+	/// <summary>
+	/// Frees the atlases of every runtime atlas (at most once a minute each unless forced), so
+	/// they are packed again from what is on screen.
+	/// </summary>
+	public static void DefragmentateAtlases(bool _Force = false)
+	{
+		s_Atlases.RemoveAll(_Atlas => _Atlas == null);
+		foreach (UIRuntimeAtlas atlas in s_Atlases.ToArray())
+		{
+			atlas.Defragmentation(_Force);
+		}
+	}
 
 	/// <summary>
 	/// Starts the first atlas; packing calls it too, so it may run more than once.
@@ -212,6 +235,19 @@ public abstract partial class UIRuntimeAtlas : MonoBehaviour
 	protected virtual void LateUpdate()
 	{
 		UpdateRenderQueue();
+	}
+
+	protected virtual void OnEnable()
+	{
+		if (!s_Atlases.Contains(this))
+		{
+			s_Atlases.Add(this);
+		}
+	}
+
+	protected virtual void OnDisable()
+	{
+		s_Atlases.Remove(this);
 	}
 
 	#endregion
