@@ -47,6 +47,10 @@ public class CollectionStateUpdatedEventArgs : ServerEventArgs
 		set;
 	}
 
+	public CollectionStateUpdatedEventArgs()
+	{
+	}
+
 	public CollectionStateUpdatedEventArgs(CollectionType _Type, CollectionState _State, long _LastUpdateTimestamp, long _Duration)
 	{
 		Type = _Type;
