@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Reads a render texture's pixels back into a readable texture.
 /// </summary>
-public static class ExtensionRenderTexture
+public static partial class ExtensionRenderTexture
 {
 	/// <summary>
 	/// Sizes _Target to the render texture and copies every pixel into it; the previously active
