@@ -31,7 +31,7 @@ public class UISBPokerTableGrid : UITableGrid
     {
         get
         {
-            // The order matches the label indexes of UIThreeCardPokerTableGridRow.
+            // The order matches the label indexes of UISimpleTableGridRow.
             string[] columnsStrings = {
                     "TABLE_GRID_COLUMN_BETS",
                     "TABLE_GRID_COLUMN_PLAYERS",
@@ -45,6 +45,6 @@ public class UISBPokerTableGrid : UITableGrid
     override protected UIBaseTableGridRow CreateRow(TableInfo _Table, Rect _Rect, string _Name)
     {
         // Rows are parented to the movable part of the view so they scroll with it.
-        return UIThreeCardPokerTableGridRow.Create(TablesView.Movable, "table_" + _Name, _Rect, _Table, this, SelectRow);
+        return UISimpleTableGridRow.Create(TablesView.Movable, "table_" + _Name, _Rect, _Table, this, SelectRow);
     }
 }

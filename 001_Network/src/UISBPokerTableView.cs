@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// An SB poker table in the lobby's table list: laid out as a three-card poker table, with its own
+/// An SB poker table in the lobby's table list: laid out as a blackjack table, with its own
 /// table picture and its category's bets.
 /// </summary>
 public class UISBPokerTableView : UIThreeCardPokerTableView

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -53,7 +52,7 @@ public class UIThreeCardPokerTableGrid : UITableGrid, IUIThreeCardPokerTableFilt
     {
         get
         {
-            // The order matches the label indexes of UIThreeCardPokerTableGridRow.
+            // The order matches the label indexes of UISimpleTableGridRow.
             string[] columnsStrings = {
                     "TABLE_GRID_COLUMN_BETS",
                     "TABLE_GRID_COLUMN_PLAYERS",
@@ -100,44 +99,6 @@ public class UIThreeCardPokerTableGrid : UITableGrid, IUIThreeCardPokerTableFilt
     override protected UIBaseTableGridRow CreateRow(TableInfo _Table, Rect _Rect, string _Name)
     {
         // Rows are parented to the movable part of the view so they scroll with it.
-        return UIThreeCardPokerTableGridRow.Create(TablesView.Movable, "table_" + _Name, _Rect, _Table, this, SelectRow);
+        return UISimpleTableGridRow.Create(TablesView.Movable, "table_" + _Name, _Rect, _Table, this, SelectRow);
     }
-}
-
-/// <summary>
-/// One row of a three-card or SB poker table list: the category's stakes, players and friends.
-/// </summary>
-public class UIThreeCardPokerTableGridRow : UIBaseTableGridRow
-{
-    public static UIThreeCardPokerTableGridRow Create(UINode _Group, string _ID, Rect _Rect, TableInfo _Table, UITableGrid _TableGrid, Action<UIBaseTableGridRow> _SelectAction = null)
-    {
-        UIThreeCardPokerTableGridRow row = UITools.CreateObject<UIThreeCardPokerTableGridRow>(_Group, _ID);
-        row.Create(_Rect, _Table, _SelectAction, _TableGrid);
-
-        return row;
-    }
-
-    override public TableInfo TableInfo
-    {
-        get
-        {
-            return m_TableInfo;
-        }
-
-        set
-        {
-            m_TableInfo = value;
-            if (m_TableInfo == null)
-            {
-                ResetLabels();
-                return;
-            }
-
-            SetLabel(0, m_TableInfo.BlindsToString());
-            SetLabel(1, PlayerAmount);
-            SetLabel(2, FriendsPlaying);
-        }
-    }
-
-    private TableInfo m_TableInfo;
 }
