@@ -13,7 +13,7 @@ public class PartyData
     public string FullTitle;
     public string ShortDescription;
     public string FullDescription;
-    public string PicID;
+    public int PicID;
     /// <summary>
     /// Cards dealt to the board and to each player in this party kind (hold'em's 5 and 2 when the
     /// reply leaves them out).
@@ -28,7 +28,7 @@ public class PartyData
         FullTitle = _Node.GetStrAttr("TITLE", ShortTitle);
         ShortDescription = _Node.GetStrAttr("SHORT_DESCR", string.Empty);
         FullDescription = _Node.GetStrAttr("DESCR", ShortDescription);
-        PicID = _Node.GetStrAttr("PIC_ID", Type.ToString().ToLowerInvariant());
+        PicID = _Node.GetIntAttr("PIC_ID", (int)Type);
         CommonCardsCount = _Node.GetIntAttr("COMMON_CARDS", 5);
         PrivateCardsCount = _Node.GetIntAttr("PRIVATE_CARDS", 2);
     }
