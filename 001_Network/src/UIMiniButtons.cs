@@ -281,16 +281,7 @@ public abstract class UIMiniButtons : UINode
                                 case GameID.BLACKJACK:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
                                     break;
-                                case GameID.FiveCardPoker:
-                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
-                                    break;
                                 case GameID.BACCARAT:
-                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
-                                    break;
-                                case GameID.JacksOrBetter:
-                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
-                                    break;
-                                case GameID.LuckySevens:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
                                     break;
                                 default:
@@ -473,7 +464,7 @@ public abstract class UIMiniButtons : UINode
                 textRect.y += 40f;
                 UIText.Create(_Frame, "text", textRect, Language.Format("BONUS_HINT_TEXT", AppConfig.LOCALIZED_TITLE_NAME), UIRender.GetStyle("dialog_message"));
                 return _DialogRect;
-            }));
+            }), UIDialogModal.PropertyFlag.IsModal | UIDialogModal.PropertyFlag.IsMovable);
         yield return new WaitForSeconds(3f);
         if (dialog.IsNotNULL())
         {

@@ -353,7 +353,7 @@ public class UIMultiviewTutorial : UINode
         {
             return UIWindowFrame.Create(this, "window", _IntroRect, delegate (UINode _Node, Rect _WindowRect)
             {
-                UIStyle _WindowFrameStyle = UIUtils.GetWindowFrameStyle();
+                UIStyle _WindowFrameStyle = UIUtils.GetWindowFrameStyle(_Cancel != null);
 
 
                 Rect _InnerFrame = _WindowRect;
@@ -399,7 +399,7 @@ public class UIMultiviewTutorial : UINode
                 return _WindowRect;
             }, _Cancel);
 
-        }, UIDialog.PropertyFlag.AutoSize | UIDialog.PropertyFlag.Modal | UIDialog.PropertyFlag.Embedded, _Cancel, UIPriority.Dialog, null, UIDialog.BehaviourType.HideIfHidden);
+        }, UIDialogModal.PropertyFlag.IsModal | UIDialogModal.PropertyFlag.IsMovable, _Cancel, UIPriority.Dialog, null, UIDialog.BehaviourType.HideIfHidden);
     }
 
     private IEnumerator BeginTutorialCoroutine()
