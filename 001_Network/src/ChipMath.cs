@@ -6,7 +6,7 @@ using ChipsSystem;
 /// ChangeChipsInternal: the exact search of the chip exchangers by default, a subclass may
 /// replace it (SimpleChipMath's greedy split).
 /// </summary>
-public class ChipMath
+public partial class ChipMath
 {
 	#region Private members
 	/// <summary>
