@@ -100,6 +100,10 @@ public class Card : MonoBehaviour
 	private CardSprite m_FaceSprite = new CardSprite();
 	private CardSprite m_BackSprite = new CardSprite();
 	private GameActionsPool m_ActionsPool;
+	private float m_Highlight;
+	private float m_Shadow;
+	private Coroutine m_HighlightCoroutine;
+	private Coroutine m_ShadowCoroutine;
 
 	#endregion
 
@@ -187,12 +191,49 @@ public class Card : MonoBehaviour
 	{
 		OnPlaced = null;
 		if (m_ActionsPool != null)
-			m_ActionsPool.Clear();
+			m_ActionsPool.Reset();
 
 		if (Store != null)
 			Store.UtilizeCard(this);
 		else
 			Destroy(gameObject);
+	}
+
+	/// <summary>
+	/// Lights the face up (it belongs to the shown combination) or back down, fading the face
+	/// material's "_Highlight" over _Duration.
+	/// </summary>
+	public void SetHighlight(bool _Highlight, float _Duration = 0f)
+	{
+		FadeFace(ref m_HighlightCoroutine, "_Highlight", m_Highlight, _Highlight ? 1f : 0f, _Duration, _Value => m_Highlight = _Value);
+	}
+
+	/// <summary>
+	/// Darkens the face (it is out of the shown combination) or lifts the shade, fading the face
+	/// material's "_Shadow" over _Duration.
+	/// </summary>
+	public void SetShadow(bool _Shadow, float _Duration = 0f)
+	{
+		FadeFace(ref m_ShadowCoroutine, "_Shadow", m_Shadow, _Shadow ? 1f : 0f, _Duration, _Value => m_Shadow = _Value);
+	}
+
+	private void FadeFace(ref Coroutine _Running, string _Property, float _From, float _To, float _Duration, Action<float> _Store)
+	{
+		if (_Running != null)
+			StopCoroutine(_Running);
+		_Running = null;
+
+		Action<float> apply = _Value =>
+		{
+			_Store(_Value);
+			if (m_Renderer != null && m_Renderer.materials.Length > 0)
+				m_Renderer.materials[0].SetFloat(_Property, _Value);
+		};
+
+		if (_Duration <= 0f || !gameObject.activeInHierarchy)
+			apply(_To);
+		else
+			_Running = StartCoroutine(Coroutines.Update(_Phase => apply(Mathf.Lerp(_From, _To, _Phase)), _Duration));
 	}
 
 	private void ShowSprite(CardSprite _Sprite, int _MaterialIndex, string _StyleName)

@@ -147,7 +147,7 @@ public class UIBoardCards : UINode
             // differs or it is face down.
             if (i >= _Cards.Length)
                 m_Cards[i].CloseCard(m_Poker.IsNULL() ? null : m_Poker.SoundStore, CARD_ANIM_TIME, 0f);
-            else if (m_Cards[i].Card != _Cards[i] || m_Cards[i].State == UIPokerCard.CardState.Closed 
+            else if (m_Cards[i].Card != _Cards[i] || m_Cards[i].State == UIPokerCard.CardState.Hiden 
                      || m_Cards[i].State == UIPokerCard.CardState.Hiding)
                 m_Cards[i].ChangeCard(_Cards[i], m_Poker.IsNULL() ? null : m_Poker.SoundStore, CARD_ANIM_TIME / 2f, CARD_ANIM_DELAY * animatedCardNum);
 
@@ -219,7 +219,7 @@ public class UIBoardCards : UINode
             foreach (var _Card in m_Cards)
             {
                 // Face-down or closing cards are always cleared, whatever the lists hold.
-                if (_Card.State == UIPokerCard.CardState.Hiding || _Card.State == UIPokerCard.CardState.Closed)
+                if (_Card.State == UIPokerCard.CardState.Hiding || _Card.State == UIPokerCard.CardState.Hiden)
                 {
                     _Card.DisableDim();
                     _Card.DisableHighlight();

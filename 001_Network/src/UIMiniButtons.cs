@@ -464,7 +464,7 @@ public abstract class UIMiniButtons : UINode
                 textRect.y += 40f;
                 UIText.Create(_Frame, "text", textRect, Language.Format("BONUS_HINT_TEXT", AppConfig.LOCALIZED_TITLE_NAME), UIRender.GetStyle("dialog_message"));
                 return _DialogRect;
-            }), UIDialogModal.PropertyFlag.IsModal | UIDialogModal.PropertyFlag.IsMovable);
+            }, null), UIDialogModal.PropertyFlag.IsModal | UIDialogModal.PropertyFlag.IsMovable);
         yield return new WaitForSeconds(3f);
         if (dialog.IsNotNULL())
         {
