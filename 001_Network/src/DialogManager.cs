@@ -33,9 +33,9 @@ public class DialogManager : MonoBehaviour
 
     public static bool HideResolver(UIDialog.BehaviourType _Type)
     {
-        // None and CloseIfHidden are not hidden: None stays as it is and CloseIfHidden is closed
+        // Nothing and CloseIfHidden are not hidden: Nothing stays as it is and CloseIfHidden is closed
         // instead.
-        return _Type != UIDialog.BehaviourType.None && _Type != UIDialog.BehaviourType.CloseIfHidden;
+        return _Type != UIDialog.BehaviourType.Nothing && _Type != UIDialog.BehaviourType.CloseIfHidden;
     }
 
     private bool m_Visible = true;

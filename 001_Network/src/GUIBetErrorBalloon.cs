@@ -75,7 +75,7 @@ public class GUIBetErrorBalloon : GUIInfoBaloon
 
             return m_TopChip.transform.position + Vector3.up * m_Table.ChipWidth();
         }
-        return m_Table.GetBalloonPoint(m_CellType);
+        return m_Table.GetBalloonPoint(m_CellType).position;
     }
 
     protected override void FadeInFunc(UINode _Label, AnchorType _AnchorType, float _Phase)

@@ -64,7 +64,7 @@ public class HandMakeBetAction : HandAction {
 
         UpdateChipsCount();
 
-        Hands.MoveHandTo(m_StartPosition);
+        Hands.MoveHandTo(m_StartPosition, 0f);
         Hands.PlayMakeBet();
         
         FadeShow();

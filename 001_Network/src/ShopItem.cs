@@ -69,7 +69,7 @@ public class ShopItem
         return Cost * _Count;
     }
 
-    public string GetCost(int _Count)
+    public string GetCost(int _Count = 1)
     {
         return GetTotalCost(_Count).ToDisplayCurrencyString(false, true);
     }

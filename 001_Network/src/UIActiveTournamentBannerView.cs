@@ -54,8 +54,8 @@ public class UIActiveTournamentBannerView : UINode
 	/// </summary>
 	protected virtual void CreateButton(UINode _Group, Rect _Rect, Action _PlayAction, string _Text)
 	{
-		UIButton.Create(_Group, "button", _Rect, true, _ButtonAction: _PlayAction, _ButtonText: _Text,
-						_ButtonStyle: UIRender.GetStyle("tournaments_window_button_play"), _ButtonModificator: UIButtonHoverModificator.AppearingEffect);
+		UIButton.Create(_Group, "button", _Rect, _Text, true,
+						UIRender.GetStyle("tournaments_window_button_play"), _PlayAction, UIButtonHoverModificator.AppearingEffect);
 	}
 	
 	protected virtual string GetAboveTimerText()

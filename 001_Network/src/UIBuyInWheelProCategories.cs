@@ -13,7 +13,7 @@ public class UIBuyInWheelProCategories : UIBuyInWheel
 												   string _ID,
 												   Rect _Rect,
 												   System.Action<string> _UpdateCategory,
-												   bool _IsHD)
+												   bool _IsHD = false)
 	{
 		UIBuyInWheelProCategories _Node = UITools.CreateObject<UIBuyInWheelProCategories>(_Group, _ID);
 		_Node.Create(_Rect, _UpdateCategory, _IsHD);

@@ -30,7 +30,7 @@ public class UIFriendOnlineNotification : UINode
 		                              _Player.Nick, AppConfig.IS_HD ? UIRender.GetStyle("friend_online_name_text_hd") : UIRender.GetStyle("friend_online_name_text"));
 		UIText.Create(this, "text", new Rect(avatarNode.Rect.xMax, nameTitle.Rect.yMax, RectInLCS.width - avatarNode.Rect.xMax, AppConfig.IS_HD ? 15 : 20),
 		              Language.Get("NOTIFICATION_PLAYER_ONLINE"), AppConfig.IS_HD ? UIRender.GetStyle("friend_online_secondary_text_hd") : UIRender.GetStyle("friend_online_secondary_text"));
-		UIButton.Create(this, "button", RectInLCS, _ButtonAction: () => {
+		UIButton.Create(this, "button", RectInLCS, string.Empty, UIStyle.none, () => {
 			// The action runs at most once; later clicks only set the flag again.
 			if (!m_Clicked && _Action != null)
 				_Action();

@@ -415,10 +415,10 @@ public class UIMarathon : UINode
         {
             UIMarathonItem.Create(
                 content, string.Format("item_{0}", i), new Rect(posX, 0, 207f, 400f), 
-                _PrizeInfo: i,
+                _PrizeIndex: i,
                 _SoundStore: m_SoundStore,
-                _ClaimFinalizer: OnClaimAnimationFinished,
-                _TimerExpired: TimerExpiredAction);
+                _OnClaimFinished: OnClaimAnimationFinished,
+                _OnTimerExpired: TimerExpiredAction);
 
             // Separators go only between items and are kept in a list so a later suffix change can
             // restyle them.

@@ -208,7 +208,7 @@ public class UISitnGo : UIDialogNotificationContent
   private UIDialogNotificationContent.BannerColor GetBannerColor()
   {
     if (!this.IsWeeklyTnNow)
-      return UIDialogNotificationContent.BannerColor.Blue;
+      return UIDialogNotificationContent.BannerColor.Cyan;
     return UIDialogNotificationContent.BannerColor.Yellow;
   }
 

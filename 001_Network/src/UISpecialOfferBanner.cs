@@ -169,7 +169,7 @@ public class UISpecialOfferBanner : UINode, AdvertisingManager.IBanner
 		// Narrow screens that are not HD shrink the play button by 16 on each side, from 280 to
 		// 248.
 		float num2 = ((UICamera.width < 1062f && !AppConfig.IS_HD) ? 16 : 0);
-		UIButton.Create(_Parent, "button_play", new Rect(_Parent.RectInLCS.center.x - 140f + num2, _Parent.RectInLCS.yMax - 64f, 280f - 2f * num2, 52f), ensureHasFrame: true, isWide: false, isWellcomeButton: false, Language.Get("DAILY_QUESTS_DIALOG_BUTTON_JUMP").ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), action, UIButtonHoverModificator.AppearingEffect);
+		UIButton.Create(_Parent, "button_play", new Rect(_Parent.RectInLCS.center.x - 140f + num2, _Parent.RectInLCS.yMax - 64f, 280f - 2f * num2, 52f), true, false, false, Language.Get("DAILY_QUESTS_DIALOG_BUTTON_JUMP").ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), action, UIButtonHoverModificator.AppearingEffect);
 	}
 
 	private void LogBannerStats(BannerStatsEventType _Type)

@@ -83,7 +83,7 @@ public class UISpecialOfferReward : UIBonusPopup
 		}
 		if (m_ShowButton)
 		{
-			UIButton.Create(uINode, "button_go_to", new Rect((uIImage2.Rect.width - m_Scale * 260f) / 2f, num2 + m_Scale * 6f, m_Scale * 260f, m_Scale * 54f), ensureHasFrame: true, isWide: false, isWellcomeButton: false, m_ButtonText.ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), delegate
+			UIButton.Create(uINode, "button_go_to", new Rect((uIImage2.Rect.width - m_Scale * 260f) / 2f, num2 + m_Scale * 6f, m_Scale * 260f, m_Scale * 54f), true, false, false, m_ButtonText.ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), delegate
 			{
 				if (m_Close != null)
 				{
