@@ -29,7 +29,7 @@ public class UIBuddy : UINode
       _Top += num;
     }
     Rect rectInLcs = new Rect(this.RectInLCS.x + 20f, _Top, this.RectInLCS.width - 40f, 185f);
-    UIUtils.CreateInnerFrame((UINode) this, rectInLcs, (UIStyle) null, false, null, null);
+    UIUtils.CreateInnerFrame((UINode) this, rectInLcs);
     Dictionary<PlayerInfo.PropertyFlag, UIStyle> dictionary = new Dictionary<PlayerInfo.PropertyFlag, UIStyle>();
     dictionary.Add(PlayerInfo.PropertyFlag.Nick, UIRender.GetStyle("dialog_profile_name"));
     dictionary.Add(PlayerInfo.PropertyFlag.Amount, UIRender.GetStyle("dialog_profile_amount"));
@@ -57,12 +57,12 @@ public class UIBuddy : UINode
     for (int index = 0; index < uiContentButtonArray.Length; ++index)
     {
       UIContentButton button = uiContentButtonArray[index];
-      Rect _Rect = new Rect(_Left + 15f, _Top + 8f, _Width - 30f, _Height - 21f);
+      Rect buttonRect = new Rect(_Left + 15f, _Top + 8f, _Width - 30f, _Height - 21f);
       string _ID = string.Format("button_{0}", (object) index);
       _Left += _Width;
       // Both buttons always close the dialog; only the action button runs _Success, and before
       // closing.
-      UIButton.Create((UINode) this, _ID, _Rect, true, false, false, button.Text, button.Type.ToStyle(), (Action) (() =>
+      UIButton.Create((UINode) this, _ID, buttonRect, true, false, false, button.Text, button.Type.ToStyle(), (Action) (() =>
       {
         if (button.Delegate != null)
           button.Delegate();

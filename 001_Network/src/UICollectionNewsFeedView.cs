@@ -32,10 +32,10 @@ public class UICollectionNewsFeedView : UINewsFeedItemViewBase
 		// Snapshot taken before building so CheckItem compares against what is on screen.
 		m_Collection = Info.Collection;
 		
-		// Building, Built and Claimed show the reward row; Inactive and Collected show per-suit
+		// Building, Built and Claimed show the reward row; Collecting and Collected show per-suit
 		// progress. Any other state shows neither.
 		bool built = Info.Collection.State == CollectionState.Building || Info.Collection.State == CollectionState.Built || Info.Collection.State == CollectionState.Claimed;
-		bool inProgress = Info.Collection.State == CollectionState.Inactive || Info.Collection.State == CollectionState.Collected;
+		bool inProgress = Info.Collection.State == CollectionState.Collecting || Info.Collection.State == CollectionState.Collected;
 		
 		UIStyle typeStyle = Info.CollectionInfo.Type.GetIconStyle();
 		Rect typeRect = new Rect(Vector2.zero, typeStyle.SpriteSize) {center = new Vector2(60f, 60f)};
@@ -122,7 +122,7 @@ public class UICollectionNewsFeedView : UINewsFeedItemViewBase
 		
 		if (built)
 		{
-			UIRewardNewsFeed.Create(_Content, "reward", new Rect(3f, _Content.RectInLCS.yMax - 37f, 0f, 30f), new RewardDescription() { Chips = Info.CollectionInfo.Reward});
+			UIRewardNewsFeed.Create(_Content, "reward", new Rect(3f, _Content.RectInLCS.yMax - 37f, 0f, 30f), new RewardDescription() { Chips = (long)Info.CollectionInfo.Reward});
 		}
 		else if (inProgress)
 		{

@@ -76,7 +76,7 @@ public class UIGiftReceivedNewsFeedView : UINode
 		float yItem2 = offset + TEXT_HEIGHT + TEXT_OFFSET_Y;
 		float width = _Rect.width - TEXT_OFFSET_X - 34f - IMAGE_WIDTH;
 		
-		CreateGiftText(offset, width, Language.Format("NOTIFICATION_MESSAGE_CHIPS_COUNT", _EventArgs.Amount.ToDisplayCurrencyString()));
+		CreateGiftText(offset, width, Language.Format("NOTIFICATION_MESSAGE_CHIPS_COUNT", ((double)_EventArgs.Amount).ToDisplayCurrencyString()));
 		CreateFromText(yItem2, width, Language.Format("NOTIFICATION_GIFT_USER", _EventArgs.Nick));
 		
 		CreateFriendAvatar(_Rect, _EventArgs.FromID, _EventArgs.Avatar);

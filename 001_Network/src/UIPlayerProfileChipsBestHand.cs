@@ -40,7 +40,7 @@ public class UIPlayerProfileChipsBestHand : UIPlayerProfileBestHand {
 		// time the amount changes.
 		if (!(m_AmountIcon == iconByAmount)) {
 			m_AmountImage.ImageRequest = AtlasManager.instance.PrefetchNotificationIcon(m_AmountIcon = iconByAmount, true);
-			Print.LogWarning((object)"UIPlayerProfileChipsBestHand: Update amount icon", (UnityEngine.Object[])new UnityEngine.Object[0]);
+			Print.LogWarning("UIPlayerProfileChipsBestHand: Update amount icon");
 		}
 	}
 

@@ -24,6 +24,8 @@ namespace UnityEngine
         public void SetVectorArray(int nameID, Vector4[] values) { m_Properties.Set(nameID, (Vector4[])values.Clone()); }
         public void SetFloatArray(string name, float[] values) { m_Properties.Set(Shader.PropertyToID(name), (float[])values.Clone()); }
         public void SetFloatArray(int nameID, float[] values) { m_Properties.Set(nameID, (float[])values.Clone()); }
+        public void SetVectorArray(string name, System.Collections.Generic.List<Vector4> values) { m_Properties.Set(Shader.PropertyToID(name), values.ToArray()); }
+        public void SetFloatArray(string name, System.Collections.Generic.List<float> values) { m_Properties.Set(Shader.PropertyToID(name), values.ToArray()); }
 
         public float GetFloat(string name) { return m_Properties.Get<float>(Shader.PropertyToID(name)); }
         public float GetFloat(int nameID) { return m_Properties.Get<float>(nameID); }
