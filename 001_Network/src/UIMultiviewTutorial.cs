@@ -353,7 +353,7 @@ public class UIMultiviewTutorial : UINode
         {
             return UIWindowFrame.Create(this, "window", _IntroRect, delegate (UINode _Node, Rect _WindowRect)
             {
-                UIStyle _WindowFrameStyle = UIUtils.GetWindowFrameStyle();
+                UIStyle _WindowFrameStyle = UIUtils.GetWindowFrameStyle(_Cancel != null);
 
 
                 Rect _InnerFrame = _WindowRect;
