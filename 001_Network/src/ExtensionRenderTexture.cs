@@ -22,4 +22,14 @@ public static class ExtensionRenderTexture
 
 		RenderTexture.active = previous;
 	}
+
+	/// <summary>
+	/// A new texture holding the whole render texture.
+	/// </summary>
+	public static Texture2D ToTexture2D(this RenderTexture _Source)
+	{
+		var result = new Texture2D(_Source.width, _Source.height, TextureFormat.RGBA32, false);
+		_Source.ToTexture2D(result, false);
+		return result;
+	}
 }
