@@ -293,7 +293,7 @@ public class UIButton : UILabel
     /// <summary>
     /// The colour of the caption (and of its hover copy).
     /// </summary>
-    public Color TextColor
+    public virtual Color TextColor
     {
         get { return m_Text.IsNotNULL() ? m_Text.Color : Color.white; }
         set

@@ -63,7 +63,7 @@ public class UIMenuBarSD : UIMenuBar
         {
             { ServerEventType.Message, PopupShowType.IF_HAVE_BADGE },
             { ServerEventType.MyFriends, PopupShowType.NOT_CLICKABLE }
-        }, 38f, animateColor: true);
+        }, 38f, _ShowAnimatedNotifications: true);
         m_Buttons[MenuKind.STORE] = UIStoreButton.Create(uINode, "panel_button_store", new Rect(94f, imageY, 120f, 120f), Language.Get("STORE_MENU_TITLE"), UIRender.GetStyle("menu_bar_button_store_text"), StoreButtonDelegate);
         m_Buttons[MenuKind.STORE].Color = SelectColorForTopBar(MenuKind.STORE);
         m_Buttons[MenuKind.SIGNALS] = UIButton.Create(uINode, "panel_button_messages", new Rect(188f, imageY, 120f, 120f), Language.Get("MESSAGES_MENU_TITLE"), UIRender.GetStyle("menu_bar_button_messages"), SignalsButtonDelegate);
