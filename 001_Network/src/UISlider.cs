@@ -198,6 +198,9 @@ public class UISlider : UINode
 
 		m_Track = UIImage.Create(this, "track", new Rect(0f, 0f, _Rect.width, _Rect.height), _SliderStyle);
 		m_Control = UIImage.Create(this, "thumb", new Rect(0f, 0f, ThumbSize, ThumbSize), _ThumbStyle);
+		// The images are only drawn: touches on them belong to the slider.
+		m_Track.IgnoreEvents = true;
+		m_Control.IgnoreEvents = true;
 
 		Value = _Value;
 	}

@@ -25,6 +25,11 @@ namespace Game.Tests
             camera.AddComponent<Camera>();
             camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
 
+            var textManager = new GameObject("TextManager");
+            textManager.SetActive(false);
+            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
+            textManager.SetActive(true);
+
             UIRender.Instance.Init();
             UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
             UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
@@ -37,14 +42,14 @@ namespace Game.Tests
         static List<string> Texts(UINode _Node)
         {
             var result = new List<string>();
-            foreach (UIText text in _Node.GetComponentsInChildren<UIText>())
+            foreach (UIText text in _Node.GetComponentsInChildren<UIText>(true))
                 result.Add(text.Text);
             return result;
         }
 
         static T Find<T>(UINode _Node, string _Name) where T : Component
         {
-            foreach (T component in _Node.GetComponentsInChildren<T>())
+            foreach (T component in _Node.GetComponentsInChildren<T>(true))
                 if (component.gameObject.name == _Name)
                     return component;
             return null;
