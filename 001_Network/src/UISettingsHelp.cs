@@ -42,6 +42,9 @@ public abstract class UISettingsHelp : UINode
 			return UISettingsHelpOmaha.Create(_Parent, _ID, _Rect, _Type, _Start, _CloseAction, _Preload, _GameID);
 		case GameID.ROULETTE:
 			return UISettingsHelpRoulettist.Create(_Parent, _ID, _Rect, _Type, _Start, _CloseAction, _Preload, _GameID);
+		case GameID.BLACKJACK:
+		case GameID.BACCARAT:
+			return UISettingsHelpSimple.Create(_Parent, _ID, _Rect, _Type, _Start, _CloseAction, _Preload, _GameID);
 		default:
 			return UISettingsHelpTexas.Create(_Parent, _ID, _Rect, _Type, _Start, _CloseAction, _Preload, _GameID);
 		}
