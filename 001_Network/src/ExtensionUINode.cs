@@ -3,13 +3,21 @@
 /// destroyed) as null, the way the engine's own comparison does; other objects compare by
 /// reference.
 /// </summary>
-public static class ExtensionUINode
+public static partial class ExtensionUINode
 {
 	public static bool IsNULL<T>(this T _Object)
 	{
 		UnityEngine.Object engineObject = _Object as UnityEngine.Object;
-		return engineObject is null ? _Object == null : engineObject == null;
+		bool isNull = engineObject is null ? _Object == null : engineObject == null;
+		ConsultNode(engineObject, ref isNull);
+		return isNull;
 	}
+
+	/// <summary>
+	/// A live UI node may ask to count as null already (IsNeedToBeNULL); the part that knows nodes
+	/// fills this in.
+	/// </summary>
+	static partial void ConsultNode(UnityEngine.Object _Object, ref bool _IsNull);
 
 	public static bool IsNotNULL<T>(this T _Object)
 	{

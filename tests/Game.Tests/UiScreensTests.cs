@@ -287,6 +287,28 @@ namespace Game.Tests
             Assert.Equal(13, UIPlayerProfileBlackjackBestHand.HandValue(new[] { Card(CardValue.Ace), Card(CardValue.Five), Card(CardValue.Seven) }));
         }
 
+        class PageGoneOnFlag : UINode
+        {
+            public bool Gone;
+
+            public override bool IsNeedToBeNULL()
+            {
+                return base.IsNeedToBeNULL() || Gone;
+            }
+        }
+
+        [Fact]
+        public void NodeThatAsksToCountAsNullIsNullToItsCallbacks()
+        {
+            UINode root = CreateScreen();
+            PageGoneOnFlag page = UITools.CreateObject<PageGoneOnFlag>(root, "page");
+
+            Assert.False(page.IsNULL());
+            page.Gone = true;
+            Assert.True(page.IsNULL());
+            Assert.False(page.IsEqual(page));
+        }
+
         [Fact]
         public void MaskedImageCropsToTheNodeAspectAndInsetsHalfATexel()
         {
