@@ -31,7 +31,7 @@ public class UIImage
 
 	private UIStyleStateType m_State;
 	
-	private Color[] m_Colors;
+	protected Color[] m_Colors;
 	private Vector2[] m_sUVs;
 	private Vector2[] m_dUVs;
 	private Vector2[] m_dUV2s;
