@@ -29,7 +29,7 @@ public static partial class ExtensionRenderTexture
 	public static Texture2D ToTexture2D(this RenderTexture _Source)
 	{
 		Texture2D result = new Texture2D(_Source.width, _Source.height, TextureFormat.RGB24, false);
-		ToTexture2D(_Source, result, false);
+		_Source.ToTexture2D(result, false);
 		return result;
 	}
 }
