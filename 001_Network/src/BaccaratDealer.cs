@@ -736,7 +736,7 @@ public class BaccaratDealer : Dealer
 		}
 		if (_YellowCard != null)
 		{
-			_YellowCard.gameObject.SetActive(value: false);
+			_YellowCard.gameObject.SetActive(false);
 			_YellowCard.Static = false;
 		}
 		// ClearCards runs before the cut card is bound, because ClearCards also resets
@@ -780,19 +780,19 @@ public class BaccaratDealer : Dealer
 		// This flag is captured by the closures. Once the cut card has been inserted, the shoe is
 		// shown with the cut card at position 12; otherwise -1 is passed.
 		bool yellowCardSetted = false;
-		m_AnimShuffle.SetActive(value: false);
+		m_AnimShuffle.SetActive(false);
 		m_AnimShuffle.ResetYellowCardPosition();
 		m_ShuffleCardsDeckDisableCallbacks.Add(delegate
 		{
-			m_AnimShuffle.SetActiveDeckCards(value: false);
+			m_AnimShuffle.SetActiveDeckCards(false);
 			m_AnimShoose.SetActive(true, yellowCardSetted ? 12 : (-1));
 		});
 		m_ShuffleCardsDeckEnableCallbacks.Add(delegate
 		{
 		{
-			m_AnimShuffle.SetActiveDeckCards(value: true);
-			m_AnimDiscardCardsDesk.SetActive(value: false);
-			m_AnimShoose.SetActive(value: false);
+			m_AnimShuffle.SetActiveDeckCards(true);
+			m_AnimDiscardCardsDesk.SetActive(false);
+			m_AnimShoose.SetActive(false);
 			return;
 			}}
 		);
@@ -813,9 +813,9 @@ public class BaccaratDealer : Dealer
 		m_DiscardCardsTakedCallbacks.Add(delegate
 		{
 		{
-			m_AnimDiscardCardsDesk.SetActive(value: true);
+			m_AnimDiscardCardsDesk.SetActive(true);
 			m_AnimDiscardCardsDesk.FaceCard = _DiscardCardBoxFaceCard;
-			m_Bcc.TableSetup.DiscardCardsBox.Clear();
+			m_Bcc.TableSetup.DiscardCardsBox.Clear(0f);
 			if (_OnDiscardCardsTaked != null)
 			{
 				_OnDiscardCardsTaked();
@@ -826,7 +826,7 @@ public class BaccaratDealer : Dealer
 		m_ShooseCardsTakedCallbacks.Add(delegate
 		{
 		{
-			m_AnimShoose.SetActive(value: true);
+			m_AnimShoose.SetActive(true);
 			m_AnimShoose.FaceCard = _ShuffleFaceCard;
 			return;
 			}}
@@ -834,7 +834,7 @@ public class BaccaratDealer : Dealer
 		m_BeginShuffleManyCards.Add(delegate
 		{
 		{
-			m_AnimShuffle.SetActive(value: true);
+			m_AnimShuffle.SetActive(true);
 			m_AnimShuffle.SetCards(_Cards);
 			return;
 			}}
@@ -847,9 +847,9 @@ public class BaccaratDealer : Dealer
 			{
 				_OnShooseCardsStaged();
 			}
-			m_AnimShuffle.SetActive(value: false);
-			m_AnimShoose.SetActive(value: false);
-			m_AnimDiscardCardsDesk.SetActive(value: false);
+			m_AnimShuffle.SetActive(false);
+			m_AnimShoose.SetActive(false);
+			m_AnimDiscardCardsDesk.SetActive(false);
 			return;
 			}}
 		);
@@ -873,8 +873,8 @@ public class BaccaratDealer : Dealer
 				_OnShooseCardsTaked();
 			}
 			// The shoe shows as empty while it is carried, and the animated shoe takes its place.
-			m_Bcc.TableSetup.BaccarjallaNohoose.SetShooseCardsCount(0);
-			m_AnimShoose.SetActive(value: true);
+			m_Bcc.TableSetup.BaccarjallaNohoose.SetShooseCardsCount(0, 0);
+			m_AnimShoose.SetActive(true);
 			m_AnimShoose.FaceCard = _ShuffleFaceCard;
 			m_Bcc.TableSetup.BaccarjallaNohoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
 			m_DealerFinshHoldBob.Add(delegate
@@ -934,7 +934,7 @@ public class BaccaratDealer : Dealer
 			if (_CardNumbers.Contains(i2))
 			{
 				card.Static = false;
-				card.gameObject.SetActive(value: false);
+				card.gameObject.SetActive(false);
 			}
 		}
 		// The cut card counts only when it comes after the last dealt card; otherwise it is set to
@@ -1090,7 +1090,7 @@ public class BaccaratDealer : Dealer
 		if (_Card != null)
 		{
 			_Card.Static = false;
-			_Card.gameObject.SetActive(value: false);
+			_Card.gameObject.SetActive(false);
 		}
 	}
 

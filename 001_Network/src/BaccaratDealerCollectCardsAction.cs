@@ -47,7 +47,7 @@ public class BaccaratDealerCollectCardsAction : GameActions.GameAction
     }
     else
     {
-      this.m_Bcc.Dealer.CollectCards(this.m_PCards, this.m_BCards, this.m_Instant, (Action<Card>) null, new Action(this.Pop), (Action) (() => this.OnPlayerCardsTaked()), (Action) (() => this.OnBankerCardsTaked()), new Action(this.OnCardsStaged), new Action(this.OnFinishMovingCardsOnTable), new Action(this.OnAllCardsStaged));
+      this.m_Bcc.Dealer.CollectCards(this.m_PCards, this.m_BCards, this.m_Instant, (Action) null, new Action(this.Pop), (Action) (() => this.OnPlayerCardsTaked()), (Action) (() => this.OnBankerCardsTaked()), new Action(this.OnCardsStaged), new Action(this.OnFinishMovingCardsOnTable), new Action(this.OnAllCardsStaged));
     }
   }
 

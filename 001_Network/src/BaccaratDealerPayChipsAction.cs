@@ -77,7 +77,7 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
       // 2 chips out; height 10 with 3 gives -8, fading 8 in.
       int num = dealerTray.Height - 15 - this.m_AmountChipTypes.Count;
       this.m_FadeChipsAnim = new BaccaratDealerPayChipsAction.FadeChipsAnim(this.m_Bcc, this.m_Player, this.m_ChipStore, dealerTray, Mathf.Abs(num), num < 0);
-      this.m_Bcc.Dealer.TakeChipsFromTray(this.m_AmountChipTypes.Count, this.GetHandIndex(), this.GetDealerTrayIndex(), new Action(this.OnTakeChips), new Action(this.OnStageChips), this.m_Instant, (Action<Chip>) null, (Action) null);
+      this.m_Bcc.Dealer.TakeChipsFromTray(this.m_AmountChipTypes.Count, this.GetHandIndex(), this.GetDealerTrayIndex(), new Action(this.OnTakeChips), new Action(this.OnStageChips), this.m_Instant, (Action) null, (Action) null);
       this.SetHandWeight();
     }
   }

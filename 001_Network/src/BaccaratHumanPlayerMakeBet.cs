@@ -203,7 +203,7 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 		{
 			foreach (ChipType chipType in betRequest.ChipTypes)
 			{
-				m_ChipTray.AddChipInTheEnd(m_Player, chipType);
+				m_ChipTray.AddChipInTheEnd(m_Player, chipType, true, false);
 				num++;
 			}
 		}
@@ -222,7 +222,7 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 				Chip chip = m_Store.CreateChip(m_Player, chipType2);
 				m_AnimationChips.Add(chip);
 				chip.LabelDisabled = true;
-				m_ChipTray.RemoveChip(m_Player, chipType2, partial: true);
+				m_ChipTray.RemoveChip(m_Player, chipType2, true);
 				Matrix4x4 m = Matrix4x4.TRS(m_ChipTray.GetNextPos(), m_ChipSource.GetInputRot(), Vector3.one);
 				// The root takes the pose of the last chip placed, so all chip offsets are
 				// relative to it.

@@ -112,7 +112,7 @@ public class BaccaratManualUpdateBetsAction : GameActions.GameAction
                                                                                         bi.CellType,
                                                                                         this.m_Baccarat.GetPlayerTray(this.m_Player.PlaceIndex), 
                                                                                         this.m_Instant,
-                                                                                        collectBetAnimPlayed:()=>
+                                                                                        _OnFinishCollectOneChip:()=>
                                                                                         {
                                                                                             // The flag keeps the tray sound to once across all
                                                                                             // cells; an add animation resets it so a later
@@ -121,7 +121,7 @@ public class BaccaratManualUpdateBetsAction : GameActions.GameAction
                                                                                                 this.m_Baccarat.SoundStore.PutChipsInTraySound(betChipsCount, this.m_Baccarat.GetPlayerTray(this.m_Player.PlaceIndex).GetInputPos(this.m_Player, ChipType.Unknown));
                                                                                             collectBetSoundPlayed = true;                                             
                                                                                         },
-                                                                                        addBetAnimPlayed:()=>{
+                                                                                        _OnStartMakeBet:()=>{
                                                                                             collectBetSoundPlayed = false;
                                                                                         });
             // Queued on the cell's own pool, so each cell animates independently of the others.

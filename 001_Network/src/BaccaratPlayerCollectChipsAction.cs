@@ -206,7 +206,7 @@ public class BaccaratPlayerCollectChipsAction : GameAction
 
         // The tray gets a new entry of the same type and the flying chip object is utilized. After
         // that Valid() is false, so later frames skip it.
-        m_ChipTray.AddChipInTheEnd(m_Player, _Chip.Type);
+        m_ChipTray.AddChipInTheEnd(m_Player, _Chip.Type, true, false);
         _Chip.Utilize();
 
         if (m_OnFinishMovingChipToTray != null)

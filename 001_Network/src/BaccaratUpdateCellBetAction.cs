@@ -21,7 +21,7 @@ public class BaccaratUpdateCellBetAction : GameAction
     private Action m_OnFinishCollectOneChip;
     private Action m_OnStartMakeBet;
 
-    public BaccaratUpdateCellBetAction(Baccarat _Baccarat, PlayerBaccarat _Player, double _CommonBet, BccCellType _CellType, IChipFrom _From, bool _Instant, Action _OnStart, Action _OnFinish, Action _OnFinishCollectOneChip = null, Action _OnStartMakeBet = null)
+    public BaccaratUpdateCellBetAction(Baccarat _Baccarat, PlayerBaccarat _Player, double _CommonBet, BccCellType _CellType, IChipFrom _From, bool _Instant, Action _OnStart = null, Action _OnFinish = null, Action _OnFinishCollectOneChip = null, Action _OnStartMakeBet = null)
     {
         m_Baccarat = _Baccarat;
         m_Player = _Player;

@@ -10,7 +10,7 @@ using Network.Packets;
 /// three seats, and the round that the server's state events start (idle, bets with the payout of
 /// the previous deal, deal, insurance, insurance check, decisions).
 /// </summary>
-public class Blackjack : SceneTable, IChipInfoData
+public class Blackjack : SceneTable, IChipInfoData, IBjDj
 {
 	#region Inspector Variables
 
@@ -177,6 +177,93 @@ public class Blackjack : SceneTable, IChipInfoData
 		return player == null || player.PlayerHasNotActions;
 	}
 
+	#region IBjDj
+
+	public void BetSound(GameObject _Go, int _Count)
+	{
+		m_SoundStore.PutChipsInTraySound(_Count, _Go);
+	}
+
+	public void StackSound(int _ChipNum)
+	{
+		m_SoundStore.PlaySfx2D("Stack" + _ChipNum);
+	}
+
+	public void PutOneChipInTray(GameObject _Go)
+	{
+		m_SoundStore.PutChipsInTraySound(1, _Go);
+	}
+
+	public void ChipsInHandSound(GameObject _Go)
+	{
+		m_SoundStore.PickupChipsSound(_Go);
+	}
+
+	public void ChipsRestakeSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "ChipsRestake");
+	}
+
+	public void MoveChipsToDealerSound(GameObject _Go, bool _Insurance)
+	{
+		m_SoundStore.PlaySfx3D(_Go, _Insurance ? "InsuranceToDealer" : "ChipsToDealer");
+	}
+
+	public void MoveChipsToPlayerSound(GameObject _Go, bool _Insurance)
+	{
+		m_SoundStore.PlaySfx3D(_Go, _Insurance ? "InsuranceToPlayer" : "ChipsToPlayer");
+	}
+
+	public void MoveChipsSplitSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "ChipsSplit");
+	}
+
+	public void GetCardSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "GetCard");
+	}
+
+	public void PutCardSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "PutCard");
+	}
+
+	public void GetClosedCardSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "GetClosedCard");
+	}
+
+	public void OpenDealerCardSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "OpenDealerCard");
+	}
+
+	public void SplitSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "Split");
+	}
+
+	public void DealersAceSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "DealersAce");
+	}
+
+	public void DealerInsureSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "DealerInsure");
+	}
+
+	public void CollectCardsSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "CollectCards");
+	}
+
+	public void DeckCardSound(GameObject _Go)
+	{
+		m_SoundStore.PlaySfx3D(_Go, "DeckCard");
+	}
+
 	public void SimpleWinSound()
 	{
 		m_SoundStore.PlaySfx2D("SimpleWin");
@@ -187,15 +274,7 @@ public class Blackjack : SceneTable, IChipInfoData
 		m_SoundStore.PlaySfx2D("ChipsCome");
 	}
 
-	public void ChipsRestakeSound(GameObject _Source)
-	{
-		m_SoundStore.PlaySfx3D(_Source, "ChipsRestake");
-	}
-
-	public void MoveChipsToDealerSound(GameObject _Source, bool _Insurance)
-	{
-		m_SoundStore.PlaySfx3D(_Source, _Insurance ? "InsuranceToDealer" : "ChipsToDealer");
-	}
+	#endregion
 
 	public override bool GetRectForPlayer(PlayerBase _Player, ref Rect _Rect)
 	{

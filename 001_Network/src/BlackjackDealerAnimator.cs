@@ -787,8 +787,8 @@ public class BlackjackDealerAnimator : MonoBehaviour
     public void DealDiff(PlayerBlackjack _Player,
                                     int _Hand,
                                     CardInfo[] _Cards,
-                                    Action _OnFinish,
-                                    bool _Instant)
+                                    Action _OnFinish = null,
+                                    bool _Instant = false)
     {
         // The dealer passes no hand list, so its descriptor falls back to a single hand.
         var __Hands = _Player == null ? null : _Player.BjInfo.Hands.Select((hand) => hand.Number).ToArray();

@@ -134,7 +134,7 @@ public class BlackjackRoundBets : Round
             m_Blackjack.DealerAnimator.DealDiff(null, 0, _Dealer.Cards, () =>
             {
                 bool isBust = _Dealer.HandState == BlackjackHandState.BUST;
-                m_Blackjack.DealerAnimator.SetPoints(null, 0, _Dealer.HandState, true, returnCoinsTime: -1f, playSound: isBust, forcedText: false, isPayout: false);
+                m_Blackjack.DealerAnimator.SetPoints(null, 0, _Dealer.HandState, true, _Win: -1f, _ShowAttentionStatus: isBust, _DontShowBannerForced: false, _Jump: false);
                 m_Blackjack.DealerAnimator.WaitForDecision();
                 if (_OnFinish != null)
                 {
@@ -227,7 +227,7 @@ public class BlackjackRoundBets : Round
         m_Blackjack.ResetActionsForAllPlayers();
         ResetPlayersInfo(_Args);
         
-        m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.NONE, false, returnCoinsTime: -1f);
+        m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.NONE, false, _Win: -1f);
         m_Blackjack.Miscellaneous.RemoveInsuranceBalloon();        
     }
 

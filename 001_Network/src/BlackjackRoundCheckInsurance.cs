@@ -80,7 +80,7 @@ public class BlackjackRoundCheckInsurance : Round
                     m_Blackjack.DealerAnimator.WaitForDecision();
                     m_Blackjack.DealerAnimator.DealerWait(() =>
                     {
-                        m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.BJ, false, returnCoinsTime: -1f, playSound: true, isPayout: true);
+                        m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.BJ, false, _Win: -1f, _ShowAttentionStatus: true, _Jump: true);
                         CheckPayouts();
                         m_Blackjack.DealerAnimator.DealerWait(Stop);
                     });
@@ -91,7 +91,7 @@ public class BlackjackRoundCheckInsurance : Round
                 m_Blackjack.DealerAnimator.DealerWait(() =>
                 {
                     EventManager.Instance.StopDelayEvents(EventManager.GameEventTypes);
-                    m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, returnCoinsTime: -1f, playSound: false, isPayout: true);
+                    m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, _Win: -1f, _ShowAttentionStatus: false, _Jump: true);
                     CheckPayouts();
                     m_Blackjack.DealerAnimator.DealerWait(Stop);
                 });

@@ -99,7 +99,7 @@ public class BlackjackRoundDeal : Round
                             {
                                 if (showPoints && player.InGame())
                                 {
-                                    m_Blackjack.DealerAnimator.SetPoints(player, hand.Number, hState, false, returnCoinsTime: -1, playSound: true, isPayout: true);
+                                    m_Blackjack.DealerAnimator.SetPoints(player, hand.Number, hState, false, _Win: -1, _ShowAttentionStatus: true, _Jump: true);
                                 }
 
                                 if (unmuteEvents)
@@ -120,7 +120,7 @@ public class BlackjackRoundDeal : Round
                 {
                     if (showPoints)
                     {
-                        m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, returnCoinsTime: -1f);
+                        m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, _Win: -1f);
                     }
                 });
                 nextBool = nextBool || m_Args.Dealer.Length > handIndex + 1;
@@ -132,7 +132,7 @@ public class BlackjackRoundDeal : Round
         // refreshed.
         m_Blackjack.DealerAnimator.Deal(null, 0, null, () =>
         {
-            m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, returnCoinsTime: -1f);
+            m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, _Win: -1f);
         });
 
         foreach (BlackjackPlayerInfo playerInfo in m_Args.Players)

@@ -24,7 +24,7 @@ public class BlackjackRoundInsurance : Round
         m_Blackjack.DealerAnimator.DealerWait(() =>
         {
             m_Blackjack.DealerAnimator.EnableScoresVisibilityForHands(new List<BlackjackDealerAnimator.HandDescriptor>() { m_Blackjack.DealerAnimator.DealerHandDesc() }, false);
-            m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, returnCoinsTime: -1f);
+            m_Blackjack.DealerAnimator.SetPoints(null, 0, BlackjackHandState.PLAYING, false, _Win: -1f);
         });
 
         m_Blackjack.DealerAnimator.ViewDealerCard(null, false, false);

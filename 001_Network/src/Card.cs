@@ -187,7 +187,7 @@ public class Card : MonoBehaviour
 	{
 		OnPlaced = null;
 		if (m_ActionsPool != null)
-			m_ActionsPool.Clear();
+			m_ActionsPool.Reset();
 
 		if (Store != null)
 			Store.UtilizeCard(this);

@@ -98,7 +98,7 @@ public class GUIBlackjackMiscellaneous : UINode {
             // Hands with no chip on the table, or whose top chip is in the store, get no label.
             if (c == null || c.InStore)
                 continue;
-            GUIStackValue sv = GUIStackValue.Instantiate(m_stackValuesNode, "stack_" + _Player.PlaceIndex + "_" + handInfo.Number, m_stackValuesNode.RectInLCS, handInfo.Amount, _Player, handInfo.Number, m_Bj, true, _Temporary);
+            GUIStackValue sv = GUIStackValue.Instantiate(m_stackValuesNode, "stack_" + _Player.PlaceIndex + "_" + handInfo.Number, m_stackValuesNode.RectInLCS, handInfo.Amount, _Player, handInfo.Number, m_Bj, true, _Temporary, false);
             m_StackValues[_Player.PlaceIndex][handInfo.Number] = sv;
         }
     }

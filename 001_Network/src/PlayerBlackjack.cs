@@ -283,7 +283,7 @@ public abstract class PlayerBlackjack : PlayerBase
 								{
 									// A payout equal to the stake, within float tolerance, is
 									// labelled a push. Anything larger is labelled a win.
-									state = Mathf.Approximately(0, (float)(_Hand.Amount - _Hand.Payout)) ? BlackjackHandState.PUSH : BlackjackHandState.WIN;
+									state = Mathf.Approximately(0, (float)(_Hand.Amount - _Hand.Payout)) ? BlackjackHandState.DRAW : BlackjackHandState.WIN;
 									m_Table.DealerAnimator.SetPoints(this,  _Hand.Number, state, true, _Hand.Payout, false, false, false);
 								}
 							}
@@ -450,7 +450,7 @@ public abstract class PlayerBlackjack : PlayerBase
 			// left.
 			m_Table.ShowPlace(false);
 
-			if (InGame())
+			if (this.InGame())
 			{
 				if (gotProfit)
 				{
@@ -1103,7 +1103,7 @@ public abstract class PlayerBlackjack : PlayerBase
 
 	protected virtual void InvokeResetAction()
 	{
-		if (InGame())
+		if (this.InGame())
 		{
 			SetActions(m_DealID, m_HandID, BlackjackPlayerAction.None);
 		}
