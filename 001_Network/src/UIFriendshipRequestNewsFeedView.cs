@@ -7,6 +7,8 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 {
 	FriendshipRequestEventArgs m_Request;
 	FriendshipRequestEventArgs.RequestResult m_Result;
+	UINode m_ButtonsParent;
+	Rect m_ButtonsRect;
 	
 	public static UIFriendshipRequestNewsFeedView Create(UINode _Parent, string _ID, Rect _Rect, FriendshipRequestEventArgs _Request)
 	{
@@ -80,6 +82,8 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 		// any click can happen.
 		UIButton accept = null;
 		UIButton decline = null;
+		m_ButtonsParent = _Content;
+		m_ButtonsRect = _Rect;
 		
 		accept = UIButton.Create(_Content, "accept_button", acceptRect, "", UIRender.GetStyle("events_box_accept_button"), () =>
 		{
@@ -109,5 +113,15 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 		UIStyle declineStyle = UIRender.GetStyle("dialog_game_notification_decline");
 		UIImage declineIcon = UIImage.Create(decline, "icon", new RectOffset(0, 0, 0, 2).Remove(new Rect(0f, 0f, declineRect.width, declineRect.height)), declineStyle, false);
 		declineIcon.IgnoreEvents = true;
+	}
+
+	/// <summary>
+	/// The answer given stands where the buttons were until the request's result comes back and
+	/// the tile is rebuilt.
+	/// </summary>
+	void ButtonPressed(string _Text)
+	{
+		if (m_ButtonsParent.IsNotNULL())
+			UIText.Create(m_ButtonsParent, "answer", m_ButtonsRect, _Text, UIRender.GetStyle("news_feed_friendship_request_text"));
 	}
 }
