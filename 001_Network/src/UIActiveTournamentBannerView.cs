@@ -54,7 +54,7 @@ public class UIActiveTournamentBannerView : UINode
 	/// </summary>
 	protected virtual void CreateButton(UINode _Group, Rect _Rect, Action _PlayAction, string _Text)
 	{
-		UIButton.Create(_Group, "button", _Rect, _Text, true,
+		UIButton.Create(_Group, "button", _Rect, true, false, false, _Text,
 						UIRender.GetStyle("tournaments_window_button_play"), _PlayAction, UIButtonHoverModificator.AppearingEffect);
 	}
 	

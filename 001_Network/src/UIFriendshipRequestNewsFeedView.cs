@@ -75,6 +75,8 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 	
 	void CreateButtons(UINode _Content, Rect _Rect)
 	{
+		m_ButtonsParent = _Content;
+		m_ButtonsRect = _Rect;
 		Rect declineRect = new Rect(_Rect.x, _Rect.y, _Rect.width / 2f, _Rect.height);
 		Rect acceptRect = new Rect(_Rect.x + _Rect.width / 2f, _Rect.y, _Rect.width / 2f, _Rect.height);
 		
@@ -82,8 +84,6 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 		// any click can happen.
 		UIButton accept = null;
 		UIButton decline = null;
-		m_ButtonsParent = _Content;
-		m_ButtonsRect = _Rect;
 		
 		accept = UIButton.Create(_Content, "accept_button", acceptRect, "", UIRender.GetStyle("events_box_accept_button"), () =>
 		{
@@ -116,12 +116,11 @@ public class UIFriendshipRequestNewsFeedView : UINewsFeedItemViewBase
 	}
 
 	/// <summary>
-	/// The answer given stands where the buttons were until the request's result comes back and
-	/// the tile is rebuilt.
+	/// The removed buttons' slot shows the choice made until the request's new result rebuilds
+	/// the tile.
 	/// </summary>
 	void ButtonPressed(string _Text)
 	{
-		if (m_ButtonsParent.IsNotNULL())
-			UIText.Create(m_ButtonsParent, "answer", m_ButtonsRect, _Text, UIRender.GetStyle("news_feed_friendship_request_text"));
+		UIText.Create(m_ButtonsParent, "pressed_text", m_ButtonsRect, _Text, UIRender.GetStyle("news_feed_friendship_request_text"));
 	}
 }

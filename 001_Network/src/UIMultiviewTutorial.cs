@@ -399,7 +399,7 @@ public class UIMultiviewTutorial : UINode
                 return _WindowRect;
             }, _Cancel);
 
-        }, UIDialogModal.PropertyFlag.IsModal | UIDialogModal.PropertyFlag.IsMovable, _Cancel, UIPriority.Dialog, null, UIDialog.BehaviourType.HideIfHidden);
+        }, UIDialogModal.PropertyFlag.Recenter | UIDialogModal.PropertyFlag.IsModal, _Cancel, UIPriority.Dialog, null, UIDialog.BehaviourType.HideIfHidden);
     }
 
     private IEnumerator BeginTutorialCoroutine()
