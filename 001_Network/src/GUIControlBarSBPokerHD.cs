@@ -203,7 +203,7 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		int num = 5;
 		float num2 = rect.width / (float)num;
 		Rect rect2 = new Rect(0f, (rect.height - MiscButtonSize.height) * 0.5f, num2, MiscButtonSize.height);
-		UIControlBarButton2.Create(m_MiscButtons, "paytables", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("bcc_control_button_misc_paytable_hd"), UIRender.GetStyle("bcc_control_button_misc_paytable_inactive_hd"), () => !TutorialIsPlaying(), null, delegate
+		UIControlBarButton2.Create(m_MiscButtons, "paytables", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("bcc_control_button_misc_paytable_hd"), UIRender.GetStyle("bcc_control_button_misc_paytable_inactive_hd"), () => !TutorialIsPlaying(), null, delegate ()
 		{
 			UIDialogSBPokerPaytable.Instantiate(m_Table);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
