@@ -197,16 +197,24 @@ public class Roulette : SceneTable, IChipInfoData
 	public bool ScaleCells { get; set; }
 	public bool HelpIsOpened { get; set; }
 
+	/// <summary>
+	/// On while the tutorial runs: the tutorial sets it from its start to its end.
+	/// </summary>
 	public bool TutorialMode
 	{
 		get
 		{
+			if (m_TutorialMode)
+				return true;
 			if (GUITutorial.IsNULL() || Session == null || !Session.IsSingle)
 				return false;
 			GUITutorial.TutorialAction action = GUITutorial.CurrentAction;
 			return action >= GUITutorial.TutorialAction.TUTORIAL_ENTRY && action <= GUITutorial.TutorialAction.SPIN;
 		}
+		set { m_TutorialMode = value; }
 	}
+
+	private bool m_TutorialMode;
 
 	public override Rect ChatButtonRect { get { return new Rect(); } }
 
