@@ -40,7 +40,12 @@ public static class UINewsFeedUtility
 
 		if (_IconStyle != null)
 		{
-			UIWebImage.Create(view, "icon", new Rect(ICON_OFFSET, 0.5f * (TILE_HEIGHT - ICON_SIZE), ICON_SIZE, ICON_SIZE), _IconStyle, false);
+			Rect iconRect = new Rect(ICON_OFFSET, 0.5f * (TILE_HEIGHT - ICON_SIZE), ICON_SIZE, ICON_SIZE);
+			// Icons fetched over the network go through the web image; atlas icons are plain.
+			if (_IconStyle.StateNormal != null && _IconStyle.StateNormal.SpriteRequest != null)
+				UIWebImage.Create(view, "icon", iconRect, _IconStyle, false);
+			else
+				UIImage.Create(view, "icon", iconRect, _IconStyle);
 		}
 
 		float right = _SuggestedRect.width;

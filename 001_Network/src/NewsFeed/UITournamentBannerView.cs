@@ -86,7 +86,12 @@ namespace NewsFeed
             UIStyle icon = m_Item.GetIconStyle(tournament);
             if (icon != null)
             {
-                UIWebImage.Create(m_View, "icon", new Rect(PADDING, PADDING, ICON_SIZE, ICON_SIZE), icon, false);
+                Rect iconRect = new Rect(PADDING, PADDING, ICON_SIZE, ICON_SIZE);
+                // Icons fetched over the network go through the web image; atlas icons are plain.
+                if (icon.StateNormal != null && icon.StateNormal.SpriteRequest != null)
+                    UIWebImage.Create(m_View, "icon", iconRect, icon, false);
+                else
+                    UIImage.Create(m_View, "icon", iconRect, icon);
             }
 
             Rect infoRect = new Rect(m_View.RectInLCS.width - INFO_BUTTON_SIZE - PADDING, PADDING, INFO_BUTTON_SIZE, INFO_BUTTON_SIZE);
