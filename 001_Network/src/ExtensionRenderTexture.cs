@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Reads a render texture's pixels back into a readable texture.
 /// </summary>
-public static class ExtensionRenderTexture
+public static partial class ExtensionRenderTexture
 {
 	/// <summary>
 	/// Sizes _Target to the render texture and copies every pixel into it; the previously active
@@ -24,11 +24,11 @@ public static class ExtensionRenderTexture
 	}
 
 	/// <summary>
-	/// A new texture holding the whole render texture.
+	/// A new readable texture holding the whole render texture.
 	/// </summary>
 	public static Texture2D ToTexture2D(this RenderTexture _Source)
 	{
-		var result = new Texture2D(_Source.width, _Source.height, TextureFormat.RGBA32, false);
+		Texture2D result = new Texture2D(_Source.width, _Source.height, TextureFormat.RGB24, false);
 		_Source.ToTexture2D(result, false);
 		return result;
 	}
