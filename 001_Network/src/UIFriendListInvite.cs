@@ -115,7 +115,9 @@ public class UIFriendListInvite : UINode
 		{
 			SocialFriend rowFriend = friend;
 			UINode row = UINode.Create(list.Movable, "friend_" + friend.ID, new Rect(0f, y, list.RectInLCS.width, ROW_HEIGHT));
-			UIWebImage.Create(row, "avatar", new Rect(4f, 4f, ROW_HEIGHT - 8f, ROW_HEIGHT - 8f), AtlasManager.instance.PrefetchGenericImage(friend.PictureUrl), false);
+			// A friend without a picture gets the default avatar.
+			UIStyle picture = string.IsNullOrEmpty(friend.PictureUrl) ? UIRender.GetStyle("default_avatar") : AtlasManager.instance.PrefetchGenericImage(friend.PictureUrl);
+			UIWebImage.Create(row, "avatar", new Rect(4f, 4f, ROW_HEIGHT - 8f, ROW_HEIGHT - 8f), picture, false);
 			UIText.Create(row, "name", new Rect(ROW_HEIGHT + 8f, 0f, row.RectInLCS.width - 2f * ROW_HEIGHT - 8f, ROW_HEIGHT), friend.FullName, UIRender.GetStyle("friends_invite_name"));
 
 			UIToggle toggle = null;
