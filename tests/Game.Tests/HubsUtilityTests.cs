@@ -61,5 +61,25 @@ namespace Game.Tests
             // A required element that is missing stops the parse.
             Assert.ThrowsAny<System.Exception>(() => new Project(System.Xml.Linq.XElement.Parse("<PROJECT><VERSION>1.0</VERSION></PROJECT>")));
         }
+
+        [Fact]
+        public void AHigherStakeOpenedByTheBalanceIsAnnouncedOnce()
+        {
+            var nodes = System.Xml.Linq.XElement.Parse(
+                "<C>" +
+                "<CATEGORY ID='low' BALANCE_MIN='0'><BETS><BET NUMBERS='1' MIN_AMOUNT='10' MAX_AMOUNT='100'/></BETS></CATEGORY>" +
+                "<CATEGORY ID='mid' BALANCE_MIN='1000'><BETS><BET NUMBERS='1' MIN_AMOUNT='100' MAX_AMOUNT='1000'/></BETS></CATEGORY>" +
+                "<CATEGORY ID='high' BALANCE_MIN='100000'><BUYIN MIN_BUYIN='5000' MAX_BUYIN='50000'/><BETS><BET NUMBERS='1' MIN_AMOUNT='1000' MAX_AMOUNT='9000'/></BETS></CATEGORY>" +
+                "</C>").Elements("CATEGORY");
+            var categories = new Categories("ROULETTE", Category.ParseAll<RouletteCategory>(nodes), null);
+
+            // The first balance only sets what the player has reached.
+            Assert.Null(categories.TryChangeMaximum(500.0));
+            Assert.Equal("mid", categories.TryChangeMaximum(2000.0).ID);
+            Assert.Null(categories.TryChangeMaximum(3000.0));
+            // Sitting at a table of the high stake: it is not announced when the balance opens it.
+            categories.TryChangeMaximum(new Buyin(5000, 50000));
+            Assert.Null(categories.TryChangeMaximum(200000.0));
+        }
     }
 }
