@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Reads a render texture's pixels back into a readable texture.
 /// </summary>
-public static class ExtensionRenderTexture
+public static partial class ExtensionRenderTexture
 {
 	/// <summary>
 	/// Sizes _Target to the render texture and copies every pixel into it; the previously active
@@ -21,5 +21,15 @@ public static class ExtensionRenderTexture
 		_Target.Apply(_MipMaps);
 
 		RenderTexture.active = previous;
+	}
+
+	/// <summary>
+	/// A new readable texture holding the whole render texture.
+	/// </summary>
+	public static Texture2D ToTexture2D(this RenderTexture _Source)
+	{
+		Texture2D result = new Texture2D(_Source.width, _Source.height, TextureFormat.RGB24, false);
+		_Source.ToTexture2D(result, false);
+		return result;
 	}
 }
