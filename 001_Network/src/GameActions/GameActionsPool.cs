@@ -54,6 +54,15 @@ namespace GameActions
 				current.Abort();
 		}
 
+		/// <summary>
+		/// Drops every action without calling any of them again, as when the owner is recycled.
+		/// </summary>
+		public void Clear()
+		{
+			m_Actions.Clear();
+			m_InsertIndex = -1;
+		}
+
 		private void Update()
 		{
 			while (m_Actions.Count > 0)
