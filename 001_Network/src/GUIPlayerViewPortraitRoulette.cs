@@ -111,7 +111,7 @@ public class GUIPlayerViewPortraitRoulette : GUIPlayerViewPortrait
                 case CurrentDisplayMoneyMode.InGame:
                     return GUIPlayerView.DefaultColor;
                 case CurrentDisplayMoneyMode.LastWin:
-                    return GUIPlayerView.WinColor;
+                    return WinColor;
                 case CurrentDisplayMoneyMode.TotalBet:
                     var RoulettePlayer = Player as PlayerRoulette;
                     // Total bet is tinted with the player's chip colour, matching their chips on

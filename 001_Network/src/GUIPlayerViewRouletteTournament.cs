@@ -124,7 +124,7 @@ public abstract class GUIPlayerViewRouletteTournament : GUIPlayerView
 		{
 			// The node is a 92x92 square centred on the left edge or the right edge of the view,
 			// depending on orientation.
-			Rect _GiftViewRect = (Orientation == PlayerViewOrientation.Left) ? new Rect(-46, GiftViewOffs-46f, 92, 92) :  new Rect(ViewRect.xMax - 46, GiftViewOffs-46f, 92, 92);
+			Rect _GiftViewRect = (Orientation == PlayerViewOrientation.LEFT) ? new Rect(-46, GiftViewOffs-46f, 92, 92) :  new Rect(ViewRect.xMax - 46, GiftViewOffs-46f, 92, 92);
 			return _GiftViewRect;
 		}
 	}
@@ -311,7 +311,7 @@ public abstract class GUIPlayerViewRouletteTournament : GUIPlayerView
 	private long GetTotalBet()
 	{
 		PlayerRoulette player = Player as PlayerRoulette;
-		return player != null ? player.TotalBet : 0;
+		return player != null ? (long)player.TotalBet : 0;
 	}
 
 	protected override Color GetDisplayMoneyColor()

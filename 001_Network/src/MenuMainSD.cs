@@ -223,8 +223,8 @@ public class MenuMainSD : MenuMain
 
 		if (_Info is RouletteSitNGoInfo)
 		{
-			return UITournamentButtonRouletteSitNGo.Create(m_TournamentRegion.Root, "tournament",
-				m_TournamentRegion.Root.transform.InverseTransformRect(LobbyCenterRect.Value), null, _Info as RouletteSitNGoInfo, true);
+			return UITournamentButtonRouletteSitNGoBig.Create(m_TournamentRegion.Root, "tournament",
+				m_TournamentRegion.Root.transform.InverseTransformRect(LobbyCenterRect.Value), null, null, true);
 		}
 		return null;
 	}

@@ -198,6 +198,7 @@ public enum ViewModeRoulette
     SPECTATE,
     SPIN,
     ORTHOGONAL,
+    START,
 }
 public enum WebImageScale
 {

@@ -72,7 +72,7 @@ namespace RouletteAction
             {
                 GUIChipTray trayOwner = null;
                 if (Group.Owner != null && !Group.Owner.Leave &&
-                    Roulette.GUIPlayersAnim.GetChipTray(Group.Owner, out trayOwner) && trayOwner != null)
+                    Roulette.GUIPlayersAnim.GetChipTray(Group.Owner, ref trayOwner) && trayOwner != null)
                 {
                     foreach (var stack in Group.Stacks.Values)
                     {

@@ -44,7 +44,7 @@ namespace Network.Packets
                         else if (codeAttr.Value == "OK")
                         {
                             // parse table
-                            m_Table = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"));
+                            m_Table = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"), false);
                             if (m_Table == null)
                             {
                                 // Thrown inside the try, so an OK response without a table ends as

@@ -46,7 +46,7 @@ namespace Network.Packets
                         }
                         else if (codeAttr.Value == "OK")
                         {
-                            m_Table = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"));
+                            m_Table = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"), false);
                             // An OK response without a parseable table counts as failed but with
                             // no error message.
                             IsOK = m_Table != null;

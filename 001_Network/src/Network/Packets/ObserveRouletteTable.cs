@@ -50,7 +50,7 @@ namespace Network.Packets
                         {
                             // Unlike join, a null table still sets IsOK, so _Success can receive
                             // null.
-                            m_TableInfo = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"));
+                            m_TableInfo = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"), false);
 
                             IsOK = true;
                         }

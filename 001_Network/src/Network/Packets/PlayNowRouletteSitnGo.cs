@@ -50,7 +50,7 @@ namespace Network.Packets
                         else if (codeAttr.Value == "OK")
                         {
                             // A null table does not stop IsOK from being set.
-                            m_TableInfo = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"));
+                            m_TableInfo = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"), false);
 
                             IsOK = true;
                         }

@@ -51,7 +51,7 @@ namespace Network.Packets
                         else if (codeAttr.Value == "OK")
                         {
                             // IsOK is set even if the table parses to null.
-                            m_Table = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"));
+                            m_Table = TableInfo.Parse(_Packet.SelectSingleElement("/R/P/TABLE"), false);
 
                             IsOK = true;
                         }
