@@ -12,7 +12,8 @@ public abstract class UIPopupElement : UINode
     protected enum HidingMode
     {
         FADE,
-        MOVE
+        MOVE,
+        None
     }
 
     private bool m_Visible;
