@@ -907,7 +907,7 @@ public class BlackjackDealerAnimator : MonoBehaviour
                                 int _Hand,
                                 CardInfo _CardInfo,
                                 Action _OnFinish,
-                                bool _Instant)
+                                bool _Instant = false)
     {
         var __Hands = _Player == null ? null : _Player.BjInfo.Hands.Select((hand) => hand.Number).ToArray();
         Deal(_Player == null ? DEALER_CARD_INDEX : _Player.PlaceIndex, _Hand, __Hands, _CardInfo, _OnFinish, _Instant);
@@ -1181,7 +1181,7 @@ public class BlackjackDealerAnimator : MonoBehaviour
         }
     }
 
-    public void OpenDealerCard(Action _OnFinish, bool _Instant)
+    public void OpenDealerCard(Action _OnFinish, bool _Instant = false)
     {
         var __Action = new GameActions.CallbackAction(
                         delegate()
