@@ -1,12 +1,12 @@
 /// <summary>
-/// The status banner of a blackjack hand; the dealer animator passes its type to the hand status,
-/// where a type above zero marks the dealer's drawing banner.
+/// The banner over a blackjack hand's score. Its type doubles as the total from which a soft hand
+/// shows its single best value: the dealer's hand at 21, a player's not at all.
 /// </summary>
 public class GUIStatusBanner
 {
 	public enum BannerType
 	{
-		None,
-		Hit21
+		None = -1,
+		Hit21 = 21
 	}
 }
