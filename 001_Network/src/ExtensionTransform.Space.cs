@@ -35,4 +35,13 @@ public static partial class ExtensionTransform
 		_Transform.rotation = _Matrix.GetRotation();
 		_Transform.localScale = _Matrix.GetScale();
 	}
+
+	/// <summary>
+	/// The transform's pose as a matrix: world position and rotation, local scale (what
+	/// FromMatrix4x4 puts back).
+	/// </summary>
+	public static Matrix4x4 GetMatrix(this Transform _Transform)
+	{
+		return Matrix4x4.TRS(_Transform.position, _Transform.rotation, _Transform.localScale);
+	}
 }
