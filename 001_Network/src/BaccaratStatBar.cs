@@ -158,8 +158,8 @@ public class UIBccStatBar : UIPopupElement
     protected override UIPopupElement.HidingMode GetHidingMode(MultiviewSlot _CurrentMultiviewSlot)
     {
         HidingMode mod = base.GetHidingMode(_CurrentMultiviewSlot);
-        // Chat being shown forces HidingMode.None; otherwise the base mode is kept.
-        return mod == HidingMode.None || m_Bcc.ChatIsShown() ? HidingMode.None : mod;
+        // Chat being shown makes the bar fade in place; otherwise the base mode is kept.
+        return m_Bcc.ChatIsShown() ? HidingMode.FADE : mod;
     }
 
     /// <summary>
