@@ -224,7 +224,7 @@ public class TableInfo
     /// </summary>
     /// <param name="_Table">Table data.</param>
     /// <param name="_ParseUnknownType">Should parse unknown games as TableInfo instance.</param>
-    public static TableInfo Parse(XElement _Table, bool _ParseUnknownType)
+    public static TableInfo Parse(XElement _Table, bool _ParseUnknownType = false)
     {
         // Check is table creditals received.
         if (_Table == null)
