@@ -37,8 +37,8 @@ public static partial class ExtensionTransform
 	}
 
 	/// <summary>
-	/// The transform's pose as one matrix (world position, rotation and local scale), the form
-	/// FromMatrix4x4 takes back.
+	/// The transform's pose as a matrix: world position and rotation, local scale (what
+	/// FromMatrix4x4 puts back).
 	/// </summary>
 	public static Matrix4x4 GetMatrix(this Transform _Transform)
 	{
