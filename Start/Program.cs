@@ -96,6 +96,10 @@ public static class Program
             }
             objects.Add(go);
         }
+        // The scene's one serialized reference: the text manager's line-break rules file.
+        TextManager text = objects.Find(_Object => _Object.name == "TextManager").GetComponent<TextManager>();
+        if (text != null)
+            text.LineBreakRules = new[] { Resources.Load<TextAsset>("LineBreakRules") };
         foreach (GameObject go in objects)
             go.SetActive(true);
     }
