@@ -26,6 +26,7 @@ public static class Program
         new[] { "DialogManager", "DialogManager" },
         new[] { "TextManager", "TextManager" },
         new[] { "UICamera", "UnityEngine.Camera", "UICamera" },
+        new[] { "MultiviewManager", "MultiviewManager" },
         new[] { "GameManager", "GameManager" },
     };
 
