@@ -77,9 +77,27 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            FillSerializedDefaults(c);
             c.m_GameObject = this;
             m_Components.Add(c);
             return c;
+        }
+
+        // As Unity's serializer does, a serialized string, array or list field of a new component
+        // is empty, not null.
+        static void FillSerializedDefaults(Component _Component)
+        {
+            for (Type t = _Component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(_Component) != null || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(_Component, string.Empty);
+                    else if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) f.SetValue(_Component, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(_Component, Activator.CreateInstance(f.FieldType));
+                }
+            }
         }
 
         public T GetComponent<T>()
