@@ -7,8 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Blackjack and baccarat jobs that wait for the shared classes they run through (Packet,
-    /// PlayerInfo/TableInfo, EventSink, the UI nodes): rename to .cs once those build.
+    /// Blackjack and baccarat jobs through the shared classes: packets and their replies, desk
+    /// events reaching EventSink, and the road layout on the UI nodes.
     /// </summary>
     [Collection("Engine")]
     public class BlackjackBaccaratSessionTests
@@ -143,7 +143,7 @@ namespace Game.Tests
 
             var road = UIBccStat.Create(root, "road", new Rect(0, 0, 400, 200), stat.BigEyeBoy, BaccaratStatInfo.StatType.BigEyeBoy, style, style, style, style);
 
-            var items = road.GetComponentsInChildren<UIImage>().Select(_Image => _Image.name).Where(_Name => _Name.Contains("_")).ToList();
+            var items = road.GetComponentsInChildren<UIImage>().Select(_Image => _Image.name).Where(_Name => System.Text.RegularExpressions.Regex.IsMatch(_Name, @"^\d+_\d+$")).ToList();
             Assert.Equal(new[] { "0_0", "0_1", "1_0", "1_1", "1_2" }, items);
         }
 
