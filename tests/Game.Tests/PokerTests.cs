@@ -14,6 +14,17 @@ namespace Game.Tests
 {
 	public class PokerTests
 	{
+		static MetricsManager s_Metrics;
+
+		/// <summary>
+		/// The first scene's metrics manager, which the lobby's table requests log through.
+		/// </summary>
+		public PokerTests()
+		{
+			if (s_Metrics == null)
+				s_Metrics = new UnityEngine.GameObject("MetricsManager").AddComponent<MetricsManager>();
+		}
+
 		static XDocument Common(ulong _Desk, string _Message)
 		{
 			return XDocument.Parse("<R><R DESKID=\"" + _Desk + "\"/><P><C>" + _Message + "</C></P></R>");
@@ -22,6 +33,23 @@ namespace Game.Tests
 		static XDocument Private(ulong _Desk, string _Message)
 		{
 			return XDocument.Parse("<R><R DESKID=\"" + _Desk + "\"/><P><P>" + _Message + "</P></P></R>");
+		}
+
+		/// <summary>
+		/// Gives each PLAYER node the attributes the player parser requires (as the server always
+		/// sends them), keeping the ones the node already has.
+		/// </summary>
+		static string Players(string _Xml)
+		{
+			const string DEFAULTS = "AVATAR=\"\" LEVEL=\"1\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" " +
+				"ONLINE=\"1\" INVITABLE=\"0\" REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" " +
+				"WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\" RESERVED=\"0\"";
+			return System.Text.RegularExpressions.Regex.Replace(_Xml, "<PLAYER ([^>]*?)(/?)>", _Match =>
+			{
+				string own = _Match.Groups[1].Value;
+				var added = DEFAULTS.Split(' ').Where(_Attr => !own.Contains(" " + _Attr.Split('=')[0] + "=") && !own.StartsWith(_Attr.Split('=')[0] + "="));
+				return "<PLAYER " + own + " " + string.Join(" ", added) + _Match.Groups[2].Value + ">";
+			});
 		}
 
 		/// <summary>
@@ -45,10 +73,10 @@ namespace Game.Tests
 			var packet = new ObservePokerTable(7, true, 2, _State => state = _State, null, null);
 			Assert.Matches(@"^OBSERVE -d7 -r1 -p2 -x\d+$", packet.Data);
 
-			packet.ResponseParser(XDocument.Parse(
+			packet.ResponseParser(XDocument.Parse(Players(
 				"<R><R CODE=\"OK\"/><P><DESK PLACES=\"5\" INGAME=\"1\" POT=\"120\" TIME=\"20\" AUTOREBUY=\"1\"><PLAYERS>" +
 				"<PLAYER ID=\"11\" NICK=\"ann\" D_PLACE=\"1\" D_AMOUNT=\"500\" FOLDED=\"1\"/>" +
-				"<PLAYER ID=\"12\" NICK=\"bob\" D_PLACE=\"3\" RESERVED=\"1\"/></PLAYERS></DESK></P></R>"));
+				"<PLAYER ID=\"12\" NICK=\"bob\" D_PLACE=\"3\" RESERVED=\"1\"/></PLAYERS></DESK></P></R>")));
 			packet.Resolved = true;
 			packet.ResponseHandler();
 
@@ -220,9 +248,9 @@ namespace Game.Tests
 			EventSink.TCPokerRoundDecision += handler;
 			try
 			{
-				Dispatch(36, TCPokerNetUtils.Parse(36, XElement.Parse(
+				Dispatch(36, TCPokerNetUtils.Parse(36, XElement.Parse(Players(
 					"<EVENT TYPE=\"ROUND\" ID=\"5\"><ROUND TYPE=\"decision\" DEAL_ID=\"77\" TIMEOUT=\"15000\" COUNTDOWN=\"9000\"/>" +
-					"<CARDS_PACK_COLOR COLOR=\"2\"/><PLAYERS><PLAYER ID=\"11\" NICK=\"ann\" D_PLACE=\"2\" CONFIRMED=\"1\" ACTIVE=\"1\"/></PLAYERS></EVENT>")));
+					"<CARDS_PACK_COLOR COLOR=\"2\"/><PLAYERS><PLAYER ID=\"11\" NICK=\"ann\" D_PLACE=\"2\" CONFIRMED=\"1\" ACTIVE=\"1\"/></PLAYERS></EVENT>"))));
 			}
 			finally
 			{
@@ -255,9 +283,9 @@ namespace Game.Tests
 			EventSink.SBPokerPlayerDecision += handler;
 			try
 			{
-				Dispatch(38, SBPokerNetUtils.Parse(38, XElement.Parse(
+				Dispatch(38, SBPokerNetUtils.Parse(38, XElement.Parse(Players(
 					"<EVENT TYPE=\"player_decision\" ID=\"8\" DEAL_ID=\"41\"><PLAYER ID=\"12\" NICK=\"bob\" D_PLACE=\"1\">" +
-					"<DECISIONS><DECISION TYPE=\"PLAY\"/><DECISION TYPE=\"FOLD\"/></DECISIONS></PLAYER></EVENT>")));
+					"<DECISIONS><DECISION TYPE=\"PLAY\"/><DECISION TYPE=\"FOLD\"/></DECISIONS></PLAYER></EVENT>"))));
 			}
 			finally
 			{
