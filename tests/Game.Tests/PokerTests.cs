@@ -1,7 +1,4 @@
-// The poker jobs' tests. Their classes still wait in Pending.props for the engine stand-in and the
-// shared hubs (Print, Language, PlayerInfo, TableInfo, CardInfo); the file compiles once POKER_IN_BUILD
-// is defined, and that #if goes when the poker files enter the build.
-#if POKER_IN_BUILD
+// The poker jobs' tests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -343,7 +340,6 @@ namespace Game.Tests
 		#endregion
 	}
 }
-#endif
 
 namespace Game.Tests
 {
