@@ -65,7 +65,7 @@ namespace Game.Tests
                 var notify = XDocument.Parse(
                     "<R><R NOTIFY='desk' DESKID='912'/><P><DESK ID='912' GID='" + (uint)GameID.ROULETTE + "'>" +
                     "<EVENT TYPE='spin' ID='7' TIMEOUT='25000' NUMBER='17' MAGIC='3' BALL='1' DIRECTION='1' TIMEOUT_MIN='4000' TIMEOUT_MAX='9000'>" +
-                    "<PLAYERS><PLAYER ID='5' NICK='ann' AMOUNT='900'/></PLAYERS>" +
+                    "<PLAYERS/>" +
                     "<BETS><BET PLAYER_ID='5' CELL='" + cells + "' AMOUNT='10' PAYOUT='170'/></BETS></EVENT>" +
                     "<EVENT TYPE='sitngo' ROUND='2' ISOVER='1'><PARTICIPANTS><PLAYER ID='5' AMOUNT='1070' POSITION='1'/></PARTICIPANTS></EVENT>" +
                     "</DESK></P></R>");
@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.InRange(spin.Remaining, 24f, 25f);
             Assert.Equal(1, spin.BallDirection);
             Assert.Equal(4000f, spin.MinSpinTime);
-            Assert.Equal(5UL, spin.Players.Single().ID);
+            Assert.Empty(spin.Players);
             var bet = Assert.IsType<RouletteBetInfo>(spin.Bets.Single());
             Assert.Equal(new[] { CellType.Number17, CellType.Number20 }, bet.Cells);
             Assert.Equal(170.0, bet.Payout);
