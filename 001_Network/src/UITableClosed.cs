@@ -48,7 +48,7 @@ public class UITableClosed : UINode
 
 		var buttons = new UIContentButton[]
 		{
-			new UIContentButton() { Text = Language.Get("GENERAL_OK").ToUpperInvariant(), Type = UIContentButton.ButtonType.Positive, Delegate = _Close }
+			new UIContentButton() { Text = Language.Get("GENERAL_OK").ToUpperInvariant(), Type = UIContentButton.ButtonType.Positive }
 		};
 
 		m_Page = UITextPage.Create(this, "text_page", RectInLCS, UIContentStyle.Modal, GetTitle(_Table).ToUpperInvariant(),

@@ -306,7 +306,7 @@ namespace Game.Tests
             Assert.False(page.IsNULL());
             page.Gone = true;
             Assert.True(page.IsNULL());
-            Assert.False(page.IsEqual(page));
+            Assert.True(page.IsEqual(null));
         }
 
         [Fact]
