@@ -57,6 +57,39 @@ namespace Game.Tests
 
         #endregion
 
+        #region Menus
+
+        [Fact]
+        public void LoginMenuOpensWithItsSignInButtons()
+        {
+            Engine.Reset();
+            Engine.ScreenWidth = 1024;
+            Engine.ScreenHeight = 768;
+            Account.AutoLogin = false;
+            // The first scene's objects, as the start builds them, with the view manager a scene holds;
+            // the game manager's start then opens the first menu.
+            var objects = new List<GameObject>();
+            foreach (Type[] entry in new[] { new[] { typeof(ThreadDispatcher) }, new[] { typeof(Core.GameClient) }, new[] { typeof(EventManager) },
+                new[] { typeof(MetricsManager) }, new[] { typeof(OffersManager) }, new[] { typeof(DialogManager) }, new[] { typeof(TextManager) },
+                new[] { typeof(Camera), typeof(UICamera) }, new[] { typeof(MultiviewManager) }, new[] { typeof(GameManager) } })
+            {
+                var go = new GameObject(entry[entry.Length - 1].Name);
+                go.SetActive(false);
+                foreach (Type type in entry)
+                    go.AddComponent(type);
+                objects.Add(go);
+            }
+            objects.ForEach(_Object => _Object.SetActive(true));
+            Engine.Run(2);
+
+            MenuLogin menu = MultiviewManager.Instance.CurrentView as MenuLogin;
+            Assert.NotNull(menu);
+            foreach (string name in new[] { "button_guest", "button_forgot", "button_register", "button_login" })
+                Assert.NotNull(Find<UIButton>(menu, name));
+        }
+
+        #endregion
+
         #region Timers
 
         [Fact]
