@@ -55,6 +55,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TableEventReachesTheEventSinkSubscriber()
+        {
+            const ulong TABLE = 900001;
+            var received = new List<Network.CheckReadyEventArgs>();
+            CheckReadyEventHandler handler = _Args => received.Add(_Args);
+            EventSink.CheckReady += handler;
+            EventBuffer.BeginListenTable(TABLE);
+            try
+            {
+                var check = new Network.CheckReadyEventArgs(TABLE, "check-1");
+                EventBuffer.Enqueue(check);
+                // An event of a table nobody listens to is dropped.
+                EventBuffer.Enqueue(new Network.CheckReadyEventArgs(TABLE + 1, "other"));
+
+                Assert.True(EventBuffer.Update(TABLE));
+                Assert.False(EventBuffer.Update(TABLE + 1));
+                Assert.Single(received);
+                Assert.Same(check, received[0]);
+                Assert.Equal("check-1", received[0].CheckID);
+
+                EventSink.CheckReady -= handler;
+                EventBuffer.Enqueue(new Network.CheckReadyEventArgs(TABLE, "check-2"));
+                Assert.True(EventBuffer.Update(TABLE));
+                Assert.Single(received);
+            }
+            finally
+            {
+                EventSink.CheckReady -= handler;
+                EventBuffer.FinishListenTable(TABLE);
+            }
+        }
+
+        [Fact]
         public void ActionQueueRunsActionsOneAfterAnotherAcrossFrames()
         {
             GameActionsPool pool = CreatePool();
