@@ -1,13 +1,9 @@
 // The slots jobs' tests: the login's bet categories and a machine's payout table, read from the
-// server's XML through the project's own classes; then the table session's packets and the desk
-// events parsed into a machine's rounds. Those wait in Pending.props for the shared core (Packet,
-// TableInfo, PlayerInfo, Language, EventSink) and compile once SLOTS_IN_BUILD is defined; that #if
-// goes when the slots files enter the build.
-#if SLOTS_IN_BUILD
+// server's XML through the project's own classes; then the table session's packets, a machine's
+// definition and jackpot ranks, and the desk events parsed into a machine's rounds.
 using System;
 using Network;
 using Network.Packets;
-#endif
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -15,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public partial class SlotsTests
+	public class SlotsTests
 	{
 		#region Bet categories
 
@@ -99,11 +95,7 @@ namespace Game.Tests
 		}
 
 		#endregion
-	}
 
-#if SLOTS_IN_BUILD
-	public partial class SlotsTests
-	{
 		#region Packets
 
 		[Fact]
@@ -240,12 +232,21 @@ namespace Game.Tests
 		#region Desk events
 
 		/// <summary>
-		/// Parses a desk event as NetUtils does and runs the table's queue as the machine's update does.
+		/// A server's desk notification for a slots table holding one event.
+		/// </summary>
+		static XDocument Desk(ulong _Desk, string _Event)
+		{
+			return XDocument.Parse("<R><R NOTIFY=\"desk\" DESKID=\"" + _Desk + "\"/><P><DESK ID=\"" + _Desk + "\" GID=\"" + (uint)GameID.SLOTS + "\">" + _Event + "</DESK></P></R>");
+		}
+
+		/// <summary>
+		/// Parses a desk notification as the connection's dispatcher does and runs the table's queue
+		/// as the machine's update does.
 		/// </summary>
 		static void Dispatch(ulong _Desk, string _Event)
 		{
 			EventBuffer.CleanListenTable(_Desk);
-			Action action = SlotsNetUtils.Parse(_Desk, XElement.Parse(_Event));
+			Action action = NetUtils.ProcessDesk(Desk(_Desk, _Event));
 			Assert.NotNull(action);
 			action();
 			Assert.True(EventBuffer.Update(_Desk));
@@ -322,7 +323,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlainRoundsReachTheMachineAndOtherEventsAreIgnored()
 		{
-			Assert.Null(SlotsNetUtils.Parse(43, XElement.Parse("<EVENT TYPE=\"chat\" ID=\"1\"/>")));
+			Assert.Null(NetUtils.ProcessDesk(Desk(43, "<EVENT TYPE=\"chat\" ID=\"1\"/>")));
 
 			SlotsRoundEventArgs round = null;
 			SlotsRoundEventHandler handler = _Args => round = _Args;
@@ -344,5 +345,4 @@ namespace Game.Tests
 
 		#endregion
 	}
-#endif
 }

@@ -22,6 +22,7 @@ namespace Network
         /// </summary>
         static readonly Dictionary<GameID, Func<ulong, XElement, Action>> m_DeskParsers = new Dictionary<GameID, Func<ulong, XElement, Action>>
         {
+            { GameID.SLOTS, SlotsNetUtils.Parse },
         };
 
         /// <summary>
