@@ -37,6 +37,7 @@ namespace Game.Tests
             m_Server.Start(0, _Lookup ? StubGameServer.DEFAULT_CM_PORT : -1);
             GameObject scene = new GameObject("Network");
             scene.AddComponent<ThreadDispatcher>();
+            scene.AddComponent<MetricsManager>();
             m_Client = scene.AddComponent<GameClient>();
             if (!_Lookup)
                 m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
