@@ -81,5 +81,15 @@ namespace Game.Tests
             categories.TryChangeMaximum(new Buyin(5000, 50000));
             Assert.Null(categories.TryChangeMaximum(200000.0));
         }
+
+        [Fact]
+        public void TextsComeFromTheLanguageSheetWithTheirArguments()
+        {
+            Assert.Equal("OK", Language.Get("GENERAL_OK"));
+            Assert.Equal("Balance: $1,500", Language.Format("GAME_BALANCE", "$1,500"));
+            // A key the sheet lacks: the caller's fallback, else a marker naming the key.
+            Assert.Equal("none", Language.Get("NO_SUCH_KEY", true, "none"));
+            Assert.Equal("MISSING LANG:NO_SUCH_KEY", Language.Get("NO_SUCH_KEY", true));
+        }
     }
 }
