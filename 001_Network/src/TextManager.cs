@@ -14,7 +14,7 @@ public class TextManager : MonoBehaviour
 
     #region Public Fields
 
-    public TextAsset[] LineBreakRules;
+    public TextAsset[] LineBreakRules = new TextAsset[0];
 
     #endregion
 
