@@ -299,6 +299,36 @@ namespace Game.Tests
 
 		#region Lobby models
 
+		/// <summary>
+		/// The pro tables' stake wheel: a label with the stakes of each pro category, in their
+		/// order, and the ID of the category moved to the centre handed to the lobby.
+		/// </summary>
+		[Fact]
+		public void ProStakeWheelLabelsEachCategoryAndReportsTheCentredOne()
+		{
+			UnityEngine.Engine.Reset();
+			var camera = new UnityEngine.GameObject("UICamera");
+			camera.AddComponent<UnityEngine.Camera>();
+			camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
+			new UnityEngine.GameObject("TextManager").AddComponent<TextManager>();
+			UIRender.Instance.Init();
+			UINode root = UINode.Create(null, "root", new UnityEngine.Rect(0f, 0f, 1024f, 768f));
+
+			List<Category> pro = Category.ParseAll<PokerCategory>(XElement.Parse(
+				"<DESKTYPES><DESKTYPE ID=\"p2\" MINBET=\"100\" MAXBET=\"200\"/><DESKTYPE ID=\"p1\" MINBET=\"10\" MAXBET=\"20\"/></DESKTYPES>").Elements());
+			var none = new List<Category>();
+			DeskCategoriesGroup.Init(none, none, new List<Category>(), pro, none, none, none, none, none);
+
+			string centred = null;
+			UIBuyInWheelProCategories wheel = UIBuyInWheelProCategories.Create(root, "wheel", new UnityEngine.Rect(0f, 0f, 550f, 50f), _ID => centred = _ID);
+			UIBuyinViewInserts[] labels = wheel.GetComponentsInChildren<UIBuyinViewInserts>(true);
+
+			Assert.Equal(pro.Select(_Category => _Category.BetsString()), labels.Select(_Label => _Label.CategoryName));
+			Assert.Equal(new[] { "p1", "p2" }, labels.Select(_Label => _Label.Category.ID));
+			wheel.Draggable.Recenter(labels[1], true);
+			Assert.Equal("p2", centred);
+		}
+
 		[Fact]
 		public void CategoriesSortByStakeAndFallBackToTheFirst()
 		{
