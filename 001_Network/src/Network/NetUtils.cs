@@ -23,6 +23,7 @@ namespace Network
         static readonly Dictionary<GameID, Func<ulong, XElement, Action>> m_DeskParsers = new Dictionary<GameID, Func<ulong, XElement, Action>>
         {
             { GameID.ROULETTE, RouletteNetUtils.Parse },
+            { GameID.SLOTS, SlotsNetUtils.Parse },
         };
 
         /// <summary>
