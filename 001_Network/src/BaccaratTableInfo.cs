@@ -9,6 +9,7 @@ public class BaccaratTableInfo : TableInfo
 {
     public int BankerValue;
 
+    [System.Xml.Serialization.XmlIgnore]
     public BaccaratCardPlaceInfo[] CardPlaces;
 
     public long DealID;
@@ -149,6 +150,7 @@ public class BaccaratTableInfo : TableInfo
         }
     }
 
+    [System.Xml.Serialization.XmlType("BaccaratRoundType")]
     public enum RoundType
     {
         None,

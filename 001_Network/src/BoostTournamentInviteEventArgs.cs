@@ -32,31 +32,31 @@ public class BoostTournamentInviteEventArgs : TournamentInviteEventArgs<BoostTou
 	public int Category
 	{
 		get;
-		private set;
+		set;
 	}
 
 	public long BuyIn
 	{
 		get;
-		private set;
+		set;
 	}
 	
 	public long Fee
 	{
 		get;
-		private set;
+		set;
 	}
 
 	public int Players
 	{
 		get;
-		private set;
+		set;
 	}
 
 	public int Rebuys
 	{
 		get;
-		private set;
+		set;
 	}
 
 	public BoostTournamentInviteEventArgs(int _Category, long _BuyIn, long _Fee, int _Players, int _Rebuys)

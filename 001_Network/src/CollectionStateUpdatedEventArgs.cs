@@ -14,13 +14,13 @@ public class CollectionStateUpdatedEventArgs : ServerEventArgs
 	public CollectionType Type
 	{
 		get;
-		private set;
+		set;
 	}
 
 	public CollectionState State
 	{
 		get;
-		private set;
+		set;
 	}
 
 	/// <summary>
@@ -29,13 +29,13 @@ public class CollectionStateUpdatedEventArgs : ServerEventArgs
 	public long LastUpdateTimestamp
 	{
 		get;
-		private set;
+		set;
 	}
 
 	public long Duration
 	{
 		get;
-		private set;
+		set;
 	}
 
 	/// <summary>

@@ -28,6 +28,14 @@ public class Message
 
 	public event Action Updated;
 
+	/// <summary>
+	/// For reading a saved message event back.
+	/// </summary>
+	public Message()
+	{
+		Text = string.Empty;
+	}
+
 	public Message(ulong _ID, ulong _ThreadID, ulong _PlayerID, string _Text, DateTime _Date, bool _Deleted)
 	{
 		ID = _ID;
@@ -38,12 +46,12 @@ public class Message
 		Deleted = _Deleted;
 	}
 
-	public ulong ID { get; private set; }
-	public ulong ThreadID { get; private set; }
-	public ulong PlayerID { get; private set; }
-	public string Text { get; private set; }
-	public DateTime Date { get; private set; }
-	public bool Deleted { get; private set; }
+	public ulong ID { get; set; }
+	public ulong ThreadID { get; set; }
+	public ulong PlayerID { get; set; }
+	public string Text { get; set; }
+	public DateTime Date { get; set; }
+	public bool Deleted { get; set; }
 
 	/// <summary>
 	/// The text of the yes/no question shown under a support thread.

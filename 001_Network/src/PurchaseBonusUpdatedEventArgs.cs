@@ -16,5 +16,6 @@ public class PurchaseBonusUpdatedEventArgs : ServerEventArgs
 		this.PurchaseBonus = _Bonus;
 	}
 
+	[System.Xml.Serialization.XmlIgnore]
 	public PurchaseBonus PurchaseBonus { get; set; }
 }

@@ -16,10 +16,13 @@ public class SlotsTableInfo : TableInfo
 	/// </summary>
 	public int BetMultiplier;
 
+	[System.Xml.Serialization.XmlIgnore]
 	public SlotsTypeInfo TypeInfo;
 
+	[System.Xml.Serialization.XmlIgnore]
 	public SlotsJackpotInfo JackpotInfo;
 
+	[System.Xml.Serialization.XmlIgnore]
 	public SlotsSpinInfo SpinInfo;
 
 	public SlotsTableInfo() { }

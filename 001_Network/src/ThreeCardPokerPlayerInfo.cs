@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class ThreeCardPokerPlayerInfo : PlayerInfo
 {
+	[System.Xml.Serialization.XmlType("ThreeCardPokerDecisionType")]
 	public enum DecisionType
 	{
 		NONE,

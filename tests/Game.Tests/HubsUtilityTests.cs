@@ -91,5 +91,20 @@ namespace Game.Tests
             Assert.Equal("none", Language.Get("NO_SUCH_KEY", true, "none"));
             Assert.Equal("MISSING LANG:NO_SUCH_KEY", Language.Get("NO_SUCH_KEY", true));
         }
+
+        [Fact]
+        public void ReadEventsAreSavedAndReadBack()
+        {
+            UnityEngine.Engine.PersistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "events_" + System.Guid.NewGuid().ToString("N"));
+            var list = new EventManager.EventsList(ServerEventType.Tournaments, "events_test.xml");
+            // A local invite has no server ID, so it counts as read and is kept in the history.
+            Assert.True(list.PushEvent(new BoostTournamentInviteEventArgs(new PlayerInfo { ID = 7, Nick = "Ann" })));
+            list.SaveHistory();
+
+            var reloaded = new EventManager.EventsList(ServerEventType.Tournaments, "events_test.xml");
+            var invite = Assert.IsType<BoostTournamentInviteEventArgs>(Assert.Single(reloaded.List));
+            Assert.Equal("Ann", invite.PlayerInfo.Nick);
+        }
+
     }
 }
