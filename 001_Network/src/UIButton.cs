@@ -575,7 +575,7 @@ public class UIButton : UILabel
                             KeyCode _HotKey = KeyCode.None,
                             UIButtonHoverModificator _HoverModificator = null)
     {
-        Create(_Rect);
+        base.Create(_Rect);
         if (_PreContent != null)
         {
             // Content nodes ignore events so touches pass through them to the button.

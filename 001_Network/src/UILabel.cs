@@ -187,7 +187,7 @@ public class UILabel : UINode, IImage
 
 	protected void Create(Rect _Rect, string _Text, UIStyleStateType _StyleState, UIStyle _Style)
 	{
-		Create(_Rect);
+		base.Create(_Rect);
 		CreateImage(_StyleState, _Style);
 		CreateText(_Text, _Style, false);
 	}
