@@ -340,15 +340,12 @@ public class Blackjack : SceneTable, IChipInfoData, IBjDj
 
 	public ChipType GetChipTypeByCost(long _Cost)
 	{
-		int index = Array.IndexOf(ChipCategories(), _Cost);
-		return index < 0 ? ChipType.Unknown : (ChipType)(index + 1);
+		return ChipMath.TypeByCost(ChipCategories(), _Cost);
 	}
 
 	public long GetChipCostByType(ChipType _Type)
 	{
-		long[] chips = ChipCategories();
-		int index = (int)_Type - 1;
-		return index >= 0 && index < chips.Length ? chips[index] : 0;
+		return ChipMath.CostByType(ChipCategories(), _Type);
 	}
 
 	/// <summary>
@@ -361,8 +358,7 @@ public class Blackjack : SceneTable, IChipInfoData, IBjDj
 
 	public int GetMaxChipNominalTextLength()
 	{
-		long[] chips = ChipCategories();
-		return chips.Length == 0 ? 0 : chips.Max(_Cost => Utility.CashToCompactString(_Cost).Length);
+		return ChipMath.MaxNominalTextLength(ChipCategories());
 	}
 
 	#endregion

@@ -8,6 +8,40 @@ using ChipsSystem;
 /// </summary>
 public partial class ChipMath
 {
+	#region Table chip categories
+
+	/// <summary>
+	/// The chip type of a cost among a table's chip categories: the first category is type 1;
+	/// a cost that is no category is Unknown.
+	/// </summary>
+	public static ChipType TypeByCost(long[] _Chips, long _Cost)
+	{
+		int index = System.Array.IndexOf(_Chips, _Cost);
+		return index < 0 ? ChipType.Unknown : (ChipType)(index + 1);
+	}
+
+	/// <summary>
+	/// The cost of a chip type among a table's chip categories; 0 for a type it has not.
+	/// </summary>
+	public static long CostByType(long[] _Chips, ChipType _Type)
+	{
+		int index = (int)_Type - 1;
+		return index >= 0 && index < _Chips.Length ? _Chips[index] : 0;
+	}
+
+	/// <summary>
+	/// The longest compact text of the table's chip costs.
+	/// </summary>
+	public static int MaxNominalTextLength(long[] _Chips)
+	{
+		int max = 0;
+		foreach (long cost in _Chips)
+			max = System.Math.Max(max, Utility.CashToCompactString(cost).Length);
+		return max;
+	}
+
+	#endregion
+
 	#region Private members
 	/// <summary>
 	/// Lets an IChipInfoData answer as the chip exchangers' IChipInfoProvider: both ask the same

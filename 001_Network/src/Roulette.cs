@@ -855,15 +855,12 @@ public class Roulette : SceneTable, IChipInfoData
 
 	public ChipType GetChipTypeByCost(long _Cost)
 	{
-		int index = Array.IndexOf(ChipCategories(), _Cost);
-		return index < 0 ? ChipType.Unknown : (ChipType)(index + 1);
+		return ChipMath.TypeByCost(ChipCategories(), _Cost);
 	}
 
 	public long GetChipCostByType(ChipType _Type)
 	{
-		long[] chips = ChipCategories();
-		int index = (int)_Type - 1;
-		return index >= 0 && index < chips.Length ? chips[index] : 0;
+		return ChipMath.CostByType(ChipCategories(), _Type);
 	}
 
 	/// <summary>
@@ -876,8 +873,7 @@ public class Roulette : SceneTable, IChipInfoData
 
 	public int GetMaxChipNominalTextLength()
 	{
-		long[] chips = ChipCategories();
-		return chips.Length == 0 ? 0 : chips.Max(_Cost => Utility.CashToCompactString(_Cost).Length);
+		return ChipMath.MaxNominalTextLength(ChipCategories());
 	}
 
 	#endregion

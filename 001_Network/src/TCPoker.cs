@@ -231,15 +231,12 @@ public class TCPoker : SceneTable, ChipsSystem.IChipInfoProvider
 
 	public ChipType GetChipTypeByCost(long _Cost)
 	{
-		int index = System.Array.IndexOf(ChipCategories(), _Cost);
-		return index < 0 ? ChipType.Unknown : (ChipType)(index + 1);
+		return ChipMath.TypeByCost(ChipCategories(), _Cost);
 	}
 
 	public long GetChipCostByType(ChipType _Type)
 	{
-		long[] chips = ChipCategories();
-		int index = (int)_Type - 1;
-		return index >= 0 && index < chips.Length ? chips[index] : 0;
+		return ChipMath.CostByType(ChipCategories(), _Type);
 	}
 
 	#endregion
