@@ -110,6 +110,14 @@ public static class AppConfig
         }
     }
 
+    public static string UPDATE_DOMAIN_NAME
+    {
+        get
+        {
+            return Instance.UPDATE_DOMAIN_NAME;
+        }
+    }
+
     public static string AUTOMATION_DOMAIN_NAME
     {
         get

@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class MenuUpdate : MultiviewNode
 {
-	private const string BASE_URL = "https://updates.example/version/{0}.json";
+	private const string BASE_URL = "{0}{1}/version/{2}.json";
 	private const string LAST_REQUEST_TIME_KEY = "UPDATE_LAST_REQUEST_TIME_KEY";
 	private static readonly TimeSpan DELAY_SPAN = TimeSpan.FromHours(24.0);
 
@@ -79,7 +79,7 @@ public class MenuUpdate : MultiviewNode
         // The time is saved before the request, so a failed request still delays the next check by
         // 24 hours.
         this.LastRequestTime = DateTime.UtcNow;
-        HttpManager.GET("Version info", string.Format(BASE_URL, HWUtils.getBundleIdentifier()), delegate (HttpManager.Request _Request)
+        HttpManager.GET("Version info", string.Format(BASE_URL, AppConfig.DEFAULT_HTTP_SCHEME, AppConfig.UPDATE_DOMAIN_NAME, HWUtils.getBundleIdentifier()), delegate (HttpManager.Request _Request)
         {
             if (!string.IsNullOrEmpty(_Request.Error) || string.IsNullOrEmpty(_Request.Text))
             {

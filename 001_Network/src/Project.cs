@@ -76,6 +76,8 @@ public class Project : IComparable
 
     public string HELP_FAQ_TERMS_DOMAIN { get; private set; }
 
+    public string UPDATE_DOMAIN_NAME { get; private set; }
+
     public string SUPPORT_EMAIL { get; private set; }
 
     public string SUPPORT_URL { get; private set; }
@@ -413,6 +415,9 @@ public class Project : IComparable
         DOWNLOAD_APP_LINK = _Node.GetStrValue("DOWNLOAD_APP_LINK", Occurs.ONLY_ONE);
 
         HELP_FAQ_TERMS_DOMAIN = _Node.GetStrValue("HELP_FAQ_TERMS_DOMAIN", Occurs.ONLY_ONE);
+
+        // The host of the update check (MenuUpdate).
+        UPDATE_DOMAIN_NAME = _Node.GetStrValue("UPDATE_DOMAIN_NAME", "updates.example", Occurs.NO_MORE_THAN_ONE);
 
         // SUPPORT is optional. Without it, SUPPORT_EMAIL and SUPPORT_URL stay null.
         var _SupportNode = _Node.SelectSingleElement("SUPPORT");

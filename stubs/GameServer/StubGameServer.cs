@@ -20,7 +20,7 @@ using System.Threading.Tasks;
 
 namespace GameServer
 {
-    public class StubGameServer : IDisposable
+    public partial class StubGameServer : IDisposable
     {
         /// <summary>
         /// The connection secret the client is built with (GameClient.CONNECTION_SECRET).
@@ -90,6 +90,7 @@ namespace GameServer
             m_Stopped = true;
             try { m_Listener?.Stop(); } catch (Exception) { }
             try { m_CMListener?.Stop(); } catch (Exception) { }
+            try { m_HttpListener?.Stop(); } catch (Exception) { }
             foreach (Connection connection in Snapshot())
                 connection.Close();
         }
@@ -144,10 +145,10 @@ namespace GameServer
                     string requestLine = request.ToString().Split('\n')[0].Trim();
                     Log("server lookup: {0}", requestLine);
 
-                    string body = string.Format("{{\"host\":\"127.0.0.1\",\"port\":{0}}}", Port);
+                    string body = string.Format("{{\"host\":\"127.0.0.1\",\"port\":{0}{1}}}", Port, LookupConfig());
                     string response = "HTTP/1.0 200 OK\r\nContent-Type: application/json\r\nP-Magic-Token: i-am-here\r\n"
-                                      + "Content-Length: " + body.Length + "\r\n\r\n" + body;
-                    byte[] data = Encoding.ASCII.GetBytes(response);
+                                      + "Content-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body;
+                    byte[] data = Encoding.UTF8.GetBytes(response);
                     stream.Write(data, 0, data.Length);
                 }
                 catch (Exception e)

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Threading;
+using Core;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game's web side: the server stand-in serving the example folder, the client finding
+    /// its server through the lookup on port 20011.
+    /// </summary>
+    [Collection("Engine")]
+    public class WebTests : IDisposable
+    {
+        StubGameServer m_Server;
+        GameClient m_Client;
+
+        public void Dispose()
+        {
+            if (m_Client != null) m_Client.Disconnect(false);
+            if (m_Server != null) m_Server.Dispose();
+            Engine.Reset();
+        }
+
+        static string ExampleFolder()
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                string folder = Path.Combine(dir.FullName, "stubs", "GameServer", "example.www");
+                if (Directory.Exists(folder)) return folder;
+            }
+            throw new DirectoryNotFoundException("stubs/GameServer/example.www");
+        }
+
+        [Fact]
+        public void The_remote_config_of_the_folder_comes_with_the_server_lookup_and_is_applied()
+        {
+            Engine.Reset();
+            m_Server = new StubGameServer(ServerScript.Parse("")) { WebRoot = ExampleFolder() };
+            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
+            GameObject scene = new GameObject("Network");
+            scene.AddComponent<ThreadDispatcher>();
+            scene.AddComponent<MetricsManager>();
+            m_Client = scene.AddComponent<GameClient>();
+            m_Client.Connect(false);
+
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!m_Client.IsConnected && DateTime.Now < end)
+            {
+                Engine.Step();
+                Thread.Sleep(2);
+            }
+            Assert.True(m_Client.IsConnected, "the client did not connect");
+            // The example's rc_settings.php sets the store's reload to 300 s (60 s by default).
+            Assert.Equal(300, RemoteConfig.StoreReloadDuration);
+        }
+    }
+}
