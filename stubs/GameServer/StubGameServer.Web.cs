@@ -119,7 +119,7 @@ namespace GameServer
             if (WebRoot == null) return null;
             Uri uri;
             string path = Uri.TryCreate(_Target, UriKind.Absolute, out uri) && uri.Scheme.StartsWith("http") ? uri.AbsolutePath : _Target.Split('?')[0];
-            string root = Path.GetFullPath(WebRoot);
+            string root = Path.TrimEndingDirectorySeparator(Path.GetFullPath(WebRoot)) + Path.DirectorySeparatorChar;
             string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path).TrimStart('/')));
             if (!file.StartsWith(root, StringComparison.Ordinal)) return null;
             if (Directory.Exists(file)) file = Path.Combine(file, "index.html");
