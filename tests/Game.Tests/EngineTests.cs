@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The engine's answers the game's jobs rest on, through the game's own classes in the engine stand-in.
+    /// </summary>
+    [Collection("Engine")]
+    public class EngineTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        static UINode CreateScreen()
+        {
+            Engine.Reset();
+            Engine.ScreenWidth = 1024;
+            Engine.ScreenHeight = 768;
+
+            var camera = new GameObject("UICamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
+            new GameObject("TextManager").AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
+
+            UIRender.Instance.Init();
+            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
+            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
+            return root;
+        }
+
+        static void Tap(UINode _Node)
+        {
+            Rect rect = _Node.RectInWCS;
+            Engine.SetInputScript(new[] { string.Format("tap {0} {1}", (int)rect.center.x, (int)(768f - rect.center.y)) });
+            Engine.Run(20);
+        }
+
+        [Fact]
+        public void ButtonsOfAPanelSwitchedOffAndOnAgainTakeTaps()
+        {
+            UINode root = CreateScreen();
+            UINode panel = UINode.Create(root, "panel", new Rect(100f, 100f, 400f, 200f));
+            int taps = 0;
+            UIButton button = UIButton.Create(panel, "item", new Rect(20f, 20f, 200f, 60f), "ROULETTE", UIStyle.none, () => taps++);
+            Engine.Run(2);
+
+            // As the game selector hides its list and shows it again when opened.
+            panel.gameObject.SetActive(false);
+            Engine.Run(2);
+            Tap(button);
+            Assert.Equal(0, taps);
+
+            panel.gameObject.SetActive(true);
+            Engine.Run(2);
+            Tap(button);
+            Assert.Equal(1, taps);
+        }
+    }
+}
