@@ -34,7 +34,18 @@ namespace UnityEngine
         public byte[] bytes { get { return m_Transfer.Done ? m_Transfer.Data : new byte[0]; } }
         public int bytesDownloaded { get { return (int)m_Transfer.BytesDownloaded; } }
         public string text { get { return m_Transfer.Done ? Encoding.UTF8.GetString(m_Transfer.Data) : string.Empty; } }
-        public Dictionary<string, string> responseHeaders { get { return m_Transfer.Done ? new Dictionary<string, string>(m_Transfer.Headers) : new Dictionary<string, string>(); } }
+        // As Unity's: the names in capitals, and the response's status line under STATUS.
+        public Dictionary<string, string> responseHeaders
+        {
+            get
+            {
+                Dictionary<string, string> headers = new Dictionary<string, string>();
+                if (!m_Transfer.Done) return headers;
+                foreach (KeyValuePair<string, string> h in m_Transfer.Headers) headers[h.Key.ToUpperInvariant()] = h.Value;
+                if (m_Transfer.StatusLine != null) headers["STATUS"] = m_Transfer.StatusLine;
+                return headers;
+            }
+        }
         public Texture2D texture
         {
             get

@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -58,6 +61,46 @@ namespace Game.Tests
             Engine.Run(2);
             Tap(button);
             Assert.Equal(1, taps);
+        }
+    
+        [Fact]
+        public void AnHttpReplyCarriesItsStatusToTheCaller()
+        {
+            Engine.Reset();
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (HttpListener web = new HttpListener())
+            {
+                web.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                web.Start();
+                web.BeginGetContext(_Result =>
+                {
+                    HttpListenerContext context = web.EndGetContext(_Result);
+                    byte[] body = System.Text.Encoding.ASCII.GetBytes("OK");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }, null);
+
+                // As the support page sends a ticket and reads the answer.
+                WWWForm form = new WWWForm();
+                form.AddField("comment", "My chips did not arrive");
+                HttpManager.Request reply = null;
+                HttpManager.POST("support request", "http://127.0.0.1:" + port + "/client/form", form, _Request => reply = _Request);
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (reply == null && DateTime.Now < end)
+                {
+                    Engine.Step();
+                    Thread.Sleep(2);
+                }
+
+                Assert.NotNull(reply);
+                Assert.True(reply.IsSuccess);
+                Assert.Equal(HttpStatusCode.OK, reply.StatusCode);
+                Assert.True(reply.CheckMagic);
+                Assert.Equal("OK", reply.Text);
+            }
         }
     }
 }
