@@ -102,5 +102,26 @@ namespace Game.Tests
                 Assert.Equal("OK", reply.Text);
             }
         }
+    
+        [Fact]
+        public void TheKeyboardRunsOnThePhonesJavaSideWithoutThrowing()
+        {
+            Engine.Reset();
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (_Condition, _Stack, _Type) => { if (_Type == LogType.Exception) exceptions.Add(_Condition); };
+            Application.logMessageReceived += log;
+            try
+            {
+                // As UIKeyboard builds its instance: Awake asks the activity for its keyboard, each
+                // LateUpdate for the keyboard's screen rect.
+                new GameObject("UIAndroidKeyboard").AddComponent<UIAndroidKeyboard>();
+                Engine.Run(3);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Empty(exceptions);
+        }
     }
 }
