@@ -123,5 +123,23 @@ namespace Game.Tests
             }
             Assert.Empty(exceptions);
         }
+    
+        [Fact]
+        public void AWebImageOnTheScreenOfTheFirstSceneIsAskedFor()
+        {
+            // The first scene as the start loads it; the game manager sets up the UI camera.
+            Engine.Reset();
+            Account.AutoLogin = false;
+            typeof(Program).GetMethod("LoadScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            Engine.Run(2);
+
+            UINode view = MultiviewManager.Instance.CurrentView;
+            UIWebImage avatar = UIWebImage.Create(view, "avatar", new Rect(100f, 100f, 64f, 64f), UIStyle.none);
+            Engine.Run(2);
+
+            // On screen, its sprite is loaded first (AbstractAtlasManager's OnScreen priority).
+            IImage image = (IImage)avatar.transform.Find("real_image").GetComponent<UINode>();
+            Assert.True(image.SpriteOnScreen);
+        }
     }
 }
