@@ -1,0 +1,145 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The engine's answers the game's jobs rest on, through the game's own classes in the engine stand-in.
+    /// </summary>
+    [Collection("Engine")]
+    public class EngineTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        static UINode CreateScreen()
+        {
+            Engine.Reset();
+            Engine.ScreenWidth = 1024;
+            Engine.ScreenHeight = 768;
+
+            var camera = new GameObject("UICamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
+            new GameObject("TextManager").AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
+
+            UIRender.Instance.Init();
+            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
+            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
+            return root;
+        }
+
+        static void Tap(UINode _Node)
+        {
+            Rect rect = _Node.RectInWCS;
+            Engine.SetInputScript(new[] { string.Format("tap {0} {1}", (int)rect.center.x, (int)(768f - rect.center.y)) });
+            Engine.Run(20);
+        }
+
+        [Fact]
+        public void ButtonsOfAPanelSwitchedOffAndOnAgainTakeTaps()
+        {
+            UINode root = CreateScreen();
+            UINode panel = UINode.Create(root, "panel", new Rect(100f, 100f, 400f, 200f));
+            int taps = 0;
+            UIButton button = UIButton.Create(panel, "item", new Rect(20f, 20f, 200f, 60f), "ROULETTE", UIStyle.none, () => taps++);
+            Engine.Run(2);
+
+            // As the game selector hides its list and shows it again when opened.
+            panel.gameObject.SetActive(false);
+            Engine.Run(2);
+            Tap(button);
+            Assert.Equal(0, taps);
+
+            panel.gameObject.SetActive(true);
+            Engine.Run(2);
+            Tap(button);
+            Assert.Equal(1, taps);
+        }
+    
+        [Fact]
+        public void AnHttpReplyCarriesItsStatusToTheCaller()
+        {
+            Engine.Reset();
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (HttpListener web = new HttpListener())
+            {
+                web.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                web.Start();
+                web.BeginGetContext(_Result =>
+                {
+                    HttpListenerContext context = web.EndGetContext(_Result);
+                    byte[] body = System.Text.Encoding.ASCII.GetBytes("OK");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }, null);
+
+                // As the support page sends a ticket and reads the answer.
+                WWWForm form = new WWWForm();
+                form.AddField("comment", "My chips did not arrive");
+                HttpManager.Request reply = null;
+                HttpManager.POST("support request", "http://127.0.0.1:" + port + "/client/form", form, _Request => reply = _Request);
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (reply == null && DateTime.Now < end)
+                {
+                    Engine.Step();
+                    Thread.Sleep(2);
+                }
+
+                Assert.NotNull(reply);
+                Assert.True(reply.IsSuccess);
+                Assert.Equal(HttpStatusCode.OK, reply.StatusCode);
+                Assert.True(reply.CheckMagic);
+                Assert.Equal("OK", reply.Text);
+            }
+        }
+    
+        [Fact]
+        public void TheKeyboardRunsOnThePhonesJavaSideWithoutThrowing()
+        {
+            Engine.Reset();
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (_Condition, _Stack, _Type) => { if (_Type == LogType.Exception) exceptions.Add(_Condition); };
+            Application.logMessageReceived += log;
+            try
+            {
+                // As UIKeyboard builds its instance: Awake asks the activity for its keyboard, each
+                // LateUpdate for the keyboard's screen rect.
+                new GameObject("UIAndroidKeyboard").AddComponent<UIAndroidKeyboard>();
+                Engine.Run(3);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Empty(exceptions);
+        }
+    
+        [Fact]
+        public void AWebImageOnTheScreenOfTheFirstSceneIsAskedFor()
+        {
+            // The first scene as the start loads it; the game manager sets up the UI camera.
+            Engine.Reset();
+            Account.AutoLogin = false;
+            typeof(Program).GetMethod("LoadScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            Engine.Run(2);
+
+            UINode view = MultiviewManager.Instance.CurrentView;
+            UIWebImage avatar = UIWebImage.Create(view, "avatar", new Rect(100f, 100f, 64f, 64f), UIStyle.none);
+            Engine.Run(2);
+
+            // On screen, its sprite is loaded first (AbstractAtlasManager's OnScreen priority).
+            IImage image = (IImage)avatar.transform.Find("real_image").GetComponent<UINode>();
+            Assert.True(image.SpriteOnScreen);
+        }
+    }
+}
