@@ -1,9 +1,11 @@
 // Stand-in for the Unity engine: Resources, loading assets from the files under Engine.ResourcesRoot.
 // <path>.txt|.xml|.json|.bytes|.csv is a TextAsset; <path>.json is also a ScriptableObject of the asked type
-// holding its fields; <path>.png|.jpg is a Texture2D (or a Sprite over it). Anything else is null, as Unity answers.
+// holding its fields; a <path>.json naming its "$type" is a prefab, material, mesh or ScriptableObject (see AssetFile);
+// <path>.png|.jpg is a Texture2D (or a Sprite over it). Anything else is null, as Unity answers.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -77,6 +79,11 @@ namespace UnityEngine
             string ext = Path.GetExtension(file).ToLowerInvariant();
             string name = Path.GetFileNameWithoutExtension(file);
             Object asset = null;
+            if (ext == ".json")
+            {
+                asset = LoadAssetFile(file, type, name);
+                if ((object)asset != null) return asset;
+            }
             if (Array.IndexOf(s_ImageExtensions, ext) >= 0)
             {
                 if (type.IsAssignableFrom(typeof(Texture2D)))
@@ -105,6 +112,22 @@ namespace UnityEngine
             }
             if ((object)asset != null) asset.name = name;
             return asset;
+        }
+
+        // An asset file of the asked type; a prefab asked for by a component type answers its root's component.
+        static Object LoadAssetFile(string file, Type type, string name)
+        {
+            if (type.IsAssignableFrom(typeof(TextAsset)) && type != typeof(Object)) return null;
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                Type described = AssetFile.DescribedType(doc.RootElement);
+                if (described == null) return null;
+                bool component = described == typeof(GameObject) && typeof(Component).IsAssignableFrom(type);
+                if (!type.IsAssignableFrom(described) && !component) return null;
+                Object asset = AssetFile.Build(doc.RootElement, described, name);
+                if (!(asset is GameObject)) asset.name = name;
+                return component ? ((GameObject)asset).GetComponent(type) : asset;
+            }
         }
     }
 }
