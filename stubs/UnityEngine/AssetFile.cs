@@ -6,7 +6,7 @@
 //   "Material"    "shader" (a shader name) and "properties" (a name to a number, a colour {r,g,b,a},
 //                 a vector {x,y,z,w} or a texture's resource path).
 //   "Mesh", or a ScriptableObject class: its fields, or settable properties, by name.
-// A value for an object reference is a string: "." or "./child/path" is an object inside the prefab
+// A rect is {x,y,width,height}. A value for an object reference is a string: "." or "./child/path" is an object inside the prefab
 // (a GameObject, or its component of the field's type), anything else the resource path of another asset.
 // A prefab is an asset: it stands outside the scene and wakes nothing until it is instantiated.
 using System;
@@ -157,6 +157,11 @@ namespace UnityEngine
                     else list.Add(o);
                 }
                 return list;
+            }
+            if (_Type == typeof(Rect))
+            {
+                return new Rect(_Value.GetProperty("x").GetSingle(), _Value.GetProperty("y").GetSingle(),
+                    _Value.GetProperty("width").GetSingle(), _Value.GetProperty("height").GetSingle());
             }
             return JsonUtility.FromJson(_Value.GetRawText(), _Type);
         }
