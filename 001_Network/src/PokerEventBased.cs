@@ -719,8 +719,9 @@ public abstract class PokerEventBased : PokerBase
             return;
         }
 
-        // Flop, turn and river each add the cards after those on the board.
-        int first = BoardCards.Cards.Count;
+        // Flop, turn and river each add the cards after those open on the board (the board
+        // holds a closed slot for each of its cards).
+        int first = BoardCards.Cards.Count(_Card => _Card.State == UIPokerCard.CardState.Shown || _Card.State == UIPokerCard.CardState.Showing);
         for (int i = 0; i < _Args.Cards.Length; i++)
         {
             BoardCards.CreateCard(first + i, _Args.Cards[i], i * UIBoardCards.CARD_ANIM_DELAY);
