@@ -90,7 +90,7 @@ namespace Game.Tests
 			{
 				m_Server.Push("<R><R NOTIFY=\"event\"/><P><EVENT TYPE=\"message\" ID=\"77\"><MSG ID=\"9002\" THREAD=\"501\" PID=\"2001\" TEXT=\"Are you there?\"/></EVENT></P></R>");
 				m_Server.Push("<R><R NOTIFY=\"event\"/><P><EVENT TYPE=\"friendship_request\" ID=\"80\"><PLAYER ID=\"2001\" NICK=\"Alice\" " + PLAYER + "/></EVENT></P></R>");
-				m_Server.Push("<R><R NOTIFY=\"event\"/><P><EVENT TYPE=\"achievement\" ID=\"88\"><ACHIEVEMENT ID=\"102\" LEVEL=\"50\" ACHIEVED=\"1\"/></EVENT></P></R>");
+				m_Server.Push("<R><R NOTIFY=\"event\"/><P><EVENT TYPE=\"achievement\" ID=\"88\" ACHIEVEMENT=\"102\" LEVEL=\"50\"/></P></R>");
 				m_Client.Send(new GetUserEvents(true));
 
 				Assert.True(RunUntil(() => message != null && request != null && achievement != null && level != null && chips != null));

@@ -24,9 +24,10 @@ namespace Network
     /// notifications too (level, gift, gift_offer, invitation, broadcast, servermessage,
     /// quest_updated), with the same attributes on the EVENT node. Every EVENT has ID and DATE (unix
     /// milliseconds); attributes are named as the args' members (AMOUNT, COMMENT, REASON as a
-    /// TranscationReason name, FROMID, FROM_NICK, FROM_AVATAR, PLACE, DESKTYPE, GID...), and what
-    /// the code reads elsewhere comes as the child it reads: MSG (a message), PLAYER,
-    /// ACHIEVEMENT, QUEST, TABLE or DESK, RANK, and COLLECTION (TYPE, STATE, LASTUPDATE, DURATION).
+    /// TranscationReason name, ACHIEVEMENT as the achievement's ID, FROMID, FROM_NICK, FROM_AVATAR,
+    /// PLACE, DESKTYPE, GID...), and what the code reads elsewhere comes as the child it reads: MSG
+    /// (a message), PLAYER, QUEST, TABLE or DESK, RANK, and COLLECTION (TYPE, STATE, LASTUPDATE,
+    /// DURATION).
     /// </summary>
     public static class NetUtils
     {
@@ -79,7 +80,8 @@ namespace Network
                 } },
             { "achievement", (_Offline, _Event) =>
                 {
-                    var args = new AchievementGotEventArgs(_Offline, EventDate(_Event), EventID(_Event), new Achievement(_Event.Element("ACHIEVEMENT")));
+                    var args = new AchievementGotEventArgs(_Offline, EventDate(_Event), EventID(_Event),
+                        new Achievement(_Event.GetULongAttr("ACHIEVEMENT"), true, _Event.GetBoolAttr("CLAIMED", false)));
                     return () => EventSink.InvokeAchievementGot(args);
                 } },
             { "collection", (_Offline, _Event) =>
