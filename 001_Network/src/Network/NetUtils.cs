@@ -45,8 +45,9 @@ namespace Network
         };
 
         /// <summary>
-        /// Parsers of table messages that carry no DESK node (poker), by the path of the message:
-        /// the whole notification in, an action out.
+        /// Parsers of table messages that carry no DESK node (poker's, and any table's chat,
+        /// stickers and gifts), by the path of the message: the whole notification in, an action
+        /// out.
         /// </summary>
         static readonly List<KeyValuePair<string, Func<XContainer, Action>>> m_MessageParsers = new List<KeyValuePair<string, Func<XContainer, Action>>>
         {
