@@ -1,8 +1,8 @@
 /// <summary>
-/// What a player's avatar shows: the picture's style and, over it, a text (empty for none).
+/// Avatar drawn as a style with optional text.
 /// </summary>
-public class AvatarInfo
+public struct AvatarInfo
 {
-	public UIStyle Style;
-	public string Text;
+    public UIStyle Style;
+    public string  Text;
 }

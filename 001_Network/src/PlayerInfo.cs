@@ -250,20 +250,6 @@ public class PlayerInfo
 		}
 	}
 
-	/// <summary>
-	/// The casino's own picture for its support accounts; else the uploaded picture, or none
-	/// without a picture hash, with the nick's first letter written over it then.
-	/// </summary>
-	public AvatarInfo GetAvatarInfo()
-	{
-		if (UseSupportAvatar)
-			return new AvatarInfo { Style = UIRender.GetStyle(ID == VIP_SUPPORT_ID ? "avatar_support_vip" : "avatar_support") };
-
-		UIStyle style = AtlasManager.instance.PrefetchAvatar(ID, Avatar);
-		bool noPicture = style == null || style == UIStyle.none;
-		return new AvatarInfo { Style = style, Text = noPicture && !string.IsNullOrEmpty(Nick) ? Nick.Substring(0, 1).ToUpperInvariant() : string.Empty };
-	}
-
 	public bool UseSupportAvatar
 	{
 		get { return (ID == SUPPORT_ID) || (ID == VIP_SUPPORT_ID); }

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The lobby's table lists and the friends screen, built from the server's replies.
+    /// </summary>
+    [Collection("Engine")]
+    public class ScreensTests
+    {
+        const string PLAYER = "AMOUNT=\"100\" AVATAR=\"\" LEVEL=\"5\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\" RESERVED=\"0\" ACTIVE=\"1\" CONFIRMED=\"0\"";
+
+        static UINode CreateScreen()
+        {
+            Engine.Reset();
+            Engine.ScreenWidth = 1024;
+            Engine.ScreenHeight = 768;
+            var camera = new GameObject("UICamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
+            var textManager = new GameObject("TextManager");
+            textManager.SetActive(false);
+            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
+            textManager.SetActive(true);
+            UIRender.Instance.Init();
+            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
+            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
+            return root;
+        }
+
+        static TableInfo[] Desks(string _Desks)
+        {
+            return TableInfo.ParseAll(XDocument.Parse("<R><R CODE=\"OK\"/><P><DESKS>" + _Desks + "</DESKS></P></R>").SelectElements("/R/P/DESKS/DESK"));
+        }
+
+        static List<string> Texts(UINode _Node)
+        {
+            return _Node.GetComponentsInChildren<UIText>(false).Select(_Text => _Text.Text).ToList();
+        }
+
+        #region Lobby table lists
+
+        [Fact]
+        public void PokerTableShowsItsSeatedPlayersBesideItsEmptySeats()
+        {
+            UINode root = CreateScreen();
+            TableInfo table = Desks("<DESK ID=\"501\" GID=\"0\" PLACES=\"9\" MINBET=\"10\" MAXBET=\"20\" MIN_BUYIN=\"200\" MAX_BUYIN=\"2000\" DESKTYPE=\"0\"><PLAYERS>"
+                + "<PLAYER ID=\"2001\" NICK=\"Alice\" D_AMOUNT=\"900\" D_PLACE=\"1\" " + PLAYER + "/><PLAYER ID=\"2002\" NICK=\"Bob\" D_AMOUNT=\"1500\" D_PLACE=\"3\" " + PLAYER + "/></PLAYERS></DESK>").Single();
+            UIDraggable list = UIDraggable.Create(root, "table_view", new Rect(0f, 0f, 1024f, 300f), new Vector2(1f, 0f), UIDraggable.DraggableBehavior.Auto);
+
+            // The view class is internal to the game's assembly; the table list calls its Create.
+            UIBaseTableView view = (UIBaseTableView)typeof(UIBaseTableView).Assembly.GetType("UIPokerTableView").GetMethod("Create", new[] { typeof(UINode), typeof(string), typeof(float), typeof(float), typeof(UILobbyController.UISettings), typeof(UIDraggable), typeof(UILobbyController), typeof(TableInfo) })
+                .Invoke(null, new object[] { list.Movable, "table", 400f, 300f, new UILobbyController.UISettings(), list, null, table });
+            view.EnableCtrls(true, 1f);
+
+            List<string> texts = Texts(view);
+            Assert.Contains("Alice", texts);
+            Assert.Contains("Bob", texts);
+            Assert.Contains("$900", texts);
+        }
+
+        #endregion
+    }
+}
