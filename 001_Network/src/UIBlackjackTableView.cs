@@ -16,6 +16,7 @@ public class UIBlackjackTableView : UISimpleTableView
     const float SEATS_FIRST_ANGLE = 150f;
     const float SEATS_LAST_ANGLE = 30f;
 
+    int m_Places;
     Vector2[] m_PlayerPlaces;
 
     public static UIBlackjackTableView Create(UINode _Group, string _ID, float _MaxTableWidth, float _MaxTableHeight, UILobbyController.UISettings _Settings, UIDraggable _List, UILobbyController _Controller, TableInfo _TableInfo)
@@ -27,9 +28,11 @@ public class UIBlackjackTableView : UISimpleTableView
 
     protected void Create(TableInfo _TableInfo, float _MaxTableWidth, float _MaxTableHeight, UILobbyController.UISettings _Settings, UIDraggable _List, UILobbyController _Controller)
     {
-        // The seats and stakes are laid out from the table, so it is set before the view is built.
-        TableInfo = _TableInfo;
+        // The seats are laid out for the table's places; the table itself is set once the view
+        // is built, as its setter updates the view.
+        m_Places = _TableInfo != null ? _TableInfo.Places : 1;
         Create(_MaxTableWidth, _MaxTableHeight, _Settings, _List, _Controller);
+        TableInfo = _TableInfo;
     }
 
     protected override GameID GameID
@@ -53,13 +56,14 @@ public class UIBlackjackTableView : UISimpleTableView
     }
 
     /// <summary>
-    /// One seat per place of the table, spread evenly over the arc from the dealer's left to right.
+    /// One seat per place of the table the view was built for, spread evenly over the arc from the
+    /// dealer's left to right.
     /// </summary>
     protected override Vector2[] PlayerPlaces
     {
         get
         {
-            int places = TableInfo != null ? Mathf.Max(TableInfo.Places, 1) : 1;
+            int places = Mathf.Max(m_Places, 1);
             if (m_PlayerPlaces == null || m_PlayerPlaces.Length != places)
             {
                 m_PlayerPlaces = new Vector2[places];

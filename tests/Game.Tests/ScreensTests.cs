@@ -63,6 +63,27 @@ namespace Game.Tests
             Assert.Contains("$900", texts);
         }
 
+        [Fact]
+        public void DealerGameTablesShowTheirPlayersOnTheirSeats()
+        {
+            UINode root = CreateScreen();
+            TableInfo[] tables = Desks("<DESK ID=\"501\" GID=\"2147483649\" PLACES=\"3\" CATEGORY=\"bj1\" DEAL_ID=\"0\" YOUR_BUYIN=\"0\"><PLAYERS>"
+                + "<PLAYER ID=\"2001\" NICK=\"Alice\" D_PLACE=\"1\" " + PLAYER + "/><PLAYER ID=\"2002\" NICK=\"Bob\" D_PLACE=\"3\" " + PLAYER + "/></PLAYERS></DESK>"
+                + "<DESK ID=\"601\" GID=\"2147483650\" PLACES=\"7\" CATEGORY=\"bc1\" DEAL_ID=\"0\" YOUR_BUYIN=\"0\"><PLAYERS><PLAYER ID=\"2003\" NICK=\"Carol\" D_PLACE=\"7\" " + PLAYER + "/></PLAYERS></DESK>");
+            UIDraggable list = UIDraggable.Create(root, "table_view", new Rect(0f, 0f, 1024f, 300f), new Vector2(1f, 0f), UIDraggable.DraggableBehavior.Auto);
+
+            UIBaseTableView blackjack = UIBlackjackTableView.Create(list.Movable, "table", 400f, 300f, new UILobbyController.UISettings(), list, null, tables[0]);
+            UIBaseTableView baccarat = UIBaccaratTableView.Create(list.Movable, "table", 400f, 300f, new UILobbyController.UISettings(), list, null, tables[1]);
+            blackjack.EnableCtrls(true, 1f);
+            baccarat.EnableCtrls(true, 1f);
+
+            Assert.Equal(new[] { "Alice", "Bob" }, blackjack.GetComponentsInChildren<UIPlayerNick>(false).Select(_Nick => _Nick.Player.Nick));
+            Assert.Equal(new[] { "Carol" }, baccarat.GetComponentsInChildren<UIPlayerNick>(false).Select(_Nick => _Nick.Player.Nick));
+            // The empty seats offer a place.
+            Assert.Single(blackjack.GetComponentsInChildren<UIButton>(false), _Button => _Button.name == "sit_buttons");
+            Assert.Equal(6, baccarat.GetComponentsInChildren<UIButton>(false).Count(_Button => _Button.name == "sit_buttons"));
+        }
+
         #endregion
     }
 }
