@@ -19,6 +19,7 @@ public class UIFriends : UINode
 	private UITabbedWindow m_Window;
 	private Action m_CloseAction;
 	private PlayerInfo m_Player;
+	private UIPlayersList m_FriendsList;
 
 	public static UIFriends Create(UINode _Parent, string _ID, Rect _Rect, PageType _PageType, Action _CloseAction, PlayerInfo _Player = null, bool _Preload = false)
 	{
@@ -84,6 +85,48 @@ public class UIFriends : UINode
 		}
 	}
 
+	protected override void DoEnable()
+	{
+		base.DoEnable();
+		FriendManager.OnUpdateList += UpdateFriends;
+		UpdateFriends();
+	}
+
+	protected override void DoDisable()
+	{
+		base.DoDisable();
+		FriendManager.OnUpdateList -= UpdateFriends;
+	}
+
+	/// <summary>
+	/// The friends page follows the friend list: added and removed buddies come and go.
+	/// </summary>
+	private void UpdateFriends()
+	{
+		if (m_FriendsList.IsNotNULL())
+			m_FriendsList.SearchAgainUsingLastQuery(false);
+	}
+
+	/// <summary>
+	/// A tapped player opens the player's profile, whose actions add or remove the buddy; each
+	/// tap opens it again.
+	/// </summary>
+	private class ProfileSelector : UIObjectsList.ISelector
+	{
+		public void SelectItem(UIObjectsListItem _View, object _Item)
+		{
+			UIDialogProfile.Instantiate(null, (PlayerInfo)_Item);
+		}
+
+		public void DisplayView(UIObjectsListItem _View, object _Item)
+		{
+		}
+
+		public void UpdateItems(System.Collections.ArrayList _Items, bool _Reset)
+		{
+		}
+	}
+
 	private UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
 	{
 		// The player applies once, to the page built next.
@@ -92,17 +135,22 @@ public class UIFriends : UINode
 
 		if (_Page.Equals(PageType.Friends))
 		{
-			UIPlayersList list = UIPlayersList.Create(_Node, "page_friends", _Rect, UIPlayersList.FindFriends, UIPlayersList.CreateView);
+			UIPlayersList list = m_FriendsList = UIPlayersList.Create(_Node, "page_friends", _Rect, UIPlayersList.FindFriends, UIPlayersList.CreateView, new ProfileSelector());
+			list.SearchManual(string.Empty);
 			if (player != null)
 				list.SelectItem(_Item => _Item is PlayerInfo && ((PlayerInfo)_Item).ID == player.ID);
 			return list;
 		}
 		if (_Page.Equals(PageType.Search))
 		{
-			UIPlayersList list = UIPlayersList.Create(_Node, "page_search", _Rect, UIPlayersList.FindUsers, UIPlayersList.CreateView);
+			// The query field sits above the found players and searches as it is typed.
+			UINode page = UINode.Create(_Node, "page_search", _Rect);
+			UIPlayersList list = UIPlayersList.Create(page, "players", page.RectInLCS, UIPlayersList.FindUsers, UIPlayersList.CreateView, new ProfileSelector());
+			Rect pageRect = page.RectInLCS;
+			UIDefaultFinderView.Create(page, "finder", new Rect(pageRect.x, pageRect.y, pageRect.width, 96f), list).ToggleSearchPanel(true);
 			if (player != null && !string.IsNullOrEmpty(player.Nick))
 				list.SearchManual(player.Nick, true);
-			return list;
+			return page;
 		}
 		if (_Page.Equals(PageType.Invite))
 			return UIFriendsInvite.Create(_Node, "page_invite", _Rect);

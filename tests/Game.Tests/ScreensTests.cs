@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
+using Core;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -82,6 +87,63 @@ namespace Game.Tests
             // The empty seats offer a place.
             Assert.Single(blackjack.GetComponentsInChildren<UIButton>(false), _Button => _Button.name == "sit_buttons");
             Assert.Equal(6, baccarat.GetComponentsInChildren<UIButton>(false).Count(_Button => _Button.name == "sit_buttons"));
+        }
+
+        #endregion
+
+        #region Friends
+
+        static bool RunUntil(Func<bool> _Done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!_Done())
+            {
+                if (DateTime.Now > end) return false;
+                Engine.Step();
+                Thread.Sleep(2);
+            }
+            return true;
+        }
+
+        static string Buddy(ulong _ID, string _Nick)
+        {
+            return "<BDY ID=\"" + _ID + "\" NICK=\"" + _Nick + "\" LASTLOGIN=\"0\" " + PLAYER + "/>";
+        }
+
+        [Fact]
+        public void FriendsPageListsTheBuddiesAndTheSearchPageWhatTheQueryFinds()
+        {
+            UINode root = CreateScreen();
+            var commands = new ConcurrentQueue<string>();
+            using (var server = new StubGameServer(ServerScript.Parse(
+                "on GETBUDDYLIST <R><R CODE=\"OK\" ID=\"{ID}\"/><P><BLST>" + Buddy(2001, "Alice") + Buddy(2002, "Bob") + "</BLST></P></R>\n"
+                + "on FINDUSERS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><PLAYERS>" + Buddy(2003, "Carol") + "</PLAYERS></P></R>")))
+            {
+                server.CommandReceived += commands.Enqueue;
+                server.Start(0, -1);
+                var network = new GameObject("Network");
+                network.AddComponent<ThreadDispatcher>();
+                network.AddComponent<MetricsManager>();
+                network.AddComponent<EventManager>();
+                GameClient client = network.AddComponent<GameClient>();
+                client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", server.Port), false);
+                client.Connect(false);
+                Assert.True(RunUntil(() => client.IsConnected));
+
+                // The window opens before the friend list has come; its friends page follows it.
+                new GameObject("FriendManager").AddComponent<FriendManager>().RefreshFriends(false);
+                UIFriends window = UIFriends.Create(root, "friends", new Rect(0f, 0f, 1024f, 700f), UIFriends.PageType.Friends, null);
+                Func<string[]> nicks = () => window.GetComponentsInChildren<UIPlayerProfileLite>(false).Select(_Row => _Row.GetComponentsInChildren<UIText>(false).First(_Text => _Text.name == "name").Text).ToArray();
+                Assert.True(RunUntil(() => nicks().Length == 2));
+                Assert.Equal(new[] { "Alice", "Bob" }, nicks());
+
+                window.Open(UIFriends.PageType.Search, null, true);
+                window.GetComponentsInChildren<UITextField>(false).Single().OnTextChanged("Car");
+                Assert.True(RunUntil(() => nicks().SequenceEqual(new[] { "Carol" })));
+                Assert.Contains(commands, _Command => _Command.StartsWith("FINDUSERS -qCar "));
+                client.Disconnect(false);
+            }
+            Engine.Reset();
         }
 
         #endregion
