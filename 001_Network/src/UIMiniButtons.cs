@@ -279,10 +279,10 @@ public abstract class UIMiniButtons : UINode
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
                                     break;
                                 case GameID.BLACKJACK:
-                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
+                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
                                     break;
                                 case GameID.BACCARAT:
-                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
+                                    MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, UISettingsHelpSimple.PageType.HELP, false);
                                     break;
                                 default:
                                     MenuSettingsHelp.Instantiate(Account.instance.CurrentGame, MenuSettingsHelp.Type.HELP, null, false);
