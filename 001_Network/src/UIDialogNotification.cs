@@ -60,6 +60,9 @@ public static class UIDialogNotification
 
 				var content = UIWindowFrame.Create(pivot, "Window_NotificationDialog", pivot.RectInLCS, (_Frame, _FrameRect) => _CreateContent != null ? _CreateContent(_Frame, "content", _FrameRect, close).Rect : _FrameRect, close);
 				pivot.RectInLCS = new Rect(content.RectInLCS.size * -0.5f, content.RectInLCS.size);
+				// The window was built at the pivot's old local rect; it follows the re-centred one,
+				// so the dialog lies on its pivot and taps on it fall inside it.
+				content.Rect = pivot.RectInLCS;
 
 				// Show animation runs on the pivot, so it stops if the pivot is destroyed.
 				pivot.StartCoroutine(AnimateShow(pivot));

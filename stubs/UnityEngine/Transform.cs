@@ -49,7 +49,21 @@ namespace UnityEngine
                 return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
             }
         }
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+        /// <summary>
+        /// As Unity's: an axis scaled to zero maps to zero instead of making the whole way back
+        /// singular, so a node flattened in z still takes points in x and y.
+        /// </summary>
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Vector3 inverseScale = new Vector3(InverseSafe(m_LocalScale.x), InverseSafe(m_LocalScale.y), InverseSafe(m_LocalScale.z));
+                Matrix4x4 local = Matrix4x4.Scale(inverseScale) * Matrix4x4.Rotate(Quaternion.Inverse(m_LocalRotation)) * Matrix4x4.Translate(-m_LocalPosition);
+                return (object)m_Parent == null ? local : local * m_Parent.worldToLocalMatrix;
+            }
+        }
+
+        static float InverseSafe(float _Value) { return Mathf.Abs(_Value) > 1e-5f ? 1f / _Value : 0f; }
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
