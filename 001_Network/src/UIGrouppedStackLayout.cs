@@ -83,14 +83,8 @@ public class UIGrouppedStackLayout : UINode
 		{
 			GroupState state = new GroupState();
 			state.Node = UINode.Create(this, "group_" + group.Key, new Rect(0f, 0f, RectInLCS.width, 0f));
-			if (group.Value.CreateHeader != null)
-			{
-				state.Header = group.Value.CreateHeader(state.Node);
-			}
 			m_States[group.Key] = state;
 		}
-
-		InvalidateLayout(false);
 	}
 
 	#endregion
@@ -140,6 +134,14 @@ public class UIGrouppedStackLayout : UINode
 			List<UIGrouppedItem> items = m_Items.FindAll(_Item => _Item.IsNotNULL() && _Item.GroupId == group.Key);
 			items.Sort((a, b) => a.Index.CompareTo(b.Index));
 
+			// A group with nothing shown takes no room. Its header is built when it first shows
+			// something, so the list has filed the group's items by then.
+			bool empty = items.Count == 0 && state.ShowMore.IsNULL();
+			if (!empty && state.Header.IsNULL() && m_Groups[group.Key].CreateHeader != null)
+			{
+				state.Header = m_Groups[group.Key].CreateHeader(state.Node);
+			}
+
 			state.Top = y;
 			float local = 0f;
 			if (state.Header.IsNotNULL())
@@ -166,8 +168,6 @@ public class UIGrouppedStackLayout : UINode
 				local += state.ShowMore.RectInLCS.height;
 			}
 
-			// A group with nothing shown takes no room.
-			bool empty = items.Count == 0 && state.ShowMore.IsNULL();
 			state.Node.gameObject.SetActive(!empty);
 			if (empty)
 			{
