@@ -101,6 +101,11 @@ public static class Program
         TextManager text = objects.Find(_Object => _Object.name == "TextManager").GetComponent<TextManager>();
         if (text != null)
             text.LineBreakRules = new[] { Resources.Load<TextAsset>("LineBreakRules") };
+        // The UI camera as the scene sets it: it stands at z 10000 (UICamera.Init), so its far plane
+        // lies beyond the UI at z 0 and up, and the groups UILayout hides by the far distance fall past it.
+        Camera camera = objects.Find(_Object => _Object.name == "UICamera").GetComponent<Camera>();
+        if (camera != null)
+            camera.farClipPlane = 20000f;
         foreach (GameObject go in objects)
             go.SetActive(true);
     }

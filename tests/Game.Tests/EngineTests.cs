@@ -123,5 +123,22 @@ namespace Game.Tests
             }
             Assert.Empty(exceptions);
         }
+    
+        [Fact]
+        public void TheFirstScenesUICameraSeesTheUI()
+        {
+            // The first scene as the start loads it, its UI camera set up as the game manager does.
+            Engine.Reset();
+            Engine.ScreenWidth = 1024;
+            Engine.ScreenHeight = 768;
+            Account.AutoLogin = false;
+            typeof(Program).GetMethod("LoadScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            GameObject.Find("UICamera").GetComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
+
+            // A web image's sprite is loaded first while it is visible (UIWebImage, AbstractAtlasManager's
+            // OnScreen priority): an avatar on the screen is, one moved off it is not.
+            Assert.True(UICamera.IsVisible(new Bounds(new Vector3(132f, 132f, 0f), new Vector3(64f, 64f, 0f))));
+            Assert.False(UICamera.IsVisible(new Bounds(new Vector3(-500f, 132f, 0f), new Vector3(64f, 64f, 0f))));
+        }
     }
 }
