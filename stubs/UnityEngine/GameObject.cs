@@ -294,7 +294,8 @@ namespace UnityEngine
             return Engine.s_GameObjects.FindAll(go => !go.m_Destroyed && go.m_Tag == tag && go.activeInHierarchy).ToArray();
         }
 
-        // Destruction: the whole hierarchy, children first.
+        // Destruction: the whole hierarchy, each object's components before its children, as Unity
+        // sends OnDestroy to a parent before its children.
         internal override void DestroyNow()
         {
             if (m_Destroyed) return;
@@ -307,13 +308,13 @@ namespace UnityEngine
 
         void DestroyTree()
         {
-            foreach (Transform child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyTree();
             for (int i = m_Components.Count - 1; i >= 0; i--)
             {
                 Component c = m_Components[i];
                 if (!c.m_Destroyed) Engine.ComponentDestroyed(c);
                 c.m_Destroyed = true;
             }
+            foreach (Transform child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyTree();
             m_Destroyed = true;
             Engine.s_GameObjects.Remove(this);
         }

@@ -140,5 +140,55 @@ namespace Game.Tests
             Assert.True(UICamera.IsVisible(new Bounds(new Vector3(132f, 132f, 0f), new Vector3(64f, 64f, 0f))));
             Assert.False(UICamera.IsVisible(new Bounds(new Vector3(-500f, 132f, 0f), new Vector3(64f, 64f, 0f))));
         }
+    
+        [Fact]
+        public void ANodeScreenshotCompletesIntoTheCallersTexture()
+        {
+            // As the slots paytable and bonus windows take the shot they blur behind them: the window
+            // shows once the capture calls back.
+            UINode root = CreateScreen();
+            Texture2D blur = new Texture2D(512, 384, TextureFormat.RGB24, false);
+            Texture2D shot = null;
+            ScreenshotManager.Instance.TakeNodeScreenshot(root, Vector2.zero, false, _Texture => shot = _Texture, blur);
+            Engine.Run(2);
+
+            Assert.Same(blur, shot);
+            Assert.Equal(new[] { 512, 384 }, new[] { shot.width, shot.height });
+        }
+    
+        [Fact]
+        public void AButtonThatDestroysItsOwnDialogTakesTheTapWithoutThrowing()
+        {
+            // As the sign-out dialog's button does: the account's logout destroys the dialog holder
+            // at once while the tap is still being handed down the holder's children.
+            UINode root = CreateScreen();
+            UINode holder = UINode.Create(root, "DialogHolder", new Rect(0f, 0f, 1024f, 768f));
+            UINode.Create(holder, "menu_bar", new Rect(0f, 0f, 1024f, 60f));
+            UINode.Create(holder, "banner", new Rect(0f, 60f, 1024f, 60f));
+            UINode dialog = UINode.Create(holder, "EXIT_FROM_GAME", new Rect(300f, 300f, 400f, 200f));
+            int presses = 0;
+            UIButton button = UIButton.Create(dialog, "button_0", new Rect(100f, 100f, 200f, 60f), "EXIT", UIStyle.none, () =>
+            {
+                presses++;
+                UnityEngine.Object.DestroyImmediate(holder.gameObject);
+            });
+            Engine.Run(2);
+
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (_Condition, _Stack, _Type) => { if (_Type == LogType.Exception) exceptions.Add(_Condition); };
+            Application.logMessageReceived += log;
+            try
+            {
+                Tap(button);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+
+            Assert.Equal(1, presses);
+            Assert.True(holder == null);
+            Assert.Empty(exceptions);
+        }
     }
 }
