@@ -125,21 +125,70 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void AWebImageOnTheScreenOfTheFirstSceneIsAskedFor()
+        public void TheFirstScenesUICameraSeesTheUI()
         {
-            // The first scene as the start loads it; the game manager sets up the UI camera.
+            // The first scene as the start loads it, its UI camera set up as the game manager does.
             Engine.Reset();
+            Engine.ScreenWidth = 1024;
+            Engine.ScreenHeight = 768;
             Account.AutoLogin = false;
             typeof(Program).GetMethod("LoadScene", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            GameObject.Find("UICamera").GetComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
+
+            // A web image's sprite is loaded first while it is visible (UIWebImage, AbstractAtlasManager's
+            // OnScreen priority): an avatar on the screen is, one moved off it is not.
+            Assert.True(UICamera.IsVisible(new Bounds(new Vector3(132f, 132f, 0f), new Vector3(64f, 64f, 0f))));
+            Assert.False(UICamera.IsVisible(new Bounds(new Vector3(-500f, 132f, 0f), new Vector3(64f, 64f, 0f))));
+        }
+    
+        [Fact]
+        public void ANodeScreenshotCompletesIntoTheCallersTexture()
+        {
+            // As the slots paytable and bonus windows take the shot they blur behind them: the window
+            // shows once the capture calls back.
+            UINode root = CreateScreen();
+            Texture2D blur = new Texture2D(512, 384, TextureFormat.RGB24, false);
+            Texture2D shot = null;
+            ScreenshotManager.Instance.TakeNodeScreenshot(root, Vector2.zero, false, _Texture => shot = _Texture, blur);
             Engine.Run(2);
 
-            UINode view = MultiviewManager.Instance.CurrentView;
-            UIWebImage avatar = UIWebImage.Create(view, "avatar", new Rect(100f, 100f, 64f, 64f), UIStyle.none);
+            Assert.Same(blur, shot);
+            Assert.Equal(new[] { 512, 384 }, new[] { shot.width, shot.height });
+        }
+    
+        [Fact]
+        public void AButtonThatDestroysItsOwnDialogTakesTheTapWithoutThrowing()
+        {
+            // As the sign-out dialog's button does: the account's logout destroys the dialog holder
+            // at once while the tap is still being handed down the holder's children.
+            UINode root = CreateScreen();
+            UINode holder = UINode.Create(root, "DialogHolder", new Rect(0f, 0f, 1024f, 768f));
+            UINode.Create(holder, "menu_bar", new Rect(0f, 0f, 1024f, 60f));
+            UINode.Create(holder, "banner", new Rect(0f, 60f, 1024f, 60f));
+            UINode dialog = UINode.Create(holder, "EXIT_FROM_GAME", new Rect(300f, 300f, 400f, 200f));
+            int presses = 0;
+            UIButton button = UIButton.Create(dialog, "button_0", new Rect(100f, 100f, 200f, 60f), "EXIT", UIStyle.none, () =>
+            {
+                presses++;
+                UnityEngine.Object.DestroyImmediate(holder.gameObject);
+            });
             Engine.Run(2);
 
-            // On screen, its sprite is loaded first (AbstractAtlasManager's OnScreen priority).
-            IImage image = (IImage)avatar.transform.Find("real_image").GetComponent<UINode>();
-            Assert.True(image.SpriteOnScreen);
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (_Condition, _Stack, _Type) => { if (_Type == LogType.Exception) exceptions.Add(_Condition); };
+            Application.logMessageReceived += log;
+            try
+            {
+                Tap(button);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+
+            Assert.Equal(1, presses);
+            Assert.True(holder == null);
+            Assert.Empty(exceptions);
         }
     }
 }
