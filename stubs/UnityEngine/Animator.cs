@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: Animator. There are no controller assets, so it plays no clips: it keeps
-// its parameters and layer weights, and the state named by Play, whose time advances with the frame loop.
+// Stand-in for the Unity engine: Animator. It plays no clips: it keeps its parameters and layer weights, and the
+// state named by Play, whose time advances with the frame loop; a controller asset's state machine it runs
+// (see AnimatorController).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -80,7 +81,10 @@ namespace UnityEngine
         public AnimatorUpdateMode updateMode { get; set; }
         public bool keepAnimatorControllerStateOnDisable { get; set; }
         public int layerCount { get { return 1; } }
-        public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
+        public AnimatorControllerParameter[] parameters
+        {
+            get { return runtimeAnimatorController is AnimatorController ? ((AnimatorController)runtimeAnimatorController).Parameters : new AnimatorControllerParameter[0]; }
+        }
         public bool isInitialized { get { return (object)runtimeAnimatorController != null; } }
 
         public static int StringToHash(string name)
@@ -153,8 +157,15 @@ namespace UnityEngine
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }
 
-        public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            T[] behaviours = GetBehaviours<T>();
+            return behaviours.Length > 0 ? behaviours[0] : null;
+        }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
+        {
+            return runtimeAnimatorController is AnimatorController ? ((AnimatorController)runtimeAnimatorController).GetBehaviours<T>(this) : new T[0];
+        }
 
         public void Rebind()
         {
@@ -164,9 +175,14 @@ namespace UnityEngine
         public void StopPlayback() { }
         public void StartPlayback() { }
 
-        // Advances the current states by deltaTime seconds (times speed).
+        // Advances the current states by deltaTime seconds (times speed); a controller asset's state machine steps.
         public void Update(float deltaTime)
         {
+            if (runtimeAnimatorController is AnimatorController)
+            {
+                ((AnimatorController)runtimeAnimatorController).Step(this, deltaTime);
+                return;
+            }
             foreach (int layer in new List<int>(m_States.Keys))
             {
                 AnimatorStateInfo info = m_States[layer];

@@ -5,9 +5,14 @@
 //                 properties) and "children" (GameObjects of the same form).
 //   "Material"    "shader" (a shader name) and "properties" (a name to a number, a colour {r,g,b,a},
 //                 a vector {x,y,z,w} or a texture's resource path).
+//   "AnimatorController"  "parameters" ({name, type: Float|Int|Bool|Trigger}), "states" ({name, length (seconds),
+//                 "behaviours" (StateMachineBehaviours as components are written), "motions" ({component, field,
+//                 from, to}), "transitions"}) and "anyState" (transitions); a transition is {to, exitTime (optional),
+//                 "conditions" ({parameter, mode: If|IfNot|Greater|Less|Equals|NotEqual, threshold})}.
 //   "Mesh", or a ScriptableObject class: its fields, or settable properties, by name.
-// A rect is {x,y,width,height}. A value for an object reference is a string: "." or "./child/path" is an object inside the prefab
-// (a GameObject, or its component of the field's type), anything else the resource path of another asset.
+// A rect is {x,y,width,height}. A value for an object reference is a string: "." or "./child/path" is an object
+// inside the prefab (a GameObject, or its component of the field's type), anything else the resource path of
+// another asset.
 // A prefab is an asset: it stands outside the scene and wakes nothing until it is instantiated.
 using System;
 using System.Collections;
@@ -30,6 +35,7 @@ namespace UnityEngine
             if (name == "GameObject") return typeof(GameObject);
             if (name == "Material") return typeof(Material);
             if (name == "Mesh") return typeof(Mesh);
+            if (name == "AnimatorController") return typeof(AnimatorController);
             Type found = Engine.FindType(name);
             return found != null && typeof(ScriptableObject).IsAssignableFrom(found) ? found : null;
         }
@@ -44,6 +50,7 @@ namespace UnityEngine
                 return root;
             }
             if (_Described == typeof(Material)) return BuildMaterial(_Root);
+            if (_Described == typeof(AnimatorController)) return BuildController(_Root);
             Object asset = _Described == typeof(Mesh) ? new Mesh() : ScriptableObject.CreateInstance(_Described);
             Fill(asset, _Root, null);
             return asset;
@@ -110,6 +117,84 @@ namespace UnityEngine
                 else material.SetVector(property.Name, JsonUtility.FromJson<Vector4>(v.GetRawText()));
             }
             return material;
+        }
+
+        static AnimatorController BuildController(JsonElement _Element)
+        {
+            AnimatorController controller = new AnimatorController();
+            JsonElement value;
+            if (_Element.TryGetProperty("parameters", out value))
+            {
+                foreach (JsonElement parameter in value.EnumerateArray())
+                {
+                    controller.m_Parameters.Add(new AnimatorControllerParameter
+                    {
+                        name = parameter.GetProperty("name").GetString(),
+                        type = (AnimatorControllerParameterType)Enum.Parse(typeof(AnimatorControllerParameterType), parameter.GetProperty("type").GetString())
+                    });
+                }
+            }
+            foreach (JsonElement element in _Element.GetProperty("states").EnumerateArray())
+            {
+                AnimatorController.State state = new AnimatorController.State { m_Name = element.GetProperty("name").GetString() };
+                if (element.TryGetProperty("length", out value)) state.m_Length = value.GetSingle();
+                if (element.TryGetProperty("behaviours", out value))
+                {
+                    foreach (JsonElement behaviour in value.EnumerateArray())
+                    {
+                        Type type = Engine.FindType(behaviour.GetProperty("$type").GetString());
+                        if (type == null || !typeof(StateMachineBehaviour).IsAssignableFrom(type)) throw new ArgumentException("No state machine behaviour " + behaviour.GetProperty("$type").GetString());
+                        StateMachineBehaviour instance = (StateMachineBehaviour)ScriptableObject.CreateInstance(type);
+                        Fill(instance, behaviour, null);
+                        state.m_Behaviours.Add(instance);
+                    }
+                }
+                if (element.TryGetProperty("motions", out value))
+                {
+                    foreach (JsonElement motion in value.EnumerateArray())
+                    {
+                        state.m_Motions.Add(new AnimatorController.Motion
+                        {
+                            m_Component = motion.GetProperty("component").GetString(),
+                            m_Field = motion.GetProperty("field").GetString(),
+                            m_From = motion.GetProperty("from").GetSingle(),
+                            m_To = motion.GetProperty("to").GetSingle()
+                        });
+                    }
+                }
+                if (element.TryGetProperty("transitions", out value)) state.m_Transitions.AddRange(Transitions(value));
+                controller.m_States.Add(state);
+            }
+            if (_Element.TryGetProperty("anyState", out value)) controller.m_AnyState.AddRange(Transitions(value));
+            return controller;
+        }
+
+        static IEnumerable<AnimatorController.Transition> Transitions(JsonElement _Array)
+        {
+            foreach (JsonElement element in _Array.EnumerateArray())
+            {
+                JsonElement value;
+                AnimatorController.Transition transition = new AnimatorController.Transition { m_To = element.GetProperty("to").GetString() };
+                if (element.TryGetProperty("exitTime", out value))
+                {
+                    transition.m_HasExitTime = true;
+                    transition.m_ExitTime = value.GetSingle();
+                }
+                if (element.TryGetProperty("conditions", out value))
+                {
+                    foreach (JsonElement condition in value.EnumerateArray())
+                    {
+                        JsonElement threshold;
+                        transition.m_Conditions.Add(new AnimatorController.Condition
+                        {
+                            m_Parameter = condition.GetProperty("parameter").GetString(),
+                            m_Mode = condition.GetProperty("mode").GetString(),
+                            m_Threshold = condition.TryGetProperty("threshold", out threshold) ? threshold.GetSingle() : 0f
+                        });
+                    }
+                }
+                yield return transition;
+            }
         }
 
         // Sets each named field, or else settable property, of the object; object references are resolved
