@@ -1,14 +1,12 @@
 // Stand-in for the Unity engine: the plain file format of the assets Resources.Load builds beyond text and images.
 // An asset file is a JSON object whose "$type" names what it holds:
-//   "GameObject"  a prefab: "name", "active", "layer", "tag", "position", "rotation" (euler), "scale",
-//                 "components" (objects with "$type" and the component's serialized fields or settable
+//   "GameObject"  a prefab: "name", "position", "components" (objects with "$type" and the component's serialized fields or settable
 //                 properties) and "children" (GameObjects of the same form).
-//   "Material"    "shader" (a shader name) and "properties" (a name to a number, a colour {r,g,b,a},
-//                 a vector {x,y,z,w} or a texture's resource path).
+//   "Material"    "shader" (a shader name) and "properties" (a name to a number or a colour {r,g,b,a}).
 //   "AnimatorController"  "parameters" ({name, type: Float|Int|Bool|Trigger}), "states" ({name, length (seconds),
 //                 "behaviours" (StateMachineBehaviours as components are written), "motions" ({component, field,
 //                 from, to}), "transitions"}) and "anyState" (transitions); a transition is {to, exitTime (optional),
-//                 "conditions" ({parameter, mode: If|IfNot|Greater|Less|Equals|NotEqual, threshold})}.
+//                 "conditions" ({parameter (a Bool or Trigger), mode: If|IfNot})}.
 //   "Mesh", or a ScriptableObject class: its fields, or settable properties, by name.
 // A rect is {x,y,width,height}. A value for an object reference is a string: "." or "./child/path" is an object
 // inside the prefab (a GameObject, or its component of the field's type), anything else the resource path of
@@ -60,12 +58,7 @@ namespace UnityEngine
         {
             JsonElement value;
             GameObject go = new GameObject(_Element.TryGetProperty("name", out value) ? value.GetString() : _Name, false);
-            if (_Element.TryGetProperty("active", out value)) go.m_ActiveSelf = value.GetBoolean();
-            if (_Element.TryGetProperty("layer", out value)) go.layer = value.GetInt32();
-            if (_Element.TryGetProperty("tag", out value)) go.tag = value.GetString();
             if (_Element.TryGetProperty("position", out value)) go.transform.localPosition = JsonUtility.FromJson<Vector3>(value.GetRawText());
-            if (_Element.TryGetProperty("rotation", out value)) go.transform.localEulerAngles = JsonUtility.FromJson<Vector3>(value.GetRawText());
-            if (_Element.TryGetProperty("scale", out value)) go.transform.localScale = JsonUtility.FromJson<Vector3>(value.GetRawText());
             if ((object)_Parent != null)
             {
                 go.transform.m_Parent = _Parent.transform;
@@ -112,9 +105,7 @@ namespace UnityEngine
             {
                 JsonElement v = property.Value;
                 if (v.ValueKind == JsonValueKind.Number) material.SetFloat(property.Name, v.GetSingle());
-                else if (v.ValueKind == JsonValueKind.String) material.SetTexture(property.Name, Resources.Load<Texture>(v.GetString()));
-                else if (v.TryGetProperty("r", out _)) material.SetColor(property.Name, JsonUtility.FromJson<Color>(v.GetRawText()));
-                else material.SetVector(property.Name, JsonUtility.FromJson<Vector4>(v.GetRawText()));
+                else material.SetColor(property.Name, JsonUtility.FromJson<Color>(v.GetRawText()));
             }
             return material;
         }
@@ -184,12 +175,10 @@ namespace UnityEngine
                 {
                     foreach (JsonElement condition in value.EnumerateArray())
                     {
-                        JsonElement threshold;
                         transition.m_Conditions.Add(new AnimatorController.Condition
                         {
                             m_Parameter = condition.GetProperty("parameter").GetString(),
-                            m_Mode = condition.GetProperty("mode").GetString(),
-                            m_Threshold = condition.TryGetProperty("threshold", out threshold) ? threshold.GetSingle() : 0f
+                            m_If = condition.GetProperty("mode").GetString() == "If"
                         });
                     }
                 }
