@@ -1,13 +1,16 @@
 // Stand-in for the Unity engine: the plain file format of the assets Resources.Load builds beyond text and images.
 // An asset file is a JSON object whose "$type" names what it holds:
-//   "GameObject"  a prefab: "name", "active", "layer", "tag", "position", "rotation" (euler), "scale",
-//                 "components" (objects with "$type" and the component's serialized fields or settable
+//   "GameObject"  a prefab: "name", "position", "components" (objects with "$type" and the component's serialized fields or settable
 //                 properties) and "children" (GameObjects of the same form).
-//   "Material"    "shader" (a shader name) and "properties" (a name to a number, a colour {r,g,b,a},
-//                 a vector {x,y,z,w} or a texture's resource path).
+//   "Material"    "shader" (a shader name) and "properties" (a name to a number or a colour {r,g,b,a}).
+//   "AnimatorController"  "parameters" ({name, type: Float|Int|Bool|Trigger}), "states" ({name, length (seconds),
+//                 "behaviours" (StateMachineBehaviours as components are written), "motions" ({component, field,
+//                 from, to}), "transitions"}) and "anyState" (transitions); a transition is {to, exitTime (optional),
+//                 "conditions" ({parameter (a Bool or Trigger), mode: If|IfNot})}.
 //   "Mesh", or a ScriptableObject class: its fields, or settable properties, by name.
-// A rect is {x,y,width,height}. A value for an object reference is a string: "." or "./child/path" is an object inside the prefab
-// (a GameObject, or its component of the field's type), anything else the resource path of another asset.
+// A rect is {x,y,width,height}. A value for an object reference is a string: "." or "./child/path" is an object
+// inside the prefab (a GameObject, or its component of the field's type), anything else the resource path of
+// another asset.
 // A prefab is an asset: it stands outside the scene and wakes nothing until it is instantiated.
 using System;
 using System.Collections;
@@ -30,6 +33,7 @@ namespace UnityEngine
             if (name == "GameObject") return typeof(GameObject);
             if (name == "Material") return typeof(Material);
             if (name == "Mesh") return typeof(Mesh);
+            if (name == "AnimatorController") return typeof(AnimatorController);
             Type found = Engine.FindType(name);
             return found != null && typeof(ScriptableObject).IsAssignableFrom(found) ? found : null;
         }
@@ -44,6 +48,7 @@ namespace UnityEngine
                 return root;
             }
             if (_Described == typeof(Material)) return BuildMaterial(_Root);
+            if (_Described == typeof(AnimatorController)) return BuildController(_Root);
             Object asset = _Described == typeof(Mesh) ? new Mesh() : ScriptableObject.CreateInstance(_Described);
             Fill(asset, _Root, null);
             return asset;
@@ -53,12 +58,7 @@ namespace UnityEngine
         {
             JsonElement value;
             GameObject go = new GameObject(_Element.TryGetProperty("name", out value) ? value.GetString() : _Name, false);
-            if (_Element.TryGetProperty("active", out value)) go.m_ActiveSelf = value.GetBoolean();
-            if (_Element.TryGetProperty("layer", out value)) go.layer = value.GetInt32();
-            if (_Element.TryGetProperty("tag", out value)) go.tag = value.GetString();
             if (_Element.TryGetProperty("position", out value)) go.transform.localPosition = JsonUtility.FromJson<Vector3>(value.GetRawText());
-            if (_Element.TryGetProperty("rotation", out value)) go.transform.localEulerAngles = JsonUtility.FromJson<Vector3>(value.GetRawText());
-            if (_Element.TryGetProperty("scale", out value)) go.transform.localScale = JsonUtility.FromJson<Vector3>(value.GetRawText());
             if ((object)_Parent != null)
             {
                 go.transform.m_Parent = _Parent.transform;
@@ -105,11 +105,85 @@ namespace UnityEngine
             {
                 JsonElement v = property.Value;
                 if (v.ValueKind == JsonValueKind.Number) material.SetFloat(property.Name, v.GetSingle());
-                else if (v.ValueKind == JsonValueKind.String) material.SetTexture(property.Name, Resources.Load<Texture>(v.GetString()));
-                else if (v.TryGetProperty("r", out _)) material.SetColor(property.Name, JsonUtility.FromJson<Color>(v.GetRawText()));
-                else material.SetVector(property.Name, JsonUtility.FromJson<Vector4>(v.GetRawText()));
+                else material.SetColor(property.Name, JsonUtility.FromJson<Color>(v.GetRawText()));
             }
             return material;
+        }
+
+        static AnimatorController BuildController(JsonElement _Element)
+        {
+            AnimatorController controller = new AnimatorController();
+            JsonElement value;
+            if (_Element.TryGetProperty("parameters", out value))
+            {
+                foreach (JsonElement parameter in value.EnumerateArray())
+                {
+                    controller.m_Parameters.Add(new AnimatorControllerParameter
+                    {
+                        name = parameter.GetProperty("name").GetString(),
+                        type = (AnimatorControllerParameterType)Enum.Parse(typeof(AnimatorControllerParameterType), parameter.GetProperty("type").GetString())
+                    });
+                }
+            }
+            foreach (JsonElement element in _Element.GetProperty("states").EnumerateArray())
+            {
+                AnimatorController.State state = new AnimatorController.State { m_Name = element.GetProperty("name").GetString() };
+                if (element.TryGetProperty("length", out value)) state.m_Length = value.GetSingle();
+                if (element.TryGetProperty("behaviours", out value))
+                {
+                    foreach (JsonElement behaviour in value.EnumerateArray())
+                    {
+                        Type type = Engine.FindType(behaviour.GetProperty("$type").GetString());
+                        if (type == null || !typeof(StateMachineBehaviour).IsAssignableFrom(type)) throw new ArgumentException("No state machine behaviour " + behaviour.GetProperty("$type").GetString());
+                        StateMachineBehaviour instance = (StateMachineBehaviour)ScriptableObject.CreateInstance(type);
+                        Fill(instance, behaviour, null);
+                        state.m_Behaviours.Add(instance);
+                    }
+                }
+                if (element.TryGetProperty("motions", out value))
+                {
+                    foreach (JsonElement motion in value.EnumerateArray())
+                    {
+                        state.m_Motions.Add(new AnimatorController.Motion
+                        {
+                            m_Component = motion.GetProperty("component").GetString(),
+                            m_Field = motion.GetProperty("field").GetString(),
+                            m_From = motion.GetProperty("from").GetSingle(),
+                            m_To = motion.GetProperty("to").GetSingle()
+                        });
+                    }
+                }
+                if (element.TryGetProperty("transitions", out value)) state.m_Transitions.AddRange(Transitions(value));
+                controller.m_States.Add(state);
+            }
+            if (_Element.TryGetProperty("anyState", out value)) controller.m_AnyState.AddRange(Transitions(value));
+            return controller;
+        }
+
+        static IEnumerable<AnimatorController.Transition> Transitions(JsonElement _Array)
+        {
+            foreach (JsonElement element in _Array.EnumerateArray())
+            {
+                JsonElement value;
+                AnimatorController.Transition transition = new AnimatorController.Transition { m_To = element.GetProperty("to").GetString() };
+                if (element.TryGetProperty("exitTime", out value))
+                {
+                    transition.m_HasExitTime = true;
+                    transition.m_ExitTime = value.GetSingle();
+                }
+                if (element.TryGetProperty("conditions", out value))
+                {
+                    foreach (JsonElement condition in value.EnumerateArray())
+                    {
+                        transition.m_Conditions.Add(new AnimatorController.Condition
+                        {
+                            m_Parameter = condition.GetProperty("parameter").GetString(),
+                            m_If = condition.GetProperty("mode").GetString() == "If"
+                        });
+                    }
+                }
+                yield return transition;
+            }
         }
 
         // Sets each named field, or else settable property, of the object; object references are resolved
