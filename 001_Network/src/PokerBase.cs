@@ -662,6 +662,8 @@ public abstract class PokerBase : Table
 	{
 		base.Initialize(_GameID);
 
+		GUICamera = CreateGUICamera();
+
 		// Creation order sets sibling order. Background comes first and overlay, reply, menu,
 		// screen and screen panel follow, so later nodes draw over earlier ones.
 		m_RootForBackground = UINode.Create(this, "Background", RectInLCS, false);
@@ -734,6 +736,22 @@ public abstract class PokerBase : Table
 		
 		// COMBINATION LABEL
 		m_CombinationLabel = UICombinationLabel.Create(m_RootForBoardCards, "combination_label", new Rect(-100, 22, 200, 22), this);
+	}
+
+	/// <summary>
+	/// The table's game camera, fitted into its slot. The board is drawn by the UI camera, so this
+	/// one draws nothing itself.
+	/// </summary>
+	private GUICamera CreateGUICamera()
+	{
+		GameObject cameraObject = new GameObject("GUICamera", typeof(Camera), typeof(GUICamera));
+		cameraObject.layer = gameObject.layer;
+		cameraObject.transform.parent = transform;
+		cameraObject.GetComponent<Camera>().enabled = false;
+
+		GUICamera guiCamera = cameraObject.GetComponent<GUICamera>();
+		guiCamera.Init(this);
+		return guiCamera;
 	}
 
 	private void CreateFloor()
