@@ -18,7 +18,6 @@ public class UITextField : UINode
 	private UIText m_Label;
 	private string m_Text = string.Empty;
 	private string m_Placeholder = string.Empty;
-	private string m_TextOnStart;
 	private UIStyle m_Style;
 	private int m_MaxLength;
 	private UIKeyboardType m_KeyboardType;
@@ -194,7 +193,6 @@ public class UITextField : UINode
 
 		s_Editing = this;
 		m_Editing = true;
-		m_TextOnStart = m_Text;
 		SetHotControlAndFocusControl();
 		InvalidateSupportEvents();
 		UpdateLabel();
@@ -211,7 +209,8 @@ public class UITextField : UINode
 	}
 
 	/// <summary>
-	/// Ends editing; without _Confirm the text goes back to what it was when editing started.
+	/// Ends editing and keeps the text; _Confirm tells the listeners whether the edit was confirmed
+	/// (Return) or only left (send button, Escape, the keyboard hidden).
 	/// </summary>
 	public void StopEditing(bool _Confirm)
 	{
@@ -232,11 +231,6 @@ public class UITextField : UINode
 			UIKeyboard.instance.Hide();
 		}
 
-		if (!_Confirm && m_TextOnStart != null && m_TextOnStart != m_Text)
-		{
-			m_Text = m_TextOnStart;
-			FireTextChanged();
-		}
 		UpdateLabel();
 
 		if (_Confirm)
