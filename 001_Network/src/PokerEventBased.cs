@@ -283,22 +283,52 @@ public abstract class PokerEventBased : PokerBase
     }
 
     /// <summary>
-    /// Shows the oldest queued chat notification in the free-chat bubble once the previous one
-    /// has gone; while the chat itself is open the notifications are dropped, as the chat shows
-    /// them.
+    /// Shows the oldest queued chat notification whose place is free. A seated player's line shows
+    /// in the bubble above his seat and his sticker above his avatar, once the bubble or sticker
+    /// before it has gone. Anyone else's line goes to the free-chat bubble once the previous one has
+    /// gone; while the chat itself is open those are dropped, as the chat shows them.
     /// </summary>
     protected override void LoadMessage()
     {
+        ChatText text = DequeueChatMessage(IsSeatFreeFor);
+        if (text != null)
+        {
+            if (text.StickerID >= 0)
+            {
+                PlayersAnimator.GetPlayerView(text.PlayerID).ShowStickerAboveAvatar(StickersManager.GetSticker(text.StickerID));
+            }
+            else
+            {
+                GetPlayerByID(text.PlayerID).ChatView.ProcessMessage(text);
+            }
+            return;
+        }
+
         if (GUIFreeChatMsg.IsNULL() || GUIFreeChatMsg.Active)
         {
             return;
         }
 
-        ChatText text = DequeueChatMessage();
+        text = DequeueChatMessage(_Text => GetPlayerByID(_Text.PlayerID) == null);
         if (text != null && (ScreenAnimator.IsNULL() || !ScreenAnimator.IgnoreFreeChatNotification))
         {
             GUIFreeChatMsg.ProcessMessage(text);
         }
+    }
+
+    /// <summary>
+    /// The line's sender is seated and his seat shows neither a bubble nor a sticker now; a sticker
+    /// also needs his seat's view and a sticker of that ID in the pack.
+    /// </summary>
+    private bool IsSeatFreeFor(ChatText _Text)
+    {
+        PlayerBase player = GetPlayerByID(_Text.PlayerID);
+        if (player == null || player.ChatView.IsNULL() || player.ChatView.SyncObject.Locked)
+        {
+            return false;
+        }
+
+        return _Text.StickerID < 0 || (PlayersAnimator.GetPlayerView(_Text.PlayerID).IsNotNULL() && StickersManager.GetSticker(_Text.StickerID) != null);
     }
 
     #endregion
