@@ -145,6 +145,9 @@ public class Poker : PokerEventBased
             ReplayRecorder.ReplayTableClosed();
         });
 
+        // Gifts given at the table fly from the giver's gift box to the receiver's, over the seats.
+        GUIGiftAnimator.Instantiate(this);
+
         IsInited = true;
         UpdateTable(true);
 	}
