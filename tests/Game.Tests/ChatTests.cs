@@ -1,4 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using Network;
 using UnityEngine;
 using Xunit;
 
@@ -9,8 +14,18 @@ namespace Game.Tests
     /// receiving lines, stickers and gifts through EventSink and the gift shop's BUY.
     /// </summary>
     [Collection("Engine")]
-    public class ChatTests
+    public class ChatTests : IDisposable
     {
+        StubGameServer m_Server;
+
+        public void Dispose()
+        {
+            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
+            if (m_Server != null) m_Server.Dispose();
+            Engine.Paced = false;
+            Engine.Reset();
+        }
+
         #region Sending
 
         /// <summary>
@@ -64,6 +79,174 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "nice hand & gg!" }, sent);
             Assert.Equal(string.Empty, field.Text);
+        }
+
+        #endregion
+
+        #region Seated table
+
+        const string PLAYER = "AVATAR=\"\" LEVEL=\"5\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" " +
+            "REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\"";
+
+        /// <summary>
+        /// A guest login with the gift shop's groups, and desk 502 where Carol and Dave sit.
+        /// </summary>
+        static string Script()
+        {
+            string desk = "<DESK ID=\"502\" GID=\"0\" PLACES=\"5\" MINBET=\"25\" MAXBET=\"50\" SPEED=\"1\" MIN_BUYIN=\"500\" MAX_BUYIN=\"5000\" DESKTYPE=\"0\" INGAME=\"0\" POT=\"0\" TIME=\"15\" DEALER=\"2\"><PLAYERS>" +
+                "<PLAYER ID=\"2003\" NICK=\"Carol\" AMOUNT=\"3000\" D_AMOUNT=\"3000\" D_PLACE=\"2\" RESERVED=\"0\" " + PLAYER + "/>" +
+                "<PLAYER ID=\"2004\" NICK=\"Dave\" AMOUNT=\"3000\" D_AMOUNT=\"3000\" D_PLACE=\"4\" RESERVED=\"0\" " + PLAYER + "/></PLAYERS></DESK>";
+            return "on LOGINGUEST <R><R CODE=\"OK\" ID=\"{ID}\"/><P><CODE LOTPRIZE=\"0\" FBPRIZE=\"0\" HAS_FB_REG_BONUS=\"0\" FIRSTLOGIN=\"0\" ESSENTIAL=\"0\" MAX_LOTTERY_VALUE=\"0\">" +
+                "<DAILY_QUESTS MILLIS_TILL_UPDATE=\"0\"/><DAILY_BONUS MILLIS_TILL_AVAILABLE=\"86400000\"/></CODE><SOCIAL CREATED=\"0\"/>" +
+                "<GIFTS SELL_COEFF=\"0.5\"><GROUP ID=\"drinks\" NAME=\"Drinks\" TYPE=\"Gift\"><ITEM TYPEID=\"beer\" NAME=\"Beer\" COST=\"10\"/></GROUP></GIFTS>" +
+                "<PLAYER ID=\"1001\" NICK=\"Guest\" AMOUNT=\"5000\" " + PLAYER + "/><DESKTYPES><DESKTYPE ID=\"1\" MINBET=\"10\" MAXBET=\"20\" PLACES=\"9\"/></DESKTYPES></P></R>\n" +
+                "on GETTIME <R><R CODE=\"OK\" ID=\"{ID}\"/><P><TIME VALUE=\"{TIME}\"/></P></R>\n" +
+                "on PLAYNOW <R><R CODE=\"OK\" ID=\"{ID}\"/><P>" + desk + "</P></R>\n" +
+                "on OBSERVE <R><R CODE=\"OK\" ID=\"{ID}\"/><P>" + desk + "</P></R>\n" +
+                "on JOIN <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\n" +
+                "on GIFT <R><R CODE=\"OK\" ID=\"{ID}\"/><P><GIFT ID=\"77\" TYPEID=\"beer\" FROMID=\"1001\"/></P></R>";
+        }
+
+        /// <summary>
+        /// The first scene as the start makes it (its objects by name with the components nothing
+        /// else creates), all created before any of them wakes.
+        /// </summary>
+        static void LoadScene()
+        {
+            string[][] scene =
+            {
+                new[] { "ThreadDispatcher", "ThreadDispatcher" }, new[] { "GameClient", "Core.GameClient" },
+                new[] { "EventManager", "EventManager" }, new[] { "MetricsManager", "MetricsManager" },
+                new[] { "OffersManager", "OffersManager" }, new[] { "DialogManager", "DialogManager" },
+                new[] { "TextManager", "TextManager" }, new[] { "UICamera", "UnityEngine.Camera", "UICamera" },
+                new[] { "MultiviewManager", "MultiviewManager" }, new[] { "GameManager", "GameManager" },
+            };
+            var objects = new List<GameObject>();
+            foreach (string[] entry in scene)
+            {
+                var go = new GameObject(entry[0]);
+                go.SetActive(false);
+                foreach (string type in entry.Skip(1))
+                    go.AddComponent(typeof(Print).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetType(type));
+                objects.Add(go);
+            }
+            objects[6].GetComponent<TextManager>().LineBreakRules = new[] { Resources.Load<TextAsset>("LineBreakRules") };
+            foreach (GameObject go in objects)
+                go.SetActive(true);
+        }
+
+        /// <summary>
+        /// The managers the game makes once a process, in static constructors, went with the last
+        /// scene: each is made again as its static constructor makes it, as a new start would.
+        /// </summary>
+        static void RemakeSingletons()
+        {
+            foreach (Type type in typeof(Print).Assembly.GetTypes())
+            {
+                byte[] il = type.TypeInitializer == null ? null : type.TypeInitializer.GetMethodBody().GetILAsByteArray();
+                for (int i = 0; il != null && i + 4 < il.Length; i++)
+                {
+                    // A call (0x28) of PluginUtility.CreateSinglton<T>() in the static constructor.
+                    MethodBase called = null;
+                    try { called = il[i] == 0x28 ? type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) : null; } catch (ArgumentException) { }
+                    if (called == null || called.DeclaringType != typeof(PluginUtility) || called.Name != "CreateSinglton" || called.GetParameters().Length > 0) continue;
+                    Type made = called.GetGenericArguments()[0];
+                    if (UnityEngine.Object.FindObjectsOfType(made).Length > 0) break;
+                    object singleton = called.Invoke(null, null);
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (!field.IsInitOnly && field.FieldType.IsAssignableFrom(made) && field.GetValue(null) as UnityEngine.Object == null)
+                            field.SetValue(null, singleton);
+                    break;
+                }
+            }
+        }
+
+        /// <summary>Runs paced frames until the condition holds, for at most thirty seconds.</summary>
+        static bool RunUntil(Func<bool> _Done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!_Done())
+            {
+                if (DateTime.Now > end) return false;
+                Engine.Step();
+            }
+            return true;
+        }
+
+        static T Find<T>(Component _Root, string _Name) where T : Component
+        {
+            return _Root.GetComponentsInChildren<T>().FirstOrDefault(_Node => _Node.gameObject.name == _Name);
+        }
+
+        /// <summary>A tap on the middle of a node, through the UI camera as the device's touch.</summary>
+        static void Press(UINode _Node)
+        {
+            Vector3 screen = UICamera.Camera.WorldToScreenPoint(_Node.transform.TransformPoint(_Node.RectInLCS.center));
+            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
+        }
+
+        /// <summary>
+        /// The start's scene signs in as a guest and plays now into hold'em desk 502.
+        /// </summary>
+        Poker SeatAtTable(List<string> _Commands)
+        {
+            Engine.Reset();
+            // The start's screen and a profile that signs in by itself, as a first start has.
+            Engine.ScreenWidth = 1280;
+            Engine.ScreenHeight = 720;
+            Account.AutoLogin = true;
+            m_Server = new StubGameServer(ServerScript.Parse(Script()));
+            m_Server.CommandReceived += _Command => { lock (_Commands) _Commands.Add(_Command); };
+            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
+            RemakeSingletons();
+            LoadScene();
+            Engine.Paced = true;
+            Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+
+            GameSettings.Get<PokerSettings>(GameID.POKER).IsNovice = false;
+            TableManager.Instance.PlayNow(GameID.POKER, null);
+            Poker poker = null;
+            Assert.True(RunUntil(() => (poker = UnityEngine.Object.FindObjectOfType<Poker>()) != null && poker.GetPlayerByID(2003) != null), "no table");
+            return poker;
+        }
+
+        [Fact]
+        public void SeatedTableShowsPushedLinesAndFliesGiftsAndItsGiftShopSells()
+        {
+            var commands = new List<string>();
+            Poker poker = SeatAtTable(commands);
+            PlayerBase carol = poker.GetPlayerByID(2003), dave = poker.GetPlayerByID(2004);
+            Assert.NotNull(dave);
+
+            // Carol's two lines show above her seat one after the other; each is in the chat too.
+            EventSink.InvokeChatMessage(new ChatMessageEventArgs(502, new ChatText { PlayerID = 2003, Nick = "Carol", Text = "nice hand" }));
+            EventSink.InvokeChatMessage(new ChatMessageEventArgs(502, new ChatText { PlayerID = 2003, Nick = "Carol", Text = "gg" }));
+            Assert.True(RunUntil(() => carol.ChatView.Active));
+            Assert.Equal("nice hand", Find<UIButton>(carol.ChatView, "message").Text);
+            Assert.True(RunUntil(() => carol.ChatView.Active && Find<UIButton>(carol.ChatView, "message").Text == "gg"));
+
+            // Carol's gift to Dave flies from her gift box to his, then he holds it.
+            EventSink.InvokeGameGiftReceived(new GameGiftReceivedEventArgs(502, "beer", 2003, 2004));
+            GUIGiftAnimator animator = poker.GetComponentInChildren<GUIGiftAnimator>();
+            Assert.True(RunUntil(() => Find<UINode>(animator, "gift") != null));
+            Assert.Null(dave.Gift);
+            Assert.True(RunUntil(() => dave.Gift != null));
+            Assert.Equal("beer", dave.Gift.TypeID);
+
+            // Once seated (no longer watching), a tap on Carol's gift box opens the shop; BUY on the beer opens the gift dialog, whose
+            // BUY sends the purchase for Carol, and the reply's gift is hers.
+            Assert.True(RunUntil(() => !poker.Session.Spectate));
+            poker.GiftDialogForPlayer(carol);
+            UIButton buy = null;
+            Assert.True(RunUntil(() => (buy = UnityEngine.Object.FindObjectsOfType<UIButton>().FirstOrDefault(_Button => _Button.gameObject.name == "button_buy")) != null));
+            Engine.Run(30);
+            Press(buy);
+            UIDialogModal dialog = null;
+            Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Dialog => _Dialog.gameObject.name == "UIDialogNotification")) != null));
+            Find<UINode>(dialog, "buttons").GetComponentsInChildren<UIButton>().Last().Action();
+            Assert.True(RunUntil(() => carol.Info.Gift != null));
+            Assert.Equal("beer", carol.Info.Gift.TypeID);
+            lock (commands) Assert.Contains(commands, _Command => _Command.StartsWith("GIFT -gbeer -u2003 "));
         }
 
         #endregion
