@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using Network;
 using UnityEngine;
@@ -135,32 +134,6 @@ namespace Game.Tests
                 go.SetActive(true);
         }
 
-        /// <summary>
-        /// The managers the game makes once a process, in static constructors, went with the last
-        /// scene: each is made again as its static constructor makes it, as a new start would.
-        /// </summary>
-        static void RemakeSingletons()
-        {
-            foreach (Type type in typeof(Print).Assembly.GetTypes())
-            {
-                byte[] il = type.TypeInitializer == null ? null : type.TypeInitializer.GetMethodBody().GetILAsByteArray();
-                for (int i = 0; il != null && i + 4 < il.Length; i++)
-                {
-                    // A call (0x28) of PluginUtility.CreateSinglton<T>() in the static constructor.
-                    MethodBase called = null;
-                    try { called = il[i] == 0x28 ? type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) : null; } catch (ArgumentException) { }
-                    if (called == null || called.DeclaringType != typeof(PluginUtility) || called.Name != "CreateSinglton" || called.GetParameters().Length > 0) continue;
-                    Type made = called.GetGenericArguments()[0];
-                    if (UnityEngine.Object.FindObjectsOfType(made).Length > 0) break;
-                    object singleton = called.Invoke(null, null);
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                        if (!field.IsInitOnly && field.FieldType.IsAssignableFrom(made) && field.GetValue(null) as UnityEngine.Object == null)
-                            field.SetValue(null, singleton);
-                    break;
-                }
-            }
-        }
-
         /// <summary>Runs paced frames until the condition holds, for at most thirty seconds.</summary>
         static bool RunUntil(Func<bool> _Done)
         {
@@ -198,7 +171,7 @@ namespace Game.Tests
             m_Server = new StubGameServer(ServerScript.Parse(Script()));
             m_Server.CommandReceived += _Command => { lock (_Commands) _Commands.Add(_Command); };
             m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
-            RemakeSingletons();
+            NewStart.Prepare();
             LoadScene();
             Engine.Paced = true;
             Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");

@@ -66,6 +66,7 @@ namespace Game.Tests
             Engine.ScreenWidth = 1024;
             Engine.ScreenHeight = 768;
             Account.AutoLogin = false;
+            NewStart.Prepare();
             // The first scene's objects, as the start builds them, with the view manager a scene holds;
             // the game manager's start then opens the first menu.
             var objects = new List<GameObject>();

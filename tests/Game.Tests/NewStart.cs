@@ -1,0 +1,43 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Engine.Reset ends the last scene's objects, but the game's statics still hold them: the
+    /// managers its static constructors make once a process, the UI camera and the screen groups.
+    /// A test that loads the first scene again first puts these as a new start has them.
+    /// </summary>
+    static class NewStart
+    {
+        public static void Prepare()
+        {
+            // The UI camera is found again in the new scene, and the screen layout starts with no groups.
+            typeof(UICamera).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            ((IDictionary)typeof(UIRender).GetField("m_Layouts", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+
+            foreach (Type type in typeof(Print).Assembly.GetTypes())
+            {
+                byte[] il = type.TypeInitializer == null || type.IsGenericTypeDefinition ? null : type.TypeInitializer.GetMethodBody().GetILAsByteArray();
+                for (int i = 0; il != null && i + 4 < il.Length; i++)
+                {
+                    // A call (0x28) of PluginUtility.CreateSinglton<T>() in the static constructor: once it
+                    // has run, its manager is made again as it makes it, unless one is alive.
+                    MethodBase called = null;
+                    try { called = il[i] == 0x28 ? type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) : null; } catch (ArgumentException) { }
+                    if (called == null || called.DeclaringType != typeof(PluginUtility) || called.Name != "CreateSinglton" || called.GetParameters().Length > 0) continue;
+                    Type made = called.GetGenericArguments()[0];
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    if (UnityEngine.Object.FindObjectsOfType(made).Length > 0) break;
+                    object singleton = called.Invoke(null, null);
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (!field.IsInitOnly && field.FieldType.IsAssignableFrom(made) && field.GetValue(null) as UnityEngine.Object == null)
+                            field.SetValue(null, singleton);
+                    break;
+                }
+            }
+        }
+    }
+}
