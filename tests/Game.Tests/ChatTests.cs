@@ -216,7 +216,9 @@ namespace Game.Tests
             Press(buy);
             UIDialogModal dialog = null;
             Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Dialog => _Dialog.gameObject.name == "UIDialogNotification")) != null));
-            Find<UINode>(dialog, "buttons").GetComponentsInChildren<UIButton>().Last().Action();
+            UIButton dialogBuy = Find<UINode>(dialog, "buttons").GetComponentsInChildren<UIButton>().Last();
+            Engine.Run(30);
+            Press(dialogBuy);
             Assert.True(RunUntil(() => carol.Info.Gift != null));
             Assert.Equal("beer", carol.Info.Gift.TypeID);
             lock (commands) Assert.Contains(commands, _Command => _Command.StartsWith("GIFT -gbeer -u2003 "));
