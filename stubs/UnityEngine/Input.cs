@@ -44,7 +44,8 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return s_Up.Contains(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName) { return 0f; }
 
-        internal static bool ScriptDone { get { return s_Script.Count == 0 && s_PendingRelease == null && s_Held.Count == 0; } }
+        // Played to its end: the last line played and its wait, if it was one, waited out.
+        internal static bool ScriptDone { get { return s_Script.Count == 0 && s_PendingRelease == null && s_Held.Count == 0 && Time.time >= s_WaitUntil; } }
 
         internal static void SetScript(IEnumerable<string> lines)
         {
