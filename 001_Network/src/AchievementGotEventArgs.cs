@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Callback raised when an achievement is earned.
 /// </summary>
@@ -33,5 +35,26 @@ public class AchievementGotEventArgs : ServerEventArgs
 	public override ServerEventType Type
 	{
 		get { return ServerEventType.Achievements; }
+	}
+
+	/// <summary>
+	/// The achievements category's groups: earned and waiting for the claim, or collected.
+	/// </summary>
+	[System.Xml.Serialization.XmlIgnore]
+	public override int GroupId
+	{
+		get { return Claimed ? 1 : 0; }
+	}
+
+	public override bool HasValidView(UIContentStyle _Style)
+	{
+		return _Style == UIContentStyle.NewsFeed && Achievement.Description != null;
+	}
+
+	public override UINode CreateView(UINode _Group, Rect _Rect, UIContentStyle _Style, int _IndexInList = 0)
+	{
+		if (!HasValidView(_Style))
+			return null;
+		return UIAchievementNewsFeedView.Create(_Group, "achievement_view", new Rect(_Rect.x, _Rect.y, _Rect.width, _Rect.height + 44f - 8f), Achievement);
 	}
 }

@@ -35,6 +35,15 @@ public class FriendshipRequestEventArgs : ServerEventArgs
 		get { return ServerEventType.Friends; }
 	}
 
+	/// <summary>
+	/// The friends category's groups: requests waiting for an answer, declined, accepted.
+	/// </summary>
+	[XmlIgnore]
+	public override int GroupId
+	{
+		get { return Result == RequestResult.NEED_ACTIONS ? 0 : Result == RequestResult.DECLINED ? 1 : 2; }
+	}
+
 	public override bool HasValidView(UIContentStyle _Style)
 	{
 		return _Style == UIContentStyle.NewsFeed && Player != null;
