@@ -10,7 +10,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The table chat's jobs: a typed line sent with the send button, and a seated hold'em table
-    /// receiving lines, stickers and gifts through EventSink and the gift shop's BUY.
+    /// receiving lines, stickers and gifts through EventSink, sending a sticker picked from one's
+    /// seat and the gift shop's BUY.
     /// </summary>
     [Collection("Engine")]
     public class ChatTests : IDisposable
@@ -88,7 +89,8 @@ namespace Game.Tests
             "REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\"";
 
         /// <summary>
-        /// A guest login with the gift shop's groups, and desk 502 where Carol and Dave sit.
+        /// A guest login with the gift shop's groups, and desk 502 where Carol and Dave sit and the
+        /// guest joins.
         /// </summary>
         static string Script()
         {
@@ -103,6 +105,10 @@ namespace Game.Tests
                 "on PLAYNOW <R><R CODE=\"OK\" ID=\"{ID}\"/><P>" + desk + "</P></R>\n" +
                 "on OBSERVE <R><R CODE=\"OK\" ID=\"{ID}\"/><P>" + desk + "</P></R>\n" +
                 "on JOIN <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\n" +
+                // The JOIN seats the guest: the table's "player entered" message with the guest at place 5.
+                "after JOIN 0.2 <R><R NOTIFY=\"desk\" DESKID=\"502\"/><P><C><M CODE=\"60\" DESKID=\"502\">" +
+                "<PLAYER ID=\"1001\" NICK=\"Guest\" AMOUNT=\"2250\" D_AMOUNT=\"2750\" D_PLACE=\"5\" RESERVED=\"0\" " + PLAYER + "/></M></C></P></R>\n" +
+                "on CHATSTICKER <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\n" +
                 "on GIFT <R><R CODE=\"OK\" ID=\"{ID}\"/><P><GIFT ID=\"77\" TYPEID=\"beer\" FROMID=\"1001\"/></P></R>";
         }
 
@@ -151,11 +157,16 @@ namespace Game.Tests
             return _Root.GetComponentsInChildren<T>().FirstOrDefault(_Node => _Node.gameObject.name == _Name);
         }
 
-        /// <summary>A tap on the middle of a node, through the UI camera as the device's touch.</summary>
+        /// <summary>A tap on a point of a node, through the UI camera as the device's touch.</summary>
+        static void Press(UINode _Node, Vector2 _Point)
+        {
+            Vector3 screen = UICamera.Camera.WorldToScreenPoint(_Node.transform.TransformPoint(_Point));
+            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
+        }
+
         static void Press(UINode _Node)
         {
-            Vector3 screen = UICamera.Camera.WorldToScreenPoint(_Node.transform.TransformPoint(_Node.RectInLCS.center));
-            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
+            Press(_Node, _Node.RectInLCS.center);
         }
 
         /// <summary>
@@ -184,7 +195,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SeatedTableShowsPushedLinesAndFliesGiftsAndItsGiftShopSells()
+        public void SeatedTableShowsPushedLinesFliesGiftsSendsPickedStickersAndItsGiftShopSells()
         {
             var commands = new List<string>();
             Poker poker = SeatAtTable(commands);
@@ -206,9 +217,23 @@ namespace Game.Tests
             Assert.True(RunUntil(() => dave.Gift != null));
             Assert.Equal("beer", dave.Gift.TypeID);
 
-            // Once seated (no longer watching), a tap on Carol's gift box opens the shop; BUY on the beer opens the gift dialog, whose
-            // BUY sends the purchase for Carol, and the reply's gift is hers.
-            Assert.True(RunUntil(() => !poker.Session.Spectate));
+            // Once the JOIN has seated the guest, a tap on his own seat (above its gift box) opens the fast actions
+            // panel; a tap on a sticker's slot (below its hanging image) sends the sticker.
+            GUIPlayerView seat = null;
+            Assert.True(RunUntil(() => (seat = UnityEngine.Object.FindObjectsOfType<GUIPlayerView>().FirstOrDefault(_View => _View.Player != null && _View.Player.Info.ID == 1001)) != null));
+            Assert.False(poker.Session.Spectate);
+            Engine.Run(30);
+            UIButton profile = Find<UIButton>(seat, "show_profile");
+            Press(profile, new Vector2(profile.RectInLCS.center.x, profile.RectInLCS.yMin + 8f));
+            UIFastButtonsPanel panel = null;
+            Assert.True(RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<UIFastButtonsPanel>()) != null && panel.gameObject.activeInHierarchy));
+            Engine.Run(30);
+            Vector3 sticker = Find<UINode>(panel, "image_node").transform.localPosition;
+            Press(panel, new Vector2(sticker.x, sticker.y - 100f));
+            Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Command => _Command.StartsWith("CHATSTICKER -d502 -s")); }));
+
+            // A tap on Carol's gift box opens the shop; BUY on the beer opens the gift dialog, whose BUY for her
+            // alone sends the purchase for Carol, and the reply's gift is hers.
             poker.GiftDialogForPlayer(carol);
             UIButton buy = null;
             Assert.True(RunUntil(() => (buy = UnityEngine.Object.FindObjectsOfType<UIButton>().FirstOrDefault(_Button => _Button.gameObject.name == "button_buy")) != null));
