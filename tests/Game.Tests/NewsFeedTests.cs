@@ -14,7 +14,7 @@ namespace Game.Tests
 	/// stand-in started in-process.
 	/// </summary>
 	[Collection("Engine")]
-	public class Verify2Tests : IDisposable
+	public class NewsFeedTests : IDisposable
 	{
 		StubGameServer m_Server;
 		GameClient m_Client;
