@@ -1,12 +1,17 @@
 // Plain stand-in for the game's web side: over HTTP it answers every request, a GET or a POST for
 // any host, with the file at the request's path in a folder (a folder's index.html for a folder;
 // 404 when there is none), and logs each request with its body. The client reaches it as its
-// HTTP proxy, so the host a URL names needs no name lookup. The folder's remote config also goes
-// into the server lookup's reply.
+// HTTP proxy, so the host a URL names needs no name lookup; an https:// request comes as a CONNECT
+// tunnel, which it ends with a certificate for the host signed by its own authority (the file
+// CaFile, which the client is started to trust), and answers the same way. The folder's remote
+// config also goes into the server lookup's reply.
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace GameServer
@@ -20,15 +25,26 @@ namespace GameServer
         public const string REMOTE_CONFIG_PATH = "poker/automation/rc_settings.php";
 
         TcpListener m_HttpListener;
+        X509Certificate2 m_Authority;
 
         /// <summary>The folder whose files the web side serves, or null when none is served.</summary>
         public string WebRoot { get; set; }
         /// <summary>The port of the web side, or 0 when it is not served.</summary>
         public int HttpPort { get; private set; }
 
+        /// <summary>The PEM file of the authority that signs the web side's https certificates.</summary>
+        public static string CaFile { get { return Path.Combine(Path.GetTempPath(), "GameServer-ca.pem"); } }
+
         /// <summary>Serves WebRoot over HTTP on 127.0.0.1:_Port (0 takes a free port).</summary>
         public void StartWeb(int _Port)
         {
+            using (RSA key = RSA.Create(2048))
+            {
+                CertificateRequest request = new CertificateRequest("CN=GameServer stand-in authority", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+                m_Authority = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+            }
+            File.WriteAllText(CaFile, m_Authority.ExportCertificatePem());
             m_HttpListener = new TcpListener(IPAddress.Loopback, _Port);
             m_HttpListener.Start();
             HttpPort = ((IPEndPoint)m_HttpListener.LocalEndpoint).Port;
@@ -50,18 +66,35 @@ namespace GameServer
                 TcpClient client;
                 try { client = m_HttpListener.AcceptTcpClient(); }
                 catch (Exception) { return; }
-                StartThread(() => AnswerHttp(client));
+                StartThread(() => { using (client) AnswerHttp(client.GetStream()); });
             }
         }
 
-        /// <summary>One request a connection: its line, headers and Content-Length body, then the file.</summary>
-        void AnswerHttp(TcpClient _Client)
+        /// <summary>A certificate for _Host signed by the authority, with its key.</summary>
+        X509Certificate2 CertificateFor(string _Host)
         {
-            using (_Client)
+            using (RSA key = RSA.Create(2048))
+            {
+                CertificateRequest request = new CertificateRequest("CN=" + _Host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+                names.AddDnsName(_Host);
+                request.CertificateExtensions.Add(names.Build());
+                byte[] serial = new byte[8];
+                RandomNumberGenerator.Fill(serial);
+                using (X509Certificate2 signed = request.Create(m_Authority, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(30), serial))
+                    return X509CertificateLoader.LoadPkcs12(signed.CopyWithPrivateKey(key).Export(X509ContentType.Pkcs12), null);
+            }
+        }
+
+        /// <summary>
+        /// One request a connection: its line, headers and Content-Length body, then the file; or a
+        /// CONNECT, whose tunnel carries the request over TLS.
+        /// </summary>
+        void AnswerHttp(Stream stream)
+        {
             {
                 try
                 {
-                    NetworkStream stream = _Client.GetStream();
                     MemoryStream received = new MemoryStream();
                     byte[] buffer = new byte[8192];
                     int headerEnd;
@@ -73,6 +106,18 @@ namespace GameServer
                     }
                     string[] lines = Encoding.ASCII.GetString(received.GetBuffer(), 0, headerEnd).Split("\r\n");
                     string[] requestLine = lines[0].Split(' ');
+                    if (requestLine[0] == "CONNECT" && requestLine.Length > 1)
+                    {
+                        Log("http {0}", lines[0]);
+                        byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                        stream.Write(established, 0, established.Length);
+                        using (SslStream tls = new SslStream(stream))
+                        {
+                            tls.AuthenticateAsServer(CertificateFor(requestLine[1].Split(':')[0]));
+                            AnswerHttp(tls);
+                        }
+                        return;
+                    }
                     int length = 0;
                     foreach (string line in lines)
                         if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
