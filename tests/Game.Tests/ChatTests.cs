@@ -28,30 +28,6 @@ namespace Game.Tests
 
         #region Sending
 
-        /// <summary>
-        /// A 1024x768 screen with the UI camera and a screen-sized root group (one UI unit a pixel).
-        /// </summary>
-        static UINode CreateScreen()
-        {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-
-            var camera = new GameObject("UICamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-
-            var textManager = new GameObject("TextManager");
-            textManager.SetActive(false);
-            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
-            textManager.SetActive(true);
-
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
-            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
-            return root;
-        }
-
         /// <summary>The input script's tap on the middle of a node (screen y runs up, UI y down).</summary>
         static string Tap(UINode _Node)
         {
@@ -62,7 +38,7 @@ namespace Game.Tests
         [Fact]
         public void SendButtonSendsTheTypedLineAndEmptiesTheField()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             var sent = new List<string>();
             UIMessageTextField field = UIMessageTextField.Create(root, "text_field", new Rect(100f, 600f, 800f, 60f), string.Empty, 120, "chat_send_button", sent.Add);
             UIButton sendButton = null;

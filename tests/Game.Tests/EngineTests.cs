@@ -18,23 +18,6 @@ namespace Game.Tests
             Engine.Reset();
         }
 
-        static UINode CreateScreen()
-        {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-
-            var camera = new GameObject("UICamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-            new GameObject("TextManager").AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
-
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
-            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
-            return root;
-        }
-
         static void Tap(UINode _Node)
         {
             Rect rect = _Node.RectInWCS;
@@ -45,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void ButtonsOfAPanelSwitchedOffAndOnAgainTakeTaps()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             UINode panel = UINode.Create(root, "panel", new Rect(100f, 100f, 400f, 200f));
             int taps = 0;
             UIButton button = UIButton.Create(panel, "item", new Rect(20f, 20f, 200f, 60f), "ROULETTE", UIStyle.none, () => taps++);
@@ -146,7 +129,7 @@ namespace Game.Tests
         {
             // As the slots paytable and bonus windows take the shot they blur behind them: the window
             // shows once the capture calls back.
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             Texture2D blur = new Texture2D(512, 384, TextureFormat.RGB24, false);
             Texture2D shot = null;
             ScreenshotManager.Instance.TakeNodeScreenshot(root, Vector2.zero, false, _Texture => shot = _Texture, blur);
@@ -161,7 +144,7 @@ namespace Game.Tests
         {
             // As the sign-out dialog's button does: the account's logout destroys the dialog holder
             // at once while the tap is still being handed down the holder's children.
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             UINode holder = UINode.Create(root, "DialogHolder", new Rect(0f, 0f, 1024f, 768f));
             UINode.Create(holder, "menu_bar", new Rect(0f, 0f, 1024f, 60f));
             UINode.Create(holder, "banner", new Rect(0f, 60f, 1024f, 60f));

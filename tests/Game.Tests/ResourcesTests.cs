@@ -12,26 +12,11 @@ namespace Game.Tests
     [Collection("Engine")]
     public class ResourcesTests
     {
-        static UINode CreateScreen()
-        {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-
-            var camera = new GameObject("UICamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
-            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
-            return root;
-        }
 
         [Fact]
         public void SeatTimerRunsAlongThePortraitSplineWithItsMaterial()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
 
             // As GUIPlayerView.CreateProgress builds the timer around a seated player's portrait.
             UISplineProgress progress = UISplineProgress.Create(root, "progress", new Rect(0f, 0f, 120f, 150f), 3f,
@@ -50,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void EachMachinesReelsSpinAndStopOnTheServersFall()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             UINode group = UINode.Create(root, "reels_node", new Rect(100f, 100f, 600f, 300f));
             ReelData data = new ReelData(XElement.Parse("<REEL SYMBOLS=\"ABCDEFGA*#\"/>"));
             SlotsReelInfo[] falls = Enumerable.Range(0, 5).Select(_Column => new SlotsReelInfo(XElement.Parse("<REEL FALL=\"" + (_Column + 2) + "\"/>"))).ToArray();

@@ -19,24 +19,6 @@ namespace Game.Tests
     {
         const string PLAYER = "AMOUNT=\"100\" AVATAR=\"\" LEVEL=\"5\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\" RESERVED=\"0\" ACTIVE=\"1\" CONFIRMED=\"0\"";
 
-        static UINode CreateScreen()
-        {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-            var camera = new GameObject("UICamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-            var textManager = new GameObject("TextManager");
-            textManager.SetActive(false);
-            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
-            textManager.SetActive(true);
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
-            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
-            return root;
-        }
-
         static TableInfo[] Desks(string _Desks)
         {
             return TableInfo.ParseAll(XDocument.Parse("<R><R CODE=\"OK\"/><P><DESKS>" + _Desks + "</DESKS></P></R>").SelectElements("/R/P/DESKS/DESK"));
@@ -52,7 +34,7 @@ namespace Game.Tests
         [Fact]
         public void PokerTableShowsItsSeatedPlayersBesideItsEmptySeats()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             TableInfo table = Desks("<DESK ID=\"501\" GID=\"0\" PLACES=\"9\" MINBET=\"10\" MAXBET=\"20\" MIN_BUYIN=\"200\" MAX_BUYIN=\"2000\" DESKTYPE=\"0\"><PLAYERS>"
                 + "<PLAYER ID=\"2001\" NICK=\"Alice\" D_AMOUNT=\"900\" D_PLACE=\"1\" " + PLAYER + "/><PLAYER ID=\"2002\" NICK=\"Bob\" D_AMOUNT=\"1500\" D_PLACE=\"3\" " + PLAYER + "/></PLAYERS></DESK>").Single();
             UIDraggable list = UIDraggable.Create(root, "table_view", new Rect(0f, 0f, 1024f, 300f), new Vector2(1f, 0f), UIDraggable.DraggableBehavior.Auto);
@@ -71,7 +53,7 @@ namespace Game.Tests
         [Fact]
         public void DealerGameTablesShowTheirPlayersOnTheirSeats()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             TableInfo[] tables = Desks("<DESK ID=\"501\" GID=\"2147483649\" PLACES=\"3\" CATEGORY=\"bj1\" DEAL_ID=\"0\" YOUR_BUYIN=\"0\"><PLAYERS>"
                 + "<PLAYER ID=\"2001\" NICK=\"Alice\" D_PLACE=\"1\" " + PLAYER + "/><PLAYER ID=\"2002\" NICK=\"Bob\" D_PLACE=\"3\" " + PLAYER + "/></PLAYERS></DESK>"
                 + "<DESK ID=\"601\" GID=\"2147483650\" PLACES=\"7\" CATEGORY=\"bc1\" DEAL_ID=\"0\" YOUR_BUYIN=\"0\"><PLAYERS><PLAYER ID=\"2003\" NICK=\"Carol\" D_PLACE=\"7\" " + PLAYER + "/></PLAYERS></DESK>");
@@ -113,7 +95,7 @@ namespace Game.Tests
         [Fact]
         public void FriendsPageListsTheBuddiesAndTheSearchPageWhatTheQueryFinds()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             var commands = new ConcurrentQueue<string>();
             using (var server = new StubGameServer(ServerScript.Parse(
                 "on GETBUDDYLIST <R><R CODE=\"OK\" ID=\"{ID}\"/><P><BLST>" + Buddy(2001, "Alice") + Buddy(2002, "Bob") + "</BLST></P></R>\n"

@@ -12,32 +12,10 @@ namespace Game.Tests
     [Collection("Engine")]
     public class UiSceneTests
     {
+        // ")" and "。" may not start a line, "(" may not end one.
+        const string LINE_BREAK_RULES = "rules\n)\u3002\n(\n";
+
         #region Scene
-
-        /// <summary>
-        /// A 1024x768 screen with the UI camera, the line-break rules (")" and "。" may not start a
-        /// line, "(" may not end one) and a screen-sized root group in the render's screen layout.
-        /// </summary>
-        static UINode CreateScreen()
-        {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-
-            var camera = new GameObject("UICamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-
-            var textManager = new GameObject("TextManager");
-            textManager.SetActive(false);
-            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\u3002\n(\n") };
-            textManager.SetActive(true);
-
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
-            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
-            return root;
-        }
 
         static UIStyle WrappingStyle()
         {
@@ -56,7 +34,7 @@ namespace Game.Tests
         [Fact]
         public void TapFromTheEngineInputClicksTheButtonUnderItOnly()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
             int clicks = 0;
             UIButton.Create(root, "ok", new Rect(100f, 100f, 200f, 50f), "OK", UIRender.GetStyle("test_button"), () => clicks++);
 
@@ -74,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void TextWrapsAtTheStyleWidthByTheLineBreakRules()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
 
             UIText words = UIText.Create(root, "words", new Rect(0f, 0f, 120f, 200f), "alpha beta gamma delta", WrappingStyle());
             Assert.Equal(new[] { "alpha beta ", "gamma delta" }, Lines(words));
@@ -88,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void RightToLeftTextIsReorderedForDisplay()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
 
             UIText text = UIText.Create(root, "rtl", new Rect(0f, 0f, 500f, 100f), "\u05E9\u05DC\u05D5\u05DD abc", WrappingStyle());
 
@@ -102,7 +80,7 @@ namespace Game.Tests
         [Fact]
         public void HtmlDomBuildsParagraphTableListAndImageBlocksFromAPage()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
             UINode page = UINode.Create(root, "page", new Rect(0f, 0f, 600f, 400f));
             var dom = UIHtml.DOM.Create(page, "<html><body><p>Hello world</p><table><tr><td>a</td><td>b</td></tr></table>" +
                 "<ul><li>one</li><li>two</li></ul><img src=\"http://127.0.0.1/none.png\" width=\"10\" height=\"10\"/></body></html>");
@@ -137,7 +115,7 @@ namespace Game.Tests
         [Fact]
         public void ObjectsListDropsAReplyOlderThanTheLastRequest()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
             var replies = new List<UIObjectsList.ResponseDelegate>();
             var queries = new List<int>();
             UIObjectsList list = UIObjectsList.Create(root, "list", new Rect(0f, 0f, 300f, 300f),

@@ -15,27 +15,6 @@ namespace Game.Tests
     {
         #region Scene
 
-        static UINode CreateScreen()
-        {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-
-            var camera = new GameObject("UICamera");
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-
-            var textManager = new GameObject("TextManager");
-            textManager.SetActive(false);
-            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
-            textManager.SetActive(true);
-
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", new Rect(0f, 0f, 1024f, 768f));
-            UIRender.RegisterGroup(root, new Rect(0f, 0f, 1024f, 768f), UIPriority.Normal);
-            return root;
-        }
-
         /// <summary>
         /// The texts under a node, in creation order.
         /// </summary>
@@ -96,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void TimerShowsTheProviderTimeAndFollowsItFrameByFrame()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             TimeSpan left = new TimeSpan(1, 2, 5);
             UITimer timer = UITimer.Create(root, "timer", new Rect(0f, 0f, 200f, 40f), new UISize(20f, 40f), () => left);
 
@@ -113,7 +92,7 @@ namespace Game.Tests
         [Fact]
         public void ClockShowsDaysUntilTheChoiceSaysCountdown()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             TimeSpan left = TimeSpan.FromDays(4.5);
             UIClock clock = UIClock.Create(root, "clock", new Rect(0f, 0f, 200f, 40f), new UISize(20f, 40f), () => left, null, null, null, null, UIClock.THREE_DAYS_TIMER);
 
@@ -133,7 +112,7 @@ namespace Game.Tests
         [Fact]
         public void TappingTheSliderSetsItsValueAndCompletesTheChange()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             var changes = new List<double>();
             double completed = -1;
             UISlider slider = UISlider.Create(root, "slider", new Rect(100f, 100f, 400f, 40f), 0.5, 0.0, 1.0, UIStyle.none, UIStyle.none, changes.Add);
@@ -165,7 +144,7 @@ namespace Game.Tests
         [Fact]
         public void NewsFeedTileHoldsIconTextsButtonAndReward()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             int plays = 0;
             UINode tile = UINewsFeedUtility.CreateNewsFeedView(root, new Rect(0f, 0f, 800f, 0f), UIStyle.none,
                 _Content => UIText.Create(_Content, "text", new Rect(0f, 26f, _Content.RectInLCS.width, 28f), "LEVEL UP", UIStyle.none),
@@ -210,7 +189,7 @@ namespace Game.Tests
         [Fact]
         public void ModalNotificationsShowOneAtATimeAndEndTheirLives()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             var ended = new List<string>();
             UINode group = UINode.Create(root, "notifications", new Rect(0f, 0f, 1024f, 200f));
             var first = UINotificationModal.Create(group, new UISize(275f, 104f), new UISize(450f, 200f), NotificationStyle.Content, 0.5f,
@@ -246,7 +225,7 @@ namespace Game.Tests
         [Fact]
         public void FriendInviteListKeepsToItsLimitAndHandsTheSelectionOn()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             var friends = new List<SocialFriend> { new SocialFriend("1", "Ann", null, null), new SocialFriend("2", "Bob", null, null), new SocialFriend("3", "Cid", null, null) };
             List<SocialFriend> invited = null;
             UIFriendListInvite list = UIFriendListInvite.Create(root, "invite", new Rect(0f, 0f, 800f, 600f), friends, _Selected => invited = _Selected, 2);
@@ -278,7 +257,7 @@ namespace Game.Tests
         [Fact]
         public void ClosedTableOkButtonLeavesTheTable()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             int closed = 0;
             UITableClosed view = UITableClosed.Create(root, "closed", new Rect(0f, 0f, 700f, 400f), new TableInfo { IsParty = false }, () => closed++);
 
@@ -292,7 +271,7 @@ namespace Game.Tests
         [Fact]
         public void ScreenshotIsFittedIntoTheFrameAndSavedAsPng()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "ui_screens_" + Guid.NewGuid().ToString("N"));
             Assert.Equal(new Rect(10f, 30f, 200f, 100f), UIScreenshot.FitRect(new Vector2(400f, 200f), new Rect(10f, 10f, 200f, 140f)));
 
@@ -334,7 +313,7 @@ namespace Game.Tests
         [Fact]
         public void NodeThatAsksToCountAsNullIsNullToItsCallbacks()
         {
-            UINode root = CreateScreen();
+            UINode root = TestScreen.Create();
             PageGoneOnFlag page = UITools.CreateObject<PageGoneOnFlag>(root, "page");
 
             Assert.False(page.IsNULL());
