@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Engine.Reset ends the last scene's objects, but the game's statics still hold them: the
-    /// managers its static constructors make once a process, the UI camera and the screen groups.
+    /// managers its static constructors make once a process, the account, the UI camera and the screen groups.
     /// A test that loads the first scene again first puts these as a new start has them.
     /// </summary>
     static class NewStart
@@ -17,6 +17,9 @@ namespace Game.Tests
             // The UI camera is found again in the new scene, and the screen layout starts with no groups.
             typeof(UICamera).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             ((IDictionary)typeof(UIRender).GetField("m_Layouts", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            // The account is made on first use, signed out: one left signed in by the last scene would let a
+            // test act before the new scene's sign-in has run.
+            typeof(Account).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
             foreach (Type type in typeof(Print).Assembly.GetTypes())
             {
