@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Dialog jobs of the signed-in lobby: the sit&amp;go dialog's PLAY.
+    /// Dialog jobs: the sit&amp;go dialog's PLAY, and the blackjack tutorial mini button's help window.
     /// </summary>
     [Collection("Engine")]
     public class ZzDialogJobsTests : IDisposable
@@ -81,6 +81,28 @@ namespace Game.Tests
             Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
             Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Command => _Command.StartsWith("TN_PLAYNOW ")); }), "no TN_PLAYNOW");
             lock (commands) Assert.StartsWith("TN_PLAYNOW -b100", commands.First(_Command => _Command.StartsWith("TN_PLAYNOW ")));
+        }
+        [Fact]
+        public void BlackjackTutorialMiniButtonOpensTheHelpPage()
+        {
+            // The start's scene, not signed in, with blackjack as the current game.
+            Engine.Reset();
+            Engine.ScreenWidth = 1280;
+            Engine.ScreenHeight = 720;
+            Account.AutoLogin = false;
+            NewStart.Prepare();
+            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Engine.Run(2);
+            Account.instance.TryChangeCurrentGame(GameID.BLACKJACK);
+            Assert.Equal(GameID.BLACKJACK, Account.instance.CurrentGame);
+
+            // The mini buttons' tutorial button opens the help window on its HELP page.
+            UIMiniButtons buttons = UISingleRowMiniButtons.Create(MultiviewManager.Instance.CurrentView, "mini_buttons", new Rect(0f, 600f, 1000f, 100f), 90f, 5);
+            var made = (Dictionary<MiniButtonType, UICasinoButton>)typeof(UIMiniButtons).GetField("m_Buttons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(buttons);
+            made[MiniButtonType.Tutorial].GetComponentInChildren<UIButton>().Action();
+            UISettingsHelpSimple help = null;
+            Assert.True(RunUntil(() => (help = UnityEngine.Object.FindObjectOfType<UISettingsHelpSimple>()) != null && help.GetComponentInChildren<UITabbedWindow>() != null), "no help window");
+            Assert.Equal(UISettingsHelpSimple.PageType.HELP, help.GetComponentInChildren<UITabbedWindow>().ActivePage.Type);
         }
     }
 }
