@@ -65,22 +65,9 @@ namespace Game.Tests
                 m_Client = network.AddComponent<GameClient>();
                 m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
                 m_Client.Connect(false);
-                Assert.True(RunUntil(() => m_Client.IsConnected), "the client did not connect");
+                Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not connect");
             }
             return root;
-        }
-
-        /// <summary>Runs frames until the condition holds, for at most ten seconds of wall clock.</summary>
-        static bool RunUntil(Func<bool> _Done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!_Done())
-            {
-                if (DateTime.Now > end) return false;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return true;
         }
 
         bool Received(string _Command)
@@ -146,7 +133,7 @@ namespace Game.Tests
             Assert.NotNull(claim);
 
             Tap(claim);
-            Assert.True(RunUntil(() => DailyQuestManager.Instance.Quests[0].Claimed));
+            Assert.True(Frames.RunUntil(() => DailyQuestManager.Instance.Quests[0].Claimed));
             Engine.Run(5);
             Assert.True(Received("CLAIMQUESTREWARD -q80"));
             Assert.Null(Find<UIButton>(row, "button"));
@@ -165,7 +152,7 @@ namespace Game.Tests
 
             UIDialogChipsSend.Instantiate(new PlayerInfo { ID = 2001, Nick = "Alice" });
             UIChipsSend picker = null;
-            Assert.True(RunUntil(() => (picker = UnityEngine.Object.FindObjectOfType<UIChipsSend>()) != null));
+            Assert.True(Frames.RunUntil(() => (picker = UnityEngine.Object.FindObjectOfType<UIChipsSend>()) != null));
             Engine.Run(60);
 
             // The whole window, its buttons included, lies on the screen.
@@ -175,9 +162,9 @@ namespace Game.Tests
 
             Tap(Find<UIButton>(picker, "button", _Button => _Button.Text == "OK"));
 
-            Assert.True(RunUntil(() => Received("TRANSFER -u2001 -m1000")));
+            Assert.True(Frames.RunUntil(() => Received("TRANSFER -u2001 -m1000")));
             UINode error = null;
-            Assert.True(RunUntil(() => (error = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Dialog => _Dialog.name == "error_chips")) != null));
+            Assert.True(Frames.RunUntil(() => (error = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Dialog => _Dialog.name == "error_chips")) != null));
             Assert.Contains("Transfer limit reached", error.GetComponentsInChildren<UIText>(true).Select(_Text => _Text.Text));
         }
 

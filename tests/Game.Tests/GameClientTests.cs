@@ -42,20 +42,7 @@ namespace Game.Tests
             if (!_Lookup)
                 m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
             m_Client.Connect(false);
-            Assert.True(RunUntil(() => m_Client.IsConnected), "the client did not connect");
-        }
-
-        /// <summary>Runs frames until the condition holds, for at most ten seconds of wall clock.</summary>
-        static bool RunUntil(Func<bool> _Done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!_Done())
-            {
-                if (DateTime.Now > end) return false;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return true;
+            Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not connect");
         }
 
         [Fact]
@@ -71,7 +58,7 @@ namespace Game.Tests
             bool succeeded = false;
             m_Client.Send(new Transfer(42, 1000, () => succeeded = true, _Error => error = _Error, null));
 
-            Assert.True(RunUntil(() => serverTime != 0 && error != null));
+            Assert.True(Frames.RunUntil(() => serverTime != 0 && error != null));
             Assert.Equal(1700000000123L, serverTime);
             Assert.Equal("Transfer limit reached", error);
             Assert.False(succeeded);
@@ -97,7 +84,7 @@ namespace Game.Tests
                 Assert.Empty(amounts);
 
                 Account.instance.Status = AccountStatus.Logged;
-                Assert.True(RunUntil(() => amounts.Count > 0));
+                Assert.True(Frames.RunUntil(() => amounts.Count > 0));
                 Assert.Equal(new[] { 5000.0 }, amounts);
                 Assert.Equal(mainThread, handlerThread);
             }

@@ -27,18 +27,6 @@ namespace Game.Tests
 			Engine.Reset();
 		}
 
-		static bool RunUntil(Func<bool> _Done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!_Done())
-			{
-				if (DateTime.Now > end) return false;
-				Engine.Step();
-				Thread.Sleep(2);
-			}
-			return true;
-		}
-
 		[Fact]
 		public void ReadBackFriendshipRequestShowsAsARowOfTheFriendsCategory()
 		{
@@ -69,11 +57,11 @@ namespace Game.Tests
 			m_Client = network.AddComponent<GameClient>();
 			m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
 			m_Client.Connect(false);
-			Assert.True(RunUntil(() => m_Client.IsConnected), "the client did not connect");
+			Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not connect");
 			Account.instance.Status = AccountStatus.Logged;
 
 			EventManager.Instance.Initialize(true);
-			Assert.True(RunUntil(() => EventManager.Instance.History[ServerEventType.Friends].List.Any()), "the request was not read back");
+			Assert.True(Frames.RunUntil(() => EventManager.Instance.History[ServerEventType.Friends].List.Any()), "the request was not read back");
 
 			new FriendsCategory().CreateView(root);
 			UIFriendshipRequestNewsFeedView row = root.GetComponentsInChildren<UIFriendshipRequestNewsFeedView>(true).Single();

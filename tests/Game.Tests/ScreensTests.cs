@@ -75,18 +75,6 @@ namespace Game.Tests
 
         #region Friends
 
-        static bool RunUntil(Func<bool> _Done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!_Done())
-            {
-                if (DateTime.Now > end) return false;
-                Engine.Step();
-                Thread.Sleep(2);
-            }
-            return true;
-        }
-
         static string Buddy(ulong _ID, string _Nick)
         {
             return "<BDY ID=\"" + _ID + "\" NICK=\"" + _Nick + "\" LASTLOGIN=\"0\" " + PLAYER + "/>";
@@ -110,18 +98,18 @@ namespace Game.Tests
                 GameClient client = network.AddComponent<GameClient>();
                 client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", server.Port), false);
                 client.Connect(false);
-                Assert.True(RunUntil(() => client.IsConnected));
+                Assert.True(Frames.RunUntil(() => client.IsConnected));
 
                 // The window opens before the friend list has come; its friends page follows it.
                 new GameObject("FriendManager").AddComponent<FriendManager>().RefreshFriends(false);
                 UIFriends window = UIFriends.Create(root, "friends", new Rect(0f, 0f, 1024f, 700f), UIFriends.PageType.Friends, null);
                 Func<string[]> nicks = () => window.GetComponentsInChildren<UIPlayerProfileLite>(false).Select(_Row => _Row.GetComponentsInChildren<UIText>(false).First(_Text => _Text.name == "name").Text).ToArray();
-                Assert.True(RunUntil(() => nicks().Length == 2));
+                Assert.True(Frames.RunUntil(() => nicks().Length == 2));
                 Assert.Equal(new[] { "Alice", "Bob" }, nicks());
 
                 window.Open(UIFriends.PageType.Search, null, true);
                 window.GetComponentsInChildren<UITextField>(false).Single().OnTextChanged("Car");
-                Assert.True(RunUntil(() => nicks().SequenceEqual(new[] { "Carol" })));
+                Assert.True(Frames.RunUntil(() => nicks().SequenceEqual(new[] { "Carol" })));
                 Assert.Contains(commands, _Command => _Command.StartsWith("FINDUSERS -qCar "));
                 client.Disconnect(false);
             }
