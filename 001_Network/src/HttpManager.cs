@@ -153,14 +153,14 @@ public class HttpManager : MonoBehaviour
 
 	/// <summary>
 	/// Downloads an asset bundle: from the streaming assets folder when _IsStreamingAsset, else
-	/// from the web. _OnProgress gets the share done each frame; _OnCancel returning true abandons
-	/// the download with an error.
+	/// from the web through the cache, kept there by _File and _Hash. _OnProgress gets the share done
+	/// each frame; _OnCancel returning true abandons the download with an error.
 	/// </summary>
 	public static IEnumerator DownloadCoroutine(string _Name, string _Url, Hash128 _Hash, string _File, Action<float> _OnProgress, Func<bool> _OnCancel, Action<Request> _Callback, bool _IsStreamingAsset)
 	{
 		var request = new Request(_Url);
 		Print.Log(string.Format("[HttpManager] {0}: download {1} ({2}, {3})", _Name, _File, _Hash, _Url));
-		using (var www = new WWW(_Url))
+		using (var www = _IsStreamingAsset ? new WWW(_Url) : WWW.LoadFromCacheOrDownload(_Url, new CachedAssetBundle(_File, _Hash)))
 		{
 			while (!www.isDone)
 			{

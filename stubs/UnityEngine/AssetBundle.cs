@@ -85,6 +85,15 @@ namespace UnityEngine
         public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 
+    // A bundle's name and version in the cache.
+    public struct CachedAssetBundle
+    {
+        public CachedAssetBundle(string name, Hash128 hash) { this.name = name; this.hash = hash; }
+
+        public string name { get; set; }
+        public Hash128 hash { get; set; }
+    }
+
     // A cache folder under Application.persistentDataPath; a version is cached when <name>/<hash> is there.
     public struct Cache
     {

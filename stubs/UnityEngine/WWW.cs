@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: WWW and WWWForm, real HTTP through .NET; a coroutine yielding a WWW
-// waits until it is done.
+// waits until it is done. LoadFromCacheOrDownload with a CachedAssetBundle keeps the bundle in the cache folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +24,14 @@ namespace UnityEngine
             if (h.TryGetValue("Content-Type", out contentType)) h.Remove("Content-Type");
             else if (postData != null) contentType = "application/x-www-form-urlencoded";
             m_Transfer.Start(postData == null ? "GET" : "POST", url, postData, contentType, h, 0);
+        }
+        // A bundle through the cache: read from its cache file when there, else downloaded and kept there.
+        WWW(string url, string cacheFile)
+        {
+            m_Url = url;
+            bool cached = File.Exists(cacheFile);
+            if (!cached) m_Transfer.SaveTo = cacheFile;
+            m_Transfer.Start("GET", cached ? cacheFile : url, null, null, new Dictionary<string, string>(), 0);
         }
 
         public override bool keepWaiting { get { return !m_Transfer.Done; } }
@@ -66,6 +74,11 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
+        // Kept in Caching.defaultCache under <name>/<hash>, where Caching.IsVersionCached looks.
+        public static WWW LoadFromCacheOrDownload(string url, CachedAssetBundle cachedBundle, uint crc = 0)
+        {
+            return new WWW(url, Path.Combine(Caching.defaultCache.path, cachedBundle.name, cachedBundle.hash.ToString(), "__data"));
+        }
     }
 
     public class WWWForm
