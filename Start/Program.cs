@@ -27,6 +27,7 @@ public static class Program
         new[] { "TextManager", "TextManager" },
         new[] { "UICamera", "UnityEngine.Camera", "UICamera" },
         new[] { "MultiviewManager", "MultiviewManager" },
+        new[] { "SpeechManager", "SpeechManager" },
         new[] { "GameManager", "GameManager" },
     };
 
