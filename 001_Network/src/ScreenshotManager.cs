@@ -43,7 +43,7 @@ public class ScreenshotManager : MonoBehaviour
 	/// <summary>
 	/// Captures the screen at downsampleTextureScale after _Delay seconds; _Before and _After run around the capture.
 	/// With _WithoutUI the UI cameras (those rendering no 3D scene, orthographic) are left out.
-	/// _Failed runs when no camera draws anything.
+	/// _Failed runs when there is no camera; a shot with no camera left to draw is blank, as the screen would be.
 	/// </summary>
 	public void TakeScreenshot(Action<RenderTexture> _Done, Action _Before = null, Action _After = null, float downsampleTextureScale = 1f, float _Delay = 0f, bool _WithoutUI = false, Camera[] _Cameras = null, Action _Failed = null)
 	{
@@ -109,7 +109,6 @@ public class ScreenshotManager : MonoBehaviour
 		Array.Sort(cameras, (Camera _A, Camera _B) => _A.depth.CompareTo(_B.depth));
 
 		RenderTexture target = RenderTexture.GetTemporary(Mathf.Max(1, (int)(Screen.width * _Scale)), Mathf.Max(1, (int)(Screen.height * _Scale)), 24);
-		int rendered = 0;
 		foreach (Camera camera in cameras)
 		{
 			if (camera == null || !camera.enabled || (_WithoutUI && camera.orthographic))
@@ -118,13 +117,12 @@ public class ScreenshotManager : MonoBehaviour
 			camera.targetTexture = target;
 			camera.Render();
 			camera.targetTexture = previous;
-			rendered++;
 		}
 
 		if (_After != null)
 			_After();
 
-		if (rendered == 0)
+		if (cameras.Length == 0)
 		{
 			RenderTexture.ReleaseTemporary(target);
 			if (_Failed != null)
