@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Dialog jobs: the sit&amp;go dialog's PLAY, and the blackjack tutorial mini button's help window.
+    /// Jobs of the start's scene: the sit&amp;go dialog's PLAY, the blackjack tutorial mini button's help window,
+    /// the lobby's table list, the lottery's COLLECT and the speech manager.
     /// </summary>
     [Collection("Engine")]
     public class ZzDialogJobsTests : IDisposable
@@ -54,22 +55,33 @@ namespace Game.Tests
             return true;
         }
 
-        [Fact]
-        public void SitAndGoDialogsPlaySendsPlayNowWithTheFirstDeskTypesBuyIn()
+        /// <summary>The start's scene on the start's screen signs in as a guest by itself; the commands the server gets are listed.</summary>
+        List<string> SignIn(string _Script)
         {
-            // The start's scene on the start's screen signs in as a guest by itself.
             Engine.Reset();
             Engine.ScreenWidth = 1280;
             Engine.ScreenHeight = 720;
             Account.AutoLogin = true;
             var commands = new List<string>();
-            m_Server = new StubGameServer(ServerScript.Parse(Script()));
+            m_Server = new StubGameServer(ServerScript.Parse(_Script));
             m_Server.CommandReceived += _Command => { lock (commands) commands.Add(_Command); };
             m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
             NewStart.Prepare();
             typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             Engine.Paced = true;
             Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+            return commands;
+        }
+
+        static int Count(List<string> _Commands, string _Verb)
+        {
+            lock (_Commands) return _Commands.Count(_Command => _Command.StartsWith(_Verb + " "));
+        }
+
+        [Fact]
+        public void SitAndGoDialogsPlaySendsPlayNowWithTheFirstDeskTypesBuyIn()
+        {
+            List<string> commands = SignIn(Script());
 
             // The tournaments' sit&go tile opens the dialog; a tap on its PLAY, through the UI camera, asks to play.
             UIDialogSitnGo.Instantiate(GameID.POKER);
@@ -79,7 +91,7 @@ namespace Game.Tests
             UIButton play = dialog.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == Language.Get("TOURNAMENTS_SITNGO_PLAY"));
             Vector3 screen = UICamera.Camera.WorldToScreenPoint(play.transform.TransformPoint(play.RectInLCS.center));
             Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
-            Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Command => _Command.StartsWith("TN_PLAYNOW ")); }), "no TN_PLAYNOW");
+            Assert.True(RunUntil(() => Count(commands, "TN_PLAYNOW") > 0), "no TN_PLAYNOW");
             lock (commands) Assert.StartsWith("TN_PLAYNOW -b100", commands.First(_Command => _Command.StartsWith("TN_PLAYNOW ")));
         }
         [Fact]
@@ -103,6 +115,60 @@ namespace Game.Tests
             UISettingsHelpSimple help = null;
             Assert.True(RunUntil(() => (help = UnityEngine.Object.FindObjectOfType<UISettingsHelpSimple>()) != null && help.GetComponentInChildren<UITabbedWindow>() != null), "no help window");
             Assert.Equal(UISettingsHelpSimple.PageType.HELP, help.GetComponentInChildren<UITabbedWindow>().ActivePage.Type);
+        }
+
+        [Fact]
+        public void TheLobbyOpenedAtSignInAsksForItsTableListOnce()
+        {
+            // The lobby's first load and its repeating refresh start in the same frame: only the newer one asks.
+            List<string> commands = SignIn(Script());
+            Assert.True(RunUntil(() => Count(commands, "DESKS") > 0), "no DESKS");
+            DateTime end = DateTime.Now.AddSeconds(1.5);
+            RunUntil(() => DateTime.Now > end);
+            Assert.Equal(1, Count(commands, "DESKS"));
+        }
+
+        [Fact]
+        public void LotteryCollectAfterAWinWithTheSharePanelOpenUsesTheTicket()
+        {
+            // The guest holds a ticket.
+            List<string> commands = SignIn(Script().Replace("LOTTERY_TICKETS=\"0\"", "LOTTERY_TICKETS=\"1\"") + "\non SEELOTTERYTICKET <R><R CODE=\"OK\" ID=\"{ID}\"/><P><LOTTERY SEED=\"20261214\"><MULTIPLIERS>" +
+                "<MULTIPLIER VALUE=\"1000\" HAPPENED=\"1\"/><MULTIPLIER VALUE=\"200\" HAPPENED=\"0\"/><MULTIPLIER VALUE=\"500\" HAPPENED=\"0\"/><MULTIPLIER VALUE=\"2000\" HAPPENED=\"0\"/>" +
+                "<MULTIPLIER VALUE=\"5000\" HAPPENED=\"0\"/></MULTIPLIERS><COEFFICIENTS><COEFFICIENT VALUE=\"3\" HAPPENED=\"1\"/></COEFFICIENTS></LOTTERY></P></R>\n" +
+                "on USELOTTERYTICKET <R><R CODE=\"OK\" ID=\"{ID}\"/><P><PLAYER LOTTERY_TICKETS=\"0\"/></P></R>");
+            UIDialogLottery.Instantiate(true);
+            UILottery lottery = null;
+            Assert.True(RunUntil(() => (lottery = UnityEngine.Object.FindObjectOfType<UILottery>()) != null), "no lottery");
+
+            // The ticket scratched to its end wins, and the share panel opens with the win; COLLECT shoots the screen, then uses the ticket.
+            typeof(UILottery).GetMethod("OnScratchBegin", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lottery, null);
+            typeof(UILottery).GetMethod("OnScratchFinished", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lottery, null);
+            UISlidingPanel share = (UISlidingPanel)typeof(UILottery).GetField("m_ScreenshotPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lottery);
+            Assert.True(RunUntil(() => share.Opened()), "no share panel");
+            Engine.Run(60);
+            UIButton collect = lottery.GetComponentsInChildren<UIButton>().Single(_Button => _Button.name == "collect_button");
+            Vector3 screen = UICamera.Camera.WorldToScreenPoint(collect.transform.TransformPoint(collect.RectInLCS.center));
+            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
+            Assert.True(RunUntil(() => Count(commands, "USELOTTERYTICKET") > 0), "no USELOTTERYTICKET");
+        }
+
+        [Fact]
+        public void TheFirstScenesSpeechManagerHandsTheKitsResultToTheRecognizersCaller()
+        {
+            Engine.Reset();
+            Account.AutoLogin = false;
+            NewStart.Prepare();
+            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Engine.Run(2);
+
+            // The speech kit's callbacks come to the scene's object by its name.
+            string heard = null;
+            Recognizer recognizer = SpeechManager.instance.Begin(_Text => heard = _Text);
+            GameObject speech = GameObject.Find("SpeechManager");
+            speech.SendMessage("OnRecordingStarted", string.Empty);
+            Assert.Equal(Recognizer.State.Recording, recognizer.Status);
+            speech.SendMessage("OnRecognitionResult", "fold");
+            Assert.Equal("fold", heard);
         }
     }
 }

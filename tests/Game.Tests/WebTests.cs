@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The game's web side: the server stand-in serving the example folder, the client finding
-    /// its server through the lookup on port 20011.
+    /// its server through the lookup on port 20011, an asset bundle downloaded through the cache.
     /// </summary>
     [Collection("Engine")]
     public class WebTests : IDisposable
@@ -56,6 +56,31 @@ namespace Game.Tests
             Assert.True(m_Client.IsConnected, "the client did not connect");
             // The example's rc_settings.php sets the store's reload to 300 s (60 s by default).
             Assert.Equal(300, RemoteConfig.StoreReloadDuration);
+        }
+
+        [Fact]
+        public void A_web_bundle_is_downloaded_into_the_cache_and_is_read_from_there_the_next_time()
+        {
+            Engine.Reset();
+            Caching.ClearCache();
+            string www = Directory.CreateDirectory(Path.Combine(Engine.PersistentDataPath, "www")).FullName;
+            File.WriteAllBytes(Path.Combine(www, "blackjack.scene.unity3d"), new byte[] { 1, 2, 3 });
+            m_Server = new StubGameServer(ServerScript.Parse("")) { WebRoot = www };
+            m_Server.StartWeb(0);
+            Hash128 hash = Hash128.Parse("0123456789abcdef0123456789abcdef");
+            MonoBehaviour loader = new GameObject("Loader").AddComponent<ThreadDispatcher>();
+
+            // As BundleManager hands a web bundle on: its URL, hash and file; it asks the cache by file and hash.
+            for (int i = 0; i < 2; i++)
+            {
+                HttpManager.Request request = null;
+                loader.StartCoroutine(HttpManager.DownloadCoroutine("Request bundle", "http://127.0.0.1:" + m_Server.HttpPort + "/blackjack.scene.unity3d", hash, "blackjack.scene.unity3d", null, null, _Request => request = _Request, false));
+                Assert.True(Frames.RunUntil(() => request != null), "no answer");
+                Assert.NotNull(request.AssetBundle);
+                Assert.True(Caching.IsVersionCached("blackjack.scene.unity3d", hash));
+                // The next time the web side is gone: the bundle comes from the cache.
+                m_Server.Dispose();
+            }
         }
     }
 }
