@@ -14,6 +14,8 @@ public class PokerReplay : PokerEventBased
 		MultiviewSlot.BOTTOM_RIGHT, MultiviewSlot.BOTTOM_LEFT, MultiviewSlot.TOP_RIGHT, MultiviewSlot.TOP_LEFT
 	};
 
+	private MultiviewSlot m_ReturnSlot;
+
 	public ReplayPlayer Player { get; private set; }
 
 	public ReplayRecorder Recorder { get; private set; }
@@ -39,7 +41,8 @@ public class PokerReplay : PokerEventBased
 
 	/// <summary>
 	/// Opens the hand in a slot of its own (the one an open replay holds, else one without a
-	/// table); nothing opens for a missing hand.
+	/// table), with multiview off too, so the table stays; nothing opens for a missing hand.
+	/// Closing it goes back to the view it was opened from.
 	/// </summary>
 	public static PokerReplay Instantiate(GameID _GameID, Replay _Replay, ReplayRecorder _Recorder, bool _Play = true)
 	{
@@ -48,7 +51,12 @@ public class PokerReplay : PokerEventBased
 			return null;
 		}
 
-		PokerReplay table = MenuUtils.CreateAndAttachView<PokerReplay>(GetSlot(_Recorder));
+		PokerReplay open = MultiviewManager.Instance.CurrentView as PokerReplay;
+		MultiviewSlot slot = GetSlot(_Recorder);
+		PokerReplay table = UITools.CreateObject<PokerReplay>(null, MenuUtils.CreateViewName(slot, typeof(PokerReplay)));
+		table.m_ReturnSlot = open.IsNotNULL() ? open.m_ReturnSlot : MultiviewManager.Instance.CurrentSlot;
+		MultiviewManager.Instance.AttachViewToSlot(slot, table);
+		MultiviewManager.Instance.SwitchToView(slot);
 		table.Create(_GameID, _Replay, _Recorder, _Play);
 		return table;
 	}
@@ -85,6 +93,12 @@ public class PokerReplay : PokerEventBased
 		GUIPokerScreenPanelReplay.Create(m_RootForScreenPanel, RectInLCS, this);
 
 		UpdateTable(true);
+		if (ManualPlayer != null)
+		{
+			// As at the live table: the account's seat waits for its cards, so the hand's private
+			// cards are dealt to it.
+			ManualPlayer.SetPhase(PokerPlayerPhase.BeforeFirstGame);
+		}
 		if (_Play)
 		{
 			Player.Play();
@@ -92,8 +106,8 @@ public class PokerReplay : PokerEventBased
 	}
 
 	/// <summary>
-	/// Playback stops and the view goes, at once or fading out; a view that takes the slot
-	/// meanwhile cuts the fade short.
+	/// Playback stops and the view goes, at once (back to the view it was opened from) or fading
+	/// out; a view that takes the slot meanwhile cuts the fade short.
 	/// </summary>
 	public void Close(bool _Instant)
 	{
@@ -104,6 +118,7 @@ public class PokerReplay : PokerEventBased
 			if (slot != null)
 			{
 				MultiviewManager.Instance.DetachViewFromSlot(slot.Value);
+				MultiviewManager.Instance.SwitchToView(m_ReturnSlot);
 				return;
 			}
 		}
