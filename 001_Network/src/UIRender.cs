@@ -114,8 +114,9 @@ public class UIRender : MonoBehaviour
 	#region Styles, animations, fonts
 
 	/// <summary>
-	/// The style of that name. A name no style data defines gets a blank style (no images, the
-	/// default font) made once, so the same name always gives the same style.
+	/// The style of that name, made once, so the same name always gives the same style: the default
+	/// font, with the fields its style data (Resources/Styles/NAME.json) sets; a name no style data
+	/// defines stays blank (no images).
 	/// </summary>
 	public static UIStyle GetStyle(string _Name)
 	{
@@ -131,6 +132,11 @@ public class UIRender : MonoBehaviour
 			style.Name = _Name;
 			style.Font = DefaultFont;
 			style.FontSize = DEFAULT_FONT_SIZE;
+			TextAsset data = Resources.Load<TextAsset>("Styles/" + _Name);
+			if (data != null)
+			{
+				JsonUtility.FromJsonOverwrite(data.text, style);
+			}
 			m_Styles.Add(_Name, style);
 		}
 

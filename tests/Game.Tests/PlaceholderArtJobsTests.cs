@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs that rest on the placeholder art: the carousel's PLAY and the lottery's scratch cells,
+    /// sized by their styles' sprites, and the slots bet tutorial's star effects.
+    /// </summary>
+    [Collection("Engine")]
+    public class ZzPlaceholderArtJobsTests : IDisposable
+    {
+        StubGameServer m_Server;
+        readonly List<string> m_Commands = new List<string>();
+
+        public void Dispose()
+        {
+            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
+            if (m_Server != null) m_Server.Dispose();
+            Engine.Paced = false;
+            Engine.Reset();
+        }
+
+        /// <summary>The start's scene on the start's screen, signed in as a guest against the server answering by the script.</summary>
+        void Start(string _Script)
+        {
+            Engine.Reset();
+            Engine.ScreenWidth = 1280;
+            Engine.ScreenHeight = 720;
+            Account.AutoLogin = true;
+            m_Server = new StubGameServer(ServerScript.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", _Script))));
+            m_Server.CommandReceived += _Command => { lock (m_Commands) m_Commands.Add(_Command); };
+            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
+            NewStart.Prepare();
+            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Engine.Paced = true;
+            Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+        }
+
+        bool Received(string _Command)
+        {
+            lock (m_Commands) return m_Commands.Any(_Line => _Line.StartsWith(_Command));
+        }
+
+        /// <summary>Runs paced frames until the condition holds, for at most thirty seconds.</summary>
+        static bool RunUntil(Func<bool> _Done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!_Done())
+            {
+                if (DateTime.Now > end) return false;
+                Engine.Step();
+            }
+            return true;
+        }
+
+        /// <summary>Taps these world points through the UI camera, one after the other, as the device would.</summary>
+        static void Tap(params Vector3[] _Points)
+        {
+            Engine.SetInputScript(_Points.Select(_Point => UICamera.Camera.WorldToScreenPoint(_Point)).Select(_Screen => "tap " + (int)_Screen.x + " " + (int)_Screen.y).Concat(new[] { "wait 0.5" }).ToArray());
+            Assert.True(RunUntil(() => Engine.InputDone), "the taps were not played");
+        }
+
+        static Vector3 Centre(UINode _Node)
+        {
+            return _Node.transform.TransformPoint(_Node.RectInLCS.center);
+        }
+
+        [Fact]
+        public void CarouselPlayTappedWhereItIsDrawnJoinsTheTable()
+        {
+            Start("carousel-join.script");
+            UIButton play = null;
+            // The carousel shows desk 502, which has free seats, in front.
+            Assert.True(RunUntil(() => (play = UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().Where(_View => _View.TableInfo != null && _View.TableInfo.ID == 502)
+                .SelectMany(_View => _View.GetComponentsInChildren<UIButton>()).FirstOrDefault(_Button => _Button.name == "playButton")) != null), "no carousel");
+            Assert.True(RunUntil(() => play.Action != null), "the card is not in front");
+
+            // Where PLAY is drawn on the card.
+            Renderer drawn = play.GetComponentsInChildren<UIImage>().First(_Image => _Image.name == "image").GetComponent<Renderer>();
+            Assert.True(drawn != null, "PLAY is not drawn");
+            Tap(drawn.bounds.center);
+            Assert.True(RunUntil(() => Received("JOIN -d502")), "no JOIN");
+        }
+
+        [Fact]
+        public void LosingTicketScratchedCellByCellIsUsed()
+        {
+            Start("lottery-lose.script");
+            UIDialogLottery.Instantiate(true);
+            UINode layer = null;
+            Assert.True(RunUntil(() => (layer = UnityEngine.Object.FindObjectsOfType<UINode>().FirstOrDefault(_Node => _Node.name == "scratchlayer" && _Node.GetComponentsInChildren<UIImage>().Count(_Image => _Image.name == "img") == 8)) != null), "no ticket");
+            Engine.Run(60);
+            UINode labels = UnityEngine.Object.FindObjectsOfType<UINode>().First(_Node => _Node.name == "labelslayer");
+
+            // A cell is wiped at the centres of its sixteenths: the first shows its prize alone, the last ends the ticket.
+            List<UIImage> cells = layer.GetComponentsInChildren<UIImage>().Where(_Image => _Image.name == "img").ToList();
+            Action<UIImage> scratch = _Cell => Tap(Enumerable.Range(0, 16).Select(_Part => _Cell.transform.TransformPoint(new Vector2(_Cell.RectInLCS.x + (_Part % 4 + 0.5f) * _Cell.RectInLCS.width / 4f, _Cell.RectInLCS.y + (_Part / 4 + 0.5f) * _Cell.RectInLCS.height / 4f))).ToArray());
+            scratch(cells[0]);
+            Assert.Equal(1, labels.GetComponentsInChildren<UIText>().Count(_Label => _Label.TextStyle.Name == "lottery_ticket_block_number_scratched"));
+            cells.Skip(1).ToList().ForEach(scratch);
+            Assert.True(RunUntil(() => Received("USELOTTERYTICKET")), "no USELOTTERYTICKET");
+        }
+
+        [Fact]
+        public void SlotsBetTutorialGoesAwayWithTheNextSpin()
+        {
+            Start("slots-spin.script");
+            TableManager.Instance.PlayNow(GameID.SLOTS, null);
+            UIButton spin = null;
+            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
+            Engine.Run(120);
+            Tap(Centre(spin));
+            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no first spin");
+            Engine.Run(360);
+
+            // A higher bet shows the tutorial over the jackpot; the next spin hides it.
+            Tap(Centre(UnityEngine.Object.FindObjectsOfType<UIButton>().First(_Button => _Button.name == "add_bet_button")));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>() != null), "no tutorial");
+            Tap(Centre(spin));
+            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b5")), "no second spin");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>() == null), "the tutorial stays");
+        }
+    }
+}
