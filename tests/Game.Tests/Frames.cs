@@ -6,10 +6,10 @@ namespace Game.Tests
 {
     static class Frames
     {
-        /// <summary>Runs frames until the condition holds, for at most ten seconds of wall clock.</summary>
-        public static bool RunUntil(Func<bool> _Done)
+        /// <summary>Runs frames until the condition holds, for at most ten seconds (or those given) of wall clock.</summary>
+        public static bool RunUntil(Func<bool> _Done, int _Seconds = 10)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
+            DateTime end = DateTime.Now.AddSeconds(_Seconds);
             while (!_Done())
             {
                 if (DateTime.Now > end) return false;

@@ -51,13 +51,7 @@ namespace Game.Tests
         /// <summary>Runs paced frames until the condition holds, for at most thirty seconds.</summary>
         static bool RunUntil(Func<bool> _Done)
         {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!_Done())
-            {
-                if (DateTime.Now > end) return false;
-                Engine.Step();
-            }
-            return true;
+            return Frames.RunUntil(_Done, 30);
         }
 
         /// <summary>Taps these world points through the UI camera, one after the other, as the device would.</summary>
