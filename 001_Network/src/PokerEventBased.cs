@@ -152,6 +152,16 @@ public abstract class PokerEventBased : PokerBase
     }
 
     /// <summary>
+    /// Once the screen and the control bar are built, the board is laid out for the table's
+    /// screen mode.
+    /// </summary>
+    protected override void DoStart()
+    {
+        base.DoStart();
+        InvokeScreenModeChanged();
+    }
+
+    /// <summary>
     /// Builds the table for the observed desk state: the session and state are set before the
     /// base builds the node tree, because the places and the table art read them.
     /// </summary>
@@ -166,6 +176,14 @@ public abstract class PokerEventBased : PokerBase
     protected override void CreateCommonUI()
     {
         base.CreateCommonUI();
+
+        // The places, the players and the action bar lie round the board's origin, which the
+        // screen layout puts at the table's centre: the roots that hold them are centred there
+        // too, so that touches reach the seats all round the table.
+        foreach (UINode root in new[] { m_RootForBoard, m_RootForBoardBackground, m_RootForPokerPlaces })
+        {
+            root.RectInLCS = new Rect(-root.RectInLCS.size / 2f, root.RectInLCS.size);
+        }
 
         if (UIRootForPlayers.IsNULL())
         {

@@ -61,7 +61,7 @@ namespace Game.Tests
 
         #region Seated table
 
-        const string PLAYER = "AVATAR=\"\" LEVEL=\"5\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" " +
+        internal const string PLAYER = "AVATAR=\"\" LEVEL=\"5\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" " +
             "REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\"";
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Game.Tests
         }
 
         /// <summary>Runs paced frames until the condition holds, for at most thirty seconds.</summary>
-        static bool RunUntil(Func<bool> _Done)
+        internal static bool RunUntil(Func<bool> _Done)
         {
             DateTime end = DateTime.Now.AddSeconds(30);
             while (!_Done())
@@ -128,41 +128,50 @@ namespace Game.Tests
             return true;
         }
 
-        static T Find<T>(Component _Root, string _Name) where T : Component
+        internal static T Find<T>(Component _Root, string _Name) where T : Component
         {
             return _Root.GetComponentsInChildren<T>().FirstOrDefault(_Node => _Node.gameObject.name == _Name);
         }
 
-        /// <summary>A tap on a point of a node, through the UI camera as the device's touch.</summary>
-        static void Press(UINode _Node, Vector2 _Point)
+        /// <summary>A tap on a point of a node, through the UI camera as the device's touch (on the screen).</summary>
+        internal static void Press(UINode _Node, Vector2 _Point)
         {
             Vector3 screen = UICamera.Camera.WorldToScreenPoint(_Node.transform.TransformPoint(_Point));
+            Assert.True(new Rect(0f, 0f, Screen.width, Screen.height).Contains(screen), _Node.name + " is off the screen at " + screen);
             Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
         }
 
-        static void Press(UINode _Node)
+        internal static void Press(UINode _Node)
         {
             Press(_Node, _Node.RectInLCS.center);
         }
 
         /// <summary>
-        /// The start's scene signs in as a guest and plays now into hold'em desk 502.
+        /// The start's scene signs in as a guest against the server stand-in, whose script has the
+        /// rules given after those of desk 502.
         /// </summary>
-        Poker SeatAtTable(List<string> _Commands)
+        internal static void SignIn(List<string> _Commands, string _Rules, out StubGameServer _Server)
         {
             Engine.Reset();
             // The start's screen and a profile that signs in by itself, as a first start has.
             Engine.ScreenWidth = 1280;
             Engine.ScreenHeight = 720;
             Account.AutoLogin = true;
-            m_Server = new StubGameServer(ServerScript.Parse(Script()));
-            m_Server.CommandReceived += _Command => { lock (_Commands) _Commands.Add(_Command); };
-            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
+            _Server = new StubGameServer(ServerScript.Parse(Script() + "\n" + _Rules));
+            _Server.CommandReceived += _Command => { lock (_Commands) _Commands.Add(_Command); };
+            _Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
             NewStart.Prepare();
             LoadScene();
             Engine.Paced = true;
             Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+        }
 
+        /// <summary>
+        /// The start's scene signs in as a guest and plays now into hold'em desk 502.
+        /// </summary>
+        internal static Poker SeatAtTable(List<string> _Commands, string _Rules, out StubGameServer _Server)
+        {
+            SignIn(_Commands, _Rules, out _Server);
             GameSettings.Get<PokerSettings>(GameID.POKER).IsNovice = false;
             TableManager.Instance.PlayNow(GameID.POKER, null);
             Poker poker = null;
@@ -174,7 +183,7 @@ namespace Game.Tests
         public void SeatedTableShowsPushedLinesFliesGiftsSendsPickedStickersAndItsGiftShopSells()
         {
             var commands = new List<string>();
-            Poker poker = SeatAtTable(commands);
+            Poker poker = SeatAtTable(commands, "", out m_Server);
             PlayerBase carol = poker.GetPlayerByID(2003), dave = poker.GetPlayerByID(2004);
             Assert.NotNull(dave);
 

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The live hold'em table's seats, tapped on the screen: a seated player invites a buddy from a
+    /// free place.
+    /// </summary>
+    [Collection("Engine")]
+    public class PokerTableTests : IDisposable
+    {
+        StubGameServer m_Server;
+        readonly List<string> m_Commands = new List<string>();
+
+        public void Dispose()
+        {
+            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
+            if (m_Server != null) m_Server.Dispose();
+            Engine.Paced = false;
+            Engine.Reset();
+        }
+
+        bool Sent(string _Start, string _Part = "")
+        {
+            lock (m_Commands) return m_Commands.Any(_Command => _Command.StartsWith(_Start) && _Command.Contains(_Part));
+        }
+
+        /// <summary>The active button of that name in the place of the table chosen.</summary>
+        static UIButton PlaceButton(Poker _Poker, string _Name, Func<UIPokerPlace, bool> _Which)
+        {
+            return _Poker.PokerPlaces.Where(_Which).Select(_Place => ChatTests.Find<UIButton>(_Place, _Name)).FirstOrDefault(_Button => _Button != null);
+        }
+
+        /// <summary>The table takes touches once its loading splash has gone.</summary>
+        static bool SplashGone()
+        {
+            return !UnityEngine.Object.FindObjectsOfType<UINode>().OfType<IUISplash>().Any();
+        }
+
+        [Fact]
+        public void SeatedPlayerInvitesABuddyFromAFreePlace()
+        {
+            string buddy = "<BDY ID=\"2001\" NICK=\"Alice\" AMOUNT=\"12000\" LASTLOGIN=\"1790000000000\" RESERVED=\"0\" " + ChatTests.PLAYER + "/>";
+            Poker poker = ChatTests.SeatAtTable(m_Commands, "on GETBUDDYLIST <R><R CODE=\"OK\" ID=\"{ID}\"/><P><BLST>" + buddy + "</BLST></P></R>\n" +
+                "on INVITEBUDDY <R><R CODE=\"OK\" ID=\"{ID}\"/></R>", out m_Server);
+            UIButton invite = null;
+            Assert.True(ChatTests.RunUntil(() => SplashGone() && !poker.Session.Spectate && (invite = PlaceButton(poker, "InviteButton", _Place => _Place.LocalIndex == 8)) != null));
+
+            // The invite button of the free place at the top left opens the invite dialog, which
+            // lists the online buddy; a tap on his row invites him to this desk.
+            ChatTests.Press(invite);
+            UINode row = null;
+            Assert.True(ChatTests.RunUntil(() => UnityEngine.Object.FindObjectOfType<UITableInvite>() is UITableInvite dialog && (row = ChatTests.Find<UINode>(dialog, "friend")) != null));
+            Engine.Run(30);
+            ChatTests.Press(row);
+            Assert.True(ChatTests.RunUntil(() => Sent("INVITEBUDDY -p2001 -d502 ")));
+        }
+    }
+}
