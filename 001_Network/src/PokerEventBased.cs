@@ -221,6 +221,7 @@ public abstract class PokerEventBased : PokerBase
         for (int i = 0; i < seats.Length && i < layout.Count; i++)
         {
             UIPokerPlace place = positions[layout[i]].CreatePlace(m_RootForPokerPlaces, seats, i, this, Replay);
+            place.ShowChair();
             PokerPlaces.Add(place);
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -8,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The live hold'em table's seats, tapped on the screen: a seated player invites a buddy from a
-    /// free place.
+    /// The live hold'em table's seats, tapped on the screen: an observer sits down at a free place,
+    /// and a seated player invites a buddy from a free place.
     /// </summary>
     [Collection("Engine")]
     public class PokerTableTests : IDisposable
@@ -40,6 +41,26 @@ namespace Game.Tests
         static bool SplashGone()
         {
             return !UnityEngine.Object.FindObjectsOfType<UINode>().OfType<IUISplash>().Any();
+        }
+
+        [Fact]
+        public void ObserverTapsAFreePlaceAndJoinsTheDeskThere()
+        {
+            ChatTests.SignIn(m_Commands, "on RESERVE <R><R CODE=\"OK\" ID=\"{ID}\"/></R>", out m_Server);
+            TableManager.Instance.Observe(TableInfo.Parse(XElement.Parse("<DESK ID=\"502\" GID=\"0\" PLACES=\"5\" MINBET=\"25\" MAXBET=\"50\" SPEED=\"1\" MIN_BUYIN=\"500\" MAX_BUYIN=\"5000\" DESKTYPE=\"0\"/>"), false), null);
+            Poker poker = null;
+            Assert.True(ChatTests.RunUntil(() => (poker = UnityEngine.Object.FindObjectOfType<Poker>()) != null && poker.GetPlayerByID(2003) != null), "no table");
+            Assert.True(poker.Session.Spectate);
+            Assert.True(ChatTests.RunUntil(SplashGone));
+
+            // The free third place's sit button, then the buy-in dialog's OK.
+            ChatTests.Press(PlaceButton(poker, "SitButton", _Place => _Place.PlaceIndex == 2));
+            UIDialogModal dialog = null;
+            Assert.True(ChatTests.RunUntil(() => (dialog = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Dialog => _Dialog.gameObject.name == "UIChipsBuyInGame")) != null));
+            Assert.True(Sent("RESERVE -d502 -p2 "));
+            Engine.Run(30);
+            ChatTests.Press(ChatTests.Find<UINode>(dialog, "buttons").GetComponentsInChildren<UIButton>().Last());
+            Assert.True(ChatTests.RunUntil(() => Sent("JOIN -d502 ", " -p2 ")));
         }
 
         [Fact]
