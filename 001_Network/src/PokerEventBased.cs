@@ -594,8 +594,13 @@ public abstract class PokerEventBased : PokerBase
             return;
         }
 
+        bool wasMine = IsMyPlace(_Args.Who);
         State.Players.RemoveAll(_Info => _Info.Place == _Args.Who);
         UnitializeAndRemovePlayer(GetPlayer(_Args.Who));
+        if (wasMine)
+        {
+            Session.Spectate = true;
+        }
     }
 
     protected virtual void EventSink_PlayerSitOut(PlayerSitOutEventArgs _Args)

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The live hold'em table's seats, tapped on the screen: an observer sits down at a free place,
-    /// and a seated player invites a buddy from a free place.
+    /// a seated player invites a buddy from a free place, and STAND UP makes him an observer again.
     /// </summary>
     [Collection("Engine")]
     public class PokerTableTests : IDisposable
@@ -80,6 +80,20 @@ namespace Game.Tests
             Engine.Run(30);
             ChatTests.Press(row);
             Assert.True(ChatTests.RunUntil(() => Sent("INVITEBUDDY -p2001 -d502 ")));
+        }
+
+        [Fact]
+        public void StandUpMakesTheSeatedPlayerAnObserverOnceHisSeatIsLeft()
+        {
+            Poker poker = ChatTests.SeatAtTable(m_Commands, "on STANDUP <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\n" +
+                "after STANDUP 0.2 <R><R NOTIFY=\"desk\" DESKID=\"502\"/><P><C><M CODE=\"30\" DESKID=\"502\" WHO=\"4\"></M></C></P></R>", out m_Server);
+            Assert.True(ChatTests.RunUntil(() => !poker.Session.Spectate && poker.CanStandUp));
+
+            poker.StandUp();
+            Assert.True(ChatTests.RunUntil(() => poker.Session.Spectate));
+            Assert.Null(poker.GetPlayerByID(1001));
+            Assert.False(poker.CanStandUp);
+            Assert.NotNull(PlaceButton(poker, "SitButton", _Place => _Place.PlaceIndex == 4));
         }
     }
 }
