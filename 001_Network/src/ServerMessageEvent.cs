@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Server message shown either as a modal OK dialog (news feed style) or as a plain text page in
+/// Server message shown either as a modal OK dialog (modal style) or as a plain text page in
 /// the given group.
 /// </summary>
 public class ServerMessageEventArgs : ServerEventArgs
@@ -41,7 +41,7 @@ public class ServerMessageEventArgs : ServerEventArgs
 	public override UINode CreateView (UINode _Group, UnityEngine.Rect _Rect, UIContentStyle _Style, int _Index)
 	{
 		DeleteEvent (null);
-		if (_Style == UIContentStyle.NewsFeed)
+		if (_Style == UIContentStyle.Modal)
 		{
 			UIDialogModal dialog = null;
 			// Declared before the dialog exists so both the OK button and the frame close can
@@ -74,7 +74,7 @@ public class ServerMessageEventArgs : ServerEventArgs
 			}, true, null, UIPriority.Dialog, null, UIDialog.BehaviourType.CloseIfHidden);
 			return dialog;
 		}
-		// Non-news-feed styles get a page with no buttons and no close action.
+		// Other styles get a page in the given group with no buttons and no close action.
 		return UITextPage.Create (_Group, "content", _Rect, _Style, Title, Message, null, null);
 	}
 }

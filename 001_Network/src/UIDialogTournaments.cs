@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The tournaments list in a dialog, for a screen without multiview: the cards of every running or
-/// upcoming tournament kind, scrolled to the asked kind. The list rebuilds the dialog when it asks to
-/// be opened again.
+/// upcoming tournament kind, scrolled to the asked kind, or for roulette its sit'n'go tile. The list
+/// or the tile rebuilds the dialog when it asks to be opened again.
 /// </summary>
 public class UIDialogTournaments
 {
@@ -24,6 +24,9 @@ public class UIDialogTournaments
 			{
 				return UIWindowFrame.Create(null, "window_tournaments", __DialogRect, delegate(UINode __Frame, Rect __FrameRect)
 					{
+						// Roulette has only its sit'n'go, shown as its big tile, as the tournaments menu does.
+						if (gameID == GameID.ROULETTE)
+							return UITournamentButtonRouletteSitNGoBig.Create(__Frame, "tournament", new Rect(__FrameRect.x, __FrameRect.y, 860f, 404f), close, () => Instantiate(gameID, null), true).Rect;
 						UITournamentsList list = UITournamentsList.Create(__Frame, "tournaments_list", __FrameRect, close, () => Instantiate(gameID, null));
 						list.Showreel(_RecenterTo);
 						return list.Rect;

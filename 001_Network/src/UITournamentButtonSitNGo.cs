@@ -56,6 +56,8 @@ public class UITournamentButtonSitNGo : UITournamentButton
 
     protected override void OnPlayButtonClicked()
     {
+        base.OnPlayButtonClicked();
+
         StatisticManager.LogTournamentBuyinOpen("tournament_button_sitngo");
         // Opens the same sit-and-go dialog as the roulette tile, but for poker.
         UIDialogSitnGo.Instantiate(GameID.POKER);

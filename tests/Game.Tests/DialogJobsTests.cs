@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Dialog jobs: the sit&amp;go dialog's PLAY, and the blackjack tutorial mini button's help window.
+    /// Dialog jobs: the sit&amp;go dialog's PLAY, the tournaments dialog's way to the poker and roulette sit&amp;go,
+    /// pushed server messages, and the blackjack tutorial mini button's help window.
     /// </summary>
     [Collection("Engine")]
     public class ZzDialogJobsTests : IDisposable
@@ -54,34 +55,95 @@ namespace Game.Tests
             return true;
         }
 
-        [Fact]
-        public void SitAndGoDialogsPlaySendsPlayNowWithTheFirstDeskTypesBuyIn()
+        /// <summary>The start's scene on the start's screen, signed in as a guest by itself against the script; the commands the server gets.</summary>
+        List<string> SignIn(string _Script)
         {
-            // The start's scene on the start's screen signs in as a guest by itself.
             Engine.Reset();
             Engine.ScreenWidth = 1280;
             Engine.ScreenHeight = 720;
             Account.AutoLogin = true;
             var commands = new List<string>();
-            m_Server = new StubGameServer(ServerScript.Parse(Script()));
+            m_Server = new StubGameServer(ServerScript.Parse(_Script));
             m_Server.CommandReceived += _Command => { lock (commands) commands.Add(_Command); };
             m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
             NewStart.Prepare();
             typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             Engine.Paced = true;
             Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+            return commands;
+        }
+
+        static bool Sent(List<string> _Commands, string _Command)
+        {
+            return RunUntil(() => { lock (_Commands) return _Commands.Any(_Line => _Line.StartsWith(_Command)); });
+        }
+
+        /// <summary>Taps the last button of the dialog with the text, through the UI camera, once the dialog has settled.</summary>
+        static void Tap(UIDialogModal _Dialog, string _Text)
+        {
+            Engine.Run(30);
+            UIButton button = _Dialog.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == _Text);
+            Vector3 screen = UICamera.Camera.WorldToScreenPoint(button.transform.TransformPoint(button.RectInLCS.center));
+            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
+        }
+
+        static UIDialogModal Dialog(Func<UIDialogModal, bool> _Match)
+        {
+            UIDialogModal found = null;
+            Assert.True(RunUntil(() => (found = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Match)) != null), "no dialog");
+            return found;
+        }
+
+        [Fact]
+        public void SitAndGoDialogsPlaySendsPlayNowWithTheFirstDeskTypesBuyIn()
+        {
+            List<string> commands = SignIn(Script());
 
             // The tournaments' sit&go tile opens the dialog; a tap on its PLAY, through the UI camera, asks to play.
             UIDialogSitnGo.Instantiate(GameID.POKER);
-            UIDialogModal dialog = null;
-            Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<UIDialogModal>()) != null && dialog.GetComponentInChildren<UIPokerSitnGo>() != null), "no dialog");
-            Engine.Run(30);
-            UIButton play = dialog.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == Language.Get("TOURNAMENTS_SITNGO_PLAY"));
-            Vector3 screen = UICamera.Camera.WorldToScreenPoint(play.transform.TransformPoint(play.RectInLCS.center));
-            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
-            Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Command => _Command.StartsWith("TN_PLAYNOW ")); }), "no TN_PLAYNOW");
+            Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIPokerSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(Sent(commands, "TN_PLAYNOW "), "no TN_PLAYNOW");
             lock (commands) Assert.StartsWith("TN_PLAYNOW -b100", commands.First(_Command => _Command.StartsWith("TN_PLAYNOW ")));
         }
+
+        [Fact]
+        public void TournamentsDialogIsGoneOnceItsSitAndGoTableOpens()
+        {
+            SignIn(Script());
+
+            // Without multiview the tournaments open as a dialog; its sit&go card's PLAY, then the sit&go dialog's PLAY.
+            UIDialogTournaments.Instantiate(GameID.POKER);
+            Tap(Dialog(_Dialog => _Dialog.name == UIDialogTournaments.ID && _Dialog.GetComponentInChildren<UITournamentButtonSitNGo>() != null), Language.Get("LOBBY_PLAY_BUTTON").ToUpperInvariant());
+            Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIPokerSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPokerTable>() != null), "no table");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UIDialogModal>(), _Dialog => _Dialog.name == UIDialogTournaments.ID);
+        }
+
+        [Fact]
+        public void RouletteTournamentsDialogLeadsToTheRouletteSitAndGoAndItsPlayNow()
+        {
+            string lobby = "<ROULETTE_LOBBY><TOURNAMENT_CATEGORIES><CATEGORY ID=\"s1\" TN_BUYIN=\"100\" TN_FEE=\"10\" MONEY=\"1000\" ROUNDS=\"5\"><REWARDS TN_FIRST=\"300\" TN_SECOND=\"100\"/></CATEGORY></TOURNAMENT_CATEGORIES></ROULETTE_LOBBY>" +
+                "<ROULETTE_TN_SCHEDULE><ROULETTE_TN ID=\"77\" START=\"1\" FINISH=\"4102444800000\"/></ROULETTE_TN_SCHEDULE>";
+            List<string> commands = SignIn(Script().Replace("</TN_SNG_DESKTYPES>", "</TN_SNG_DESKTYPES>" + lobby));
+
+            // The roulette's tournaments dialog holds the roulette sit&go tile; its PLAY opens the roulette sit&go dialog, whose PLAY asks to play.
+            UIDialogTournaments.Instantiate(GameID.ROULETTE);
+            Tap(Dialog(_Dialog => _Dialog.name == UIDialogTournaments.ID && _Dialog.GetComponentInChildren<UITournamentButtonRouletteSitNGoBig>() != null), Language.Get("LOBBY_PLAY_BUTTON").ToUpperInvariant());
+            Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIRouletteSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(Sent(commands, "ROULETTE_TN_PLAYNOW -cs1"), "no ROULETTE_TN_PLAYNOW");
+        }
+
+        [Fact]
+        public void PushedServerMessagesShowOneAfterAnotherAsDialogsClosedByTheirOk()
+        {
+            SignIn(Script() + "\nafter GETBUDDYLIST 1 <R><R NOTIFY=\"servermessage\"/><P><MESSAGE TITLE=\"Maintenance\" VALUE=\"Restart soon\" WARNING=\"1\"/></P></R>"
+                + "\nafter GETBUDDYLIST 2 <R><R NOTIFY=\"servermessage\"/><P><MESSAGE TITLE=\"Hello\" VALUE=\"Happy hour\" WARNING=\"0\"/></P></R>");
+
+            Func<string, Func<UIDialogModal, bool>> titled = _Title => _Dialog => _Dialog.GetComponentsInChildren<UITextPage>().Any(_Page => _Page.Title == _Title);
+            Tap(Dialog(titled("Maintenance")), Language.Get("GENERAL_OK").ToUpperInvariant());
+            Dialog(titled("Hello"));
+        }
+
         [Fact]
         public void BlackjackTutorialMiniButtonOpensTheHelpPage()
         {
