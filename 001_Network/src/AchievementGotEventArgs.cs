@@ -7,7 +7,7 @@ public delegate void AchievementGotEventHandler(AchievementGotEventArgs _Args);
 
 /// <summary>
 /// The player earned an achievement. The history keeps its ID and whether its reward was
-/// claimed; Achievement rebuilds the earned achievement from them.
+/// claimed; Achievement is the earned achievement built once from them, and follows Claimed.
 /// </summary>
 public class AchievementGotEventArgs : ServerEventArgs
 {
@@ -21,14 +21,29 @@ public class AchievementGotEventArgs : ServerEventArgs
 		Claimed = _Achievement.Claimed;
 	}
 
+	private Achievement m_Achievement;
+	private bool m_Claimed;
+
 	public ulong AchievementID { get; set; }
 
-	public bool Claimed { get; set; }
+	/// <summary>
+	/// Set on the achievement built from the event too, so its news feed row drops the claim.
+	/// </summary>
+	public bool Claimed
+	{
+		get { return m_Claimed; }
+		set
+		{
+			m_Claimed = value;
+			if (m_Achievement != null)
+				m_Achievement.Claimed = value;
+		}
+	}
 
 	[System.Xml.Serialization.XmlIgnore]
 	public Achievement Achievement
 	{
-		get { return new Achievement(AchievementID, true, Claimed); }
+		get { return m_Achievement ?? (m_Achievement = new Achievement(AchievementID, true, Claimed)); }
 	}
 
 	[System.Xml.Serialization.XmlIgnore]

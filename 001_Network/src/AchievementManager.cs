@@ -159,7 +159,11 @@ public class AchievementManager
 
 	public void ClaimReward(ulong _ID)
 	{
-		GameClient.instance.Send(new ClaimAchievementReward(_ID, InvalidateAchievements, _Error =>
+		GameClient.instance.Send(new ClaimAchievementReward(_ID, () =>
+		{
+			MarkGotArgsAsClaimed(_ID);
+			InvalidateAchievements();
+		}, _Error =>
 		{
 			Print.LogError("ClaimAchievementReward failed: " + _Error);
 			UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), _Error, true);
@@ -169,10 +173,36 @@ public class AchievementManager
 	//====================================================
 	// Private functions
 	//====================================================
+	/// <summary>
+	/// The stale next achievements are asked for again once they were asked for at all; the news
+	/// feed rebuilds its rows on the answer.
+	/// </summary>
 	private void InvalidateAchievements()
 	{
 		NextAchievementValid = false;
+		if (NextAchievements != null)
+			RequestNextAchievements();
 		if (OnAchievementsUpdate != null)
 			OnAchievementsUpdate();
+	}
+
+	/// <summary>
+	/// The stored events of the claimed achievement turn claimed, so its row moves to the collected
+	/// group and offers no claim again.
+	/// </summary>
+	private void MarkGotArgsAsClaimed(ulong _ID)
+	{
+		EventManager.EventsList list;
+		if (!EventManager.Instance.History.TryGetValue(ServerEventType.Achievements, out list))
+			return;
+		bool changed = false;
+		foreach (AchievementGotEventArgs args in list.List.OfType<AchievementGotEventArgs>().Where(_Args => _Args.AchievementID == _ID && !_Args.Claimed))
+		{
+			args.Claimed = true;
+			args.DateOfLastChange = DateTime.Now;
+			changed = true;
+		}
+		if (changed)
+			list.SetDirty();
 	}
 }

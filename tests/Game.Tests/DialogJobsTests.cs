@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Dialog jobs: the sit&amp;go dialog's PLAY, the tournaments dialog's way to the poker and roulette sit&amp;go,
-    /// pushed server messages, and the blackjack tutorial mini button's help window.
+    /// pushed server messages, achievement claims in the news feed, and the blackjack tutorial mini button's help window.
     /// </summary>
     [Collection("Engine")]
     public class ZzDialogJobsTests : IDisposable
@@ -78,11 +78,11 @@ namespace Game.Tests
             return RunUntil(() => { lock (_Commands) return _Commands.Any(_Line => _Line.StartsWith(_Command)); });
         }
 
-        /// <summary>Taps the last button of the dialog with the text, through the UI camera, once the dialog has settled.</summary>
-        static void Tap(UIDialogModal _Dialog, string _Text)
+        /// <summary>Taps the last button with the text in the node, through the UI camera, once the node has settled.</summary>
+        static void Tap(Component _Node, string _Text)
         {
             Engine.Run(30);
-            UIButton button = _Dialog.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == _Text);
+            UIButton button = _Node.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == _Text);
             Vector3 screen = UICamera.Camera.WorldToScreenPoint(button.transform.TransformPoint(button.RectInLCS.center));
             Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
         }
@@ -142,6 +142,64 @@ namespace Game.Tests
             Func<string, Func<UIDialogModal, bool>> titled = _Title => _Dialog => _Dialog.GetComponentsInChildren<UITextPage>().Any(_Page => _Page.Title == _Title);
             Tap(Dialog(titled("Maintenance")), Language.Get("GENERAL_OK").ToUpperInvariant());
             Dialog(titled("Hello"));
+        }
+
+        /// <summary>
+        /// The script with two achievement groups at the login (Poker: 101, Winner: 111), the next achievements
+        /// (101 achieved), claims answered, and achievement 111 pushed after a GETACHIEVEMENTS.
+        /// </summary>
+        static string AchievementsScript()
+        {
+            string types = "<ACHIEVEMENT_TYPES><GROUP ID=\"10\" GID=\"0\" NAME=\"Poker\" DESCRIPTION=\"Feats\" VISIBLE=\"1\"><ACHIEVEMENT ID=\"101\" ICONID=\"a1\" RANK=\"1\" REWARD=\"500\" DESIREDLEVEL=\"10\"/></GROUP>" +
+                "<GROUP ID=\"11\" GID=\"0\" NAME=\"Winner\" DESCRIPTION=\"Wins\" VISIBLE=\"1\"><ACHIEVEMENT ID=\"111\" ICONID=\"w1\" RANK=\"1\" REWARD=\"700\" DESIREDLEVEL=\"5\"/></GROUP></ACHIEVEMENT_TYPES>";
+            return Script().Replace("</TN_SNG_DESKTYPES>", "</TN_SNG_DESKTYPES>" + types) +
+                "\non GETNEXTACHIEVEMENTS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><ACHIEVEMENTS><ACHIEVEMENT ID=\"101\" LEVEL=\"10\" ACHIEVED=\"1\" CLAIMED=\"0\"/></ACHIEVEMENTS></P></R>" +
+                "\non CLAIMACHIEVEMENTREWARD <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\non GETACHIEVEMENTS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><ACHIEVEMENTS/></P></R>" +
+                "\nafter GETACHIEVEMENTS 0 <R><R NOTIFY=\"event\"/><P><EVENT TYPE=\"achievement\" ID=\"91\" DATE=\"{TIME}\" ACHIEVEMENT=\"111\" CLAIMED=\"0\"/></P></R>";
+        }
+
+        /// <summary>The news feed's row of the achievement with the title, if it shows one.</summary>
+        static UIAchievementNewsFeedView Row(string _Title)
+        {
+            return UnityEngine.Object.FindObjectsOfType<UIAchievementNewsFeedView>().FirstOrDefault(_Row => _Row.GetComponentsInChildren<UIText>().Any(_Text => _Text.Text == _Title));
+        }
+
+        static bool Claimable(string _Title)
+        {
+            UIAchievementNewsFeedView row = Row(_Title);
+            return row != null && row.GetComponentsInChildren<UIButton>().Any(_Button => _Button.name == "button");
+        }
+
+        static void OpenAchievements()
+        {
+            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, null, true, false, ServerEventType.Achievements);
+        }
+
+        [Fact]
+        public void ClaimedPushedAchievementLeavesItsClaimAndTheOthersKeepTheirs()
+        {
+            List<string> commands = SignIn(AchievementsScript());
+            AchievementManager.RequestAchievements(1001, null, null);
+            Assert.True(RunUntil(() => EventManager.Instance.History[ServerEventType.Achievements].List.Count > 0), "no pushed achievement");
+
+            // The news feed's achievements: the pushed one and the next one offer their claims; the pushed one is claimed.
+            OpenAchievements();
+            Assert.True(RunUntil(() => Claimable("WINNER") && Claimable("POKER")), "no claims");
+            Tap(Row("WINNER"), Language.Get("GENERAL_OK").ToUpperInvariant());
+            Assert.True(Sent(commands, "CLAIMACHIEVEMENTREWARD -a111"), "no claim");
+            Assert.True(RunUntil(() => !Claimable("WINNER") && Claimable("POKER")), "the claimed one offers its claim or the other lost its own");
+        }
+
+        [Fact]
+        public void OpenNewsFeedsAchievementsKeepTheirClaimsWhenOneIsPushed()
+        {
+            SignIn(AchievementsScript());
+            OpenAchievements();
+            Assert.True(RunUntil(() => Claimable("POKER")), "no claim");
+
+            // A pushed achievement makes the next ones stale: they are asked again, and the rows offer their claims on the answer.
+            AchievementManager.RequestAchievements(1001, null, null);
+            Assert.True(RunUntil(() => Claimable("WINNER") && Claimable("POKER")), "the claims are gone");
         }
 
         [Fact]

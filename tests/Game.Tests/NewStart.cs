@@ -20,6 +20,8 @@ namespace Game.Tests
             // The account is made on first use, signed out: one left signed in by the last scene would let a
             // test act before the new scene's sign-in has run.
             typeof(Account).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // The achievements are made at the sign-in, after the scene's event manager has started to hear the pushes.
+            typeof(AchievementManager).GetField("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
             foreach (Type type in typeof(Print).Assembly.GetTypes())
             {
