@@ -9,7 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs of the start's scene: the sit&amp;go dialog's PLAY, the blackjack tutorial mini button's help window,
+    /// Dialog jobs: the sit&amp;go dialog's PLAY, the tournaments dialog's way to the poker and roulette sit&amp;go,
+    /// pushed server messages, achievement claims in the news feed, the blackjack tutorial mini button's help window,
     /// the lobby's table list, the lottery's COLLECT and the speech manager.
     /// </summary>
     [Collection("Engine")]
@@ -55,7 +56,7 @@ namespace Game.Tests
             return true;
         }
 
-        /// <summary>The start's scene on the start's screen signs in as a guest by itself; the commands the server gets are listed.</summary>
+        /// <summary>The start's scene on the start's screen, signed in as a guest by itself against the script; the commands the server gets.</summary>
         List<string> SignIn(string _Script)
         {
             Engine.Reset();
@@ -78,6 +79,27 @@ namespace Game.Tests
             lock (_Commands) return _Commands.Count(_Command => _Command.StartsWith(_Verb + " "));
         }
 
+        static bool Sent(List<string> _Commands, string _Command)
+        {
+            return RunUntil(() => { lock (_Commands) return _Commands.Any(_Line => _Line.StartsWith(_Command)); });
+        }
+
+        /// <summary>Taps the last button with the text in the node, through the UI camera, once the node has settled.</summary>
+        static void Tap(Component _Node, string _Text)
+        {
+            Engine.Run(30);
+            UIButton button = _Node.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == _Text);
+            Vector3 screen = UICamera.Camera.WorldToScreenPoint(button.transform.TransformPoint(button.RectInLCS.center));
+            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
+        }
+
+        static UIDialogModal Dialog(Func<UIDialogModal, bool> _Match)
+        {
+            UIDialogModal found = null;
+            Assert.True(RunUntil(() => (found = UnityEngine.Object.FindObjectsOfType<UIDialogModal>().FirstOrDefault(_Match)) != null), "no dialog");
+            return found;
+        }
+
         [Fact]
         public void SitAndGoDialogsPlaySendsPlayNowWithTheFirstDeskTypesBuyIn()
         {
@@ -85,15 +107,107 @@ namespace Game.Tests
 
             // The tournaments' sit&go tile opens the dialog; a tap on its PLAY, through the UI camera, asks to play.
             UIDialogSitnGo.Instantiate(GameID.POKER);
-            UIDialogModal dialog = null;
-            Assert.True(RunUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<UIDialogModal>()) != null && dialog.GetComponentInChildren<UIPokerSitnGo>() != null), "no dialog");
-            Engine.Run(30);
-            UIButton play = dialog.GetComponentsInChildren<UIButton>().Last(_Button => _Button.Text == Language.Get("TOURNAMENTS_SITNGO_PLAY"));
-            Vector3 screen = UICamera.Camera.WorldToScreenPoint(play.transform.TransformPoint(play.RectInLCS.center));
-            Engine.SetInputScript(new[] { "tap " + (int)screen.x + " " + (int)screen.y });
-            Assert.True(RunUntil(() => Count(commands, "TN_PLAYNOW") > 0), "no TN_PLAYNOW");
+            Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIPokerSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(Sent(commands, "TN_PLAYNOW "), "no TN_PLAYNOW");
             lock (commands) Assert.StartsWith("TN_PLAYNOW -b100", commands.First(_Command => _Command.StartsWith("TN_PLAYNOW ")));
         }
+
+        [Fact]
+        public void TournamentsDialogIsGoneOnceItsSitAndGoTableOpens()
+        {
+            SignIn(Script());
+
+            // Without multiview the tournaments open as a dialog; its sit&go card's PLAY, then the sit&go dialog's PLAY.
+            UIDialogTournaments.Instantiate(GameID.POKER);
+            Tap(Dialog(_Dialog => _Dialog.name == UIDialogTournaments.ID && _Dialog.GetComponentInChildren<UITournamentButtonSitNGo>() != null), Language.Get("LOBBY_PLAY_BUTTON").ToUpperInvariant());
+            Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIPokerSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPokerTable>() != null), "no table");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UIDialogModal>(), _Dialog => _Dialog.name == UIDialogTournaments.ID);
+        }
+
+        [Fact]
+        public void RouletteTournamentsDialogLeadsToTheRouletteSitAndGoAndItsPlayNow()
+        {
+            string lobby = "<ROULETTE_LOBBY><TOURNAMENT_CATEGORIES><CATEGORY ID=\"s1\" TN_BUYIN=\"100\" TN_FEE=\"10\" MONEY=\"1000\" ROUNDS=\"5\"><REWARDS TN_FIRST=\"300\" TN_SECOND=\"100\"/></CATEGORY></TOURNAMENT_CATEGORIES></ROULETTE_LOBBY>" +
+                "<ROULETTE_TN_SCHEDULE><ROULETTE_TN ID=\"77\" START=\"1\" FINISH=\"4102444800000\"/></ROULETTE_TN_SCHEDULE>";
+            List<string> commands = SignIn(Script().Replace("</TN_SNG_DESKTYPES>", "</TN_SNG_DESKTYPES>" + lobby));
+
+            // The roulette's tournaments dialog holds the roulette sit&go tile; its PLAY opens the roulette sit&go dialog, whose PLAY asks to play.
+            UIDialogTournaments.Instantiate(GameID.ROULETTE);
+            Tap(Dialog(_Dialog => _Dialog.name == UIDialogTournaments.ID && _Dialog.GetComponentInChildren<UITournamentButtonRouletteSitNGoBig>() != null), Language.Get("LOBBY_PLAY_BUTTON").ToUpperInvariant());
+            Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIRouletteSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(Sent(commands, "ROULETTE_TN_PLAYNOW -cs1"), "no ROULETTE_TN_PLAYNOW");
+        }
+
+        [Fact]
+        public void PushedServerMessagesShowOneAfterAnotherAsDialogsClosedByTheirOk()
+        {
+            SignIn(Script() + "\nafter GETBUDDYLIST 1 <R><R NOTIFY=\"servermessage\"/><P><MESSAGE TITLE=\"Maintenance\" VALUE=\"Restart soon\" WARNING=\"1\"/></P></R>"
+                + "\nafter GETBUDDYLIST 2 <R><R NOTIFY=\"servermessage\"/><P><MESSAGE TITLE=\"Hello\" VALUE=\"Happy hour\" WARNING=\"0\"/></P></R>");
+
+            Func<string, Func<UIDialogModal, bool>> titled = _Title => _Dialog => _Dialog.GetComponentsInChildren<UITextPage>().Any(_Page => _Page.Title == _Title);
+            Tap(Dialog(titled("Maintenance")), Language.Get("GENERAL_OK").ToUpperInvariant());
+            Dialog(titled("Hello"));
+        }
+
+        /// <summary>
+        /// The script with two achievement groups at the login (Poker: 101, Winner: 111), the next achievements
+        /// (101 achieved), claims answered, and achievement 111 pushed after a GETACHIEVEMENTS.
+        /// </summary>
+        static string AchievementsScript()
+        {
+            string types = "<ACHIEVEMENT_TYPES><GROUP ID=\"10\" GID=\"0\" NAME=\"Poker\" DESCRIPTION=\"Feats\" VISIBLE=\"1\"><ACHIEVEMENT ID=\"101\" ICONID=\"a1\" RANK=\"1\" REWARD=\"500\" DESIREDLEVEL=\"10\"/></GROUP>" +
+                "<GROUP ID=\"11\" GID=\"0\" NAME=\"Winner\" DESCRIPTION=\"Wins\" VISIBLE=\"1\"><ACHIEVEMENT ID=\"111\" ICONID=\"w1\" RANK=\"1\" REWARD=\"700\" DESIREDLEVEL=\"5\"/></GROUP></ACHIEVEMENT_TYPES>";
+            return Script().Replace("</TN_SNG_DESKTYPES>", "</TN_SNG_DESKTYPES>" + types) +
+                "\non GETNEXTACHIEVEMENTS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><ACHIEVEMENTS><ACHIEVEMENT ID=\"101\" LEVEL=\"10\" ACHIEVED=\"1\" CLAIMED=\"0\"/></ACHIEVEMENTS></P></R>" +
+                "\non CLAIMACHIEVEMENTREWARD <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\non GETACHIEVEMENTS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><ACHIEVEMENTS/></P></R>" +
+                "\nafter GETACHIEVEMENTS 0 <R><R NOTIFY=\"event\"/><P><EVENT TYPE=\"achievement\" ID=\"91\" DATE=\"{TIME}\" ACHIEVEMENT=\"111\" CLAIMED=\"0\"/></P></R>";
+        }
+
+        /// <summary>The news feed's row of the achievement with the title, if it shows one.</summary>
+        static UIAchievementNewsFeedView Row(string _Title)
+        {
+            return UnityEngine.Object.FindObjectsOfType<UIAchievementNewsFeedView>().FirstOrDefault(_Row => _Row.GetComponentsInChildren<UIText>().Any(_Text => _Text.Text == _Title));
+        }
+
+        static bool Claimable(string _Title)
+        {
+            UIAchievementNewsFeedView row = Row(_Title);
+            return row != null && row.GetComponentsInChildren<UIButton>().Any(_Button => _Button.name == "button");
+        }
+
+        static void OpenAchievements()
+        {
+            MenuSignals.Instantiate(UISignals.PageType.NewsFeed, null, true, false, ServerEventType.Achievements);
+        }
+
+        [Fact]
+        public void ClaimedPushedAchievementLeavesItsClaimAndTheOthersKeepTheirs()
+        {
+            List<string> commands = SignIn(AchievementsScript());
+            AchievementManager.RequestAchievements(1001, null, null);
+            Assert.True(RunUntil(() => EventManager.Instance.History[ServerEventType.Achievements].List.Count > 0), "no pushed achievement");
+
+            // The news feed's achievements: the pushed one and the next one offer their claims; the pushed one is claimed.
+            OpenAchievements();
+            Assert.True(RunUntil(() => Claimable("WINNER") && Claimable("POKER")), "no claims");
+            Tap(Row("WINNER"), Language.Get("GENERAL_OK").ToUpperInvariant());
+            Assert.True(Sent(commands, "CLAIMACHIEVEMENTREWARD -a111"), "no claim");
+            Assert.True(RunUntil(() => !Claimable("WINNER") && Claimable("POKER")), "the claimed one offers its claim or the other lost its own");
+        }
+
+        [Fact]
+        public void OpenNewsFeedsAchievementsKeepTheirClaimsWhenOneIsPushed()
+        {
+            SignIn(AchievementsScript());
+            OpenAchievements();
+            Assert.True(RunUntil(() => Claimable("POKER")), "no claim");
+
+            // A pushed achievement makes the next ones stale: they are asked again, and the rows offer their claims on the answer.
+            AchievementManager.RequestAchievements(1001, null, null);
+            Assert.True(RunUntil(() => Claimable("WINNER") && Claimable("POKER")), "the claims are gone");
+        }
+
         [Fact]
         public void BlackjackTutorialMiniButtonOpensTheHelpPage()
         {
