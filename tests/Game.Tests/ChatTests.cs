@@ -88,34 +88,6 @@ namespace Game.Tests
                 "on GIFT <R><R CODE=\"OK\" ID=\"{ID}\"/><P><GIFT ID=\"77\" TYPEID=\"beer\" FROMID=\"1001\"/></P></R>";
         }
 
-        /// <summary>
-        /// The first scene as the start makes it (its objects by name with the components nothing
-        /// else creates), all created before any of them wakes.
-        /// </summary>
-        static void LoadScene()
-        {
-            string[][] scene =
-            {
-                new[] { "ThreadDispatcher", "ThreadDispatcher" }, new[] { "GameClient", "Core.GameClient" },
-                new[] { "EventManager", "EventManager" }, new[] { "MetricsManager", "MetricsManager" },
-                new[] { "OffersManager", "OffersManager" }, new[] { "DialogManager", "DialogManager" },
-                new[] { "TextManager", "TextManager" }, new[] { "UICamera", "UnityEngine.Camera", "UICamera" },
-                new[] { "MultiviewManager", "MultiviewManager" }, new[] { "GameManager", "GameManager" },
-            };
-            var objects = new List<GameObject>();
-            foreach (string[] entry in scene)
-            {
-                var go = new GameObject(entry[0]);
-                go.SetActive(false);
-                foreach (string type in entry.Skip(1))
-                    go.AddComponent(typeof(Print).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetType(type));
-                objects.Add(go);
-            }
-            objects[6].GetComponent<TextManager>().LineBreakRules = new[] { Resources.Load<TextAsset>("LineBreakRules") };
-            foreach (GameObject go in objects)
-                go.SetActive(true);
-        }
-
         /// <summary>Runs paced frames until the condition holds, for at most thirty seconds.</summary>
         internal static bool RunUntil(Func<bool> _Done)
         {
@@ -152,18 +124,7 @@ namespace Game.Tests
         /// </summary>
         internal static void SignIn(List<string> _Commands, string _Rules, out StubGameServer _Server)
         {
-            Engine.Reset();
-            // The start's screen and a profile that signs in by itself, as a first start has.
-            Engine.ScreenWidth = 1280;
-            Engine.ScreenHeight = 720;
-            Account.AutoLogin = true;
-            _Server = new StubGameServer(ServerScript.Parse(Script() + "\n" + _Rules));
-            _Server.CommandReceived += _Command => { lock (_Commands) _Commands.Add(_Command); };
-            _Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
-            NewStart.Prepare();
-            LoadScene();
-            Engine.Paced = true;
-            Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+            _Server = NewStart.SignIn(Script() + "\n" + _Rules, _Commands);
         }
 
         /// <summary>

@@ -59,18 +59,8 @@ namespace Game.Tests
         /// <summary>The start's scene on the start's screen, signed in as a guest by itself against the script; the commands the server gets.</summary>
         List<string> SignIn(string _Script)
         {
-            Engine.Reset();
-            Engine.ScreenWidth = 1280;
-            Engine.ScreenHeight = 720;
-            Account.AutoLogin = true;
             var commands = new List<string>();
-            m_Server = new StubGameServer(ServerScript.Parse(_Script));
-            m_Server.CommandReceived += _Command => { lock (commands) commands.Add(_Command); };
-            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
-            NewStart.Prepare();
-            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Engine.Paced = true;
-            Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+            m_Server = NewStart.SignIn(_Script, commands);
             return commands;
         }
 

@@ -1,7 +1,11 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using GameServer;
+using UnityEngine;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -12,6 +16,26 @@ namespace Game.Tests
     /// </summary>
     static class NewStart
     {
+        /// <summary>
+        /// The start's scene on the start's screen, with a profile that signs in by itself as a first
+        /// start has, against the server stand-in answering by the script; the commands it gets are listed.
+        /// </summary>
+        public static StubGameServer SignIn(string _Script, List<string> _Commands)
+        {
+            Engine.Reset();
+            Engine.ScreenWidth = 1280;
+            Engine.ScreenHeight = 720;
+            Account.AutoLogin = true;
+            var server = new StubGameServer(ServerScript.Parse(_Script));
+            server.CommandReceived += _Command => { lock (_Commands) _Commands.Add(_Command); };
+            server.Start(0, StubGameServer.DEFAULT_CM_PORT);
+            Prepare();
+            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Engine.Paced = true;
+            Assert.True(Frames.RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null, 30), "not signed in");
+            return server;
+        }
+
         public static void Prepare()
         {
             // The UI camera is found again in the new scene, and the screen layout starts with no groups.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -30,17 +29,7 @@ namespace Game.Tests
         /// <summary>The start's scene on the start's screen, signed in as a guest against the server answering by the script.</summary>
         void Start(string _Script)
         {
-            Engine.Reset();
-            Engine.ScreenWidth = 1280;
-            Engine.ScreenHeight = 720;
-            Account.AutoLogin = true;
-            m_Server = new StubGameServer(ServerScript.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", _Script))));
-            m_Server.CommandReceived += _Command => { lock (m_Commands) m_Commands.Add(_Command); };
-            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
-            NewStart.Prepare();
-            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Engine.Paced = true;
-            Assert.True(RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+            m_Server = NewStart.SignIn(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", _Script)), m_Commands);
         }
 
         bool Received(string _Command)

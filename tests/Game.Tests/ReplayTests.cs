@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -64,18 +63,8 @@ namespace Game.Tests
         public void ReplayFromTheTableMenuShowsOnesHoleCardsAndItsLeaveGoesBackToTheTable()
         {
             // The start's scene on the start's screen signs in as a guest (multiview off) and plays now at desk 502.
-            Engine.Reset();
-            Engine.ScreenWidth = 1280;
-            Engine.ScreenHeight = 720;
-            Account.AutoLogin = true;
             var commands = new List<string>();
-            m_Server = new StubGameServer(ServerScript.Parse(Script()));
-            m_Server.CommandReceived += _Command => { lock (commands) commands.Add(_Command); };
-            m_Server.Start(0, StubGameServer.DEFAULT_CM_PORT);
-            NewStart.Prepare();
-            typeof(Program).GetMethod("LoadScene", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            Engine.Paced = true;
-            Assert.True(Frames.RunUntil(() => Account.instance != null && Account.instance.Status == AccountStatus.Logged && TableManager.Instance != null), "not signed in");
+            m_Server = NewStart.SignIn(Script(), commands);
             GameSettings.Get<PokerSettings>(GameID.POKER).IsNovice = false;
             TableManager.Instance.PlayNow(GameID.POKER, null);
             Poker poker = null;
