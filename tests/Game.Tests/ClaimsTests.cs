@@ -37,35 +37,18 @@ namespace Game.Tests
         /// </summary>
         UINode CreateScreen(string _Script = null)
         {
-            Engine.Reset();
-            Engine.ScreenWidth = 1024;
-            Engine.ScreenHeight = 768;
-            var camera = new GameObject("UICamera");
-            m_Camera = camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-            var textManager = new GameObject("TextManager");
-            textManager.SetActive(false);
-            textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
-            textManager.SetActive(true);
+            UINode root = TestScreen.Create();
+            m_Camera = GameObject.Find("UICamera").GetComponent<Camera>();
             new GameObject("DialogManager").AddComponent<DialogManager>();
             new GameObject("MultiviewManager").AddComponent<MultiviewManager>();
             new GameObject("EventManager").AddComponent<EventManager>();
-            UIRender.Instance.Init();
-            UINode root = UINode.Create(null, "root", UICamera.ScreenRect);
-            UIRender.RegisterGroup(root, UICamera.ScreenRect, UIPriority.Normal);
 
             if (_Script != null)
             {
                 m_Server = new StubGameServer(ServerScript.Parse(_Script));
                 m_Server.CommandReceived += _Command => { lock (m_Commands) m_Commands.Add(_Command); };
                 m_Server.Start(0, -1);
-                GameObject network = new GameObject("Network");
-                network.AddComponent<ThreadDispatcher>();
-                network.AddComponent<MetricsManager>();
-                m_Client = network.AddComponent<GameClient>();
-                m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
-                m_Client.Connect(false);
-                Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not connect");
+                m_Client = TestClient.Connect(m_Server);
             }
             return root;
         }

@@ -35,14 +35,7 @@ namespace Game.Tests
             Engine.Reset();
             m_Server = new StubGameServer(ServerScript.Parse(_Script));
             m_Server.Start(0, _Lookup ? StubGameServer.DEFAULT_CM_PORT : -1);
-            GameObject scene = new GameObject("Network");
-            scene.AddComponent<ThreadDispatcher>();
-            scene.AddComponent<MetricsManager>();
-            m_Client = scene.AddComponent<GameClient>();
-            if (!_Lookup)
-                m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
-            m_Client.Connect(false);
-            Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not connect");
+            m_Client = TestClient.Connect(m_Server, _Lookup);
         }
 
         [Fact]

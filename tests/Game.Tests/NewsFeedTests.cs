@@ -30,34 +30,16 @@ namespace Game.Tests
 		[Fact]
 		public void ReadBackFriendshipRequestShowsAsARowOfTheFriendsCategory()
 		{
-			Engine.Reset();
-			Engine.ScreenWidth = 1024;
-			Engine.ScreenHeight = 768;
-			var camera = new GameObject("UICamera");
-			camera.AddComponent<Camera>();
-			camera.AddComponent<UICamera>().Init(true, 1024, 768, new RectOffs(0f, 0f, 0f, 0f));
-			var textManager = new GameObject("TextManager");
-			textManager.SetActive(false);
-			textManager.AddComponent<TextManager>().LineBreakRules = new[] { new TextAsset("rules\n)\n(\n") };
-			textManager.SetActive(true);
+			UINode root = TestScreen.Create();
 			new GameObject("EventManager").AddComponent<EventManager>();
 			new GameObject("FriendManager").AddComponent<FriendManager>();
-			UIRender.Instance.Init();
-			UINode root = UINode.Create(null, "root", UICamera.ScreenRect);
-			UIRender.RegisterGroup(root, UICamera.ScreenRect, UIPriority.Normal);
 			m_Server = new StubGameServer(ServerScript.Parse("on GETUSEREVENTS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><EVENTS>" +
 				"<EVENT TYPE=\"friendship_request\" ID=\"81\" DATE=\"1797000000000\"><PLAYER ID=\"2005\" NICK=\"Frank\" AMOUNT=\"700\" AVATAR=\"\" LEVEL=\"4\" " +
 				"TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"1\" REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" " +
 				"LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\" RESERVED=\"0\"/></EVENT>" +
 				"</EVENTS></P></R>"));
 			m_Server.Start(0, -1);
-			GameObject network = new GameObject("Network");
-			network.AddComponent<ThreadDispatcher>();
-			network.AddComponent<MetricsManager>();
-			m_Client = network.AddComponent<GameClient>();
-			m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
-			m_Client.Connect(false);
-			Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not connect");
+			m_Client = TestClient.Connect(m_Server);
 			Account.instance.Status = AccountStatus.Logged;
 
 			EventManager.Instance.Initialize(true);

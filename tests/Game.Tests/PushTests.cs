@@ -39,13 +39,7 @@ namespace Game.Tests
 			Engine.Reset();
 			m_Server = new StubGameServer(ServerScript.Parse("on GETTIME <R><R CODE=\"OK\" ID=\"{ID}\"/><P><TIME VALUE=\"{TIME}\"/></P></R>\n" + _Script));
 			m_Server.Start(0, -1);
-			GameObject scene = new GameObject("Network");
-			scene.AddComponent<ThreadDispatcher>();
-			scene.AddComponent<MetricsManager>();
-			m_Client = scene.AddComponent<GameClient>();
-			m_Client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", m_Server.Port), false);
-			m_Client.Connect(false);
-			Assert.True(RunUntil(() => m_Client.IsConnected), "the client did not connect");
+			m_Client = TestClient.Connect(m_Server);
 			// A reply shows the server holds the connection, so what it pushes next reaches the client.
 			bool answered = false;
 			m_Client.Send(new GetTime((_Time, _Ping) => answered = true));

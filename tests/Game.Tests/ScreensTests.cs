@@ -91,14 +91,8 @@ namespace Game.Tests
             {
                 server.CommandReceived += commands.Enqueue;
                 server.Start(0, -1);
-                var network = new GameObject("Network");
-                network.AddComponent<ThreadDispatcher>();
-                network.AddComponent<MetricsManager>();
-                network.AddComponent<EventManager>();
-                GameClient client = network.AddComponent<GameClient>();
-                client.SetLaunchServerInfo(new DnsEndPoint("127.0.0.1", server.Port), false);
-                client.Connect(false);
-                Assert.True(Frames.RunUntil(() => client.IsConnected));
+                new GameObject("EventManager").AddComponent<EventManager>();
+                GameClient client = TestClient.Connect(server);
 
                 // The window opens before the friend list has come; its friends page follows it.
                 new GameObject("FriendManager").AddComponent<FriendManager>().RefreshFriends(false);
