@@ -6,6 +6,7 @@
 // CaFile, which the client is started to trust), and answers the same way. The folder's remote
 // config also goes into the server lookup's reply.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Security;
@@ -26,6 +27,7 @@ namespace GameServer
 
         TcpListener m_HttpListener;
         X509Certificate2 m_Authority;
+        readonly ConcurrentDictionary<string, X509Certificate2> m_Certificates = new ConcurrentDictionary<string, X509Certificate2>();
 
         /// <summary>The folder whose files the web side serves, or null when none is served.</summary>
         public string WebRoot { get; set; }
@@ -70,8 +72,13 @@ namespace GameServer
             }
         }
 
-        /// <summary>A certificate for _Host signed by the authority, with its key.</summary>
+        /// <summary>A certificate for _Host signed by the authority, with its key; made once a host.</summary>
         X509Certificate2 CertificateFor(string _Host)
+        {
+            return m_Certificates.GetOrAdd(_Host, SignedCertificate);
+        }
+
+        X509Certificate2 SignedCertificate(string _Host)
         {
             using (RSA key = RSA.Create(2048))
             {
@@ -92,57 +99,55 @@ namespace GameServer
         /// </summary>
         void AnswerHttp(Stream stream)
         {
+            try
             {
-                try
+                MemoryStream received = new MemoryStream();
+                byte[] buffer = new byte[8192];
+                int headerEnd;
+                while ((headerEnd = IndexOfBlankLine(received)) < 0)
                 {
-                    MemoryStream received = new MemoryStream();
-                    byte[] buffer = new byte[8192];
-                    int headerEnd;
-                    while ((headerEnd = IndexOfBlankLine(received)) < 0)
+                    int read = stream.Read(buffer, 0, buffer.Length);
+                    if (read <= 0) return;
+                    received.Write(buffer, 0, read);
+                }
+                string[] lines = Encoding.ASCII.GetString(received.GetBuffer(), 0, headerEnd).Split("\r\n");
+                string[] requestLine = lines[0].Split(' ');
+                if (requestLine[0] == "CONNECT" && requestLine.Length > 1)
+                {
+                    Log("http {0}", lines[0]);
+                    byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                    stream.Write(established, 0, established.Length);
+                    using (SslStream tls = new SslStream(stream))
                     {
-                        int read = stream.Read(buffer, 0, buffer.Length);
-                        if (read <= 0) return;
-                        received.Write(buffer, 0, read);
+                        tls.AuthenticateAsServer(CertificateFor(requestLine[1].Split(':')[0]));
+                        AnswerHttp(tls);
                     }
-                    string[] lines = Encoding.ASCII.GetString(received.GetBuffer(), 0, headerEnd).Split("\r\n");
-                    string[] requestLine = lines[0].Split(' ');
-                    if (requestLine[0] == "CONNECT" && requestLine.Length > 1)
-                    {
-                        Log("http {0}", lines[0]);
-                        byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
-                        stream.Write(established, 0, established.Length);
-                        using (SslStream tls = new SslStream(stream))
-                        {
-                            tls.AuthenticateAsServer(CertificateFor(requestLine[1].Split(':')[0]));
-                            AnswerHttp(tls);
-                        }
-                        return;
-                    }
-                    int length = 0;
-                    foreach (string line in lines)
-                        if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
-                            length = int.Parse(line.Substring(15).Trim());
-                    while (received.Length < headerEnd + 4 + length)
-                    {
-                        int read = stream.Read(buffer, 0, buffer.Length);
-                        if (read <= 0) break;
-                        received.Write(buffer, 0, read);
-                    }
-                    byte[] body = new byte[received.Length - headerEnd - 4];
-                    Array.Copy(received.GetBuffer(), headerEnd + 4, body, 0, body.Length);
+                    return;
+                }
+                int length = 0;
+                foreach (string line in lines)
+                    if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                        length = int.Parse(line.Substring(15).Trim());
+                while (received.Length < headerEnd + 4 + length)
+                {
+                    int read = stream.Read(buffer, 0, buffer.Length);
+                    if (read <= 0) break;
+                    received.Write(buffer, 0, read);
+                }
+                byte[] body = new byte[received.Length - headerEnd - 4];
+                Array.Copy(received.GetBuffer(), headerEnd + 4, body, 0, body.Length);
 
-                    string file = FileFor(requestLine.Length > 1 ? requestLine[1] : "/");
-                    byte[] content = file != null ? File.ReadAllBytes(file) : new byte[0];
-                    string status = file != null ? "200 OK" : "404 Not Found";
-                    Log("http {0} -> {1}{2}", lines[0], status, body.Length > 0 ? " body: " + BodyText(body) : string.Empty);
-                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n");
-                    stream.Write(head, 0, head.Length);
-                    stream.Write(content, 0, content.Length);
-                }
-                catch (Exception e)
-                {
-                    Log("http failed: {0}", e.Message);
-                }
+                string file = FileFor(requestLine.Length > 1 ? requestLine[1] : "/");
+                byte[] content = file != null ? File.ReadAllBytes(file) : new byte[0];
+                string status = file != null ? "200 OK" : "404 Not Found";
+                Log("http {0} -> {1}{2}", lines[0], status, body.Length > 0 ? " body: " + BodyText(body) : string.Empty);
+                byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n");
+                stream.Write(head, 0, head.Length);
+                stream.Write(content, 0, content.Length);
+            }
+            catch (Exception e)
+            {
+                Log("http failed: {0}", e.Message);
             }
         }
 

@@ -139,7 +139,13 @@ namespace UnityEngine
         public static bool IsVersionCached(string url, Hash128 hash)
         {
             string name = Path.GetFileName(new Uri(url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(url).AbsolutePath : url);
-            return Directory.Exists(Path.Combine(defaultCache.path, name, hash.ToString()));
+            return Directory.Exists(VersionFolder(name, hash));
+        }
+
+        // The folder of a bundle's version in the cache.
+        internal static string VersionFolder(string name, Hash128 hash)
+        {
+            return Path.Combine(defaultCache.path, name, hash.ToString());
         }
 
         public static bool ClearCache() { return defaultCache.ClearCache(); }

@@ -77,7 +77,7 @@ namespace UnityEngine
         // Kept in Caching.defaultCache under <name>/<hash>, where Caching.IsVersionCached looks.
         public static WWW LoadFromCacheOrDownload(string url, CachedAssetBundle cachedBundle, uint crc = 0)
         {
-            return new WWW(url, Path.Combine(Caching.defaultCache.path, cachedBundle.name, cachedBundle.hash.ToString(), "__data"));
+            return new WWW(url, Path.Combine(Caching.VersionFolder(cachedBundle.name, cachedBundle.hash), "__data"));
         }
     }
 
