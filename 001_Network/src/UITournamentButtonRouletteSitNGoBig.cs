@@ -188,6 +188,8 @@ public class UITournamentButtonRouletteSitNGoBig : UITournamentButtonRouletteSit
 
     protected override void OnPlayButtonClicked()
     {
+        base.OnPlayButtonClicked();
+
         StatisticManager.LogTournamentBuyinOpen("tournament_button_roulette_sitngo");
         UIDialogSitnGo.Instantiate(GameID.ROULETTE);
     }

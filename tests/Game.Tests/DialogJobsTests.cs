@@ -116,17 +116,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RouletteTournamentsDialogLeadsToTheRouletteSitAndGoAndItsPlayNow()
+        public void RouletteTournamentsDialogLeadsToTheRouletteSitAndGoAndItsPlayNowAndIsGone()
         {
             string lobby = "<ROULETTE_LOBBY><TOURNAMENT_CATEGORIES><CATEGORY ID=\"s1\" TN_BUYIN=\"100\" TN_FEE=\"10\" MONEY=\"1000\" ROUNDS=\"5\"><REWARDS TN_FIRST=\"300\" TN_SECOND=\"100\"/></CATEGORY></TOURNAMENT_CATEGORIES></ROULETTE_LOBBY>" +
                 "<ROULETTE_TN_SCHEDULE><ROULETTE_TN ID=\"77\" START=\"1\" FINISH=\"4102444800000\"/></ROULETTE_TN_SCHEDULE>";
             List<string> commands = SignIn(Script().Replace("</TN_SNG_DESKTYPES>", "</TN_SNG_DESKTYPES>" + lobby));
 
-            // The roulette's tournaments dialog holds the roulette sit&go tile; its PLAY opens the roulette sit&go dialog, whose PLAY asks to play.
+            // The roulette's tournaments dialog holds the roulette sit&go tile; its PLAY closes it and opens the roulette sit&go dialog, whose PLAY asks to play.
             UIDialogTournaments.Instantiate(GameID.ROULETTE);
             Tap(Dialog(_Dialog => _Dialog.name == UIDialogTournaments.ID && _Dialog.GetComponentInChildren<UITournamentButtonRouletteSitNGoBig>() != null), Language.Get("LOBBY_PLAY_BUTTON").ToUpperInvariant());
             Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIRouletteSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
             Assert.True(Sent(commands, "ROULETTE_TN_PLAYNOW -cs1"), "no ROULETTE_TN_PLAYNOW");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UIDialogModal>(), _Dialog => _Dialog.name == UIDialogTournaments.ID);
         }
 
         [Fact]
