@@ -19,10 +19,12 @@ namespace Game.Tests
         /// <summary>
         /// The start's scene on the start's screen, with a profile that signs in by itself as a first
         /// start has, against the server stand-in answering by the script; the commands it gets are listed.
+        /// The saved settings, if given, are put in the player's prefs before the start.
         /// </summary>
-        public static StubGameServer SignIn(string _Script, List<string> _Commands)
+        public static StubGameServer SignIn(string _Script, List<string> _Commands, Action _SavedSettings = null)
         {
             Engine.Reset();
+            if (_SavedSettings != null) _SavedSettings();
             Engine.ScreenWidth = 1280;
             Engine.ScreenHeight = 720;
             Account.AutoLogin = true;

@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs that rest on the placeholder art: the carousel's PLAY and the lottery's scratch cells,
-    /// sized by their styles' sprites, and the slots bet tutorial's star effects.
+    /// Jobs that rest on the placeholder art: the carousel's PLAY, the lottery's scratch cells and the
+    /// multiview lock, sized by their styles' sprites, and the slots bet tutorial's star effects.
     /// </summary>
     [Collection("Engine")]
     public class ZzPlaceholderArtJobsTests : IDisposable
@@ -27,9 +27,9 @@ namespace Game.Tests
         }
 
         /// <summary>The start's scene on the start's screen, signed in as a guest against the server answering by the script.</summary>
-        void Start(string _Script)
+        void Start(string _Script, Action _SavedSettings = null)
         {
-            m_Server = NewStart.SignIn(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", _Script)), m_Commands);
+            m_Server = NewStart.SignIn(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", _Script)), m_Commands, _SavedSettings);
         }
 
         bool Received(string _Command)
@@ -89,6 +89,34 @@ namespace Game.Tests
             Assert.Equal(1, labels.GetComponentsInChildren<UIText>().Count(_Label => _Label.TextStyle.Name == "lottery_ticket_block_number_scratched"));
             cells.Skip(1).ToList().ForEach(scratch);
             Assert.True(RunUntil(() => Received("USELOTTERYTICKET")), "no USELOTTERYTICKET");
+        }
+
+        [Fact]
+        public void LockTappedInTheFourScreenViewLocksIt()
+        {
+            // A level 20 player who turned multiple screens on and has seen the game selector open by itself.
+            Start("multiview-lock.script", () =>
+            {
+                PlayerPrefs.SetInt(MutualPlayerPrefs.ENABLE_MULTIVIEW, 1);
+                PlayerPrefs.SetInt("CASINO_GAME_SELECT_WATCHED_KEY_1001", 1);
+            });
+            MultiviewManager multiview = MultiviewManager.Instance;
+            Assert.True(Account.instance.EnableMultiview, "multiview is off");
+            bool? locked = null;
+            multiview.OnMultiviewLockedChanged += _Locked => locked = _Locked;
+            UIButton screens = null;
+            Assert.True(RunUntil(() => (screens = MenuBarHD.Instance != null ? MenuBarHD.Instance.MultiviewButton : null) != null), "no menu bar");
+            Tap(Centre(screens));
+            Assert.True(RunUntil(() => multiview.CurrentSlot == MultiviewSlot.ALL && !multiview.IsSwitching && multiview.LockButton.Visible), "no four-screen view with its lock");
+            // The lock stands where the four screens meet: where the lines between them cross.
+            Func<string, Vector3> line = _Name => Centre(multiview.GetComponentsInChildren<UIImage>().First(_Line => _Line.name == _Name));
+            Tap(new Vector3(line("vertical_line").x, line("horizontal_line").y, 0f));
+            Assert.True(locked, "the lock did not change");
+            Assert.True(multiview.Locked);
+
+            // Locked, a tap on a screen leaves the four-screen view as it is.
+            Tap(Centre(multiview.GetBucketBySlot(MultiviewSlot.TOP_LEFT)));
+            Assert.Equal(MultiviewSlot.ALL, multiview.CurrentSlot);
         }
 
         [Fact]
