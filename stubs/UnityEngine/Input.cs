@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Input, the device's touches, mouse and keys, played from an input script.
 // Script lines: "tap X Y" (screen pixels, origin bottom left), "tap <GameObject path>" (the object's screen
-// point through the camera that sees it), "type <text>", "key <KeyCode>", "wait <seconds>"; '#' starts a comment.
+// point through the camera that sees it), "drag X1 Y1 X2 Y2" (pressed at the first point, moved to the second
+// over ten frames, lifted there), "type <text>", "key <KeyCode>", "wait <seconds>"; '#' starts a comment.
 // Without a script there is no input.
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
         static readonly List<Touch> s_Touches = new List<Touch>();
+        static readonly Queue<Vector2> s_Moves = new Queue<Vector2>();
         static Vector3 s_MousePosition;
         static string s_InputString = string.Empty;
         static float s_WaitUntil;
@@ -65,6 +67,7 @@ namespace UnityEngine
             s_Down.Clear();
             s_Up.Clear();
             s_Touches.Clear();
+            s_Moves.Clear();
             s_InputString = string.Empty;
             s_PendingRelease = null;
             s_WaitUntil = 0f;
@@ -82,6 +85,12 @@ namespace UnityEngine
                 if (key >= KeyCode.Mouse0) continue;
                 s_Held.Remove(key);
                 s_Up.Add(key);
+            }
+            if (s_Moves.Count > 0)
+            {
+                s_MousePosition = s_Moves.Peek();
+                s_Touches.Add(new Touch { fingerId = 0, position = s_Moves.Peek(), rawPosition = s_Moves.Dequeue(), phase = TouchPhase.Moved });
+                return;
             }
             if (s_PendingRelease != null)
             {
@@ -107,6 +116,17 @@ namespace UnityEngine
                     Vector2 point;
                     if (TryScreenPoint(arg, out point)) Press(point);
                     else Debug.LogWarning("Input script: nothing to tap at '" + arg + "'");
+                    break;
+                case "drag":
+                    string[] ends = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Vector2 from, to;
+                    if (ends.Length == 4 && TryScreenPoint(ends[0] + " " + ends[1], out from) && TryScreenPoint(ends[2] + " " + ends[3], out to))
+                    {
+                        Press(from);
+                        for (int step = 1; step <= 10; step++) s_Moves.Enqueue(Vector2.Lerp(from, to, step / 10f));
+                        s_PendingRelease = to;
+                    }
+                    else Debug.LogWarning("Input script: no points to drag in '" + arg + "'");
                     break;
                 case "type":
                     s_InputString = arg;

@@ -103,6 +103,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SitAndGoDialogsSecondCategoryTappedOnItsWheelIsPlayedWithItsBuyIn()
+        {
+            List<string> commands = SignIn(Script());
+
+            // A tap on the stake wheel's second category centres it; the dialog's PLAY then asks for that desk type's buy-in.
+            UIDialogSitnGo.Instantiate(GameID.POKER);
+            UIDialogModal dialog = Dialog(_Dialog => _Dialog.GetComponentInChildren<UIPokerSitnGo>() != null);
+            Tap(dialog.GetComponentsInChildren<UIBuyinViewInserts>()[1], string.Empty);
+            Tap(dialog, Language.Get("TOURNAMENTS_SITNGO_PLAY"));
+            Assert.True(Sent(commands, "TN_PLAYNOW "), "no TN_PLAYNOW");
+            lock (commands) Assert.StartsWith("TN_PLAYNOW -b1000 ", commands.First(_Command => _Command.StartsWith("TN_PLAYNOW ")));
+        }
+
+        [Fact]
         public void TournamentsDialogIsGoneOnceItsSitAndGoTableOpens()
         {
             SignIn(Script());
