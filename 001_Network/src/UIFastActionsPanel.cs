@@ -57,7 +57,7 @@ public class UIFastActionsPanel : UINode
 	    // Escape, hides the panel.
 	    UIButton.Create(this, "close", RectInLCS, null, null, null, true, null, Hide, KeyCode.Escape);
 
-	    m_AnimatePivot = UINode.Create(this, "pivot", RectInLCS);
+	    m_AnimatePivot = UINode.Create(this, "pivot", RectInLCS, true);
 	    m_AnimatePivot.EnableAttribute(UIAttributeColor.ID);
 
 	    System.Action buyChips = () => 

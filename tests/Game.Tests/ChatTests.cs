@@ -164,7 +164,7 @@ namespace Game.Tests
             Assert.Equal("beer", dave.Gift.TypeID);
 
             // Once the JOIN has seated the guest, a tap on his own seat (above its gift box) opens the fast actions
-            // panel; a tap on a sticker's slot (below its hanging image) sends the sticker.
+            // panel; a tap on the slot of the sticker left of the seat (below its hanging image) sends the sticker.
             GUIPlayerView seat = null;
             Assert.True(RunUntil(() => (seat = UnityEngine.Object.FindObjectsOfType<GUIPlayerView>().FirstOrDefault(_View => _View.Player != null && _View.Player.Info.ID == 1001)) != null));
             Assert.False(poker.Session.Spectate);
@@ -174,7 +174,7 @@ namespace Game.Tests
             UIFastButtonsPanel panel = null;
             Assert.True(RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<UIFastButtonsPanel>()) != null && panel.gameObject.activeInHierarchy));
             Engine.Run(30);
-            Vector3 sticker = Find<UINode>(panel, "image_node").transform.localPosition;
+            Vector3 sticker = panel.GetComponentsInChildren<UINode>().Where(_Node => _Node.gameObject.name == "image_node").Select(_Node => _Node.transform.localPosition).OrderBy(_Position => _Position.x).First();
             Press(panel, new Vector2(sticker.x, sticker.y - 100f));
             Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Command => _Command.StartsWith("CHATSTICKER -d502 -s")); }));
 
