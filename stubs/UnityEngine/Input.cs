@@ -88,8 +88,9 @@ namespace UnityEngine
             }
             if (s_Moves.Count > 0)
             {
-                s_MousePosition = s_Moves.Peek();
-                s_Touches.Add(new Touch { fingerId = 0, position = s_Moves.Peek(), rawPosition = s_Moves.Dequeue(), phase = TouchPhase.Moved });
+                Vector2 move = s_Moves.Dequeue();
+                s_MousePosition = move;
+                s_Touches.Add(new Touch { fingerId = 0, position = move, rawPosition = move, phase = TouchPhase.Moved });
                 return;
             }
             if (s_PendingRelease != null)
