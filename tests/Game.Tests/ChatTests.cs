@@ -14,18 +14,8 @@ namespace Game.Tests
     /// seat and the gift shop's BUY.
     /// </summary>
     [Collection("Engine")]
-    public class ChatTests : IDisposable
+    public class ChatTests : SignedInTests
     {
-        StubGameServer m_Server;
-
-        public void Dispose()
-        {
-            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
-            if (m_Server != null) m_Server.Dispose();
-            Engine.Paced = false;
-            Engine.Reset();
-        }
-
         #region Sending
 
         /// <summary>The input script's tap on the middle of a node (screen y runs up, UI y down).</summary>

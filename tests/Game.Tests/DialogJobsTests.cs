@@ -14,18 +14,8 @@ namespace Game.Tests
     /// the lobby's table list, the lottery's COLLECT and the speech manager.
     /// </summary>
     [Collection("Engine")]
-    public class ZzDialogJobsTests : IDisposable
+    public class ZzDialogJobsTests : SignedInTests
     {
-        StubGameServer m_Server;
-
-        public void Dispose()
-        {
-            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
-            if (m_Server != null) m_Server.Dispose();
-            Engine.Paced = false;
-            Engine.Reset();
-        }
-
         const string PLAYER = "AVATAR=\"\" LEVEL=\"12\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" " +
             "REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\"";
 

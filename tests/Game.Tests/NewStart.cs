@@ -9,6 +9,20 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>Tests that sign in through the start's scene: after each, the client disconnects, the server stops and the scene ends.</summary>
+    public abstract class SignedInTests : IDisposable
+    {
+        protected StubGameServer m_Server;
+
+        public void Dispose()
+        {
+            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
+            if (m_Server != null) m_Server.Dispose();
+            Engine.Paced = false;
+            Engine.Reset();
+        }
+    }
+
     /// <summary>
     /// Engine.Reset ends the last scene's objects, but the game's statics still hold them: the
     /// managers its static constructors make once a process, the account, the UI camera and the screen groups.

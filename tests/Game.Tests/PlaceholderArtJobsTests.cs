@@ -13,18 +13,9 @@ namespace Game.Tests
     /// multiview lock, sized by their styles' sprites, and the slots bet tutorial's star effects.
     /// </summary>
     [Collection("Engine")]
-    public class ZzPlaceholderArtJobsTests : IDisposable
+    public class ZzPlaceholderArtJobsTests : SignedInTests
     {
-        StubGameServer m_Server;
         readonly List<string> m_Commands = new List<string>();
-
-        public void Dispose()
-        {
-            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
-            if (m_Server != null) m_Server.Dispose();
-            Engine.Paced = false;
-            Engine.Reset();
-        }
 
         /// <summary>The start's scene on the start's screen, signed in as a guest against the server answering by the script.</summary>
         void Start(string _Script, Action _SavedSettings = null)

@@ -13,18 +13,9 @@ namespace Game.Tests
     /// a seated player invites a buddy from a free place, and STAND UP makes him an observer again.
     /// </summary>
     [Collection("Engine")]
-    public class PokerTableTests : IDisposable
+    public class PokerTableTests : SignedInTests
     {
-        StubGameServer m_Server;
         readonly List<string> m_Commands = new List<string>();
-
-        public void Dispose()
-        {
-            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
-            if (m_Server != null) m_Server.Dispose();
-            Engine.Paced = false;
-            Engine.Reset();
-        }
 
         bool Sent(string _Start, string _Part = "")
         {

@@ -11,18 +11,8 @@ namespace Game.Tests
     /// The hold'em table's hand replay: a played hand opened from the table's menu and left again.
     /// </summary>
     [Collection("Engine")]
-    public class ReplayTests : IDisposable
+    public class ReplayTests : SignedInTests
     {
-        StubGameServer m_Server;
-
-        public void Dispose()
-        {
-            if (Core.GameClient.instance != null) Core.GameClient.instance.Disconnect(false);
-            if (m_Server != null) m_Server.Dispose();
-            Engine.Paced = false;
-            Engine.Reset();
-        }
-
         const string PLAYER = "AVATAR=\"\" LEVEL=\"5\" TNL=\"0\" CITY=\"\" COUNTRY=\"\" STATUS=\"\" EMAIL=\"\" GOLD_AMOUNT=\"0\" ONLINE=\"1\" INVITABLE=\"0\" " +
             "REAL_LOGIN=\"\" VIP=\"0\" VIPEXPIRES=\"0\" LOTTERY_TICKETS=\"0\" OFFICIAL_SUPPORT=\"0\" WEEKLY_POINTS_AMOUNT=\"0\" AUTOREBUY=\"0\" FREEAMOUNT=\"0\" VIP_LEVEL=\"0\" RESERVED=\"0\"";
 
