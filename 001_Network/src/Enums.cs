@@ -198,8 +198,8 @@ public enum PokerDeskSelectionType
 	Inserts,
 	Simple,
 	Difficulty,
-	Buyin,
-	Category
+	Buyin = Inserts,
+	Category = Inserts
 }
 
 public enum PokerPartyType
