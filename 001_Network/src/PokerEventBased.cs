@@ -206,16 +206,15 @@ public abstract class PokerEventBased : PokerBase
     }
 
     /// <summary>
-    /// One place per seat of the desk. The seats take the first places of the layout's fill
-    /// order, then run round the table in layout order, so a five-seat desk uses places
-    /// 0, 2, 4, 6 and 8 for its seats 0 to 4.
+    /// One place per seat of the desk, round the table in layout order, so a five-seat desk
+    /// uses places 0, 2, 4, 6 and 8 for its seats 0 to 4.
     /// </summary>
     protected override void CreateAndInitPokerPlaces()
     {
         FreePokerPlaces();
 
         int[] seats = State != null ? State.SeatPlaces : new int[0];
-        List<int> layout = PokerTableInfo.GetSeatIndices(seats.Length).Take(seats.Length).OrderBy(_Index => _Index).ToList();
+        List<int> layout = PokerTableInfo.GetSeatIndices(seats.Length);
         PlacePositionConfig[] positions = DefaultPositions;
 
         for (int i = 0; i < seats.Length && i < layout.Count; i++)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 
 /// <summary>
@@ -60,20 +61,25 @@ public class PokerTableInfo : TableInfo
 	}
 
 	/// <summary>
-	/// The layout seats (0 to 8, seat 4 at the bottom) a desk of _Places players uses, in the order
-	/// they fill: 3 places use seats 1, 4 and 7; 5 places seats 0, 4, 8, 2 and 6; any other count
-	/// all nine.
+	/// The layout seats (0 to 8, seat 4 at the bottom) a desk of _Places players uses, in layout
+	/// order round the table. They are the first _Places of the fill order: 3 places use seats 1,
+	/// 4 and 7; 5 places seats 0, 4, 8, 2 and 6; any other count the first of all nine.
 	/// </summary>
 	public static List<int> GetSeatIndices(int _Places)
 	{
+		List<int> fillOrder;
 		switch (_Places)
 		{
 			case 3:
-				return new List<int> { 1, 4, 7 };
+				fillOrder = new List<int> { 1, 4, 7 };
+				break;
 			case 5:
-				return new List<int> { 0, 4, 8, 2, 6 };
+				fillOrder = new List<int> { 0, 4, 8, 2, 6 };
+				break;
 			default:
-				return new List<int> { 0, 4, 8, 2, 6, 1, 7, 3, 5 };
+				fillOrder = new List<int> { 0, 4, 8, 2, 6, 1, 7, 3, 5 };
+				break;
 		}
+		return fillOrder.Take(_Places).OrderBy(_Seat => _Seat).ToList();
 	}
 }
