@@ -11,7 +11,7 @@ namespace Game.Tests
     /// <summary>
     /// Dialog jobs: the sit&amp;go dialog's PLAY, the tournaments dialog's way to the poker and roulette sit&amp;go,
     /// pushed server messages, achievement claims in the news feed, the blackjack tutorial mini button's help window,
-    /// the lobby's table list, the lottery's COLLECT and the speech manager.
+    /// the lobby's table list and stake wheel, the lottery's COLLECT and the speech manager.
     /// </summary>
     [Collection("Engine")]
     public class ZzDialogJobsTests : SignedInTests
@@ -235,6 +235,21 @@ namespace Game.Tests
             DateTime end = DateTime.Now.AddSeconds(1.5);
             RunUntil(() => DateTime.Now > end);
             Assert.Equal(1, Count(commands, "DESKS"));
+        }
+
+        [Fact]
+        public void TheLobbysStakeWheelAsksForItsSecondCategorysTablesAndTheGridShowsThem()
+        {
+            // The server's default desk selection: the wheel labels each stake category; a tap on the second asks for its
+            // small blind's tables, and the reply's desk (its ID the asked blind) fills the grid.
+            List<string> commands = SignIn(Script().Replace("</DESKTYPES>", "<DESKTYPE ID=\"2\" MINBET=\"25\" MAXBET=\"50\" PLACES=\"9\" BALANCE_MIN=\"0\"/></DESKTYPES>") +
+                "\non DESKS <R><R CODE=\"OK\" ID=\"{ID}\"/><P><DESKS><DESK ID=\"{-b}\" GID=\"0\" PLACES=\"5\" MINBET=\"{-b}\" MAXBET=\"50\" DESKTYPE=\"0\"><PLAYERS/></DESK></DESKS></P></R>");
+            Assert.True(Sent(commands, "DESKS "), "no DESKS");
+            UIBuyinViewInserts[] labels = UnityEngine.Object.FindObjectOfType<UIPokerBuyInWheel>().GetComponentsInChildren<UIBuyinViewInserts>();
+            Assert.Equal(new[] { "$10/$20", "$25/$50" }, labels.Select(_Label => _Label.CategoryName));
+            Tap(labels[1], string.Empty);
+            Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Line => _Line.StartsWith("DESKS ") && _Line.Contains(" -b25 ")); }), "no DESKS for the second category");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIPokerTableGridRow>().Any(_Row => _Row.TableInfo != null && _Row.TableInfo.ID == 25)), "no table of the reply");
         }
 
         [Fact]
