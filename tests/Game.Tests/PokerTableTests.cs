@@ -10,7 +10,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The live hold'em table's seats, tapped on the screen: an observer sits down at a free place,
-    /// a seated player invites a buddy from a free place, and STAND UP makes him an observer again.
+    /// a seated player sits at the bottom place and invites a buddy from a free place, and STAND UP
+    /// makes him an observer again.
     /// </summary>
     [Collection("Engine")]
     public class PokerTableTests : SignedInTests
@@ -61,9 +62,12 @@ namespace Game.Tests
             Poker poker = ChatTests.SeatAtTable(m_Commands, "on GETBUDDYLIST <R><R CODE=\"OK\" ID=\"{ID}\"/><P><BLST>" + buddy + "</BLST></P></R>\n" +
                 "on INVITEBUDDY <R><R CODE=\"OK\" ID=\"{ID}\"/></R>", out m_Server);
             UIButton invite = null;
-            Assert.True(ChatTests.RunUntil(() => SplashGone() && !poker.Session.Spectate && (invite = PlaceButton(poker, "InviteButton", _Place => _Place.LocalIndex == 8)) != null));
+            Assert.True(ChatTests.RunUntil(() => SplashGone() && !poker.Session.Spectate && (invite = PlaceButton(poker, "InviteButton", _Place => _Place.PlaceIndex == 0)) != null));
 
-            // The invite button of the free place at the top left opens the invite dialog, which
+            // The guest's own place, his seat 5, is turned to the layout's bottom place.
+            Assert.Equal(4, poker.PokerPlaces.Single(_Place => _Place.PlaceIndex == poker.GetPlayerByID(1001).PlaceIndex).LocalIndex);
+
+            // The invite button of the free first place, at the left, opens the invite dialog, which
             // lists the online buddy; a tap on his row invites him to this desk.
             ChatTests.Press(invite);
             UINode row = null;
