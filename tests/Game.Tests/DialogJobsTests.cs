@@ -59,9 +59,9 @@ namespace Game.Tests
             lock (_Commands) return _Commands.Count(_Command => _Command.StartsWith(_Verb + " "));
         }
 
-        static bool Sent(List<string> _Commands, string _Command)
+        static bool Sent(List<string> _Commands, string _Command, string _Part = "")
         {
-            return RunUntil(() => { lock (_Commands) return _Commands.Any(_Line => _Line.StartsWith(_Command)); });
+            return RunUntil(() => { lock (_Commands) return _Commands.Any(_Line => _Line.StartsWith(_Command) && _Line.Contains(_Part)); });
         }
 
         /// <summary>Taps the last button with the text in the node, through the UI camera, once the node has settled.</summary>
@@ -248,7 +248,7 @@ namespace Game.Tests
             UIBuyinViewInserts[] labels = UnityEngine.Object.FindObjectOfType<UIPokerBuyInWheel>().GetComponentsInChildren<UIBuyinViewInserts>();
             Assert.Equal(new[] { "$10/$20", "$25/$50" }, labels.Select(_Label => _Label.CategoryName));
             Tap(labels[1], string.Empty);
-            Assert.True(RunUntil(() => { lock (commands) return commands.Any(_Line => _Line.StartsWith("DESKS ") && _Line.Contains(" -b25 ")); }), "no DESKS for the second category");
+            Assert.True(Sent(commands, "DESKS ", " -b25 "), "no DESKS for the second category");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UIPokerTableGridRow>().Any(_Row => _Row.TableInfo != null && _Row.TableInfo.ID == 25)), "no table of the reply");
         }
 
