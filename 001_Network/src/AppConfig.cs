@@ -841,9 +841,8 @@ public static class AppConfig
     {
         get
         {
-            // Reads the field directly and skips the lazy load, so it is null unless Instance has
-            // already been accessed.
-            return m_Instance.MULTIVIEW_LEVEL_RESTRICTION;
+            // Reads through Instance, so the project file is loaded on first access.
+            return Instance.MULTIVIEW_LEVEL_RESTRICTION;
         }
     }
 
@@ -851,7 +850,7 @@ public static class AppConfig
     {
         get
         {
-            return m_Instance.MULTIVIEW_DEFAULT_STATE;
+            return Instance.MULTIVIEW_DEFAULT_STATE;
         }
     }
 }
