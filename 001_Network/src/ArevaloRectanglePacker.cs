@@ -38,8 +38,8 @@ public class ArevaloRectanglePacker : RectanglePacker
 	/// Shares the source's rectangle and anchor lists, so packing with either packer changes both.
 	/// Only the overlap index is rebuilt for the new size.
 	/// </summary>
-	public ArevaloRectanglePacker(int _PackingAreaHeight, int _PackingAreaWidth, ArevaloRectanglePacker _SourcePacker)
-		: base(_PackingAreaHeight, _PackingAreaWidth)
+	public ArevaloRectanglePacker(int _PackingAreaWidth, int _PackingAreaHeight, ArevaloRectanglePacker _SourcePacker)
+		: base(_PackingAreaWidth, _PackingAreaHeight)
 	{
 		packedRectangles = _SourcePacker.packedRectangles;
 		anchors = _SourcePacker.anchors;
