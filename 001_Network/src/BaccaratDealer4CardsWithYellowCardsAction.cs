@@ -76,9 +76,9 @@ public class BaccaratDealer4CardsWithYellowCardsAction : GameAction
             cards.Add(newCard);
         }
 
-        // The marker card is fetched only for indexes 0 to 3. GetDeals' index-4 branch is
-        // therefore unreachable, because m_YellowCard stays null.
-        if (m_YellowCardIndex >= 0 && m_YellowCardIndex < 4)
+        // The marker card is fetched only for indexes 0 to 4, the positions GetDeals can place it
+        // at; otherwise m_YellowCard stays null.
+        if (m_YellowCardIndex >= 0 && m_YellowCardIndex <= 4)
         {
             m_YellowCard = m_Bcc.DealerAnimator.FetchCard(new CardInfo(CardSuite.Yellow, CardValue.Yellow), 0, BaccaratCardPlaceInfo.CardOwner.YELLOW);
         }
@@ -143,7 +143,9 @@ public class BaccaratDealer4CardsWithYellowCardsAction : GameAction
                 m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard();
                 m_Bcc.TableSetup.BaccarjallaNohoose.ResetYellowCardNumber(); }, () =>{ _Index++; DealCards(_Index); if(m_YellowCard != null) { m_YellowCard.ViewInHand = true;} m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard(); });
         else 
-        m_Bcc.Dealer.Deal4CardsStartFinish(m_NewCards.ToArray(), deal.Cards, m_YellowCard, m_YellowCardIndex, deal.TriggerNumber, m_Instant, m_OnStart,
+        // The four-card motion has no slot past the fourth card, so a marker at index 4 is left to
+        // its own deal that follows; passed in, it would keep that motion from finishing.
+        m_Bcc.Dealer.Deal4CardsStartFinish(m_NewCards.ToArray(), deal.Cards, m_YellowCard, m_YellowCardIndex < 4 ? m_YellowCardIndex : -1, deal.TriggerNumber, m_Instant, m_OnStart,
             () => { _Index++; DealCards(_Index); },
             (c, cardIndex) => {
                 if (c != null)
