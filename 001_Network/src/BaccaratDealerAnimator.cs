@@ -1118,7 +1118,7 @@ public class BaccaratDealerAnimator : MonoBehaviour
             return;
         }
 
-        if (_Player.PlaceIndex < 0 || _Player.PlaceIndex > 5)
+        if (_Player.PlaceIndex < 0 || _Player.PlaceIndex > 4)
         {
             return;
         }
