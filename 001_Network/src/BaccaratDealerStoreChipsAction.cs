@@ -126,9 +126,9 @@ public class BaccaratDealerStoreChipsAction : GameActions.GameAction
 		
 		m_TrayIndex = 0;
 		
-		// The tray is picked by the chip type of the last stack's top chip; if no tray matches,
+		// The tray is picked by the chip type of the front stack's top chip; if no tray matches,
 		// m_TrayIndex ends equal to traysCount.
-		List<Chip> firstChips = m_Stacks[m_Stacks.Count - 1].Chips;
+		List<Chip> firstChips = m_Stacks[0].Chips;
 		
 		if (firstChips.Count > 0 && firstChips[firstChips.Count - 1].Valid())
 		{
