@@ -108,7 +108,7 @@ public class BaccaratHumanPlayerMultiTakeBetAction : GameActions.GameAction
 				num3++;
 			}
 		}
-		while (num2 > 0);
+		while (num3 < m_Requests.Count || item.TakeRequests.Count > 0);
 		if (list.Count > 0)
 		{
 			BaccaratHumanPlayerTakeBetAction baccaratHumanPlayerTakeBetAction = new BaccaratHumanPlayerTakeBetAction(m_Player, m_Baccarat.DealerAnimator.GetPlayerHands(m_Player.PlaceIndex), list, m_Baccarat.GetPlayerTray(m_Player.PlaceIndex), m_DealerAnimator, m_Baccarat, null, m_OnTakeChips, delegate
