@@ -98,9 +98,8 @@ public class BaccaratHumanUpdateBetsAction : GameActions.GameAction
                 // A bet under 0.1 is treated as zero, leaving the cell empty.
                 if(bi.Amount > 0.1)
                 {
-                    // Uses amountDiff, not the full bet, though the cell was just cleared; with 20
-                    // shown and a bet of 50 only 30 worth of chips is placed.
-                    List<ChipType> chips = ChipMath.ChangeChips(this.m_Baccarat, amountDiff, true, this.m_Baccarat.DealerAnimator.MaxChipsNumForBet);
+                    // Uses the full bet, since the cell was just cleared.
+                    List<ChipType> chips = ChipMath.ChangeChips(this.m_Baccarat, (long)bi.Amount, true, this.m_Baccarat.DealerAnimator.MaxChipsNumForBet);
                     foreach(ChipType amount in chips)
                     {
                         Chip chip = this.m_Baccarat.ChipStore.CreateChip(this.m_Player, amount, false);
