@@ -125,12 +125,12 @@ public class BaccaratPlayerCollectChipsAction : GameAction
         // While running, the index grows by one every m_OffsetTime (0.25 s elapsed gives 2). On
         // stop it jumps to the last index, so the whole queue is treated as due.
         int needChipsToMove = !_Stop ? Mathf.FloorToInt((Time.time - m_StartTime) / m_OffsetTime) : m_ForRemoveChips.Count - 1;
-        // At most one chip is launched per call, and only the chip at needChipsToMove is picked. A
-        // frame that skips several offsets therefore skips those chips. On stop every chip not yet
-        // launched is instead cleared by Utilize.
-        if (m_ForRemoveChips.Count > needChipsToMove && m_AnimChips.Count < m_ForRemoveChips.Count && m_AnimChips.Count <= needChipsToMove)
+        // Every chip up to needChipsToMove that is not yet launched is launched in queue order, so a
+        // frame that skips several offsets launches all of them. On stop every remaining chip is
+        // launched and lands at once.
+        while (m_AnimChips.Count < m_ForRemoveChips.Count && m_AnimChips.Count <= needChipsToMove)
         {
-            var chip = m_ForRemoveChips[needChipsToMove];
+            var chip = m_ForRemoveChips[m_AnimChips.Count];
             chip.Source = chip.transform.position;
             chip.SourceRot = chip.transform.rotation;
             chip.Target = m_ChipTo.GetChipToTarget(m_Player, chip.Type);
