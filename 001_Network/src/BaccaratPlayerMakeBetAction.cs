@@ -89,7 +89,7 @@ public class BaccaratPlayerMakeBetAction : GameAction
         // truncated the breakdown. Any remainder is folded into the top chip's Cost so the cell
         // shows the exact stake.
         var bet = ChipMath.GetChipsAmount(m_Bcc, m_NewChips);
-        var diff = m_Bet - bet;
+        var diff = Math.Abs(m_Bet) - bet;
         if (diff != 0 && targetChips.Count > 0)
         {
             var toUpdateChip = targetChips[targetChips.Count - 1];
