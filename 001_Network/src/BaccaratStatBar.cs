@@ -456,7 +456,7 @@ public class UIBccTablo : UINode
         // so the next step starts from a settled position.
         if(Moving)
         {
-            MoveTo(m_CurrentIndex, true, _Manual);
+            m_Scroll.Recenter(m_Nodes[m_CurrentIndex], true);
         }
 
         if (_LeftToRight)
