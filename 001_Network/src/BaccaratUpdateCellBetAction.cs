@@ -54,6 +54,10 @@ public class BaccaratUpdateCellBetAction : GameAction
         if (m_Instant)
         {
             InstantUpdate();
+            if (m_OnFinish != null)
+            {
+                m_OnFinish();
+            }
             Pop();
             return;
         }
@@ -63,6 +67,10 @@ public class BaccaratUpdateCellBetAction : GameAction
         // Differences under 0.1 count as equal, which absorbs rounding from the double sums.
         if (Math.Abs(diff) < 0.1)
         {
+            if (m_OnFinish != null)
+            {
+                m_OnFinish();
+            }
             Pop();
             return;
         }
