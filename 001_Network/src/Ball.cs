@@ -1051,7 +1051,7 @@ public class Ball : MonoBehaviour
 
                 transform.Rotate(0, -(deltaLoopTime * DEFAULT_SPEED + oldTimeLoopSpeed), 0);
 
-                transform.Translate(m_Track.StartBallPoint);
+                transform.Translate(Axis.TransformPoint(m_Track.StartBallPoint));
 
 
 
