@@ -461,11 +461,11 @@ public abstract class BaseCell : MonoBehaviour
 				m_PrevPos	= pos;
 			}
 			ResetStackChanged();
-			// The stack slides along x from the small to the enlarged position by the phase, e.g.
+			// The stack slides from the small to the enlarged position by the phase, e.g.
 			// small x 0, enlarged x 2, phase 0.5 gives x 1.
-			var offsetVertical	= Mathf.Abs(m_EnlargedPos.x - m_SmallPos.x);
+			var offsetVertical	= m_EnlargedPos - m_SmallPos;
 			var animatorPhase	= m_EnlargePhase;
-			var stackPos		= m_SmallPos + new Vector3(offsetVertical * animatorPhase, 0, 0);
+			var stackPos		= m_SmallPos + offsetVertical * animatorPhase;
 			if(m_CommonStack != null) {
 				m_CommonStack.UpdateStack(stackPos);
 			}
