@@ -61,6 +61,11 @@ public class BlackjackChipDealerTrayCollectAnimation : GameActions.GameAction
 			// Targets come from predicted stack heights, since the chips are only added to the
 			// trays when they land.
 			DealerTray predictedTray = GetPredictedTray(m_Chip.Type);
+			if (predictedTray == null)
+			{
+				Print.LogError("Null dealer tray for type: " + m_Chip.Type);
+				continue;
+			}
 			m_Chip.Source = m_Chip.transform.position;
 			m_Chip.Target = predictedTray.GetPredictedNextPos();
 			AddPredictedChip(predictedTray);
@@ -119,7 +124,7 @@ public class BlackjackChipDealerTrayCollectAnimation : GameActions.GameAction
 		{
 			Chip chip = m_Chips[i];
 			// Chips already put into a stack are skipped, so each is handed to a tray once.
-			if (chip == null || chip.InStore)
+			if (chip == null || chip.InStore || !m_Heights.ContainsKey(chip))
 			{
 				continue;
 			}
