@@ -52,8 +52,9 @@ public class BlackjackChipStackAnimation : GameAction
 
     public override void Start()
     {
-        // The result of ChipNumIsValid is negated, so the action idles only when that check
-        // returns true. In idle it still calls OnStart and finishes right away.
+        // The result of ChipNumIsValid is negated: a pile that already matches the amount needs
+        // no re-stack, so the action idles then. In idle it still calls OnStart and finishes right
+        // away.
         bool numValid = !m_ChipAnimator.ChipNumIsValid(m_Player, m_FinalAmount, m_Hand);
         if (!numValid)
         {
@@ -88,7 +89,8 @@ public class BlackjackChipStackAnimation : GameAction
         if ( m_BjDj != null )
             m_BjDj.StackSound(m_Chips.Count);
 
-        // Past phase 0.5, Source is snapped to Target and lerped toward the spread position again.
+        // Up to phase 0.5 chips lift to the spread position; past it, Source is snapped to Target
+        // and chips drop from the spread position into the stack.
         m_Anim = AnimationSampler.AttachSampler(m_Sampler.transform, _CurrPos => {
             float animationPhaze = _CurrPos.position.y;
             for (int i = 0; i < m_Chips.Count; i++)
@@ -100,10 +102,10 @@ public class BlackjackChipStackAnimation : GameAction
                     count = 1;
                 if ( animationPhaze > .5f && m_Chips[i].Source != m_Chips[i].Target )
                     m_Chips[i].Source = m_Chips[i].Target;
-                m_Chips[i].transform.position = Vector3.Lerp(
-                        m_Chips[i].Source,
-                        GetUpTarget(i),
-                        animationPhaze);
+                if ( animationPhaze > .5f )
+                    FinalAnimation(i, (animationPhaze - .5f) * 2f);
+                else
+                    UpAnimation(i, animationPhaze * 2f);
             }
         }, m_Clip, false, false);
         m_Anim.Start();
