@@ -308,12 +308,12 @@ public class BlackjackHumanDealerMoveLoseChipsAction : GameActions.GameAction {
       float _NormalizedZOffset = _Chip2.transform.position.y + m_Blackjack.ChipWidth();
 
       // Once the held stack clears the top of stack two, it may drop.
-      if( m_LoseChips[ 0 ].transform.position.y >= _NormalizedZOffset && m_GoingUp ) {
+      if( m_LoseChips.Count > 0 && m_LoseChips[ 0 ].transform.position.y >= _NormalizedZOffset && m_GoingUp ) {
         m_GoingUp = false;
       }
 
       // On the way down the held stack rests on stack two instead of passing through it.
-      if( m_LoseChips[ 0 ].transform.position.y < _NormalizedZOffset && !m_GoingUp ) {
+      if( m_LoseChips.Count > 0 && m_LoseChips[ 0 ].transform.position.y < _NormalizedZOffset && !m_GoingUp ) {
         for( int i = 0; i < m_LoseChips.Count; ++i ) {
           var _Chip = m_LoseChips[ i ];
           _Chip.transform.position = new Vector3( _Chip.transform.position.x, _NormalizedZOffset + ( Vector3.up * m_Blackjack.ChipWidth() * i ).y, _Chip.transform.position.z );
