@@ -156,6 +156,8 @@ public class BlackjackHumanDealerPutChipsAction : GameActions.GameAction
     {
         if (_Depth == _Counter)
             return _Root;
+        if (_Root.childCount == 0)
+            return null;
         return GetChild(_Root.GetChild(0), _Depth, _Counter + 1);
     }
 
