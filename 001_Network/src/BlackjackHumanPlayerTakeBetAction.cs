@@ -233,6 +233,25 @@ public class BlackjackHumanPlayerTakeBetAction : GameAction
 			}
 		}
 
+		// Передачи, которые ещё не были взяты, тоже убираем со стола
+
+		if( m_AllChips != null )
+		{
+			foreach( var iPass in m_AllChips )
+			{
+				foreach( var iStack in iPass )
+				{
+					foreach( var iChip in iStack )
+					{
+						if( iChip.Valid() )
+						{
+							iChip.Utilize();
+						}
+					}
+				}
+			}
+		}
+
 		if( m_OnFinish != null )
 		{
 			m_OnFinish();
