@@ -368,7 +368,7 @@ public class Chip : MonoBehaviour
 
 	public void SetText(string _Text)
 	{
-		this.Label.GetComponent<TextMesh>().text = string.Format("<color={0}>{1}</color>", Color.white, _Text);
+		this.Label.GetComponent<TextMesh>().text = string.Format("<color=#{0}>{1}</color>", ColorUtility.ToHtmlStringRGBA(Color.white), _Text);
 	}
 
 	public void SetLabelRotation(Quaternion _Quaternion)
