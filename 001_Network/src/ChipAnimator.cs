@@ -1978,6 +1978,7 @@ public class ChipAnimator : ChipAnimatorBase
         // 0.05 of it on the table plane, so one chip can be added to several stacks.
         this.RemoveChipStacks();
         List<Chip> chips = this.GetChips();
+        chips.RemoveAll((Predicate<Chip>) (_Chip => (UnityEngine.Object) _Chip == (UnityEngine.Object) null));
         List<List<Chip>> stacks = new List<List<Chip>>();
         List<Chip> chipsCopy = new List<Chip>((IEnumerable<Chip>) chips);
         foreach (Chip chip in chipsCopy)
