@@ -359,7 +359,7 @@ public abstract class ChipStore : MonoBehaviour {
 			double sum = 0;
 			// Chips with no owner or no owner info are left out of the sum.
 			List<Chip> chips = _Chips.FindAll((Chip _Chip) => {
-				return (_Chip.Owner != null && _Chip.Owner.Info != null && _Chip.Owner.Info.ID == Account.instance.ID);
+				return (_Chip != null && _Chip.Owner != null && _Chip.Owner.Info != null && _Chip.Owner.Info.ID == Account.instance.ID);
 			});
 			if (chips.Count > 0) {
 				foreach (Chip chip in chips) {
