@@ -257,12 +257,12 @@ public abstract class ChipTrayBase : MonoBehaviour, IChipTray, IChipFrom, IChipT
             _chipNum += _chipType;
         }
 
-	    if (_chipNum > ChipsLimit())
+	    if (_chipNum > 0)
 	    {
-	        // Over the limit, each count is scaled down by _k and reduced by chips of that type
+	        // Each count is scaled down by _k (1 within the limit) and reduced by chips of that type
 	        // already in the tray, never below zero. Example: 40 chips against a limit of 20 give
 	        // _k = 2, so 7 red become ceil(3.5) = 4 before existing reds are subtracted.
-	        float _k = (float)_chipNum/ChipsLimit();
+	        float _k = Mathf.Max(1f, (float)_chipNum/ChipsLimit());
             foreach (var _type in new Dictionary<ChipType, int>(_countMap).Keys)
 	        {
 	            _countMap[_type] = Mathf.CeilToInt(_countMap[_type]/(float) _k);
