@@ -320,6 +320,11 @@ namespace ChipsSystem
                 return;
             }
 
+            if (m_DraggedStack != null)
+            {
+                return; // block multitouch
+            }
+
             var chips = new List<Chip>();
 
             chips.Add(m_ChipsFactory.InstantiateChip(_ChipType, m_ChipInfo.GetChipCostByType(_ChipType), m_BetControl.Player, m_CellsManager.ChipScale));
