@@ -801,20 +801,26 @@ namespace ChipsSystem
                 var sorted = playerStackDescrs.Values.ToList();
                 sorted.Sort((_P1, _P2) => _P2.ChipsCount.CompareTo(_P1.ChipsCount));
                 // Takes one chip at a time from the largest stacks first, never going below 1. If
-                // every stack is already at 1, no chip can be taken and remains never reaches 0.
+                // every stack is already at 1, no chip can be taken and the loop stops.
                 while (remains > 0)
                 {
+                    bool taken = false;
                     foreach (PlayerStackDescr sd in sorted)
                     {
                         if (sd.ChipsCount > 1)
                         {
                             sd.ChipsCount--;
                             remains--;
+                            taken = true;
                         }
                         if (remains == 0)
                         {
                             break;
                         }
+                    }
+                    if (!taken)
+                    {
+                        break;
                     }
                 }
             }
