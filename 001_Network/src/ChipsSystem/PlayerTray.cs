@@ -355,6 +355,7 @@ namespace ChipsSystem
                 if (_Chip != null)
                 {
                     _Chip.Utilize();
+                    _Chip = null;
                 }
 
                 return;
