@@ -206,7 +206,10 @@ public class CollisionGroup : MonoBehaviour
 
             var objects = GetComponentsInChildren<CollisionObject>(true);
             if (objects.Length == 0)
-                return m_Cells != null;
+            {
+                m_Cells = null;
+                return false;
+            }
 
             // Negative infinite size lets the first Encapsulate take the first object's bounds.
             m_Bounds = new Bounds(Vector3.zero, float.NegativeInfinity * Vector3.one);
