@@ -132,9 +132,11 @@ public class CollisionMesh : CollisionObject
 
 		if (v < 0 || u + v > det) return false;
 
-		// Distance can come out negative, so a triangle behind the ray origin still counts as a
-		// hit.
+		// Distance can come out negative, so a triangle behind the ray origin is rejected
+		// here.
 		_dist = Vector3.Dot(edge2, qvec) / det;
+		
+		if (_dist < 0) return false;
 
 		return true;
 	}
