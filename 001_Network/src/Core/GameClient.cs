@@ -282,7 +282,9 @@ public class GameClient : MonoBehaviour
         {
             if (_ServerID == m_LastConnectedServerID)
             {
-                NotifyFailedConnection(String.Format("You're connected to {0} server already!", _ServerID));
+                String reason = String.Format("You're connected to {0} server already!", _ServerID);
+                Print.LogError("[GameClient] Failed connection: " + reason);
+                EventSink.InvokeConnectionFailed(new ConnectionFailedEventArgs(reason));
                 return;
             }
         }
@@ -360,7 +362,7 @@ public class GameClient : MonoBehaviour
         // Requests are registered even when sending fails, so a reconnect can resend them and
         // Update's timeout check can cancel them.
         if (_Packet.IsRequest)
-            this.m_Requests[_Packet.ID] = _Packet;
+            lock (this.m_Requests) this.m_Requests[_Packet.ID] = _Packet;
 
         if (this.m_NetState != null && this.m_NetState.State == Network.NetState.Status.Running)
         {
@@ -405,6 +407,8 @@ public class GameClient : MonoBehaviour
 
     public void ClearRequests(Boolean _IncludeResended = true)
     {
+        lock (this.m_Requests)
+        {
         // Iterate over a copy because entries are removed inside the loop.
         Dictionary<Int32, Network.Packet> requests = new Dictionary<Int32, Network.Packet>(this.m_Requests);
 
@@ -415,6 +419,7 @@ public class GameClient : MonoBehaviour
             this.m_Requests.Remove(packet.ID);
             packet.InvokeCancel();
             // invoke packet handler for on cancel event
+        }
         }
     }
 
@@ -553,6 +558,8 @@ public class GameClient : MonoBehaviour
                 // caller.
                 Int32 packetId = Int32.Parse(id.Value);
 
+                lock (this.m_Requests)
+                {
                 Network.Packet request;
                 if (this.m_Requests.TryGetValue(packetId, out request))
                 {
@@ -561,6 +568,7 @@ public class GameClient : MonoBehaviour
                     // the main thread.
                     request.Resolved = true;
                     return true;
+                }
                 }
             }
         }
