@@ -97,8 +97,12 @@ public class HttpClient
                 tcp.Client.BeginSend(data, 0, data.Length, SocketFlags.None, null, tcp.Client);
                 tcp.Client.BeginReceive(this.m_Buffer, 0, this.m_Buffer.Length, SocketFlags.None, this.OnReceive, tcp.Client);
             }
-            else if (this.m_Finished != null)
-                ThreadDispatcher.BeginInvoke<HttpClient>(this.m_Finished, this);
+            else
+            {
+                this.Error = "[HttpClient] Connection failed.";
+                if (this.m_Finished != null)
+                    ThreadDispatcher.BeginInvoke<HttpClient>(this.m_Finished, this);
+            }
         }
         catch (Exception ex)
         {
@@ -166,8 +170,8 @@ public class HttpClient
                 // "200", "OK".
                 String[] status = headers[0].Split(new Char[] { ' ' }, 3);
                 String protocol = status[0];
-                String code = status[1];
-                String message = status[2];
+                String code = status.Length > 1 ? status[1] : "";
+                String message = status.Length > 2 ? status[2] : "";
 
                 // Anything other than exactly 200 OK sets Error, and Text is still filled below.
                 if (code != "200" || message != "OK")
@@ -183,7 +187,8 @@ public class HttpClient
                     // Name is the text before the first colon, value the text between the first
                     // and any second colon, trimmed.
                     String[] header = headers[i].Split(new Char[] { ':' });
-                    this.m_ResponseHeaders[header[0]] = header[1].Trim();
+                    if (header.Length > 1)
+                        this.m_ResponseHeaders[header[0]] = header[1].Trim();
                 }
             }
         }
