@@ -589,6 +589,11 @@ public class Dealer : MonoBehaviour
     /// </summary>
     private void CreateDiscardCardBackSprite(CardSet.CardBackStyle _Style)
     {
+        if (m_DiscardCardsMesh == null)
+        {
+            return;
+        }
+
         Material[] Materials = m_DiscardCardsMesh.sharedMaterials;        
 
         m_CardBackSprite = new Card.CardSprite();
