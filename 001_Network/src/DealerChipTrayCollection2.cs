@@ -24,8 +24,8 @@ public class DealerChipTrayCollection2: List<DealerChipTray2>
 			foreach(var p in _Tray.Trays.Chips)
 			{
 				p_Positions.Add(p_Transform.TransformPoint(p.Position));
-				// Slot rotations use the renderer's local rotation, not its world rotation.
-				p_Rotations.Add(p_Transform.localRotation * p.Rotation);
+				// Slot rotations use the renderer's world rotation.
+				p_Rotations.Add(p_Transform.rotation * p.Rotation);
 			}
 
 			Add(new DealerChipTray2(_Tray.TrayCapacity, r, p_Positions, p_Rotations));
