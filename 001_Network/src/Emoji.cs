@@ -82,10 +82,10 @@ public class Emoji : SingleAtlas
 				FlushImmidiate(new TexturePackOrder(hunk.Hunk, new ResourceManager.TexturePtr(tex, DestroyEmoji), sprite, EMOJI_SIZE));
 				
 				// Still unloaded after the flush means the atlas was full and got cleared, so
-				// every emoji ever seen is packed again and this loop stops.
+				// the outermost call packs every emoji ever seen again once and this loop stops.
 				if (!StyleIsLoaded(hunk.Hunk)) 
 				{
-					GenerateStyles(m_Styles, false);
+					if (_Root) GenerateStyles(m_Styles, false);
 					break;
 				}
 			}
