@@ -85,6 +85,8 @@ public class EventManager : MonoBehaviour, IEventPresenter
 
 	private static Action<string> _logException;
 
+	private bool m_Started;
+
 	private void Awake() {
 		Instance = this;
 	}
@@ -94,7 +96,14 @@ public class EventManager : MonoBehaviour, IEventPresenter
 		Instance = null;
 	}
 
+	private void OnEnable() {
+		if (this.m_Started) {
+			this.Start();
+		}
+	}
+
 	private void Start() {
+		this.m_Started = true;
 		EventSink.Crosslogin += this.EventSink_Crosslogin;
 		EventSink.Broadcast += this.EventSink_ServerEvent;
 		EventSink.ServerMessage += this.EventSink_ServerEvent;
@@ -450,10 +459,13 @@ public class EventManager : MonoBehaviour, IEventPresenter
 			}
 		}
 		// When history already holds an entry for the same quest ID, that stored instance is
-		// re-queued. PushEvent then rejects it as a duplicate, so the force flag is what queues
+		// re-queued unless it is still waiting in the queue. PushEvent then rejects it as a
+		// duplicate, so the force flag is what queues
 		// it. Its fields are updated after enqueuing, which still reaches the queued item because
 		// it is the same object, and presentation happens in a later Update.
-		this.EnqueueEvent(modifiedArgs, true);
+		if (!this.m_EventQueue.Contains(modifiedArgs)) {
+			this.EnqueueEvent(modifiedArgs, true);
+		}
 		modifiedArgs.DateOfLastChange = DateTime.Now;
 		modifiedArgs.Quest = _Args.Quest;
 		modifiedArgs.Claimed = _Args.Claimed;
