@@ -465,12 +465,19 @@ public static class ExtensionXElement
 	}
 
 	/// <summary>
-	/// Unlike the attribute version this has no catch, so an unknown enum name still throws even
-	/// though a default is given.
+	/// Like the attribute version, an unknown enum name yields the default.
 	/// </summary>
 	public static T GetEnumValue<T>(this XElement _Node, string _Name, T _Default, Occurs _Occurs = null)
 	{
-		return (T)Enum.Parse(typeof(T), GetStrValue(_Node, _Name, _Default.ToString(), _Occurs));
+		string value = GetStrValue(_Node, _Name, _Default.ToString(), _Occurs);
+		try
+		{
+			return (T)Enum.Parse(typeof(T), value);
+		}
+		catch
+		{
+			return _Default;
+		}
 	}
 
 
