@@ -66,11 +66,14 @@ public class GSUBTable
 		}
 
 		//NOTE: вот теперь мы лезем в небольшый список который вероятно содержит правила
-		foreach (var lookup in lookups)
-		{
-			// Each lookup works on the previous lookup's output, not on the original string.
-			result = lookup.Apply(result);
-		}
+		if (lookups.Count > 0)
+			foreach (var lookup in Lookups)
+			{
+				if (!lookups.Contains(lookup))
+					continue;
+				// Each lookup works on the previous lookup's output, not on the original string.
+				result = lookup.Apply(result);
+			}
 		return result;
 	}
 
@@ -339,17 +342,31 @@ public class GSUBTable
 			}
 
 			int temp = _Index;
-			foreach (var subst in Substitutions)
+			while (_Index < temp + InputCoverage.Length)
 			{
-				foreach (var exSubst in subst.Substitutions)
+				bool isApplied = false;
+				foreach (var subst in Substitutions)
 				{
-					// Each nested rule is tried at the current index and may move it.
-					exSubst.Substitute(_This, _Result, ref _Index);
+					foreach (var exSubst in subst.Substitutions)
+					{
+						// Each nested rule is tried at the current index and may move it.
+						if (exSubst.Substitute(_This, _Result, ref _Index))
+						{
+							isApplied = true;
+							break;
+						}
+					}
+					if (isApplied)
+						break;
+				}
+				if (!isApplied)
+				{
+					_Result.Append(_This[_Index]);
+					_Index++;
 				}
 			}
-			// Net effect: the index becomes start plus input length, whatever the nested rules
-			// did. A start of 3 with 2 input sets gives 5.
-			_Index += InputCoverage.Length + temp - _Index;
+			// Net effect: the index becomes at least start plus input length, or further if a
+			// nested rule consumed past the input. A start of 3 with 2 input sets gives 5.
 
 			return true;
 		}
