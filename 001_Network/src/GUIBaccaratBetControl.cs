@@ -253,6 +253,8 @@ public class GUIBaccaratBetControl : MonoBehaviour,IChipFrom
         Print.Log("[GUIBaccaratBetControl] Show");
 
         isHiddenButtonsNow = false;
+        // Drops a running hide motion so the show starts from its own beginning on the next frame.
+        m_Animating = false;
         m_Finish = false;
     }
 
