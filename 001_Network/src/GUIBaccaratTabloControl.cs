@@ -289,7 +289,7 @@ public class GUIBaccaratTabloControl: MonoBehaviour
 
     private void ScreenOnTouchMove(UIEvent _Event)
     {
-       if (!m_Bcc.ManualPlayer.InGame())
+       if (m_Bcc.ManualPlayer == null || !m_Bcc.ManualPlayer.InGame())
             return;
 
         // Если тащим фишку
