@@ -78,6 +78,7 @@ public abstract class GUIChatView : UINode
 				}
 
 				m_Window.Remove();
+				m_Window = null;
 			}
 		}
 	}
@@ -318,6 +319,8 @@ public abstract class GUIChatView : UINode
 		// gives 5.4 s.
 		m_LifeTime = Mathf.Max(NOTIFICATION_LIFE_TIME, m_Message.Length * 0.05f) + 0.4f;
 		
+		// A bubble already on screen is rebuilt so it shows the new text.
+		Active = false;
 		Active = true;
 	}
 
