@@ -139,19 +139,19 @@ public abstract class GUIControlBarBaccarat : UINode
 
     private bool CleanButtonResolver()
     {
-        // These resolvers call into m_Player without a null check, so they need a player. Repeat
+        // These resolvers check m_Player for null before calling into it. Repeat
         // checks for null instead of InGame.
-        return m_Player.InGame() && this.ActionResolver(BaccaratPlayerAction.Bet) && m_Player.CleanBetAvailable();
+        return m_Player != null && m_Player.InGame() && this.ActionResolver(BaccaratPlayerAction.Bet) && m_Player.CleanBetAvailable();
     }
 
     private bool DoubleButtonResolver()
     {
-        return m_Player.InGame() && this.ActionResolver(BaccaratPlayerAction.Bet) && m_Player.DoubleLastBetAvaible();
+        return m_Player != null && m_Player.InGame() && this.ActionResolver(BaccaratPlayerAction.Bet) && m_Player.DoubleLastBetAvaible();
     }
 
     private bool ConfirmButtonResolver()
     {
-        return m_Player.InGame() && this.ActionResolver(BaccaratPlayerAction.Bet) && m_Player.ConfirmBetAvailable();
+        return m_Player != null && m_Player.InGame() && this.ActionResolver(BaccaratPlayerAction.Bet) && m_Player.ConfirmBetAvailable();
     }
 
     private bool RepeatButtonResolver()
