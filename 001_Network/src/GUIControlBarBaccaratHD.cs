@@ -331,7 +331,7 @@ public class GUIControlBarBaccaratHD : GUIControlBarBaccarat
 			AutoshowStatClick, UIButtonHoverModificator.BelowTextAppearingEffect
 		);
 		// Settings may be absent, in which case the toggle keeps its default. AutoshowStatClick
-		// writes to Settings without that check.
+		// writes to Settings with the same check.
 		if(m_Baccarat.Settings != null)
 		{
 			m_ShowStatToggle.Toggled = m_Baccarat.Settings.AutoShowStatEnabled;
@@ -351,7 +351,10 @@ public class GUIControlBarBaccaratHD : GUIControlBarBaccarat
 
 	void AutoshowStatClick(bool _Toggle)
 	{
-		m_Baccarat.Settings.AutoShowStatEnabled = _Toggle;
+		if (m_Baccarat.Settings != null)
+		{
+			m_Baccarat.Settings.AutoShowStatEnabled = _Toggle;
+		}
 	}
 
 	void AutoZoomClick(bool _Toggle)
