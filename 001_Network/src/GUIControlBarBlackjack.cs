@@ -603,6 +603,7 @@ public abstract class GUIControlBarBlackjack : GUIControlBarWithRaiseBase
         if (m_Player != null)
             m_Player.ConfirmBet(_Amount);
         EnableRaiseButton(false);
+        m_PrevRaiseIsAvaible = false;
         base.RaiseOrBet(_Amount);
     }
 
