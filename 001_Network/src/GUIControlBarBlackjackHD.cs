@@ -358,6 +358,11 @@ public class GUIControlBarBlackjackHD : GUIControlBarBlackjack
     /// </summary>
     private void OnChangeLayoutClick()
     {
+        if (m_ScreenAnimator.ScreenMode == BlackjackScreenMode.OpenChat)
+        {
+            return;
+        }
+
         // The current mode is saved first so closing a chat opened later returns to it.
         m_PrevScreenMode = m_ScreenAnimator.ScreenMode;
 
