@@ -228,9 +228,9 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 
 	private bool ChatResolver()
 	{
-		// Chat is only enabled when a tutorial object exists and is not animating; with no
-		// tutorial the chat button stays off.
-		return m_Table.Tutorial.IsNotNULL() && !m_Table.Tutorial.Animating;
+		// Chat is enabled unless a tutorial is animating; with no tutorial the chat button
+		// stays on.
+		return !TutorialIsPlaying();
 	}
 
 	private bool TutorialIsPlaying()
