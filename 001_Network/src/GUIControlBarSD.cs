@@ -363,11 +363,11 @@ public class GUIControlBarSD : GUIControlBar
         }
         else if (m_GiftHelpPhase > _Help)
         {
-            m_GiftHelpPhase -= Time.deltaTime;
+            m_GiftHelpPhase = Mathf.Max(_Help, m_GiftHelpPhase - Time.deltaTime);
         }
         else if (m_GiftHelpPhase < _Help)
         {
-            m_GiftHelpPhase += Time.deltaTime;
+            m_GiftHelpPhase = Mathf.Min(_Help, m_GiftHelpPhase + Time.deltaTime);
         }
 
         if (m_GiftView.IsNotNULL())
