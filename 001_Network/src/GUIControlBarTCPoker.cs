@@ -312,9 +312,8 @@ public abstract class GUIControlBarTCPoker : UINode
 		bool toggle1 = RoundResolver(TCPokerRoundEventArgs.RoundType.Decision) == false;
 		bool toggle2 = RoundResolver(TCPokerRoundEventArgs.RoundType.Decision) == true;
 
-		// m_Player is dereferenced here with no null check. HideButtons sets it to null and then
-		// calls UpdateButtons, so any override that returns true here needs a player assigned
-		// first.
+		// HideButtons sets m_Player to null and then calls UpdateButtons. InGame counts a null
+		// m_Player as not in game, so the spectate rule clears both flags.
 		if(HideButtonsIfSpectate == true)
 		{
 			toggle1 &= m_Player.InGame();
