@@ -74,6 +74,11 @@ public class GUIDeskInfoBaccarat : GUIDeskInfoTablet
 			{
 				if (m_DragRequest == null || !m_DragRequest.Moved())
 				{
+					if (m_DragRequest != null)
+					{
+						StartCoroutine("NextLayout");
+					}
+
 					m_DragRequest = null;
 					
 					UIDialogBccStat.Instantiate((m_Bcc.Session.Table as BaccaratTableInfo).Stat, m_Bcc, false);
