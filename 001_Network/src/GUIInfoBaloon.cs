@@ -101,10 +101,9 @@ public abstract class GUIInfoBaloon : UINode
         float phase = (FadeInTime > 0) ? 0f : 1f;
         while (this.IsNotNULL() && m_Label.IsNotNULL() && phase < 1)
         {
-            // Clamp01 wraps only the elapsed time, so phase reaches 1 only when FadeInTime is at
-            // most one second; longer fades leave the loop after one second at the phase reached
-            // then.
-            phase = Mathf.Clamp01(Time.time - m_StartFadeTime) / FadeInTime;
+            // Clamp01 wraps the elapsed fraction of FadeInTime, so phase reaches 1 when the fade
+            // time has passed.
+            phase = Mathf.Clamp01((Time.time - m_StartFadeTime) / FadeInTime);
             FadeInFunc(m_Label, m_AnchorType, phase);
             yield return null;
         }
