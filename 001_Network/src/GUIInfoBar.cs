@@ -558,7 +558,7 @@ public class GUIInfoBarHD : GUIInfoBar {
     /// </summary>
     string  GetTotalBetString() {
         var totalBet =  GetTotalBet();
-        if (totalBet != m_TotalBetPrevValue)
+        if (totalBet != m_TotalBetPrevValue || m_TotalBetPrevString == null)
             m_TotalBetPrevString = Language.Format("GAME_TOTAL_BET", totalBet.ToString("C", Utility.CurrencyFormatInfo)).ToUpper();
 
         m_TotalBetPrevValue = totalBet;
@@ -567,7 +567,7 @@ public class GUIInfoBarHD : GUIInfoBar {
 
     string  GetBalanceString() {
         double money = GetMoney();
-        if (money != m_MoneyPrevValue) {
+        if (money != m_MoneyPrevValue || string.IsNullOrEmpty(m_MoneyPrevString)) {
             if (Player.IsNotNULL())
                 m_MoneyPrevString = Language.Format("GAME_BALANCE",  money.ToString("C", Utility.CurrencyFormatInfo)).ToUpper();
             else
@@ -580,7 +580,7 @@ public class GUIInfoBarHD : GUIInfoBar {
 
     string  GetTotalWinString() {
         var lastWin = Player.IsNULL() ? 0.0 : Player.LastWin;
-        if (lastWin != m_LastWinPrevValue)
+        if (lastWin != m_LastWinPrevValue || m_LastWinPrevString == null)
             m_LastWinPrevString =  Language.Format("GAME_TOTAL_WIN",  lastWin).ToUpper();
 
         m_LastWinPrevValue = lastWin;
