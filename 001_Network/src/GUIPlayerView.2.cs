@@ -88,10 +88,12 @@ public abstract class GUIPlayerViewDefault : GUIPlayerView
     public void UpdateOrientation(PlayerViewOrientation _Orientation)
     {
         this.Orientation = _Orientation;
-        this.m_GiftView.Rect = this.GiftViewRect;
-        // This assumes CreateGift has run, and it skips tutorial players, which leaves m_Gift null
-        // for them.
-        this.m_Gift.Flip = this.Orientation == PlayerViewOrientation.RIGHT;
+        // CreateGift skips tutorial players, which leaves m_GiftView and m_Gift null for them.
+        if (this.m_GiftView.IsNotNULL() && this.m_Gift.IsNotNULL())
+        {
+            this.m_GiftView.Rect = this.GiftViewRect;
+            this.m_Gift.Flip = this.Orientation == PlayerViewOrientation.RIGHT;
+        }
     }
 
     public override void ShowStickerAboveAvatar(StickerInfo _StickerInfo)
