@@ -367,9 +367,9 @@ public abstract class GUIPlayerView : UINode
         // A later call replaces both the pending callback and the direction of an earlier fade
         // that has not finished.
         m_OnAutoFadeFinished = _OnAnimationFinished;
-        // true means fading out (alpha goes toward 0), false means fading in. null means no auto
+        // true means fading in (alpha goes toward 1), false means fading out. null means no auto
         // fade is running.
-        m_AutoFade = !_Appear;
+        m_AutoFade = _Appear;
         m_AutoFadeStartTime = UnityEngine.Time.time;
     }
 
