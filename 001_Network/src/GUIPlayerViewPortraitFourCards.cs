@@ -66,9 +66,9 @@ public class GUIPlayerViewPortraitFourCards : GUIPlayerViewPortraitPoker
 
 	public override void	ShowCardsAboveAvatar(CardInfo[] _Cards)
 	{
-		// The layout and the sorted-card indexing below need exactly CardsNumber cards; any other
-		// count is logged and ignored.
-		if (m_PlayerCards.Count != CardsNumber)
+		// The layout and the sorted-card indexing below need exactly CardsNumber card views and at
+		// least as many cards; anything else is logged and ignored.
+		if (_Cards.Length < CardsNumber || m_PlayerCards.Count != CardsNumber)
 		{
 			Print.LogError(string.Format("Invalid player's cards number. Player should have exactly {0} cards.", CardsNumber));
 			return;
@@ -537,10 +537,11 @@ public class GUIPlayerViewPortraitFourCards : GUIPlayerViewPortraitPoker
 				}
 			}
 		}
-		else if (!m_ViewMovedLeft)
+		else
 		{
 			// Without animation, the same left shift is applied at once.
-			m_PlayerView.transform.localPosition = m_PlayerView.transform.localPosition - new Vector3(VIEW_OFFSET_X, 0f, 0f);
+			if (!m_ViewMovedLeft)
+				m_PlayerView.transform.localPosition = m_PlayerView.transform.localPosition - new Vector3(VIEW_OFFSET_X, 0f, 0f);
 			m_PlayerCardsRoot.Alpha = 1f;
 		}
 		
