@@ -49,6 +49,8 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
         if (m_PocketCards.IsNULL())
         {
             CreatePocketCards();
+            m_PocketCards.gameObject.SetActive(true);
+            SetPocketCardsAlpha(_Animate ? 0 : 1);
         }
         else
         {
@@ -289,7 +291,7 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
             UIImage.Create(m_PocketCards, "pocket_cards_sprite",
                 new Rect(-cardSize.width / 2, -cardSize.height / 2, cardSize.width, cardSize.height),
                 _pocketCardsStyle, false);
-            // The node is created hidden. DealPocketCards activates a reused node.
+            // The node is created hidden. DealPocketCards activates it.
             m_PocketCards.gameObject.SetActive(false);
         }
         else
