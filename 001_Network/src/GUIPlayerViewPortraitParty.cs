@@ -101,7 +101,7 @@ public class GUIPlayerViewPortraitParty : GUIPlayerViewPortraitMultipleCards
                 () =>
                 {
                     this.PlayingAnimation = true;
-                    for (int _i = 1; _i < m_PlayerCards.Count; _i++)
+                    for (int _i = 1; _i < m_PocketCardsSprites.Count; _i++)
                     {
                         m_PocketCardsSprites[_i].gameObject.SetActive(true);
                     }
