@@ -206,7 +206,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			// A previous money label is stopped and removed first, so only one label is ever
 			// tweened and its callbacks never reach a removed label.
-			iTween.Stop(m_MoneyChangedLabel.gameObject);
+			iTween.StopByName(base.gameObject, "money_changed");
 			m_MoneyChangedLabel.Remove(-1f);
 		}
 		m_MoneyChangedLabel = UILabel.Create(m_PlayerView, "money_diff", default(Rect), string.Empty, style, false, null);
@@ -221,6 +221,8 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			"easetype",
 			iTween.EaseType.easeInQuad,
+			"name",
+			"money_changed",
 			"time",
 			2.4f,
 			"onupdate",
@@ -238,6 +240,8 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			"easetype",
 			iTween.EaseType.easeInQuint,
+			"name",
+			"money_changed",
 			"from",
 			1,
 			"to",
