@@ -27,6 +27,8 @@ public class GUISBPokerScreenAnimatorHD : GUIScreenAnimator<SBPokerScreenMode, G
 
 	public event Action ChatClosed;
 
+	private bool chatOpenReported;
+
 	/// <summary>
 	/// Full-screen chat below the menu bar, inset 5 px plus ChatSideOffset on each side, then
 	/// trimmed by ChatRectOffset.
@@ -342,13 +344,21 @@ public class GUISBPokerScreenAnimatorHD : GUIScreenAnimator<SBPokerScreenMode, G
 	protected override void OnAnimationEnd(SBPokerScreenMode _ScreenMode)
 	{
 		base.OnAnimationEnd(_ScreenMode);
-		if (_ScreenMode == SBPokerScreenMode.OpenChat && this.ChatOpened != null)
+		if (_ScreenMode == SBPokerScreenMode.OpenChat)
 		{
-			this.ChatOpened();
+			chatOpenReported = true;
+			if (this.ChatOpened != null)
+			{
+				this.ChatOpened();
+			}
 		}
-		if (_ScreenMode == SBPokerScreenMode.DownChat && this.ChatClosed != null)
+		if (_ScreenMode == SBPokerScreenMode.DownChat && chatOpenReported)
 		{
-			this.ChatClosed();
+			chatOpenReported = false;
+			if (this.ChatClosed != null)
+			{
+				this.ChatClosed();
+			}
 		}
 	}
 }
