@@ -121,6 +121,9 @@ public class GameManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (instance != this)
+            return;
+
         instance = null;
         EventSink.ReturnedFromBackground -= AppMeasuring.MeasureSession;
         HWUtils.MemoryWarning -= HWUtils_MemoryWarning;
