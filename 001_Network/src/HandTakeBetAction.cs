@@ -31,6 +31,7 @@ public class HandTakeBetAction : HandAction {
     private Func<Vector3,Vector3,float,Vector3> m_PushBackMoveFunction;
     private bool m_FirstMoveFinished;
     private bool m_TakeChipsReceived;               
+    private bool m_CurrentBetTaken;
 
     public HandTakeBetAction(PlayerHands.PlayerHandsCore _Hands, 
         IEnumerable<IEnumerable<StackPositionInfo>> _BetPositions, Func<Vector3> _GetTargetPosition) : 
@@ -150,8 +151,9 @@ public class HandTakeBetAction : HandAction {
             {
                 if (m_CurrentBetPosition.Value.IsStagePosition)
                     InvokeChipsStaged();
-                else
+                else if (!m_CurrentBetTaken)
                     InvokeChipsTaked();
+                m_CurrentBetTaken = false;
 
                 if (m_CurrentBetQueue.Count > 0)
                 {
@@ -254,6 +256,7 @@ public class HandTakeBetAction : HandAction {
     {
         m_CurrentBetPosition = null;
         m_CurrentBetQueue = null;
+        m_CurrentBetTaken = false;
         
         //check if this is a last bet
         bool takeAfterTake = m_BetsPositions.Count > 0;
@@ -300,6 +303,7 @@ public class HandTakeBetAction : HandAction {
             }
             else
             {                
+                m_CurrentBetTaken = true;
                 Hands.MoveHandTo(m_GetTargetPosition(), FLY_BACK_TIME, m_PushBackMoveFunction, InvokeHandMoved);
             }
         }
