@@ -97,8 +97,9 @@ public class IKAnimatorSetup : MonoBehaviour
 				CurrentState = m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 				if (!m_InteractionStarted)
 				{
-					// Returns after the first effector unless it is skipped, so only one effector
-					// starts an interaction per call.
+					// Every effector listed by the modifier starts the interaction; skipped effectors
+					// are passed over.
+					InteractionObject previousObject = m_CurrInteractionObject;
 					foreach(FullBodyBipedEffector effector in m_Effectors)
 					{ 
 						if (ModifierDesc != null)
@@ -123,6 +124,9 @@ public class IKAnimatorSetup : MonoBehaviour
                                     LastModifier = target.transform;
                                     Modifier = targetMod;
                                     target.CommonWeight = 1.0f;
+                                }
+                                if (previousObject != target)
+                                {
                                     m_InteractionSystem.StartInteraction(effector, target, true);
                                 }
                                 m_CurrInteractionObject = target;
@@ -131,7 +135,10 @@ public class IKAnimatorSetup : MonoBehaviour
                         }
 						// Without a descriptor nothing starts, yet the state still counts as
 						// matched.
-						return;
+						if (!m_InteractionStarted)
+						{
+							return;
+						}
 					}
 				}
             }
@@ -168,8 +175,11 @@ public class IKAnimatorSetup : MonoBehaviour
 			return;
 		}
 
-        // Assumes ModifierDesc was set through ReserveModifier; a null descriptor throws inside
-        // GetModiferName.
+        // Needs ModifierDesc set through ReserveModifier; without it no blend starts.
+        if (ModifierDesc == null)
+        {
+            return;
+        }
         string modName = GetModiferName(it.StateMask, ModifierDesc);
         IKModifier targetMod = m_TargetMap.ContainsKey(modName) ? m_TargetMap[modName] : null;
 		// Transitioning into a state that uses the current target needs no blend.
