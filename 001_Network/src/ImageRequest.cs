@@ -143,6 +143,7 @@ public class ImageRequest : IEquatable<ImageRequest>
 		{
 			// image_qd.png
 			case WebImageScale.DOUBLE:
+				RemoveSuffix(ref copy, HD_SUFFIX);
 				AddSuffix(ref copy, QD_SUFFIX);
 				break;
 			// image_hd.png	
