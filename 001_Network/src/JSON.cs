@@ -84,7 +84,7 @@ public class JSON : UnityEngine.MonoBehaviour
 	        }
 	        else if (c == ']' || c == '}')
 	        {
-	            if (quoted || value != null)
+	            if (quoted || value != string.Empty)
 	            {
 	                if (isInArray)
 	                {
@@ -120,7 +120,7 @@ public class JSON : UnityEngine.MonoBehaviour
 	        }
 	        else if (c == ',')
 	        {
-	            if (quoted || value != null)
+	            if (quoted || value != string.Empty)
 	            {
 	                if (isInArray)
 	                {
@@ -141,7 +141,7 @@ public class JSON : UnityEngine.MonoBehaviour
 	        }
 	    }
 	    // Stores the last pending value before the final closing brace.
-	    if (quoted || value != null)
+	    if (quoted || value != string.Empty)
 	    {
 	        if (isInArray)
 	        {
