@@ -283,7 +283,7 @@ public class Language : MonoBehaviour
             }
             return _Default ?? "MISSING SHEET:" + _SheetTitle;
         }
-        if (!m_CurrentEntrySheets[_SheetTitle].ContainsKey(_Key))
+        if (m_CurrentEntrySheets[_SheetTitle] == null || !m_CurrentEntrySheets[_SheetTitle].ContainsKey(_Key))
         {
             if (!_Verbose)
                 Print.LogError("MISSING LANG:" + _Key);
@@ -316,7 +316,7 @@ public class Language : MonoBehaviour
         // sheet, else plain "coin". The amount is passed to the format as argument 0.
         var category = CurrentDescriptor.IdentifyNumericCategory(_Amount);
         var extendedKeyName = string.Format("{0}_{1}", _Key, category);
-        if (m_CurrentEntrySheets[m_Info.SheetTitles[0]].ContainsKey(extendedKeyName))
+        if (m_CurrentEntrySheets[m_Info.SheetTitles[0]] != null && m_CurrentEntrySheets[m_Info.SheetTitles[0]].ContainsKey(extendedKeyName))
             return Format(extendedKeyName, _Amount);
         return Format(_Key, _Amount);
     }
