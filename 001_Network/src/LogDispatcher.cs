@@ -67,8 +67,8 @@ public abstract class LogDispatcher : MonoBehaviour
             CacheEvents();
             if (m_SendingLogs)
             {
-                // If a send never calls its success callback, this flag stays set and every later
-                // send and flush is refused.
+                // A send that ends without calling its success callback lowers this flag itself
+                // when its coroutine finishes.
                 m_SendingLogs = false;
             }
         }
@@ -162,7 +162,15 @@ public abstract class LogDispatcher : MonoBehaviour
             // A copy is sent so events pushed during the send are not affected by it.
             list = new List<string>(m_EventMessageList);
         }
-        StartCoroutine(Send(list, ClearCache));
+        StartCoroutine(SendAndRelease(list));
+    }
+
+    private IEnumerator SendAndRelease(List<string> _List)
+    {
+        var delivered = false;
+        yield return StartCoroutine(Send(_List, l => { delivered = true; ClearCache(l); }));
+        if (!delivered)
+            m_SendingLogs = false;
     }
 
     private void RestoreCache()
