@@ -417,7 +417,9 @@ public class LoginManager : MonoBehaviour {
         Print.Log("LoginManager.WaitForLogin");
         Deferred<Packets.Login.ResponseArgs> gameClientLoginAttempt = _SendLoginPacket();
 
+        bool isLoginCancelled = false;
         m_GameLoginCommon.OnCancel(() => {
+            isLoginCancelled = true;
             gameClientLoginAttempt.Cancel();
         });
 
@@ -461,7 +463,7 @@ public class LoginManager : MonoBehaviour {
         );
 
         gameClientLoginAttempt.OnCancel((_Error) => {
-                if(!isDisconnected) {
+                if(!isDisconnected && !isLoginCancelled) {
                     // A cancelled packet is handled like a disconnect, offering a retry.
                     GameClient.instance.Disconnect(false);
                     dcHandler(new DisconnectFromServerEventArgs(false, "cancelled"));
