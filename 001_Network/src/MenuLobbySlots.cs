@@ -111,7 +111,10 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 	protected override void DoDisable()
 	{
 		base.DoDisable();
-		this.Animator.OnPhaseChanged -= new Action<float>(this.SlotsLobbyAnimator_PhaseChanged);
+		if (this.Animator != null)
+		{
+			this.Animator.OnPhaseChanged -= new Action<float>(this.SlotsLobbyAnimator_PhaseChanged);
+		}
 	}
 
 	protected override void DoEnable()
