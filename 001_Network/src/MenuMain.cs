@@ -110,7 +110,10 @@ public abstract class MenuMain : MenuBase
 				if (_Controller.gameObject.activeInHierarchy)
 					_Controller.StartCoroutine(m_FadeRoutine = FadeRoutine(_Controller, _FadeTime));
 				else
+				{
+					Toggle(m_Target > float.Epsilon);
 					StopFade(_Controller);
+				}
 			}
 		}
 
@@ -545,6 +548,8 @@ public abstract class MenuMain : MenuBase
 				end = index - 1;
 			else
 				break;
+
+			index = start;
 
 			// These bounds checks clamp the insert index when the search runs off either end of
 			// the list.
