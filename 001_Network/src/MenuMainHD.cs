@@ -116,7 +116,7 @@ public class MenuMainHD : MenuMain, IUILobbyView
 
 			if (UIGameSelector.Instance.IsNotNULL())
 			{
-				OnCurrentGameChanged(Account.instance.CurrentGame);
+				OnGameChanged(Account.instance.CurrentGame);
 			}
 		}
 	}
