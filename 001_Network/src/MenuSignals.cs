@@ -157,7 +157,7 @@ public class MenuSignals : MenuBase
 		base.OnCreateMenu();
 		// The rect follows the same branches as ViewMode; in the inset case it leaves 20 at the
 		// top and 10 at the bottom.
-		UnityEngine.Rect rect = (!Account.instance.EnableMultiview) ? MenuUtils.STANDART_PAGES_VIEW : ((!AppConfig.IS_HD) ? ((!(UICamera.ScreenRectOffset == RectOffs.zero)) ? new UnityEngine.Rect(0f, 20f, UICamera.viewPort.width, UICamera.viewPort.height - 30f) : MenuUtils.FULLSCREEN_PAGE_VIEW_SD) : MenuUtils.FULLSCREEN_PAGE_VIEW_HD);
+		UnityEngine.Rect rect = (!Account.instance.EnableMultiview) ? MenuUtils.STANDART_PAGES_VIEW : ((!(UICamera.ScreenRectOffset == RectOffs.zero)) ? new UnityEngine.Rect(0f, 20f, UICamera.viewPort.width, UICamera.viewPort.height - 30f) : ((!AppConfig.IS_HD) ? MenuUtils.FULLSCREEN_PAGE_VIEW_SD : MenuUtils.FULLSCREEN_PAGE_VIEW_HD));
 		this.m_Signals = UISignals.Create(this.m_MenuNode, "signals", rect, _Start, _Player, delegate
 		{
 			MenuMain.Instantiate();
