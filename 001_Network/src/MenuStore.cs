@@ -41,12 +41,12 @@ public class MenuStore : MenuBase
 				}
 				if (m_MenuInstance.IsNULL())
 				{
-					m_MenuInstance = MenuUtils.CreateAndAttachView<MenuStore>(MultiviewSlot.TOP_LEFT, true);
+					m_MenuInstance = MenuUtils.CreateAndAttachView<MenuStore>(MultiviewSlot.TOP_LEFT, !_Preload);
 					m_MenuInstance.Create(_Start, _Select, _Giftee, _Preload);
 				}
 				else
 				{
-					MenuUtils.AttachView(MultiviewSlot.TOP_LEFT, m_MenuInstance, true);
+					MenuUtils.AttachView(MultiviewSlot.TOP_LEFT, m_MenuInstance, !_Preload);
 					m_MenuInstance.Open(_Start, _Select, _Giftee, _Preload);
 				}
 				m_MenuInstance.m_CurrentGiftee = _Giftee;
