@@ -439,8 +439,7 @@ public class MenuTournaments : MultiviewNode
 	}
 
     /// <summary>
-    /// Bit flags: TOURNAMENT and ANY are both 31 (1+2+4+8+16), and MTT is 22, so its mask overlaps
-    /// SHOOTOUT and PARTY.
+    /// Bit flags: TOURNAMENT and ANY are both 31 (1+2+4+8+16), and MTT is 16, its own single bit.
     /// </summary>
     [Flags]
     public enum TableType
@@ -449,7 +448,7 @@ public class MenuTournaments : MultiviewNode
 		SHOOTOUT = 2,
 		PARTY = 4,
 		BOOST = 8,
-		MTT = 22,
+		MTT = 16,
 		TOURNAMENT = 31,
 		ANY = 31
 	}
