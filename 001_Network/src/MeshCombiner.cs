@@ -382,7 +382,11 @@ public class MeshCombiner : MonoBehaviour
         m_CustomTangents = _CustomTangents;
         if (!m_CustomTangents)
         {
-            m_Tangents.AddRange(_Mesh.tangents);
+            Vector4[] tangents = _Mesh.tangents;
+            if (tangents.Length == _Mesh.vertices.Length)
+                m_Tangents.AddRange(tangents);
+            else
+                m_Tangents.AddRange(new Vector4[_Mesh.vertices.Length]);
         }
         else
         {
