@@ -19,10 +19,11 @@ public class MetricsManager : LogDispatcher
 		
 	public static void LogMetric(MetricsEventType _Event, Dictionary<string, object> _Params = null)
 	{
+		if (m_Instance == null)
+			return;
 		try
 		{
-			// Throws if no instance has run Awake yet or after OnDestroy, and the catch also
-			// dereferences m_Instance.
+			// Nothing is logged when no instance has run Awake yet or after OnDestroy.
 			m_Instance.PushLog(m_Instance.Event2JSON(_Event, _Params));
 			m_Instance.FlushEventQueue();
 		}
