@@ -73,7 +73,7 @@ public class MultiviewManager : UINode
         switch (CurrentSlot)
         {
             case MultiviewSlot.TOP_LEFT:        center_x = UICamera.width; center_y = UICamera.height; break;
-            case MultiviewSlot.TOP_RIGHT:       center_x = 0f; center_y = UICamera.halfHeight; break;
+            case MultiviewSlot.TOP_RIGHT:       center_x = 0f; center_y = UICamera.height; break;
             case MultiviewSlot.BOTTOM_LEFT:     center_x = UICamera.width; center_y = 0f; break;
             case MultiviewSlot.BOTTOM_RIGHT:    center_x = 0f; center_y = 0f; break;
             default: center_x = UICamera.halfWidth; center_y = UICamera.halfHeight; break;
@@ -214,6 +214,8 @@ public class MultiviewManager : UINode
 
         _View.Offset = new UnityEngine.Vector2(-UICamera.ScreenRectOffset.left, -UICamera.ScreenRectOffset.top - TopBarHeight);
 
+        m_Views[_Slot] = _View;
+
         // Each slot's view is kept on its own layer so that LateUpdate can cull every slot except
         // the current one.
         if (Account.instance.EnableMultiview)
@@ -226,10 +228,6 @@ public class MultiviewManager : UINode
                     _current_view.SetLayer(GetLayerBySlot(_item));
             }
         }
-
-        // The view is stored after the layer loop, so the newly attached view is not covered by
-        // that loop in this call.
-        m_Views[_Slot] = _View;
 
         RepositionViews(false);
     }
