@@ -254,10 +254,10 @@ public class MutualPlayerPrefs
 		else
 		{
 			string value = (_Getter == null) ? null : _Getter();
-			Print.Log("[MPP] native value: " + value);
+			Print.Log("[MPP] native value: " + ((value == null) ? "null" : "present"));
 			if (value != null)
 			{
-				Print.Log("[MPP] override unity value: " + value);
+				Print.Log("[MPP] override unity value");
 				PlayerPrefsController.SetString(_Key, value);
 			}
 		}
