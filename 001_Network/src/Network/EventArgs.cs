@@ -153,11 +153,15 @@ namespace Network
         }
 
         /// <summary>
-        /// The copy constructor leaves DealID, Timeout and the fire time at defaults.
+        /// The copy constructor copies DealID, Timeout and the fire time.
         /// </summary>
         public RoundEventArgs(RoundEventArgs _Args)
             : base(_Args)
-        { }
+        {
+            m_FireTime = _Args.m_FireTime;
+            DealID = _Args.DealID;
+            Timeout = _Args.Timeout;
+        }
 
         public Int64 DealID { get; private set; }
         public float Timeout { get; private set; }
