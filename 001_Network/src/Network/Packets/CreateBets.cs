@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Network.Packets {
@@ -10,7 +11,7 @@ namespace Network.Packets {
     /// </summary>
     static string GenerateBetsList(BetInfo2[] _Bets) {
       string[] bets = new string[_Bets.Length];
-      for (int i=0; i<_Bets.Length; ++i) bets[i] = string.Format("{0}={1:0.##}", _Bets[i].Cell.Hash, _Bets[i].Amount);
+      for (int i=0; i<_Bets.Length; ++i) bets[i] = string.Format(CultureInfo.InvariantCulture, "{0}={1:0.##}", _Bets[i].Cell.Hash, _Bets[i].Amount);
       return string.Join(",", bets);
     }
   }
