@@ -97,8 +97,8 @@ namespace NewsFeed
                 // latest carries real state.
                 var collection = i < CollectionManager.Instance.LatestCollection.TypeID ? new Collection { TypeID = i, State = CollectionState.Claimed } : CollectionManager.Instance.LatestCollection;
                 // A category update is raised when a pooled wrapper already holds a collection and
-                // SameInfoAs returns true for the new one.
-                if (wrapper.Collection != null && wrapper.Collection.SameInfoAs(collection))
+                // SameInfoAs returns false for the new one.
+                if (wrapper.Collection != null && !wrapper.Collection.SameInfoAs(collection))
                 {
                     invokeChanged = true;
                 }
