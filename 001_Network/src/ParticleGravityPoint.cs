@@ -15,12 +15,13 @@ public class ParticleGravityPoint : MonoBehaviour
     {
     	// The buffer is sized to the system's max particles so GetParticles can return all live
     	// particles at once.
-    	m_Particles = new ParticleSystem.Particle[m_ParticleSystem.main.maxParticles];
+    	if (m_ParticleSystem != null)
+    		m_Particles = new ParticleSystem.Particle[m_ParticleSystem.main.maxParticles];
     }
 
     void Update()
     {
-    	if (m_Particles == null)
+    	if (m_Particles == null && m_ParticleSystem != null)
     		m_Particles = new ParticleSystem.Particle[m_ParticleSystem.main.maxParticles];
     	
     	// Zero or negative gravity turns the pull off; gravity is the distance a particle moves
