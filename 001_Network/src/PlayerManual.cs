@@ -1394,6 +1394,12 @@ public class PlayerManual : PlayerRoulette, IControl
         // The amount can be cut again by the balance, so a player with 7 left and a limit of 10
         // bets 7; Select then plays a change animation for the difference.
         var finalLimit = Math.Min(limit, _Player.Money);
+        if ((currentCellBets + finalLimit != 0) && (currentCellBets + finalLimit < _Cell.BetMinMax.MinBet))
+        {
+            Print.LogWarning("You have reached the limit of the minimum bet on the cell");
+            _Error = Roulette.BetErrorCode.MIN_CELL_LIMIT;
+            return 0;
+        }
 
         var tableTotal = (m_Roulette.Session.Table as RouletteTableInfo).Category.Total;
         // The table check uses the amount after capping, not the full chip cost, so a capped bet
