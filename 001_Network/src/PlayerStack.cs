@@ -287,12 +287,12 @@ public class PlayerStack
         {
             // The account's own chips are always appended after everyone else's, and this holds in
             // both branches.
-            _Res.AddRange(_Chips.FindAll(_Chip => _Chip != null && !_Chip.Owner.Info.IsAccount));
-            _Res.AddRange(_Chips.FindAll(_Chip => _Chip != null && _Chip.Owner.Info.IsAccount));
+            _Res.AddRange(_Chips.FindAll(_Chip => _Chip != null && (_Chip.Owner == null || !_Chip.Owner.Info.IsAccount)));
+            _Res.AddRange(_Chips.FindAll(_Chip => _Chip != null && _Chip.Owner != null && _Chip.Owner.Info.IsAccount));
         }
         else
         {
-            var _Groups = _Chips.FindAll(_Chip => _Chip != null).GroupBy(_Chip => _Chip.Owner.Info, _Chip => _Chip, (_PlayerInfo, _GroupChips) =>
+            var _Groups = _Chips.FindAll(_Chip => _Chip != null).GroupBy(_Chip => _Chip.Owner != null ? _Chip.Owner.Info : null, _Chip => _Chip, (_PlayerInfo, _GroupChips) =>
             {
                 return new { PlayerInfo = _PlayerInfo, Chips = _GroupChips.ToList() };
             });
@@ -300,8 +300,8 @@ public class PlayerStack
             // handled last and absorb the rounding and the leftover slots.
             var _OwnerChips = _Groups.OrderBy(_Group => _Group.Chips.Sum(_Chip => _Chip.Cost)).ToList();
 
-            // Keyed by owner ID, so the chip counts assume distinct owner groups have distinct
-            // IDs.
+            // Keyed by owner ID (0 for the chips with no owner), so the chip counts assume distinct
+            // owner groups have distinct IDs.
             var _Chips2Leave = new Dictionary<ulong, int>();
             var _LeavedChipsCount = 0;
             var _LeavedChipsCost = 0L;
@@ -329,24 +329,24 @@ public class PlayerStack
                     // at least one visible chip.
                     _Num2Leave = Math.Min(_Num2Leave, (m_ChipsLimit - _LeavedChipsCount) - (_Groups.Count() - (_Num + 1)));
 
-                _Chips2Leave[_OwnerChip.PlayerInfo.ID] = _Num2Leave;
+                _Chips2Leave[_OwnerChip.PlayerInfo != null ? _OwnerChip.PlayerInfo.ID : 0] = _Num2Leave;
 
                 _LeavedChipsCost += _CurOwnerChipsCost;
                 _LeavedChipsCount += _Num2Leave;
                 ++_Num;
             }
 
-            var _OtheOwnerChips = _Groups.Where(_Group => !_Group.PlayerInfo.IsAccount);
+            var _OtheOwnerChips = _Groups.Where(_Group => _Group.PlayerInfo == null || !_Group.PlayerInfo.IsAccount);
             var _Enum = _OtheOwnerChips.GetEnumerator();
             while (_Enum.MoveNext())
             {
                 var _OwnerChip = _Enum.Current;
-                var _Num2Leave = _Chips2Leave[_OwnerChip.PlayerInfo.ID];
+                var _Num2Leave = _Chips2Leave[_OwnerChip.PlayerInfo != null ? _OwnerChip.PlayerInfo.ID : 0];
                 // Keeps the last chips in each owner's list and drops the earlier ones.
                 _Res.AddRange(_OwnerChip.Chips.Skip(_OwnerChip.Chips.Count - _Num2Leave).Take(_Num2Leave));
             }
 
-            var _AccOwnerChip = _Groups.FirstOrDefault(_Group => _Group.PlayerInfo.IsAccount);
+            var _AccOwnerChip = _Groups.FirstOrDefault(_Group => _Group.PlayerInfo != null && _Group.PlayerInfo.IsAccount);
             if (_AccOwnerChip != null)
             {
                 var _Num2Leave = _Chips2Leave[_AccOwnerChip.PlayerInfo.ID];
