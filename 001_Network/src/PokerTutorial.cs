@@ -62,9 +62,9 @@ public class PokerTutorial : PokerBase, IEventPresenter
 					return;
 				}
 
-				if (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && view.IsNotNULL())
+				if (view.IsNotNULL())
 				{
-					if (view is Table && !((Table) view).IsTemporal ||
+					if (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && view is Table && !((Table) view).IsTemporal ||
 					    AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode2 && _Slot == view.Slot)
 					{
 						MultiviewManager.Instance.SwitchToView(view.Slot);
