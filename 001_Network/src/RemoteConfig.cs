@@ -777,7 +777,7 @@ public static class RemoteConfig
         {
             return _Default;
         }
-        return m_Dict[_Key].ToString();
+        return Convert.ToString(m_Dict[_Key], CultureInfo.InvariantCulture);
     }
 
     /// <summary>
