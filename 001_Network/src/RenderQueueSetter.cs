@@ -33,7 +33,7 @@ public class RenderQueueSetter : MonoBehaviour
             {
                 for ( int I = 0; I < _Obj.GetComponent<Renderer> ().sharedMaterials.Length; I++ )
                 {
-                    if ( _Obj.GetComponent<Renderer> ().sharedMaterials [ I ].GetTag ( "Queue", true ) == "Transparent" )
+                    if ( _Obj.GetComponent<Renderer> ().sharedMaterials [ I ] && _Obj.GetComponent<Renderer> ().sharedMaterials [ I ].GetTag ( "Queue", true ) == "Transparent" )
                     {
                         _Obj.GetComponent<Renderer> ().sharedMaterials [ I ].renderQueue = m_Queue;
                     }
