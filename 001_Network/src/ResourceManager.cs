@@ -59,7 +59,7 @@ public class ResourceManager : MonoBehaviour
         return UnpackObject(Resources.Load(_Path, _Type));
     }
 
-    private bool TryUnpackTexture(Texture2D _Texture, bool _MarkAsNonReadable)
+    private static bool TryUnpackTexture(Texture2D _Texture, bool _MarkAsNonReadable)
     {
         var data = Resources.Load<TextAsset>(Path.Combine(COMPRESSED_RESOURCES_DIR, _Texture.name));
         var result = false;
@@ -158,7 +158,7 @@ public class ResourceManager : MonoBehaviour
 
         // A failed unpack is also remembered, so a missing compressed asset costs one
         // Resources.Load and not one per call.
-        if (instance.TryUnpackTexture(_Tex, _MarkAsNonReadable) == false)
+        if (TryUnpackTexture(_Tex, _MarkAsNonReadable) == false)
             m_IgnoredTextures.Add(_Tex.GetInstanceID());
 
         return _Tex;
@@ -306,6 +306,7 @@ public class ResourceManager : MonoBehaviour
     private const int CACHE_FILES_LIMIT = 500;
     private static string m_CachePath; // Read only cache path for this project
     private bool m_IsDirty = false;
+    private bool m_IsErasingCache = false;
     private Dictionary<UInt128, CachedFileInfo> m_LocalCache = null;
     private Thread m_CacheThread = null;
     private static readonly HashSet<int> m_IgnoredTextures;
@@ -618,7 +619,12 @@ public class ResourceManager : MonoBehaviour
             Print.LogError("[ResourceManager] Init cache error! (" + _Exception.Message + ")");
 
             // erase cache on fail
-            EraseCache();
+            if (m_IsErasingCache == false)
+            {
+                m_IsErasingCache = true;
+                EraseCache();
+                m_IsErasingCache = false;
+            }
         }
     }
 
