@@ -123,7 +123,7 @@ namespace RouletteAction
             double newBet = _Result[_TargetCell] - _Amount;
             int sign = Math.Sign(_Result[_TargetCell]);
             if (sign * newBet >= 0)
-                _Result[_TargetCell] -= sign * _Amount;
+                _Result[_TargetCell] = newBet;
             else
                 return true;
 
