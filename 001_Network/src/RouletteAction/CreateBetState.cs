@@ -266,8 +266,9 @@ namespace RouletteAction
             
             long remainder = (long)_Money;
 
-            foreach (var t in chipsToCreate)
+            for (int i = 0; i < chipsToCreate.Count; i++)
             {
+                var t = chipsToCreate[i];
                 if (t == ChipType.Unknown)
                 {
 					Print.LogWarning("Can't create chip for " + _Money.ToString() + " money");
@@ -277,7 +278,7 @@ namespace RouletteAction
                 Chip chip = Roulette.ChipStore.CreateChip(_Player, t, false);
                 
                 remainder -= chip.Cost;
-                if (chipsToCreate.IndexOf(t) == chipsToCreate.Count - 1 && remainder != 0)
+                if (i == chipsToCreate.Count - 1 && remainder != 0)
                 {
                     chip.Cost += remainder;
                 }
