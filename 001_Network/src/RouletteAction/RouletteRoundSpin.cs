@@ -527,9 +527,11 @@ namespace RouletteAction
             List<ChipType> chipsToCreate = ChipMath.ChangeChips(m_Roulette, (long)_Money, true);
 
             long remainder = (long)_Money;
+            int chipIndex = -1;
 
             foreach (ChipType t in chipsToCreate)
             {
+                chipIndex++;
                 if (t == ChipType.Unknown)
                 {
                     Print.LogError("Unknown chipType for change, _Money: " + _Money);
@@ -543,9 +545,8 @@ namespace RouletteAction
 
                 remainder -= chip.Cost;
                 // The last chip absorbs any rounding remainder, so the costs add up to _Money.
-                // IndexOf finds the first match, so with repeated types this only works when the
-                // last type occurs once.
-                if (chipsToCreate.IndexOf(t) == chipsToCreate.Count-1 && remainder != 0)
+                // The position in the list is counted, so repeated types are handled too.
+                if (chipIndex == chipsToCreate.Count-1 && remainder != 0)
                 {
                     chip.Cost += remainder;
                 }
