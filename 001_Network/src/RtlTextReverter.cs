@@ -60,6 +60,10 @@ public class RtlTextReverter
             {
                 openNode.Value.Close = i;
                 openNode = openNode.Previous;
+                while(openNode != null && openNode.Value.Close != null)
+                {
+                    openNode = openNode.Previous;
+                }
             }
             
             // Opening sign.
@@ -106,6 +110,7 @@ public class RtlTextReverter
                             // own inner pairs at the head of the list.
                             _Paires.RemoveFirst();
                             UIString pairedProcessedPiece = ProcessPiece( _Original.Substring(trace.Open + 1, trace.Close.Value - trace.Open - 1), _Paires, trace.Open + 1, _Original, _DocumentIsLtr);
+                            pairedTrace = _Paires.First;
                             pairedProcessedPiece.Prepend( _Original[ trace.Open ] );
                             pairedProcessedPiece.Append(  _Original[ trace.Close.Value ] );
                             // The skip equals the bracketed span, minus one for the loop's own
@@ -117,6 +122,8 @@ public class RtlTextReverter
                             ProcessHunk(ref isPreviousRtl, null, ref isSign, _DocumentIsLtr, pairedProcessedPiece, sign, ltr, rtl);
                             break;
                         }
+                        _Paires.RemoveFirst();
+                        pairedTrace = _Paires.First;
                     }
                     // An unmatched paired sign is buffered like a neutral one.
                     sign.Append(charhunk);
