@@ -119,7 +119,7 @@ public class SMAnimTransition : SMTransition, IAnimatableTransition
 			}
 		}
 
-		var newClip = (_AnimSetIndex >= 0 && _AnimSetIndex < Clips.Count) ? Clips[_AnimSetIndex] : Clips[0];
+		var newClip = (_AnimSetIndex >= 0 && _AnimSetIndex < Clips.Count) ? Clips[_AnimSetIndex] : (Clips.Count > 0 ? Clips[0] : null);
 		m_Clip = newClip != null && _Animation != null && _Animation.GetClip(newClip.name) ? _Animation[newClip.name] : null;
 	}
 
