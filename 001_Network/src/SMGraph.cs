@@ -156,8 +156,8 @@ public class SMGraph : ScriptableObject, ISMGraph {
 			this.InvokeOnTransitionStart(this.CurTransition);
 		}else
 		{
-			// No path found: the state is set directly to the target with no transition or events.
-			this.CurState	= this.DestState;
+			// No path found: a non-null target is set directly as the state with no transition or events.
+			if (this.DestState != null) this.CurState	= this.DestState;
 		}
 	}
 
