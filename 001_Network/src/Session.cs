@@ -58,9 +58,8 @@ public class Session
 	{
 		get
 		{
-			// Unlike the other flags, this reads Table without a null check, so it throws on a
-			// session built by CreateSingle.
-			return Table.Places == 1;
+			// A session with no table, as built by CreateSingle, counts as single.
+			return Table == null || Table.Places == 1;
 		}
 	}
 
