@@ -40,7 +40,7 @@ public class SlotsAtlasManager : SingleAtlas
 			m_Atlases = new Dictionary<long, SlotsAtlasManager>();
 		}
 
-		if (!m_Atlases.ContainsKey(_AtlasHash))
+		if (!m_Atlases.ContainsKey(_AtlasHash) || m_Atlases[_AtlasHash] == null)
 		{
 			string _strAtlasName = string.Format("SlotsAtlasManager_{0}_{1}", _SlotsType, _intItemSize);
 			SlotsAtlasManager _Atlas = Utility.CreateObject<SlotsAtlasManager>(null, _strAtlasName);
