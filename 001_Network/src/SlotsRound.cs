@@ -20,7 +20,7 @@ public abstract class SlotsRound : Round {
 	}
 
 	public override void Start() {
-		if (m_Slots.IsNotNULL() && m_Slots.Player != null && m_Args != null) {
+		if (m_Slots.IsNotNULL() && m_Args != null) {
 			m_Slots.Player = m_Args.PlayerInfo;
 		}
 	}
