@@ -30,11 +30,13 @@ public class SlotsSecondChanceRoundEventArgs : SlotsRoundEventArgs {
     }
 
     /// <summary>
-    /// HoldedReels is not copied, so an instance built this way, including one from Clone, has
-    /// HoldedReels null.
+    /// HoldedReels is copied from the original when it is a second-chance event; otherwise it
+    /// is empty.
     /// </summary>
     public SlotsSecondChanceRoundEventArgs(SlotsRoundEventArgs _Original)
         : base(_Original) {
+        SlotsSecondChanceRoundEventArgs _SecondChance = _Original as SlotsSecondChanceRoundEventArgs;
+        this.HoldedReels = (_SecondChance != null && _SecondChance.HoldedReels != null) ? (int[])_SecondChance.HoldedReels.Clone() : new int[0];
     }
 
     #endregion
