@@ -196,6 +196,10 @@ public class SoundStore : MonoBehaviour
 				}, asset.Delay, _DestroyObject);
 			}
 		}
+		else if (!(_Go == null) && _DestroyObject)
+		{
+			UnityEngine.Object.Destroy(_Go);
+		}
 	}
 
 	public void PlaySfx3D(Vector3 _Point, string _Track)
