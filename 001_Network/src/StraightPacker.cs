@@ -75,8 +75,8 @@ public class StraightPacker : RectanglePacker
 
 	int SideSize()
 	{
-		// Only horizontal padding sets the count, which is used for rows as well.
-		return Mathf.FloorToInt((float)m_Size / (m_ItemSize + (m_HPadding * 2)));
+		// The larger padding sets the count, which is used for rows as well.
+		return Mathf.FloorToInt((float)m_Size / (m_ItemSize + (Mathf.Max(m_HPadding, m_VPadding) * 2)));
 	}
 
 	bool IsFull()
