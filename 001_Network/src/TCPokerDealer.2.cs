@@ -305,7 +305,9 @@ public class TCPokerDealer : Dealer {
     // back into the dealer's first slot.
     m_Card1StagedCallbacks.Add(() => {
       foreach (Card card in m_CardsFollowMap.Keys) {
-        card.Utilize();
+        if (card != lastCardInDeck) {
+          card.Utilize();
+        }
       }
       m_CardsFollowMap = null;
 
