@@ -503,9 +503,9 @@ public class TableAnimationManager : MonoBehaviour
             AnimationState state = TableAnimationManager.GetAnimationState(Actor);
 
             // Backward play negates the factor. For example, a factor of 10 backward gives a
-            // SpeedScale of -10, and the state speed keeps its size but takes that sign.
+            // SpeedScale of -10, and the state speed is set to that value.
             SpeedScale = _PlayBack ? -1 * _SpeedScaleFactor : 1 * _SpeedScaleFactor;
-            state.speed = SpeedScale * Mathf.Abs(state.speed);
+            state.speed = SpeedScale;
 
 
             StartTime = SpeedScale > 0 ? Offset : 0;
