@@ -149,6 +149,7 @@ public class TabloNum : MonoBehaviour
       if (verticalBarAlpha < 0.05f)
       {
         panel.GetComponent<Renderer>().enabled = false;
+        Destroy(panel.GetComponent<Renderer>().material);
         panel.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
       }
       else
@@ -156,6 +157,7 @@ public class TabloNum : MonoBehaviour
         panel.GetComponent<Renderer>().enabled = true;
         if (verticalBarAlpha == 1.0f)
         {
+          Destroy(panel.GetComponent<Renderer>().material);
           panel.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
          }
       }
@@ -169,6 +171,7 @@ public class TabloNum : MonoBehaviour
       if (horizontalBarAlpha < 0.05f)
       {
         panel.GetComponent<Renderer>().enabled = false;
+        Destroy(panel.GetComponent<Renderer>().material);
         panel.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
       }
       else
@@ -176,6 +179,7 @@ public class TabloNum : MonoBehaviour
         panel.GetComponent<Renderer>().enabled = true;
         if (horizontalBarAlpha == 1.0f)
         {
+          Destroy(panel.GetComponent<Renderer>().material);
           panel.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
         }
       }
@@ -193,6 +197,7 @@ public class TabloNum : MonoBehaviour
         if (horizontalBarAlpha < 0.05f)
         {
           panel.GetComponent<Renderer>().enabled = false;
+          Destroy(panel.GetComponent<Renderer>().material);
           panel.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
         }
         else
@@ -200,6 +205,7 @@ public class TabloNum : MonoBehaviour
           panel.GetComponent<Renderer>().enabled = true;
           if (horizontalBarAlpha == 1.0f)
           {
+            Destroy(panel.GetComponent<Renderer>().material);
             panel.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
           }
         }
