@@ -43,10 +43,11 @@ public class ThreadDispatcher : MonoBehaviour
 	private void Update()
 	{
 		// Background callers block while the queue runs. The lock is reentrant, so actions queued
-		// from inside an action run in this same pass.
+		// from inside an action are kept for the next pass.
 		lock (m_ActionQueue)
 		{
-			while (m_ActionQueue.Count > 0)
+			int count = m_ActionQueue.Count;
+			while (count-- > 0)
 			{
 				Action action = m_ActionQueue.Dequeue();
 				if (action != null)
