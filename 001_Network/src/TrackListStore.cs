@@ -97,12 +97,14 @@ public class TrackListStore
 			return resultTrack;
 		}
 		
-		foreach(var track in m_Tracks)
+		var tracksByFall = new List<TrackDesc>(m_Tracks);
+		tracksByFall.Sort((_A, _B) => _A.Track.FallDuration.CompareTo(_B.Track.FallDuration));
+		
+		foreach(var track in tracksByFall)
 		{
 			// minIndex is the first track whose fall time lies in range; maxIndex the last before
-			// one reaches _Max. The break assumes the order follows FallDuration, though the sort
-			// is by AnimationDuration.
-			if (minIndex == -1 && track.Track.FallDuration >= _Min && track.Track.FallDuration <= _Max)
+			// one reaches _Max. The break relies on tracksByFall being ordered by FallDuration.
+			if (minIndex == -1 && track.Track.FallDuration >= _Min && track.Track.FallDuration < _Max)
 			{
 				minIndex = index;
 			}
@@ -133,7 +135,7 @@ public class TrackListStore
 		
 		// Picks among the matching range by _Magic; a negative _Magic gives a negative remainder.
 		// The leftover up to _Max becomes free spin time.
-		var selectedTrack = m_Tracks[minIndex + (_Magic % (maxIndex - minIndex + 1))];		
+		var selectedTrack = tracksByFall[minIndex + (_Magic % (maxIndex - minIndex + 1))];		
 		selectedTrack.FreeSpinDuration = _Max - selectedTrack.Track.FallDuration;
 		return selectedTrack;
 	}
