@@ -93,13 +93,12 @@ public class UIAndroidKeyboard : UIKeyboard
 
         SetText(_Text);
 
-        // This line has no null guard, so a null text field throws here even though the style
-        // block above tolerates one.
-        RectOffset padding = _TextField.TextStyle.Padding;
+        // A null text field gets zero padding, as the style block above tolerates one.
+        RectOffset padding = _TextField.IsNotNULL() ? _TextField.TextStyle.Padding : new RectOffset();
 
         // Padding is in local units, so it is scaled by the field's world scale and then by pixels
         // per unit.
-        var scaleFactor = _TextField.transform.lossyScale.x * UICamera.pixelSize;
+        var scaleFactor = _TextField.IsNotNULL() ? _TextField.transform.lossyScale.x * UICamera.pixelSize : UICamera.pixelSize;
 
         // Arguments are positional and must match the native show signature in count, order and
         // type. Text goes as UTF-16 bytes, colour as an "#AARRGGBB" string, and padding and field
@@ -263,10 +262,18 @@ public class UIAndroidKeyboard : UIKeyboard
             if (m_Action is System.Action<UIEventType, Vector2, Vector2>)
             {
                 // Native coordinates are GUI-style pixels and are flipped to screen space before
-                // world conversion. Deltas are only divided into units, with no flip.
-                var _Point = UIUtils.GUIToScreenPoint(new Vector2(_X, _Y));
-                Vector2 position = UICamera.Camera.ScreenToWorldPoint(_Point);
-                m_Action(UIEventTypeFromTouchType((TouchEventType)_Type), position, new Vector2(_DeltaX / UICamera.pixelSize, _DeltaY / UICamera.pixelSize));
+                // world conversion. Deltas are divided into units and flipped vertically to match.
+                // Conversion and the action run on the main thread via the callback queue.
+                var _Queue = ((UIAndroidKeyboard)UIKeyboard.instance).m_CallbackQueue;
+                lock (_Queue)
+                {
+                    _Queue.Enqueue(() =>
+                    {
+                        var _Point = UIUtils.GUIToScreenPoint(new Vector2(_X, _Y));
+                        Vector2 position = UICamera.Camera.ScreenToWorldPoint(_Point);
+                        m_Action(UIEventTypeFromTouchType((TouchEventType)_Type), position, new Vector2(_DeltaX / UICamera.pixelSize, -_DeltaY / UICamera.pixelSize));
+                    });
+                }
             }
         }
     }
