@@ -237,6 +237,7 @@ public class UIAnimator : UINode
                 {
                     // Loop restart resets the clock, so the overshoot past the end is dropped
                     // rather than carried into the next cycle.
+                    SampleAt(SampleTime, m_PrevTime);
                     m_StartTime = Time.time;
                     m_PrevTime = -1.0f;
                     DeltaTime = this.DeltaTime;
