@@ -64,7 +64,8 @@ public class UIAttributeClipping : UIAttribute {
             if (m_ClipArea != null && _Material.ClipAreaID != m_ClipArea.Index)
                 _Material.Material.SetInt(m_MaterialClipMaskID, m_ClipArea.Index);
 
-            _Material.ClipAreaID = m_ClipArea.Index;
+            if (m_ClipArea != null)
+                _Material.ClipAreaID = m_ClipArea.Index;
         }
     }
 }
