@@ -35,8 +35,8 @@ public abstract class UIBaseLayoutControl : UINode, IMeasurable
     /// <param name="_New"></param>
     protected override void UpdateSizes(Rect _Prev, Rect _New)
     {
-        // Measuring uses the previous size as the available maximum.
-        Measure(_Prev.size);
+        // Measuring uses the new size as the available maximum.
+        Measure(_New.size);
         // Arrange may return a size different from the desired size. That returned size becomes
         // the node's local size and is passed up in place of _New.
         m_RectInLCS.size = DoArrange(m_RectInLCS.position, DesiredSize);
