@@ -290,11 +290,14 @@ public class UIBccStat : UINode
     {
         // Only the marker for the newest result is created here. The other markers are not
         // rebuilt.
+        var previous = m_Dragon.Last;
         CreateDragon(_Types);
+        if (m_Dragon.Last == null || m_Dragon.Last == previous)
+            return;
         m_ItemsGroup.ApplyBoundChildRectToSelf();
         m_Scroll.Movable.ApplyBoundChildRectToSelf();
 
-        UINode node = CreateItem(m_ItemsGroup, m_Dragon.Last.Style, m_Dragon.LastCell, m_Dragon.LastRow);
+        UINode node = CreateItem(m_ItemsGroup, m_Dragon.Last.Style, (int)m_LastPos.Value.x - m_Dragon.StartCell, m_Dragon.LastRow);
     }
 
     private void UpdateNodes(UINode _Group)
@@ -322,6 +325,7 @@ public class UIBccStat : UINode
                     if (m_NodeItems[col][r].IsNotNULL())
                     {
                         m_NodeItems[col][r].Remove();
+                        m_NodeItems[col][r] = null;
                         continue;
                     }
                 }
@@ -360,7 +364,7 @@ public class UIBccStat : UINode
             }
         }
 
-        for (int c = m_Dragon.Items.Count; c < m_NodeItems.Count; c++)
+        for (int c = m_Dragon.Items.Count; c < m_NodeItems.Count + m_Dragon.StartCell; c++)
         {
             var col = c - m_Dragon.StartCell;
             for (int r = 0; r < m_NodeItems[col].Count; r++)
