@@ -86,14 +86,14 @@ public class UIBccStatContent : UINode
 
     void BaccaratStatUpdated(BaccaratStatUpdatedEventArgs _Args = null)
     {
-        // OnEnable calls this with null args, so whether that refresh goes ahead depends on
-        // CheckEvent. If CheckEvent lets null through, the _Args.Stat read below would throw.
-        if (!m_Table.CheckEvent(_Args))
+        // OnEnable calls this with null args. That refresh skips CheckEvent and redraws from the
+        // current m_StatInfo.
+        if (_Args != null && !m_Table.CheckEvent(_Args))
         {
             return;
         }
 
-        var _Stat = _Args.Stat;
+        var _Stat = _Args != null ? _Args.Stat : m_StatInfo;
 
         m_StatInfo = _Stat;
 
