@@ -20,11 +20,11 @@ public class UIBlurredLoader : UINode, IUISplash {
             }
 
             m_Instance.m_Text = _Text;
+            m_Instance.m_DestroyRequested = false;
             switch (m_Instance.m_State) {
                 // Once fade-in has finished the splash is already usable, so the caller is
                 // answered at once.
-                case State.RUNNING:
-                case State.FADE_OUT: {
+                case State.RUNNING: {
                         if (_Success != null) {
                             _Success(m_Instance);
                         }
@@ -33,10 +33,16 @@ public class UIBlurredLoader : UINode, IUISplash {
                     }
 
                 case State.REQUEST:
-                case State.FADE_IN: {
-                        // Queued until fade-in ends. A null callback is queued too, and would
-                        // throw when the queue is run.
-                        m_Instance.m_Process.Add(_Success);
+                case State.FADE_IN:
+                case State.FADE_OUT: {
+                        if (m_Instance.m_State == State.FADE_OUT) {
+                            m_Instance.SwitchToFadeInFromFadeOutState();
+                        }
+
+                        // Queued until fade-in ends. A null callback is not queued.
+                        if (_Success != null) {
+                            m_Instance.m_Process.Add(_Success);
+                        }
                         break;
                     }
             }
@@ -71,6 +77,7 @@ public class UIBlurredLoader : UINode, IUISplash {
     private UIButton m_CancelButton;
 
     private string m_Text;
+    private bool m_DestroyRequested = false;
 
     public static void DestroyInstance() {
         if (m_Instance.IsNotNULL()) {
@@ -254,8 +261,8 @@ public class UIBlurredLoader : UINode, IUISplash {
 
     /// <summary>
     /// Callbacks are collected and run after the fade-out. If the loader is already gone, the
-    /// callback runs immediately. Calls made during REQUEST only store the callback, with no state
-    /// change.
+    /// callback runs immediately. Calls made during REQUEST store the callback, and the fade-out
+    /// starts once the UI is built.
     /// </summary>
     public void Destroy(Action _Finished = null) {
         if (this.IsNotNULL()) {
@@ -271,6 +278,11 @@ public class UIBlurredLoader : UINode, IUISplash {
 
                 case State.FADE_IN: {
                         SwitchToFadeOutFromFadeInState();
+                        break;
+                    }
+
+                case State.REQUEST: {
+                        m_DestroyRequested = true;
                         break;
                     }
             }
@@ -387,5 +399,9 @@ public class UIBlurredLoader : UINode, IUISplash {
 
         // The fade-in clock starts only once the UI exists, not when the request was made.
         m_BornTime = Time.time;
+
+        if (m_DestroyRequested) {
+            SwitchToFadeOutFromFadeInState();
+        }
     }
 }
