@@ -68,7 +68,8 @@ public class UIBoardCards : UINode
         float CARD_GAP = UIBoardCards.CARD_GAP;
         // Total row width is n cards plus n-1 gaps, e.g. 5 cards of 84 with gap 1 give 424, under
         // MAX_WIDTH, so no scaling.
-        float _Width = (m_CardWidth + CARD_GAP) * m_Poker.CommonCardsCount - CARD_GAP;
+        int _Count = m_Poker.IsNULL() ? 0 : m_Poker.CommonCardsCount;
+        float _Width = (m_CardWidth + CARD_GAP) * _Count - CARD_GAP;
 
         if (_Width > MAX_WIDTH)
         {
@@ -88,7 +89,7 @@ public class UIBoardCards : UINode
         // positions cards from the container's origin.
         Container.RectInLCS = RectInLCS;
         
-        for (int i = 0; i < m_Poker.CommonCardsCount; i++)
+        for (int i = 0; i < _Count; i++)
         {
             UIPokerCard _Card = CreateCard(Container, i, new Rect(0f, 0f, m_CardWidth, m_CardHeight));
             _Card.CloseCardImmediate();
