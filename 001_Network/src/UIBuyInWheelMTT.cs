@@ -82,7 +82,9 @@ public class UIBuyInWheelMTT : UIBuyInWheel
 		Create(_Rect, _IsHD);
 
 		// Opens centred on the current MTT category without animation.
-		UpdateCategory(TournamentManager.Instance.GetMTTCategories().Current.ID, true);
+		Categories allCategories = TournamentManager.Instance.GetMTTCategories();
+		if (allCategories != null)
+			UpdateCategory(allCategories.Current.ID, true);
 	}
 
 }
