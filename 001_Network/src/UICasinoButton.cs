@@ -125,6 +125,19 @@ public class UICasinoButton : UINode
 
 	public			void					ShowButton						()
 	{
+		// A hide still running on this container would clear the new button when it ends, so
+		// running animations are stopped and the other container is settled at once.
+		if (m_AnimationCount > 0)
+		{
+			m_AnimationCount	= 0;
+			StopAllCoroutines();
+			ClearView(m_IsFirstContainerUsed ? m_SecondContainer : m_FirstContainer);
+			UIAttributeColor	_OtherColor	= m_IsFirstContainerUsed ? m_SecondContainerColor : m_FirstContainerColor;
+			if (_OtherColor != null)
+			{
+				_OtherColor.Alpha	= 1f;
+			}
+		}
 		ShowButton(m_UsedButtonNumber);
 	}
 
