@@ -115,7 +115,7 @@ public class UICurvedText : UIText
             Vector2 _RightTop = m_Spline.Get(_X_Offset + _Offset_Length);
             // The chord over the glyph's width, scaled by 1 / t-span, gives the tangent that turns
             // the glyph.
-            Vector2 _Dir = (_RightTop - _LeftTop) / _Offset_Length;
+            Vector2 _Dir = _Offset_Length > 0 ? (_RightTop - _LeftTop) / _Offset_Length : Vector2.right;
 
             // 計算角度
             Quaternion _Angle = Quaternion.FromToRotation(new Vector2(1, 0), _Dir);
