@@ -50,7 +50,7 @@ public class UIDialogBccStat
 
         if (_Height > Mathf.Min(UICamera.viewPort.height - 50, 550))
         {
-            _Height = 550;
+            _Height = Mathf.Min(UICamera.viewPort.height - 50, 550);
             _Width = _Height * _Ratio;
         }
 
