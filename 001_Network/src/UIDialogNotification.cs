@@ -33,11 +33,16 @@ public static class UIDialogNotification
 	public static UIDialogModal Instantiate(string _ID, Func<UINode, string, Rect, System.Action, UIDialogNotificationContent> _CreateContent, UIDialog.BehaviourType _BehaviourType = UIDialog.BehaviourType.HideIfHidden, System.Action _ShowAction = null, System.Action _Close = null, Func<bool> _CanAutoHideResolver = null, UINodeObserver _Holder = null, UISize? _DefaultSize = null)
 	{
 		UIDialogModal dialog = null;
+		bool closed = false;
 
 		// Shared close: runs the caller's callback, then removes the dialog; it is also passed as
-		// Return, so it runs again on destroy with dialog already null.
+		// Return, so it may be called again on destroy, where it does nothing.
 		System.Action close = () =>
 		{
+			if (closed)
+				return;
+			closed = true;
+
 			if (_Close != null)
 				_Close();
 
