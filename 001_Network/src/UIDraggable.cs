@@ -181,17 +181,17 @@ public class UIDraggable : UINode {
                 return;
             }
 
+            if(ExtensionUINode.IsNULL(value) || value.transform.parent != transform) {
+                Print.LogError("Linked movable node must be child as this draggable node");
+                return;
+            }
+
             if(ExtensionUINode.IsNotNULL(m_Movable)) {
                 m_Movable.OnChangeSize -= UpdateRects;
                 m_Movable.Remove();
             }
 
             if(ExtensionUINode.IsNotNULL(value)) {
-                if(value.transform.parent != transform) {
-                    Print.LogError("Linked movable node must be child as this draggable node");
-                    return;
-                }
-
                 m_Movable = value;
                 m_Movable.OnChangeSize += UpdateRects;
                 m_Movable.OptimizeStrategy = UIOptimizeStrategy.Parallel;
