@@ -48,7 +48,7 @@ public class UIEvent {
 	/// Delta is a direction, so only rotation and scale apply, never translation.
 	/// </summary>
 	public UnityEngine.Vector2 GetLocalDelta (Transform _Transform) {
-		Vector3 local = _Transform.InverseTransformDirection((Vector3)this.Delta);
+		Vector3 local = _Transform.InverseTransformVector((Vector3)this.Delta);
 		return new UnityEngine.Vector2((float)local.x, (float)local.y);
 	}
 
