@@ -53,7 +53,7 @@ public class UIGameSelectorItem : UINode
 	{
 		get
 		{
-			return this.GetGameLogoStyle(AppConfig.DEFAULT_GAME_ID);
+			return this.GetGameLogoStyle(this.m_GameID);
 		}
 	}
 
