@@ -67,9 +67,9 @@ public class UIGameSelectorItemButton : UIGameSelectorItem
     {
         get
         {
-            // This getter reads the active icon directly, unlike the setter, which checks it for
-            // null first; the setter never touches the inactive icon.
-            return !this.m_ActiveIcon.gameObject.activeSelf;
+            // This getter reads the active icon, or the active title when there is no icon; the
+            // setter never touches the inactive icon.
+            return !(this.m_ActiveIcon.IsNotNULL() ? this.m_ActiveIcon.gameObject : this.m_ActiveTitle.gameObject).activeSelf;
         }
         set
         {
