@@ -451,10 +451,10 @@ public class UIGrouppedEventsList : UINode
 			                 );
 			}
 
-			// Despite the name, this loop stops at the first created node, so it holds the lowest
-			// created index. It is then raised to at least the required index.
+			// This loop searches from the end and stops at the last created node, so it holds the
+			// highest created index. It is then raised to at least the required index.
 			int lastCreatedIndex = -1;
-			for (int index = 0; index < cache.Value.Count; index++)
+			for (int index = cache.Value.Count - 1; index >= 0; index--)
 			{
 				if (cache.Value[index].Node.IsNotNULL())
 				{
