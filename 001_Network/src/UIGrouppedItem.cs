@@ -111,8 +111,8 @@ public class UIGrouppedItem : UINode
     }
 
     /// <summary>
-    /// _NoSeparator becomes NoDivider; when true no divider node is ever created, so later Divider
-    /// assignments have no effect.
+    /// _NoSeparator becomes NoDivider; when true no divider node is created until NoDivider is
+    /// turned off.
     /// </summary>
     public static UIGrouppedItem Create(UINode _Parent, string _ID, Rect _Rect, UINode _Item, int _GroupId, int _Index, bool _Last, bool _NoSeparator, bool _DividerIsOnLeftSide, UIStyle _BodyBackground, UIStyle _LastElementBackground, UIStyle _FrameStyle)
     {
@@ -143,7 +143,7 @@ public class UIGrouppedItem : UINode
         {
             UIFrame.Create(this, "frame", base.RectInLCS, _FrameStyle);
         }
-        // The divider node is created only here; turning NoDivider off later does not create it.
+        // The divider node is created here, or later by UpdateDivider when NoDivider is turned off.
         bool flag2 = !_NoDivider;
         if (flag2)
         {
@@ -193,6 +193,10 @@ public class UIGrouppedItem : UINode
         bool flag = !this.NoDivider;
         if (flag)
         {
+            if (this.m_DividerNode.IsNULL())
+            {
+                this.m_DividerNode = UIImage.Create(this, "separator", new Rect(0f, 0f, base.RectInLCS.width, 2f), UIRender.GetStyle("news_feed_background_line"), false);
+            }
             bool flag2 = this.Divider == null;
             if (flag2)
             {
