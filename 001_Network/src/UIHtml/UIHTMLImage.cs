@@ -65,8 +65,8 @@ namespace UIHtml
 
         protected override float CalcHeight(float _Width)
         {
-            // This checks Width, not Height. A style width with no height gives a height of 0.
-            return NodeStyle.Width == 0f ? 400f : NodeStyle.Height;
+            // Without a style height the image defaults to 400.
+            return NodeStyle.Height == 0f ? 400f : NodeStyle.Height;
         }
 
         protected override void AdjustWidthForChilds()
