@@ -511,7 +511,7 @@ namespace UIHtml
 				foreach (var childNode in _TextNode.ChildNodes)
 				{
 					String str = FixHtmlSymbols(childNode.InnerText);
-					str = RemoveEmptyLines(str);
+					str = RemoveEmptyLines(str) ?? String.Empty;
 
 					// Only direct a children become links; the positions are offsets into the
 					// concatenated content.
