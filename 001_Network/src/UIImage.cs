@@ -650,7 +650,10 @@ public class UIImage
 		{
 			foreach (var bone in m_Bones)
 			{
-				DestroyImmediate(bone.gameObject);
+				if (bone != null)
+				{
+					DestroyImmediate(bone.gameObject);
+				}
 			}
 			
 			m_Bones = null;
