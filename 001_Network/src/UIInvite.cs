@@ -43,7 +43,7 @@ public class UIInvite : UINode
         // two channels give 330.
         float num = (InviteManager.IsSMSAvailable ? 165f : 0f) + (InviteManager.IsEmailAvailable ? 165f : 0f) + (InviteManager.IsSocialAbailable ? 165f : 0f);
         float num2 = 185f;
-        Rect _Rect4 = new Rect(_Rect.x + 221f, _Rect.y + 368f, _Rect.width - 221f - 56f, num2);
+        Rect _Rect4 = new Rect(base.RectInLCS.x + 221f, base.RectInLCS.y + 368f, _Rect.width - 221f - 56f, num2);
         // The row starts half the unused width into the button area, so the buttons stay centred
         // whatever the count.
         float num3 = _Rect4.x + (_Rect4.width - num) * 0.5f;
