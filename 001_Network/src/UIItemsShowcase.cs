@@ -48,7 +48,7 @@ public class UIItemsShowcase : UIDraggable
 		m_ActiveItemView = null;
 		m_RetargetIndex = -1;
 		m_Pages.Clear();
-		m_Items.Clear();
+		m_Items = new List<ShowcaseItem>();
 
 		StopWait();
 	}
