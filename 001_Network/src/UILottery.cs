@@ -1308,14 +1308,17 @@ public class UILottery : UIFancyWindow
 		m_ScreenshotBusy = true;
 		ScreenshotManager.Instance.TakeRegionScreenshot(UICamera.viewPort, m_ScreenshotCameraNode.RectInWCS.center, true, _ShowAfterTaken, delegate(Texture2D _Screenshot)
 		{
-			// A null screenshot returns without clearing m_ScreenshotBusy, so later screenshot
-			// requests are ignored.
-			if (ExtensionUINode.IsNULL(this) || _Screenshot == null)
+			// A null screenshot still clears m_ScreenshotBusy and runs the callback, but shows
+			// nothing.
+			if (ExtensionUINode.IsNULL(this))
 				return;
 			m_ScreenshotBusy = false;
-			m_Screenshot = _Screenshot;
-			if (_ShowAfterTaken)
-				ShowScreenshot();
+			if (_Screenshot != null)
+			{
+				m_Screenshot = _Screenshot;
+				if (_ShowAfterTaken)
+					ShowScreenshot();
+			}
 			if (_Callback != null)
 				_Callback();
 		});
