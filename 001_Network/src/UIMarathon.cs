@@ -516,7 +516,7 @@ public class UIMarathon : UINode
         StatisticManager.LogDailyBonus3Show(
             m_IsAutoOpenedDialog,
             prizes: generatedPrizes,
-            prizedNow: origin.IsPrizeAvailable ? generatedPrizes[origin.CurrentLevelPrizeIndex] : null,
+            prizedNow: origin.IsPrizeAvailable ? origin.Prizes[origin.CurrentLevelPrizeIndex] : null,
             deltaUntilNextClaim: origin.IsPrizeAvailable ? TimeSpan.FromHours(23) : origin.TimeBeforeAvailable);
     }
 
