@@ -200,8 +200,8 @@ public class UIMenuFriendListPage
 	}
 
 	/// <summary>
-	/// Moves entry i from another page to the end of this one. Without a node here, only the source
-	/// entry is removed, and the source item stays where it is.
+	/// Moves entry i from another page to the end of this one. Without a node here, the source
+	/// entry and its item, if any, are only removed from the source page.
 	/// </summary>
 	public void Add( UIMenuFriendListPage _Page, int i )
 	{
@@ -215,6 +215,11 @@ public class UIMenuFriendListPage
 		else
 		{
 			_Page.m_Friends.RemoveAt( i );
+			if ( _Page.m_Items != null && i < _Page.m_Items.Count )
+			{
+				_Page.m_Items[i].Remove();
+				_Page.m_Items.RemoveAt( i );
+			}
 		}
 	}
 
