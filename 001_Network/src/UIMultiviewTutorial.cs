@@ -156,7 +156,7 @@ public class UIMultiviewTutorial : UINode
             float _Padding = SLOT_PADDING;
             float _Height = SLOT_HEIGHT;
             float _Width = SLOT_WIDTH;
-            return new Rect(UICamera.width - _Width - _Padding, UICamera.height - _Padding, _Width, _Height);
+            return new Rect(UICamera.width - _Width - _Padding, _Padding, _Width, _Height);
         }
     }
 
@@ -167,7 +167,7 @@ public class UIMultiviewTutorial : UINode
             float _Padding = SLOT_PADDING;
             float _Height = SLOT_HEIGHT;
             float _Width = SLOT_WIDTH;
-            return new Rect(_Padding, UICamera.height - _Padding, _Width, _Height);
+            return new Rect(_Padding, _Padding, _Width, _Height);
         }
     }
 
