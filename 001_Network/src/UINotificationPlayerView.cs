@@ -22,7 +22,7 @@ public class UINotificationPlayerView : UINode
     {
         base.Create(_Rect);
 
-        var content = UINode.Create(this, "content", Rect);
+        var content = UINode.Create(this, "content", new Rect(0, 0, Rect.width, Rect.height));
 
         const float SPACING = 15f;
 
