@@ -289,9 +289,9 @@ public class UIObjectsList : UINode
 
                     m_FirstID = view.Index - 1;
                     m_LastID = view.Index;
-                    // The movable rect is collapsed to the top of the visible view, so items are
-                    // laid out again around it.
-                    m_ItemsView.Movable.RectInLCS = m_Vertical ? new Rect(0f, view.Rect.yMin, RectInLCS.width, 0f) : new Rect(0, view.Rect.yMin, 0f, RectInLCS.height);
+                    // The movable rect is collapsed to the top (left in a horizontal list) of the
+                    // visible view, so items are laid out again around it.
+                    m_ItemsView.Movable.RectInLCS = m_Vertical ? new Rect(0f, view.Rect.yMin, RectInLCS.width, 0f) : new Rect(view.Rect.xMin, 0f, 0f, RectInLCS.height);
                     break;
                 }
             }
