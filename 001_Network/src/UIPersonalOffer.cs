@@ -119,7 +119,7 @@ public class UIPersonalOffer : UIBonusPopup
         foreach (var kvp in m_Icons)
         {
             int index = 0;
-            foreach(long value in kvp.Value.Keys)
+            foreach(long value in kvp.Value.Keys.ToList())
             {
                 kvp.Value[value] = ++index;
             }
