@@ -72,6 +72,7 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
     private UIStyle GetImageRequest() {
         // Also caches the avatar info that ChangeImageRequest reads, so it must run before that
         // call.
+        if (m_Profile == null) return null;
         return (m_AvatarInfo = m_Profile.GetAvatarInfo()).Style;
     }
 
@@ -79,7 +80,7 @@ public abstract class UIPlayerAvatarBase : UIWebImage {
         base.ChangeImageRequest(_Style);
         // The text overlay exists only while the avatar info carries text and is removed
         // otherwise.
-        if (!string.IsNullOrEmpty(m_AvatarInfo.Text)) {
+        if (m_Profile != null && !string.IsNullOrEmpty(m_AvatarInfo.Text)) {
             if (m_AvatarText.IsNULL()) {
                 m_AvatarText = UIText.Create(this, "avatar_type_text", RectInLCS, m_AvatarInfo.Text, _Style);
             } else {
