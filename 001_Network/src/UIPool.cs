@@ -52,6 +52,10 @@ public class UIPool : MonoBehaviour {
 		}
 	}
 	
+	private void OnDestroy () {
+		DoDestroy();
+	}
+
 	private void DoDestroy () {
 		m_Pool.Clear();
 	}
