@@ -454,10 +454,10 @@ public class UIPopupNotification : UINode
 			UIStyle uIStyle2 = UIRender.GetStyle("table_notification_result_text");
 			float num = uIStyle2.CalcWidth(m_Config.ResultText);
 			m_ResultSize = _Offset + num + 10f;
-			// Height uses RectInLCS.width where the texts use height, so the vertical position
-			// depends on the banner width.
-			m_ResultText = UINode.Create(this, "result_pivot", new Rect(_Offset + 0.5f * num - 3f, RectInLCS.width * 0.5f, 0f, 0f), false);
-			UIText.Create(m_ResultText, "result", new Rect((0f - num) * 0.5f, (0f - RectInLCS.width) * 0.5f, num, RectInLCS.width), m_Config.ResultText, uIStyle2);
+			// Height uses RectInLCS.height like the texts, so the result is centred vertically
+			// on the banner.
+			m_ResultText = UINode.Create(this, "result_pivot", new Rect(_Offset + 0.5f * num - 3f, RectInLCS.height * 0.5f, 0f, 0f), false);
+			UIText.Create(m_ResultText, "result", new Rect((0f - num) * 0.5f, (0f - RectInLCS.height) * 0.5f, num, RectInLCS.height), m_Config.ResultText, uIStyle2);
 		}
 	}
 
@@ -469,7 +469,7 @@ public class UIPopupNotification : UINode
 			float num = 2f;
 			// The avatar is square, with a 2 unit margin above and below.
 			float num2 = RectInLCS.height - 2f * num;
-			m_AvatarNode = UINode.Create(this, "avatar_pivot", new Rect(_Offset + num + num2 / 2f, RectInLCS.width / 2f, 0f, 0f), false);
+			m_AvatarNode = UINode.Create(this, "avatar_pivot", new Rect(_Offset + num + num2 / 2f, RectInLCS.height / 2f, 0f, 0f), false);
 			m_AvatarImage = UIPlayerAvatarMasked.Create(m_AvatarNode, "avatar", new Rect((0f - num2) / 2f, (0f - num2) / 2f, num2, num2), m_Config.PlayerInfo, "Masks/notification_right_icon_mask", Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f);
 			_Offset += num2 + 2f * num;
 		}
