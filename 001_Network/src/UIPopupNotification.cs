@@ -173,6 +173,8 @@ public class UIPopupButton : UINode
         if (m_EventAnimation != null)
         {
             StopCoroutine(m_EventAnimation);
+            m_EventAnimation = null;
+            Animating = false;
         }
 
         m_Notification = _Notification;
