@@ -39,7 +39,8 @@ public class UIPropertyGroupIcon : UINode
         Property[] properties = Property.GetPropertyByGroup(_Properties, _Group);
         int count = properties.Length;
         // With no owned properties it shows the group's TopItem instead.
-        ShopItem item = count > 0 ? ShopManager.instance.GetItemByTypeID(FindTopProperty(properties).TypeID) : _Group.TopItem;
+        Property topProperty = count > 0 ? FindTopProperty(properties) : null;
+        ShopItem item = topProperty != null ? ShopManager.instance.GetItemByTypeID(topProperty.TypeID) : _Group.TopItem;
 
         UIStyle iconStyle = UIStyle.none;
         if (item != null)
