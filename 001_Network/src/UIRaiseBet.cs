@@ -621,7 +621,7 @@ public abstract class UIRaiseBet : UINode
         // In Normal state, a touch-down outside the acceptable area or on the confirm button is
         // not passed down. Otherwise, in Normal state the control captures the touch, and a
         // matching touch-up closes it.
-        if (CurrentState != State.Normal || _Event.Type != UIEventType.TouchDown || IsPositionAcceptable(_Event.Position) && !m_ConfirmButton.RectInWCS.Contains(_Event.Position))
+        if (CurrentState != State.Normal || _Event.Type != UIEventType.TouchDown || IsPositionAcceptable(_Event.Position) && !(m_ConfirmButton.IsNotNULL() && m_ConfirmButton.RectInWCS.Contains(_Event.Position)))
         {
             base.OnProcessEvent(_Event);
 
