@@ -107,6 +107,11 @@ public class UIShineText : UIImage
         UIRender.UnregisterLayout(m_LayoutID);
         if (m_Text.IsNotNULL())
             m_Text.Remove(-1.0f);
+        if (m_Texture != null)
+        {
+            m_Texture.Release();
+            Destroy(m_Texture);
+        }
     }
 
     // shine
