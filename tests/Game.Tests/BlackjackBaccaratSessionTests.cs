@@ -131,6 +131,46 @@ namespace Game.Tests
 
         #endregion
 
+        #region Chips
+
+        /// <summary>A player's tray that counts the chips landing in it.</summary>
+        class CountingTray : IChipTray, IChipTo
+        {
+            public readonly List<ChipType> Added = new List<ChipType>();
+            public Vector3 GetNextPos() { return Vector3.zero; }
+            public void AddChipInTheEnd(PlayerBase _Player, ChipType _ChipType, bool _SequencedAnimation, bool _Refresh) { Added.Add(_ChipType); }
+            public void RemoveChip(PlayerBase _Player, ChipType _Type, bool _SequencedAnimation = true) { }
+            public Vector3 GetChipToTarget(PlayerBase _Player, ChipType _ChipType = ChipType.Unknown) { return Vector3.one; }
+            public Quaternion GetChipToRot() { return Quaternion.identity; }
+        }
+
+        [Fact]
+        public void InstantCollectionPutsEveryChipOfTheCellInTheTray()
+        {
+            var store = new GameObject("ChipStore").AddComponent<ChipStoreBaccarat>();
+            var stack = new TableChipStack();
+            foreach (ChipType type in new[] { ChipType.Red, ChipType.Green, ChipType.Blue })
+            {
+                var chip = new GameObject("chip").AddComponent<Chip>();
+                chip.gameObject.AddComponent<MeshRenderer>();
+                chip.ChipStore = store;
+                chip.Type = type;
+                stack.Add(chip);
+            }
+            var tray = new CountingTray();
+
+            var collect = new BaccaratPlayerCollectChipsAction(null, stack, tray, tray, null, null, true);
+            collect.Start();
+            Assert.True(collect.IsFinished);
+            collect.Stop();
+
+            // The top chip goes first.
+            Assert.Equal(new[] { ChipType.Blue, ChipType.Green, ChipType.Red }, tray.Added);
+            Assert.Equal(0, stack.Count);
+        }
+
+        #endregion
+
         #region Roads layout
 
         [Fact]
