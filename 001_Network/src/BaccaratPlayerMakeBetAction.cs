@@ -137,8 +137,8 @@ public class BaccaratPlayerMakeBetAction : GameAction
     private void InternalUpdate(bool _Stop)
     {
         int needChipsToMove = !_Stop ? Mathf.FloorToInt((Time.time - m_StartTime) / m_OffsetTime) : m_Types.Count - 1;
-        // Unlike the collect action, this loop catches up. It creates every chip whose launch time
-        // has passed, even when a frame covers several offsets.
+        // This loop catches up: it creates every chip whose launch time has passed, even when a
+        // frame covers several offsets.
         while (m_NewChips.Count <= needChipsToMove && m_NewChips.Count < m_Types.Count)
         {
             var chip = CreateChip(m_Types[m_NewChips.Count]);
