@@ -24,9 +24,8 @@ public class DealerTrayCollection : List<DealerTray>
 		    foreach (var p in _Tray.Trays.Chips) 
 		    {
 		        tray.TrayPos.Add(t.TransformPoint(p.Position));
-		        // Local rotation is used here just as in the chip tray collection, so both tray
-		        // kinds orient chips the same way.
-		        tray.TrayRot.Add(t.localRotation * p.Rotation);
+		        // Slot rotations use the renderer's world rotation, as the slot positions do.
+		        tray.TrayRot.Add(t.rotation * p.Rotation);
 		    }
 
 		    Add(tray);
