@@ -116,8 +116,8 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
       Chip _Chip = this.m_ChipsStack.Get(_Counter);
       if (_Chip.Valid())
       {
-        // Chip N follows the node N levels deep along the first-child chain, so the prefab needs
-        // at least as deep a chain as the stack has chips, or GetChild fails.
+        // Chip N follows the node N levels deep along the first-child chain; a missing node skips
+        // that chip.
         Transform child = this.GetChild(this.m_DropChipsPrefab, _Counter);
         if ((UnityEngine.Object) child != (UnityEngine.Object) null)
         {
@@ -149,6 +149,8 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
   {
     if (_Depth == _Counter)
       return _Root;
+    if (_Root.childCount == 0)
+      return (Transform) null;
     return this.GetChild(_Root.GetChild(0), _Depth, _Counter + 1);
   }
 }
