@@ -249,6 +249,16 @@ namespace Game.Tests
             var underLimit = exchanger.Exchange(stack, 10);
             Assert.Equal(stack, underLimit);
         }
+
+        [Fact]
+        public void ChipLabelShowsItsTextInWhite()
+        {
+            var chip = new GameObject("chip").AddComponent<global::Chip>();
+            chip.Label = new GameObject("label");
+            var text = chip.Label.AddComponent<TextMesh>();
+            chip.SetText(2500);
+            Assert.Equal("<color=#FFFFFFFF>" + Utility.CashToCompactString(2500) + "</color>", text.text);
+        }
         #endregion
 
         #region Tracks
