@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Network.Packets {
@@ -13,7 +14,7 @@ namespace Network.Packets {
       string[] bets = new string[_Bets.Length];
       // Amounts are negated with at most two decimals, for example 5 becomes "-5" and 2.5 becomes
       // "-2.5".
-      for (int i=0; i<_Bets.Length; ++i) bets[i] = string.Format("{0}={1:0.##}", _Bets[i].Cell.Hash, -_Bets[i].Amount);
+      for (int i=0; i<_Bets.Length; ++i) bets[i] = string.Format(CultureInfo.InvariantCulture, "{0}={1:0.##}", _Bets[i].Cell.Hash, -_Bets[i].Amount);
       return string.Join(",", bets);
     }
   }
