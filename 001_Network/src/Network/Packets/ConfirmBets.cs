@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Network.Packets {
@@ -12,7 +13,7 @@ namespace Network.Packets {
     public static string CreateBetsRequest(RouletteBetInfo[] _Bets) {
       string[] bets = new string[_Bets.Length];
       for (int i=0; i<bets.Length; ++i)
-        bets[i] = string.Format("{0}={1}", Cell.GetHashForCellTypes(_Bets[i].Cells), _Bets[i].Amount);
+        bets[i] = string.Format(CultureInfo.InvariantCulture, "{0}={1}", Cell.GetHashForCellTypes(_Bets[i].Cells), _Bets[i].Amount);
       return string.Join(",", bets);
     }
   }
