@@ -58,6 +58,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Asking_to_move_to_the_server_already_reached_keeps_the_connection_and_reports_a_failure()
+        {
+            Connect("", true);
+            m_Client.ChangeServer("2", false, true);
+            m_Client.Connect(true);
+            Assert.True(Frames.RunUntil(() => m_Client.IsConnected), "the client did not reach server 2");
+
+            string reason = null;
+            ConnectionFailedEventHandler handler = _Args => reason = _Args.Reason;
+            EventSink.ConnectionFailed += handler;
+            try
+            {
+                m_Client.ChangeServer("2", false, true);
+                Engine.Run(10);
+            }
+            finally { EventSink.ConnectionFailed -= handler; }
+
+            Assert.Equal("You're connected to 2 server already!", reason);
+            Assert.True(m_Client.IsConnected);
+        }
+
+        [Fact]
         public void A_pushed_balance_reaches_its_subscriber_on_the_main_thread_once_logged_in()
         {
             Connect("");
