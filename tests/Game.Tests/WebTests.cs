@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using Core;
@@ -56,6 +58,23 @@ namespace Game.Tests
             Assert.True(m_Client.IsConnected, "the client did not connect");
             // The example's rc_settings.php sets the store's reload to 300 s (60 s by default).
             Assert.Equal(300, RemoteConfig.StoreReloadDuration);
+        }
+
+        [Fact]
+        public void A_fractional_remote_config_value_reads_the_same_where_the_decimal_separator_is_a_comma()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                RemoteConfig.Update((Dictionary<string, object>)MiniJSON.Deserialize("{\"rc_ads_return_time\":2.5}"));
+                Assert.Equal(2.5f, RemoteConfig.AdsReturnTime);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                RemoteConfig.Update(new Dictionary<string, object> { { "rc_ads_return_time", 10.0 } });
+            }
         }
 
         [Fact]
