@@ -47,12 +47,12 @@ public class MenuFriends : MenuBase
 				{
 					// The view is created once and reused later, being reattached and reopened on
 					// the requested page.
-					m_MenuInstance = MenuUtils.CreateAndAttachView<MenuFriends>(MultiviewSlot.TOP_LEFT, true);
+					m_MenuInstance = MenuUtils.CreateAndAttachView<MenuFriends>(MultiviewSlot.TOP_LEFT, !_Preload);
 					m_MenuInstance.Create(_Start, _Player, _Preload);
 				}
 				else
 				{
-					MenuUtils.AttachView(MultiviewSlot.TOP_LEFT, m_MenuInstance, true);
+					MenuUtils.AttachView(MultiviewSlot.TOP_LEFT, m_MenuInstance, !_Preload);
 					if (m_MenuInstance.m_Friends.IsNotNULL())
 					{
 						m_MenuInstance.m_Friends.Open(_Start, _Player, true);
