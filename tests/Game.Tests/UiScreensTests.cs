@@ -244,6 +244,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PersonalOfferShowsEachOfItsPacks()
+        {
+            UINode root = TestScreen.Create();
+            // The store's answer with the personal offer on and two packs of chips and gold.
+            var store = PaymentManager.StoreData.Parse(MiniJSON.Deserialize("{\"result\":{\"special_pack\":[" +
+                "{\"id\":\"pack_1\",\"campain_id\":\"special_packs\",\"cost\":0.99,\"goods\":{\"chips\":10000,\"gold\":5}}," +
+                "{\"id\":\"pack_2\",\"campain_id\":\"special_packs\",\"cost\":4.99,\"goods\":{\"chips\":60000,\"gold\":20}}]}," +
+                "\"special_offers\":{\"special_packs\":{\"enabled\":true,\"time_limit\":3600}}}") as Dictionary<string, object>);
+
+            UIPersonalOffer offer = UIPersonalOffer.Create(root, "offer", new Rect(0f, 0f, 1024f, 768f), 1f, store, () => { });
+            Assert.NotNull(Find<UINode>(offer, "item_0"));
+            Assert.NotNull(Find<UINode>(offer, "item_1"));
+        }
+
+        [Fact]
         public void ResetPasswordAsksSupportOnlyForAnAddress()
         {
             Assert.True(UIResetPassword.IsValidEmail("ann@mail.example"));
