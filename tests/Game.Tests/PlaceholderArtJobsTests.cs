@@ -111,6 +111,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachScreenOfTheFourScreenViewIsDrawnOnItsOwnLayer()
+        {
+            Start("multiview-lock.script", () =>
+            {
+                PlayerPrefs.SetInt(MutualPlayerPrefs.ENABLE_MULTIVIEW, 1);
+                PlayerPrefs.SetInt("CASINO_GAME_SELECT_WATCHED_KEY_1001", 1);
+            });
+            MultiviewManager multiview = MultiviewManager.Instance;
+            Assert.True(RunUntil(() => MenuBarHD.Instance != null && multiview.GetViewInSlot(MultiviewSlot.TOP_LEFT) is MenuMain), "no main menu");
+
+            // The messages screen built anew: every screen's view is on that screen's layer, the one the camera shows
+            // while the screen is in front.
+            MenuSignals.DestroyInstance();
+            MenuSignals.Instantiate(UISignals.PageType.None, null, false);
+            Assert.IsType<MenuSignals>(multiview.GetViewInSlot(MultiviewSlot.TOP_RIGHT));
+            var layers = new Dictionary<MultiviewSlot, int> { { MultiviewSlot.TOP_LEFT, Layers.LT_UI }, { MultiviewSlot.TOP_RIGHT, Layers.RT_UI },
+                { MultiviewSlot.BOTTOM_LEFT, Layers.LB_UI }, { MultiviewSlot.BOTTOM_RIGHT, Layers.RB_UI } };
+            foreach (KeyValuePair<MultiviewSlot, int> slot in layers)
+                Assert.Equal(slot.Value, multiview.GetViewInSlot(slot.Key).gameObject.layer);
+        }
+
+        [Fact]
         public void SlotsBetTutorialGoesAwayWithTheNextSpin()
         {
             Start("slots-spin.script");
