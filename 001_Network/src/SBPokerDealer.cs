@@ -360,7 +360,8 @@ public class SBPokerDealer : Dealer
 		m_Card1StagedCallbacks.Add(()=>
 		{
 			foreach (var trackCard in m_CardsFollowMap.Keys)
-				trackCard.Utilize();
+				if (trackCard != lastCardInDeck)
+					trackCard.Utilize();
 
 			m_CardsFollowMap = null;
 
