@@ -121,9 +121,9 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
 
     public override void ShowCardsAboveAvatar(CardInfo[] _Cards)
     {
-        // The layout assumes one card view per private card, and _Cards must hold at least that
-        // many entries.
-        if (m_PlayerCards.Count != this.CardsNumber)
+        // The layout assumes one card view per private card, and at least that many entries in
+        // _Cards; anything else is logged and ignored.
+        if (_Cards.Length < this.CardsNumber || m_PlayerCards.Count != this.CardsNumber)
         {
             Print.LogError(string.Format("Invalid player's cards number. Player should have exactly {0} cards.", this.CardsNumber));
             return;
