@@ -29,6 +29,8 @@ public class GUITCPokerScreenAnimatorHD : GUIScreenAnimator<TCPokerScreenMode, G
 	public event Action	ChatOpened;
 	public event Action ChatClosed;
 
+	private bool chatOpenReported;
+
 	// Fixed sizes
 	const float		PANEL_SIDE_OFFSET = 5f;
 	const float		PANEL_BOTTOM_OFFSET = 0f;
@@ -245,11 +247,20 @@ public class GUITCPokerScreenAnimatorHD : GUIScreenAnimator<TCPokerScreenMode, G
 	{
 		// The base runs first, so its end-of-animation work is done before the chat events fire.
 		base.OnAnimationEnd(_ScreenMode);
-		if (_ScreenMode == TCPokerScreenMode.OpenChat && ChatOpened != null)
-			ChatOpened();
+		if (_ScreenMode == TCPokerScreenMode.OpenChat)
+		{
+			chatOpenReported = true;
+			if (ChatOpened != null)
+				ChatOpened();
+		}
 
-		if (_ScreenMode == TCPokerScreenMode.DownChat && ChatClosed != null)
-			ChatClosed();
+		// DownChat also comes before OpenChat; closing is reported only after an opening was.
+		if (_ScreenMode == TCPokerScreenMode.DownChat && chatOpenReported)
+		{
+			chatOpenReported = false;
+			if (ChatClosed != null)
+				ChatClosed();
+		}
 	}
 
 	// --------------------------------------------------------------------------------------
