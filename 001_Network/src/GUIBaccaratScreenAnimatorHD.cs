@@ -22,6 +22,8 @@ public class GUIBaccaratScreenAnimatorHD :
    public event System.Action ChatOpened;
    public event System.Action ChatClosed;
 
+   private bool m_ChatOpenReported;
+
    #endregion
 
    #region Properties
@@ -459,17 +461,26 @@ public class GUIBaccaratScreenAnimatorHD :
 
    /// <summary>
    /// ChatOpened fires only when the animation into OpenChat has finished. ChatClosed fires when a
-   /// DownChat animation finishes, which is the step ChangedMode runs when leaving OpenChat.
+   /// DownChat animation finishes after an opening, which is the step ChangedMode runs when leaving
+   /// OpenChat (the DownChat step before OpenChat reports nothing).
    /// </summary>
    protected override void OnAnimationEnd(BaccaratScreenMode _ScreenMode)
    {
       base.OnAnimationEnd(_ScreenMode);
 
-      if (_ScreenMode == BaccaratScreenMode.OpenChat && ChatOpened != null)
-         ChatOpened();
+      if (_ScreenMode == BaccaratScreenMode.OpenChat)
+      {
+         m_ChatOpenReported = true;
+         if (ChatOpened != null)
+            ChatOpened();
+      }
 
-      if (_ScreenMode == BaccaratScreenMode.DownChat && ChatClosed != null)
-         ChatClosed();
+      if (_ScreenMode == BaccaratScreenMode.DownChat && m_ChatOpenReported)
+      {
+         m_ChatOpenReported = false;
+         if (ChatClosed != null)
+            ChatClosed();
+      }
    }
 
    #endregion
