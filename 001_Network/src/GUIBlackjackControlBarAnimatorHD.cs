@@ -74,6 +74,8 @@ public class GUIBlackjackControlBarAnimatorHD : GUIScreenAnimator<BlackjackScree
     public event Action ChatOpened;
     public event Action ChatClosed;
 
+    private bool m_ChatOpenReported;
+
     public static GUIBlackjackControlBarAnimatorHD Instantiate(UINode _Group) {
         GUIBlackjackControlBarAnimatorHD _animator = UITools.CreateObject<GUIBlackjackControlBarAnimatorHD>(_Group, "ControlBarAnimator");
         _animator.Create(UICamera.viewPort);
@@ -317,17 +319,23 @@ public class GUIBlackjackControlBarAnimatorHD : GUIScreenAnimator<BlackjackScree
 
     /// <summary>
     /// Open and close events fire only after the animation has finished, so listeners see the final
-    /// layout.
+    /// layout. The DownChat step before OpenChat reports no closing.
     /// </summary>
     protected override void OnAnimationEnd(BlackjackScreenMode _ScreenMode) {
         base.OnAnimationEnd(_ScreenMode);
 
-        if (_ScreenMode == BlackjackScreenMode.OpenChat && ChatOpened != null) {
-            ChatOpened();
+        if (_ScreenMode == BlackjackScreenMode.OpenChat) {
+            m_ChatOpenReported = true;
+            if (ChatOpened != null) {
+                ChatOpened();
+            }
         }
 
-        if (_ScreenMode == BlackjackScreenMode.DownChat && ChatClosed != null) {
-            ChatClosed();
+        if (_ScreenMode == BlackjackScreenMode.DownChat && m_ChatOpenReported) {
+            m_ChatOpenReported = false;
+            if (ChatClosed != null) {
+                ChatClosed();
+            }
         }
     }
 }
