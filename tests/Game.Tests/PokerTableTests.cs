@@ -78,6 +78,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AutoFadeBringsASeatInWhenAppearingAndTakesItOutWhenNot()
+        {
+            Poker poker = ChatTests.SeatAtTable(m_Commands, "", out m_Server);
+            GUIPlayerView seat = null;
+            Assert.True(ChatTests.RunUntil(() => (seat = UnityEngine.Object.FindObjectsOfType<GUIPlayerView>().FirstOrDefault(_View => _View.Player != null && _View.Player.Info.ID == 2003)) != null));
+
+            // A fifth of the way into each half-second fade, an appearing seat is still faint and a
+            // disappearing one still nearly opaque.
+            foreach (bool appear in new[] { true, false })
+            {
+                bool done = false;
+                float start = Time.time;
+                seat.AutoFade(appear, () => done = true);
+                Assert.True(ChatTests.RunUntil(() => Time.time >= start + 0.1f));
+                Assert.True(appear ? seat.FadePhase < 0.5f : seat.FadePhase > 0.5f, "fade phase " + seat.FadePhase);
+                Assert.True(ChatTests.RunUntil(() => done));
+            }
+        }
+
+        [Fact]
         public void StandUpMakesTheSeatedPlayerAnObserverOnceHisSeatIsLeft()
         {
             Poker poker = ChatTests.SeatAtTable(m_Commands, "on STANDUP <R><R CODE=\"OK\" ID=\"{ID}\"/></R>\n" +
