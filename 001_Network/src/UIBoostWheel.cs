@@ -126,6 +126,12 @@ public class UIBoostWheel : UINode
 
 		if (m_Wheel.IsNotNULL())
 			m_Wheel.Remove();
+
+		if (m_Texture != null)
+		{
+			m_Texture.Release();
+			Destroy(m_Texture);
+		}
 	}
 
 	void LateUpdate()
