@@ -45,6 +45,26 @@ namespace Game.Tests
             Assert.Equal(1, clicks);
         }
 
+        [Fact]
+        public void DragInAScaledListMovesItsContentWithTheFinger()
+        {
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
+            UINode zoomed = UINode.Create(root, "zoomed", new Rect(0f, 0f, 512f, 384f));
+            zoomed.transform.localScale = new Vector3(2f, 2f, 1f);
+            UIDraggable list = UIDraggable.Create(zoomed, "list", new Rect(0f, 0f, 400f, 100f), new Vector2(1f, 0f), UIDraggable.DraggableBehavior.None);
+            list.Restrict = false;
+            UINode.Create(list.Movable, "row", new Rect(0f, 0f, 1000f, 100f));
+            Engine.Run(5);
+
+            // The press and the drag's ten moves, before its release: the finger goes 200 pixels
+            // right, which is 100 units inside the twice-scaled list.
+            Engine.SetInputScript(new[] { "drag 100 668 300 668" });
+            Engine.Run(11);
+
+            Assert.True(list.Pressed);
+            Assert.Equal(100f, list.Movable.Offset.x, 1);
+        }
+
         #endregion
 
         #region Text
@@ -71,6 +91,25 @@ namespace Game.Tests
             UIText text = UIText.Create(root, "rtl", new Rect(0f, 0f, 500f, 100f), "\u05E9\u05DC\u05D5\u05DD abc", WrappingStyle());
 
             Assert.Equal(new[] { "abc \u05DD\u05D5\u05DC\u05E9" }, Lines(text));
+        }
+
+        [Fact]
+        public void RightToLeftTextKeepsEachBracketPairWhole()
+        {
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
+
+            // A nested pair followed by another pair, two sibling pairs inside one, and an opening
+            // bracket that is never closed before a closed pair.
+            string[] lines = {
+                "\u05D0 (\u05D1 (\u05D2) \u05D3) \u05D4 (\u05D5)",
+                "\u05D0 (\u05D1 (\u05D2) (\u05D3)) \u05D4",
+                "\u05D0 (\u05D1 [\u05D2] \u05D3" };
+            string[] shown = System.Array.ConvertAll(lines, _Line => Lines(UIText.Create(root, "rtl", new Rect(0f, 0f, 900f, 100f), _Line, WrappingStyle()))[0]);
+
+            Assert.Equal(new[] {
+                "(\u05D5) \u05D4 (\u05D3 (\u05D2) \u05D1) \u05D0",
+                "\u05D4 ((\u05D3) (\u05D2) \u05D1) \u05D0",
+                "\u05D3 [\u05D2] \u05D1( \u05D0" }, shown);
         }
 
         #endregion
