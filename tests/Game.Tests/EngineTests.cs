@@ -138,6 +138,24 @@ namespace Game.Tests
             Assert.Same(blur, shot);
             Assert.Equal(new[] { 512, 384 }, new[] { shot.width, shot.height });
         }
+
+        [Fact]
+        public void ATableLoaderAskedForAgainWhileFadingOutStaysForTheNewTable()
+        {
+            // The blurred table loader is built on the screen's shot: one table's load ends and,
+            // while its loader fades out, the next table's load asks for it again.
+            TestScreen.Create();
+            IUISplash first = null, second = null;
+            UIBlurredLoader.Factory.Instantiate("Loading", _Splash => first = _Splash);
+            Assert.True(ChatTests.RunUntil(() => first != null));
+            first.Destroy();
+            Engine.Run(10);
+            UIBlurredLoader.Factory.Instantiate("Loading", _Splash => second = _Splash);
+            Engine.Run(150);
+
+            Assert.NotNull(second);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIBlurredLoader>());
+        }
     
         [Fact]
         public void AButtonThatDestroysItsOwnDialogTakesTheTapWithoutThrowing()
