@@ -136,6 +136,19 @@ namespace Game.Tests
             Assert.Equal(new[] { typeof(UIHtml.UIHTMLText), typeof(UIHtml.UIHTMLTable), typeof(UIHtml.UIHTMLList), typeof(UIHtml.UIHTMLImage) }, blocks);
         }
 
+        [Fact]
+        public void HtmlImageWithOnlyAWidthTakesTheDefaultHeight()
+        {
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
+            UINode page = UINode.Create(root, "page", new Rect(0f, 0f, 600f, 400f));
+            var dom = UIHtml.DOM.Create(page, "<html><body><img src=\"http://127.0.0.1/none.png\" width=\"120\"/></body></html>");
+
+            Run(dom.ParseCoroutine(page));
+
+            UIHtml.UIHTMLImage image = dom.GetComponentInChildren<UIHtml.UIHTMLImage>();
+            Assert.Equal(new Vector2(120f, 400f), image.Size);
+        }
+
         static void Run(IEnumerator _Routine)
         {
             while (_Routine.MoveNext())
