@@ -151,6 +151,22 @@ namespace Game.Tests
             Assert.Contains("Transfer limit reached", error.GetComponentsInChildren<UIText>(true).Select(_Text => _Text.Text));
         }
 
+        [Fact]
+        public void NotificationDialogsOkRunsItsCloseCallbackOnce()
+        {
+            CreateScreen();
+            int closed = 0;
+            UIDialogModal dialog = UIDialogNotification.Instantiate(UIDialogNotificationContent.BannerColor.Red, "NOTICE", _Buttons: _Close => new[] { new UIContentButton { Text = "OK" } },
+                _Return: () => closed++);
+            Engine.Run(60);
+
+            Tap(Find<UIButton>(dialog, "button", _Button => _Button.Text == "OK"));
+            Engine.Run(60);
+
+            Assert.True(dialog == null);
+            Assert.Equal(1, closed);
+        }
+
         #endregion
     }
 }
