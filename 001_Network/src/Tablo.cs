@@ -210,6 +210,7 @@ public class Tablo : MonoBehaviour
     // material copies exist only mid-fade.
     if (smallTableAlpha == 0.0f || smallTableAlpha == 1.0f)
     {
+      Destroy(m_TableSmall.GetComponent<Renderer>().material);
       m_TableSmall.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
       m_TableSmall.GetComponent<Renderer>().enabled = (smallTableAlpha > 0.0f ? true : false);
     }
@@ -219,6 +220,7 @@ public class Tablo : MonoBehaviour
 
     if (bigTableAlpha == 0.0f || bigTableAlpha == 1.0f)
     {
+      Destroy(m_TableBig.GetComponent<Renderer>().material);
       m_TableBig.GetComponent<Renderer>().sharedMaterial = m_Roulette.m_SharedTabloMaterial;
       m_TableBig.GetComponent<Renderer>().enabled = (bigTableAlpha > 0.0f ? true : false);
     }
