@@ -298,7 +298,7 @@ public class Chip : MonoBehaviour
 		}
 		if (this.BindToTheCell)
 		{
-			float num = Mathf.Abs(this.m_Cell.EnlargedPos.x - this.m_Cell.m_SmallPos.x);
+			float num = this.m_Cell.EnlargedPos.x - this.m_Cell.m_SmallPos.x;
 			float enlargePhase = this.m_Cell.m_EnlargePhase;
 			Vector3 b = this.m_Cell.m_SmallPos + new Vector3(num * enlargePhase, 0f, 0f);
 			if (base.transform.position.x != b.x)
