@@ -47,6 +47,42 @@ namespace Game.Tests
             Assert.Equal(0.0, dozen.CountWin(10, CellType.Number13));
         }
 
+        [Fact]
+        public void TapRayPicksTheBetSpotAheadOfItsOriginNotOneBehind()
+        {
+            // A cloth at height 0 under a rail at height 2; the ray starts between them, looking down.
+            var mesh = new Mesh();
+            mesh.vertices = new[] { new Vector3(0, 2, 0), new Vector3(0, 2, 1), new Vector3(1, 2, 0),
+                                    new Vector3(0, 0, 0), new Vector3(0, 0, 1), new Vector3(1, 0, 0) };
+            mesh.triangles = new[] { 0, 1, 2, 3, 4, 5 };
+            var group = new GameObject("Cells").AddComponent<CollisionGroup>();
+            var spot = new GameObject("Cell");
+            spot.transform.parent = group.transform;
+            var collider = spot.AddComponent<MeshCollider>();
+            collider.sharedMesh = mesh;
+            CollisionMesh.Replace(collider);
+
+            var hit = group.Hit(new Ray(new Vector3(0.2f, 1, 0.2f), Vector3.down), 1);
+
+            Assert.NotNull(hit);
+            Assert.Equal(0f, hit.Point.y, 3);
+        }
+
+        [Fact]
+        public void ChipTrackKeepsTenTimesItsSpeedOverRepeatedTableTransitions()
+        {
+            var table = new GameObject("Roulette").AddComponent<Roulette>();
+            var track = new GameObject("ChipTrack");
+            track.AddComponent<Animation>().AddClip(new AnimationClip(), "Roulette_for-Engine_12");
+
+            // Enlarge, back, enlarge again: each transition makes the track's argument afresh.
+            new TableAnimationManager.AnimationArg(track, null, table, 0, false, 0, 10.0f);
+            new TableAnimationManager.AnimationArg(track, null, table, 0, true, 0, 10.0f);
+            new TableAnimationManager.AnimationArg(track, null, table, 0, false, 0, 10.0f);
+
+            Assert.Equal(10f, TableAnimationManager.GetAnimationState(track).speed);
+        }
+
         #endregion
 
         #region Server events
