@@ -89,7 +89,7 @@ public class BaccaratPlayerMakeBetAction : GameAction
         // truncated the breakdown. Any remainder is folded into the top chip's Cost so the cell
         // shows the exact stake.
         var bet = ChipMath.GetChipsAmount(m_Bcc, m_NewChips);
-        var diff = m_Bet - bet;
+        var diff = Math.Abs(m_Bet) - bet;
         if (diff != 0 && targetChips.Count > 0)
         {
             var toUpdateChip = targetChips[targetChips.Count - 1];
@@ -137,8 +137,8 @@ public class BaccaratPlayerMakeBetAction : GameAction
     private void InternalUpdate(bool _Stop)
     {
         int needChipsToMove = !_Stop ? Mathf.FloorToInt((Time.time - m_StartTime) / m_OffsetTime) : m_Types.Count - 1;
-        // Unlike the collect action, this loop catches up. It creates every chip whose launch time
-        // has passed, even when a frame covers several offsets.
+        // This loop catches up: it creates every chip whose launch time has passed, even when a
+        // frame covers several offsets.
         while (m_NewChips.Count <= needChipsToMove && m_NewChips.Count < m_Types.Count)
         {
             var chip = CreateChip(m_Types[m_NewChips.Count]);

@@ -49,6 +49,8 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
         if (m_PocketCards.IsNULL())
         {
             CreatePocketCards();
+            m_PocketCards.gameObject.SetActive(true);
+            SetPocketCardsAlpha(_Animate ? 0 : 1);
         }
         else
         {
@@ -119,9 +121,9 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
 
     public override void ShowCardsAboveAvatar(CardInfo[] _Cards)
     {
-        // The layout assumes one card view per private card, and _Cards must hold at least that
-        // many entries.
-        if (m_PlayerCards.Count != this.CardsNumber)
+        // The layout assumes one card view per private card, and at least that many entries in
+        // _Cards; anything else is logged and ignored.
+        if (_Cards.Length < this.CardsNumber || m_PlayerCards.Count != this.CardsNumber)
         {
             Print.LogError(string.Format("Invalid player's cards number. Player should have exactly {0} cards.", this.CardsNumber));
             return;
@@ -289,7 +291,7 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
             UIImage.Create(m_PocketCards, "pocket_cards_sprite",
                 new Rect(-cardSize.width / 2, -cardSize.height / 2, cardSize.width, cardSize.height),
                 _pocketCardsStyle, false);
-            // The node is created hidden. DealPocketCards activates a reused node.
+            // The node is created hidden. DealPocketCards activates it.
             m_PocketCards.gameObject.SetActive(false);
         }
         else
