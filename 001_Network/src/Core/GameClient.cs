@@ -282,9 +282,7 @@ public class GameClient : MonoBehaviour
         {
             if (_ServerID == m_LastConnectedServerID)
             {
-                String reason = String.Format("You're connected to {0} server already!", _ServerID);
-                Print.LogError("[GameClient] Failed connection: " + reason);
-                EventSink.InvokeConnectionFailed(new ConnectionFailedEventArgs(reason));
+                NotifyFailedConnection(String.Format("You're connected to {0} server already!", _ServerID), false);
                 return;
             }
         }
@@ -463,11 +461,14 @@ public class GameClient : MonoBehaviour
         EventSink.InvokeConnectionSuccess();
     }
 
-    private void NotifyFailedConnection(String _Reason)
+    private void NotifyFailedConnection(String _Reason, Boolean _Disconnect = true)
     {
         Print.LogError("[GameClient] Failed connection: " + _Reason);
-        this.CancelInvoke("NotifyFailedConnectionTimeout");
-        this.Disconnect(false);
+        if (_Disconnect)
+        {
+            this.CancelInvoke("NotifyFailedConnectionTimeout");
+            this.Disconnect(false);
+        }
         EventSink.InvokeConnectionFailed(new ConnectionFailedEventArgs(_Reason));
     }
 
