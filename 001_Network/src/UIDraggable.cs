@@ -191,11 +191,9 @@ public class UIDraggable : UINode {
                 m_Movable.Remove();
             }
 
-            if(ExtensionUINode.IsNotNULL(value)) {
-                m_Movable = value;
-                m_Movable.OnChangeSize += UpdateRects;
-                m_Movable.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-            }
+            m_Movable = value;
+            m_Movable.OnChangeSize += UpdateRects;
+            m_Movable.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 
             // An inverted max/min rect never equals a real rect, so the next LateUpdate treats the
             // content as changed and re-applies the bounds.
