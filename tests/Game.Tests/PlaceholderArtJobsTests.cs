@@ -23,6 +23,16 @@ namespace Game.Tests
             m_Server = NewStart.SignIn(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", _Script)), m_Commands, _SavedSettings);
         }
 
+        /// <summary>A level 20 player who turned multiple screens on and has seen the game selector open by itself.</summary>
+        void StartWithMultipleScreens()
+        {
+            Start("multiview-lock.script", () =>
+            {
+                PlayerPrefs.SetInt(MutualPlayerPrefs.ENABLE_MULTIVIEW, 1);
+                PlayerPrefs.SetInt("CASINO_GAME_SELECT_WATCHED_KEY_1001", 1);
+            });
+        }
+
         bool Received(string _Command)
         {
             lock (m_Commands) return m_Commands.Any(_Line => _Line.StartsWith(_Command));
@@ -85,12 +95,7 @@ namespace Game.Tests
         [Fact]
         public void LockTappedInTheFourScreenViewLocksIt()
         {
-            // A level 20 player who turned multiple screens on and has seen the game selector open by itself.
-            Start("multiview-lock.script", () =>
-            {
-                PlayerPrefs.SetInt(MutualPlayerPrefs.ENABLE_MULTIVIEW, 1);
-                PlayerPrefs.SetInt("CASINO_GAME_SELECT_WATCHED_KEY_1001", 1);
-            });
+            StartWithMultipleScreens();
             MultiviewManager multiview = MultiviewManager.Instance;
             Assert.True(Account.instance.EnableMultiview, "multiview is off");
             bool? locked = null;
@@ -113,11 +118,7 @@ namespace Game.Tests
         [Fact]
         public void EachScreenOfTheFourScreenViewIsDrawnOnItsOwnLayer()
         {
-            Start("multiview-lock.script", () =>
-            {
-                PlayerPrefs.SetInt(MutualPlayerPrefs.ENABLE_MULTIVIEW, 1);
-                PlayerPrefs.SetInt("CASINO_GAME_SELECT_WATCHED_KEY_1001", 1);
-            });
+            StartWithMultipleScreens();
             MultiviewManager multiview = MultiviewManager.Instance;
             Assert.True(RunUntil(() => MenuBarHD.Instance != null && multiview.GetViewInSlot(MultiviewSlot.TOP_LEFT) is MenuMain), "no main menu");
 
