@@ -76,6 +76,7 @@ public class UISlotsBetTutorial : UINode {
         // quickly with no counting.
         if (m_State == TutorialState.None) {
             StopAllCoroutines();
+            m_Queued = false;
         } else if (m_State != TutorialState.Hide) {
             StopAllCoroutines();
             StartCoroutine(EmergencyHideTutorial());
