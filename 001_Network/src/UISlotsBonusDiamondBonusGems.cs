@@ -178,7 +178,7 @@ public class UISlotsBonusDiamondBonusGems : UISlotsBonusConveyer
         var        imageLeft = UISpriteImage.Create(container, "left",
             new Rect(container.RectInLCS.center.x - width, container.RectInLCS.y, width, height), 
             showcaseLeftSprite, showcaseLeftSpriteSize,
-            new Rect(Mathf.Clamp01(showcaseLeftSprite.rect.x + (showcaseLeftSprite.texture.width - showcaseLeftSpriteSize.width) / showcaseLeftSprite.texture.width), 
+            new Rect(Mathf.Clamp01((showcaseLeftSprite.rect.x + showcaseLeftSprite.rect.width - showcaseLeftSpriteSize.width) / showcaseLeftSprite.texture.width), 
             	Mathf.Clamp01(showcaseLeftSprite.rect.y / showcaseLeftSprite.texture.height), 
             	Mathf.Clamp01(showcaseLeftSpriteSize.width / showcaseLeftSprite.texture.width), 
             	Mathf.Clamp01(showcaseLeftSpriteSize.height / showcaseLeftSprite.texture.height)), 
