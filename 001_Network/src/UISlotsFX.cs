@@ -87,7 +87,7 @@ public class UISlotsFX : UIModel
             m_Animation.Stop();
 
         // Called on every stop, so the handler fires even when the effect is interrupted; it is
-        // cleared afterwards and never fires twice.
+        // cleared as it fires and never fires twice.
         InvokeFinished();
     }
 
@@ -148,10 +148,12 @@ public class UISlotsFX : UIModel
 
     private void InvokeFinished()
     {
-        if (m_Finished != null)
-            m_Finished();
+        Action finished = m_Finished;
 
-        // Cleared after the call so a later Stop does not invoke the same handler again.
+        // Cleared before the call so a later Stop does not invoke the same handler again.
         m_Finished = null;
+
+        if (finished != null)
+            finished();
     }
 }
