@@ -74,9 +74,9 @@ public class UISlotsGameReels : UISlotsReels
 
 	public void StopSpin(int _FillCount, int _ItemsPerReelCount, bool _Accelerated, Action<int> _ReelStop, Action _Finished)
 	{
-		// The counter starts at the reels already stopped, so _Finished fires once the remaining
-		// spinning reels report in.
-		int finishedReelCount = Reels.Count(_Reel => _Reel.IsNotNULL() && !_Reel.IsSpinning);
+		// The counter starts at the reels already stopped or held, so _Finished fires once the
+		// remaining spinning reels report in.
+		int finishedReelCount = Reels.Count(_Reel => _Reel.IsNotNULL() && (!_Reel.IsSpinning || _Reel.IsHolded));
 		Action<int> callback = _Column => {
 			++finishedReelCount;
 
@@ -84,7 +84,7 @@ public class UISlotsGameReels : UISlotsReels
 				_ReelStop(_Column);
 
 			// Held reels are counted here, and a held reel is never stopped through the callback,
-			// so with a held reel _Finished only fires if it was already counted as stopped.
+			// so held reels are counted up front with the stopped ones.
 			if (finishedReelCount < Reels.Count(_Reel => _Reel.IsNotNULL()))
 				return;
 
