@@ -127,9 +127,10 @@ public class UISlotsLoader : UINode, IUISplash {
     }
 
     public void CreateSplashScreen(SlotsType _SlotsType) {
-        // A splash of the same type is removed so that a fresh one is created below.
-        if (m_SplashScreen.IsNotNULL() && m_SplashScreen.SlotsType == _SlotsType) {
+        // A splash of a different type is removed so that a fresh one is created below.
+        if (m_SplashScreen.IsNotNULL() && m_SplashScreen.SlotsType != _SlotsType) {
             m_SplashScreen.Remove();
+            m_SplashScreen = null;
         }
 
         if (m_SplashNode.IsNULL()) {
