@@ -338,9 +338,9 @@ public class UISlotsPayTableItemsBase : UINode
             var content = _CreateCustomContent(itemCont, itemCont.RectInLCS);
 
             var padding = _Description.Padding;
-            // The text starts below the custom content. The content's x is added to the top
+            // The text starts below the custom content. The content's y is added to the top
             // padding along with its height.
-            padding.top += content.Rect.x + content.Rect.height;
+            padding.top += content.Rect.y + content.Rect.height;
             _Description.Padding = padding;
         }
 
