@@ -20,6 +20,7 @@ public class UISlotsSprite : UINode {
     private UIAtlasRect m_Sprite = null;
     private SlotsAtlasManager m_Atlas = null;
     private UIMaterial m_Material = null;
+    private Material m_MaterialCopy = null;
     
     private Dictionary<string, Texture> m_SpriteCache = null;
     
@@ -121,6 +122,11 @@ public class UISlotsSprite : UINode {
         
         if (m_Material != null) {
             UIRender.DeallocMaterial(m_Material);
+        }
+
+        if (m_MaterialCopy != null) {
+            DestroyImmediate(m_MaterialCopy);
+            m_MaterialCopy = null;
         }
 
         m_Sprite = null;
@@ -273,11 +279,17 @@ public class UISlotsSprite : UINode {
             UIRender.DeallocMaterial(m_Material);
         }
 
+        if (m_MaterialCopy != null) {
+            DestroyImmediate(m_MaterialCopy);
+            m_MaterialCopy = null;
+        }
+
         m_Material = LoadMaterial();
         if (m_Material != null && m_Material.Material != null) {
             // With an atlas the allocated material is shared as-is. Without one, each sprite gets
             // its own copy.
-            m_MeshRenderer.sharedMaterial = m_Atlas != null ? m_Material.Material : new Material(m_Material.Material);
+            m_MaterialCopy = m_Atlas != null ? null : new Material(m_Material.Material);
+            m_MeshRenderer.sharedMaterial = m_Atlas != null ? m_Material.Material : m_MaterialCopy;
         }
         else {
             m_MeshRenderer.sharedMaterial = null;
