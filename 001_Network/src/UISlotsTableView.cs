@@ -139,8 +139,10 @@ public class UISlotsTableView : UIBaseTableView
 
             ProcessPhase (Animator.Phase);
 
-            // Create also subscribes, so enabling after Create adds a second handler. Each event
-            // then runs twice until DoDisable removes one pair.
+            // Create also subscribes, so any existing handler is removed first. Each event then
+            // runs once until DoDisable removes the pair.
+            Animator.OnAnimationStarted -= SlotsLobbyAnimator_OnAnimationStarted;
+            Animator.OnPhaseChanged -= SlotsLobbyAnimator_OnPhaseChanged;
             Animator.OnAnimationStarted += SlotsLobbyAnimator_OnAnimationStarted;
             Animator.OnPhaseChanged += SlotsLobbyAnimator_OnPhaseChanged;
         }
@@ -174,6 +176,8 @@ public class UISlotsTableView : UIBaseTableView
 
         if (Animator != null)
         {
+            Animator.OnAnimationStarted -= SlotsLobbyAnimator_OnAnimationStarted;
+            Animator.OnPhaseChanged -= SlotsLobbyAnimator_OnPhaseChanged;
             Animator.OnAnimationStarted += SlotsLobbyAnimator_OnAnimationStarted;
             Animator.OnPhaseChanged += SlotsLobbyAnimator_OnPhaseChanged;
         }
