@@ -120,6 +120,10 @@ public class UISlotsWindow : UINode
             }
 
             m_BlurTexture = _Texture;
+            if(!m_Shown)
+            {
+                return;
+            }
             // The snapshot is blurred in place, and the existing blur texture is passed so its
             // memory can be reused.
             UIUtils.BlurTextureNonAlloc(m_BlurTexture, 1, false);
