@@ -78,11 +78,13 @@ public abstract class UISplash : UINode
 		// this again with finishing cleared.
 		if (!Instance.m_Finishing)
 		{
-			foreach (Action item in Instance.m_Finished)
+			UISplash splash = Instance;
+			while (splash.m_Finished.Count > 0)
 			{
+				Action item = splash.m_Finished.Pop();
 				item();
 			}
-			Instance.Remove(-1f);
+			splash.Remove(-1f);
 		}
 		else
 		{
