@@ -187,6 +187,9 @@ public class UISplineProgress : UINode {
             Vector3 toLast = (points[points.Length - 1].Position - points[0].Position).normalized;
             Vector3 toNext = (points[1].Position - points[0].Position).normalized;
             Vector3 offset = (toLast + toNext).normalized * m_Width;
+            if (Vector3.Cross(toLast, toNext).z < 0f) {
+                offset *= -1f;
+            }
             Vector3 offsetOpposite = offset * -1f;
             vertices[0] = points[0].Position + offset;
             vertices[1] = points[0].Position + offsetOpposite;
@@ -262,6 +265,9 @@ public class UISplineProgress : UINode {
             Vector3 toPrev = (points[points.Length - 2].Position - points[points.Length - 1].Position).normalized;
             Vector3 toFirst = (points[0].Position - points[points.Length - 1].Position).normalized;
             Vector3 offset = (toPrev + toFirst).normalized * m_Width;
+            if (Vector3.Cross(toPrev, toFirst).z < 0f) {
+                offset *= -1f;
+            }
             Vector3 offsetOpposite = offset * -1f;
             vertices[vertexCount - 2] = points[points.Length - 1].Position + offset;
             vertices[vertexCount - 1] = points[points.Length - 1].Position + offsetOpposite;
