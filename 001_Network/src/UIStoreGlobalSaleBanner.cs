@@ -117,7 +117,9 @@ public class UIStoreGlobalSaleBanner : UIStoreItemView, AdvertisingManager.IBann
         CancelInvoke();
         SetLayerVisibility(true);
         if (m_Create != null) {
-            m_Create();
+            Action create = m_Create;
+            m_Create = null;
+            create();
         }
     }
 
