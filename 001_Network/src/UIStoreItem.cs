@@ -15,7 +15,7 @@ public class UIStoreItem : UINode
     private UINode m_Content;
     private UIButton m_BuyButton;
 
-    private readonly UIStoreSkin m_Skin = UIStoreSkin.Create(StoreItem.ItemType.CHIPS);
+    private UIStoreSkin m_Skin;
 
     private StoreTier m_CurrentItem;
     private WelcomeBonus m_WelcomeBonus;
@@ -41,6 +41,7 @@ public class UIStoreItem : UINode
         m_Select = _Select;
 
         m_ItemType = _ItemType;
+        m_Skin = UIStoreSkin.Create(_ItemType);
 
         float offset = 0.0f;
         
