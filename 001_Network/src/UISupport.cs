@@ -364,9 +364,13 @@ public class UISupport : UINode
 
         var supportCategories = new List<SupportCategory>();
 
-        // The reply must be a JSON array of category objects; any other shape throws here, outside
-        // the per-item try blocks.
-        var response = (List<object>)MiniJSON.Deserialize(_Response.Text);
+        // The reply must be a JSON array of category objects; any other shape returns null here,
+        // outside the per-item try blocks.
+        var response = MiniJSON.Deserialize(_Response.Text) as List<object>;
+        if (response == null)
+        {
+            return null;
+        }
 
         foreach (Dictionary<string, object> catDict in response)
         {
