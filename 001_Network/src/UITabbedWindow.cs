@@ -180,9 +180,11 @@ public class UITabbedWindow : UINode
                 m_Active.Root = m_Creation(m_Root, padding.Remove(BackWindowRect), m_Active.Type);
                 // Touch area extends PADDING_X to each side to cover the padding around the
                 // content.
-                m_Active.Root.TouchOffset = new RectOffs(-UITabbedWindow.PADDING_X, UITabbedWindow.PADDING_X);
                 if (m_Active.Root.IsNotNULL())
+                {
+                    m_Active.Root.TouchOffset = new RectOffs(-UITabbedWindow.PADDING_X, UITabbedWindow.PADDING_X);
                     m_Active.Root.EnableAttribute(UIAttributeColor.ID, true);
+                }
                 else
                 {
                     // When the creation callback returns nothing, the previous page is restored
