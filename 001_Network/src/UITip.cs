@@ -298,11 +298,11 @@ public class UITip : UINode
                     break;
                 case ArrowAlignment.Left:
                     pivot.x += offset.x;
-                    m_Rect.x = pivot.x;
+                    m_Rect.x = pivot.x + arrowSize.width;
                     break;
                 case ArrowAlignment.Right:
                     pivot.x -= offset.x;
-                    m_Rect.x = pivot.x - m_Rect.width;
+                    m_Rect.x = pivot.x - m_Rect.width - arrowSize.width;
                     break;
             }
         }
