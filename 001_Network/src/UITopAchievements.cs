@@ -110,12 +110,12 @@ public class UITopAchievements : UINode
         int _index = 0;
         float _offsetY = _headerRect.yMax + 6;
         // The spare width is shared between the gaps between tiles. Example: width 650, 4 items of
-        // 158 leaves 18, which gives 6 per gap. With one tile per row the divisor is zero.
-        float _gapX = Mathf.Floor((_Rect.width - (m_RowsCount * ItemSize.width)) / (m_RowsCount - 1));
+        // 158 leaves 18, which gives 6 per gap. With one tile per row the divisor is kept at one.
+        float _gapX = Mathf.Floor((_Rect.width - (m_RowsCount * ItemSize.width)) / Mathf.Max(m_RowsCount - 1, 1));
         Rect _itemRect = new Rect();
 
         Achievement[] _achievements = Achievement.GetTopAchievements(m_Player, _GameID, m_Achievements);
-        for (int _i = 0; _i < _achievements.Length; _i++)
+        for (int _i = 0; _i < _achievements.Length && _index < m_RowsCount; _i++)
         {
             Achievement _item = _achievements[_i];
             // Achievements without a description have no group or icon and are skipped without
