@@ -96,6 +96,7 @@ public class UITreeLoader : UINode {
 		}, delegate{
 			// error
 			Print.LogError("[UITreeLoader] Empty json!");
+			m_LoadingFromWeb = false;
 			m_LoadingError = true;
 			CheckLoader();
 		});
@@ -166,8 +167,10 @@ public class UITreeLoader : UINode {
 				m_Content.gameObject.SetActive(true);
 			}
 			
-			if (m_OnLoaded != null)
-				m_OnLoaded(this);
+			var _onLoaded = m_OnLoaded;
+			m_OnLoaded = null;
+			if (_onLoaded != null)
+				_onLoaded(this);
 		}
 	}
 
