@@ -592,7 +592,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
         {
             // Gaps are counted from the tier's first place, so missing places at the tier's start
             // also get a "more" row.
-            int prevPlaceNumber = _Rank.FirstPlace;
+            int prevPlaceNumber = _Rank.FirstPlace - 1;
             for (int i = 0; i < _Places.Length; ++i)
             {
                 var place = _Places[i];
