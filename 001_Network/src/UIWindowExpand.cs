@@ -196,7 +196,7 @@ public class UIWindowExpand : UINode
 		if (m_Move) {
 			// A fast flick over 30 units decides by its direction; otherwise the panel opens only
 			// if dragged past phase 0.4. A tap without drag just flips the state.
-			Toggle(Mathf.Abs(m_MoveDelta.x) > 30f ? m_MoveDelta.x > 0f : this.ExpandPhase > 0.4f);
+			Toggle(Mathf.Abs(m_MoveDelta.x) > 30f ? (m_ThumbAlignment == ThumbAlignment.Left ? m_MoveDelta.x < 0f : m_MoveDelta.x > 0f) : this.ExpandPhase > 0.4f);
 		} else {
 			Toggle();
 		}
