@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
 
@@ -35,7 +36,7 @@ public static class XmlUtility
 		}
 		else
 		{
-			foreach (XElement node in _Node.Elements())
+			foreach (XElement node in new List<XElement>(_Node.Elements()))
 				Process(_Folder, node);
 		}
 	}
