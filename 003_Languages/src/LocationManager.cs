@@ -106,9 +106,9 @@ public class LocationManager : MonoBehaviour
         }
         else
         {
-            // When the wait ran out, the coordinates are not read and the fields keep their
-            // starting value of 0.
-            if (maxWait > 0)
+            // When the wait ran out, the coordinates are read only if a location is already
+            // available.
+            if (maxWait > 0 || AndroidLocationManager.Instance.HasLocation)
             {
                 m_Latitude = Latitude;
                 m_Longitude = Longitude;
