@@ -11,7 +11,10 @@ public class SmsProviderPlugin
     /// </summary>
     public static bool IsSMSComposerAvailable()
     {
-        // Unlike ShowSMSComposer, this has no platform check.
+        // Like ShowSMSComposer, this has a platform check.
+        if (Application.platform != RuntimePlatform.Android)
+            return false;
+
         return m_SmsProvider.Call<bool>("isSMSComposerAvailable");
     }
 
@@ -54,10 +57,11 @@ public class SmsProviderPlugin
 
     static AndroidJavaObject	m_SmsProvider	= null;
     /// <summary>
-    /// Runs on first use of any member on every platform and creates the Java object.
+    /// Runs on first use of any member on every platform and creates the Java object on Android.
     /// </summary>
     static SmsProviderPlugin()
     {
-        m_SmsProvider		= new AndroidJavaObject("com.casino.service.SmsProvider");
+        if (Application.platform == RuntimePlatform.Android)
+            m_SmsProvider		= new AndroidJavaObject("com.casino.service.SmsProvider");
     }
 }
