@@ -152,5 +152,28 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b5")), "no second spin");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>() == null), "the tutorial stays");
         }
+
+        [Fact]
+        public void SlotsBetTutorialCalledOffDuringASpinShowsWithALaterBet()
+        {
+            Start("slots-spin.script");
+            TableManager.Instance.PlayNow(GameID.SLOTS, null);
+            UIButton spin = null;
+            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
+            Engine.Run(120);
+            Slots slots = UnityEngine.Object.FindObjectOfType<Slots>();
+            Tap(Centre(spin));
+            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no spin");
+
+            // Asked for while the reels spin, the tutorial waits for them; a jackpot switched off
+            // meanwhile calls it off. A higher bet after the spin shows it again.
+            slots.ShowBetTutorial(5);
+            slots.EnableJackpot(false);
+            slots.EnableJackpot(true);
+            Engine.Run(360);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>());
+            Tap(Centre(UnityEngine.Object.FindObjectsOfType<UIButton>().First(_Button => _Button.name == "add_bet_button")));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>() != null), "no tutorial");
+        }
     }
 }
