@@ -72,6 +72,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SlotsSymbolWithoutAtlasDropsItsOldMaterialCopy()
+        {
+            UINode root = TestScreen.Create();
+            // As a reel creates its items before the reels' atlas exists.
+            UISlotsSprite sprite = UISlotsSprite.Create(root, "item", new Rect(0f, 0f, 100f, 100f), SlotsType.GENIES, new SlotsItemInfo('A'), null);
+            Material first = sprite.GetComponent<MeshRenderer>().sharedMaterial;
+            Assert.True(first != null);
+
+            sprite.ItemSymbol = 'B';
+
+            Assert.True(sprite.GetComponent<MeshRenderer>().sharedMaterial != null);
+            Assert.True(first == null, "the old copy is left alive");
+        }
+
+        [Fact]
         public void StickersPickerListsTheShippedPack()
         {
             Assert.Equal(new long[] { 1, 2 }, StickersManager.Stickers.Keys.OrderBy(_ID => _ID).ToArray());
