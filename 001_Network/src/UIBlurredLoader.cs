@@ -293,11 +293,9 @@ public class UIBlurredLoader : UINode, IUISplash {
 
     private void ProcessFinishedAction() {
         // Stack order, so the most recently added callback runs first.
-        foreach (var finished in m_Finished) {
-            finished();
+        while (m_Finished.Count > 0) {
+            m_Finished.Pop()();
         }
-
-        m_Finished.Clear();
     }
 
     private void ProcessCallback() {
