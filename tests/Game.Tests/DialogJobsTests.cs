@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Dialog jobs: the sit&amp;go dialog's PLAY, the tournaments dialog's way to the poker and roulette sit&amp;go,
-    /// pushed server messages, achievement claims in the news feed, the blackjack tutorial mini button's help window,
+    /// the weekly rating's gaps, pushed server messages, achievement claims in the news feed, the blackjack tutorial mini button's help window,
     /// the lobby's table list and stake wheel, the lottery's COLLECT and the speech manager.
     /// </summary>
     [Collection("Engine")]
@@ -117,6 +117,20 @@ namespace Game.Tests
             Tap(Dialog(_Dialog => _Dialog.GetComponentInChildren<UIPokerSitnGo>() != null), Language.Get("TOURNAMENTS_SITNGO_PLAY"));
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPokerTable>() != null), "no table");
             Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<UIDialogModal>(), _Dialog => _Dialog.name == UIDialogTournaments.ID);
+        }
+
+        [Fact]
+        public void WeeklyRatingShowsAMoreRowForAPlaceMissingAtATiersStart()
+        {
+            // The second tier starts at place 2, which the top list lacks.
+            string place = "<PLACE VALUE=\"{0}\"><PLAYER ID=\"{1}\" NICK=\"P{1}\" AMOUNT=\"1000\" " + PLAYER + "/></PLACE>";
+            SignIn(Script() + "\non SEEWEEKLYTN <R><R CODE=\"OK\" ID=\"{ID}\"/><P><WEEKLY_TN><TOP>" + string.Format(place, 1, 3101) + string.Format(place, 3, 3102) +
+                "</TOP><RANKS><RANK VALUE=\"1\" FROM=\"1\" TO=\"1\" CUP=\"1\" CHIPS=\"10000\" GOLD=\"0\" MAIN_REWARD=\"Chips\" REWARD_PIC_ID=\"1\"/>" +
+                "<RANK VALUE=\"2\" FROM=\"2\" TO=\"10\" CUP=\"0\" CHIPS=\"2000\" GOLD=\"0\" MAIN_REWARD=\"Chips\" REWARD_PIC_ID=\"2\"/></RANKS></WEEKLY_TN></P></R>");
+
+            UIDialogWeeklyTournamentRating.Instantiate(new WeeklyTournamentInfo(System.Xml.Linq.XElement.Parse("<WEEKLY_TN ID=\"33\" TITLE=\"Weekly Cup\" CUP=\"1\"/>")));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<UINode>().Count(_Node => _Node.name == "nick") == 2), "no rating");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UINode>(), _Node => _Node.name == "label_more");
         }
 
         [Fact]
