@@ -33,6 +33,19 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>The slots machine opened by PLAY NOW, spun once at the first bet; returns its spin button.</summary>
+        UIButton SpinAtTheFirstBet()
+        {
+            Start("slots-spin.script");
+            TableManager.Instance.PlayNow(GameID.SLOTS, null);
+            UIButton spin = null;
+            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
+            Engine.Run(120);
+            Tap(Centre(spin));
+            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no first spin");
+            return spin;
+        }
+
         bool Received(string _Command)
         {
             lock (m_Commands) return m_Commands.Any(_Line => _Line.StartsWith(_Command));
@@ -136,13 +149,7 @@ namespace Game.Tests
         [Fact]
         public void SlotsBetTutorialGoesAwayWithTheNextSpin()
         {
-            Start("slots-spin.script");
-            TableManager.Instance.PlayNow(GameID.SLOTS, null);
-            UIButton spin = null;
-            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
-            Engine.Run(120);
-            Tap(Centre(spin));
-            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no first spin");
+            UIButton spin = SpinAtTheFirstBet();
             Engine.Run(360);
 
             // A higher bet shows the tutorial over the jackpot; the next spin hides it.
@@ -156,14 +163,8 @@ namespace Game.Tests
         [Fact]
         public void SlotsBetTutorialCalledOffDuringASpinShowsWithALaterBet()
         {
-            Start("slots-spin.script");
-            TableManager.Instance.PlayNow(GameID.SLOTS, null);
-            UIButton spin = null;
-            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
-            Engine.Run(120);
+            SpinAtTheFirstBet();
             Slots slots = UnityEngine.Object.FindObjectOfType<Slots>();
-            Tap(Centre(spin));
-            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no spin");
 
             // Asked for while the reels spin, the tutorial waits for them; a jackpot switched off
             // meanwhile calls it off. A higher bet after the spin shows it again.
