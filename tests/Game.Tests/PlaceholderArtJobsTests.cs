@@ -33,6 +33,19 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>The slots machine opened by PLAY NOW, spun once at the first bet; returns its spin button.</summary>
+        UIButton SpinAtTheFirstBet()
+        {
+            Start("slots-spin.script");
+            TableManager.Instance.PlayNow(GameID.SLOTS, null);
+            UIButton spin = null;
+            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
+            Engine.Run(120);
+            Tap(Centre(spin));
+            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no first spin");
+            return spin;
+        }
+
         bool Received(string _Command)
         {
             lock (m_Commands) return m_Commands.Any(_Line => _Line.StartsWith(_Command));
@@ -136,13 +149,7 @@ namespace Game.Tests
         [Fact]
         public void SlotsBetTutorialGoesAwayWithTheNextSpin()
         {
-            Start("slots-spin.script");
-            TableManager.Instance.PlayNow(GameID.SLOTS, null);
-            UIButton spin = null;
-            Assert.True(RunUntil(() => (spin = UnityEngine.Object.FindObjectOfType<UISlotsSpinButton>()) != null), "no machine");
-            Engine.Run(120);
-            Tap(Centre(spin));
-            Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b1")), "no first spin");
+            UIButton spin = SpinAtTheFirstBet();
             Engine.Run(360);
 
             // A higher bet shows the tutorial over the jackpot; the next spin hides it.
@@ -151,6 +158,23 @@ namespace Game.Tests
             Tap(Centre(spin));
             Assert.True(RunUntil(() => Received("SLOTS_BET -d1 -b5")), "no second spin");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>() == null), "the tutorial stays");
+        }
+
+        [Fact]
+        public void SlotsBetTutorialCalledOffDuringASpinShowsWithALaterBet()
+        {
+            SpinAtTheFirstBet();
+            Slots slots = UnityEngine.Object.FindObjectOfType<Slots>();
+
+            // Asked for while the reels spin, the tutorial waits for them; a jackpot switched off
+            // meanwhile calls it off. A higher bet after the spin shows it again.
+            slots.ShowBetTutorial(5);
+            slots.EnableJackpot(false);
+            slots.EnableJackpot(true);
+            Engine.Run(360);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>());
+            Tap(Centre(UnityEngine.Object.FindObjectsOfType<UIButton>().First(_Button => _Button.name == "add_bet_button")));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UITutorialBlackScreen>() != null), "no tutorial");
         }
     }
 }
