@@ -130,7 +130,6 @@ public class UISlotsLoader : UINode, IUISplash {
         // A splash of a different type is removed so that a fresh one is created below.
         if (m_SplashScreen.IsNotNULL() && m_SplashScreen.SlotsType != _SlotsType) {
             m_SplashScreen.Remove();
-            m_SplashScreen = null;
         }
 
         if (m_SplashNode.IsNULL()) {

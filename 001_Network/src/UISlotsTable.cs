@@ -415,9 +415,6 @@ public class UISlotsTable : UIPerspectiveNode
 
         float scale = Mathf.Min(sx, sy);
 
-        // Rect.center is used as the position, so the rect's own size only feeds an unused local.
-        Rect rect = new Rect(_Rect.center, _Rect.size / scale);
-
         transform.localPosition = _Rect.center;
         // Z is scaled by a fixed 10 regardless of the fitted scale.
         transform.localScale = new Vector3(scale, scale, 10.0f);
