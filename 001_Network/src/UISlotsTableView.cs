@@ -139,12 +139,7 @@ public class UISlotsTableView : UIBaseTableView
 
             ProcessPhase (Animator.Phase);
 
-            // Create also subscribes, so any existing handler is removed first. Each event then
-            // runs once until DoDisable removes the pair.
-            Animator.OnAnimationStarted -= SlotsLobbyAnimator_OnAnimationStarted;
-            Animator.OnPhaseChanged -= SlotsLobbyAnimator_OnPhaseChanged;
-            Animator.OnAnimationStarted += SlotsLobbyAnimator_OnAnimationStarted;
-            Animator.OnPhaseChanged += SlotsLobbyAnimator_OnPhaseChanged;
+            SubscribeToAnimator ();
         }
     }
 
@@ -176,11 +171,18 @@ public class UISlotsTableView : UIBaseTableView
 
         if (Animator != null)
         {
-            Animator.OnAnimationStarted -= SlotsLobbyAnimator_OnAnimationStarted;
-            Animator.OnPhaseChanged -= SlotsLobbyAnimator_OnPhaseChanged;
-            Animator.OnAnimationStarted += SlotsLobbyAnimator_OnAnimationStarted;
-            Animator.OnPhaseChanged += SlotsLobbyAnimator_OnPhaseChanged;
+            SubscribeToAnimator ();
         }
+    }
+
+    void SubscribeToAnimator ()
+    {
+        // Create and DoEnable both subscribe, so any existing handler is removed first. Each event
+        // then runs once until DoDisable removes the pair.
+        Animator.OnAnimationStarted -= SlotsLobbyAnimator_OnAnimationStarted;
+        Animator.OnPhaseChanged -= SlotsLobbyAnimator_OnPhaseChanged;
+        Animator.OnAnimationStarted += SlotsLobbyAnimator_OnAnimationStarted;
+        Animator.OnPhaseChanged += SlotsLobbyAnimator_OnPhaseChanged;
     }
 
     protected override void UpdateView ()
