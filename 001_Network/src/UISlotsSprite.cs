@@ -124,12 +124,16 @@ public class UISlotsSprite : UINode {
             UIRender.DeallocMaterial(m_Material);
         }
 
+        DestroyMaterialCopy();
+
+        m_Sprite = null;
+    }
+
+    private void DestroyMaterialCopy() {
         if (m_MaterialCopy != null) {
             DestroyImmediate(m_MaterialCopy);
             m_MaterialCopy = null;
         }
-
-        m_Sprite = null;
     }
 
     protected virtual void OnWillRenderObject() {
@@ -279,10 +283,7 @@ public class UISlotsSprite : UINode {
             UIRender.DeallocMaterial(m_Material);
         }
 
-        if (m_MaterialCopy != null) {
-            DestroyImmediate(m_MaterialCopy);
-            m_MaterialCopy = null;
-        }
+        DestroyMaterialCopy();
 
         m_Material = LoadMaterial();
         if (m_Material != null && m_Material.Material != null) {
