@@ -76,9 +76,9 @@ public class UIPopupNotification : UINode
 
 	public static UIPopupNotification Create(UINode _Parent, string _ID, Rect _Rect, PopupNotificationConfig _Config)
 	{
-		UIPopupNotification uIPopupNotification = UITools.CreateObject<UIPopupNotification>(_Parent, _ID);
-		uIPopupNotification.Create(_Rect, _Config);
-		return uIPopupNotification;
+		UIPopupNotification popupNotification = UITools.CreateObject<UIPopupNotification>(_Parent, _ID);
+		popupNotification.Create(_Rect, _Config);
+		return popupNotification;
 	}
 
 	public virtual IEnumerator AnimationCoroutine()
@@ -368,96 +368,96 @@ public class UIPopupNotification : UINode
 
 	private void CreateIcon(ref float _Offset)
 	{
-		float num;
-		Rect _Rect;
+		float iconSize;
+		Rect iconRect;
 		if (InlineIcon)
 		{
 			// Inline icons are square, as tall as the banner, centred on a pivot so they scale
 			// about their middle.
-			num = RectInLCS.height;
-			m_IconNode = UINode.Create(this, "icon_pivot", new Rect(_Offset + num / 2f, num / 2f, 0f, 0f), false);
-			_Rect = new Rect((0f - num) / 2f, (0f - num) / 2f, num, num);
+			iconSize = RectInLCS.height;
+			m_IconNode = UINode.Create(this, "icon_pivot", new Rect(_Offset + iconSize / 2f, iconSize / 2f, 0f, 0f), false);
+			iconRect = new Rect((0f - iconSize) / 2f, (0f - iconSize) / 2f, iconSize, iconSize);
 		}
 		else
 		{
 			m_IconNode = UINode.Create(this, "icon_pivot", new Rect(_Offset, AppConfig.IS_HD ? 44 : 54, 0f, 0f), false);
-			num = ((!AppConfig.IS_HD) ? 70 : 58);
-			_Rect = new Rect(6f, (!AppConfig.IS_HD) ? (-66) : (-55), num, num);
+			iconSize = ((!AppConfig.IS_HD) ? 70 : 58);
+			iconRect = new Rect(6f, (!AppConfig.IS_HD) ? (-66) : (-55), iconSize, iconSize);
 		}
 		switch (m_Config.ImageType)
 		{
 		case PopupNotificationConfig.IconType.ROUNDED_ICON:
-			m_IconImage = UIImageMasked.Create(m_IconNode, "icon", _Rect, m_Config.Icon, "Masks/notification_icon_mask", _Rect, new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), UINotificationUtility.DefaultNotificationBgStartColor, UINotificationUtility.DefaultNotificationBgEndColor, new Color32(0, 0, 0, byte.MaxValue), new Vector2(0f, 0.035f), 0.15f, _ApplyTexelOffset: true, _KeepAspectRatio: true, _AlwaysDrawInFullSize: true);
+			m_IconImage = UIImageMasked.Create(m_IconNode, "icon", iconRect, m_Config.Icon, "Masks/notification_icon_mask", iconRect, new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), UINotificationUtility.DefaultNotificationBgStartColor, UINotificationUtility.DefaultNotificationBgEndColor, new Color32(0, 0, 0, byte.MaxValue), new Vector2(0f, 0.035f), 0.15f, _ApplyTexelOffset: true, _KeepAspectRatio: true, _AlwaysDrawInFullSize: true);
 			break;
 		case PopupNotificationConfig.IconType.ROUNDED_AVATAR:
-			m_AvatarImage = UIPlayerAvatarMasked.Create(m_IconNode, "icon", _Rect, m_Config.PlayerInfo, "Masks/notification_icon_mask", new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), UINotificationUtility.DefaultNotificationBgStartColor, UINotificationUtility.DefaultNotificationBgEndColor, new Color32(0, 0, 0, byte.MaxValue), new Vector2(0f, 0.035f), 0.15f);
+			m_AvatarImage = UIPlayerAvatarMasked.Create(m_IconNode, "icon", iconRect, m_Config.PlayerInfo, "Masks/notification_icon_mask", new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), UINotificationUtility.DefaultNotificationBgStartColor, UINotificationUtility.DefaultNotificationBgEndColor, new Color32(0, 0, 0, byte.MaxValue), new Vector2(0f, 0.035f), 0.15f);
 			break;
 		case PopupNotificationConfig.IconType.INLINE_AVATAR:
-			m_AvatarImage = UIPlayerAvatarMasked.Create(m_IconNode, "icon", InlineIconOffset.Remove(_Rect), m_Config.PlayerInfo, "Masks/notification_inline_icon_mask", Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f);
+			m_AvatarImage = UIPlayerAvatarMasked.Create(m_IconNode, "icon", InlineIconOffset.Remove(iconRect), m_Config.PlayerInfo, "Masks/notification_inline_icon_mask", Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f);
 			break;
 		case PopupNotificationConfig.IconType.INLINE_ICON:
-			m_IconImage = UIImageMasked.Create(m_IconNode, "icon", InlineIconOffset.Remove(_Rect), m_Config.Icon, "Masks/notification_inline_icon_mask", InlineIconOffset.Remove(_Rect), Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f, _ApplyTexelOffset: true, _KeepAspectRatio: true, _AlwaysDrawInFullSize: true);
+			m_IconImage = UIImageMasked.Create(m_IconNode, "icon", InlineIconOffset.Remove(iconRect), m_Config.Icon, "Masks/notification_inline_icon_mask", InlineIconOffset.Remove(iconRect), Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f, _ApplyTexelOffset: true, _KeepAspectRatio: true, _AlwaysDrawInFullSize: true);
 			break;
 		default:
-			m_IconImage = UIImage.Create(m_IconNode, "icon", _Rect, m_Config.Icon);
+			m_IconImage = UIImage.Create(m_IconNode, "icon", iconRect, m_Config.Icon);
 			break;
 		}
 		// The 6 and 10 are the left inset and the gap before the texts.
-		_Offset += 6f + num + 10f;
+		_Offset += 6f + iconSize + 10f;
 	}
 
 	private void CreateTexts(ref float _Offset)
 	{
-		UIStyle uIStyle = m_Config.NameTextStyle ?? PopupNotificationConfig.NameTextStyleDefault;
-		UIStyle uIStyle2 = m_Config.SecondaryTextStyle ?? PopupNotificationConfig.SecondaryTextStyleDefault;
+		UIStyle nameStyle = m_Config.NameTextStyle ?? PopupNotificationConfig.NameTextStyleDefault;
+		UIStyle secondaryStyle = m_Config.SecondaryTextStyle ?? PopupNotificationConfig.SecondaryTextStyleDefault;
 		// The text block is as wide as the wider of the two lines.
-		float num = Mathf.Max(uIStyle.CalcWidth(m_Config.NameText), uIStyle2.CalcWidth(m_Config.SecondaryText));
+		float textWidth = Mathf.Max(nameStyle.CalcWidth(m_Config.NameText), secondaryStyle.CalcWidth(m_Config.SecondaryText));
 		// The pivot is at the text's centre so the scale animation grows from the middle; the -3
 		// moves it slightly left.
-		m_NameText = UINode.Create(this, "name_pivot", new Rect(_Offset + 0.5f * num - 3f, RectInLCS.height * 0.5f, 0f, 0f), false);
-		UINode uINode = UINode.Create(m_NameText, "name_labels", new Rect((0f - num) * 0.5f, (0f - RectInLCS.height) * 0.5f, 0f, 0f), false);
-		Rect rect;
-		Rect rect2;
+		m_NameText = UINode.Create(this, "name_pivot", new Rect(_Offset + 0.5f * textWidth - 3f, RectInLCS.height * 0.5f, 0f, 0f), false);
+		UINode labelsNode = UINode.Create(m_NameText, "name_labels", new Rect((0f - textWidth) * 0.5f, (0f - RectInLCS.height) * 0.5f, 0f, 0f), false);
+		Rect nameRect;
+		Rect secondaryRect;
 		// With no secondary text the name fills the full height.
 		if (string.IsNullOrEmpty(m_Config.SecondaryText))
 		{
-			rect = new Rect(0f, 0f, num, RectInLCS.height);
-			rect2 = default(Rect);
+			nameRect = new Rect(0f, 0f, textWidth, RectInLCS.height);
+			secondaryRect = default(Rect);
 		}
 		else if (m_Config.SwapTexts)
 		{
-			rect = ((!AppConfig.IS_HD) ? new Rect(0f, 28f, num, 25f) : new Rect(0f, 24f, num, 20f));
-			rect2 = ((!AppConfig.IS_HD) ? new Rect(0f, 8f, num, 20f) : new Rect(0f, 7f, num, 16f));
+			nameRect = ((!AppConfig.IS_HD) ? new Rect(0f, 28f, textWidth, 25f) : new Rect(0f, 24f, textWidth, 20f));
+			secondaryRect = ((!AppConfig.IS_HD) ? new Rect(0f, 8f, textWidth, 20f) : new Rect(0f, 7f, textWidth, 16f));
 		}
 		else
 		{
-			rect = ((!AppConfig.IS_HD) ? new Rect(0f, 6f, num, 25f) : new Rect(0f, 6f, num, 20f));
-			rect2 = ((!AppConfig.IS_HD) ? new Rect(0f, 31f, num, 20f) : new Rect(0f, 26f, num, 16f));
+			nameRect = ((!AppConfig.IS_HD) ? new Rect(0f, 6f, textWidth, 25f) : new Rect(0f, 6f, textWidth, 20f));
+			secondaryRect = ((!AppConfig.IS_HD) ? new Rect(0f, 31f, textWidth, 20f) : new Rect(0f, 26f, textWidth, 16f));
 		}
-		UIText.Create(uINode, "name", rect, m_Config.NameText, uIStyle);
+		UIText.Create(labelsNode, "name", nameRect, m_Config.NameText, nameStyle);
 		if (!string.IsNullOrEmpty(m_Config.SecondaryText))
 		{
-			UIText.Create(uINode, "secondary", rect2, m_Config.SecondaryText, uIStyle2);
+			UIText.Create(labelsNode, "secondary", secondaryRect, m_Config.SecondaryText, secondaryStyle);
 		}
-		_Offset += num + 10f;
+		_Offset += textWidth + 10f;
 	}
 
 	private void CreateResult(float _Offset)
 	{
 		if (!string.IsNullOrEmpty(m_Config.ResultText))
 		{
-			UIStyle uIStyle = UIRender.GetStyle("news_feed_table_notification_lighter");
-			UISize spriteSize = uIStyle.SpriteSize;
-			m_TopStar = UIImage.Create(m_StarsNode, "top_star", new Rect((0f - spriteSize.width) * 0.5f, (0f - spriteSize.height) * 0.5f, spriteSize.width, spriteSize.height), uIStyle);
+			UIStyle starStyle = UIRender.GetStyle("news_feed_table_notification_lighter");
+			UISize spriteSize = starStyle.SpriteSize;
+			m_TopStar = UIImage.Create(m_StarsNode, "top_star", new Rect((0f - spriteSize.width) * 0.5f, (0f - spriteSize.height) * 0.5f, spriteSize.width, spriteSize.height), starStyle);
 			// Both stars share the same name.
-			m_BottomStar = UIImage.Create(m_StarsNode, "top_star", new Rect((0f - spriteSize.width) * 0.5f, RectInLCS.height - spriteSize.height * 0.5f, spriteSize.width, spriteSize.height), uIStyle);
-			UIStyle uIStyle2 = UIRender.GetStyle("table_notification_result_text");
-			float num = uIStyle2.CalcWidth(m_Config.ResultText);
-			m_ResultSize = _Offset + num + 10f;
+			m_BottomStar = UIImage.Create(m_StarsNode, "top_star", new Rect((0f - spriteSize.width) * 0.5f, RectInLCS.height - spriteSize.height * 0.5f, spriteSize.width, spriteSize.height), starStyle);
+			UIStyle resultStyle = UIRender.GetStyle("table_notification_result_text");
+			float resultWidth = resultStyle.CalcWidth(m_Config.ResultText);
+			m_ResultSize = _Offset + resultWidth + 10f;
 			// Height uses RectInLCS.height like the texts, so the result is centred vertically
 			// on the banner.
-			m_ResultText = UINode.Create(this, "result_pivot", new Rect(_Offset + 0.5f * num - 3f, RectInLCS.height * 0.5f, 0f, 0f), false);
-			UIText.Create(m_ResultText, "result", new Rect((0f - num) * 0.5f, (0f - RectInLCS.height) * 0.5f, num, RectInLCS.height), m_Config.ResultText, uIStyle2);
+			m_ResultText = UINode.Create(this, "result_pivot", new Rect(_Offset + 0.5f * resultWidth - 3f, RectInLCS.height * 0.5f, 0f, 0f), false);
+			UIText.Create(m_ResultText, "result", new Rect((0f - resultWidth) * 0.5f, (0f - RectInLCS.height) * 0.5f, resultWidth, RectInLCS.height), m_Config.ResultText, resultStyle);
 		}
 	}
 
@@ -466,12 +466,12 @@ public class UIPopupNotification : UINode
 		// An avatar on the right is only added when the icon is not already an avatar.
 		if (!AvatarIcon && m_Config.PlayerInfo != null)
 		{
-			float num = 2f;
+			float margin = 2f;
 			// The avatar is square, with a 2 unit margin above and below.
-			float num2 = RectInLCS.height - 2f * num;
-			m_AvatarNode = UINode.Create(this, "avatar_pivot", new Rect(_Offset + num + num2 / 2f, RectInLCS.height / 2f, 0f, 0f), false);
-			m_AvatarImage = UIPlayerAvatarMasked.Create(m_AvatarNode, "avatar", new Rect((0f - num2) / 2f, (0f - num2) / 2f, num2, num2), m_Config.PlayerInfo, "Masks/notification_right_icon_mask", Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f);
-			_Offset += num2 + 2f * num;
+			float avatarSize = RectInLCS.height - 2f * margin;
+			m_AvatarNode = UINode.Create(this, "avatar_pivot", new Rect(_Offset + margin + avatarSize / 2f, RectInLCS.height / 2f, 0f, 0f), false);
+			m_AvatarImage = UIPlayerAvatarMasked.Create(m_AvatarNode, "avatar", new Rect((0f - avatarSize) / 2f, (0f - avatarSize) / 2f, avatarSize, avatarSize), m_Config.PlayerInfo, "Masks/notification_right_icon_mask", Color.clear, Color.white, Color.clear, Color.clear, Color.clear, Vector2.zero, 0f);
+			_Offset += avatarSize + 2f * margin;
 		}
 	}
 
@@ -480,17 +480,17 @@ public class UIPopupNotification : UINode
 		if (m_Config.GetTime != null)
 		{
 			m_TimerOffset = _Offset;
-			float num = ((!AppConfig.IS_HD) ? 20 : 18);
+			float halfHeight = ((!AppConfig.IS_HD) ? 20 : 18);
 			m_TimerWidth = ((!AppConfig.IS_HD) ? ((!m_Config.UseSimpleTimer) ? 120 : 80) : ((!m_Config.UseSimpleTimer) ? 115 : 76));
 			// The timer pivot is at its right edge; its child rect goes left by the full width.
 			m_Timer = UINode.Create(this, "timer_pivot", new Rect(_Offset + m_TimerWidth, RectInLCS.height / 2f, 0f, 0f), false);
 			if (m_Config.UseSimpleTimer)
 			{
-				UITimer.Create(m_Timer, "timer", new Rect(0f - m_TimerWidth, 0f - num, m_TimerWidth, num * 2f), new UISize(num, num * 2f), m_Config.GetTime);
+				UITimer.Create(m_Timer, "timer", new Rect(0f - m_TimerWidth, 0f - halfHeight, m_TimerWidth, halfHeight * 2f), new UISize(halfHeight, halfHeight * 2f), m_Config.GetTime);
 			}
 			else
 			{
-				UIClock.Create(m_Timer, "timer", new Rect(0f - m_TimerWidth, 0f - num, m_TimerWidth, num * 2f), new UISize(num, num * 2f), m_Config.GetTime, UIRender.GetStyle("collection_days_expired_label"), null, null, null, UIClock.THREE_DAYS_TIMER);
+				UIClock.Create(m_Timer, "timer", new Rect(0f - m_TimerWidth, 0f - halfHeight, m_TimerWidth, halfHeight * 2f), new UISize(halfHeight, halfHeight * 2f), m_Config.GetTime, UIRender.GetStyle("collection_days_expired_label"), null, null, null, UIClock.THREE_DAYS_TIMER);
 			}
 			// The 10 unit gap after the timer is part of the final width.
 			_Offset += m_TimerWidth + 10f;
