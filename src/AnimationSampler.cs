@@ -46,8 +46,7 @@ public class AnimationSampler : MonoBehaviour
 
     private void Update()
     {
-        float num = Time.time - this.m_StartTime;
-        this.InnerUpdate(num);
+        this.InnerUpdate(Time.time - this.m_StartTime);
     }
 
     public void Start()
