@@ -244,25 +244,25 @@ public class GameInviteEventArgs : ServerEventArgs
 		UINewsFeedUtility.CreateFriendAvatar(content, new Rect(17f, 0.5f * (content.Rect.height - 88f), 88f, 88f), this.PlayerInfo);
 		string text = Language.Get("NOTIFICATION_MESSAGE_PLAY", false, null).ToUpperInvariant();
 		UIStyle style = UIRender.GetStyle("events_box_accept_button");
-		float val = style.CalcWidth(text);
+		float labelWidth = style.CalcWidth(text);
 		// Button width follows the label, clamped to 100..208; for example a 60-wide label gives
 		// 160 and a 150-wide label gives 208.
-		float num = Mathf.Clamp(100f + val, 100f, 208f);
-		UIButton.Create(content, "button", new Rect(content.Rect.width - num - 14f - 11f, 31f, num + 14f, 62f), text, style, new Action(this.Play), null);
+		float buttonWidth = Mathf.Clamp(100f + labelWidth, 100f, 208f);
+		UIButton.Create(content, "button", new Rect(content.Rect.width - buttonWidth - 14f - 11f, 31f, buttonWidth + 14f, 62f), text, style, new Action(this.Play), null);
 		// The text column fills the space between the 120-wide avatar area and the button, so its
 		// width shrinks as the button grows.
-		UINode content2 = UINode.Create(content, "content", new Rect(120f, 10f, content.Rect.width - (24f + num) - 138f, 100f), false);
-		UIStyle style2 = UIRender.GetStyle("news_feed_game_invite_title");
-		UISize uisize = (UISize)style2.CalcSize(this.MainText, content2.Rect.width, false);
+		UINode textColumn = UINode.Create(content, "content", new Rect(120f, 10f, content.Rect.width - (24f + buttonWidth) - 138f, 100f), false);
+		UIStyle titleStyle = UIRender.GetStyle("news_feed_game_invite_title");
+		UISize titleSize = (UISize)titleStyle.CalcSize(this.MainText, textColumn.Rect.width, false);
 		// The title is capped at 70 high and centred, with 36 kept below it for the info line; a
 		// 26-high title starts at 0.5*(100-36-26)=19.
-		float num2 = 0.5f * (content2.Rect.height - 26f - 10f - Mathf.Min(uisize.height, 70f));
-		UIText uitext = UIText.Create(content2, "text", new Rect(0f, num2, content2.Rect.width, Mathf.Min(uisize.height, 70f)), this.MainText, style2, false, null);
-		UIText uitext2 = UIText.Create(content2, "text", new Rect(0f, uitext.Rect.yMax, content2.Rect.width, content2.Rect.height - uitext.Rect.yMax), this.InfoText, UIRender.GetStyle("news_feed_game_invite_text"), false, null);
+		float titleY = 0.5f * (textColumn.Rect.height - 26f - 10f - Mathf.Min(titleSize.height, 70f));
+		UIText titleText = UIText.Create(textColumn, "text", new Rect(0f, titleY, textColumn.Rect.width, Mathf.Min(titleSize.height, 70f)), this.MainText, titleStyle, false, null);
+		UIText infoText = UIText.Create(textColumn, "text", new Rect(0f, titleText.Rect.yMax, textColumn.Rect.width, textColumn.Rect.height - titleText.Rect.yMax), this.InfoText, UIRender.GetStyle("news_feed_game_invite_text"), false, null);
 		// Every entry after the first in the list is drawn dimmed.
 		if (_IndexInList > 0)
 		{
-			uitext.Alpha = (uitext2.Alpha = 0.8f);
+			titleText.Alpha = (infoText.Alpha = 0.8f);
 		}
 		return content;
 	}
