@@ -75,8 +75,8 @@ public class LevelEarnedEventArgs : ServerEventArgs
 		{
 			return UINewsFeedUtility.CreateNewsFeedView(_Group, _SuggestedRect, LevelUtils.GetLevelIcon(this.Level), new Action<UINode>(delegate(UINode _Content)
 			{
-				UIText uitext = UIText.Create(_Content, "text", new Rect(0f, 26f, _Content.RectInLCS.width, 28f), Language.Get("NOTIFICATION_CONGRATULATIONS", false, null), UIRender.GetStyle("news_feed_item_text_colored"), false, null);
-				UIText.Create(_Content, "text_small", new Rect(0f, uitext.Rect.yMax + 2f, _Content.RectInLCS.width, 24f), Language.Format("NOTIFICATION_MESSAGE_LEVEL_EARNED_TEXT", new object[]
+				UIText congratulationsText = UIText.Create(_Content, "text", new Rect(0f, 26f, _Content.RectInLCS.width, 28f), Language.Get("NOTIFICATION_CONGRATULATIONS", false, null), UIRender.GetStyle("news_feed_item_text_colored"), false, null);
+				UIText.Create(_Content, "text_small", new Rect(0f, congratulationsText.Rect.yMax + 2f, _Content.RectInLCS.width, 24f), Language.Format("NOTIFICATION_MESSAGE_LEVEL_EARNED_TEXT", new object[]
 				{
 					this.Level
 				}), UIRender.GetStyle("news_feed_item_text_small"), false, null);

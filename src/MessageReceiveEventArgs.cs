@@ -76,7 +76,7 @@ public class MessageReceiveEventArgs : ServerEventArgs
 		}
 		string messageText = this.Message.GetMessageText();
 		// The preview is shortened to one line, at most 30% of the viewport width.
-		float num = Mathf.Min(UICamera.viewPort.width * 0.3f, _Style.CalcScreenWidth(messageText));
-		return Utility.ShortenString(messageText, 1, num, _Style);
+		float maxWidth = Mathf.Min(UICamera.viewPort.width * 0.3f, _Style.CalcScreenWidth(messageText));
+		return Utility.ShortenString(messageText, 1, maxWidth, _Style);
 	}
 }
