@@ -47,9 +47,9 @@ public class SoundStore : MonoBehaviour
 			// Range(int, int) leaves out the upper bound, so the offset falls in 1..Length-1 and
 			// never repeats the last clip when there are two or more. With 3 clips and last clip
 			// 0, the result is 1 or 2. With a single clip it always returns that clip.
-			int num = (UnityEngine.Random.Range(0, Clips.Length - 1) + m_LastClip + 1) % Clips.Length;
-			m_LastClip = num;
-			return Clips[num];
+			int clipIndex = (UnityEngine.Random.Range(0, Clips.Length - 1) + m_LastClip + 1) % Clips.Length;
+			m_LastClip = clipIndex;
+			return Clips[clipIndex];
 		}
 
 		public AudioSource PlaySfx2D(float _Volume = -1f)
@@ -205,9 +205,9 @@ public class SoundStore : MonoBehaviour
 	public void PlaySfx3D(Vector3 _Point, string _Track)
 	{
 		// This is a throwaway carrier object and is destroyed by the call below.
-		GameObject gameObject = new GameObject("PlaySoundAtPoint");
-		gameObject.transform.position = _Point;
-		PlaySfx3D(gameObject, _Track, true);
+		GameObject carrier = new GameObject("PlaySoundAtPoint");
+		carrier.transform.position = _Point;
+		PlaySfx3D(carrier, _Track, true);
 	}
 
 	public AudioSource PlaySfx2D(string _Sfx, float _Volume = -1f, bool _PlayAlways = false)
