@@ -47,13 +47,13 @@ public class CupPedestal
 		this.BorderRight = 18;
 		this.BorderTop = 32;
 		this.BorderBottom = 18;
-		XElement xelement = _Pedestal.SelectSingleElement("BORDER", null);
-		if (xelement != null)
+		XElement border = _Pedestal.SelectSingleElement("BORDER", null);
+		if (border != null)
 		{
-			this.BorderLeft = xelement.GetIntAttr("LEFT", this.BorderLeft);
-			this.BorderRight = xelement.GetIntAttr("RIGHT", this.BorderRight);
-			this.BorderTop = xelement.GetIntAttr("TOP", this.BorderTop);
-			this.BorderBottom = xelement.GetIntAttr("BOTTOM", this.BorderBottom);
+			this.BorderLeft = border.GetIntAttr("LEFT", this.BorderLeft);
+			this.BorderRight = border.GetIntAttr("RIGHT", this.BorderRight);
+			this.BorderTop = border.GetIntAttr("TOP", this.BorderTop);
+			this.BorderBottom = border.GetIntAttr("BOTTOM", this.BorderBottom);
 		}
 		this.FontColor = Utility.Str2Color(_Pedestal.GetStrAttr("FONT_COLOR", "#FFFFFFFFF"));
 		this.ShadowColor = Utility.Str2Color(_Pedestal.GetStrAttr("SHADOW_COLOR", "#00000077"));
@@ -97,9 +97,9 @@ public class CupPedestal
 		Dictionary<int, CupPedestal> dictionary = new Dictionary<int, CupPedestal>();
 		if (_Pedestals != null)
 		{
-			foreach (XElement xelement in _Pedestals)
+			foreach (XElement pedestalNode in _Pedestals)
 			{
-				CupPedestal cupPedestal = new CupPedestal(xelement);
+				CupPedestal cupPedestal = new CupPedestal(pedestalNode);
 				if (!dictionary.ContainsKey(cupPedestal.ID))
 				{
 					dictionary[cupPedestal.ID] = cupPedestal;

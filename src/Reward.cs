@@ -31,18 +31,18 @@ public class Reward {
 	/// known item gives 3.
 	/// </summary>
 	public Int32 NumTypes { get {
-			var num = 0;
+			var count = 0;
 
 			if (Chips > 0)
-				++num;
+				++count;
 			if (Coins > 0)
-				++num;
+				++count;
 			if (Tickets > 0)
-				++num;
+				++count;
 			if (FirstItem != null)
-				++num;
+				++count;
 
-			return num;
+			return count;
 		} }
 
 	/// <summary>
