@@ -117,8 +117,7 @@ public class PlayerHost : PlayerRoulette
 		{
 			m_Roulette.GUIPlayersAnim.SetDisplayMoneyMode(Info.ID, GUIPlayerView.CurrentDisplayMoneyMode.TotalBet);
 		}
-		BetInfo2[] array = _Bets;
-		foreach (BetInfo2 betInfo in array)
+		foreach (BetInfo2 betInfo in _Bets)
 		{
 			if (Money < betInfo.Amount)
 			{
@@ -169,8 +168,7 @@ public class PlayerHost : PlayerRoulette
 	{
 		lastBetInfo = null;
 		List<BetInfo2> list = new List<BetInfo2>();
-		Cell[] array = m_Roulette.FindAllCellsWithTypes(_Cells);
-		foreach (Cell cell in array)
+		foreach (Cell cell in m_Roulette.FindAllCellsWithTypes(_Cells))
 		{
 			list.Add(new BetInfo2(0.0, cell));
 		}
