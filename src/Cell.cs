@@ -110,7 +110,7 @@ public class Cell : BaseCell
         // Accepts 0..37, where 37 is the index used for Number00; anything else is Unknown.
         if (_Number >= 0 && _Number <= 37)
         {
-            return (CellType)((int)1 + _Number);
+            return (CellType)(1 + _Number);
         }
         else
         {
