@@ -165,8 +165,8 @@ namespace Network
 
       var encryptor = tRijndael.CreateEncryptor();
 
-      var encrptedData = Encoding.UTF8.GetBytes(_Data);
-      return encryptor.TransformFinalBlock(encrptedData, 0, (int)encrptedData.Length);
+      var plainData = Encoding.UTF8.GetBytes(_Data);
+      return encryptor.TransformFinalBlock(plainData, 0, plainData.Length);
       
     }
     
