@@ -850,8 +850,7 @@ public class ResourceManager : MonoBehaviour
             var md5Crypt = MD5.Create();
             byte[] plainText = utf8Encode.GetBytes(_Url + _SuffixSet.Set);
             byte[] resultHash = md5Crypt.ComputeHash(plainText);
-            var hash = new UInt128(resultHash);
-            return hash;
+            return new UInt128(resultHash);
         }
         catch (System.Exception)
         {

@@ -187,8 +187,7 @@ namespace NewsFeed
             {
                 // Views are always 120 high at offset (4,2); items without INewsFeedView yield no
                 // node.
-                UINode _node = (_Item as INewsFeedView).CreateView(null, new Rect(4, 2, _Width, 120), UIContentStyle.NewsFeed, _IndexInGroup);
-                return _node;
+                return (_Item as INewsFeedView).CreateView(null, new Rect(4, 2, _Width, 120), UIContentStyle.NewsFeed, _IndexInGroup);
             }
             return null;
         }
