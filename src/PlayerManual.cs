@@ -921,25 +921,25 @@ public class PlayerManual : PlayerRoulette, IControl
         _EndPoint = UICamera.Camera.WorldToScreenPoint(_EndPoint);
 
         var ray = m_Roulette.GUICamera.Camera.ScreenPointToRay(_StartPoint);
-        var hitInfo = CollisionManager.Raycast(ray, Layers.GetFlags(m_Roulette.LayerCell, m_Roulette.LayerButton, m_Roulette.LayerAnonce), Layers.GetFlags(m_Roulette.ObjectsLayer));
+        var startHit = CollisionManager.Raycast(ray, Layers.GetFlags(m_Roulette.LayerCell, m_Roulette.LayerButton, m_Roulette.LayerAnonce), Layers.GetFlags(m_Roulette.ObjectsLayer));
 
         ray = m_Roulette.GUICamera.Camera.ScreenPointToRay(_EndPoint);
-        var hitInfo2 = CollisionManager.Raycast(ray, Layers.GetFlags(m_Roulette.LayerCell, m_Roulette.LayerButton, m_Roulette.LayerAnonce), Layers.GetFlags(m_Roulette.ObjectsLayer));
+        var endHit = CollisionManager.Raycast(ray, Layers.GetFlags(m_Roulette.LayerCell, m_Roulette.LayerButton, m_Roulette.LayerAnonce), Layers.GetFlags(m_Roulette.ObjectsLayer));
 
-        GameObject button = null;
-        GameObject button2 = null;
-        if (hitInfo != null && hitInfo.Layer == m_Roulette.LayerButton)
+        GameObject startButton = null;
+        GameObject endButton = null;
+        if (startHit != null && startHit.Layer == m_Roulette.LayerButton)
         {
-            button = hitInfo.Collision;
+            startButton = startHit.Collision;
         }
-        if (hitInfo2 != null && hitInfo2.Layer == m_Roulette.LayerButton && hitInfo2.Collision == button)
+        if (endHit != null && endHit.Layer == m_Roulette.LayerButton && endHit.Collision == startButton)
         {
-            button2 = hitInfo2.Collision;
+            endButton = endHit.Collision;
         }
 
-        if (button2 != null && button2.GetComponent<GUIDots>() != null)
+        if (endButton != null && endButton.GetComponent<GUIDots>() != null)
         {
-            button2.GetComponent<GUIDots>().Swipe(_StartPoint - _EndPoint);
+            endButton.GetComponent<GUIDots>().Swipe(_StartPoint - _EndPoint);
         }
     }
 
