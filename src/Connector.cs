@@ -69,7 +69,7 @@ public class Connector : MonoBehaviour
 	{
 		// Forces a full relogin after 1800 seconds without user interaction, but only while logged
 		// in, connected and not already reconnecting.
-		if (Time.time - UIRender.Instance.LastInteractionTime > 1800f && !this.Blocked && Account.instance.Status != 0 && GameClient.instance.IsConnected)
+		if (Time.time - UIRender.Instance.LastInteractionTime > FORCE_RELOGIN_TIMEOUT_SECONDS && !this.Blocked && Account.instance.Status != AccountStatus.Disconnect && GameClient.instance.IsConnected)
 		{
 			MenuLogin.Relogin("RESTORE_AFTER_TIMEOUT", "TIMEOUT_REASON");
 		}
