@@ -532,7 +532,7 @@ public abstract class PaymentManager : StoreItemsList
             // The news-feed start event is raised only when the offer is new, no start event is
             // already in the history, and more than MIN_TIME_FOR_EVENT (120 s) remain. For
             // example, a bonus that ends in 90 s updates silently.
-            if (isNew && !HasStartedEvents(NewsFeed.SpecialOfferType.PURCHASE_BONUS) && value.FinishTime > DateTime.Now.AddSeconds(120.0))
+            if (isNew && !HasStartedEvents(NewsFeed.SpecialOfferType.PURCHASE_BONUS) && value.FinishTime > DateTime.Now.AddSeconds(MIN_TIME_FOR_EVENT))
             {
                 InvokeEvent(NewsFeed.SpecialOfferType.PURCHASE_BONUS);
             }
@@ -554,7 +554,7 @@ public abstract class PaymentManager : StoreItemsList
             bool isNew = value != null && (m_MarathonBonus == null || m_MarathonBonus.ID != value.ID);
             CheckMarathonDay(m_MarathonBonus, value);
             m_MarathonBonus = value;
-            if (isNew && !HasStartedEvents(NewsFeed.SpecialOfferType.MARATHON) && value.FinishTime > DateTime.Now.AddSeconds(120.0))
+            if (isNew && !HasStartedEvents(NewsFeed.SpecialOfferType.MARATHON) && value.FinishTime > DateTime.Now.AddSeconds(MIN_TIME_FOR_EVENT))
             {
                 InvokeEvent(NewsFeed.SpecialOfferType.MARATHON);
             }
@@ -577,7 +577,7 @@ public abstract class PaymentManager : StoreItemsList
             // A replacement offer with a different ID does not raise a start event.
             bool isNew = value != null && m_PersonalOffer == null;
             m_PersonalOffer = value;
-            if (isNew && !HasStartedEvents(NewsFeed.SpecialOfferType.PERSONAL_OFFER) && value.FinishTime > DateTime.Now.AddSeconds(120.0))
+            if (isNew && !HasStartedEvents(NewsFeed.SpecialOfferType.PERSONAL_OFFER) && value.FinishTime > DateTime.Now.AddSeconds(MIN_TIME_FOR_EVENT))
             {
                 InvokeEvent(NewsFeed.SpecialOfferType.PERSONAL_OFFER);
             }
