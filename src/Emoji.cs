@@ -50,7 +50,7 @@ public class Emoji : SingleAtlas
 
 	protected override RectanglePacker CrtRectanglePacker (int _Width, int _Height)
 	{
-		return new StraightPacker(_Width, 64 + 2);
+		return new StraightPacker(_Width, EMOJI_SIZE + 2);
 	}
 
 	protected override void Defragmentation (bool _Force = true)
