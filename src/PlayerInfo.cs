@@ -289,7 +289,7 @@ public class PlayerInfo
 	/// Access levels of 2 and above count as moderator. When MODERATOR is missing the level
 	/// defaults to 1, so the player is not a moderator.
 	/// </summary>
-	public bool IsModerator { get { return (int)AccessLevel >= 2; } }
+	public bool IsModerator { get { return AccessLevel >= AccessLevel.Moderator; } }
 
 	public bool InGame { get { return (InGameTables != null) ? InGameTables.Any() : false; } }
 
