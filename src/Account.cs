@@ -479,7 +479,7 @@ public class Account
     /// <summary>
     /// Folds one byte into a running string as two lowercase hex digits, e.g. 0x0A adds "0a".
     /// </summary>
-    private static Func<string, byte, string> dbo = (_Current, _T) => _Current + Convert.ToString(_T, 16).PadLeft(2, '0');
+    private static Func<string, byte, string> m_AppendHexByte = (_Current, _T) => _Current + Convert.ToString(_T, 16).PadLeft(2, '0');
 
     // Приватный конструктор
     private Account()
@@ -1110,10 +1110,10 @@ public class Account
         string rand                 = stringBuilder.ToString();
         // The device id is combined with the random text, hashed with SHA-1 and written as "U_"
         // plus 40 lowercase hex digits.
-        var    tmp                  = SystemInfo.deviceUniqueIdentifier + rand;
-        SHA1CryptoServiceProvider xP = new SHA1CryptoServiceProvider();
-        byte[] byteMd5              = xP.ComputeHash(Encoding.Default.GetBytes(tmp));
-        string magic                = byteMd5.Aggregate("U_", dbo);
+        var    seed                 = SystemInfo.deviceUniqueIdentifier + rand;
+        SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
+        byte[] hash                 = sha1.ComputeHash(Encoding.Default.GetBytes(seed));
+        string magic                = hash.Aggregate("U_", m_AppendHexByte);
 
 
         Print.Log("Generated magic number");
