@@ -517,15 +517,15 @@ public class DailyQuestManager : MonoBehaviour
                 // 7.
                 Func<Table, int> orderByPredicate = _Table =>
                 {
-                    int rezult = 0;
+                    int score = 0;
                     // Assumes every playing table has Session.Table set.
                     if (_GameID == _Table.Session.Table.GameID)
-                        rezult |= 1 << 2;
+                        score |= 1 << 2;
                     if (!_Table.Session.Spectate)
-                        rezult |= 1 << 1;
+                        score |= 1 << 1;
                     if (!_Table.IsRegularTable)
-                        rezult |= 1 << 0;
-                    return rezult;
+                        score |= 1 << 0;
+                    return score;
                 };
                 Table table = tables.OrderBy(orderByPredicate).FirstOrDefault();
                 if (table.IsNotNULL())
