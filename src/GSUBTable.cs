@@ -341,8 +341,8 @@ public class GSUBTable
 					return false;
 			}
 
-			int temp = _Index;
-			while (_Index < temp + InputCoverage.Length)
+			int startIndex = _Index;
+			while (_Index < startIndex + InputCoverage.Length)
 			{
 				bool isApplied = false;
 				foreach (var subst in Substitutions)
