@@ -131,8 +131,8 @@ public class TableConfig : MonoBehaviour
 
     private void SetupAmericanRoulettist()
     {
-        var rouletissto = transform.parent.Search("AmericanRoulettist");
-        rouletissto.transform.position += ActiveConfig.AmericanRoulettist.Offset;
+        var roulettist = transform.parent.Search("AmericanRoulettist");
+        roulettist.transform.position += ActiveConfig.AmericanRoulettist.Offset;
     }
 
     private void SetUpTableMesh()
