@@ -111,8 +111,6 @@ public class AnimationClipUtil
 		Keyframe src = new Keyframe(0.0f, _Src, interpolatedSpeed, interpolatedSpeed);
 		Keyframe dst = new Keyframe(_Length, _Dst, interpolatedSpeed, interpolatedSpeed);
 		
-		AnimationCurve ret = new AnimationCurve(new Keyframe[] { src, dst });
-		
-		return ret;
+		return new AnimationCurve(new Keyframe[] { src, dst });
 	}
 }

@@ -86,8 +86,6 @@ public static class SplineUtility
             }
 		}
 
-		List<Vector3> ret = Dict.Values.ToList ();
-
-        return ret;
+		return Dict.Values.ToList ();
     }
 }
