@@ -26,7 +26,7 @@ public class WeeklyTournamentLostRankEventArgs : ServerEventArgs
 	[XmlIgnore]
 	public override int GroupId
 	{
-		get { return 3; }
+		get { return (int)NewsFeed.GroupId.WeeklyStatistics; }
 	}
 
 	/// <summary>

@@ -116,7 +116,7 @@ public abstract class TournamentInviteEventArgs<T> : ServerEventArgs, IPlayerInf
     {
         get
         {
-            return 4;
+            return (int)NewsFeed.GroupId.Invites;
         }
     }
 
@@ -298,31 +298,31 @@ public class TournamentWinEventArgs : ServerEventArgs
             // event is never grouped by its desk type.
             if (GameID == GameID.ROULETTE)
             {
-                return 8;
+                return (int)NewsFeed.GroupId.RouletteSitNGoHistory;
             }
 
             if (DeskType.IsSitnGo())
             {
-                return 5;
+                return (int)NewsFeed.GroupId.SitNGoHistory;
             }
 
             if (DeskType.IsShootout())
             {
-                return 6;
+                return (int)NewsFeed.GroupId.TournamentHistory;
             }
 
             if (DeskType.IsBoost())
             {
-                return 7;
+                return (int)NewsFeed.GroupId.BoostHistory;
             }
 
             if (DeskType.IsMTT())
             {
-                return 13;
+                return (int)NewsFeed.GroupId.MTTHistory;
             }
 
             // Desk types that match none of the checks above share group 8 with roulette.
-            return 8;
+            return (int)NewsFeed.GroupId.RouletteSitNGoHistory;
         }
     }
 
@@ -916,7 +916,7 @@ public class WeeklyTournamentFinishedEventArgs : ServerEventArgs
     {
         get
         {
-            return 2;
+            return (int)NewsFeed.GroupId.WeeklyHistory;
         }
     }
 

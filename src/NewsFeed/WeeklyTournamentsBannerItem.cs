@@ -20,7 +20,7 @@ namespace NewsFeed
         {
             get
             {
-                return 0;
+                return (int)NewsFeed.GroupId.WeeklyBanner;
             }
         }
 
