@@ -174,7 +174,7 @@ public class FriendManager : MonoBehaviour
 	public void InviteToTable(PlayerInfo _Info, Table _Table, System.Action _Success, Action<string> _Failed)
 	{
 		// In this case the rating dialog is shown and neither _Success nor _Failed is called.
-		if (_Table.GameID == 0 && _Table.IsSitngo && TournamentManager.Instance.WeeklySchedule.Current != null)
+		if (_Table.GameID == GameID.POKER && _Table.IsSitngo && TournamentManager.Instance.WeeklySchedule.Current != null)
 		{
 			UIDialogWeeklyTournamentRating.Instantiate(TournamentManager.Instance.WeeklySchedule.Current, true);
 			return;
