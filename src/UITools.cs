@@ -63,16 +63,16 @@ public class UITools
 			_DeltaTime = 1f;
 		}
 		// This sets the number of 1 ms steps; for example, 16.7 ms rounds to 17 steps.
-		int num = Mathf.RoundToInt(_DeltaTime * 1000f);
+		int stepCount = Mathf.RoundToInt(_DeltaTime * 1000f);
 		// The parameter is reused as the per-step lerp factor. For example, a strength of 10 gives
 		// 0.01 per millisecond.
 		_DeltaTime = 0.001f * _Strength;
-		float num2 = 0f;
-		for (int i = 0; i < num; i++)
+		float fraction = 0f;
+		for (int i = 0; i < stepCount; i++)
 		{
-			num2 = Mathf.Lerp(num2, 1f, _DeltaTime);
+			fraction = Mathf.Lerp(fraction, 1f, _DeltaTime);
 		}
-		return num2;
+		return fraction;
 	}
 
 	public static float SpringLerp(float _From, float _To, float _Strength, float _DeltaTime)
@@ -81,9 +81,9 @@ public class UITools
 		{
 			_DeltaTime = 1f;
 		}
-		int num = Mathf.RoundToInt(_DeltaTime * 1000f);
+		int stepCount = Mathf.RoundToInt(_DeltaTime * 1000f);
 		_DeltaTime = 0.001f * _Strength;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < stepCount; i++)
 		{
 			_From = Mathf.Lerp(_From, _To, _DeltaTime);
 		}
@@ -105,15 +105,15 @@ public class UITools
 		{
 			_DeltaTime = 1f;
 		}
-		float num = 1f - _Strength * 0.001f;
-		int num2 = Mathf.RoundToInt(_DeltaTime * 1000f);
-		Vector2 vector = Vector2.zero;
-		for (int i = 0; i < num2; i++)
+		float keepFactor = 1f - _Strength * 0.001f;
+		int stepCount = Mathf.RoundToInt(_DeltaTime * 1000f);
+		Vector2 offset = Vector2.zero;
+		for (int i = 0; i < stepCount; i++)
 		{
-			vector += _Velocity * 0.06f;
-			_Velocity += (1f - num) * (_DefaultVelocity - _Velocity);
+			offset += _Velocity * 0.06f;
+			_Velocity += (1f - keepFactor) * (_DefaultVelocity - _Velocity);
 		}
-		return vector;
+		return offset;
 	}
 
 	public static Vector2 ConstrainRect(Rect _Rect, Rect _Area)
@@ -127,66 +127,66 @@ public class UITools
 	/// </summary>
 	public static Vector2 ConstrainRect(Rect _Rect, Vector2 _Point)
 	{
-		Vector2 zero = Vector2.zero;
+		Vector2 offset = Vector2.zero;
 		if (_Rect.xMin > _Point.x)
 		{
-			zero.x += _Point.x - _Rect.xMin;
+			offset.x += _Point.x - _Rect.xMin;
 		}
 		if (_Rect.xMax < _Point.x)
 		{
-			zero.x -= _Rect.xMax - _Point.x;
+			offset.x -= _Rect.xMax - _Point.x;
 		}
 		if (_Rect.yMin > _Point.y)
 		{
-			zero.y += _Point.y - _Rect.yMin;
+			offset.y += _Point.y - _Rect.yMin;
 		}
 		if (_Rect.yMax < _Point.y)
 		{
-			zero.y -= _Rect.yMax - _Point.y;
+			offset.y -= _Rect.yMax - _Point.y;
 		}
-		return zero;
+		return offset;
 	}
 
 	public static Vector2 ConstrainRect(Vector2 _MinRect, Vector2 _MaxRect, Vector2 _MinArea, Vector2 _MaxArea)
 	{
-		Vector2 zero = Vector2.zero;
-		float num = _MaxRect.x - _MinRect.x;
-		float num2 = _MaxRect.y - _MinRect.y;
-		float num3 = _MaxArea.x - _MinArea.x;
-		float num4 = _MaxArea.y - _MinArea.y;
+		Vector2 offset = Vector2.zero;
+		float rectWidth = _MaxRect.x - _MinRect.x;
+		float rectHeight = _MaxRect.y - _MinRect.y;
+		float areaWidth = _MaxArea.x - _MinArea.x;
+		float areaHeight = _MaxArea.y - _MinArea.y;
 		// When the rect is wider than the area, the area is widened on both sides, so the rect can
 		// move within the oversize range instead of jittering between edges.
-		if (num > num3)
+		if (rectWidth > areaWidth)
 		{
-			float num5 = num - num3;
-			_MinArea.x -= num5;
-			_MaxArea.x += num5;
+			float excessWidth = rectWidth - areaWidth;
+			_MinArea.x -= excessWidth;
+			_MaxArea.x += excessWidth;
 		}
-		if (num2 > num4)
+		if (rectHeight > areaHeight)
 		{
-			float num6 = num2 - num4;
-			_MinArea.y -= num6;
-			_MaxArea.y += num6;
+			float excessHeight = rectHeight - areaHeight;
+			_MinArea.y -= excessHeight;
+			_MaxArea.y += excessHeight;
 		}
 		// This returns the shift that pulls the rect back inside the area. Both sides can apply at
 		// once, adding to each other.
 		if (_MinRect.x < _MinArea.x)
 		{
-			zero.x += _MinArea.x - _MinRect.x;
+			offset.x += _MinArea.x - _MinRect.x;
 		}
 		if (_MaxRect.x > _MaxArea.x)
 		{
-			zero.x -= _MaxRect.x - _MaxArea.x;
+			offset.x -= _MaxRect.x - _MaxArea.x;
 		}
 		if (_MinRect.y < _MinArea.y)
 		{
-			zero.y += _MinArea.y - _MinRect.y;
+			offset.y += _MinArea.y - _MinRect.y;
 		}
 		if (_MaxRect.y > _MaxArea.y)
 		{
-			zero.y -= _MaxRect.y - _MaxArea.y;
+			offset.y -= _MaxRect.y - _MaxArea.y;
 		}
-		return zero;
+		return offset;
 	}
 
 	public static UINode CreateObject(Type _Type)
@@ -206,15 +206,15 @@ public class UITools
 	public static T CreateObject<T>(UINode _Group, string _Name) where T : UINode
 	{
 		// The node is taken from the pool instead of being built with new GameObject.
-		T t = UIPool.CreateObject<T>();
-		t.name = _Name;
+		T node = UIPool.CreateObject<T>();
+		node.name = _Name;
 		// This is counted only when stats are enabled.
 		UITools.LogNodeCreation(typeof(T));
 		if (_Group.IsNotNULL())
 		{
-			_Group.LinkChild(t);
+			_Group.LinkChild(node);
 		}
-		return t;
+		return node;
 	}
 
 	public static T InstantiateNode<T>(UINode _Group, Rect _Rect, string _Path, UITools.NodeScaleMode _ScaleMode = UITools.NodeScaleMode.None) where T : UINode
@@ -223,54 +223,54 @@ public class UITools
 		{
 			return null;
 		}
-		T t = ResourceManager.Load<T>(_Path, true);
+		T prefab = ResourceManager.Load<T>(_Path, true);
 		// The object is cast to UINode so that the node's own null check is used rather than a
 		// plain reference comparison.
-		if (((UINode)t).IsNULL())
+		if (((UINode)prefab).IsNULL())
 		{
 			return null;
 		}
-		T t2 = UnityEngine.Object.Instantiate<T>(t);
+		T node = UnityEngine.Object.Instantiate<T>(prefab);
 		UITools.LogNodeCreation(typeof(T));
 		if (_Group.IsNotNULL())
 		{
-			_Group.LinkChild(t2);
+			_Group.LinkChild(node);
 			// The scale compares the target rect with the prefab's local rect. With None, the
 			// prefab's scale is kept.
-			float num = _Rect.width / ((UINode)t2).RectInLCS.width;
-			float num2 = _Rect.height / ((UINode)t2).RectInLCS.height;
-			Vector3 localScale = t2.transform.localScale;
+			float scaleX = _Rect.width / ((UINode)node).RectInLCS.width;
+			float scaleY = _Rect.height / ((UINode)node).RectInLCS.height;
+			Vector3 localScale = node.transform.localScale;
 			switch (_ScaleMode)
 			{
 			case UITools.NodeScaleMode.Fit:
 			{
-				float num3 = Mathf.Min(num, num2);
-				localScale.x = num3;
-				localScale.y = num3;
-				localScale.z = num3;
+				float uniformScale = Mathf.Min(scaleX, scaleY);
+				localScale.x = uniformScale;
+				localScale.y = uniformScale;
+				localScale.z = uniformScale;
 				break;
 			}
 			case UITools.NodeScaleMode.Fill:
 			{
-				float num3 = Mathf.Max(num, num2);
-				localScale.x = num3;
-				localScale.y = num3;
-				localScale.z = num3;
+				float uniformScale = Mathf.Max(scaleX, scaleY);
+				localScale.x = uniformScale;
+				localScale.y = uniformScale;
+				localScale.z = uniformScale;
 				break;
 			}
 			case UITools.NodeScaleMode.Stretch:
-				localScale.x = num;
-				localScale.y = num2;
+				localScale.x = scaleX;
+				localScale.y = scaleY;
 				// Z uses the mean of the two factors because the stretch has no depth component.
-				localScale.z = (num + num2) / 2f;
+				localScale.z = (scaleX + scaleY) / 2f;
 				break;
 			}
 			// Placement and scaling happen only when a group is given; a node without a parent
 			// keeps the prefab's transform.
-			t2.transform.localPosition = new Vector3(_Rect.center.x, _Rect.center.y, t2.transform.localPosition.z);
-			t2.transform.localScale = localScale;
+			node.transform.localPosition = new Vector3(_Rect.center.x, _Rect.center.y, node.transform.localPosition.z);
+			node.transform.localScale = localScale;
 		}
-		return t2;
+		return node;
 	}
 
 	public static T AttachNode<T>(GameObject _GameObject) where T : UINode
@@ -279,34 +279,34 @@ public class UITools
 		{
 			return null;
 		}
-		T t = _GameObject.AddComponent<T>();
+		T node = _GameObject.AddComponent<T>();
 		UITools.LogNodeCreation(typeof(T));
 		if (_GameObject.transform.parent != null)
 		{
 			UINode component = _GameObject.transform.parent.GetComponent<UINode>();
 			if (component.IsNotNULL())
 			{
-				component.LinkChild(t);
+				component.LinkChild(node);
 			}
 		}
-		return t;
+		return node;
 	}
 
 	public static T InstantiateObject<T>(UINode _Group, string _Name, string _Filename) where T : Component
 	{
-		GameObject gameObject = ResourceManager.Load<GameObject>(_Filename, true);
-		if (gameObject == null)
+		GameObject prefab = ResourceManager.Load<GameObject>(_Filename, true);
+		if (prefab == null)
 		{
 			Print.LogError("Couldn't load prefab: " + _Filename);
 			return null;
 		}
-		GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-		if (gameObject2 == null)
+		GameObject instance = UnityEngine.Object.Instantiate<GameObject>(prefab);
+		if (instance == null)
 		{
 			Print.LogError("Couldn't instantiate gameObject for predab " + _Filename);
 		}
-		gameObject2.layer = Layers.UI;
-		T component = gameObject2.GetComponent<T>();
+		instance.layer = Layers.UI;
+		T component = instance.GetComponent<T>();
 		// If the prefab lacks the component, the instance is destroyed so that no orphan object is
 		// left behind.
 		if (component == null || (component is UINode && (component as UINode).IsNULL()))
@@ -318,7 +318,7 @@ public class UITools
 				" on prefab ",
 				_Filename
 			}));
-			UnityEngine.Object.Destroy(gameObject2);
+			UnityEngine.Object.Destroy(instance);
 			return null;
 		}
 		component.name = _Name;
@@ -381,16 +381,16 @@ public class UITools
 		// The stats go through the error log so they show up even when lower log levels are
 		// filtered out.
 		Print.LogError("-------- UI Stats --------");
-		int num = 0;
-		int num2 = 0;
+		int nodeCount = 0;
+		int vertexCount = 0;
 		foreach (KeyValuePair<Type, UITools.StatsTypeDescr> keyValuePair in UITools.m_Stats)
 		{
 			Print.LogError(string.Format("{0}: {1} ({2} vertices)", keyValuePair.Key.Name, keyValuePair.Value.Count, keyValuePair.Value.Vertices));
-			num += keyValuePair.Value.Count;
-			num2 += keyValuePair.Value.Vertices;
+			nodeCount += keyValuePair.Value.Count;
+			vertexCount += keyValuePair.Value.Vertices;
 		}
-		Print.LogError("Total vertices: " + num2);
-		Print.LogError("Total nodes: " + num);
+		Print.LogError("Total vertices: " + vertexCount);
+		Print.LogError("Total nodes: " + nodeCount);
 	}
 
 	public static void DisableStats()
