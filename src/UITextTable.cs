@@ -61,109 +61,109 @@ public class UITextTable : UINode
 		base.Create(_Rect);
 		// Dimension 0 holds the rows and dimension 1 the columns. At least two rows are needed, or
 		// the row height divides by zero.
-		int length = _ContentInfo.GetLength(0);
-		int length2 = _ContentInfo.GetLength(1);
-		float num = 50f;
+		int rowCount = _ContentInfo.GetLength(0);
+		int columnCount = _ContentInfo.GetLength(1);
+		float headerHeight = 50f;
 		// Each body row shares the height below the 50-unit header, minus spacing. For example, a
 		// height of 250 with 5 rows gives 200/4-2 = 48.
-		float num2 = (_Rect.height - num) / (float)(length - 1) - 2f;
-		float[] array = new float[_ContentInfo.GetLength(1)];
-		float num3 = 0f;
-		int num4 = 0;
-		for (int i = 0; i < length2; i++)
+		float rowHeight = (_Rect.height - headerHeight) / (float)(rowCount - 1) - SPACING;
+		float[] columnWidths = new float[_ContentInfo.GetLength(1)];
+		float fixedWidth = 0f;
+		int fixedColumnCount = 0;
+		for (int i = 0; i < columnCount; i++)
 		{
-			float num5 = 0f;
-			for (int j = 0; j < length; j++)
+			float columnWidth = 0f;
+			for (int j = 0; j < rowCount; j++)
 			{
 				if (_ContentInfo[j, i].Width != null)
 				{
-					num5 = Math.Max(num5, _ContentInfo[j, i].Width.Value);
+					columnWidth = Math.Max(columnWidth, _ContentInfo[j, i].Width.Value);
 				}
 			}
-			array[i] = num5;
+			columnWidths[i] = columnWidth;
 			// Columns whose width is 0 or unset count as flexible and share the width left over.
-			if (!Mathf.Approximately(0f, array[i]))
+			if (!Mathf.Approximately(0f, columnWidths[i]))
 			{
-				num3 += num5;
-				num4++;
+				fixedWidth += columnWidth;
+				fixedColumnCount++;
 			}
 		}
 		// This only logs an error; the layout still goes ahead, so flexible columns can end up
 		// with a negative width.
-		if (num3 + (float)(length2 - 1) * 2f > _Rect.width)
+		if (fixedWidth + (float)(columnCount - 1) * SPACING > _Rect.width)
 		{
 			Print.LogError("[UITextTable] Invalid table width");
 		}
-		for (int k = 0; k < length2; k++)
+		for (int k = 0; k < columnCount; k++)
 		{
-			if (Mathf.Approximately(0f, array[k]))
+			if (Mathf.Approximately(0f, columnWidths[k]))
 			{
 				// For example, a width of 300 with 3 columns, one of them fixed at 100, gives
 				// (300-100-4)/2 = 98 for each of the other two.
-				array[k] = (_Rect.width - num3 - (float)(length2 - 1) * 2f) / (float)(length2 - num4);
+				columnWidths[k] = (_Rect.width - fixedWidth - (float)(columnCount - 1) * SPACING) / (float)(columnCount - fixedColumnCount);
 			}
 		}
-		float num7;
+		float columnX;
 		if (_Simple)
 		{
-			UIImage.Create(this, "background", new Rect(0f, 0f, _Rect.width, num), UIRender.GetStyle("background_transparent_top"), false);
-			UIImage.Create(this, "background", new Rect(0f, num + 2f, _Rect.width, _Rect.height - num - 2f), UIRender.GetStyle("background_transparent_bottom"), false);
-			for (int l = 1; l < length - 1; l++)
+			UIImage.Create(this, "background", new Rect(0f, 0f, _Rect.width, headerHeight), UIRender.GetStyle("background_transparent_top"), false);
+			UIImage.Create(this, "background", new Rect(0f, headerHeight + SPACING, _Rect.width, _Rect.height - headerHeight - SPACING), UIRender.GetStyle("background_transparent_bottom"), false);
+			for (int l = 1; l < rowCount - 1; l++)
 			{
-				bool flag = false;
-				for (int m = 0; m < length2; m++)
+				bool nextRowHasText = false;
+				for (int m = 0; m < columnCount; m++)
 				{
 					// The separator under row l is drawn only when the next row has some text, so
 					// no line is drawn above empty rows.
 					if (!string.IsNullOrEmpty(_ContentInfo[l + 1, m].Text))
 					{
-						flag = true;
+						nextRowHasText = true;
 						break;
 					}
 				}
-				if (flag)
+				if (nextRowHasText)
 				{
-					Rect rect = new Rect(10f, num + (2f + num2) * (float)l + 0.5f, _Rect.width - 10f - 10f, 1f);
-					UIImage.Create(this, "separator", rect, UIRender.GetStyle("tcpoker_paytable_separator"), false);
+					Rect separatorRect = new Rect(SEPARATOR_OFFSET, headerHeight + (SPACING + rowHeight) * (float)l + 0.5f, _Rect.width - SEPARATOR_OFFSET - SEPARATOR_OFFSET, SEPARATOR_HEIGHT);
+					UIImage.Create(this, "separator", separatorRect, UIRender.GetStyle("tcpoker_paytable_separator"), false);
 				}
 			}
 		}
 		else
 		{
-			num7 = 0f;
-			for (int n = 0; n < length2; n++)
+			columnX = 0f;
+			for (int column = 0; column < columnCount; column++)
 			{
-				float num8 = array[n];
-				bool flag2 = n == 0;
-				for (int num9 = 0; num9 < length; num9++)
+				float columnWidth = columnWidths[column];
+				bool isFirstColumn = column == 0;
+				for (int row = 0; row < rowCount; row++)
 				{
 					// Outside the first column, row 1 is stretched over every body row, so each of
 					// these columns gets one tall background.
-					Rect rect2 = new Rect(num7, (num9 != 0) ? (num + 2f + (num2 + 2f) * (float)(num9 - 1)) : 0f, num8, (num9 != 0) ? ((!flag2) ? (num2 * (float)(length - 1) + 2f * (float)(length - 2)) : num2) : num);
-					if (num9 < 2 || flag2)
+					Rect backgroundRect = new Rect(columnX, (row != 0) ? (headerHeight + SPACING + (rowHeight + SPACING) * (float)(row - 1)) : 0f, columnWidth, (row != 0) ? ((!isFirstColumn) ? (rowHeight * (float)(rowCount - 1) + SPACING * (float)(rowCount - 2)) : rowHeight) : headerHeight);
+					if (row < 2 || isFirstColumn)
 					{
-						UIImage.Create(this, "background", rect2, UITextTable.GetItemBackgroundStyle(n, num9, length2, length), false);
+						UIImage.Create(this, "background", backgroundRect, UITextTable.GetItemBackgroundStyle(column, row, columnCount, rowCount), false);
 					}
-					if (!flag2 && num9 > 0 && num9 < length - 1)
+					if (!isFirstColumn && row > 0 && row < rowCount - 1)
 					{
-						UIImage.Create(this, "separator", new Rect(rect2.x + 10f, rect2.y + num2 + 0.5f, rect2.width - 10f - 10f, 1f), UIRender.GetStyle("tcpoker_paytable_separator"), false);
+						UIImage.Create(this, "separator", new Rect(backgroundRect.x + SEPARATOR_OFFSET, backgroundRect.y + rowHeight + 0.5f, backgroundRect.width - SEPARATOR_OFFSET - SEPARATOR_OFFSET, SEPARATOR_HEIGHT), UIRender.GetStyle("tcpoker_paytable_separator"), false);
 					}
 				}
-				num7 += num8 + 2f;
+				columnX += columnWidth + SPACING;
 			}
 		}
 		// The text pass reuses the same column offsets, so the text lines up with the backgrounds
 		// drawn above.
-		num7 = 0f;
-		for (int num10 = 0; num10 < length2; num10++)
+		columnX = 0f;
+		for (int column = 0; column < columnCount; column++)
 		{
-			float width = array[num10];
-			for (int num11 = 0; num11 < length; num11++)
+			float width = columnWidths[column];
+			for (int row = 0; row < rowCount; row++)
 			{
-				Rect rect3 = new Rect(num7, (num11 != 0) ? (num + 2f * (float)num11 + num2 * (float)(num11 - 1)) : 0f, width, (num11 != 0) ? num2 : num);
-				UIText.Create(this, "text", rect3, _ContentInfo[num11, num10].Text, _ContentInfo[num11, num10].Style, false, null);
+				Rect textRect = new Rect(columnX, (row != 0) ? (headerHeight + SPACING * (float)row + rowHeight * (float)(row - 1)) : 0f, width, (row != 0) ? rowHeight : headerHeight);
+				UIText.Create(this, "text", textRect, _ContentInfo[row, column].Text, _ContentInfo[row, column].Style, false, null);
 			}
-			num7 += width + 2f;
+			columnX += width + SPACING;
 		}
 	}
 
