@@ -49,41 +49,41 @@ public class UISpecialOfferReward : UIBonusPopup
 		int numTypes = m_Rewards.NumTypes;
 		// Four or more reward types switch to smaller rows (64 instead of 96) and a smaller top
 		// margin so the column still fits.
-		float num = m_Scale * ((numTypes >= 4) ? 64 : 96);
-		float num2 = m_Scale * ((numTypes < 4) ? 34 : 21);
+		float iconSize = m_Scale * ((numTypes >= 4) ? 64 : 96);
+		float offset = m_Scale * ((numTypes < 4) ? 34 : 21);
 		// The block height is the top margin plus one row and a 14 gap per type, plus 90 for the
 		// button or text. At scale 1 with 2 types that is 34 + 2*110 + 90 = 344.
-		float num3 = num2 + (float)numTypes * (num + m_Scale * 14f) + m_Scale * 90f;
-		UINode uINode = UINode.Create(_Parent, "right_block", new Rect(0.6f * _Parent.Rect.width + m_Scale * 16f, 0.5f * (_Parent.Rect.height - num3), 0.4f * _Parent.Rect.width - m_Scale * 32f, num3));
-		UIImage uIImage2 = UIImage.Create(uINode, "back_shadow", new Rect(0f, 0f, uINode.Rect.width, uINode.Rect.height), UIRender.GetStyle("news_feed_welcome_bonus_background_shadow"));
-		float num4 = m_Scale * ((numTypes >= 4) ? 40 : 56);
-		float num5 = m_Scale * ((numTypes >= 4) ? 36 : 48);
-		float num6 = num + m_Scale * 14f;
+		float blockHeight = offset + (float)numTypes * (iconSize + m_Scale * 14f) + m_Scale * 90f;
+		UINode rightBlock = UINode.Create(_Parent, "right_block", new Rect(0.6f * _Parent.Rect.width + m_Scale * 16f, 0.5f * (_Parent.Rect.height - blockHeight), 0.4f * _Parent.Rect.width - m_Scale * 32f, blockHeight));
+		UIImage backShadow = UIImage.Create(rightBlock, "back_shadow", new Rect(0f, 0f, rightBlock.Rect.width, rightBlock.Rect.height), UIRender.GetStyle("news_feed_welcome_bonus_background_shadow"));
+		float labelHeight = m_Scale * ((numTypes >= 4) ? 40 : 56);
+		float textHeight = m_Scale * ((numTypes >= 4) ? 36 : 48);
+		float rowStep = iconSize + m_Scale * 14f;
 		if (m_Rewards.Chips > 0)
 		{
-			CreateAmountReward(uINode, Language.Get("DAILY_BONUS_CHIPS"), Utility.CashToCompactString(m_Rewards.Chips), UIRender.GetStyle("news_feed_welcome_bonus_chips_icon"), num2, num, num4, num5);
+			CreateAmountReward(rightBlock, Language.Get("DAILY_BONUS_CHIPS"), Utility.CashToCompactString(m_Rewards.Chips), UIRender.GetStyle("news_feed_welcome_bonus_chips_icon"), offset, iconSize, labelHeight, textHeight);
 			// Each row that is drawn advances the offset by one row and gap, so absent rewards
 			// leave no gaps.
-			num2 += num6;
+			offset += rowStep;
 		}
 		if (m_Rewards.Coins > 0)
 		{
-			CreateAmountReward(uINode, Language.Get("NEWS_FEED_WELCOME_BONUS_ITEM_COINS"), Utility.CashToCompactString(m_Rewards.Coins), UIRender.GetStyle("news_feed_welcome_bonus_coins_icon"), num2, num, num4, num5);
-			num2 += num6;
+			CreateAmountReward(rightBlock, Language.Get("NEWS_FEED_WELCOME_BONUS_ITEM_COINS"), Utility.CashToCompactString(m_Rewards.Coins), UIRender.GetStyle("news_feed_welcome_bonus_coins_icon"), offset, iconSize, labelHeight, textHeight);
+			offset += rowStep;
 		}
 		if (m_Rewards.Tickets > 0)
 		{
-			CreateAmountReward(uINode, Language.Get("NEWS_FEED_WELCOME_BONUS_ITEM_TICKETS"), m_Rewards.Tickets.ToString(), UIRender.GetStyle("news_feed_welcome_bonus_tickets_icon"), num2, num, num4, num5);
-			num2 += num6;
+			CreateAmountReward(rightBlock, Language.Get("NEWS_FEED_WELCOME_BONUS_ITEM_TICKETS"), m_Rewards.Tickets.ToString(), UIRender.GetStyle("news_feed_welcome_bonus_tickets_icon"), offset, iconSize, labelHeight, textHeight);
+			offset += rowStep;
 		}
 		// Properties are drawn last and advance the offset only when at least one exists.
-		if (CreatePropertyReward(uINode, num2, num, num4, num5))
+		if (CreatePropertyReward(rightBlock, offset, iconSize, labelHeight, textHeight))
 		{
-			num2 += num6;
+			offset += rowStep;
 		}
 		if (m_ShowButton)
 		{
-			UIButton.Create(uINode, "button_go_to", new Rect((uIImage2.Rect.width - m_Scale * 260f) / 2f, num2 + m_Scale * 6f, m_Scale * 260f, m_Scale * 54f), true, false, false, m_ButtonText.ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), delegate
+			UIButton.Create(rightBlock, "button_go_to", new Rect((backShadow.Rect.width - m_Scale * 260f) / 2f, offset + m_Scale * 6f, m_Scale * 260f, m_Scale * 54f), true, false, false, m_ButtonText.ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), delegate
 			{
 				if (m_Close != null)
 				{
@@ -93,7 +93,7 @@ public class UISpecialOfferReward : UIBonusPopup
 		}
 		else
 		{
-			UIText.Create(uINode, "text_node", new Rect(m_Scale * 10f, num2, uIImage2.Rect.width - m_Scale * 20f, m_Scale * 72f), m_ButtonText, UIRender.GetStyle("special_offers_reward_text"));
+			UIText.Create(rightBlock, "text_node", new Rect(m_Scale * 10f, offset, backShadow.Rect.width - m_Scale * 20f, m_Scale * 72f), m_ButtonText, UIRender.GetStyle("special_offers_reward_text"));
 		}
 	}
 
@@ -131,17 +131,17 @@ public class UISpecialOfferReward : UIBonusPopup
 				CreateTip(properties, button);
 			});
 		}
-		float num = m_Scale * ((properties.Count == 1) ? 0 : 3);
-		float num2 = m_Scale * ((properties.Count <= 2) ? 6 : 3);
+		float stackShift = m_Scale * ((properties.Count == 1) ? 0 : 3);
+		float step = m_Scale * ((properties.Count <= 2) ? 6 : 3);
 		// At most three icons are stacked, drawn from last to first so the first ends up on top.
 		// Each one is shifted right and up by the step size.
-		for (int num3 = Mathf.Min(properties.Count, 3) - 1; num3 >= 0; num3--)
+		for (int iconIndex = Mathf.Min(properties.Count, 3) - 1; iconIndex >= 0; iconIndex--)
 		{
-			ShopItem shopItem = properties[num3];
-			Rect rect = new Rect(m_Scale * 36f - num + num2 * (float)num3, _Offset + m_Scale * 8f + num - num2 * (float)num3, m_Scale * 48f, m_Scale * 48f);
-			UIStyle uIStyle = UIRender.GetStyle("property_small_frame");
-			UIWebImage.Create(_Node, "reward_" + num3, rect, AtlasManager.instance.PrefetchStoreItemIcon(shopItem.Icon));
-			UIFrame.Create(_Node, "frame", uIStyle.AddPaddingToRect(rect), uIStyle);
+			ShopItem shopItem = properties[iconIndex];
+			Rect rect = new Rect(m_Scale * 36f - stackShift + step * (float)iconIndex, _Offset + m_Scale * 8f + stackShift - step * (float)iconIndex, m_Scale * 48f, m_Scale * 48f);
+			UIStyle frameStyle = UIRender.GetStyle("property_small_frame");
+			UIWebImage.Create(_Node, "reward_" + iconIndex, rect, AtlasManager.instance.PrefetchStoreItemIcon(shopItem.Icon));
+			UIFrame.Create(_Node, "frame", frameStyle.AddPaddingToRect(rect), frameStyle);
 		}
 		return true;
 	}
@@ -151,21 +151,21 @@ public class UISpecialOfferReward : UIBonusPopup
 		UIStyle textStyle = UIRender.GetStyle("tip_text_default");
 		// The tip is sized to its widest property name: 91 plus that width across, and 48 for the
 		// header plus 74 per property down.
-		float b = _Properties.Max((ShopItem _Property) => textStyle.CalcWidth(_Property.Name));
-		UITip.Instantiate(new Rect(0f, 0f, 91f + b, 48f + (float)_Properties.Count * 74f), UITip.ArrowAlignment.Right, delegate(UINode _Group, Rect _GroupRect)
+		float maxNameWidth = _Properties.Max((ShopItem _Property) => textStyle.CalcWidth(_Property.Name));
+		UITip.Instantiate(new Rect(0f, 0f, 91f + maxNameWidth, 48f + (float)_Properties.Count * 74f), UITip.ArrowAlignment.Right, delegate(UINode _Group, Rect _GroupRect)
 		{
-			float num = 4f;
-			UIText.Create(_Group, "help_title", new Rect(_GroupRect.x + 3f, _GroupRect.y + num, _GroupRect.width - 3f, 40f), Language.Get("SHOP_PROPERTY_PAGE").ToUpperInvariant(), UIRender.GetStyle("tournaments_window_text_header"));
-			num += 48f;
+			float top = 4f;
+			UIText.Create(_Group, "help_title", new Rect(_GroupRect.x + 3f, _GroupRect.y + top, _GroupRect.width - 3f, 40f), Language.Get("SHOP_PROPERTY_PAGE").ToUpperInvariant(), UIRender.GetStyle("tournaments_window_text_header"));
+			top += 48f;
 			foreach (ShopItem item in _Properties)
 			{
-				Rect rect = new Rect(_GroupRect.x + 3f, _GroupRect.y + num, 64f, 64f);
-				UIStyle uIStyle = UIRender.GetStyle("property_small_frame");
+				Rect rect = new Rect(_GroupRect.x + 3f, _GroupRect.y + top, 64f, 64f);
+				UIStyle frameStyle = UIRender.GetStyle("property_small_frame");
 				UIWebImage.Create(_Group, "reward_icon", rect, AtlasManager.instance.PrefetchStoreItemIcon(item.Icon));
-				UIFrame.Create(_Group, "frame", uIStyle.AddPaddingToRect(rect), uIStyle);
-				float num2 = _GroupRect.x + 64f + 22f + 3f;
-				UIText.Create(_Group, "name", new Rect(num2, _GroupRect.y + num + 21f, _GroupRect.width - num2, 22f), item.Name, textStyle);
-				num += 74f;
+				UIFrame.Create(_Group, "frame", frameStyle.AddPaddingToRect(rect), frameStyle);
+				float nameX = _GroupRect.x + 64f + 22f + 3f;
+				UIText.Create(_Group, "name", new Rect(nameX, _GroupRect.y + top + 21f, _GroupRect.width - nameX, 22f), item.Name, textStyle);
+				top += 74f;
 			}
 		}, _Button);
 	}
