@@ -44,8 +44,7 @@ public class UIGrouppedItem : UINode
             if (this.m_GroupId != value)
             {
                 this.m_GroupId = value;
-                bool flag = this.GroupChanged != null;
-                if (flag)
+                if (this.GroupChanged != null)
                 {
                     this.GroupChanged();
                 }
@@ -67,8 +66,7 @@ public class UIGrouppedItem : UINode
         }
         set
         {
-            bool flag = this.m_Last != value;
-            if (flag)
+            if (this.m_Last != value)
             {
                 this.m_Last = value;
                 this.UpdateBackground();
@@ -84,8 +82,7 @@ public class UIGrouppedItem : UINode
         }
         set
         {
-            bool flag = this.m_NoDivider != value;
-            if (flag)
+            if (this.m_NoDivider != value)
             {
                 this.m_NoDivider = value;
                 this.UpdateDivider();
@@ -101,8 +98,7 @@ public class UIGrouppedItem : UINode
         }
         set
         {
-            bool flag = this.m_Divider != value;
-            if (flag)
+            if (this.m_Divider != value)
             {
                 this.m_Divider = value;
                 this.UpdateDivider();
@@ -138,19 +134,16 @@ public class UIGrouppedItem : UINode
         // Created before UpdateDivider runs so the final height is applied to the background as
         // well.
         this.m_Background = UIImage.Create(this, "background", base.RectInLCS, null, false);
-        bool flag = this.m_Frame != null;
-        if (flag)
+        if (this.m_Frame != null)
         {
             UIFrame.Create(this, "frame", base.RectInLCS, _FrameStyle);
         }
         // The divider node is created here, or later by UpdateDivider when NoDivider is turned off.
-        bool flag2 = !_NoDivider;
-        if (flag2)
+        if (!_NoDivider)
         {
             this.m_DividerNode = UIImage.Create(this, "separator", new Rect(0f, 0f, base.RectInLCS.width, 2f), UIRender.GetStyle("news_feed_background_line"), false);
         }
-        bool flag3 = this.m_Item.IsNotNULL();
-        if (flag3)
+        if (this.m_Item.IsNotNULL())
         {
             base.LinkChild(this.m_Item);
         }
@@ -166,13 +159,11 @@ public class UIGrouppedItem : UINode
     private void UpdateBackground()
     {
         Rect rect = base.RectInLCS;
-        bool flag = this.m_Frame != null;
-        if (flag)
+        if (this.m_Frame != null)
         {
             rect = this.m_Frame.RemovePaddingFromRect(rect, UIStyleStateType.Normal);
         }
-        bool last = this.Last;
-        if (last)
+        if (this.Last)
         {
             this.m_Background.Rect = new Rect(rect.x, rect.y, rect.width, rect.height + 4f);
             this.m_Background.ImageStyle = this.m_ElementBottom;
@@ -190,27 +181,23 @@ public class UIGrouppedItem : UINode
     /// </summary>
     private void UpdateDivider()
     {
-        bool flag = !this.NoDivider;
-        if (flag)
+        if (!this.NoDivider)
         {
             if (this.m_DividerNode.IsNULL())
             {
                 this.m_DividerNode = UIImage.Create(this, "separator", new Rect(0f, 0f, base.RectInLCS.width, 2f), UIRender.GetStyle("news_feed_background_line"), false);
             }
-            bool flag2 = this.Divider == null;
-            if (flag2)
+            if (this.Divider == null)
             {
                 this.SetHeight(this.m_DividerNode, 2f);
-                bool flag3 = this.m_DividerText.IsNotNULL();
-                if (flag3)
+                if (this.m_DividerText.IsNotNULL())
                 {
                     this.m_DividerText.Remove(-1f);
                 }
             }
             else
             {
-                bool flag4 = this.m_DividerText.IsNULL();
-                if (flag4)
+                if (this.m_DividerText.IsNULL())
                 {
                     this.SetHeight(this.m_DividerNode, 24f);
                     UIStyle style;
@@ -232,20 +219,18 @@ public class UIGrouppedItem : UINode
         }
         // The item is placed right below the divider: with a 24-high caption and an item measuring
         // 100, the item sits at y=24 and this node becomes 124 high.
-        float num = this.m_DividerNode.IsNotNULL() ? this.m_DividerNode.Rect.height : 0f;
-        bool flag5 = this.m_Item.IsNotNULL();
-        if (flag5)
+        float height = this.m_DividerNode.IsNotNULL() ? this.m_DividerNode.Rect.height : 0f;
+        if (this.m_Item.IsNotNULL())
         {
             // Measured with unlimited height so the item reports its natural height; it is then
             // inset 4 units on each side.
             UIBaseLayoutControl.Measure(this.m_Item, new Vector2(base.Rect.width, float.PositiveInfinity));
             Vector2 desiredSize = UIBaseLayoutControl.GetDesiredSize(this.m_Item);
-            this.m_Item.Rect = new Rect(4f, num, base.Rect.width - 8f, desiredSize.y);
-            num += desiredSize.y;
+            this.m_Item.Rect = new Rect(4f, height, base.Rect.width - 8f, desiredSize.y);
+            height += desiredSize.y;
         }
-        this.SetHeight(this, num);
-        bool flag6 = this.m_Background.IsNotNULL();
-        if (flag6)
+        this.SetHeight(this, height);
+        if (this.m_Background.IsNotNULL())
         {
             this.UpdateBackground();
         }
