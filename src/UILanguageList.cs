@@ -15,9 +15,9 @@ public class UILanguageList : UINode
 
     public static UILanguageList Create(UINode _Group, string _ID, Rect _Rect, Action _Close)
     {
-        UILanguageList value = UITools.CreateObject<UILanguageList>(_Group, _ID);
-        value.Create(_Rect, _Close);
-        return value;
+        UILanguageList languageList = UITools.CreateObject<UILanguageList>(_Group, _ID);
+        languageList.Create(_Rect, _Close);
+        return languageList;
     }
 
     private void Create(Rect _Rect, Action _Close)
@@ -25,78 +25,77 @@ public class UILanguageList : UINode
         base.Create(_Rect);
         m_Selected = Language.Current;
         m_Close = _Close;
-        string text = Language.Get("SETTINGS_GENERAL_LANGUAGE");
+        string title = Language.Get("SETTINGS_GENERAL_LANGUAGE");
         UIStyle style = UIRender.GetStyle("dialog_title");
         // Title height follows the wrapped text, so the list frame below starts wherever the title
         // ends.
-        float num = style.CalcHeight(text, RectInLCS.width - style.Padding.horizontal) + style.Padding.vertical;
-        UIText.Create(this, "title", new Rect(0f, 0f, RectInLCS.width, num), text, style);
+        float titleHeight = style.CalcHeight(title, RectInLCS.width - style.Padding.horizontal) + style.Padding.vertical;
+        UIText.Create(this, "title", new Rect(0f, 0f, RectInLCS.width, titleHeight), title, style);
         // The frame height leaves 72 for the button row plus 40 and 20 of margin below the list.
-        UIUtils.CreateInnerFrame(this, new Rect(10f, num, RectInLCS.width - 20f, RectInLCS.height - 72f - 40f - 20f), CreateLanguagesList);
-        float num2 = 244f;
-        float num3 = 72f;
+        UIUtils.CreateInnerFrame(this, new Rect(10f, titleHeight, RectInLCS.width - 20f, RectInLCS.height - 72f - 40f - 20f), CreateLanguagesList);
+        float slotWidth = 244f;
+        float rowHeight = 72f;
         // Centres two 244-wide button slots; on a 600-wide panel the row starts at x = 56.
-        float num4 = (RectInLCS.width - num2 * 2f) * 0.5f;
-        float num5 = RectInLCS.yMax - 72f;
-        UIButton.Create(this, "button_default", new Rect(num4 + 15f, num5 - 5f + 13f, num2 - 30f, num3 + 10f - 31f), true, false, false, Language.Get("LANGUAGE_BY_DEFAULT"), UIContentButton.ButtonType.Neutral.ToStyle(), SelectDefault, UIButtonHoverModificator.AppearingEffect, null);
-        UIButton.Create(this, "button_ok", new Rect(num4 + 15f + num2, num5 - 5f + 13f, num2 - 30f, num3 + 10f - 31f), true, false, false, Language.Get("LANGUAGE_SELECT"), UIContentButton.ButtonType.Positive.ToStyle(), SwitchLanguage, UIButtonHoverModificator.AppearingEffect, null);
+        float rowX = (RectInLCS.width - slotWidth * 2f) * 0.5f;
+        float rowY = RectInLCS.yMax - 72f;
+        UIButton.Create(this, "button_default", new Rect(rowX + 15f, rowY - 5f + 13f, slotWidth - 30f, rowHeight + 10f - 31f), true, false, false, Language.Get("LANGUAGE_BY_DEFAULT"), UIContentButton.ButtonType.Neutral.ToStyle(), SelectDefault, UIButtonHoverModificator.AppearingEffect, null);
+        UIButton.Create(this, "button_ok", new Rect(rowX + 15f + slotWidth, rowY - 5f + 13f, slotWidth - 30f, rowHeight + 10f - 31f), true, false, false, Language.Get("LANGUAGE_SELECT"), UIContentButton.ButtonType.Positive.ToStyle(), SwitchLanguage, UIButtonHoverModificator.AppearingEffect, null);
     }
 
     private void CreateLanguagesList(Rect _Rect)
     {
-        UINode uINode = UINode.Create(null, "group", new Rect(0f, 0f, _Rect.width - 60f, 0f), false);
+        UINode group = UINode.Create(null, "group", new Rect(0f, 0f, _Rect.width - 60f, 0f), false);
         // Columns that fit in the frame minus 30 of margin per side; at 645 wide, 585 / 195 floors
         // to 3 columns.
-        int num = Mathf.FloorToInt((_Rect.width - 60f) / 195f);
+        int columnCount = Mathf.FloorToInt((_Rect.width - 60f) / 195f);
         // Half of the leftover width, so the grid is centred; 585 - 3 * 195 = 0 leaves no indent.
-        float num2 = (_Rect.width - 60f - (float)num * 195f) * 0.5f;
+        float indent = (_Rect.width - 60f - (float)columnCount * 195f) * 0.5f;
         // Starts at -1 so the first language lands in column 0 of row 0 without drawing a divider.
-        int num3 = -1;
-        int num4 = 0;
+        int column = -1;
+        int row = 0;
         Languages.Descriptor[] all = Languages.Descriptor.GetAll();
         // Sorted by code so the grid order does not depend on the order GetAll returns.
         Array.Sort(all, CompareLanguages);
-        Languages.Descriptor[] array = all;
-        foreach (Languages.Descriptor descriptor in array)
+        foreach (Languages.Descriptor descriptor in all)
         {
             // Descriptors not in Language.All are skipped and take no cell.
             if (Language.All.Contains(descriptor.Name))
             {
-                if (num3 < num - 1)
+                if (column < columnCount - 1)
                 {
-                    num3++;
+                    column++;
                 }
                 else
                 {
-                    num3 = 0;
-                    num4++;
+                    column = 0;
+                    row++;
                     UIStyle style = UIRender.GetStyle("horizontal_line");
                     UISize spriteSize = style.GetSpriteSize(UIStyleStateType.Normal);
-                    UIImage.Create(uINode, "line", new Rect(0f, (float)num4 * 70f - spriteSize.height * 0.5f, _Rect.width - 60f, spriteSize.height), style);
+                    UIImage.Create(group, "line", new Rect(0f, (float)row * 70f - spriteSize.height * 0.5f, _Rect.width - 60f, spriteSize.height), style);
                 }
                 // Copied into a local so each click delegate captures its own code.
                 string LanguageCode = descriptor.Name;
-                m_Checkboxes[descriptor.Name] = UIImage.Create(uINode, "toggle", new Rect(num2 + (float)num3 * 195f, (float)num4 * 70f, 40f, 70f), (m_Selected == LanguageCode) ? UIStyleStateType.On : UIStyleStateType.Normal, UIRender.GetStyle("settings_language_toggle"));
-                UIText.Create(uINode, "name", new Rect(num2 + (float)num3 * 195f + 40f, (float)num4 * 70f, 145f, 70f), Language.GetLocalizedName(descriptor.Name), UIRender.GetStyle("settings_language_name"));
-                UIButton.Create(uINode, "button", new Rect(num2 + (float)num3 * 195f, (float)num4 * 70f, 195f, 70f), string.Empty, UIStyle.none, delegate { SelectLanguage(LanguageCode); });
+                m_Checkboxes[descriptor.Name] = UIImage.Create(group, "toggle", new Rect(indent + (float)column * 195f, (float)row * 70f, 40f, 70f), (m_Selected == LanguageCode) ? UIStyleStateType.On : UIStyleStateType.Normal, UIRender.GetStyle("settings_language_toggle"));
+                UIText.Create(group, "name", new Rect(indent + (float)column * 195f + 40f, (float)row * 70f, 145f, 70f), Language.GetLocalizedName(descriptor.Name), UIRender.GetStyle("settings_language_name"));
+                UIButton.Create(group, "button", new Rect(indent + (float)column * 195f, (float)row * 70f, 195f, 70f), string.Empty, UIStyle.none, delegate { SelectLanguage(LanguageCode); });
             }
         }
         // Height is set after layout as (rows + 1) * 70; with no languages shown it stays one row
         // high.
-        uINode.RectInLCS = new Rect(0f, 0f, _Rect.width - 60f, (float)(num4 + 1) * 70f);
+        group.RectInLCS = new Rect(0f, 0f, _Rect.width - 60f, (float)(row + 1) * 70f);
         // Content taller than the frame goes into a clipped vertical draggable; otherwise it is
         // placed directly at the frame origin.
-        if (uINode.RectInLCS.height > _Rect.height)
+        if (group.RectInLCS.height > _Rect.height)
         {
-            UIDraggable uIDraggable = UIDraggable.Create(this, "draggable", new Rect(_Rect.x + 30f, _Rect.y, _Rect.width - 60f, _Rect.height), new Vector2(0f, 1f), UIDraggable.DraggableBehavior.None);
-            uIDraggable.LinkChild(uINode);
-            uIDraggable.EnableAttribute(UIAttributeClipping.ID, true);
-            uIDraggable.Movable = uINode;
+            UIDraggable draggable = UIDraggable.Create(this, "draggable", new Rect(_Rect.x + 30f, _Rect.y, _Rect.width - 60f, _Rect.height), new Vector2(0f, 1f), UIDraggable.DraggableBehavior.None);
+            draggable.LinkChild(group);
+            draggable.EnableAttribute(UIAttributeClipping.ID, true);
+            draggable.Movable = group;
         }
         else
         {
-            LinkChild(uINode);
-            uINode.Offset = new Vector2(_Rect.x + 30f, _Rect.y);
+            LinkChild(group);
+            group.Offset = new Vector2(_Rect.x + 30f, _Rect.y);
         }
     }
 
