@@ -58,8 +58,7 @@ public class UIHtmlView : UINode
     protected override void DoEnable()
     {
         base.DoEnable();
-        bool flag = !this.m_IsLoaded && !string.IsNullOrEmpty(m_Request);
-        if (flag)
+        if (!this.m_IsLoaded && !string.IsNullOrEmpty(m_Request))
         {
             this.RemoveAllNodes();
             base.StartCoroutine(this.LoadContent(m_Request));
@@ -69,8 +68,7 @@ public class UIHtmlView : UINode
     protected override void DoDisable()
     {
         base.DoDisable();
-        bool flag = this.m_Draggable.IsNotNULL();
-        if (flag)
+        if (this.m_Draggable.IsNotNULL())
         {
             this.m_Draggable.ResetMoves();
         }
@@ -95,24 +93,20 @@ public class UIHtmlView : UINode
         }, false, true);
 
         // The view may be destroyed while the request is running.
-        bool flag = this.IsNULL();
-        if (flag)
+        if (this.IsNULL())
         {
             yield break;
         }
-        bool flag2 = !string.IsNullOrEmpty(request.Error);
-        if (flag2)
+        if (!string.IsNullOrEmpty(request.Error))
         {
             this.OnError(request.Error);
         }
         else
         {
             float realtimeSinceStartup = Time.realtimeSinceStartup;
-            bool flag3 = !string.IsNullOrEmpty(request.Text);
-            if (flag3)
+            if (!string.IsNullOrEmpty(request.Text))
             {
-                bool draggablePage = this.m_DraggablePage;
-                if (draggablePage)
+                if (this.m_DraggablePage)
                 {
                     this.m_Draggable = UIDraggable.Create(this, "html_view", base.RectInLCS, new Vector2(0f, 1f), UIDraggable.DraggableBehavior.None);
                     this.m_Content = UILinkedList.Create(this.m_Draggable, "html_content", new Rect(0f, 0f, this.m_Draggable.Rect.width, this.m_Draggable.Rect.height), UILinkedList.Direction.Vertical);
@@ -125,8 +119,7 @@ public class UIHtmlView : UINode
                 }
                 // Content stays hidden during parsing and is shown only after a successful parse.
                 m_Content.gameObject.SetActive(false);
-                bool flag4 = this.m_Draggable.IsNotNULL();
-                if (flag4)
+                if (this.m_Draggable.IsNotNULL())
                 {
                     UIScrollView.Create(this, "scroll_view", base.RectInLCS, this.m_Draggable, new Vector2(10f, 0f), UIScrollView.Oreintation.Vertical);
                 }
@@ -135,8 +128,7 @@ public class UIHtmlView : UINode
                 // Parsing runs as a nested coroutine on this node so it stops together with this
                 // view's coroutines.
                 yield return StartCoroutine(dom.ParseCoroutine(this));
-                bool flag5 = dom.Error != UIHtml.DOM.ERROR.NONE;
-                if (flag5)
+                if (dom.Error != UIHtml.DOM.ERROR.NONE)
                 {
                     this.OnError(Language.Get("ERROR_CANT_LOAD_DATA", false, null));
                 }
@@ -145,8 +137,7 @@ public class UIHtmlView : UINode
                     loader.Remove(-1f);
                     this.m_Content.gameObject.SetActive(true);
                     this.m_Content.CommitChanges();
-                    bool flag6 = this.OnSizeChanged != null;
-                    if (flag6)
+                    if (this.OnSizeChanged != null)
                     {
                         this.OnSizeChanged();
                     }
@@ -165,8 +156,7 @@ public class UIHtmlView : UINode
     private void OnPageChangeSize()
     {
         this.Rect = new Rect(this.Rect.x, this.Rect.y, this.Rect.width, this.m_Content.Rect.height);
-        bool flag = this.OnSizeChanged != null;
-        if (flag)
+        if (this.OnSizeChanged != null)
         {
             this.OnSizeChanged();
         }
