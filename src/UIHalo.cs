@@ -54,8 +54,7 @@ public class UIHalo : UINode
 
         RectInWCS=this.m_TargetRect;
 
-        bool flag = Time.time - this.m_StartTime > 0.5f;
-        if (flag)
+        if (Time.time - this.m_StartTime > 0.5f)
         {
             this.Remove(-1f);
         }
