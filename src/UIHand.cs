@@ -121,7 +121,7 @@ public class UIHand : UINode
     /// The two-finger style's top and bottom padding give the spacing between tap marks: tap i is
     /// shifted by i times this vector.
     /// </summary>
-    private Vector2 FingerTwoTaOffset
+    private Vector2 FingerTwoTapOffset
     {
         get
         {
@@ -160,8 +160,7 @@ public class UIHand : UINode
     {
         this.SetActiveHand(this.m_OneFingerSet, false);
         this.SetActiveHand(this.m_TwoFIngerSet, false);
-        bool flag = _TwoFinger;
-        if (flag)
+        if (_TwoFinger)
         {
             this.m_ActiveSet = this.m_TwoFIngerSet;
         }
@@ -198,8 +197,8 @@ public class UIHand : UINode
         iTween.ValueTo(base.gameObject, movementArgs);
         for (int i = 0; i < this.m_ActiveSet.Taps.Count; i++)
         {
-            UINode uINode = this.m_ActiveSet.Taps[i];
-            uINode.Offset = _Crd + (float)i * this.FingerTwoTaOffset;
+            UINode tap = this.m_ActiveSet.Taps[i];
+            tap.Offset = _Crd + (float)i * this.FingerTwoTapOffset;
         }
         string tapName = "tap1_scale";
         iTween.StopByName(base.gameObject, tapName);
@@ -267,8 +266,7 @@ public class UIHand : UINode
         }
         foreach (UINode current in this.m_ActiveSet.Taps)
         {
-            bool flag =current.IsNotNULL();
-            if (flag)
+            if (current.IsNotNULL())
             {
                 current.transform.localScale = _Scale;
             }
@@ -281,8 +279,7 @@ public class UIHand : UINode
         {
             return;
         }
-        bool flag = this.m_ActiveSet.Hand.IsNotNULL();
-        if (flag)
+        if (this.m_ActiveSet.Hand.IsNotNULL())
         {
             this.m_ActiveSet.Hand.transform.localScale = _Scale;
         }
@@ -294,8 +291,7 @@ public class UIHand : UINode
         {
             return;
         }
-        bool flag = this.m_ActiveSet.Hand.IsNotNULL();
-        if (flag)
+        if (this.m_ActiveSet.Hand.IsNotNULL())
         {
             this.m_ActiveSet.Hand.Offset = _Value;
         }
@@ -311,8 +307,7 @@ public class UIHand : UINode
     /// </summary>
     private void SetActiveHand(UIHand.HandSet _Set, bool _Active)
     {
-        bool flag = !_Active;
-        if (flag)
+        if (!_Active)
         {
             _Set.Hand.Offset = this.OutOfScreen;
         }
@@ -332,41 +327,41 @@ public class UIHand : UINode
         base.Create(new Rect(0f, 0f, 0f, 0f));
         base.IgnoreEvents = true;
         UIStyle tapStyle = this.TapStyle;
-        UISize spriteSize = tapStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
-        Rect rect = new Rect(0f, 0f, spriteSize.width, spriteSize.height);
-        Rect rect2 = new Rect(-0.5f * rect.width, -0.5f * rect.height, spriteSize.width, spriteSize.height);
-        UINode uINode = UINode.Create(this, "tap", rect, true);
-        UIImage.Create(uINode, "tap", rect2, tapStyle, false);
+        UISize tapSize = tapStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
+        Rect tapRect = new Rect(0f, 0f, tapSize.width, tapSize.height);
+        Rect tapImageRect = new Rect(-0.5f * tapRect.width, -0.5f * tapRect.height, tapSize.width, tapSize.height);
+        UINode oneFingerTap = UINode.Create(this, "tap", tapRect, true);
+        UIImage.Create(oneFingerTap, "tap", tapImageRect, tapStyle, false);
         UIStyle oneFingerStyle = this.OneFingerStyle;
-        UISize spriteSize2 = oneFingerStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
-        UINode uINode2 = UINode.Create(this, "one_finger", new Rect(0f, 0f, spriteSize2.width, spriteSize2.height), false);
+        UISize oneFingerSize = oneFingerStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
+        UINode oneFingerHand = UINode.Create(this, "one_finger", new Rect(0f, 0f, oneFingerSize.width, oneFingerSize.height), false);
         Vector2 oneFingerHandTapStyleOffset = this.OneFingerHandTapStyleOffset;
-        UIImage.Create(uINode2, "one_finger", new Rect(oneFingerHandTapStyleOffset.x, oneFingerHandTapStyleOffset.y, spriteSize2.width, spriteSize2.height), oneFingerStyle, false);
+        UIImage.Create(oneFingerHand, "one_finger", new Rect(oneFingerHandTapStyleOffset.x, oneFingerHandTapStyleOffset.y, oneFingerSize.width, oneFingerSize.height), oneFingerStyle, false);
         this.m_OneFingerSet = new UIHand.HandSet
         {
-            Hand = uINode2,
+            Hand = oneFingerHand,
             Taps = new List<UINode>
             {
-                uINode
+                oneFingerTap
             }
         };
         // The two-finger set gets two tap marks, one per finger.
-        UINode uINode3 = UINode.Create(this, "tap", rect, true);
-        UIImage.Create(uINode3, "tap", rect2, tapStyle, false);
-        UINode uINode4 = UINode.Create(this, "tap", rect, true);
-        UIImage.Create(uINode4, "tap", rect2, tapStyle, false);
+        UINode firstTap = UINode.Create(this, "tap", tapRect, true);
+        UIImage.Create(firstTap, "tap", tapImageRect, tapStyle, false);
+        UINode secondTap = UINode.Create(this, "tap", tapRect, true);
+        UIImage.Create(secondTap, "tap", tapImageRect, tapStyle, false);
         UIStyle twoFingerStyle = this.TwoFingerStyle;
-        UISize spriteSize3 = twoFingerStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
-        UINode uINode5 = UINode.Create(this, "two_finger", new Rect(0f, 0f, spriteSize3.width, spriteSize3.height), false);
+        UISize twoFingerSize = twoFingerStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
+        UINode twoFingerHand = UINode.Create(this, "two_finger", new Rect(0f, 0f, twoFingerSize.width, twoFingerSize.height), false);
         Vector2 twoFingerHandTapStyleOffset = this.TwoFingerHandTapStyleOffset;
-        UIImage.Create(uINode5, "two_finger", new Rect(twoFingerHandTapStyleOffset.x, twoFingerHandTapStyleOffset.y, spriteSize3.width, spriteSize3.height), twoFingerStyle, false);
+        UIImage.Create(twoFingerHand, "two_finger", new Rect(twoFingerHandTapStyleOffset.x, twoFingerHandTapStyleOffset.y, twoFingerSize.width, twoFingerSize.height), twoFingerStyle, false);
         this.m_TwoFIngerSet = new UIHand.HandSet
         {
-            Hand = uINode5,
+            Hand = twoFingerHand,
             Taps = new List<UINode>
             {
-                uINode3,
-                uINode4
+                firstTap,
+                secondTap
             }
         };
         this.SetActiveHand(this.m_OneFingerSet, false);
