@@ -72,24 +72,24 @@ public class UILoader : UINode
     {
         // Children are rebuilt from scratch, which also replaces m_Pivot.
         RemoveAllNodes();
-        bool flag = !string.IsNullOrEmpty(m_Text);
-        string text = ((!flag) ? string.Empty : m_Text);
-        float num = ((!flag) ? 0f : m_LabelStyle.CalcHeight(text, RectInLCS.width, true));
+        bool hasText = !string.IsNullOrEmpty(m_Text);
+        string text = ((!hasText) ? string.Empty : m_Text);
+        float labelHeight = ((!hasText) ? 0f : m_LabelStyle.CalcHeight(text, RectInLCS.width, true));
         // The block is 40 tall for the spinner alone, or label height + 45 with a caption, and is
         // centred vertically.
-        float num2 = ((!flag) ? 40 : (num + 45f));
-        Vector2 vector = new Vector2(0.5f * RectInLCS.width, 0.5f * (RectInLCS.height - num2) + 20f);
-        Rect rect = new Rect(vector.x - m_LoaderStyle.SpriteSize.width * 0.5f, vector.y - m_LoaderStyle.SpriteSize.height * 0.5f, m_LoaderStyle.SpriteSize.width, m_LoaderStyle.SpriteSize.height);
-        Rect rect2 = rect;
+        float blockHeight = ((!hasText) ? 40 : (labelHeight + 45f));
+        Vector2 center = new Vector2(0.5f * RectInLCS.width, 0.5f * (RectInLCS.height - blockHeight) + 20f);
+        Rect imageRect = new Rect(center.x - m_LoaderStyle.SpriteSize.width * 0.5f, center.y - m_LoaderStyle.SpriteSize.height * 0.5f, m_LoaderStyle.SpriteSize.width, m_LoaderStyle.SpriteSize.height);
+        Rect pivotRect = imageRect;
         // Moves the pivot so the image is centred on it and rotation happens about the image
         // centre.
-        rect2.center += new Vector2(0.5f * rect.width, 0.5f * rect.height);
-        m_Pivot = UINode.Create(this, "pivot", rect2, false);
-        Rect rect3 = new Rect((0f - rect.width) * 0.5f, (0f - rect.height) * 0.5f, rect.width, rect.height);
-        UIImage.Create(m_Pivot, "loader_image", rect3, m_LoaderStyle).IgnoreEvents = true;
-        if (flag)
+        pivotRect.center += new Vector2(0.5f * imageRect.width, 0.5f * imageRect.height);
+        m_Pivot = UINode.Create(this, "pivot", pivotRect, false);
+        Rect centredImageRect = new Rect((0f - imageRect.width) * 0.5f, (0f - imageRect.height) * 0.5f, imageRect.width, imageRect.height);
+        UIImage.Create(m_Pivot, "loader_image", centredImageRect, m_LoaderStyle).IgnoreEvents = true;
+        if (hasText)
         {
-            UIText.Create(this, "loader_label", new Rect(0f, 0.5f * (RectInLCS.height - num2) + 45f, RectInLCS.width, num), text, m_LabelStyle).IgnoreEvents = true;
+            UIText.Create(this, "loader_label", new Rect(0f, 0.5f * (RectInLCS.height - blockHeight) + 45f, RectInLCS.width, labelHeight), text, m_LabelStyle).IgnoreEvents = true;
         }
     }
 }
