@@ -248,33 +248,33 @@ public class UISitnGo : UIDialogNotificationContent
   private Rect CreateInnerFrameContent(Rect _Rect)
   {
     // Without a banner everything shifts 13 up.
-    float num1 = !this.WithBanner ? -13f : 0.0f;
-    float num2 = 50f + num1;
+    float bannerShift = !this.WithBanner ? -13f : 0.0f;
+    float topY = 50f + bannerShift;
     // Bottom strip height: 14 padding plus 38 per row plus 1 between rows; three places give 14 +
     // 114 + 2 = 130.
-    float num3 = 14f + (float) this.MaxAwardPlaces * 38f + (float) (this.MaxAwardPlaces - 1) * 1f;
+    float bottomHeight = 14f + (float) this.MaxAwardPlaces * 38f + (float) (this.MaxAwardPlaces - 1) * 1f;
     // Frame height: 100 below the strips for the wheel, plus top offset, the 52 and 30 strips and
     // the bottom strip.
-    _Rect.height = 100f + num2 - num1 + 52f + 30f + num3;
-    UINode uiNode = UINode.Create((UINode) this, "inner_frame", _Rect);
-    UIUtils.CreateInnerFrame(uiNode, uiNode.RectInLCS);
+    _Rect.height = 100f + topY - bannerShift + 52f + 30f + bottomHeight;
+    UINode innerFrame = UINode.Create(this, "inner_frame", _Rect);
+    UIUtils.CreateInnerFrame(innerFrame, innerFrame.RectInLCS);
     // Centres a 505-wide strip; 252.5 is half of it.
-    float x = uiNode.RectInLCS.center.x - 252.5f;
-    Rect _Rect1 = new Rect(x, num2, 505f, (float) 52);
-    UIImage.Create(uiNode, "top", _Rect1, UIRender.GetStyle("background_transparent_top"));
-    float y1 = num2 + 52f + 2f;
-    Rect _Rect2 = new Rect(x, y1, 505f, (float) 30);
-    UIImage.Create(uiNode, "middle", _Rect2, UIRender.GetStyle("background_transparent_middle"));
-    float y2 = y1 + 30f + 2f;
-    Rect _Rect3 = new Rect(x, y2, 505f, num3);
-    UIImage.Create(uiNode, "bottom", _Rect3, UIRender.GetStyle("background_transparent_bottom"));
-    UIImage.Create(uiNode, "triangle", new Rect(uiNode.RectInLCS.center.x - 12f, y2 + num3, 24f, 16f), UIRender.GetStyle("background_transparent_triangle"));
-    this.CreateContentTop(uiNode, _Rect1);
-    this.CreateContentMiddle(uiNode, _Rect2);
-    this.CreateContentBottom(uiNode, _Rect3);
-    // Wheel sits 22 below the triangle end, offset back by num1 when there is no banner.
-    float num4 = (float) ((double) y2 + (double) num3 - (double) num1 + 22.0);
-    UIBuyInWheelSitnGo.Create(uiNode, "tournament_wheel", new Rect(uiNode.RectInLCS.center.x - 275f, num4, 550f, 50f), new System.Action<string>(this.OnUpdateCategory), this.GameID);
+    float x = innerFrame.RectInLCS.center.x - 252.5f;
+    Rect topRect = new Rect(x, topY, 505f, 52f);
+    UIImage.Create(innerFrame, "top", topRect, UIRender.GetStyle("background_transparent_top"));
+    float middleY = topY + 52f + 2f;
+    Rect middleRect = new Rect(x, middleY, 505f, 30f);
+    UIImage.Create(innerFrame, "middle", middleRect, UIRender.GetStyle("background_transparent_middle"));
+    float bottomY = middleY + 30f + 2f;
+    Rect bottomRect = new Rect(x, bottomY, 505f, bottomHeight);
+    UIImage.Create(innerFrame, "bottom", bottomRect, UIRender.GetStyle("background_transparent_bottom"));
+    UIImage.Create(innerFrame, "triangle", new Rect(innerFrame.RectInLCS.center.x - 12f, bottomY + bottomHeight, 24f, 16f), UIRender.GetStyle("background_transparent_triangle"));
+    this.CreateContentTop(innerFrame, topRect);
+    this.CreateContentMiddle(innerFrame, middleRect);
+    this.CreateContentBottom(innerFrame, bottomRect);
+    // Wheel sits 22 below the triangle end, offset back by bannerShift when there is no banner.
+    float wheelY = (float) ((double) bottomY + (double) bottomHeight - (double) bannerShift + 22.0);
+    UIBuyInWheelSitnGo.Create(innerFrame, "tournament_wheel", new Rect(innerFrame.RectInLCS.center.x - 275f, wheelY, 550f, 50f), new System.Action<string>(this.OnUpdateCategory), this.GameID);
     return _Rect;
   }
 
