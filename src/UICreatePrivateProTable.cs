@@ -111,20 +111,20 @@ public class UICreatePrivateProTable : UIDialogNotificationContent {
 		// 252.5 is half of the 505-wide panels, so they are centred horizontally in the frame.
 		float x0 = frame.RectInLCS.center.x - 252.5f;
 		float y0 = 50f;
-		const float height1 = 52f;
-		const float height2 = 130f;
-		var rect1 = new Rect(x0, y0, 505f, height1);
-		UIImage.Create(frame, "top", rect1, UIRender.GetStyle("background_transparent_top"));
+		const float topHeight = 52f;
+		const float bottomHeight = 130f;
+		var topRect = new Rect(x0, y0, 505f, topHeight);
+		UIImage.Create(frame, "top", topRect, UIRender.GetStyle("background_transparent_top"));
 
 		// The bottom panel starts 2 below the top one (52 high plus a 2 gap).
-		var rect2 = new Rect(x0, y0 + 54f, 505f, height2);
-		UIImage.Create(frame, "bottom", rect2, UIRender.GetStyle("background_transparent_bottom"));
+		var bottomRect = new Rect(x0, y0 + 54f, 505f, bottomHeight);
+		UIImage.Create(frame, "bottom", bottomRect, UIRender.GetStyle("background_transparent_bottom"));
 
-		var triangleRect = new Rect(frame.RectInLCS.center.x - 12f, rect2.yMax, 24f, 16f);
+		var triangleRect = new Rect(frame.RectInLCS.center.x - 12f, bottomRect.yMax, 24f, 16f);
 		UIImage.Create(frame, "triangle", triangleRect, UIRender.GetStyle("background_transparent_triangle"));
 
-		CreateContentTop(frame, rect1);
-		CreateContentBottom(frame, rect2);
+		CreateContentTop(frame, topRect);
+		CreateContentBottom(frame, bottomRect);
 
 		// The wheel is created last so its callback can fill the value texts created above.
 		UIBuyInWheelProCategories.Create(frame, "tournament_wheel", new Rect(frame.RectInLCS.center.x - 275f, 256f, 550f, 50f), OnUpdateCategory, AppConfig.IS_HD);
