@@ -38,23 +38,23 @@ public class UIMultiviewBucket : UINode
 		if (m_SpellNode.IsNotNULL())
 		{
 			// Flash lasts 0.6 × 3 = 1.8 seconds, after which the overlay is hidden but kept.
-			float num = Time.time - m_StartSpellTime;
-			float num2 = 0.6f * 3f;
-			bool flag = num < num2;
-			if (!flag && m_SpellNode.gameObject.activeSelf)
+			float elapsed = Time.time - m_StartSpellTime;
+			float duration = 0.6f * 3f;
+			bool isFlashing = elapsed < duration;
+			if (!isFlashing && m_SpellNode.gameObject.activeSelf)
 			{
 				m_SpellNode.gameObject.SetActive(value: false);
 			}
-			if (flag)
+			if (isFlashing)
 			{
 				if (!m_SpellNode.gameObject.activeSelf)
 				{
 					m_SpellNode.gameObject.SetActive(value: true);
 				}
-				// num3 runs 0..π over the flash, so |sin(3·num3)| gives three peaks, one per 0.6 s
+				// phase runs 0..π over the flash, so |sin(3·phase)| gives three peaks, one per 0.6 s
 				// wave, each reaching alpha 0.5.
-				float num3 = (float)Math.PI * num / num2;
-				float a = Mathf.Abs(Mathf.Sin(3f * num3));
+				float phase = (float)Math.PI * elapsed / duration;
+				float a = Mathf.Abs(Mathf.Sin(3f * phase));
 				m_SpellNode.SetAlpha(a * 0.5f);
 			}
 		}
