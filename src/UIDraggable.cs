@@ -67,11 +67,11 @@ public class UIDraggable : UINode {
     }
 
     public static UIDraggable Create(UINode _Group, string _ID, Rect _Rect, Vector2 _Scale, DraggableBehavior _Behavior) {
-        var obj = UITools.CreateObject<UIDraggable>(_Group, _ID);
+        var draggable = UITools.CreateObject<UIDraggable>(_Group, _ID);
 
-        obj.Create(_Rect, _Scale, _Behavior);
+        draggable.Create(_Rect, _Scale, _Behavior);
 
-        return obj;
+        return draggable;
     }
 
     public event FinishEventHalder OnFinish;
@@ -952,8 +952,8 @@ public class UIDraggable : UINode {
     /// infinities and m_ChildsNum is 0, which callers check.
     /// </summary>
     void UpdateRects() {
-        var value1 = new Vector2(float.PositiveInfinity, float.PositiveInfinity);
-        var value2 = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
+        var minCenter = new Vector2(float.PositiveInfinity, float.PositiveInfinity);
+        var maxCenter = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
 
         m_ChildsNum = 0;
 
@@ -966,10 +966,10 @@ public class UIDraggable : UINode {
 
             m_ChildsNum++;
 
-            value1 = Vector2.Min(value1, child.Rect.center);
-            value2 = Vector2.Max(value2, child.Rect.center);
+            minCenter = Vector2.Min(minCenter, child.Rect.center);
+            maxCenter = Vector2.Max(maxCenter, child.Rect.center);
         }
 
-        m_OriginsRect = new Rect(value1.x, value1.y, value2.x - value1.x, value2.y - value1.y);
+        m_OriginsRect = new Rect(minCenter.x, minCenter.y, maxCenter.x - minCenter.x, maxCenter.y - minCenter.y);
     }
 }
