@@ -54,14 +54,14 @@ public class UISpecialOfferBanner : UINode, AdvertisingManager.IBanner
 		UIImage.Create(this, "back", RectInLCS, UIRender.GetStyle("news_feed_offer_banner_background"), false);
 		// The icon is square: its side is the height left over after 259 of fixed elements, capped
 		// at the width minus 20. For a 600x500 banner that gives min(241, 580) = 241.
-		float num = RectInLCS.height - 259f;
-		num = Mathf.Min(num, RectInLCS.width - 20f);
+		float iconSize = RectInLCS.height - 259f;
+		iconSize = Mathf.Min(iconSize, RectInLCS.width - 20f);
 		// The shine is placed relative to the icon's bottom edge, so it follows the computed icon
 		// size.
-		UIImage.Create(this, "shine", new Rect(RectInLCS.center.x - 232f, RectInLCS.yMin + 108f + num - 141f, 464f, 168f), UIRender.GetStyle("news_feed_offer_banner_highlight"), false);
+		UIImage.Create(this, "shine", new Rect(RectInLCS.center.x - 232f, RectInLCS.yMin + 108f + iconSize - 141f, 464f, 168f), UIRender.GetStyle("news_feed_offer_banner_highlight"), false);
 		float width = RectInLCS.width;
 		UIText.Create(this, "label_caption", new Rect(RectInLCS.center.x - width / 2f, 25f, width, 80f), GetTitle(), UIRender.GetStyle("specials_personal_offer_banner_title"));
-		UIImage.Create(this, "icon", new Rect(RectInLCS.center.x - num / 2f, RectInLCS.yMin + 108f, num, num), GetIcon());
+		UIImage.Create(this, "icon", new Rect(RectInLCS.center.x - iconSize / 2f, RectInLCS.yMin + 108f, iconSize, iconSize), GetIcon());
 		CreatePlayButton(this, delegate
 		{
 			if (_Close != null)
@@ -102,8 +102,8 @@ public class UISpecialOfferBanner : UINode, AdvertisingManager.IBanner
 		{
 			// Falls back to the generic marathon title when there is no localized key for the
 			// given day count; with no bonus the count is 0.
-			int num = ((PaymentManager.Instance != null && PaymentManager.Instance.MarathonBonus != null) ? PaymentManager.Instance.MarathonBonus.Days.Count : 0);
-			return Language.Get("NEWS_FEED_MARATHON_BONUS_TITLE_" + num, true, Language.Get("NEWS_FEED_MARATHON_BONUS_TITLE"));
+			int dayCount = ((PaymentManager.Instance != null && PaymentManager.Instance.MarathonBonus != null) ? PaymentManager.Instance.MarathonBonus.Days.Count : 0);
+			return Language.Get("NEWS_FEED_MARATHON_BONUS_TITLE_" + dayCount, true, Language.Get("NEWS_FEED_MARATHON_BONUS_TITLE"));
 		}
 		case NewsFeed.SpecialOfferType.PURCHASE_BONUS:
 			return Language.Get("NEWS_FEED_PURCHASE_BONUS_TITLE");
@@ -152,9 +152,9 @@ public class UISpecialOfferBanner : UINode, AdvertisingManager.IBanner
 	private void CreatePlayButton(UINode _Parent, Action _Action)
 	{
 		Rect rectInLCS = _Parent.RectInLCS;
-		float num = rectInLCS.width - 95f;
-		UIText.Create(_Parent, "timer_label", new Rect(rectInLCS.center.x - num / 2f, rectInLCS.yMax - 24f - 50f - 75f, num, 24f), (m_Type != NewsFeed.SpecialOfferType.MARATHON) ? Language.Get("TOURNAMENTS_WEEKLY_TIME_REMAINS").ToUpperInvariant() : Language.Get("NEWS_FEED_MARATHON_BONUS_TIMER_TITLE"), UIRender.GetStyle("special_banner_time"));
-		UIClock.Create(_Parent, "timer", new Rect(rectInLCS.center.x - num / 2f, rectInLCS.yMax - 50f - 75f, num, 50f), new UISize(25f, 50f), GetTime(), UIRender.GetStyle("collection_days_expired_label"), null, null, null, UIClock.THREE_DAYS_TIMER);
+		float timerWidth = rectInLCS.width - 95f;
+		UIText.Create(_Parent, "timer_label", new Rect(rectInLCS.center.x - timerWidth / 2f, rectInLCS.yMax - 24f - 50f - 75f, timerWidth, 24f), (m_Type != NewsFeed.SpecialOfferType.MARATHON) ? Language.Get("TOURNAMENTS_WEEKLY_TIME_REMAINS").ToUpperInvariant() : Language.Get("NEWS_FEED_MARATHON_BONUS_TIMER_TITLE"), UIRender.GetStyle("special_banner_time"));
+		UIClock.Create(_Parent, "timer", new Rect(rectInLCS.center.x - timerWidth / 2f, rectInLCS.yMax - 50f - 75f, timerWidth, 50f), new UISize(25f, 50f), GetTime(), UIRender.GetStyle("collection_days_expired_label"), null, null, null, UIClock.THREE_DAYS_TIMER);
 		Action action = delegate
 		{
 			if (_Action != null)
@@ -168,8 +168,8 @@ public class UISpecialOfferBanner : UINode, AdvertisingManager.IBanner
 		UIButton.Create(_Parent, "global_button", RectInLCS, string.Empty, UIStyle.none, action);
 		// Narrow screens that are not HD shrink the play button by 16 on each side, from 280 to
 		// 248.
-		float num2 = ((UICamera.width < 1062f && !AppConfig.IS_HD) ? 16 : 0);
-		UIButton.Create(_Parent, "button_play", new Rect(_Parent.RectInLCS.center.x - 140f + num2, _Parent.RectInLCS.yMax - 64f, 280f - 2f * num2, 52f), true, false, false, Language.Get("DAILY_QUESTS_DIALOG_BUTTON_JUMP").ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), action, UIButtonHoverModificator.AppearingEffect);
+		float inset = ((UICamera.width < 1062f && !AppConfig.IS_HD) ? 16 : 0);
+		UIButton.Create(_Parent, "button_play", new Rect(_Parent.RectInLCS.center.x - 140f + inset, _Parent.RectInLCS.yMax - 64f, 280f - 2f * inset, 52f), true, false, false, Language.Get("DAILY_QUESTS_DIALOG_BUTTON_JUMP").ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), action, UIButtonHoverModificator.AppearingEffect);
 	}
 
 	private void LogBannerStats(BannerStatsEventType _Type)
