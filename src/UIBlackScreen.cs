@@ -53,15 +53,15 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
     UIBlackScreen.m_Updates = UICamera.renderCallCount;
     // CompareTo orders by z descending, so the farthest overlay is processed first.
     UIBlackScreen.m_Screens.Sort();
-    float a = 0.0f;
+    float maxAlpha = 0.0f;
     foreach (UIBlackScreen uiBlackScreen in UIBlackScreen.m_Screens)
     {
       if (uiBlackScreen.GetAttribute(UIAttributeColor.ID) is UIAttributeColor attribute)
-        a = Mathf.Max(a, attribute.Alpha);
+        maxAlpha = Mathf.Max(maxAlpha, attribute.Alpha);
     }
     // Target remaining brightness: 1 minus 0.7 times the strongest colour alpha among the
     // overlays.
-    float num1 = 1f - a * 0.7f;
+    float brightness = 1f - maxAlpha * 0.7f;
     foreach (UIBlackScreen uiBlackScreen in UIBlackScreen.m_Screens)
     {
       if (!(uiBlackScreen.GetAttribute(UIAttributeColor.ID) is UIAttributeColor attribute))
@@ -71,9 +71,9 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
         // Each overlay takes the share of darkness still missing, and the remaining brightness is
         // divided out. Example: one overlay with alpha 1 gets image alpha 0.7; a second one nearer
         // then gets 0.
-        uiBlackScreen.m_Image.Alpha = (float) ((1.0 - (double) num1) / (double) attribute.Alpha);
-        float num2 = (float) (1.0 - (double) attribute.Alpha * (double) uiBlackScreen.m_Image.Alpha);
-        num1 /= num2;
+        uiBlackScreen.m_Image.Alpha = (float) ((1.0 - (double) brightness) / (double) attribute.Alpha);
+        float overlayBrightness = (float) (1.0 - (double) attribute.Alpha * (double) uiBlackScreen.m_Image.Alpha);
+        brightness /= overlayBrightness;
       }
       else
         uiBlackScreen.m_Image.Alpha = 0.7f;
