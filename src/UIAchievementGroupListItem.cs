@@ -55,9 +55,9 @@ public class UIAchievementGroupListItem : UIObjectsListItem
     // Each entry in the line takes one equal-width column; a zero ID marks an empty slot (lines
     // are allocated four wide and may be partly filled) and draws nothing.
     int length = this.m_Line.Achievements.Length;
-    for (int index1 = 0; index1 < length; ++index1)
+    for (int slot = 0; slot < length; ++slot)
     {
-      UIAllAchievements.AchievementInfo achievement = this.m_Line.Achievements[index1];
+      UIAllAchievements.AchievementInfo achievement = this.m_Line.Achievements[slot];
       if (achievement.ID != 0UL)
       {
         AchievementDescr achievementDescr = AchievementManager.Instance.GetAchievementDescr(achievement.ID);
@@ -70,14 +70,14 @@ public class UIAchievementGroupListItem : UIObjectsListItem
             // filled last row keeps the same column width as full rows.
             float width = this.RectInLCS.width / (float) length;
             float height = this.RectInLCS.height;
-            float val2 = 128f;
+            float iconSize = 128f;
             // Vertically centres the 128 icon plus the 64-high caption; in a 204-high row the top
             // is (204 - 128 - 64) / 2 = 6.
-            UnityEngine.Rect rect = new UnityEngine.Rect((float) index1 * width, (this.RectInLCS.height - val2 - 64f) / 2f, width, height);
-            UnityEngine.Rect iconRect = new UnityEngine.Rect(rect.x + (float) (((double) rect.width - (double) val2) / 2.0), rect.y, val2, val2);
+            UnityEngine.Rect columnRect = new UnityEngine.Rect((float) slot * width, (this.RectInLCS.height - iconSize - 64f) / 2f, width, height);
+            UnityEngine.Rect iconRect = new UnityEngine.Rect(columnRect.x + (float) (((double) columnRect.width - (double) iconSize) / 2.0), columnRect.y, iconSize, iconSize);
             // The click decision is re-read when clicked, using the captured slot info from when
             // the row was built.
-            UINode uiNode1 = (UINode) UIAchievementIcon.Create((UINode) this, "icon", iconRect, achievementDescr, (System.Action) (() =>
+            UINode icon = UIAchievementIcon.Create(this, "icon", iconRect, achievementDescr, (System.Action) (() =>
             {
               // Only the account owner with an achieved, unclaimed entry gets the claim dialog;
               // everyone else sees the group dialog.
@@ -93,13 +93,13 @@ public class UIAchievementGroupListItem : UIObjectsListItem
             if (!achievement.Achieved)
             {
               UIStyle style = UIRender.GetStyle("achievement_disable_shadow");
-              UIImage uiImage = UIImage.Create(uiNode1, "shadow", style.AddPaddingToRect(uiNode1.RectInLCS, UIStyleStateType.Normal), style, false);
-              uiImage.IgnoreEvents = true;
+              UIImage shadow = UIImage.Create(icon, "shadow", style.AddPaddingToRect(icon.RectInLCS, UIStyleStateType.Normal), style, false);
+              shadow.IgnoreEvents = true;
             }
             // Must match the click condition above so the caption offers a claim exactly when
             // clicking leads to one.
-            bool flag = this.m_Player.IsAccount && achievement.Achieved && !achievement.Claimed;
-            UIText.Create((UINode) this, "claim_reward", new UnityEngine.Rect(rect.x, iconRect.yMax, rect.width, 64f), flag ? this.RewardText : achievementGroup.Name.ToUpperInvariant(), flag ? this.RewardStyle : (achievement.Achieved ? this.TitleEnabledStyle : this.TitleDisabledStyle), false, new int?());
+            bool canClaim = this.m_Player.IsAccount && achievement.Achieved && !achievement.Claimed;
+            UIText.Create(this, "claim_reward", new UnityEngine.Rect(columnRect.x, iconRect.yMax, columnRect.width, 64f), canClaim ? this.RewardText : achievementGroup.Name.ToUpperInvariant(), canClaim ? this.RewardStyle : (achievement.Achieved ? this.TitleEnabledStyle : this.TitleDisabledStyle), false, new int?());
           }
         }
       }
