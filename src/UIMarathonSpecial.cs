@@ -75,10 +75,10 @@ public class UIMarathonSpecial : UIBonusPopup
 		{
 			CreateReward(_Node, uIImage.Rect, UIRender.GetStyle("personal_offer_gold_3"), m_Scale * 144f, m_Bonus.Rewards.Coins);
 		}
-		float num = m_Scale * 56f;
+		float buttonHeight = m_Scale * 56f;
 		float width = m_Scale * 262f;
 		// The claim button starts enabled only when every day is already COMPLETED.
-		CreateCollectButton(_Node, new Rect(uIImage.Rect.center.x - 0.5f * width, m_Scale * 245f, width, num), m_Bonus.Days.All((MarathonBonus.MarathonDay _Day) => _Day.State == MarathonBonus.DayState.COMPLETED));
+		CreateCollectButton(_Node, new Rect(uIImage.Rect.center.x - 0.5f * width, m_Scale * 245f, width, buttonHeight), m_Bonus.Days.All((MarathonBonus.MarathonDay _Day) => _Day.State == MarathonBonus.DayState.COMPLETED));
 		UINode uINode = UINode.Create(_Node, "marathon", new Rect(_Node.RectInLCS.x, _Node.RectInLCS.yMax - m_Scale * 144f, _Node.RectInLCS.width, m_Scale * 144f));
 		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		for (int i = 0; i < m_Bonus.Days.Count; i++)
@@ -175,18 +175,18 @@ public class UIMarathonSpecial : UIBonusPopup
 		// days.
 		if (_Day < m_Bonus.Days.Count)
 		{
-			float num = _Node.RectInLCS.width / (float)m_Bonus.Days.Count;
+			float dayWidth = _Node.RectInLCS.width / (float)m_Bonus.Days.Count;
 			// Each day gets an equal share of the strip width, e.g. a 700-wide strip with 7 days
 			// gives 100 per column.
-			UINode uINode = m_DayNodes[_Day] = UINode.Create(_Node, "day_" + _Day, new Rect(_Node.RectInLCS.x + (float)_Day * num, _Node.RectInLCS.y, num, _Node.RectInLCS.height));
-			UIImage.Create(uINode, "back", uINode.RectInLCS, (!m_Bonus.Days[_Day].IsCurrent) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_day_back"));
+			UINode dayNode = m_DayNodes[_Day] = UINode.Create(_Node, "day_" + _Day, new Rect(_Node.RectInLCS.x + (float)_Day * dayWidth, _Node.RectInLCS.y, dayWidth, _Node.RectInLCS.height));
+			UIImage.Create(dayNode, "back", dayNode.RectInLCS, (!m_Bonus.Days[_Day].IsCurrent) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_day_back"));
 			MarathonBonus.DayState state = m_Bonus.Days[_Day].State;
-			m_Bars[_Day] = UIImage.Create(uINode, "bar", new Rect((0f - m_Scale) * 4f, (0f - m_Scale) * 4f, uINode.RectInLCS.width + m_Scale * 8f, m_Scale * 24f), (state != MarathonBonus.DayState.FAILED) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_bar"));
+			m_Bars[_Day] = UIImage.Create(dayNode, "bar", new Rect((0f - m_Scale) * 4f, (0f - m_Scale) * 4f, dayNode.RectInLCS.width + m_Scale * 8f, m_Scale * 24f), (state != MarathonBonus.DayState.FAILED) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_bar"));
 			// The bar shows only for FAILED (highlighted style) or COMPLETED days.
 			m_Bars[_Day].gameObject.SetActive(state == MarathonBonus.DayState.FAILED || state == MarathonBonus.DayState.COMPLETED);
-			UIImage.Create(uINode, "glare", new Rect(4f * m_Scale, 4f * m_Scale, uINode.RectInLCS.width - 8f * m_Scale, 4f * m_Scale), UIRender.GetStyle("special_offer_marathon_glare"));
-			UIText.Create(uINode, "day", new Rect(0f, 38f * m_Scale, uINode.RectInLCS.width, 24f * m_Scale), Language.Format("DAILY_BONUS_MARAPHON_DAY", _Day + 1).ToUpperInvariant(), UIRender.GetStyle("special_offer_marathon_day_name"));
-			CreateDayButton(uINode, _Day);
+			UIImage.Create(dayNode, "glare", new Rect(4f * m_Scale, 4f * m_Scale, dayNode.RectInLCS.width - 8f * m_Scale, 4f * m_Scale), UIRender.GetStyle("special_offer_marathon_glare"));
+			UIText.Create(dayNode, "day", new Rect(0f, 38f * m_Scale, dayNode.RectInLCS.width, 24f * m_Scale), Language.Format("DAILY_BONUS_MARAPHON_DAY", _Day + 1).ToUpperInvariant(), UIRender.GetStyle("special_offer_marathon_day_name"));
+			CreateDayButton(dayNode, _Day);
 		}
 	}
 
@@ -205,28 +205,28 @@ public class UIMarathonSpecial : UIBonusPopup
 		}
 		else if (marathonDay.State == MarathonBonus.DayState.EMPTY && !marathonDay.IsCurrent)
 		{
-			UIStyle uIStyle = new UIStyle(UIRender.GetStyle("special_offer_marathon_button_transparent"));
-			uIStyle.FontSize = Mathf.RoundToInt(m_Scale * (float)uIStyle.FontSize);
-			UILabel.Create(_Node, "complete", rect, GetButtonText(marathonDay), uIStyle);
+			UIStyle labelStyle = new UIStyle(UIRender.GetStyle("special_offer_marathon_button_transparent"));
+			labelStyle.FontSize = Mathf.RoundToInt(m_Scale * (float)labelStyle.FontSize);
+			UILabel.Create(_Node, "complete", rect, GetButtonText(marathonDay), labelStyle);
 			m_Buttons[_Day] = null;
 		}
 		else
 		{
-			bool flag = IsActive(_Day);
-			UIStyle uIStyle2 = new UIStyle(GetButtonStyle(marathonDay));
-			uIStyle2.FontSize = Mathf.RoundToInt(m_Scale * (float)uIStyle2.FontSize);
+			bool isActive = IsActive(_Day);
+			UIStyle buttonStyle = new UIStyle(GetButtonStyle(marathonDay));
+			buttonStyle.FontSize = Mathf.RoundToInt(m_Scale * (float)buttonStyle.FontSize);
 			// Buttons for inactive days are still built but ignore events and use the Normal
 			// style, so they look and behave disabled.
-			UIButton uIButton = UIButton.Create(_Node, "complete", rect, GetButtonText(marathonDay), uIStyle2, (!flag) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, delegate
+			UIButton button = UIButton.Create(_Node, "complete", rect, GetButtonText(marathonDay), buttonStyle, (!isActive) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, delegate
 			{
 				OnPressButton(_Day);
 			}, UIButtonHoverModificator.SoftDarkenColor);
-			uIButton.IgnoreEvents = !flag;
+			button.IgnoreEvents = !isActive;
 			if (marathonDay.State == MarathonBonus.DayState.FAILED)
 			{
-				UIImage.Create(uIButton, "gold_icon", new Rect(14f, 14f, 25f, 25f).Scale(m_Scale), UIRender.GetStyle("special_offer_marathon_icon_gold"));
+				UIImage.Create(button, "gold_icon", new Rect(14f, 14f, 25f, 25f).Scale(m_Scale), UIRender.GetStyle("special_offer_marathon_icon_gold"));
 			}
-			m_Buttons[_Day] = uIButton;
+			m_Buttons[_Day] = button;
 		}
 	}
 
