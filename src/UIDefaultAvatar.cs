@@ -48,25 +48,25 @@ public class UIDefaultAvatar : UINode
 	{
 		// Page origins step by twice the node width minus 780, so neighbouring pages sit one node
 		// width apart once the centring margin is counted.
-		Rect _Rect = new Rect((float)_Page * (2f * RectInLCS.width - 780f), 0f, 780f, 390f);
-		UINode group = UINode.Create(m_AvatarsView.Movable, $"page_{_Page}", _Rect);
+		Rect pageRect = new Rect((float)_Page * (2f * RectInLCS.width - 780f), 0f, 780f, 390f);
+		UINode group = UINode.Create(m_AvatarsView.Movable, $"page_{_Page}", pageRect);
 		for (int i = 0; i < 3; i++)
 		{
 			for (int j = 0; j < 6; j++)
 			{
 				// Index runs row by row: page 1, row 0, column 0 is 1*18 = 18. Cells past the end
 				// of the list are skipped, so the last page may be partly empty.
-				int num = j + i * 6 + _Page * 18;
-				if (num >= 0 && num < m_Avatars.Count)
+				int avatarIndex = j + i * 6 + _Page * 18;
+				if (avatarIndex >= 0 && avatarIndex < m_Avatars.Count)
 				{
 					Rect rect = new Rect(5f + 130f * (float)j, 5f + 130f * (float)i, 120f, 120f);
-					string _Url = m_Avatars[num];
-					UIWebImage.Create(group, $"avatar_{num}", rect, AtlasManager.instance.PrefetchGenericImage(_Url));
-					UIButton.Create(group, $"button_{num}", rect, string.Empty, UIStyle.none, delegate
+					string url = m_Avatars[avatarIndex];
+					UIWebImage.Create(group, $"avatar_{avatarIndex}", rect, AtlasManager.instance.PrefetchGenericImage(url));
+					UIButton.Create(group, $"button_{avatarIndex}", rect, string.Empty, UIStyle.none, delegate
 					{
 						// The click closes the picker at once; the avatar update happens only if
 						// the download later succeeds, and a failed download is dropped silently.
-						HttpManager.GET("load texture from web", m_Avatars[num], delegate(HttpManager.Request _Asset)
+						HttpManager.GET("load texture from web", m_Avatars[avatarIndex], delegate(HttpManager.Request _Asset)
 						{
 							if (_Asset != null && string.IsNullOrEmpty(_Asset.Error))
 							{
@@ -86,12 +86,12 @@ public class UIDefaultAvatar : UINode
 	private void CreateAvatars()
 	{
 		// Ceiling division: 37 avatars give 2 + 1 = 3 pages; an empty list gives 0 pages.
-		int num = m_Avatars.Count / 18 + ((m_Avatars.Count % 18 == 0) ? 0 : 1);
-		Rect rect = new Rect(RectInLCS.width / 2f + 4f, 450f, 8f, 8f);
-		Rect _Rect = new Rect((RectInLCS.width - 780f) / 2f, RectInLCS.y + 50f, 780f, 390f);
-		UIPageDots.Create(this, "avatar_buttons_dots", rect, m_AvatarsView = UIDraggable.Create(this, "avatars_view", _Rect, new Vector2(1f, 0f), UIDraggable.DraggableBehavior.Auto));
-		UIScrollView.Create(this, "scroll_view", _Rect, m_AvatarsView, UIScrollView.Oreintation.Horizontal);
-		for (int i = 0; i < num; i++)
+		int pageCount = m_Avatars.Count / 18 + ((m_Avatars.Count % 18 == 0) ? 0 : 1);
+		Rect dotsRect = new Rect(RectInLCS.width / 2f + 4f, 450f, 8f, 8f);
+		Rect viewRect = new Rect((RectInLCS.width - 780f) / 2f, RectInLCS.y + 50f, 780f, 390f);
+		UIPageDots.Create(this, "avatar_buttons_dots", dotsRect, m_AvatarsView = UIDraggable.Create(this, "avatars_view", viewRect, new Vector2(1f, 0f), UIDraggable.DraggableBehavior.Auto));
+		UIScrollView.Create(this, "scroll_view", viewRect, m_AvatarsView, UIScrollView.Oreintation.Horizontal);
+		for (int i = 0; i < pageCount; i++)
 		{
 			CreatePage(i);
 		}
@@ -116,23 +116,23 @@ public class UIDefaultAvatar : UINode
 				{
 					try
 					{
-						JsonData jsonData = JsonMapper.ToObject(_Request.Text);
-						JsonData jsonData2 = jsonData["files"];
-						if (jsonData2 != null && jsonData2.IsArray)
+						JsonData root = JsonMapper.ToObject(_Request.Text);
+						JsonData files = root["files"];
+						if (files != null && files.IsArray)
 						{
 							m_Avatars = new List<string>();
-							for (int i = 0; i < jsonData2.Count; i++)
+							for (int i = 0; i < files.Count; i++)
 							{
-								JsonData jsonData3 = jsonData2[i];
+								JsonData file = files[i];
 								// "enable" must be a numeric string; any other value throws and is
 								// caught below, and if that happens part-way through, m_Avatars is
 								// a partial list that is never shown and the error text is
 								// skipped.
-								bool flag = int.Parse((string)jsonData3["enable"]) == 1;
-								string item = (string)jsonData3["url"];
-								if (flag)
+								bool isEnabled = int.Parse((string)file["enable"]) == 1;
+								string url = (string)file["url"];
+								if (isEnabled)
 								{
-									m_Avatars.Add(item);
+									m_Avatars.Add(url);
 								}
 							}
 							CreateAvatars();
