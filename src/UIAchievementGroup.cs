@@ -32,15 +32,15 @@ public class UIAchievementGroup : UINode
 		m_Background = UIImage.Create(this, "background", new Rect(12f, 76f, RectInLCS.width - 24f, 196f), UIRender.GetStyle("white_pattern"));
 		UpdateBackgroundColor();
 		UIImage.Create(this, "frame", new Rect(8f, 72f, RectInLCS.width - 16f, 202f), UIRender.GetStyle("menu_inner_frame"));
-		bool flag = AchievementManager.Instance.IsOtherGameContent(m_Group.GID);
-		if (flag)
+		bool isOtherGameContent = AchievementManager.Instance.IsOtherGameContent(m_Group.GID);
+		if (isOtherGameContent)
 		{
 			CreateGameFlag();
 			CreateGameButton();
 		}
 		// When a game button exists, the close button moves 150 right and the game button sits 150
 		// left of centre.
-		UIButton.Create(this, "button_close", new Rect((RectInLCS.width - 252f) / 2f + (float)(flag ? 150 : 0), RectInLCS.height - 54f - 4f, 252f, 54f), true, true, AppConfig.IS_HD, Language.Get("DIALOG_CHIPS_CLOSE").ToUpperInvariant(), null, ExtensionButtonType.ToStyle(UIContentButton.ButtonType.Positive), m_Close);
+		UIButton.Create(this, "button_close", new Rect((RectInLCS.width - 252f) / 2f + (float)(isOtherGameContent ? 150 : 0), RectInLCS.height - 54f - 4f, 252f, 54f), true, true, AppConfig.IS_HD, Language.Get("DIALOG_CHIPS_CLOSE").ToUpperInvariant(), null, ExtensionButtonType.ToStyle(UIContentButton.ButtonType.Positive), m_Close);
 		Achievement _MaxAchievement;
 		Achievement _CurAchievement;
 		CreateAchievements(_Group, _Achievements, out _CurAchievement, out _MaxAchievement);
@@ -78,9 +78,9 @@ public class UIAchievementGroup : UINode
 		_MaxAchievement = null;
 		// Icons are 100 wide with a 26 gap, giving a total width of 126n - 26. For example, 3
 		// icons give 352.
-		float num = (float)(m_Group.Items.Length * 126 - 26);
-		UINode uINode = UINode.Create(this, "icon_container", new Rect((RectInLCS.width - num) / 2f, 123f, num, 100f));
-		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+		float containerWidth = (float)(m_Group.Items.Length * 126 - 26);
+		UINode iconContainer = UINode.Create(this, "icon_container", new Rect((RectInLCS.width - containerWidth) / 2f, 123f, containerWidth, 100f));
+		iconContainer.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		Achievement[] achievements = Achievement.GetAchievements(_Group, _Achievements);
 		for (int i = 0; i < achievements.Length; i++)
 		{
@@ -90,7 +90,7 @@ public class UIAchievementGroup : UINode
 			AchievementDescr description = achievement.Description;
 			if (achievement.Description == null)
 				continue;
-			UINode parent = UIAchievementIcon.Create(uINode, "icon", new Rect(126 * i, 0f, 100f, 100f), description);
+			UINode parent = UIAchievementIcon.Create(iconContainer, "icon", new Rect(126 * i, 0f, 100f, 100f), description);
 			if (achievement.Achieved)
 			{
 				_MaxAchievement = achievement;
