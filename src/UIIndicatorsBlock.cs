@@ -67,10 +67,10 @@ public class UIIndicatorsBlock : UINode
 			// A hidden battery contributes minus the clock style's right padding instead of its
 			// own width.
 			float width = SignalRect.width + TimeRect.width + (m_ChargeIndicator.IsVisible ? ChargeRect.width : (0f - m_CurrentStyle.Padding.right));
-			float num = Mathf.Max(Mathf.Max(SignalRect.height, ChargeRect.height), TimeRect.height);
+			float height = Mathf.Max(Mathf.Max(SignalRect.height, ChargeRect.height), TimeRect.height);
 			// The inner node is centred horizontally in this block.
-			float x = ((float)base.Rect.width - width) / 2f;
-			return new Rect(x, 0f, width, num);
+			float x = (base.Rect.width - width) / 2f;
+			return new Rect(x, 0f, width, height);
 		}
 	}
 
