@@ -47,15 +47,15 @@ public class UIMultiviewButton : UIButton
 			MultiviewNode viewInSlot = MultiviewManager.Instance.GetViewInSlot(Slot);
 			// A slot warns only if it holds a view, is not the current slot, and that view's
 			// warning phase has time left.
-			bool flag = viewInSlot.IsNotNULL() && Slot != MultiviewManager.Instance.CurrentSlot && viewInSlot.TimeToEndOfWarningPhase() > 0f;
-			if (!flag && Node.gameObject.activeSelf)
+			bool isWarning = viewInSlot.IsNotNULL() && Slot != MultiviewManager.Instance.CurrentSlot && viewInSlot.TimeToEndOfWarningPhase() > 0f;
+			if (!isWarning && Node.gameObject.activeSelf)
 			{
 				Node.gameObject.SetActive(value: false);
 				// Leaving the warning state restores the icon, which the warning branch hides
 				// every frame.
 				Image.gameObject.SetActive(value: true);
 			}
-			if (flag)
+			if (isWarning)
 			{
 				Image.gameObject.SetActive(value: false);
 				if (!Node.gameObject.activeSelf)
@@ -130,10 +130,10 @@ public class UIMultiviewButton : UIButton
 		{
 			UIStyle style = (!AppConfig.IS_HD) ? UIRender.GetStyle("panel_button_label") : UIRender.GetStyle("panel_button_label_hd");
 			float height = (AppConfig.IS_HD ? 21 : 32);
-			float num = (AppConfig.IS_HD ? 38 : 56);
+			float labelOffset = (AppConfig.IS_HD ? 38 : 56);
 			// Label sits at an offset of 56 (38 in HD) from the negated top of _Rect, with height
 			// 32 (21 in HD).
-			UIText.Create(this, "button_screens_label", new Rect(RectInLCS.xMin, (0f - _Rect.yMin) + num, RectInLCS.width, height), Language.Get("SCREENS_MENU_TITLE"), style, false);
+			UIText.Create(this, "button_screens_label", new Rect(RectInLCS.xMin, (0f - _Rect.yMin) + labelOffset, RectInLCS.width, height), Language.Get("SCREENS_MENU_TITLE"), style, false);
 		}
 		if (_WithFrame)
 		{
