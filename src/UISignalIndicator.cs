@@ -39,13 +39,13 @@ public class UISignalIndicator : UINode
 	{
 		// When disconnected or unreachable, the ping counts as infinite, which always yields one
 		// dot.
-		float num = ((!GameClient.instance.IsConnected || Application.internetReachability == NetworkReachability.NotReachable) ? float.MaxValue : GameClient.instance.PingTime.Last);
+		float ping = ((!GameClient.instance.IsConnected || Application.internetReachability == NetworkReachability.NotReachable) ? float.MaxValue : GameClient.instance.PingTime.Last);
 		// A lower last ping gives more dots, from 1 to 4.
-		if (num < 0.3f)
+		if (ping < 0.3f)
 			return 4;
-		if (num < 0.8f)
+		if (ping < 0.8f)
 			return 3;
-		if (num < 2f)
+		if (ping < 2f)
 			return 2;
 		return 1;
 	}
