@@ -94,9 +94,9 @@ public class UIAllAchievements : UINode
 		}
 		if (_Item is AchievementsLine)
 		{
-			Rect rect2 = new Rect(0f, 0f, m_ObjectList.RectInLCS.width, 204f);
+			Rect lineRect = new Rect(0f, 0f, m_ObjectList.RectInLCS.width, 204f);
 			// m_Achievements is passed on for the group dialog.
-			return UIAchievementGroupListItem.Create(_Group, "achievement", rect2, m_Player, (AchievementsLine)_Item, m_Achievements);
+			return UIAchievementGroupListItem.Create(_Group, "achievement", lineRect, m_Player, (AchievementsLine)_Item, m_Achievements);
 		}
 		return null;
 	}
