@@ -129,9 +129,9 @@ public abstract class UIBaseTableView : UITableItem
   {
     if (this.m_Enabled == _Enable && Mathf.Approximately(this.m_Phase, _Phase))
       return;
-    bool flag = this.m_Enabled != _Enable;
+    bool enabledChanged = this.m_Enabled != _Enable;
     this.m_Enabled = _Enable;
-    if (flag || !this.m_Enabled)
+    if (enabledChanged || !this.m_Enabled)
       this.m_Phase = _Phase;
     else if ((double) this.m_Phase < (double) _Phase)
       this.m_Phase = _Phase;
