@@ -24,9 +24,9 @@ public class UIBuddy : UINode
       UIStyle style = UIRender.GetStyle("dialog_title");
       // The title height comes from the text wrapped to the width minus padding, so long titles
       // push everything below down.
-      float num = style.CalcHeight(_Title, this.RectInLCS.width - style.Padding.horizontal, false) + style.Padding.vertical;
-      UIText.Create((UINode) this, "title", new Rect(this.RectInLCS.x, _Top, this.RectInLCS.width, num), _Title, style, false, new int?());
-      _Top += num;
+      float titleHeight = style.CalcHeight(_Title, this.RectInLCS.width - style.Padding.horizontal, false) + style.Padding.vertical;
+      UIText.Create((UINode) this, "title", new Rect(this.RectInLCS.x, _Top, this.RectInLCS.width, titleHeight), _Title, style, false, new int?());
+      _Top += titleHeight;
     }
     Rect rectInLcs = new Rect(this.RectInLCS.x + 20f, _Top, this.RectInLCS.width - 40f, 185f);
     UIUtils.CreateInnerFrame((UINode) this, rectInLcs, (Action<Rect>) null, false, null, null);
