@@ -18,11 +18,11 @@ public class UIFancyBalance : UINode {
 
 
     public static UIFancyBalance Create(UINode _Group, string _ID, Rect _Rect, Func<double> _CheckTarget, Action _TargetChanged, string _Text, Vector2 _Scale) {
-        var obj = UITools.CreateObject<UIFancyBalance>(_Group, _ID);
+        var fancyBalance = UITools.CreateObject<UIFancyBalance>(_Group, _ID);
 
-        obj.Create(_Group, _Rect, _CheckTarget, _TargetChanged, _Text, _Scale);
+        fancyBalance.Create(_Group, _Rect, _CheckTarget, _TargetChanged, _Text, _Scale);
 
-        return obj;
+        return fancyBalance;
     }
 
     public static Vector2 Size {
