@@ -32,7 +32,7 @@ public class UILinkedList : UINode
     public void SortByOrder()
     {
         // Running position along the axis; each placed child advances it by its own size.
-        float num = 0f;
+        float position = 0f;
         List<UINode> childs = GetChilds();
         foreach (UINode item in childs)
         {
@@ -48,17 +48,17 @@ public class UILinkedList : UINode
                 // children with positive height are moved.
                 if (rect.width >= 0f)
                 {
-                    rect.x = num;
+                    rect.x = position;
                     item.Rect = rect;
-                    num += rect.width;
+                    position += rect.width;
                 }
                 break;
             case Direction.Vertical:
                 if (rect.height > 0f)
                 {
-                    rect.y = num;
+                    rect.y = position;
                     item.Rect = rect;
-                    num += rect.height;
+                    position += rect.height;
                 }
                 break;
             }
