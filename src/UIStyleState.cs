@@ -70,8 +70,8 @@ public class UIStyleState
 					Rect pixelRect = this.GetPixelRect(_Overflow, _Sprite);
 					// Pixel-perfect sizing divides by the camera pixel size instead of the sprite
 					// scale; for example, a 200x100 rect at scale 2 gives 100x50.
-					float num = (!_PixelPerfect) ? _Sprite.Scale : UICamera.pixelSize;
-					this.m_ScreenSize = new UISize?(new UISize(pixelRect.width / num, pixelRect.height / num));
+					float scale = (!_PixelPerfect) ? _Sprite.Scale : UICamera.pixelSize;
+					this.m_ScreenSize = new UISize?(new UISize(pixelRect.width / scale, pixelRect.height / scale));
 					this.m_SizeRect = new Rect?(_Sprite.SizeRect);
 				}
 			};
