@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public struct UISuffixSet
 {
-    public static readonly UISuffixSet None = new UISuffixSet((UISuffix)0);
+    public static readonly UISuffixSet None = new UISuffixSet(UISuffix.None);
 
     public readonly UISuffix Set;
 
@@ -92,7 +92,7 @@ public struct UISuffixSet
             }
             list.Add(new UISuffixSet(suffix));
         }
-        list.Add(new UISuffixSet((UISuffix)0));
+        list.Add(new UISuffixSet(UISuffix.None));
         return list.ToArray();
     }
 
@@ -123,7 +123,7 @@ public struct UISuffixSet
             }
             list.Add(new UISuffixSet(suffix));
         }
-        list.Add(new UISuffixSet((UISuffix)0));
+        list.Add(new UISuffixSet(UISuffix.None));
         return list.ToArray();
     }
 
