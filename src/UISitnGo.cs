@@ -324,7 +324,7 @@ public class UISitnGo : UIDialogNotificationContent
 
   private Rect CreateTexts(Rect _Rect)
   {
-    _Rect.height = (float) 45;
+    _Rect.height = 45f;
     _Rect = new RectOffset(15, 15, 0, 0).Remove(_Rect);
     List<string> strings = new List<string>() { Language.Format("DIALOG_CHIPS_BALANCE", new object[1] { (object) Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true, false) }).ToUpperInvariant() };
     if (this.IsWeeklyTnNow)
