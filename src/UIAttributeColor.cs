@@ -75,8 +75,7 @@ public class UIAttributeColor : UIAttribute {
     public Color GetResultColor()
 	{
         // Alphas compound: a parent alpha of 0.5 times an own alpha of 0.5 gives 0.25.
-        Color color = this.GetParentColor() * this.Value;
-        return color;
+        return this.GetParentColor() * this.Value;
     }
 
     /// <summary>
