@@ -224,8 +224,7 @@ public class UICamera : MonoBehaviour {
         var cameraHeight = GetScreenHeight();
         var diff = Screen.height - cameraHeight;
         var fixedMousePos = (Vector2)new Vector3(0, diff);
-        var result = _MousePosition - fixedMousePos;
-        return result;
+        return _MousePosition - fixedMousePos;
     }
 
 	public void Init(bool _IsHd, CameraClearFlags _ClearFlags = CameraClearFlags.Depth) {		
