@@ -222,8 +222,7 @@ namespace UIHtml
 
         protected override Rect GetContentBounding()
         {
-            Rect resultRect = base.GetContentBounding();
-            return resultRect;
+            return base.GetContentBounding();
         }
 
         protected override void DoDestroy()
