@@ -885,8 +885,7 @@ public class UIStyle
 		{
 			style = GetFitStyle(_Text, _Width, float.PositiveInfinity);
 		}
-		var result = style.CalcSize(style.SplitText(_Text, _Width));
-		return result;
+		return style.CalcSize(style.SplitText(_Text, _Width));
 	}
 
 	public Vector2 CalcSize(string _Text, float _Width = 0, bool _Fitting = true)
