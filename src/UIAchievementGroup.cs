@@ -28,7 +28,7 @@ public class UIAchievementGroup : UINode
 		m_Group = _Group;
 		m_Close = _Close;
 		m_GameInfo = Account.instance.GetInfoByGameID(m_Group.GID);
-		UIText.Create(this, "title", new Rect(0f, 0f, RectInLCS.width, 72f), m_Group.Name.ToUpperInvariant(), UIRender.GetStyle("achievements_dialog_title"));
+		UIText.Create(this, "title", new Rect(0f, 0f, RectInLCS.width, TITLE_HEIGHT), m_Group.Name.ToUpperInvariant(), UIRender.GetStyle("achievements_dialog_title"));
 		m_Background = UIImage.Create(this, "background", new Rect(12f, 76f, RectInLCS.width - 24f, 196f), UIRender.GetStyle("white_pattern"));
 		UpdateBackgroundColor();
 		UIImage.Create(this, "frame", new Rect(8f, 72f, RectInLCS.width - 16f, 202f), UIRender.GetStyle("menu_inner_frame"));
@@ -44,25 +44,25 @@ public class UIAchievementGroup : UINode
 		Achievement _MaxAchievement;
 		Achievement _CurAchievement;
 		CreateAchievements(_Group, _Achievements, out _CurAchievement, out _MaxAchievement);
-		Rect _Rect2 = new Rect(0f, 288f, RectInLCS.width, 72f);
+		Rect descriptionRect = new Rect(0f, 288f, RectInLCS.width, 72f);
 		if (m_Player.IsAccount && _MaxAchievement != null)
 		{
 			UIText.Create(this, "reward", new Rect(0f, 278f, RectInLCS.width, 40f), Language.Format("NOTIFICATION_QUEST_CHIPS_REWARD", _MaxAchievement.Description.RewardString).ToUpperInvariant(), UIRender.GetStyle("achievements_reward_text"));
 			// The reward line takes the top 30 of the description rect, so the description moves
 			// down.
-			_Rect2 = new RectOffset(0, 0, 30, 0).Remove(_Rect2);
+			descriptionRect = new RectOffset(0, 0, 30, 0).Remove(descriptionRect);
 		}
 		if (_MaxAchievement == null)
 		{
 			UIText.Create(this, "reward", new Rect(0f, 278f, RectInLCS.width, 40f), Language.Get("ACHIEVEMENTS_COMPLETED").ToUpperInvariant(), UIRender.GetStyle("achievements_reward_text"));
-			_Rect2 = new RectOffset(0, 0, 30, 0).Remove(_Rect2);
+			descriptionRect = new RectOffset(0, 0, 30, 0).Remove(descriptionRect);
 		}
-		UIText.Create(this, "description", _Rect2, m_Group.Description, UIRender.GetStyle("achievements_description_text"));
+		UIText.Create(this, "description", descriptionRect, m_Group.Description, UIRender.GetStyle("achievements_description_text"));
 		if (_MaxAchievement != null || _CurAchievement != null)
 		{
 			// Progress prefers the first out value and falls back to the second.
 			Achievement achievement = _MaxAchievement ?? _CurAchievement;
-			UIText.Create(this, "progress", new Rect(0f, _Rect2.yMax, RectInLCS.width, 36f), Language.Format("DAILY_QUESTS_DIALOG_PROGRESS_SHORT", Utility.ToDisplayCurrencyString(achievement.Progress, false, false, true, false, false), Utility.ToDisplayCurrencyString(achievement.Description.RequiredProgress, false, false, true, false, false)), UIRender.GetStyle("achievements_progress_text"));
+			UIText.Create(this, "progress", new Rect(0f, descriptionRect.yMax, RectInLCS.width, 36f), Language.Format("DAILY_QUESTS_DIALOG_PROGRESS_SHORT", Utility.ToDisplayCurrencyString(achievement.Progress, false, false, true, false, false), Utility.ToDisplayCurrencyString(achievement.Description.RequiredProgress, false, false, true, false, false)), UIRender.GetStyle("achievements_progress_text"));
 		}
 	}
 
