@@ -73,7 +73,7 @@ public class UIAchievementGroupListItem : UIObjectsListItem
             float iconSize = 128f;
             // Vertically centres the 128 icon plus the 64-high caption; in a 204-high row the top
             // is (204 - 128 - 64) / 2 = 6.
-            UnityEngine.Rect columnRect = new UnityEngine.Rect((float) slot * width, (this.RectInLCS.height - iconSize - 64f) / 2f, width, height);
+            UnityEngine.Rect columnRect = new UnityEngine.Rect((float) slot * width, (this.RectInLCS.height - iconSize - TEXT_HEIGHT) / 2f, width, height);
             UnityEngine.Rect iconRect = new UnityEngine.Rect(columnRect.x + (float) (((double) columnRect.width - (double) iconSize) / 2.0), columnRect.y, iconSize, iconSize);
             // The click decision is re-read when clicked, using the captured slot info from when
             // the row was built.
@@ -99,7 +99,7 @@ public class UIAchievementGroupListItem : UIObjectsListItem
             // Must match the click condition above so the caption offers a claim exactly when
             // clicking leads to one.
             bool canClaim = this.m_Player.IsAccount && achievement.Achieved && !achievement.Claimed;
-            UIText.Create(this, "claim_reward", new UnityEngine.Rect(columnRect.x, iconRect.yMax, columnRect.width, 64f), canClaim ? this.RewardText : achievementGroup.Name.ToUpperInvariant(), canClaim ? this.RewardStyle : (achievement.Achieved ? this.TitleEnabledStyle : this.TitleDisabledStyle), false, new int?());
+            UIText.Create(this, "claim_reward", new UnityEngine.Rect(columnRect.x, iconRect.yMax, columnRect.width, TEXT_HEIGHT), canClaim ? this.RewardText : achievementGroup.Name.ToUpperInvariant(), canClaim ? this.RewardStyle : (achievement.Achieved ? this.TitleEnabledStyle : this.TitleDisabledStyle), false, new int?());
           }
         }
       }
