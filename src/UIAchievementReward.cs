@@ -32,18 +32,18 @@ public class UIAchievementReward : UINode
   private void Create(UnityEngine.Rect _Rect, AchievementDescr _Descr)
   {
     this.Create(_Rect);
-    UIImage.Create((UINode) this, "inner_frame", this.RectInLCS, UIRender.GetStyle("menu_inner_frame"), false);
+    UIImage.Create(this, "inner_frame", this.RectInLCS, UIRender.GetStyle("menu_inner_frame"), false);
     // Background is inset 4 on every side so the inner frame stays visible around it.
-    UnityEngine.Rect _Rect1 = new UnityEngine.RectOffset(4, 4, 4, 4).Remove(this.RectInLCS);
-    this.m_Background = UIImage.Create((UINode) this, "background", _Rect1, UIRender.GetStyle("white_pattern"), false);
+    UnityEngine.Rect backgroundRect = new UnityEngine.RectOffset(4, 4, 4, 4).Remove(this.RectInLCS);
+    this.m_Background = UIImage.Create(this, "background", backgroundRect, UIRender.GetStyle("white_pattern"), false);
     this.m_Background.Color = (UnityEngine.Color) this.BackgroundColor;
-    UIImage.Create((UINode) this, "glow", this.RectInLCS, UIRender.GetStyle("notification_glow"), false);
-    float _Width = 128f;
+    UIImage.Create(this, "glow", this.RectInLCS, UIRender.GetStyle("notification_glow"), false);
+    float iconSize = 128f;
     // Icon area is shifted 20 right and down 40 before centring the 128 square in it.
-    UnityEngine.Rect _Rect2 = new RectOffs(20f, -20f, 40f, 0.0f).Add(this.RectInLCS);
-    UnityEngine.Rect _Rect3 = new UnityEngine.Rect((float) ((double) _Rect2.x + ((double) _Rect2.width - (double) _Width) * 0.5), (float) ((double) _Rect2.y + ((double) _Rect2.height - (double) _Width) * 0.5), _Width, _Width);
-    UIAchievementIcon.Create((UINode) this, "icon", _Rect3, _Descr, (System.Action) null);
-    this.CreateFlag((UINode) this, _Descr);
+    UnityEngine.Rect iconArea = new RectOffs(20f, -20f, 40f, 0.0f).Add(this.RectInLCS);
+    UnityEngine.Rect iconRect = new UnityEngine.Rect((float) ((double) iconArea.x + ((double) iconArea.width - (double) iconSize) * 0.5), (float) ((double) iconArea.y + ((double) iconArea.height - (double) iconSize) * 0.5), iconSize, iconSize);
+    UIAchievementIcon.Create(this, "icon", iconRect, _Descr, (System.Action) null);
+    this.CreateFlag(this, _Descr);
   }
 
   private void CreateFlag(UINode _Parent, AchievementDescr _Descr)
@@ -55,39 +55,39 @@ public class UIAchievementReward : UINode
     string flagText = this.GetFlagText(achievementGroup.GID);
     if (string.IsNullOrEmpty(flagText))
       return;
-    UIStyle style1 = UIRender.GetStyle("notification_flag");
+    UIStyle flagStyle = UIRender.GetStyle("notification_flag");
     // Banner starts left of the card by the style's left border, plus 4, and sits 80 above the
     // bottom edge.
-    UIImage uiImage = UIImage.Create(_Parent, "game_banner", new UnityEngine.Rect((float) -style1.Border.left + 4f, _Parent.RectInLCS.height - 80f, 200f, 60f), style1, false);
+    UIImage banner = UIImage.Create(_Parent, "game_banner", new UnityEngine.Rect((float) -flagStyle.Border.left + 4f, _Parent.RectInLCS.height - 80f, 200f, 60f), flagStyle, false);
     float width = 0.0f;
     UIStyle flagIconStyle = this.GetFlagIconStyle(achievementGroup.GID);
     if (flagIconStyle != null)
     {
-      float _Border = 10f;
+      float border = 10f;
       // Icon is a square of banner height minus 2 × 10; in a 60-high banner that is 40.
-      UnityEngine.Rect _Rect = new UnityEngine.Rect(uiImage.Rect.x + _Border + 10f, (float) ((double) uiImage.Rect.y + (double) _Border - (double) style1.Padding.top), uiImage.Rect.height - _Border * 2f, uiImage.Rect.height - _Border * 2f);
+      UnityEngine.Rect iconRect = new UnityEngine.Rect(banner.Rect.x + border + 10f, (float) ((double) banner.Rect.y + (double) border - (double) flagStyle.Padding.top), banner.Rect.height - border * 2f, banner.Rect.height - border * 2f);
       // Styles with a sprite request are loaded over the network, so they go through the web
       // image.
       if (flagIconStyle.StateNormal.SpriteRequest != null)
       {
-        UIWebImage.Create(_Parent, "flag_icon", _Rect, flagIconStyle, false, true, UIScaleMode.ScaleToFit, UIReflectType.None, UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT);
+        UIWebImage.Create(_Parent, "flag_icon", iconRect, flagIconStyle, false, true, UIScaleMode.ScaleToFit, UIReflectType.None, UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT);
       }
       else
       {
-        UIImage.Create(_Parent, "flag_icon", _Rect, flagIconStyle, false);
+        UIImage.Create(_Parent, "flag_icon", iconRect, flagIconStyle, false);
       }
       // Text is pushed right by the banner height less 5 to clear the icon.
-      width += uiImage.Rect.height - 5f;
+      width += banner.Rect.height - 5f;
     }
-    UIStyle style2 = UIRender.GetStyle("notification_flag_text");
+    UIStyle textStyle = UIRender.GetStyle("notification_flag_text");
     if (flagIconStyle == null)
     {
       // With no icon the text is centred; the shared style is copied first so other users of it
       // keep their alignment.
-      style2 = new UIStyle(style2);
-      style2.Alignment = TextAnchor.MiddleCenter;
+      textStyle = new UIStyle(textStyle);
+      textStyle.Alignment = TextAnchor.MiddleCenter;
     }
-    UIText.Create((UINode) uiImage, "game_banner_text", new RectOffs(width, 0.0f, 0.0f, 0.0f).Add(uiImage.RectInLCS), flagText, style2, false, new int?());
+    UIText.Create(banner, "game_banner_text", new RectOffs(width, 0.0f, 0.0f, 0.0f).Add(banner.RectInLCS), flagText, textStyle, false, new int?());
   }
 
   private string GetFlagText(GameID _GameID)
@@ -108,7 +108,7 @@ public class UIAchievementReward : UINode
   {
     base.AttachAttribute(_TypeID, _Attribute);
     // Before Create has run there is no background to tint yet.
-    if (!(_Attribute is UIAttributeForceSuffix) || !ExtensionUINode.IsNotNULL((UINode) this.m_Background))
+    if (!(_Attribute is UIAttributeForceSuffix) || !ExtensionUINode.IsNotNULL(this.m_Background))
       return;
     this.m_Background.Color = (UnityEngine.Color) this.BackgroundColor;
   }
