@@ -51,8 +51,8 @@ public abstract class UIAdvancedHelp : UINode
     this.m_ContentPadding = _Padding;
     this.Create(_Rect);
     UnityEngine.Rect contentRect = this.ContentRect;
-    this.m_Background = UIImage.Create((UINode) this, "background", contentRect, UIRender.GetStyle("menu_inner_tile"), false);
-    this.m_Container = UINode.Create((UINode) this, "container", contentRect, false);
+    this.m_Background = UIImage.Create(this, "background", contentRect, UIRender.GetStyle("menu_inner_tile"), false);
+    this.m_Container = UINode.Create(this, "container", contentRect, false);
     // Clipping hides content while the container is narrower than the content during resizing.
     this.m_Container.EnableAttribute(UIAttributeClipping.ID, true);
     this.m_Content = UINode.Create(this.m_Container, "content", this.m_Container.RectInLCS, false);
@@ -60,7 +60,7 @@ public abstract class UIAdvancedHelp : UINode
     UIStyle style1 = UIRender.GetStyle("menu_inner_frame");
     this.m_FramePadding = style1.Padding;
     // The frame is grown by its own style padding so it wraps the content rect.
-    this.m_Frame = UIFrame.Create((UINode) this, "frame", this.m_FramePadding.Add(contentRect), style1);
+    this.m_Frame = UIFrame.Create(this, "frame", this.m_FramePadding.Add(contentRect), style1);
     this.CreateView(this.m_Content, this.m_Content.RectInLCS);
   }
 
@@ -70,13 +70,13 @@ public abstract class UIAdvancedHelp : UINode
     UnityEngine.Rect contentRect = this.ContentRect;
     // Padding can make the width negative on very small rects; clamp to zero.
     contentRect.width = Mathf.Max(0.0f, contentRect.width);
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_Container))
+    if (ExtensionUINode.IsNotNULL(this.m_Container))
       this.m_Container.Rect = contentRect;
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_Background))
+    if (ExtensionUINode.IsNotNULL(this.m_Background))
       this.m_Background.Rect = contentRect;
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_Content))
+    if (ExtensionUINode.IsNotNULL(this.m_Content))
       this.m_Content.Offset = new UnityEngine.Vector2(this.m_Container.RectInLCS.width - this.m_Content.RectInLCS.width, 0.0f);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Frame))
+    if (!ExtensionUINode.IsNotNULL(this.m_Frame))
       return;
     this.m_Frame.Rect = this.m_FramePadding.Add(contentRect);
   }
