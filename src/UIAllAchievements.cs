@@ -212,8 +212,7 @@ public class UIAllAchievements : UINode
 	private Achievement GetMinRankAchievement(ulong _GroupID, Achievement[] _Achievements)
 	{
 		Achievement result = null;
-		Achievement[] array = _Achievements;
-		foreach (Achievement achievement in array)
+		foreach (Achievement achievement in _Achievements)
 		{
 			AchievementDescr description = achievement.Description;
 			if (description == null || description.GroupID != _GroupID || !achievement.Achieved || achievement.Claimed)
@@ -235,8 +234,7 @@ public class UIAllAchievements : UINode
 	private Achievement GetMaxRankAchievement(ulong _GroupID, Achievement[] _Achievements)
 	{
 		Achievement result = null;
-		Achievement[] array = _Achievements;
-		foreach (Achievement achievement in array)
+		foreach (Achievement achievement in _Achievements)
 		{
 			AchievementDescr description = achievement.Description;
 			if (description == null || description.GroupID != _GroupID || !achievement.Achieved)
