@@ -79,7 +79,7 @@ public abstract class UIBaseTableView : UITableItem
   {
     get
     {
-      return 600f;
+      return STANDARD_WIDTH;
     }
   }
 
@@ -87,7 +87,7 @@ public abstract class UIBaseTableView : UITableItem
   {
     get
     {
-      return 447f;
+      return STANDARD_HEIGHT;
     }
   }
 
@@ -139,7 +139,7 @@ public abstract class UIBaseTableView : UITableItem
 
   public void UpdateScale(bool _Instant, bool _Scrolled = false)
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Pivot))
+    if (!ExtensionUINode.IsNotNULL(this.m_Pivot))
       return;
     Vector3 scale = ((Component) this.m_Pivot).transform.localScale;
     scale.x = scale.y = this.GetScale();
@@ -149,7 +149,7 @@ public abstract class UIBaseTableView : UITableItem
   protected override void DoEnable()
   {
     base.DoEnable();
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_List))
+    if (!ExtensionUINode.IsNotNULL(this.m_List))
       return;
     this.m_List.OnUpdate += new UIDraggable.UpdateEventHandler(this.UpdateScale);
   }
@@ -157,7 +157,7 @@ public abstract class UIBaseTableView : UITableItem
   protected override void DoDisable()
   {
     base.DoDisable();
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_List))
+    if (!ExtensionUINode.IsNotNULL(this.m_List))
       return;
     this.m_List.OnUpdate -= new UIDraggable.UpdateEventHandler(this.UpdateScale);
   }
@@ -183,7 +183,7 @@ public abstract class UIBaseTableView : UITableItem
     if ((double) _MaxTableHeight <= 0.0)
       _MaxTableHeight = this.TableHeight;
     // Uniform fit to the tighter bound. Example: max 300x447 gives min(0.5, 1.0) = 0.5.
-    this.Scale = Mathf.Min(_MaxTableWidth / 600f, _MaxTableHeight / 447f);
+    this.Scale = Mathf.Min(_MaxTableWidth / STANDARD_WIDTH, _MaxTableHeight / STANDARD_HEIGHT);
     base.Create(this.GetRect(_MaxTableHeight));
     this.Controller = _Controller;
     this.m_Settings = _Settings;
@@ -195,15 +195,15 @@ public abstract class UIBaseTableView : UITableItem
     // list is locked.
     this.m_Select = (Action) (() =>
     {
-      if (ExtensionUINode.IsNotNULL((UINode) this) && ExtensionUINode.IsNotNULL((UINode) _List) && !_List.Lock)
-        _List.Recenter((UINode) this, false);
+      if (ExtensionUINode.IsNotNULL(this) && ExtensionUINode.IsNotNULL(_List) && !_List.Lock)
+        _List.Recenter(this, false);
     });
     // Subscribed here as well as in DoEnable, so the pivot follows scrolling from the moment it is
     // created.
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_List))
+    if (ExtensionUINode.IsNotNULL(this.m_List))
       this.m_List.OnUpdate += new UIDraggable.UpdateEventHandler(this.UpdateScale);
     // The pivot is what scales; Origin sits inside it so subclass content scales with it.
-    this.m_Pivot = UINode.Create((UINode) this, "pivot", this.RectInLCS, true);
+    this.m_Pivot = UINode.Create(this, "pivot", this.RectInLCS, true);
     this.m_Pivot.EnableAttribute(UIAttributeMoving.ID, true);
     this.Origin = UINode.Create(this.m_Pivot, "origin", this.m_Pivot.RectInLCS, false);
     if (this.CanViewDevInfo)
@@ -215,14 +215,14 @@ public abstract class UIBaseTableView : UITableItem
   protected virtual Rect GetRect(float _MaxHeight)
   {
     // Vertically centres the scaled rect within the available height.
-    return new Rect(0.0f, (_MaxHeight - 447f * this.Scale) * 0.5f, 600f * this.Scale, 447f * this.Scale);
+    return new Rect(0.0f, (_MaxHeight - STANDARD_HEIGHT * this.Scale) * 0.5f, STANDARD_WIDTH * this.Scale, STANDARD_HEIGHT * this.Scale);
   }
 
   protected abstract void DoView();
 
   protected virtual void UpdateView()
   {
-    if (!this.CanViewDevInfo || !ExtensionUINode.IsNotNULL((UINode) this.m_DevInfo) || this.m_TableInfo == null)
+    if (!this.CanViewDevInfo || !ExtensionUINode.IsNotNULL(this.m_DevInfo) || this.m_TableInfo == null)
       return;
     this.m_DevInfo.Text = this.m_TableInfo.ServerID;
   }
