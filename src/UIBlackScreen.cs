@@ -24,11 +24,11 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   {
     get
     {
-      return ExtensionUINode.IsNotNULL((UINode) this.m_Image) ? this.m_Image.Alpha : 0.7f;
+      return ExtensionUINode.IsNotNULL(this.m_Image) ? this.m_Image.Alpha : FADE_VALUE;
     }
     set
     {
-      if (!ExtensionUINode.IsNotNULL((UINode) this.m_Image))
+      if (!ExtensionUINode.IsNotNULL(this.m_Image))
         return;
       this.m_Image.Alpha = value;
     }
@@ -38,7 +38,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   {
     get
     {
-      return ExtensionUINode.IsNotNULL((UINode) this.m_Image) ? (float) ((Component) this.m_Image).transform.position.z : float.MaxValue;
+      return ExtensionUINode.IsNotNULL(this.m_Image) ? this.m_Image.transform.position.z : float.MaxValue;
     }
   }
 
@@ -61,7 +61,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
     }
     // Target remaining brightness: 1 minus 0.7 times the strongest colour alpha among the
     // overlays.
-    float brightness = 1f - maxAlpha * 0.7f;
+    float brightness = 1f - maxAlpha * FADE_VALUE;
     foreach (UIBlackScreen uiBlackScreen in UIBlackScreen.m_Screens)
     {
       if (!(uiBlackScreen.GetAttribute(UIAttributeColor.ID) is UIAttributeColor attribute))
@@ -76,15 +76,15 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
         brightness /= overlayBrightness;
       }
       else
-        uiBlackScreen.m_Image.Alpha = 0.7f;
+        uiBlackScreen.m_Image.Alpha = FADE_VALUE;
     }
   }
 
   public override void Create(Rect _Rect)
   {
     base.Create(_Rect);
-    this.m_Image = UIImage.Create((UINode) this, "content", this.RectInLCS, UIRender.GetStyle("blank_image"), false);
-    this.FadeMask = 0.7f;
+    this.m_Image = UIImage.Create(this, "content", this.RectInLCS, UIRender.GetStyle("blank_image"), false);
+    this.FadeMask = FADE_VALUE;
   }
 
   protected override void DoEnable()
@@ -100,7 +100,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   {
     base.DoDisable();
     // Skips removal once the node is already destroyed.
-    if (!ExtensionUINode.IsNotNULL((UINode) this))
+    if (!ExtensionUINode.IsNotNULL(this))
       return;
     UIBlackScreen.m_Screens.Remove(this);
   }
@@ -113,7 +113,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   protected override void UpdateSizes(Rect _Prev, Rect _New)
   {
     base.UpdateSizes(_Prev, _New);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Image))
+    if (!ExtensionUINode.IsNotNULL(this.m_Image))
       return;
     this.m_Image.Rect = this.RectInLCS;
   }
