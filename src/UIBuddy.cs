@@ -18,28 +18,28 @@ public class UIBuddy : UINode
   public void Create(Rect _Rect, PlayerInfo _Friend, string _Title, string _Action, Action _Success, Action _Close, UIContentButton.ButtonType _ActionBtnStyle)
   {
     base.Create(_Rect);
-    float _Top = this.RectInLCS.y;
+    float top = this.RectInLCS.y;
     if (!string.IsNullOrEmpty(_Title))
     {
       UIStyle style = UIRender.GetStyle("dialog_title");
       // The title height comes from the text wrapped to the width minus padding, so long titles
       // push everything below down.
       float titleHeight = style.CalcHeight(_Title, this.RectInLCS.width - style.Padding.horizontal, false) + style.Padding.vertical;
-      UIText.Create((UINode) this, "title", new Rect(this.RectInLCS.x, _Top, this.RectInLCS.width, titleHeight), _Title, style, false, new int?());
-      _Top += titleHeight;
+      UIText.Create(this, "title", new Rect(this.RectInLCS.x, top, this.RectInLCS.width, titleHeight), _Title, style, false, new int?());
+      top += titleHeight;
     }
-    Rect rectInLcs = new Rect(this.RectInLCS.x + 20f, _Top, this.RectInLCS.width - 40f, 185f);
-    UIUtils.CreateInnerFrame((UINode) this, rectInLcs, (Action<Rect>) null, false, null, null);
-    Dictionary<PlayerInfo.PropertyFlag, UIStyle> dictionary = new Dictionary<PlayerInfo.PropertyFlag, UIStyle>();
-    dictionary.Add(PlayerInfo.PropertyFlag.Nick, UIRender.GetStyle("dialog_profile_name"));
-    dictionary.Add(PlayerInfo.PropertyFlag.Amount, UIRender.GetStyle("dialog_profile_amount"));
-    dictionary.Add(PlayerInfo.PropertyFlag.Level, UIRender.GetStyle("dialog_profile_level"));
-    UIPlayerProfileLite.Create((UINode) this, "profile", new Rect(rectInLcs.x + 20f, rectInLcs.y + 20f, rectInLcs.width - 20f, rectInLcs.height - 40f), _Friend, (Dictionary<PlayerInfo.PropertyFlag, UIStyle>) dictionary, false, 0.0f, (Func<DateTime>) null);
-    _Top += rectInLcs.height;
-    float _Width = 244f;
-    float _Height = 72f;
-    _Top += 20f;
-    UIContentButton[] uiContentButtonArray = new UIContentButton[2]
+    Rect frameRect = new Rect(this.RectInLCS.x + 20f, top, this.RectInLCS.width - 40f, 185f);
+    UIUtils.CreateInnerFrame(this, frameRect, (Action<Rect>) null, false, null, null);
+    Dictionary<PlayerInfo.PropertyFlag, UIStyle> profileStyles = new Dictionary<PlayerInfo.PropertyFlag, UIStyle>();
+    profileStyles.Add(PlayerInfo.PropertyFlag.Nick, UIRender.GetStyle("dialog_profile_name"));
+    profileStyles.Add(PlayerInfo.PropertyFlag.Amount, UIRender.GetStyle("dialog_profile_amount"));
+    profileStyles.Add(PlayerInfo.PropertyFlag.Level, UIRender.GetStyle("dialog_profile_level"));
+    UIPlayerProfileLite.Create(this, "profile", new Rect(frameRect.x + 20f, frameRect.y + 20f, frameRect.width - 20f, frameRect.height - 40f), _Friend, profileStyles, false, 0.0f, (Func<DateTime>) null);
+    top += frameRect.height;
+    float cellWidth = 244f;
+    float cellHeight = 72f;
+    top += 20f;
+    UIContentButton[] contentButtons = new UIContentButton[2]
     {
       new UIContentButton()
       {
@@ -53,26 +53,26 @@ public class UIBuddy : UINode
       }
     };
     // Centres the row of 244-wide cells; each button is inset 15 on both sides inside its cell.
-    float _Left = this.RectInLCS.x + (float) (((double) this.RectInLCS.width - (double) _Width * (double) uiContentButtonArray.Length) * 0.5);
-    for (int index = 0; index < uiContentButtonArray.Length; ++index)
+    float left = this.RectInLCS.x + (float) (((double) this.RectInLCS.width - (double) cellWidth * (double) contentButtons.Length) * 0.5);
+    for (int index = 0; index < contentButtons.Length; ++index)
     {
-      UIContentButton button = uiContentButtonArray[index];
-      Rect _ButtonRect = new Rect(_Left + 15f, _Top + 8f, _Width - 30f, _Height - 21f);
-      string _ID = string.Format("button_{0}", (object) index);
-      _Left += _Width;
+      UIContentButton button = contentButtons[index];
+      Rect buttonRect = new Rect(left + 15f, top + 8f, cellWidth - 30f, cellHeight - 21f);
+      string buttonId = string.Format("button_{0}", index);
+      left += cellWidth;
       // Both buttons always close the dialog; only the action button runs _Success, and before
       // closing.
-      UIButton.Create((UINode) this, _ID, _ButtonRect, true, false, false, button.Text, button.Type.ToStyle(), (Action) (() =>
+      UIButton.Create(this, buttonId, buttonRect, true, false, false, button.Text, button.Type.ToStyle(), (Action) (() =>
       {
         if (button.Delegate != null)
           button.Delegate();
         _Close();
       }), UIButtonHoverModificator.AppearingEffect, (UIStyle) null);
     }
-    _Top += _Height;
-    Rect rectInLcs1 = this.RectInLCS;
+    top += cellHeight;
+    Rect rect = this.RectInLCS;
     // Height ends 15 below the buttons, measured from the top of the node's rect.
-    rectInLcs1 = new Rect(rectInLcs1.x, rectInLcs1.y, this.RectInLCS.width, _Top + 15f - this.RectInLCS.y);
-    this.RectInLCS = rectInLcs1;
+    rect = new Rect(rect.x, rect.y, this.RectInLCS.width, top + 15f - this.RectInLCS.y);
+    this.RectInLCS = rect;
   }
 }
