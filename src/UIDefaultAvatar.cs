@@ -48,7 +48,7 @@ public class UIDefaultAvatar : UINode
 	{
 		// Page origins step by twice the node width minus 780, so neighbouring pages sit one node
 		// width apart once the centring margin is counted.
-		Rect pageRect = new Rect((float)_Page * (2f * RectInLCS.width - 780f), 0f, 780f, 390f);
+		Rect pageRect = new Rect((float)_Page * (2f * RectInLCS.width - MAX_WIDTH), 0f, MAX_WIDTH, MAX_HEIGHT);
 		UINode group = UINode.Create(m_AvatarsView.Movable, $"page_{_Page}", pageRect);
 		for (int i = 0; i < 3; i++)
 		{
@@ -56,10 +56,10 @@ public class UIDefaultAvatar : UINode
 			{
 				// Index runs row by row: page 1, row 0, column 0 is 1*18 = 18. Cells past the end
 				// of the list are skipped, so the last page may be partly empty.
-				int avatarIndex = j + i * 6 + _Page * 18;
+				int avatarIndex = j + i * 6 + _Page * NUM_AVATARS_PER_PAGE;
 				if (avatarIndex >= 0 && avatarIndex < m_Avatars.Count)
 				{
-					Rect rect = new Rect(5f + 130f * (float)j, 5f + 130f * (float)i, 120f, 120f);
+					Rect rect = new Rect(BORDER + 130f * (float)j, BORDER + 130f * (float)i, 120f, 120f);
 					string url = m_Avatars[avatarIndex];
 					UIWebImage.Create(group, $"avatar_{avatarIndex}", rect, AtlasManager.instance.PrefetchGenericImage(url));
 					UIButton.Create(group, $"button_{avatarIndex}", rect, string.Empty, UIStyle.none, delegate
@@ -86,9 +86,9 @@ public class UIDefaultAvatar : UINode
 	private void CreateAvatars()
 	{
 		// Ceiling division: 37 avatars give 2 + 1 = 3 pages; an empty list gives 0 pages.
-		int pageCount = m_Avatars.Count / 18 + ((m_Avatars.Count % 18 == 0) ? 0 : 1);
+		int pageCount = m_Avatars.Count / NUM_AVATARS_PER_PAGE + ((m_Avatars.Count % NUM_AVATARS_PER_PAGE == 0) ? 0 : 1);
 		Rect dotsRect = new Rect(RectInLCS.width / 2f + 4f, 450f, 8f, 8f);
-		Rect viewRect = new Rect((RectInLCS.width - 780f) / 2f, RectInLCS.y + 50f, 780f, 390f);
+		Rect viewRect = new Rect((RectInLCS.width - MAX_WIDTH) / 2f, RectInLCS.y + 50f, MAX_WIDTH, MAX_HEIGHT);
 		UIPageDots.Create(this, "avatar_buttons_dots", dotsRect, m_AvatarsView = UIDraggable.Create(this, "avatars_view", viewRect, new Vector2(1f, 0f), UIDraggable.DraggableBehavior.Auto));
 		UIScrollView.Create(this, "scroll_view", viewRect, m_AvatarsView, UIScrollView.Oreintation.Horizontal);
 		for (int i = 0; i < pageCount; i++)
@@ -145,7 +145,7 @@ public class UIDefaultAvatar : UINode
 				}
 				if (m_Avatars == null)
 				{
-					Rect rect = new Rect((RectInLCS.width - 780f) / 2f, 50f, 780f, 390f);
+					Rect rect = new Rect((RectInLCS.width - MAX_WIDTH) / 2f, 50f, MAX_WIDTH, MAX_HEIGHT);
 					UIText.Create(this, "error", rect, Language.Get("ERROR_CANT_LOAD_DEFAULT_AVATARS"), UIRender.GetStyle("menu_message_label"));
 				}
 			}
