@@ -40,14 +40,14 @@ public class UIDefaultFinderView : UIFinderView
 	protected override void Create(Rect _Rect, UIObjectsList _List)
 	{
 		base.Create(_Rect, _List);
-		UINode uINode = UINode.Create(this, "finder_view", new Rect(RectInLCS.x, RectInLCS.y, RectInLCS.width, 96f));
-		UIImage.Create(uINode, "background", uINode.RectInLCS, UIRender.GetStyle("table_cell_toggle"));
-		m_QueryField = UITextField.Create(uINode, "searchfield", new Rect(5f, 12f, uINode.RectInLCS.width - 20f, 42f), string.Empty, Language.Get("GENERAL_SEARCH"), UIRender.GetStyle("menu_search"), 100);
+		UINode finderView = UINode.Create(this, "finder_view", new Rect(RectInLCS.x, RectInLCS.y, RectInLCS.width, 96f));
+		UIImage.Create(finderView, "background", finderView.RectInLCS, UIRender.GetStyle("table_cell_toggle"));
+		m_QueryField = UITextField.Create(finderView, "searchfield", new Rect(5f, 12f, finderView.RectInLCS.width - 20f, 42f), string.Empty, Language.Get("GENERAL_SEARCH"), UIRender.GetStyle("menu_search"), 100);
 		m_QueryField.TextChanged += delegate(string _Query)
 		{
 			m_List.SearchManual(_Query);
 		};
-		UIText.Create(uINode, "helper", new Rect(5f, 55f, uINode.RectInLCS.width - 20f, 32f), Language.Get("GENERAL_SEARCH_HELP"), UIRender.GetStyle("menu_search_helper"));
+		UIText.Create(finderView, "helper", new Rect(5f, 55f, finderView.RectInLCS.width - 20f, 32f), Language.Get("GENERAL_SEARCH_HELP"), UIRender.GetStyle("menu_search_helper"));
 		// Starts hidden; the list keeps its full height until the panel is opened.
 		base.gameObject.SetActive(value: false);
 	}
