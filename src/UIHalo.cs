@@ -47,14 +47,14 @@ public class UIHalo : UINode
     private void Update()
     {
         // Scale runs 0.87 + 0.63·t/0.5, reaching 1.5 at t = 0.5 s.
-        this.m_ScaleNode.transform.localScale=(Time.time - this.m_StartTime) / 0.5f * 0.63f * ( Vector3.one) + 0.87f * ( Vector3.one);
+        this.m_ScaleNode.transform.localScale=(Time.time - this.m_StartTime) / SHOW_TIME * 0.63f * ( Vector3.one) + 0.87f * ( Vector3.one);
         // Alpha reaches 0 at t = 0.35 s; the clamp keeps it from going negative for the remaining
         // frames.
-        this.m_Img.SetAlpha(Mathf.Max(0f,0.7f - (Time.time - this.m_StartTime) / 0.5f));
+        this.m_Img.SetAlpha(Mathf.Max(0f,0.7f - (Time.time - this.m_StartTime) / SHOW_TIME));
 
         RectInWCS=this.m_TargetRect;
 
-        if (Time.time - this.m_StartTime > 0.5f)
+        if (Time.time - this.m_StartTime > SHOW_TIME)
         {
             this.Remove(-1f);
         }
