@@ -65,28 +65,28 @@ public class UIMarathonSpecial : UIBonusPopup
 	protected override void CreateContent(UINode _Node)
 	{
 		UIImage.Create(_Node, "main_icon", new Rect(_Node.RectInLCS.x + 18f * m_Scale, _Node.RectInLCS.y + 18f * m_Scale, 0.5f * _Node.RectInLCS.width - 36f * m_Scale, _Node.RectInLCS.height - 180f * m_Scale), PaymentManager.Instance.GetIcon(NewsFeed.SpecialOfferType.MARATHON, m_Bonus.Days.Count));
-		UIImage uIImage = UIImage.Create(_Node, "main_icon", new Rect(_Node.RectInLCS.x + 0.5f * _Node.RectInLCS.width + 18f * m_Scale, _Node.RectInLCS.y + 18f * m_Scale, 0.5f * _Node.RectInLCS.width - 36f * m_Scale, _Node.RectInLCS.height - 180f * m_Scale), UIRender.GetStyle("personal_offer_count"));
-		UIText.Create(_Node, "text", new Rect(uIImage.Rect.x, uIImage.Rect.y + m_Scale * 24f, uIImage.Rect.width, m_Scale * 24f), Language.Get("POPUP_MARATHON_BONUS_REWARD_TEXT"), UIRender.GetStyle("special_offer_marathon_text"));
+		UIImage mainIcon = UIImage.Create(_Node, "main_icon", new Rect(_Node.RectInLCS.x + 0.5f * _Node.RectInLCS.width + 18f * m_Scale, _Node.RectInLCS.y + 18f * m_Scale, 0.5f * _Node.RectInLCS.width - 36f * m_Scale, _Node.RectInLCS.height - 180f * m_Scale), UIRender.GetStyle("personal_offer_count"));
+		UIText.Create(_Node, "text", new Rect(mainIcon.Rect.x, mainIcon.Rect.y + m_Scale * 24f, mainIcon.Rect.width, m_Scale * 24f), Language.Get("POPUP_MARATHON_BONUS_REWARD_TEXT"), UIRender.GetStyle("special_offer_marathon_text"));
 		if (m_Bonus.Rewards.Chips > 0)
 		{
-			CreateReward(_Node, uIImage.Rect, UIRender.GetStyle("personal_offer_chips_3"), m_Scale * 72f, m_Bonus.Rewards.Chips);
+			CreateReward(_Node, mainIcon.Rect, UIRender.GetStyle("personal_offer_chips_3"), m_Scale * 72f, m_Bonus.Rewards.Chips);
 		}
 		if (m_Bonus.Rewards.Coins > 0)
 		{
-			CreateReward(_Node, uIImage.Rect, UIRender.GetStyle("personal_offer_gold_3"), m_Scale * 144f, m_Bonus.Rewards.Coins);
+			CreateReward(_Node, mainIcon.Rect, UIRender.GetStyle("personal_offer_gold_3"), m_Scale * 144f, m_Bonus.Rewards.Coins);
 		}
 		float buttonHeight = m_Scale * 56f;
 		float width = m_Scale * 262f;
 		// The claim button starts enabled only when every day is already COMPLETED.
-		CreateCollectButton(_Node, new Rect(uIImage.Rect.center.x - 0.5f * width, m_Scale * 245f, width, buttonHeight), m_Bonus.Days.All((MarathonBonus.MarathonDay _Day) => _Day.State == MarathonBonus.DayState.COMPLETED));
-		UINode uINode = UINode.Create(_Node, "marathon", new Rect(_Node.RectInLCS.x, _Node.RectInLCS.yMax - m_Scale * 144f, _Node.RectInLCS.width, m_Scale * 144f));
-		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+		CreateCollectButton(_Node, new Rect(mainIcon.Rect.center.x - 0.5f * width, m_Scale * 245f, width, buttonHeight), m_Bonus.Days.All((MarathonBonus.MarathonDay _Day) => _Day.State == MarathonBonus.DayState.COMPLETED));
+		UINode daysStrip = UINode.Create(_Node, "marathon", new Rect(_Node.RectInLCS.x, _Node.RectInLCS.yMax - m_Scale * 144f, _Node.RectInLCS.width, m_Scale * 144f));
+		daysStrip.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		for (int i = 0; i < m_Bonus.Days.Count; i++)
 		{
 			m_DayNodes.Add(null);
 			m_Bars.Add(null);
 			m_Buttons.Add(null);
-			CreateDay(uINode, i);
+			CreateDay(daysStrip, i);
 		}
 	}
 
@@ -273,11 +273,11 @@ public class UIMarathonSpecial : UIBonusPopup
 				ResetState();
 			});
 			m_Bars[_Day].State = UIStyleStateType.Normal;
-			UINode uINode = m_Buttons[_Day];
+			UINode oldButton = m_Buttons[_Day];
 			// The replacement is built under the old button's parent before the old one is
 			// removed, because Remove would otherwise detach the only reference to that parent.
-			CreateDayButton(uINode.Parent, _Day);
-			uINode.Remove();
+			CreateDayButton(oldButton.Parent, _Day);
+			oldButton.Remove();
 			AnimateNextDay(_Day);
 			CheckCollectButton();
 		}
@@ -299,9 +299,9 @@ public class UIMarathonSpecial : UIBonusPopup
 			ResetState();
 		});
 		UIImage progress = m_Bars[_Day];
-		UINode uINode = m_Buttons[_Day];
-		CreateDayButton(uINode.Parent, _Day);
-		uINode.Remove();
+		UINode oldButton = m_Buttons[_Day];
+		CreateDayButton(oldButton.Parent, _Day);
+		oldButton.Remove();
 		progress.gameObject.SetActive(true);
 		float width = progress.Rect.width;
 		// Grows the bar from zero to full width over 0.6 seconds; it checks the bar each frame
@@ -399,9 +399,9 @@ public class UIMarathonSpecial : UIBonusPopup
 		{
 			if (bonus.Days[i].State != m_Bonus.Days[i].State || bonus.Days[i].IsCurrent != m_Bonus.Days[i].IsCurrent)
 			{
-				UINode uINode = m_DayNodes[i];
-				CreateDay(uINode.Parent, i);
-				uINode.Remove();
+				UINode oldDayNode = m_DayNodes[i];
+				CreateDay(oldDayNode.Parent, i);
+				oldDayNode.Remove();
 			}
 		}
 		CheckCollectButton();
@@ -415,9 +415,9 @@ public class UIMarathonSpecial : UIBonusPopup
 	{
 		for (int i = 0; i < m_Bonus.Days.Count; i++)
 		{
-			UINode uINode = m_DayNodes[i];
-			CreateDay(uINode.Parent, i);
-			uINode.Remove();
+			UINode oldDayNode = m_DayNodes[i];
+			CreateDay(oldDayNode.Parent, i);
+			oldDayNode.Remove();
 		}
 	}
 
