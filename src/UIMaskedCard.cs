@@ -19,8 +19,8 @@ public class UIMaskedCard : UIImage, ICombinationCard
 	{
 		get
 		{
-			UIAttribute uIAttribute = GetAttributes()[UIAttributeClipping.ID];
-			return uIAttribute != null && uIAttribute.Root.IsNotNULL() && uIAttribute.Root.IsEnabledAttribute(UIAttributeClipping.ID);
+			UIAttribute clipping = GetAttributes()[UIAttributeClipping.ID];
+			return clipping != null && clipping.Root.IsNotNULL() && clipping.Root.IsEnabledAttribute(UIAttributeClipping.ID);
 		}
 	}
 
