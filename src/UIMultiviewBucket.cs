@@ -39,7 +39,7 @@ public class UIMultiviewBucket : UINode
 		{
 			// Flash lasts 0.6 × 3 = 1.8 seconds, after which the overlay is hidden but kept.
 			float elapsed = Time.time - m_StartSpellTime;
-			float duration = 0.6f * 3f;
+			float duration = SPELL_WAVE_TIME * SPELL_WAVE_COUNT;
 			bool isFlashing = elapsed < duration;
 			if (!isFlashing && m_SpellNode.gameObject.activeSelf)
 			{
@@ -54,8 +54,8 @@ public class UIMultiviewBucket : UINode
 				// phase runs 0..π over the flash, so |sin(3·phase)| gives three peaks, one per 0.6 s
 				// wave, each reaching alpha 0.5.
 				float phase = (float)Math.PI * elapsed / duration;
-				float a = Mathf.Abs(Mathf.Sin(3f * phase));
-				m_SpellNode.SetAlpha(a * 0.5f);
+				float a = Mathf.Abs(Mathf.Sin(SPELL_WAVE_COUNT * phase));
+				m_SpellNode.SetAlpha(a * SPELL_ALPHA);
 			}
 		}
 	}
