@@ -25,11 +25,11 @@ public class UIMultiviewButton : UIButton
 			Slot = _Slot;
 			UIStyle style = GetStyle(_Slot);
 			Image = UIImage.Create(_Group, "button_screens_top_left", _Group.RectInLCS, style);
-			UIStyle uIStyle = new UIStyle(UIRender.GetStyle((!AppConfig.IS_HD) ? "screens_button_warning_spell" : "screens_button_warning_spell_hd"));
+			UIStyle warningStyle = new UIStyle(UIRender.GetStyle((!AppConfig.IS_HD) ? "screens_button_warning_spell" : "screens_button_warning_spell_hd"));
 			// The warning overlay takes the slot icon's content offset so it lands on that slot's
 			// quarter of the shared rect.
-			uIStyle.ContentOffset = style.ContentOffset;
-			Node = UIImage.Create(_Group, "warning", _Group.RectInLCS, uIStyle);
+			warningStyle.ContentOffset = style.ContentOffset;
+			Node = UIImage.Create(_Group, "warning", _Group.RectInLCS, warningStyle);
 			Node.Color = Color.green;
 			Node.gameObject.SetActive(value: false);
 		}
