@@ -71,7 +71,7 @@ public class UISitnGo : UIDialogNotificationContent
   {
     get
     {
-      return (System.Action<Rect>) (_Rect => this.CreateBanner((UINode) this, _Rect, this.GetBannerColor(), this.GetTitle(), this.GetSubtitle()));
+      return (System.Action<Rect>) (_Rect => this.CreateBanner(this, _Rect, this.GetBannerColor(), this.GetTitle(), this.GetSubtitle()));
     }
   }
 
@@ -108,8 +108,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 40f;
-      return 35f;
+        return COL1_POS_X;
+      return COL1_POS_X_WEEK;
     }
   }
 
@@ -118,8 +118,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 295f;
-      return 182f;
+        return COL2_POS_X;
+      return COL2_POS_X_WEEK;
     }
   }
 
@@ -128,8 +128,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 175f;
-      return 105f;
+        return COL1_WIDTH;
+      return COL1_WIDTH_WEEK;
     }
   }
 
@@ -138,8 +138,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 155f;
-      return 130f;
+        return COL2_WIDTH;
+      return COL2_WIDTH_WEEK;
     }
   }
 
@@ -148,8 +148,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 247f;
-      return 152f;
+        return SEP1_POS_X;
+      return SEP1_POS_X_WEEK;
     }
   }
 
@@ -188,18 +188,18 @@ public class UISitnGo : UIDialogNotificationContent
     // MaxAwardPlaces above three fails when rows are built.
     for (int index = 0; index < this.MaxAwardPlaces; ++index)
     {
-      long num = tournamentCategory.PlaceAward(index);
-      this.m_PlaceText[index].gameObject.SetActive(num != 0L);
-      this.m_Separator1[index].gameObject.SetActive(num != 0L);
-      this.m_PlaceChips[index].gameObject.SetActive(num != 0L);
-      this.m_PlaceChips[index].Text = Utility.ToDisplayCurrencyString((double) num, true, false, false, true, false);
+      long award = tournamentCategory.PlaceAward(index);
+      this.m_PlaceText[index].gameObject.SetActive(award != 0L);
+      this.m_Separator1[index].gameObject.SetActive(award != 0L);
+      this.m_PlaceChips[index].gameObject.SetActive(award != 0L);
+      this.m_PlaceChips[index].Text = Utility.ToDisplayCurrencyString((double) award, true, false, false, true, false);
       if (this.IsWeeklyTnNow)
       {
         // Weekly mode expects a PokerSitNGoCategory; points show only when both points and chips
         // are non-zero.
         long weeklyTnPoints = (tournamentCategory as PokerSitNGoCategory).WeeklyTnPointsAward[index];
-        this.m_Separator2[index].gameObject.SetActive(weeklyTnPoints != 0L && num != 0L);
-        this.m_PlacePoints[index].gameObject.SetActive(weeklyTnPoints != 0L && num != 0L);
+        this.m_Separator2[index].gameObject.SetActive(weeklyTnPoints != 0L && award != 0L);
+        this.m_PlacePoints[index].gameObject.SetActive(weeklyTnPoints != 0L && award != 0L);
         this.m_PlacePoints[index].Text = weeklyTnPoints.ToString();
       }
     }
@@ -252,7 +252,7 @@ public class UISitnGo : UIDialogNotificationContent
     float topY = 50f + bannerShift;
     // Bottom strip height: 14 padding plus 38 per row plus 1 between rows; three places give 14 +
     // 114 + 2 = 130.
-    float bottomHeight = 14f + (float) this.MaxAwardPlaces * 38f + (float) (this.MaxAwardPlaces - 1) * 1f;
+    float bottomHeight = 14f + (float) this.MaxAwardPlaces * ROW_HEIGHT + (float) (this.MaxAwardPlaces - 1) * ROW_MARGIN;
     // Frame height: 100 below the strips for the wheel, plus top offset, the 52 and 30 strips and
     // the bottom strip.
     _Rect.height = 100f + topY - bannerShift + 52f + 30f + bottomHeight;
@@ -296,7 +296,7 @@ public class UISitnGo : UIDialogNotificationContent
     UIText.Create(uiNode, "column_chips", new Rect(this.Col2PosX - 20f, 0.0f, this.Col2Width + 40f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS", false, (string) null).ToUpperInvariant(), style2, false, new int?());
     if (!this.IsWeeklyTnNow)
       return;
-    UIText.Create(uiNode, "column_points", new Rect(347f, 0.0f, 150f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
+    UIText.Create(uiNode, "column_points", new Rect(COL3_POS_X_WEEK, 0.0f, COL3_WIDTH_WEEK, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
   }
 
   private void CreateContentBottom(UINode _Parent, Rect _Rect)
@@ -311,13 +311,13 @@ public class UISitnGo : UIDialogNotificationContent
     {
       // Rows start 7 down and step 39, one 38-high row plus 1 margin.
       float y = (float) (7.0 + 39.0 * (double) index);
-      this.m_PlaceText[index] = UIText.Create(nParent, "column_place_" + (object) index, new Rect(this.Col1PosX, y, this.Col1Width, 38f), this.GetPlaceStrings()[index], style1, false, new int?());
-      this.m_Separator1[index] = UIText.Create(nParent, "separator_1_" + (object) index, new Rect(this.Sep1PosX, y, 20f, 38f), "•", style2, false, new int?());
-      this.m_PlaceChips[index] = UIText.Create(nParent, "column_chips_" + (object) index, new Rect(this.Col2PosX, y, this.Col2Width, 38f), string.Empty, style3, false, new int?());
+      this.m_PlaceText[index] = UIText.Create(nParent, "column_place_" + index, new Rect(this.Col1PosX, y, this.Col1Width, ROW_HEIGHT), this.GetPlaceStrings()[index], style1, false, new int?());
+      this.m_Separator1[index] = UIText.Create(nParent, "separator_1_" + index, new Rect(this.Sep1PosX, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, style2, false, new int?());
+      this.m_PlaceChips[index] = UIText.Create(nParent, "column_chips_" + index, new Rect(this.Col2PosX, y, this.Col2Width, ROW_HEIGHT), string.Empty, style3, false, new int?());
       if (this.IsWeeklyTnNow)
       {
-        this.m_Separator2[index] = UIText.Create(nParent, "separator_2_" + (object) index, new Rect(332f, y, 20f, 38f), "•", style2, false, new int?());
-        this.m_PlacePoints[index] = UILabel.Create(nParent, "column_points_" + (object) index, new Rect(372f, y, 125f, 38f), string.Empty, style4, false, new int?());
+        this.m_Separator2[index] = UIText.Create(nParent, "separator_2_" + index, new Rect(SEP2_POS_X_WEEK, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, style2, false, new int?());
+        this.m_PlacePoints[index] = UILabel.Create(nParent, "column_points_" + index, new Rect(372f, y, 125f, ROW_HEIGHT), string.Empty, style4, false, new int?());
       }
     }
   }
@@ -329,7 +329,7 @@ public class UISitnGo : UIDialogNotificationContent
     List<string> strings = new List<string>() { Language.Format("DIALOG_CHIPS_BALANCE", new object[1] { (object) Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true, false) }).ToUpperInvariant() };
     if (this.IsWeeklyTnNow)
       strings.Add(Language.Format("TOURNAMENTS_WEEKLY_POINTS_LONG_TEXT", new object[1] { (object) Account.instance.Info.WeeklyTnPoints }).ToUpperInvariant());
-    UITournamentRewardString.Create((UINode) this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), true);
+    UITournamentRewardString.Create(this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), true);
     return _Rect;
   }
 
