@@ -280,44 +280,44 @@ public class UISitnGo : UIDialogNotificationContent
 
   private void CreateContentTop(UINode _Parent, Rect _Rect)
   {
-    UINode uiNode = UINode.Create(_Parent, "top", _Rect);
+    UINode topNode = UINode.Create(_Parent, "top", _Rect);
     // Shows the template with empty values until OnUpdateCategory fills them in.
-    this.m_TitleBuyIn = UIText.Create(uiNode, "title", new Rect(uiNode.RectInLCS.center.x - 225f, uiNode.RectInLCS.center.y - 20f, 450f, 40f), UISitnGo.GetTitleBuyIn(string.Empty, string.Empty), UIRender.GetStyle("sitngo_buyin_title"), false, new int?());
+    this.m_TitleBuyIn = UIText.Create(topNode, "title", new Rect(topNode.RectInLCS.center.x - 225f, topNode.RectInLCS.center.y - 20f, 450f, 40f), UISitnGo.GetTitleBuyIn(string.Empty, string.Empty), UIRender.GetStyle("sitngo_buyin_title"), false, new int?());
   }
 
   private void CreateContentMiddle(UINode _Parent, Rect _Rect)
   {
-    UINode uiNode = UINode.Create(_Parent, "middle", _Rect);
-    uiNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-    UIStyle style1 = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_center") : UIRender.GetStyle("sitngo_buyin_column_title_left");
-    UIText.Create(uiNode, "column_place", new Rect(this.Col1PosX, 0.0f, this.Col1Width, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE", false, (string) null).ToUpperInvariant(), style1, false, new int?());
-    UIStyle style2 = UIRender.GetStyle("sitngo_buyin_column_title_center");
+    UINode middleNode = UINode.Create(_Parent, "middle", _Rect);
+    middleNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+    UIStyle placeTitleStyle = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_center") : UIRender.GetStyle("sitngo_buyin_column_title_left");
+    UIText.Create(middleNode, "column_place", new Rect(this.Col1PosX, 0.0f, this.Col1Width, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE", false, (string) null).ToUpperInvariant(), placeTitleStyle, false, new int?());
+    UIStyle chipsTitleStyle = UIRender.GetStyle("sitngo_buyin_column_title_center");
     // Chips header is 20 wider on each side than the chips column it heads.
-    UIText.Create(uiNode, "column_chips", new Rect(this.Col2PosX - 20f, 0.0f, this.Col2Width + 40f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS", false, (string) null).ToUpperInvariant(), style2, false, new int?());
+    UIText.Create(middleNode, "column_chips", new Rect(this.Col2PosX - 20f, 0.0f, this.Col2Width + 40f, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS", false, (string) null).ToUpperInvariant(), chipsTitleStyle, false, new int?());
     if (!this.IsWeeklyTnNow)
       return;
-    UIText.Create(uiNode, "column_points", new Rect(COL3_POS_X_WEEK, 0.0f, COL3_WIDTH_WEEK, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
+    UIText.Create(middleNode, "column_points", new Rect(COL3_POS_X_WEEK, 0.0f, COL3_WIDTH_WEEK, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
   }
 
   private void CreateContentBottom(UINode _Parent, Rect _Rect)
   {
-    UINode nParent = UINode.Create(_Parent, "bottom", _Rect);
-    nParent.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-    UIStyle style1 = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_center") : UIRender.GetStyle("sitngo_buyin_column_place_left");
-    UIStyle style2 = UIRender.GetStyle("sitngo_buyin_separator");
-    UIStyle style3 = UIRender.GetStyle("sitngo_buyin_column_chips");
-    UIStyle style4 = UIRender.GetStyle("sitngo_buyin_column_points");
+    UINode bottomNode = UINode.Create(_Parent, "bottom", _Rect);
+    bottomNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+    UIStyle placeStyle = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_center") : UIRender.GetStyle("sitngo_buyin_column_place_left");
+    UIStyle separatorStyle = UIRender.GetStyle("sitngo_buyin_separator");
+    UIStyle chipsStyle = UIRender.GetStyle("sitngo_buyin_column_chips");
+    UIStyle pointsStyle = UIRender.GetStyle("sitngo_buyin_column_points");
     for (int index = 0; index < this.MaxAwardPlaces; ++index)
     {
       // Rows start 7 down and step 39, one 38-high row plus 1 margin.
       float y = (float) (7.0 + 39.0 * (double) index);
-      this.m_PlaceText[index] = UIText.Create(nParent, "column_place_" + index, new Rect(this.Col1PosX, y, this.Col1Width, ROW_HEIGHT), this.GetPlaceStrings()[index], style1, false, new int?());
-      this.m_Separator1[index] = UIText.Create(nParent, "separator_1_" + index, new Rect(this.Sep1PosX, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, style2, false, new int?());
-      this.m_PlaceChips[index] = UIText.Create(nParent, "column_chips_" + index, new Rect(this.Col2PosX, y, this.Col2Width, ROW_HEIGHT), string.Empty, style3, false, new int?());
+      this.m_PlaceText[index] = UIText.Create(bottomNode, "column_place_" + index, new Rect(this.Col1PosX, y, this.Col1Width, ROW_HEIGHT), this.GetPlaceStrings()[index], placeStyle, false, new int?());
+      this.m_Separator1[index] = UIText.Create(bottomNode, "separator_1_" + index, new Rect(this.Sep1PosX, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, separatorStyle, false, new int?());
+      this.m_PlaceChips[index] = UIText.Create(bottomNode, "column_chips_" + index, new Rect(this.Col2PosX, y, this.Col2Width, ROW_HEIGHT), string.Empty, chipsStyle, false, new int?());
       if (this.IsWeeklyTnNow)
       {
-        this.m_Separator2[index] = UIText.Create(nParent, "separator_2_" + index, new Rect(SEP2_POS_X_WEEK, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, style2, false, new int?());
-        this.m_PlacePoints[index] = UILabel.Create(nParent, "column_points_" + index, new Rect(372f, y, 125f, ROW_HEIGHT), string.Empty, style4, false, new int?());
+        this.m_Separator2[index] = UIText.Create(bottomNode, "separator_2_" + index, new Rect(SEP2_POS_X_WEEK, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, separatorStyle, false, new int?());
+        this.m_PlacePoints[index] = UILabel.Create(bottomNode, "column_points_" + index, new Rect(372f, y, 125f, ROW_HEIGHT), string.Empty, pointsStyle, false, new int?());
       }
     }
   }
