@@ -57,10 +57,10 @@ public abstract class UIAdvancedHelp : UINode
     this.m_Container.EnableAttribute(UIAttributeClipping.ID, true);
     this.m_Content = UINode.Create(this.m_Container, "content", this.m_Container.RectInLCS, false);
     this.m_Content.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-    UIStyle style1 = UIRender.GetStyle("menu_inner_frame");
-    this.m_FramePadding = style1.Padding;
+    UIStyle frameStyle = UIRender.GetStyle("menu_inner_frame");
+    this.m_FramePadding = frameStyle.Padding;
     // The frame is grown by its own style padding so it wraps the content rect.
-    this.m_Frame = UIFrame.Create(this, "frame", this.m_FramePadding.Add(contentRect), style1);
+    this.m_Frame = UIFrame.Create(this, "frame", this.m_FramePadding.Add(contentRect), frameStyle);
     this.CreateView(this.m_Content, this.m_Content.RectInLCS);
   }
 
