@@ -20,7 +20,7 @@ public class UIIndicatorsBlock : UINode
 		get
 		{
 			if (m_IsLargeTitle)
-				return new Rect(((float)base.Rect.width - m_TitleWidth) * 0.5f - 28f, (float)base.Rect.y + 2f, 28f, 24f);
+				return new Rect((base.Rect.width - m_TitleWidth) * 0.5f - 28f, base.Rect.y + 2f, 28f, 24f);
 			return new Rect(0f, 4f, m_IsGameSelector ? 24 : 28, m_IsGameSelector ? 4 : 24);
 		}
 	}
@@ -30,7 +30,7 @@ public class UIIndicatorsBlock : UINode
 		get
 		{
 			if (m_IsLargeTitle)
-				return new Rect(SignalRect.x - 28f - 4f, (float)base.Rect.y + 1, 28f, 24f);
+				return new Rect(SignalRect.x - 28f - 4f, base.Rect.y + 1, 28f, 24f);
 			// In the normal layout the indicators run left to right as signal, clock, battery.
 			// Each rect starts at the previous one's xMax.
 			return new Rect(TimeRect.xMax, m_IsGameSelector ? 3 : 4, m_IsGameSelector ? 24 : 28, m_IsGameSelector ? 8 : 24);
@@ -42,7 +42,7 @@ public class UIIndicatorsBlock : UINode
 		get
 		{
 			if (m_IsLargeTitle)
-				return new Rect(((float)base.Rect.width + m_TitleWidth) * 0.5f, (float)base.Rect.y + 2f, TimeWidth, 24f);
+				return new Rect((base.Rect.width + m_TitleWidth) * 0.5f, base.Rect.y + 2f, TimeWidth, 24f);
 			return new Rect(SignalRect.xMax, m_IsGameSelector ? 1 : 4, TimeWidth, m_IsGameSelector ? 12 : 24);
 		}
 	}
