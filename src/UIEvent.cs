@@ -41,7 +41,7 @@ public class UIEvent {
 	/// </summary>
 	public UnityEngine.Vector2 GetLocalPosition (Transform _Transform) {
 		Vector3 local = _Transform.InverseTransformPoint((Vector3)this.Position);
-		return new UnityEngine.Vector2((float)local.x, (float)local.y);
+		return new UnityEngine.Vector2(local.x, local.y);
 	}
 
 	/// <summary>
@@ -49,7 +49,7 @@ public class UIEvent {
 	/// </summary>
 	public UnityEngine.Vector2 GetLocalDelta (Transform _Transform) {
 		Vector3 local = _Transform.InverseTransformVector((Vector3)this.Delta);
-		return new UnityEngine.Vector2((float)local.x, (float)local.y);
+		return new UnityEngine.Vector2(local.x, local.y);
 	}
 
 	public void Log () {
