@@ -42,8 +42,8 @@ public class UIAchievementListItem : UIObjectsListItem
   {
     this.Create(_Rect);
     this.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-    UIText.Create((UINode) this, "title", this.TitleRect, _Title, UIRender.GetStyle("achievements_all_title_text"), false, new int?());
-    UIText.Create((UINode) this, "description", this.DescriptionRect, _Description, UIRender.GetStyle("achievements_all_descr_text"), false, new int?());
-    UIImage.Create((UINode) this, "achievement_separator", this.SeparatorRect, UIRender.GetStyle("achievement_divider"), false);
+    UIText.Create(this, "title", this.TitleRect, _Title, UIRender.GetStyle("achievements_all_title_text"), false, new int?());
+    UIText.Create(this, "description", this.DescriptionRect, _Description, UIRender.GetStyle("achievements_all_descr_text"), false, new int?());
+    UIImage.Create(this, "achievement_separator", this.SeparatorRect, UIRender.GetStyle("achievement_divider"), false);
   }
 }
