@@ -33,19 +33,19 @@ public abstract class UIBuyinView : UINode
   protected void Create(Rect _Rect, UIBuyInWheel _Wheel, bool _IsHD)
   {
     base.Create(new Rect(_Rect.x, _Rect.y, Math.Max(_Rect.width, UIBuyinView.CalcWidth(this.CategoryName, _IsHD)), _Rect.height));
-    this.m_Label = UIText.Create((UINode) this, "buyin", this.RectInLCS, this.CategoryName, UIBuyinView.GetTextStyle(_IsHD), false, new int?());
-    UIButton.Create((UINode) this, "buyin_button", this.RectInLCS, string.Empty, UIStyle.none, (Action) (() =>
+    this.m_Label = UIText.Create(this, "buyin", this.RectInLCS, this.CategoryName, UIBuyinView.GetTextStyle(_IsHD), false, new int?());
+    UIButton.Create(this, "buyin_button", this.RectInLCS, string.Empty, UIStyle.none, (Action) (() =>
     {
-      if (!ExtensionUINode.IsNotNULL((UINode) _Wheel) || !ExtensionUINode.IsNotNULL((UINode) _Wheel.Draggable))
+      if (!ExtensionUINode.IsNotNULL(_Wheel) || !ExtensionUINode.IsNotNULL(_Wheel.Draggable))
         return;
-      _Wheel.Draggable.Recenter((UINode) this, false);
+      _Wheel.Draggable.Recenter(this, false);
     }), (UIButtonHoverModificator) null);
     this.UpdateCategoryPossible();
   }
 
   private void UpdateCategoryPossible()
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Label))
+    if (!ExtensionUINode.IsNotNULL(this.m_Label))
       return;
     this.m_Label.Color = !this.CategoryAvailable ? this.UnavailableCategoryColor : Color.white;
   }
