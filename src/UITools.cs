@@ -237,8 +237,8 @@ public class UITools
 			_Group.LinkChild(node);
 			// The scale compares the target rect with the prefab's local rect. With None, the
 			// prefab's scale is kept.
-			float scaleX = _Rect.width / ((UINode)node).RectInLCS.width;
-			float scaleY = _Rect.height / ((UINode)node).RectInLCS.height;
+			float scaleX = _Rect.width / node.RectInLCS.width;
+			float scaleY = _Rect.height / node.RectInLCS.height;
 			Vector3 localScale = node.transform.localScale;
 			switch (_ScaleMode)
 			{
