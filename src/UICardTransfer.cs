@@ -53,11 +53,11 @@ public class UICardTransfer : UINode
 
 	public static UICardTransfer Create(UINode _Group, string _ID, PokerBase _Table, List<UIPokerCard> _CommonCards, UINode _CombinationLabel)
 	{
-		var c = UITools.CreateObject<UICardTransfer>(_Group, _ID);
+		var cardTransfer = UITools.CreateObject<UICardTransfer>(_Group, _ID);
 
-		c.Create(UICamera.viewPort, _Table, _CommonCards, _CombinationLabel);
+		cardTransfer.Create(UICamera.viewPort, _Table, _CommonCards, _CombinationLabel);
 
-		return c;
+		return cardTransfer;
 	}
 
 	public bool Active
