@@ -54,8 +54,8 @@ public class UIMultiviewBucket : UINode
 				// phase runs 0..π over the flash, so |sin(3·phase)| gives three peaks, one per 0.6 s
 				// wave, each reaching alpha 0.5.
 				float phase = (float)Math.PI * elapsed / duration;
-				float a = Mathf.Abs(Mathf.Sin(SPELL_WAVE_COUNT * phase));
-				m_SpellNode.SetAlpha(a * SPELL_ALPHA);
+				float pulse = Mathf.Abs(Mathf.Sin(SPELL_WAVE_COUNT * phase));
+				m_SpellNode.SetAlpha(pulse * SPELL_ALPHA);
 			}
 		}
 	}
