@@ -63,9 +63,9 @@ public class UIMultiviewButton : UIButton
 					Node.gameObject.SetActive(value: true);
 				}
 				// One pulse per second, alpha swinging between 0.4 and 1.0.
-				float f = (float)Math.PI * 2f * Time.time;
-				float a = Mathf.Abs(Mathf.Sin(f));
-				Node.SetAlpha(0.4f + a * 0.6f);
+				float phase = (float)Math.PI * 2f * Time.time;
+				float pulse = Mathf.Abs(Mathf.Sin(phase));
+				Node.SetAlpha(SPELL_ALPHA_MIN + pulse * 0.6f);
 			}
 		}
 
