@@ -80,7 +80,7 @@ public class UIButton : UILabel
                                     UIStyle _Style,
                                     Action _Action, UIButtonHoverModificator _HoverModificator = null)
     {
-        return Create(_Group, _ID, _Rect, _PreContent, _Text, _PostContent, _Condition, _Style, _Action, (KeyCode)0, _HoverModificator);
+        return Create(_Group, _ID, _Rect, _PreContent, _Text, _PostContent, _Condition, _Style, _Action, KeyCode.None, _HoverModificator);
     }
 
     public static UIButton Create(UINode _Group, String _ID, Rect _Rect, Action<UINode> _PreContent,
@@ -104,7 +104,7 @@ public class UIButton : UILabel
                                     UIButtonHoverModificator _HoverModificator = null,
                                     UIStyle _ShineStyle = null)
     {
-        return Create(_Group, _ID, _Rect, _Shadow, _Shine, _MiniTile, _Text, null, _Style, _Action, (KeyCode)0, _HoverModificator, _ShineStyle);
+        return Create(_Group, _ID, _Rect, _Shadow, _Shine, _MiniTile, _Text, null, _Style, _Action, KeyCode.None, _HoverModificator, _ShineStyle);
     }
 
     public static UIButton Create(UINode _Group, String _ID, Rect _Rect,
