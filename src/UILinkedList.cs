@@ -17,9 +17,9 @@ public class UILinkedList : UINode
 
     public static UILinkedList Create(UINode _Group, string _ID, Rect _Rect, Direction _Direction)
     {
-        UILinkedList value = UITools.CreateObject<UILinkedList>(_Group, _ID);
-        value.Create(_Rect, _Direction);
-        return value;
+        UILinkedList linkedList = UITools.CreateObject<UILinkedList>(_Group, _ID);
+        linkedList.Create(_Rect, _Direction);
+        return linkedList;
     }
 
     public void Create(Rect _Rect, Direction _Direction)
