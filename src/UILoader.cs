@@ -14,9 +14,9 @@ public class UILoader : UINode
 
     public static UILoader Create(UINode _Group, string _ID, Rect _Rect, string _Text = null, UIStyle _LoaderStyle = null, UIStyle _LabelStyle = null, float _RotationAngle = 0f)
     {
-        UILoader value = UITools.CreateObject<UILoader>(_Group, _ID);
-        value.Create(_Rect, _Text, _LoaderStyle, _LabelStyle, _RotationAngle);
-        return value;
+        UILoader loader = UITools.CreateObject<UILoader>(_Group, _ID);
+        loader.Create(_Rect, _Text, _LoaderStyle, _LabelStyle, _RotationAngle);
+        return loader;
     }
 
     public string Text
