@@ -24,11 +24,11 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   {
     get
     {
-      return ExtensionUINode.IsNotNULL((UINode) this.m_Image) ? this.m_Image.Alpha : 0.7f;
+      return ExtensionUINode.IsNotNULL(this.m_Image) ? this.m_Image.Alpha : FADE_VALUE;
     }
     set
     {
-      if (!ExtensionUINode.IsNotNULL((UINode) this.m_Image))
+      if (!ExtensionUINode.IsNotNULL(this.m_Image))
         return;
       this.m_Image.Alpha = value;
     }
@@ -38,7 +38,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   {
     get
     {
-      return ExtensionUINode.IsNotNULL((UINode) this.m_Image) ? (float) ((Component) this.m_Image).transform.position.z : float.MaxValue;
+      return ExtensionUINode.IsNotNULL(this.m_Image) ? this.m_Image.transform.position.z : float.MaxValue;
     }
   }
 
@@ -53,15 +53,15 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
     UIBlackScreen.m_Updates = UICamera.renderCallCount;
     // CompareTo orders by z descending, so the farthest overlay is processed first.
     UIBlackScreen.m_Screens.Sort();
-    float a = 0.0f;
+    float maxAlpha = 0.0f;
     foreach (UIBlackScreen uiBlackScreen in UIBlackScreen.m_Screens)
     {
       if (uiBlackScreen.GetAttribute(UIAttributeColor.ID) is UIAttributeColor attribute)
-        a = Mathf.Max(a, attribute.Alpha);
+        maxAlpha = Mathf.Max(maxAlpha, attribute.Alpha);
     }
     // Target remaining brightness: 1 minus 0.7 times the strongest colour alpha among the
     // overlays.
-    float num1 = 1f - a * 0.7f;
+    float brightness = 1f - maxAlpha * FADE_VALUE;
     foreach (UIBlackScreen uiBlackScreen in UIBlackScreen.m_Screens)
     {
       if (!(uiBlackScreen.GetAttribute(UIAttributeColor.ID) is UIAttributeColor attribute))
@@ -71,20 +71,20 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
         // Each overlay takes the share of darkness still missing, and the remaining brightness is
         // divided out. Example: one overlay with alpha 1 gets image alpha 0.7; a second one nearer
         // then gets 0.
-        uiBlackScreen.m_Image.Alpha = (float) ((1.0 - (double) num1) / (double) attribute.Alpha);
-        float num2 = (float) (1.0 - (double) attribute.Alpha * (double) uiBlackScreen.m_Image.Alpha);
-        num1 /= num2;
+        uiBlackScreen.m_Image.Alpha = (float) ((1.0 - (double) brightness) / (double) attribute.Alpha);
+        float overlayBrightness = (float) (1.0 - (double) attribute.Alpha * (double) uiBlackScreen.m_Image.Alpha);
+        brightness /= overlayBrightness;
       }
       else
-        uiBlackScreen.m_Image.Alpha = 0.7f;
+        uiBlackScreen.m_Image.Alpha = FADE_VALUE;
     }
   }
 
   public override void Create(Rect _Rect)
   {
     base.Create(_Rect);
-    this.m_Image = UIImage.Create((UINode) this, "content", this.RectInLCS, UIRender.GetStyle("blank_image"), false);
-    this.FadeMask = 0.7f;
+    this.m_Image = UIImage.Create(this, "content", this.RectInLCS, UIRender.GetStyle("blank_image"), false);
+    this.FadeMask = FADE_VALUE;
   }
 
   protected override void DoEnable()
@@ -100,7 +100,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   {
     base.DoDisable();
     // Skips removal once the node is already destroyed.
-    if (!ExtensionUINode.IsNotNULL((UINode) this))
+    if (!ExtensionUINode.IsNotNULL(this))
       return;
     UIBlackScreen.m_Screens.Remove(this);
   }
@@ -113,7 +113,7 @@ public class UIBlackScreen : UINode, IComparable<UIBlackScreen>
   protected override void UpdateSizes(Rect _Prev, Rect _New)
   {
     base.UpdateSizes(_Prev, _New);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Image))
+    if (!ExtensionUINode.IsNotNULL(this.m_Image))
       return;
     this.m_Image.Rect = this.RectInLCS;
   }

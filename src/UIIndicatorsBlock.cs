@@ -20,7 +20,7 @@ public class UIIndicatorsBlock : UINode
 		get
 		{
 			if (m_IsLargeTitle)
-				return new Rect(((float)base.Rect.width - m_TitleWidth) * 0.5f - 28f, (float)base.Rect.y + 2f, 28f, 24f);
+				return new Rect((base.Rect.width - m_TitleWidth) * 0.5f - 28f, base.Rect.y + 2f, 28f, 24f);
 			return new Rect(0f, 4f, m_IsGameSelector ? 24 : 28, m_IsGameSelector ? 4 : 24);
 		}
 	}
@@ -30,7 +30,7 @@ public class UIIndicatorsBlock : UINode
 		get
 		{
 			if (m_IsLargeTitle)
-				return new Rect(SignalRect.x - 28f - 4f, (float)base.Rect.y + 1, 28f, 24f);
+				return new Rect(SignalRect.x - 28f - 4f, base.Rect.y + 1, 28f, 24f);
 			// In the normal layout the indicators run left to right as signal, clock, battery.
 			// Each rect starts at the previous one's xMax.
 			return new Rect(TimeRect.xMax, m_IsGameSelector ? 3 : 4, m_IsGameSelector ? 24 : 28, m_IsGameSelector ? 8 : 24);
@@ -42,7 +42,7 @@ public class UIIndicatorsBlock : UINode
 		get
 		{
 			if (m_IsLargeTitle)
-				return new Rect(((float)base.Rect.width + m_TitleWidth) * 0.5f, (float)base.Rect.y + 2f, TimeWidth, 24f);
+				return new Rect((base.Rect.width + m_TitleWidth) * 0.5f, base.Rect.y + 2f, TimeWidth, 24f);
 			return new Rect(SignalRect.xMax, m_IsGameSelector ? 1 : 4, TimeWidth, m_IsGameSelector ? 12 : 24);
 		}
 	}
@@ -67,10 +67,10 @@ public class UIIndicatorsBlock : UINode
 			// A hidden battery contributes minus the clock style's right padding instead of its
 			// own width.
 			float width = SignalRect.width + TimeRect.width + (m_ChargeIndicator.IsVisible ? ChargeRect.width : (0f - m_CurrentStyle.Padding.right));
-			float num = Mathf.Max(Mathf.Max(SignalRect.height, ChargeRect.height), TimeRect.height);
+			float height = Mathf.Max(Mathf.Max(SignalRect.height, ChargeRect.height), TimeRect.height);
 			// The inner node is centred horizontally in this block.
-			float x = ((float)base.Rect.width - width) / 2f;
-			return new Rect(x, 0f, width, num);
+			float x = (base.Rect.width - width) / 2f;
+			return new Rect(x, 0f, width, height);
 		}
 	}
 

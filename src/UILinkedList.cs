@@ -17,9 +17,9 @@ public class UILinkedList : UINode
 
     public static UILinkedList Create(UINode _Group, string _ID, Rect _Rect, Direction _Direction)
     {
-        UILinkedList value = UITools.CreateObject<UILinkedList>(_Group, _ID);
-        value.Create(_Rect, _Direction);
-        return value;
+        UILinkedList linkedList = UITools.CreateObject<UILinkedList>(_Group, _ID);
+        linkedList.Create(_Rect, _Direction);
+        return linkedList;
     }
 
     public void Create(Rect _Rect, Direction _Direction)
@@ -32,7 +32,7 @@ public class UILinkedList : UINode
     public void SortByOrder()
     {
         // Running position along the axis; each placed child advances it by its own size.
-        float num = 0f;
+        float position = 0f;
         List<UINode> childs = GetChilds();
         foreach (UINode item in childs)
         {
@@ -48,17 +48,17 @@ public class UILinkedList : UINode
                 // children with positive height are moved.
                 if (rect.width >= 0f)
                 {
-                    rect.x = num;
+                    rect.x = position;
                     item.Rect = rect;
-                    num += rect.width;
+                    position += rect.width;
                 }
                 break;
             case Direction.Vertical:
                 if (rect.height > 0f)
                 {
-                    rect.y = num;
+                    rect.y = position;
                     item.Rect = rect;
-                    num += rect.height;
+                    position += rect.height;
                 }
                 break;
             }

@@ -65,28 +65,28 @@ public class UIMarathonSpecial : UIBonusPopup
 	protected override void CreateContent(UINode _Node)
 	{
 		UIImage.Create(_Node, "main_icon", new Rect(_Node.RectInLCS.x + 18f * m_Scale, _Node.RectInLCS.y + 18f * m_Scale, 0.5f * _Node.RectInLCS.width - 36f * m_Scale, _Node.RectInLCS.height - 180f * m_Scale), PaymentManager.Instance.GetIcon(NewsFeed.SpecialOfferType.MARATHON, m_Bonus.Days.Count));
-		UIImage uIImage = UIImage.Create(_Node, "main_icon", new Rect(_Node.RectInLCS.x + 0.5f * _Node.RectInLCS.width + 18f * m_Scale, _Node.RectInLCS.y + 18f * m_Scale, 0.5f * _Node.RectInLCS.width - 36f * m_Scale, _Node.RectInLCS.height - 180f * m_Scale), UIRender.GetStyle("personal_offer_count"));
-		UIText.Create(_Node, "text", new Rect(uIImage.Rect.x, uIImage.Rect.y + m_Scale * 24f, uIImage.Rect.width, m_Scale * 24f), Language.Get("POPUP_MARATHON_BONUS_REWARD_TEXT"), UIRender.GetStyle("special_offer_marathon_text"));
+		UIImage mainIcon = UIImage.Create(_Node, "main_icon", new Rect(_Node.RectInLCS.x + 0.5f * _Node.RectInLCS.width + 18f * m_Scale, _Node.RectInLCS.y + 18f * m_Scale, 0.5f * _Node.RectInLCS.width - 36f * m_Scale, _Node.RectInLCS.height - 180f * m_Scale), UIRender.GetStyle("personal_offer_count"));
+		UIText.Create(_Node, "text", new Rect(mainIcon.Rect.x, mainIcon.Rect.y + m_Scale * 24f, mainIcon.Rect.width, m_Scale * 24f), Language.Get("POPUP_MARATHON_BONUS_REWARD_TEXT"), UIRender.GetStyle("special_offer_marathon_text"));
 		if (m_Bonus.Rewards.Chips > 0)
 		{
-			CreateReward(_Node, uIImage.Rect, UIRender.GetStyle("personal_offer_chips_3"), m_Scale * 72f, m_Bonus.Rewards.Chips);
+			CreateReward(_Node, mainIcon.Rect, UIRender.GetStyle("personal_offer_chips_3"), m_Scale * 72f, m_Bonus.Rewards.Chips);
 		}
 		if (m_Bonus.Rewards.Coins > 0)
 		{
-			CreateReward(_Node, uIImage.Rect, UIRender.GetStyle("personal_offer_gold_3"), m_Scale * 144f, m_Bonus.Rewards.Coins);
+			CreateReward(_Node, mainIcon.Rect, UIRender.GetStyle("personal_offer_gold_3"), m_Scale * 144f, m_Bonus.Rewards.Coins);
 		}
-		float num = m_Scale * 56f;
+		float buttonHeight = m_Scale * 56f;
 		float width = m_Scale * 262f;
 		// The claim button starts enabled only when every day is already COMPLETED.
-		CreateCollectButton(_Node, new Rect(uIImage.Rect.center.x - 0.5f * width, m_Scale * 245f, width, num), m_Bonus.Days.All((MarathonBonus.MarathonDay _Day) => _Day.State == MarathonBonus.DayState.COMPLETED));
-		UINode uINode = UINode.Create(_Node, "marathon", new Rect(_Node.RectInLCS.x, _Node.RectInLCS.yMax - m_Scale * 144f, _Node.RectInLCS.width, m_Scale * 144f));
-		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+		CreateCollectButton(_Node, new Rect(mainIcon.Rect.center.x - 0.5f * width, m_Scale * 245f, width, buttonHeight), m_Bonus.Days.All((MarathonBonus.MarathonDay _Day) => _Day.State == MarathonBonus.DayState.COMPLETED));
+		UINode daysStrip = UINode.Create(_Node, "marathon", new Rect(_Node.RectInLCS.x, _Node.RectInLCS.yMax - m_Scale * 144f, _Node.RectInLCS.width, m_Scale * 144f));
+		daysStrip.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		for (int i = 0; i < m_Bonus.Days.Count; i++)
 		{
 			m_DayNodes.Add(null);
 			m_Bars.Add(null);
 			m_Buttons.Add(null);
-			CreateDay(uINode, i);
+			CreateDay(daysStrip, i);
 		}
 	}
 
@@ -175,18 +175,18 @@ public class UIMarathonSpecial : UIBonusPopup
 		// days.
 		if (_Day < m_Bonus.Days.Count)
 		{
-			float num = _Node.RectInLCS.width / (float)m_Bonus.Days.Count;
+			float dayWidth = _Node.RectInLCS.width / (float)m_Bonus.Days.Count;
 			// Each day gets an equal share of the strip width, e.g. a 700-wide strip with 7 days
 			// gives 100 per column.
-			UINode uINode = m_DayNodes[_Day] = UINode.Create(_Node, "day_" + _Day, new Rect(_Node.RectInLCS.x + (float)_Day * num, _Node.RectInLCS.y, num, _Node.RectInLCS.height));
-			UIImage.Create(uINode, "back", uINode.RectInLCS, (!m_Bonus.Days[_Day].IsCurrent) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_day_back"));
+			UINode dayNode = m_DayNodes[_Day] = UINode.Create(_Node, "day_" + _Day, new Rect(_Node.RectInLCS.x + (float)_Day * dayWidth, _Node.RectInLCS.y, dayWidth, _Node.RectInLCS.height));
+			UIImage.Create(dayNode, "back", dayNode.RectInLCS, (!m_Bonus.Days[_Day].IsCurrent) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_day_back"));
 			MarathonBonus.DayState state = m_Bonus.Days[_Day].State;
-			m_Bars[_Day] = UIImage.Create(uINode, "bar", new Rect((0f - m_Scale) * 4f, (0f - m_Scale) * 4f, uINode.RectInLCS.width + m_Scale * 8f, m_Scale * 24f), (state != MarathonBonus.DayState.FAILED) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_bar"));
+			m_Bars[_Day] = UIImage.Create(dayNode, "bar", new Rect((0f - m_Scale) * 4f, (0f - m_Scale) * 4f, dayNode.RectInLCS.width + m_Scale * 8f, m_Scale * 24f), (state != MarathonBonus.DayState.FAILED) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, UIRender.GetStyle("special_offer_marathon_bar"));
 			// The bar shows only for FAILED (highlighted style) or COMPLETED days.
 			m_Bars[_Day].gameObject.SetActive(state == MarathonBonus.DayState.FAILED || state == MarathonBonus.DayState.COMPLETED);
-			UIImage.Create(uINode, "glare", new Rect(4f * m_Scale, 4f * m_Scale, uINode.RectInLCS.width - 8f * m_Scale, 4f * m_Scale), UIRender.GetStyle("special_offer_marathon_glare"));
-			UIText.Create(uINode, "day", new Rect(0f, 38f * m_Scale, uINode.RectInLCS.width, 24f * m_Scale), Language.Format("DAILY_BONUS_MARAPHON_DAY", _Day + 1).ToUpperInvariant(), UIRender.GetStyle("special_offer_marathon_day_name"));
-			CreateDayButton(uINode, _Day);
+			UIImage.Create(dayNode, "glare", new Rect(4f * m_Scale, 4f * m_Scale, dayNode.RectInLCS.width - 8f * m_Scale, 4f * m_Scale), UIRender.GetStyle("special_offer_marathon_glare"));
+			UIText.Create(dayNode, "day", new Rect(0f, 38f * m_Scale, dayNode.RectInLCS.width, 24f * m_Scale), Language.Format("DAILY_BONUS_MARAPHON_DAY", _Day + 1).ToUpperInvariant(), UIRender.GetStyle("special_offer_marathon_day_name"));
+			CreateDayButton(dayNode, _Day);
 		}
 	}
 
@@ -205,28 +205,28 @@ public class UIMarathonSpecial : UIBonusPopup
 		}
 		else if (marathonDay.State == MarathonBonus.DayState.EMPTY && !marathonDay.IsCurrent)
 		{
-			UIStyle uIStyle = new UIStyle(UIRender.GetStyle("special_offer_marathon_button_transparent"));
-			uIStyle.FontSize = Mathf.RoundToInt(m_Scale * (float)uIStyle.FontSize);
-			UILabel.Create(_Node, "complete", rect, GetButtonText(marathonDay), uIStyle);
+			UIStyle labelStyle = new UIStyle(UIRender.GetStyle("special_offer_marathon_button_transparent"));
+			labelStyle.FontSize = Mathf.RoundToInt(m_Scale * (float)labelStyle.FontSize);
+			UILabel.Create(_Node, "complete", rect, GetButtonText(marathonDay), labelStyle);
 			m_Buttons[_Day] = null;
 		}
 		else
 		{
-			bool flag = IsActive(_Day);
-			UIStyle uIStyle2 = new UIStyle(GetButtonStyle(marathonDay));
-			uIStyle2.FontSize = Mathf.RoundToInt(m_Scale * (float)uIStyle2.FontSize);
+			bool isActive = IsActive(_Day);
+			UIStyle buttonStyle = new UIStyle(GetButtonStyle(marathonDay));
+			buttonStyle.FontSize = Mathf.RoundToInt(m_Scale * (float)buttonStyle.FontSize);
 			// Buttons for inactive days are still built but ignore events and use the Normal
 			// style, so they look and behave disabled.
-			UIButton uIButton = UIButton.Create(_Node, "complete", rect, GetButtonText(marathonDay), uIStyle2, (!flag) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, delegate
+			UIButton button = UIButton.Create(_Node, "complete", rect, GetButtonText(marathonDay), buttonStyle, (!isActive) ? UIStyleStateType.Normal : UIStyleStateType.Highlighted, delegate
 			{
 				OnPressButton(_Day);
 			}, UIButtonHoverModificator.SoftDarkenColor);
-			uIButton.IgnoreEvents = !flag;
+			button.IgnoreEvents = !isActive;
 			if (marathonDay.State == MarathonBonus.DayState.FAILED)
 			{
-				UIImage.Create(uIButton, "gold_icon", new Rect(14f, 14f, 25f, 25f).Scale(m_Scale), UIRender.GetStyle("special_offer_marathon_icon_gold"));
+				UIImage.Create(button, "gold_icon", new Rect(14f, 14f, 25f, 25f).Scale(m_Scale), UIRender.GetStyle("special_offer_marathon_icon_gold"));
 			}
-			m_Buttons[_Day] = uIButton;
+			m_Buttons[_Day] = button;
 		}
 	}
 
@@ -273,11 +273,11 @@ public class UIMarathonSpecial : UIBonusPopup
 				ResetState();
 			});
 			m_Bars[_Day].State = UIStyleStateType.Normal;
-			UINode uINode = m_Buttons[_Day];
+			UINode oldButton = m_Buttons[_Day];
 			// The replacement is built under the old button's parent before the old one is
 			// removed, because Remove would otherwise detach the only reference to that parent.
-			CreateDayButton(uINode.Parent, _Day);
-			uINode.Remove();
+			CreateDayButton(oldButton.Parent, _Day);
+			oldButton.Remove();
 			AnimateNextDay(_Day);
 			CheckCollectButton();
 		}
@@ -299,9 +299,9 @@ public class UIMarathonSpecial : UIBonusPopup
 			ResetState();
 		});
 		UIImage progress = m_Bars[_Day];
-		UINode uINode = m_Buttons[_Day];
-		CreateDayButton(uINode.Parent, _Day);
-		uINode.Remove();
+		UINode oldButton = m_Buttons[_Day];
+		CreateDayButton(oldButton.Parent, _Day);
+		oldButton.Remove();
 		progress.gameObject.SetActive(true);
 		float width = progress.Rect.width;
 		// Grows the bar from zero to full width over 0.6 seconds; it checks the bar each frame
@@ -399,9 +399,9 @@ public class UIMarathonSpecial : UIBonusPopup
 		{
 			if (bonus.Days[i].State != m_Bonus.Days[i].State || bonus.Days[i].IsCurrent != m_Bonus.Days[i].IsCurrent)
 			{
-				UINode uINode = m_DayNodes[i];
-				CreateDay(uINode.Parent, i);
-				uINode.Remove();
+				UINode oldDayNode = m_DayNodes[i];
+				CreateDay(oldDayNode.Parent, i);
+				oldDayNode.Remove();
 			}
 		}
 		CheckCollectButton();
@@ -415,9 +415,9 @@ public class UIMarathonSpecial : UIBonusPopup
 	{
 		for (int i = 0; i < m_Bonus.Days.Count; i++)
 		{
-			UINode uINode = m_DayNodes[i];
-			CreateDay(uINode.Parent, i);
-			uINode.Remove();
+			UINode oldDayNode = m_DayNodes[i];
+			CreateDay(oldDayNode.Parent, i);
+			oldDayNode.Remove();
 		}
 	}
 

@@ -25,11 +25,11 @@ public class UIMultiviewButton : UIButton
 			Slot = _Slot;
 			UIStyle style = GetStyle(_Slot);
 			Image = UIImage.Create(_Group, "button_screens_top_left", _Group.RectInLCS, style);
-			UIStyle uIStyle = new UIStyle(UIRender.GetStyle((!AppConfig.IS_HD) ? "screens_button_warning_spell" : "screens_button_warning_spell_hd"));
+			UIStyle warningStyle = new UIStyle(UIRender.GetStyle((!AppConfig.IS_HD) ? "screens_button_warning_spell" : "screens_button_warning_spell_hd"));
 			// The warning overlay takes the slot icon's content offset so it lands on that slot's
 			// quarter of the shared rect.
-			uIStyle.ContentOffset = style.ContentOffset;
-			Node = UIImage.Create(_Group, "warning", _Group.RectInLCS, uIStyle);
+			warningStyle.ContentOffset = style.ContentOffset;
+			Node = UIImage.Create(_Group, "warning", _Group.RectInLCS, warningStyle);
 			Node.Color = Color.green;
 			Node.gameObject.SetActive(value: false);
 		}
@@ -47,15 +47,15 @@ public class UIMultiviewButton : UIButton
 			MultiviewNode viewInSlot = MultiviewManager.Instance.GetViewInSlot(Slot);
 			// A slot warns only if it holds a view, is not the current slot, and that view's
 			// warning phase has time left.
-			bool flag = viewInSlot.IsNotNULL() && Slot != MultiviewManager.Instance.CurrentSlot && viewInSlot.TimeToEndOfWarningPhase() > 0f;
-			if (!flag && Node.gameObject.activeSelf)
+			bool isWarning = viewInSlot.IsNotNULL() && Slot != MultiviewManager.Instance.CurrentSlot && viewInSlot.TimeToEndOfWarningPhase() > 0f;
+			if (!isWarning && Node.gameObject.activeSelf)
 			{
 				Node.gameObject.SetActive(value: false);
 				// Leaving the warning state restores the icon, which the warning branch hides
 				// every frame.
 				Image.gameObject.SetActive(value: true);
 			}
-			if (flag)
+			if (isWarning)
 			{
 				Image.gameObject.SetActive(value: false);
 				if (!Node.gameObject.activeSelf)
@@ -63,9 +63,9 @@ public class UIMultiviewButton : UIButton
 					Node.gameObject.SetActive(value: true);
 				}
 				// One pulse per second, alpha swinging between 0.4 and 1.0.
-				float f = (float)Math.PI * 2f * Time.time;
-				float a = Mathf.Abs(Mathf.Sin(f));
-				Node.SetAlpha(0.4f + a * 0.6f);
+				float phase = (float)Math.PI * 2f * Time.time;
+				float pulse = Mathf.Abs(Mathf.Sin(phase));
+				Node.SetAlpha(SPELL_ALPHA_MIN + pulse * 0.6f);
 			}
 		}
 
@@ -130,10 +130,10 @@ public class UIMultiviewButton : UIButton
 		{
 			UIStyle style = (!AppConfig.IS_HD) ? UIRender.GetStyle("panel_button_label") : UIRender.GetStyle("panel_button_label_hd");
 			float height = (AppConfig.IS_HD ? 21 : 32);
-			float num = (AppConfig.IS_HD ? 38 : 56);
+			float labelOffset = (AppConfig.IS_HD ? 38 : 56);
 			// Label sits at an offset of 56 (38 in HD) from the negated top of _Rect, with height
 			// 32 (21 in HD).
-			UIText.Create(this, "button_screens_label", new Rect(RectInLCS.xMin, (0f - _Rect.yMin) + num, RectInLCS.width, height), Language.Get("SCREENS_MENU_TITLE"), style, false);
+			UIText.Create(this, "button_screens_label", new Rect(RectInLCS.xMin, (0f - _Rect.yMin) + labelOffset, RectInLCS.width, height), Language.Get("SCREENS_MENU_TITLE"), style, false);
 		}
 		if (_WithFrame)
 		{

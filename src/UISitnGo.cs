@@ -71,7 +71,7 @@ public class UISitnGo : UIDialogNotificationContent
   {
     get
     {
-      return (System.Action<Rect>) (_Rect => this.CreateBanner((UINode) this, _Rect, this.GetBannerColor(), this.GetTitle(), this.GetSubtitle()));
+      return (System.Action<Rect>) (_Rect => this.CreateBanner(this, _Rect, this.GetBannerColor(), this.GetTitle(), this.GetSubtitle()));
     }
   }
 
@@ -108,8 +108,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 40f;
-      return 35f;
+        return COL1_POS_X;
+      return COL1_POS_X_WEEK;
     }
   }
 
@@ -118,8 +118,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 295f;
-      return 182f;
+        return COL2_POS_X;
+      return COL2_POS_X_WEEK;
     }
   }
 
@@ -128,8 +128,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 175f;
-      return 105f;
+        return COL1_WIDTH;
+      return COL1_WIDTH_WEEK;
     }
   }
 
@@ -138,8 +138,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 155f;
-      return 130f;
+        return COL2_WIDTH;
+      return COL2_WIDTH_WEEK;
     }
   }
 
@@ -148,8 +148,8 @@ public class UISitnGo : UIDialogNotificationContent
     get
     {
       if (!this.IsWeeklyTnNow)
-        return 247f;
-      return 152f;
+        return SEP1_POS_X;
+      return SEP1_POS_X_WEEK;
     }
   }
 
@@ -188,18 +188,18 @@ public class UISitnGo : UIDialogNotificationContent
     // MaxAwardPlaces above three fails when rows are built.
     for (int index = 0; index < this.MaxAwardPlaces; ++index)
     {
-      long num = tournamentCategory.PlaceAward(index);
-      this.m_PlaceText[index].gameObject.SetActive(num != 0L);
-      this.m_Separator1[index].gameObject.SetActive(num != 0L);
-      this.m_PlaceChips[index].gameObject.SetActive(num != 0L);
-      this.m_PlaceChips[index].Text = Utility.ToDisplayCurrencyString((double) num, true, false, false, true, false);
+      long award = tournamentCategory.PlaceAward(index);
+      this.m_PlaceText[index].gameObject.SetActive(award != 0L);
+      this.m_Separator1[index].gameObject.SetActive(award != 0L);
+      this.m_PlaceChips[index].gameObject.SetActive(award != 0L);
+      this.m_PlaceChips[index].Text = Utility.ToDisplayCurrencyString((double) award, true, false, false, true, false);
       if (this.IsWeeklyTnNow)
       {
         // Weekly mode expects a PokerSitNGoCategory; points show only when both points and chips
         // are non-zero.
         long weeklyTnPoints = (tournamentCategory as PokerSitNGoCategory).WeeklyTnPointsAward[index];
-        this.m_Separator2[index].gameObject.SetActive(weeklyTnPoints != 0L && num != 0L);
-        this.m_PlacePoints[index].gameObject.SetActive(weeklyTnPoints != 0L && num != 0L);
+        this.m_Separator2[index].gameObject.SetActive(weeklyTnPoints != 0L && award != 0L);
+        this.m_PlacePoints[index].gameObject.SetActive(weeklyTnPoints != 0L && award != 0L);
         this.m_PlacePoints[index].Text = weeklyTnPoints.ToString();
       }
     }
@@ -248,88 +248,88 @@ public class UISitnGo : UIDialogNotificationContent
   private Rect CreateInnerFrameContent(Rect _Rect)
   {
     // Without a banner everything shifts 13 up.
-    float num1 = !this.WithBanner ? -13f : 0.0f;
-    float num2 = 50f + num1;
+    float bannerShift = !this.WithBanner ? -13f : 0.0f;
+    float topY = 50f + bannerShift;
     // Bottom strip height: 14 padding plus 38 per row plus 1 between rows; three places give 14 +
     // 114 + 2 = 130.
-    float num3 = 14f + (float) this.MaxAwardPlaces * 38f + (float) (this.MaxAwardPlaces - 1) * 1f;
+    float bottomHeight = 14f + (float) this.MaxAwardPlaces * ROW_HEIGHT + (float) (this.MaxAwardPlaces - 1) * ROW_MARGIN;
     // Frame height: 100 below the strips for the wheel, plus top offset, the 52 and 30 strips and
     // the bottom strip.
-    _Rect.height = 100f + num2 - num1 + 52f + 30f + num3;
-    UINode uiNode = UINode.Create((UINode) this, "inner_frame", _Rect);
-    UIUtils.CreateInnerFrame(uiNode, uiNode.RectInLCS);
+    _Rect.height = 100f + topY - bannerShift + 52f + 30f + bottomHeight;
+    UINode innerFrame = UINode.Create(this, "inner_frame", _Rect);
+    UIUtils.CreateInnerFrame(innerFrame, innerFrame.RectInLCS);
     // Centres a 505-wide strip; 252.5 is half of it.
-    float x = uiNode.RectInLCS.center.x - 252.5f;
-    Rect _Rect1 = new Rect(x, num2, 505f, (float) 52);
-    UIImage.Create(uiNode, "top", _Rect1, UIRender.GetStyle("background_transparent_top"));
-    float y1 = num2 + 52f + 2f;
-    Rect _Rect2 = new Rect(x, y1, 505f, (float) 30);
-    UIImage.Create(uiNode, "middle", _Rect2, UIRender.GetStyle("background_transparent_middle"));
-    float y2 = y1 + 30f + 2f;
-    Rect _Rect3 = new Rect(x, y2, 505f, num3);
-    UIImage.Create(uiNode, "bottom", _Rect3, UIRender.GetStyle("background_transparent_bottom"));
-    UIImage.Create(uiNode, "triangle", new Rect(uiNode.RectInLCS.center.x - 12f, y2 + num3, 24f, 16f), UIRender.GetStyle("background_transparent_triangle"));
-    this.CreateContentTop(uiNode, _Rect1);
-    this.CreateContentMiddle(uiNode, _Rect2);
-    this.CreateContentBottom(uiNode, _Rect3);
-    // Wheel sits 22 below the triangle end, offset back by num1 when there is no banner.
-    float num4 = (float) ((double) y2 + (double) num3 - (double) num1 + 22.0);
-    UIBuyInWheelSitnGo.Create(uiNode, "tournament_wheel", new Rect(uiNode.RectInLCS.center.x - 275f, num4, 550f, 50f), new System.Action<string>(this.OnUpdateCategory), this.GameID);
+    float x = innerFrame.RectInLCS.center.x - 252.5f;
+    Rect topRect = new Rect(x, topY, 505f, 52f);
+    UIImage.Create(innerFrame, "top", topRect, UIRender.GetStyle("background_transparent_top"));
+    float middleY = topY + 52f + 2f;
+    Rect middleRect = new Rect(x, middleY, 505f, 30f);
+    UIImage.Create(innerFrame, "middle", middleRect, UIRender.GetStyle("background_transparent_middle"));
+    float bottomY = middleY + 30f + 2f;
+    Rect bottomRect = new Rect(x, bottomY, 505f, bottomHeight);
+    UIImage.Create(innerFrame, "bottom", bottomRect, UIRender.GetStyle("background_transparent_bottom"));
+    UIImage.Create(innerFrame, "triangle", new Rect(innerFrame.RectInLCS.center.x - 12f, bottomY + bottomHeight, 24f, 16f), UIRender.GetStyle("background_transparent_triangle"));
+    this.CreateContentTop(innerFrame, topRect);
+    this.CreateContentMiddle(innerFrame, middleRect);
+    this.CreateContentBottom(innerFrame, bottomRect);
+    // Wheel sits 22 below the triangle end, offset back by bannerShift when there is no banner.
+    float wheelY = (float) ((double) bottomY + (double) bottomHeight - (double) bannerShift + 22.0);
+    UIBuyInWheelSitnGo.Create(innerFrame, "tournament_wheel", new Rect(innerFrame.RectInLCS.center.x - 275f, wheelY, 550f, 50f), new System.Action<string>(this.OnUpdateCategory), this.GameID);
     return _Rect;
   }
 
   private void CreateContentTop(UINode _Parent, Rect _Rect)
   {
-    UINode uiNode = UINode.Create(_Parent, "top", _Rect);
+    UINode topNode = UINode.Create(_Parent, "top", _Rect);
     // Shows the template with empty values until OnUpdateCategory fills them in.
-    this.m_TitleBuyIn = UIText.Create(uiNode, "title", new Rect(uiNode.RectInLCS.center.x - 225f, uiNode.RectInLCS.center.y - 20f, 450f, 40f), UISitnGo.GetTitleBuyIn(string.Empty, string.Empty), UIRender.GetStyle("sitngo_buyin_title"), false, new int?());
+    this.m_TitleBuyIn = UIText.Create(topNode, "title", new Rect(topNode.RectInLCS.center.x - 225f, topNode.RectInLCS.center.y - 20f, 450f, 40f), UISitnGo.GetTitleBuyIn(string.Empty, string.Empty), UIRender.GetStyle("sitngo_buyin_title"), false, new int?());
   }
 
   private void CreateContentMiddle(UINode _Parent, Rect _Rect)
   {
-    UINode uiNode = UINode.Create(_Parent, "middle", _Rect);
-    uiNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-    UIStyle style1 = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_center") : UIRender.GetStyle("sitngo_buyin_column_title_left");
-    UIText.Create(uiNode, "column_place", new Rect(this.Col1PosX, 0.0f, this.Col1Width, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE", false, (string) null).ToUpperInvariant(), style1, false, new int?());
-    UIStyle style2 = UIRender.GetStyle("sitngo_buyin_column_title_center");
+    UINode middleNode = UINode.Create(_Parent, "middle", _Rect);
+    middleNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+    UIStyle placeTitleStyle = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_center") : UIRender.GetStyle("sitngo_buyin_column_title_left");
+    UIText.Create(middleNode, "column_place", new Rect(this.Col1PosX, 0.0f, this.Col1Width, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE", false, (string) null).ToUpperInvariant(), placeTitleStyle, false, new int?());
+    UIStyle chipsTitleStyle = UIRender.GetStyle("sitngo_buyin_column_title_center");
     // Chips header is 20 wider on each side than the chips column it heads.
-    UIText.Create(uiNode, "column_chips", new Rect(this.Col2PosX - 20f, 0.0f, this.Col2Width + 40f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS", false, (string) null).ToUpperInvariant(), style2, false, new int?());
+    UIText.Create(middleNode, "column_chips", new Rect(this.Col2PosX - 20f, 0.0f, this.Col2Width + 40f, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS", false, (string) null).ToUpperInvariant(), chipsTitleStyle, false, new int?());
     if (!this.IsWeeklyTnNow)
       return;
-    UIText.Create(uiNode, "column_points", new Rect(347f, 0.0f, 150f, uiNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
+    UIText.Create(middleNode, "column_points", new Rect(COL3_POS_X_WEEK, 0.0f, COL3_WIDTH_WEEK, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS", false, (string) null).ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"), false, new int?());
   }
 
   private void CreateContentBottom(UINode _Parent, Rect _Rect)
   {
-    UINode nParent = UINode.Create(_Parent, "bottom", _Rect);
-    nParent.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-    UIStyle style1 = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_center") : UIRender.GetStyle("sitngo_buyin_column_place_left");
-    UIStyle style2 = UIRender.GetStyle("sitngo_buyin_separator");
-    UIStyle style3 = UIRender.GetStyle("sitngo_buyin_column_chips");
-    UIStyle style4 = UIRender.GetStyle("sitngo_buyin_column_points");
+    UINode bottomNode = UINode.Create(_Parent, "bottom", _Rect);
+    bottomNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+    UIStyle placeStyle = !this.IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_center") : UIRender.GetStyle("sitngo_buyin_column_place_left");
+    UIStyle separatorStyle = UIRender.GetStyle("sitngo_buyin_separator");
+    UIStyle chipsStyle = UIRender.GetStyle("sitngo_buyin_column_chips");
+    UIStyle pointsStyle = UIRender.GetStyle("sitngo_buyin_column_points");
     for (int index = 0; index < this.MaxAwardPlaces; ++index)
     {
       // Rows start 7 down and step 39, one 38-high row plus 1 margin.
       float y = (float) (7.0 + 39.0 * (double) index);
-      this.m_PlaceText[index] = UIText.Create(nParent, "column_place_" + (object) index, new Rect(this.Col1PosX, y, this.Col1Width, 38f), this.GetPlaceStrings()[index], style1, false, new int?());
-      this.m_Separator1[index] = UIText.Create(nParent, "separator_1_" + (object) index, new Rect(this.Sep1PosX, y, 20f, 38f), "•", style2, false, new int?());
-      this.m_PlaceChips[index] = UIText.Create(nParent, "column_chips_" + (object) index, new Rect(this.Col2PosX, y, this.Col2Width, 38f), string.Empty, style3, false, new int?());
+      this.m_PlaceText[index] = UIText.Create(bottomNode, "column_place_" + index, new Rect(this.Col1PosX, y, this.Col1Width, ROW_HEIGHT), this.GetPlaceStrings()[index], placeStyle, false, new int?());
+      this.m_Separator1[index] = UIText.Create(bottomNode, "separator_1_" + index, new Rect(this.Sep1PosX, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, separatorStyle, false, new int?());
+      this.m_PlaceChips[index] = UIText.Create(bottomNode, "column_chips_" + index, new Rect(this.Col2PosX, y, this.Col2Width, ROW_HEIGHT), string.Empty, chipsStyle, false, new int?());
       if (this.IsWeeklyTnNow)
       {
-        this.m_Separator2[index] = UIText.Create(nParent, "separator_2_" + (object) index, new Rect(332f, y, 20f, 38f), "•", style2, false, new int?());
-        this.m_PlacePoints[index] = UILabel.Create(nParent, "column_points_" + (object) index, new Rect(372f, y, 125f, 38f), string.Empty, style4, false, new int?());
+        this.m_Separator2[index] = UIText.Create(bottomNode, "separator_2_" + index, new Rect(SEP2_POS_X_WEEK, y, SEP_WIDTH, ROW_HEIGHT), SEP_STR, separatorStyle, false, new int?());
+        this.m_PlacePoints[index] = UILabel.Create(bottomNode, "column_points_" + index, new Rect(372f, y, 125f, ROW_HEIGHT), string.Empty, pointsStyle, false, new int?());
       }
     }
   }
 
   private Rect CreateTexts(Rect _Rect)
   {
-    _Rect.height = (float) 45;
+    _Rect.height = 45f;
     _Rect = new RectOffset(15, 15, 0, 0).Remove(_Rect);
     List<string> strings = new List<string>() { Language.Format("DIALOG_CHIPS_BALANCE", new object[1] { (object) Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true, false) }).ToUpperInvariant() };
     if (this.IsWeeklyTnNow)
       strings.Add(Language.Format("TOURNAMENTS_WEEKLY_POINTS_LONG_TEXT", new object[1] { (object) Account.instance.Info.WeeklyTnPoints }).ToUpperInvariant());
-    UITournamentRewardString.Create((UINode) this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), true);
+    UITournamentRewardString.Create(this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), true);
     return _Rect;
   }
 
