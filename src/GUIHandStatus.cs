@@ -150,12 +150,12 @@ public class GUIHandStatus : UINode
 	{
 		get
 		{
-			bool flag = this.m_State != null && (this.m_State.OpponentsHand || this.m_State.DealerDraw > 0);
+			bool isOpponentOrDealer = this.m_State != null && (this.m_State.OpponentsHand || this.m_State.DealerDraw > 0);
 			if (AppConfig.IS_HD)
 			{
-				return (!flag) ? 50f : 46f;
+				return (!isOpponentOrDealer) ? 50f : 46f;
 			}
-			return (!flag) ? 68f : 62f;
+			return (!isOpponentOrDealer) ? 68f : 62f;
 		}
 	}
 
@@ -257,14 +257,14 @@ public class GUIHandStatus : UINode
 		this.AnimateBanner(Mathf.Clamp01((Time.time - this.m_StartAnimateBannerTime) / 0.2f));
 		if (this.m_Content.IsNotNULL())
 		{
-			float num = Mathf.Clamp01((Time.time - this.m_StartFadeTime) / 0.2f);
-			float num2 = (!this.m_Empty) ? num : (1f - num);
-			this.m_Content.SetAlpha(num2);
+			float fadePhase = Mathf.Clamp01((Time.time - this.m_StartFadeTime) / 0.2f);
+			float alpha = (!this.m_Empty) ? fadePhase : (1f - fadePhase);
+			this.m_Content.SetAlpha(alpha);
 			if (this.m_CardStatus != null && this.m_CardStatus.gameObject.activeSelf)
 			{
-				this.m_CardStatus.SetAlpha(num2);
+				this.m_CardStatus.SetAlpha(alpha);
 			}
-			if (Mathf.Approximately(1f, num) && !this.m_FadeDone)
+			if (Mathf.Approximately(1f, fadePhase) && !this.m_FadeDone)
 			{
 				this.m_FadeDone = true;
 				if (this.m_Empty)
@@ -281,27 +281,26 @@ public class GUIHandStatus : UINode
 					this.m_HideOnlyBannerStartTIme = Time.time;
 				}
 			}
-			if (num >= 0.5f && this.Jump && !this.CardStatusMode)
+			if (fadePhase >= 0.5f && this.Jump && !this.CardStatusMode)
 			{
-				float num3 = Mathf.Clamp01((Time.time - this.m_StartFadeTime - 0.1f) / 0.2f);
+				float jumpPhase = Mathf.Clamp01((Time.time - this.m_StartFadeTime - 0.1f) / 0.2f);
 				if (!this.m_Empty)
 				{
-					bool flag = num3 <= 0.5f;
-					float num4 = 1f;
-					if (flag)
+					float jumpFactor = 1f;
+					if (jumpPhase <= 0.5f)
 					{
-						num4 = num3 / 0.5f;
+						jumpFactor = jumpPhase / 0.5f;
 					}
 					else
 					{
-						num4 = 1f - (num3 - 0.5f) / 0.5f;
+						jumpFactor = 1f - (jumpPhase - 0.5f) / 0.5f;
 					}
-					float num5 = -20f * num4;
+					float jumpOffset = -20f * jumpFactor;
 					if (this.m_Content.IsNotNULL())
 					{
-						this.m_Content.Offset = new Vector2(this.m_LastRealPos.x, this.m_LastRealPos.y + num5);
+						this.m_Content.Offset = new Vector2(this.m_LastRealPos.x, this.m_LastRealPos.y + jumpOffset);
 					}
-					if (Mathf.Approximately(1f, num3))
+					if (Mathf.Approximately(1f, jumpPhase))
 					{
 						this.Jump = false;
 					}
@@ -309,16 +308,16 @@ public class GUIHandStatus : UINode
 			}
 			if (this.m_HideOnlyBanner && Time.time - this.m_HideOnlyBannerStartTIme >= 1f)
 			{
-				float num6 = Mathf.Clamp01((Time.time - this.m_HideOnlyBannerStartTIme - 1f) / 0.2f);
+				float bannerFadePhase = Mathf.Clamp01((Time.time - this.m_HideOnlyBannerStartTIme - 1f) / 0.2f);
 				if (this.m_Banner.IsNotNULL())
 				{
-					this.m_Banner.SetAlpha(1f - num6);
+					this.m_Banner.SetAlpha(1f - bannerFadePhase);
 				}
 				if (this.m_Status.IsNotNULL())
 				{
-					this.m_Status.SetAlpha(1f - num6);
+					this.m_Status.SetAlpha(1f - bannerFadePhase);
 				}
-				if (Mathf.Approximately(1f, num6))
+				if (Mathf.Approximately(1f, bannerFadePhase))
 				{
 					this.m_HideOnlyBanner = false;
 					if (this.m_Banner.IsNotNULL())
@@ -352,8 +351,8 @@ public class GUIHandStatus : UINode
 		if (this.m_Banner.IsNotNULL())
 		{
 			this.m_LastBannerW = Mathf.Lerp(this.m_BannerMinSize, this.m_BannerTargetSize, _Phase);
-			bool flag = this.m_Banner.ImageStyle.StateNormal.ReflectType == UIReflectType.Horizontal;
-			this.m_Banner.Rect = new Rect((!flag) ? 0f : (-this.m_LastBannerW), this.m_Banner.Rect.y, this.m_LastBannerW, this.m_Banner.Rect.height);
+			bool isMirrored = this.m_Banner.ImageStyle.StateNormal.ReflectType == UIReflectType.Horizontal;
+			this.m_Banner.Rect = new Rect((!isMirrored) ? 0f : (-this.m_LastBannerW), this.m_Banner.Rect.y, this.m_LastBannerW, this.m_Banner.Rect.height);
 			if (this.m_FadeDone && this.CardStatusMode && !this.m_HideOnlyBanner)
 			{
 				this.m_Banner.SetAlpha(_Phase);
@@ -471,11 +470,11 @@ public class GUIHandStatus : UINode
 		}
 		int place = this.m_State.Hand.Place;
 		PlayerBlackjack playerBlackjack = this.m_Bj.GetPlayerByID(Account.instance.ID) as PlayerBlackjack;
-		bool flag = this.m_State.Hand.HandDesc.IsSplitedHand();
-		bool flag2 = this.m_State.Hand.HandDesc.IndexOfHandId(this.m_State.Hand.Id) == 0;
+		bool isSplit = this.m_State.Hand.HandDesc.IsSplitedHand();
+		bool isFirstHand = this.m_State.Hand.HandDesc.IndexOfHandId(this.m_State.Hand.Id) == 0;
 		if ((playerBlackjack == null && place == 1) || (playerBlackjack != null && playerBlackjack.PlaceIndex == place))
 		{
-			return !flag || flag2;
+			return !isSplit || isFirstHand;
 		}
 		if (playerBlackjack == null || playerBlackjack.PlaceIndex == 1)
 		{
@@ -509,11 +508,11 @@ public class GUIHandStatus : UINode
 		{
 			return 0;
 		}
-		string[] array = text.Split(new char[]
+		string[] parts = text.Split(new char[]
 		{
 			'/'
 		});
-		return int.Parse(array[array.Length - 1]);
+		return int.Parse(parts[parts.Length - 1]);
 	}
 
 	private string Strength(BlackjackDealerAnimator.Hand _Hand, BlackjackHandState _State, int _DealerDraw, bool _HardHand)
@@ -522,71 +521,71 @@ public class GUIHandStatus : UINode
 		{
 			return string.Empty;
 		}
-		int num = 0;
-		int num2 = -1;
-		List<Card> list = new List<Card>();
-		List<Card> list2 = new List<Card>();
+		int total = 0;
+		int lowTotal = -1;
+		List<Card> aces = new List<Card>();
+		List<Card> otherCards = new List<Card>();
 		foreach (Card current in _Hand.GetCards())
 		{
 			if (current.Info != null)
 			{
 				if (current.Info.Value == CardValue.Ace)
 				{
-					list.Add(current);
+					aces.Add(current);
 				}
 				else
 				{
-					list2.Add(current);
+					otherCards.Add(current);
 				}
 			}
 		}
-		foreach (Card current2 in list2)
+		foreach (Card otherCard in otherCards)
 		{
-			if (current2.Info != null)
+			if (otherCard.Info != null)
 			{
-				num += Mathf.RoundToInt((float)Mathf.Min(10, (int)current2.Info.Value));
+				total += Mathf.RoundToInt((float)Mathf.Min(10, (int)otherCard.Info.Value));
 			}
 		}
-		if (list.Count > 0 && num + 11 + Mathf.RoundToInt(Mathf.Max(0f, (float)(list.Count - 1))) <= 21)
+		if (aces.Count > 0 && total + 11 + Mathf.RoundToInt(Mathf.Max(0f, (float)(aces.Count - 1))) <= 21)
 		{
-			num2 = num + list.Count;
-			num += 11 + Mathf.RoundToInt(Mathf.Max(0f, (float)(list.Count - 1)));
+			lowTotal = total + aces.Count;
+			total += 11 + Mathf.RoundToInt(Mathf.Max(0f, (float)(aces.Count - 1)));
 		}
 		else
 		{
-			num += list.Count;
+			total += aces.Count;
 		}
-		if (num2 == 21)
+		if (lowTotal == 21)
 		{
-			num2 = -1;
-			num = 21;
+			lowTotal = -1;
+			total = 21;
 		}
 		if (_State == BlackjackHandState.BJ || _State == BlackjackHandState.BJ_ROYAL || _State == BlackjackHandState.SEVENS)
 		{
-			num = 21;
-			num2 = -1;
+			total = 21;
+			lowTotal = -1;
 		}
 		if (_DealerDraw > 0)
 		{
-			int num3 = Mathf.RoundToInt((float)Mathf.Max(new int[]
+			int bestTotal = Mathf.RoundToInt((float)Mathf.Max(new int[]
 			{
-				Mathf.Max(num, num2)
+				Mathf.Max(total, lowTotal)
 			}));
-			if (num3 >= _DealerDraw)
+			if (bestTotal >= _DealerDraw)
 			{
-				num = num3;
-				num2 = -1;
+				total = bestTotal;
+				lowTotal = -1;
 			}
 		}
 		if (_HardHand)
 		{
-			num2 = -1;
+			lowTotal = -1;
 		}
-		if (num2 > 0 && num != 21)
+		if (lowTotal > 0 && total != 21)
 		{
-			return string.Format("{0}/{1}", num2.ToString(), num.ToString());
+			return string.Format("{0}/{1}", lowTotal.ToString(), total.ToString());
 		}
-		return num.ToString();
+		return total.ToString();
 	}
 
 	private bool ShouldBeBanner(BlackjackHandState _State)
@@ -614,17 +613,17 @@ public class GUIHandStatus : UINode
 		}
 		this.m_HideOnlyBanner = false;
 		_HardHand |= !(_State == BlackjackHandState.DEAL);
-		int num = this.MaxStrength(_Hand, _State, _DealerDraw, _HardHand);
+		int maxStrength = this.MaxStrength(_Hand, _State, _DealerDraw, _HardHand);
 		this.m_State = new GUIHandStatus.StateData(_State, _Hand, _Win, _DealerDraw, _HardHand, _OpponentsHand);
-		bool flag = _DealerDraw > 0;
+		bool dealerDraws = _DealerDraw > 0;
 		string word = this.GetWord(this.m_State.State, _Win);
-		bool isAttentionState = GUIHandStatus.IsAttentionState(_State, flag);
-		bool flag2 = _Win >= 0.0 || (isAttentionState && _ShowAttentionStatus);
-		if (flag && !isAttentionState)
+		bool isAttentionState = GUIHandStatus.IsAttentionState(_State, dealerDraws);
+		bool showWord = _Win >= 0.0 || (isAttentionState && _ShowAttentionStatus);
+		if (dealerDraws && !isAttentionState)
 		{
 			word = string.Empty;
 		}
-		if (flag2)
+		if (showWord)
 		{
 			word = string.Format(word, Utility.ToDisplayCurrencyString(_Win, true, false, false, true, false));
 		}
@@ -632,30 +631,30 @@ public class GUIHandStatus : UINode
 		{
 			word = string.Empty;
 		}
-		bool state2 = this.m_State.State != BlackjackHandState.NONE && num != 0;
-		bool a = state2 && !string.IsNullOrEmpty(word) && _Win >= 0.0;
+		bool hasStrength = this.m_State.State != BlackjackHandState.NONE && maxStrength != 0;
+		bool hasWinWord = hasStrength && !string.IsNullOrEmpty(word) && _Win >= 0.0;
 		string text = this.Strength(_Hand, _State, _DealerDraw, _HardHand);
-		string text2 = text;
+		string scores = text;
 		if (_DealerDraw > 0 && this.m_Bj.Session != null && (this.m_Bj.Session.Table as BlackjackTableInfo).Round == BlackjackTableInfo.RoundType.Insurance && !this.CardStatusMode)
 		{
-			text2 = ((!this.m_Bj.Spectate) ? Language.Get("ACE", false, null) : Language.Get("INSURANCE", false, null));
+			scores = ((!this.m_Bj.Spectate) ? Language.Get("ACE", false, null) : Language.Get("INSURANCE", false, null));
 		}
-		bool flag3 = (!state2 && !a) || this.m_State.State == BlackjackHandState.NONE || state == BlackjackHandState.NONE;
+		bool isEmpty = (!hasStrength && !hasWinWord) || this.m_State.State == BlackjackHandState.NONE || state == BlackjackHandState.NONE;
 		bool left = false;
 		if (this.m_State.Hand != null)
 		{
 			left = this.Left(this.m_State);
 		}
-		if (flag3 == this.m_Empty && !this.m_Empty)
+		if (isEmpty == this.m_Empty && !this.m_Empty)
 		{
-			this.InitModel(word, text2, GUIHandStatus.GetStyle(this.m_State.State, this.m_State.OpponentsHand, this.m_State.DealerHand), this.m_State.State, left, this.m_State.OpponentsHand, this.m_State.DealerHand);
+			this.InitModel(word, scores, GUIHandStatus.GetStyle(this.m_State.State, this.m_State.OpponentsHand, this.m_State.DealerHand), this.m_State.State, left, this.m_State.OpponentsHand, this.m_State.DealerHand);
 		}
 		else
 		{
-			this.m_Empty = flag3;
+			this.m_Empty = isEmpty;
 			if (!this.m_Empty)
 			{
-				this.InitModel(word, text2, GUIHandStatus.GetStyle(this.m_State.State, this.m_State.OpponentsHand, this.m_State.DealerHand), this.m_State.State, left, this.m_State.OpponentsHand, this.m_State.DealerHand);
+				this.InitModel(word, scores, GUIHandStatus.GetStyle(this.m_State.State, this.m_State.OpponentsHand, this.m_State.DealerHand), this.m_State.State, left, this.m_State.OpponentsHand, this.m_State.DealerHand);
 			}
 			this.m_StartFadeTime = Time.time;
 			this.m_FadeDone = false;
@@ -678,14 +677,14 @@ public class GUIHandStatus : UINode
 	private static UIStyle GetStyle(BlackjackHandState _State, bool _Opponent, bool _Dealer)
 	{
 		string text = string.Empty;
-		string text2 = "blackjack_handstatus_banner_dealer";
-		string text3 = "blackjack_handstatus_banner_royal";
-		string text4 = "blackjack_handstatus_banner_lightblue";
+		string dealerStyle = "blackjack_handstatus_banner_dealer";
+		string royalStyle = "blackjack_handstatus_banner_royal";
+		string lightBlueStyle = "blackjack_handstatus_banner_lightblue";
 		switch (_State)
 		{
 		case BlackjackHandState.SEVENS:
 		case BlackjackHandState.BJ_ROYAL:
-			text = text3;
+			text = royalStyle;
 			break;
 		case BlackjackHandState.BJ:
 			text = "blackjack_handstatus_banner_yellow";
@@ -694,11 +693,11 @@ public class GUIHandStatus : UINode
 		case BlackjackHandState.PLAYING:
 			if (_Opponent)
 			{
-				text = text4;
+				text = lightBlueStyle;
 			}
 			else
 			{
-				text = text2;
+				text = dealerStyle;
 			}
 			break;
 		case BlackjackHandState.WIN:
@@ -712,17 +711,17 @@ public class GUIHandStatus : UINode
 			}
 			else
 			{
-				text = text3;
+				text = royalStyle;
 			}
 			break;
 		case BlackjackHandState.DRAW:
 			if (_Opponent)
 			{
-				text = text4;
+				text = lightBlueStyle;
 			}
 			else
 			{
-				text = text3;
+				text = royalStyle;
 			}
 			break;
 		}
@@ -744,10 +743,10 @@ public class GUIHandStatus : UINode
 			}
 			return;
 		}
-		bool flag = this.CardStatusRight();
+		bool isRight = this.CardStatusRight();
 		if (this.CardStatusMode)
 		{
-			this.m_CardStatus = ((!flag) ? this.m_CardStatusLeft : this.m_CardStatusRight);
+			this.m_CardStatus = ((!isRight) ? this.m_CardStatusLeft : this.m_CardStatusRight);
 		}
 		if (this.m_CardStatus != null)
 		{
@@ -760,7 +759,7 @@ public class GUIHandStatus : UINode
 			this.m_CardStatus.SetScores(_Scores.ToString());
 		}
 		_Status = _Status.ToUpperInvariant();
-		bool flag2 = string.IsNullOrEmpty(_Status) && this.CardStatusMode;
+		bool noBanner = string.IsNullOrEmpty(_Status) && this.CardStatusMode;
 		if (!string.IsNullOrEmpty(_Status))
 		{
 			_Scores = string.Empty;
@@ -787,7 +786,7 @@ public class GUIHandStatus : UINode
 		UINode parent = (!string.IsNullOrEmpty(_Status)) ? this.m_Bj.Miscellaneous.HandInfoRootTop : this;
 		this.m_Content = UINode.Create(parent, "hand_content", new Rect(0f, 0f, 0f, 0f), false);
 		this.m_Content.RectInLCS = new Rect((!_Left) ? 0f : (-width), -bannerHeight, width, bannerHeight);
-		if (!flag2)
+		if (!noBanner)
 		{
 			this.m_Banner = UIImage.Create(this.m_Content, "banner", this.m_Content.RectInLCS, uIStyle, false);
 			if (!string.IsNullOrEmpty(_Scores))
@@ -810,8 +809,7 @@ public class GUIHandStatus : UINode
 		{
 			return true;
 		}
-		int num = this.m_State.Hand.HandDesc.IndexOfHandId(this.m_State.Hand.HandDesc.HandId);
-		return num < 1;
+		return this.m_State.Hand.HandDesc.IndexOfHandId(this.m_State.Hand.HandDesc.HandId) < 1;
 	}
 
 	private bool Left(GUIHandStatus.StateData _State)
@@ -844,8 +842,7 @@ public class GUIHandStatus : UINode
 			{
 				return false;
 			}
-			int num = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
-			return num != 0;
+			return _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id) != 0;
 		}
 		else
 		{
@@ -859,8 +856,7 @@ public class GUIHandStatus : UINode
 				{
 					return false;
 				}
-				int num2 = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
-				return num2 != 0;
+				return _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id) != 0;
 			}
 			if (playerBlackjack.PlaceIndex == 2)
 			{
@@ -872,8 +868,7 @@ public class GUIHandStatus : UINode
 				{
 					return false;
 				}
-				int num3 = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
-				return num3 != 0;
+				return _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id) != 0;
 			}
 			return false;
 		}
@@ -894,8 +889,8 @@ public class GUIHandStatus : UINode
 			}
 			if (_State.Hand.Place == 1)
 			{
-				int num = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
-				if (num == 1 && _State.Hand.HandDesc.IsSplitedHand())
+				int handIndex = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
+				if (handIndex == 1 && _State.Hand.HandDesc.IsSplitedHand())
 				{
 					return true;
 				}
@@ -910,8 +905,8 @@ public class GUIHandStatus : UINode
 		{
 			if (_State.Hand.Place == 0)
 			{
-				int num2 = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
-				if (num2 == 1 && _State.Hand.HandDesc.IsSplitedHand())
+				int handIndex = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
+				if (handIndex == 1 && _State.Hand.HandDesc.IsSplitedHand())
 				{
 					return true;
 				}
@@ -926,8 +921,8 @@ public class GUIHandStatus : UINode
 			}
 			if (_State.Hand.Place == 1)
 			{
-				int num3 = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
-				if (num3 == 1 && _State.Hand.HandDesc.IsSplitedHand())
+				int handIndex = _State.Hand.HandDesc.IndexOfHandId(_State.Hand.Id);
+				if (handIndex == 1 && _State.Hand.HandDesc.IsSplitedHand())
 				{
 					return true;
 				}
