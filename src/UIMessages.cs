@@ -60,9 +60,7 @@ internal class UIMessages : UINode
 			// further THREADS_SEPARATOR 5 of width. For a 1000 wide content it is 705 wide,
 			// starting at x+290.
 			float x = rectInLCS.x + 290f;
-			UnityEngine.Rect rectInLCS2 = m_Content.RectInLCS;
-			UnityEngine.Rect rectInLCS3 = new UnityEngine.Rect(x, rectInLCS2.y, m_Content.RectInLCS.width - 295f, m_Content.RectInLCS.height);
-			return rectInLCS3;
+			return new UnityEngine.Rect(x, m_Content.RectInLCS.y, m_Content.RectInLCS.width - 295f, m_Content.RectInLCS.height);
 		}
 	}
 
@@ -178,8 +176,7 @@ internal class UIMessages : UINode
 			m_Content.RemoveAllNodes();
 			bool _Changed = false;
 			m_Threads = new List<MessageThread>();
-			MessageThread[] array = _Threads;
-			foreach (MessageThread _Thread in array)
+			foreach (MessageThread _Thread in _Threads)
 			{
 				CreateEmptyOrRetriveThread(_Thread, out _Changed);
 			}
@@ -207,8 +204,7 @@ internal class UIMessages : UINode
 			// reply arrives.
 			if (!this.IsNULL())
 			{
-				MessageThread[] array = _Threads;
-				foreach (MessageThread messageThread in array)
+				foreach (MessageThread messageThread in _Threads)
 				{
 					messageThread.AssignPlayersWithFriendManager();
 				}
@@ -216,8 +212,7 @@ internal class UIMessages : UINode
 				// newest ends up at the top of the list.
 				Array.Sort(_Threads, delegate(MessageThread _Time1, MessageThread _Time2)
 				{
-					DateTime date2 = _Time1.Date;
-					return date2.CompareTo(_Time2.Date);
+					return _Time1.Date.CompareTo(_Time2.Date);
 				});
 				// When a player is requested but no existing thread includes them, their profile
 				// is fetched first so the new empty thread carries server data. If the lookup
@@ -305,8 +300,7 @@ internal class UIMessages : UINode
 					ulong? activeThreadID = GetActiveThreadID();
 					if (activeThreadID.HasValue)
 					{
-						ulong? num = activeThreadID;
-						if ((num.GetValueOrDefault() != MessageThread.INVALID_ID) || !num.HasValue)
+						if ((activeThreadID.GetValueOrDefault() != MessageThread.INVALID_ID) || !activeThreadID.HasValue)
 						{
 							GameClient.instance.Send(new RemoveMessageThread(activeThreadID.Value));
 						}
@@ -377,23 +371,23 @@ internal class UIMessages : UINode
 		}
 		if (_Thread.Messages != null)
 		{
-			float num = 0f;
-			string text = string.Empty;
+			float posY = 0f;
+			string lastDateText = string.Empty;
 			UIMessageView uIMessageView = null;
 			InputFieldType inputFieldType = InputFieldType.TextField;
 			bool isSupport = _Thread.IsSupport;
 			foreach (Message item in _Thread.Messages)
 			{
-				string text2 = UIDateTimeView.ConvertToString(item.Date);
+				string dateText = UIDateTimeView.ConvertToString(item.Date);
 				// A message is from the contact when its sender is not the local account. Which
 				// side sent each control message decides whether it opens or closes a prompt.
-				bool flag = item.PlayerID != Account.instance.ID;
+				bool fromContact = item.PlayerID != Account.instance.ID;
 				int result;
 				// Rating, "problem solved?" and its answers are control messages in support
 				// threads. They are not drawn as bubbles; they only steer which input field ends
 				// up below the chat. Because the loop keeps the last state seen, the newest
 				// control message wins.
-				if (item.IsRateAnswer && !flag && isSupport && int.TryParse(item.Stars, out result))
+				if (item.IsRateAnswer && !fromContact && isSupport && int.TryParse(item.Stars, out result))
 				{
 					// A rating belongs to the last message shown from the other side. Values
 					// outside 0..5, or a rating before any such message, are only logged.
@@ -408,29 +402,29 @@ internal class UIMessages : UINode
 					inputFieldType = InputFieldType.TextField;
 					continue;
 				}
-				if (item.IsProblemSolvedQuestion && flag && isSupport)
+				if (item.IsProblemSolvedQuestion && fromContact && isSupport)
 				{
 					inputFieldType = InputFieldType.YesNoQuestion;
 					continue;
 				}
-				if ((item.IsProblemSolvedYes || item.IsProblemSolvedNo) && !flag && isSupport)
+				if ((item.IsProblemSolvedYes || item.IsProblemSolvedNo) && !fromContact && isSupport)
 				{
 					inputFieldType = InputFieldType.TextField;
 					continue;
 				}
 				// A date header is inserted only when the formatted date string changes, so
 				// consecutive messages with the same string share one header.
-				if (text2 != text)
+				if (dateText != lastDateText)
 				{
-					UINode uINode = UIDateTimeView.Create(uIDraggable.Movable, "datetime_" + item.ID, new UnityEngine.Rect(0f, num, uIDraggable.RectInLCS.width, 0f), item.Date);
-					num += uINode.RectInLCS.height;
+					UINode uINode = UIDateTimeView.Create(uIDraggable.Movable, "datetime_" + item.ID, new UnityEngine.Rect(0f, posY, uIDraggable.RectInLCS.width, 0f), item.Date);
+					posY += uINode.RectInLCS.height;
 				}
-				text = text2;
-				UIMessageView uIMessageView2 = UIMessageView.Create(uIDraggable.Movable, "message_" + item.ID, new UnityEngine.Rect(0f, num, uIDraggable.RectInLCS.width, 0f), item, null);
-				num += uIMessageView2.RectInLCS.height;
+				lastDateText = dateText;
+				UIMessageView messageView = UIMessageView.Create(uIDraggable.Movable, "message_" + item.ID, new UnityEngine.Rect(0f, posY, uIDraggable.RectInLCS.width, 0f), item, null);
+				posY += messageView.RectInLCS.height;
 				if (item.PlayerID != Account.instance.ID)
 				{
-					uIMessageView = uIMessageView2;
+					uIMessageView = messageView;
 				}
 			}
 			CreateInputFieldView(inputFieldType);
@@ -477,12 +471,12 @@ internal class UIMessages : UINode
 	{
 		if (m_MsgView.IsNotNULL())
 		{
-			float num = m_CurrentInputField.IsNotNULL() ? m_CurrentInputField.RectInLCS.height : 0f;
+			float inputFieldHeight = m_CurrentInputField.IsNotNULL() ? m_CurrentInputField.RectInLCS.height : 0f;
 			float height = m_MsgView.RectInLCS.height;
-			float height2 = ChatNode.RectInLCS.height - num;
-			if (height != height2 && m_MsgView is UIDraggable)
+			float targetHeight = ChatNode.RectInLCS.height - inputFieldHeight;
+			if (height != targetHeight && m_MsgView is UIDraggable)
 			{
-				m_MsgView.Rect = new UnityEngine.Rect(ChatNode.RectInLCS.x, ChatNode.RectInLCS.y, ChatNode.RectInLCS.width, height2);
+				m_MsgView.Rect = new UnityEngine.Rect(ChatNode.RectInLCS.x, ChatNode.RectInLCS.y, ChatNode.RectInLCS.width, targetHeight);
 			}
 		}
 	}
@@ -498,29 +492,29 @@ internal class UIMessages : UINode
 			return;
 		}
 		UnityEngine.Rect rectInLCS = m_Toolbar.RectInLCS;
-		float num = 172f;
+		float reservedWidth = 172f;
 		// After reserving 172 units, the rest is split into eighths, one per contact button. For
 		// an 892 wide toolbar each button is 90 wide.
-		float num2 = (rectInLCS.width - num) / 8f;
+		float buttonWidth = (rectInLCS.width - reservedWidth) / 8f;
 		float height = rectInLCS.height;
-		UnityEngine.Rect rect = new UnityEngine.Rect(rectInLCS.x, rectInLCS.y, num2, height);
+		UnityEngine.Rect rect = new UnityEngine.Rect(rectInLCS.x, rectInLCS.y, buttonWidth, height);
 		UIStyle style = UIRender.GetStyle("messages_new_dialog");
 		string text = Language.Get("MESSAGES_EMPTY_TOOLTIP_TITLE");
-		float num3 = style.CalcScreenWidth(text);
-		float num4 = 50f;
-		float num5 = Account.instance.EnableMultiview ? 5f : 0f;
+		float labelWidth = style.CalcScreenWidth(text);
+		float iconWidth = 50f;
+		float leftInset = Account.instance.EnableMultiview ? 5f : 0f;
 		Action action = delegate
 		{
 			UIDialogCreateThread.Instantiate(CreateAndSelectThread);
 		};
-		CreateToolbarButton("new_message", UIRender.GetStyle("messages_toolbar_new_message"), new UnityEngine.Rect(rectInLCS.x + num5, rectInLCS.y, num4 + num3, height), true, action);
-		UILabel.Create(m_Toolbar, "new_dialog_label", new UnityEngine.Rect(rect.x + num4 + num5, height / 4f, num3, height / 2f), text, style);
+		CreateToolbarButton("new_message", UIRender.GetStyle("messages_toolbar_new_message"), new UnityEngine.Rect(rectInLCS.x + leftInset, rectInLCS.y, iconWidth + labelWidth, height), true, action);
+		UILabel.Create(m_Toolbar, "new_dialog_label", new UnityEngine.Rect(rect.x + iconWidth + leftInset, height / 4f, labelWidth, height / 2f), text, style);
 		if (m_Thread != null && !m_Thread.IsSupport)
 		{
-			int num6 = 6;
+			int slotCount = 6;
 			// Six slots are counted back from the right edge, so the contact buttons end flush
 			// right. When chips sending is off one slot stays empty.
-			rect.x += rectInLCS.width - num2 * (float)num6;
+			rect.x += rectInLCS.width - buttonWidth * (float)slotCount;
 			PlayerInfo contact = GetActiveContact();
 			CreateToolbarButton("profile", UIRender.GetStyle("messages_toolbar_profile"), rect, contact != null, delegate
 			{
@@ -530,30 +524,30 @@ internal class UIMessages : UINode
 					m_CloseAction();
 				}
 			});
-			rect.x += num2;
+			rect.x += buttonWidth;
 			if (RemoteConfig.SendChipsMode != 0)
 			{
 				CreateToolbarButton("add_chips", UIRender.GetStyle("messages_toolbar_addchips"), rect, contact != null, delegate
 				{
 					UIDialogChipsSend.Instantiate(contact);
 				});
-				rect.x += num2;
+				rect.x += buttonWidth;
 			}
 			CreateToolbarButton("send_gift", UIRender.GetStyle("messages_toolbar_gifts"), rect, contact != null, delegate
 			{
 				UIDialogPlayerPropertyList.Instantiate(contact);
 			});
-			rect.x += num2;
+			rect.x += buttonWidth;
 			m_RemoveFriend = CreateToolbarButton("remove_friend", UIRender.GetStyle("messages_toolbar_friend_remove"), rect, contact != null, delegate
 			{
 				UIDialogBuddyRemove.Instantiate(contact);
 			});
-			rect.x += num2;
+			rect.x += buttonWidth;
 			m_ViewTable = CreateToolbarButton("view_table", UIRender.GetStyle("messages_toolbar_view_table"), rect, true, delegate
 			{
 				MenuLobby.Instantiate(contact, true, MultiviewSlot.ALL);
 			});
-			rect.x += num2;
+			rect.x += buttonWidth;
 			CreateToolbarButton("delete_thread", UIRender.GetStyle("messages_toolbar_delete_thread"), rect, true, RemoveThread);
 			// Applies online, in-game and friend state at once. LateUpdate keeps it current
 			// afterwards.
@@ -568,15 +562,15 @@ internal class UIMessages : UINode
 		{
 			// Watching a table needs a contact who is online and in a game. Removing needs an
 			// existing friendship. Disabled buttons are drawn at half alpha.
-			bool flag = activeContact != null && activeContact.InGame && activeContact.Online;
-			m_ViewTable.Condition = flag;
-			m_ViewTable.Color = ((!flag) ? new Color(1f, 1f, 1f, 0.5f) : Color.white);
+			bool canViewTable = activeContact != null && activeContact.InGame && activeContact.Online;
+			m_ViewTable.Condition = canViewTable;
+			m_ViewTable.Color = ((!canViewTable) ? new Color(1f, 1f, 1f, 0.5f) : Color.white);
 		}
 		if (m_RemoveFriend.IsNotNULL())
 		{
-			bool flag2 = activeContact != null && activeContact.IsFriend;
-			m_RemoveFriend.Condition = flag2;
-			m_RemoveFriend.Color = ((!flag2) ? new Color(1f, 1f, 1f, 0.5f) : Color.white);
+			bool isFriend = activeContact != null && activeContact.IsFriend;
+			m_RemoveFriend.Condition = isFriend;
+			m_RemoveFriend.Color = ((!isFriend) ? new Color(1f, 1f, 1f, 0.5f) : Color.white);
 		}
 	}
 
@@ -603,29 +597,29 @@ internal class UIMessages : UINode
 					_Query = _Query.ToLower();
 					// A query that parses as a player ID matches by exact ID. Otherwise it matches
 					// by case-insensitive nick prefix. The local account never matches.
-					ulong num = Utility.GenerateIDFromQuery(_Query);
-					foreach (MessageThread thread2 in m_Threads)
+					ulong queryID = Utility.GenerateIDFromQuery(_Query);
+					foreach (MessageThread thread in m_Threads)
 					{
-						if (!thread2.HasOpponents)
+						if (!thread.HasOpponents)
 						{
 							continue;
 						}
-						PlayerInfo[] players = thread2.Players;
+						PlayerInfo[] players = thread.Players;
 						foreach (PlayerInfo playerInfo in players)
 						{
 							if (!playerInfo.IsAccount)
 							{
-								if (num != 0)
+								if (queryID != 0)
 								{
-									if (playerInfo.ID == num)
+									if (playerInfo.ID == queryID)
 									{
-										arrayList.Add(thread2);
+										arrayList.Add(thread);
 										break;
 									}
 								}
 								else if (!string.IsNullOrEmpty(playerInfo.Nick) && playerInfo.Nick.ToLower().StartsWith(_Query))
 								{
-									arrayList.Add(thread2);
+									arrayList.Add(thread);
 									break;
 								}
 							}
@@ -706,10 +700,10 @@ internal class UIMessages : UINode
 		}
 		// The image is loaded with a limit of 1048576 bytes. A null result shows an error and ends
 		// the upload with no request sent.
-		byte[] array = Utility.LoadImageFromFile(_AttachFilename, 1048576);
-		if (array != null)
+		byte[] imageData = Utility.LoadImageFromFile(_AttachFilename, 1048576);
+		if (imageData != null)
 		{
-			form.AddBinaryData("screenshot", array, _AttachFilename, "image/jpeg");
+			form.AddBinaryData("screenshot", imageData, _AttachFilename, "image/jpeg");
 		}
 		else
 		{
@@ -940,17 +934,17 @@ internal class UIMessages : UINode
 						{
 							_Changed = true;
 						}
-						bool flag = messageThread.CombineMessages(_Thread);
+						bool messagesChanged = messageThread.CombineMessages(_Thread);
 						// Completion can only change from false to true, and doing so counts as a
 						// change that forces a redraw.
 						if (!messageThread.Complete && _Thread.Complete)
 						{
 							messageThread.Complete = true;
-							flag = true;
+							messagesChanged = true;
 						}
 						// Only the visible thread is redrawn, and only when the merge actually
 						// changed something.
-						if (m_Thread != null && m_Thread.ID == messageThread.ID && flag)
+						if (m_Thread != null && m_Thread.ID == messageThread.ID && messagesChanged)
 						{
 							CreateMessagesView(m_Thread, _InstantScroll);
 						}
@@ -1117,7 +1111,7 @@ internal class UIMessages : UINode
 		// screen terms. Only when the keyboard overlaps the content is the chat shrunk above it.
 		if (_KbRect.y < m_Content.RectInWCS.yMax)
 		{
-			float num = _KbRect.y - m_Content.RectInWCS.y;
+			float gapAboveKeyboard = _KbRect.y - m_Content.RectInWCS.y;
 			// Dividing by the vertical lossy scale turns the world-space height back into local
 			// units. A zero scale would divide by zero, so the height is left unchanged.
 			if (!Mathf.Approximately(base.transform.lossyScale.y, 0f))
@@ -1125,7 +1119,7 @@ internal class UIMessages : UINode
 				// The chat keeps at least the text field height when the gap above the keyboard is
 				// smaller. For example, a 40 unit gap with a 60 unit field gives min(60, keyboard
 				// top) instead of 40.
-				chatNodeRect.height = ((((!(num > rect.height)) ? Math.Min(rect.height, _KbRect.y) : num) / base.transform.lossyScale.y));
+				chatNodeRect.height = ((((!(gapAboveKeyboard > rect.height)) ? Math.Min(rect.height, _KbRect.y) : gapAboveKeyboard) / base.transform.lossyScale.y));
 			}
 			rect.height = Math.Min(rect.height, chatNodeRect.height);
 			// The field is pinned to the bottom of the shrunken chat area.
