@@ -255,7 +255,7 @@ public class Slots : Table, IEventPresenter
   {
     get
     {
-      if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar) && this.m_ControlBar.AutoSpin)
+      if (ExtensionUINode.IsNotNULL(this.m_ControlBar) && this.m_ControlBar.AutoSpin)
         return this.m_Round != null;
       return false;
     }
@@ -266,7 +266,7 @@ public class Slots : Table, IEventPresenter
     get
     {
       if (this.m_Round == null || this.m_Round.RoundType != SlotsRoundType.FREE_SPIN)
-        return ExtensionUINode.IsNotNULL((UINode) this.m_SlotsLogo) && this.m_SlotsLogo.FreeSpin > 0;
+        return ExtensionUINode.IsNotNULL(this.m_SlotsLogo) && this.m_SlotsLogo.FreeSpin > 0;
       return true;
     }
   }
@@ -302,7 +302,7 @@ public class Slots : Table, IEventPresenter
       if (value == this.m_CanStop)
         return;
       this.m_CanStop = value;
-      if (!ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+      if (!ExtensionUINode.IsNotNULL(this.m_ControlBar))
         return;
       // The stop button is enabled no sooner than 0.5 s after the spin started. For example,
       // CanStop becoming true 0.2 s into a spin delays it by 0.3 s.
@@ -378,9 +378,9 @@ public class Slots : Table, IEventPresenter
     if (this.m_Initialized)
     {
       // All buffered server events for this table are drained each frame before the round updates.
-      bool flag = this.ProcessOneEvent();
-      while (flag)
-        flag = this.ProcessOneEvent();
+      bool processed = this.ProcessOneEvent();
+      while (processed)
+        processed = this.ProcessOneEvent();
       // Jackpot stats are polled every 20 s, but only while no effects chain is queued.
       if ((double) Time.time >= (double) this.m_JackpotNextRefreshTime && (this.m_Processes == null || this.m_Processes.Count == 0))
         this.RefreshJackpot();
@@ -397,14 +397,14 @@ public class Slots : Table, IEventPresenter
     this.m_Initialized = true;
     this.Initialize(_GameID);
     this.TouchOffset = UICamera.ScreenRectOffset;
-    this.m_Animator = !ExtensionUINode.IsNotNULL((UINode) _SlotsLoader) ? (SlotsLobbyAnimator) null : _SlotsLoader.Animator;
+    this.m_Animator = !ExtensionUINode.IsNotNULL(_SlotsLoader) ? (SlotsLobbyAnimator) null : _SlotsLoader.Animator;
     this.m_JackpotWinnersInfo = new Queue<SlotsJackpotWinnersEventArgs>();
     this.m_Processes = new Queue<Action>();
     this.m_JackpotRefreshTime = Time.time;
     this.m_JackpotNextRefreshTime = Time.time + 20f;
-    float num = ScreenshotManager.Instance.CalcDownsampleTextureScale(1);
-    int width = Mathf.FloorToInt(UICamera.ScreenRect.width * num);
-    int height = Mathf.FloorToInt(UICamera.ScreenRect.height * num);
+    float downsampleScale = ScreenshotManager.Instance.CalcDownsampleTextureScale(1);
+    int width = Mathf.FloorToInt(UICamera.ScreenRect.width * downsampleScale);
+    int height = Mathf.FloorToInt(UICamera.ScreenRect.height * downsampleScale);
     this.m_BlurTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
     SlotsTableInfo slotsTableInfo = _State as SlotsTableInfo;
     // A table without type info gets an empty one, so line and colour lookups later never see
@@ -437,20 +437,20 @@ public class Slots : Table, IEventPresenter
     {
       // Swiping starts only a regular spin, and not while free, second-chance, automatic or
       // current spins are active. Those start themselves.
-      if (this.FreeSpinEnabled || this.SecondChanceSpinEnabled || (this.IsSpinning || ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar) && this.m_ControlBar.AutoSpin))
+      if (this.FreeSpinEnabled || this.SecondChanceSpinEnabled || (this.IsSpinning || ExtensionUINode.IsNotNULL(this.m_ControlBar) && this.m_ControlBar.AutoSpin))
         return;
       this.Spin(SlotsSpinType.REGULAR_SPIN);
     }), new Action(this.StopSpin));
     // In HD the jackpot column is scaled to 0.85 and moved below the menu bar. Its height is
     // divided by the scale so it still fills the space after scaling.
-    float num1 = !AppConfig.IS_HD ? 1f : 0.85f;
-    float num2 = !AppConfig.IS_HD ? 70f : MenuBarHD.ViewHeight + 80f;
-    float num3 = !AppConfig.IS_HD ? 90.0f : 80.0f;
-    float num4 = this.RectInLCS.height - num2 - num3;
-    Rect rectInLcs1 = this.m_SlotsView.JackpotNode.RectInLCS;
-    UINode uiNode = UINode.Create((UINode) this.m_SlotsView.JackpotNode, "jackpot_pivot", new Rect(rectInLcs1.xMax - 10f, num2, 0.0f, 0.0f), false);
-    uiNode.RectInLCS = new Rect(-200f, 0.0f, 200f, num4 / num1);
-    uiNode.transform.localScale = new Vector3(num1, num1, 1f);
+    float jackpotScale = !AppConfig.IS_HD ? 1f : 0.85f;
+    float jackpotTop = !AppConfig.IS_HD ? 70f : MenuBarHD.ViewHeight + 80f;
+    float jackpotBottomMargin = !AppConfig.IS_HD ? 90.0f : 80.0f;
+    float jackpotHeight = this.RectInLCS.height - jackpotTop - jackpotBottomMargin;
+    Rect jackpotNodeRect = this.m_SlotsView.JackpotNode.RectInLCS;
+    UINode uiNode = UINode.Create((UINode) this.m_SlotsView.JackpotNode, "jackpot_pivot", new Rect(jackpotNodeRect.xMax - 10f, jackpotTop, 0.0f, 0.0f), false);
+    uiNode.RectInLCS = new Rect(-200f, 0.0f, 200f, jackpotHeight / jackpotScale);
+    uiNode.transform.localScale = new Vector3(jackpotScale, jackpotScale, 1f);
     this.m_SlotsJackpot = UISlotsJackpot.Create(uiNode, "jackpot", new Rect(0.0f, 0.0f, 200f, 200f), new Rect(0.0f, 0.0f, 200f, uiNode.RectInLCS.height), (Action<bool, bool>) ((_ShowStars, _ShowPayouts) => StatisticManager.LogSlotsJackotTableStateChanging(this.SlotsType, this.CategoryID, _ShowStars, _ShowPayouts)));
     this.m_BetTutorial = UISlotsBetTutorial.Create(this.m_SlotsView.TutorialNode, "raise_bet_tutorial", this.m_SlotsView.TutorialNode.RectInLCS, this.m_SlotsJackpot, this.m_SlotsView.GetReel(this.m_SlotsView.ReelsCount - 1), this.m_SlotsView.JackpotStarStyle, this.SlotsSoundStore);
     GUISlotsMenuBar.Create(this.m_SlotsView.MenuNode, this.m_SlotsView.MenuNode.RectInLCS, this);
@@ -458,7 +458,7 @@ public class Slots : Table, IEventPresenter
     if (state != null)
       this.m_PaytableWindow = UISlotsPaytableWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, this.m_TypeInfo, this.SlotsSoundStore, (Action<int>) (_Page =>
       {
-        if (!ExtensionUINode.IsNotNULL((UINode) this.m_PaytableWindow) || !this.m_PaytableWindow.gameObject.activeInHierarchy)
+        if (!ExtensionUINode.IsNotNULL(this.m_PaytableWindow) || !this.m_PaytableWindow.gameObject.activeInHierarchy)
           return;
         StatisticManager.LogSlotsPaytableClicked(this.SlotsType, this.CategoryID, _Page);
       }));
@@ -484,7 +484,7 @@ public class Slots : Table, IEventPresenter
 
   public override void QuitToMenu(bool _RateMeRequest, bool _Confirmation, string _DialogTitle = null, string _DialogText = null, Action<bool> _Complete = null, MultiviewSlot? _MultiviewSlot = new MultiviewSlot?(), bool _LeaveRequest = true)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
       this.m_ControlBar.AutoSpin = false;
     base.QuitToMenu(_RateMeRequest, _Confirmation, _DialogTitle, _DialogText, _Complete, _MultiviewSlot, _LeaveRequest);
   }
@@ -499,7 +499,7 @@ public class Slots : Table, IEventPresenter
 
   public void Leave()
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
       this.m_ControlBar.AutoSpin = false;
     if ((UnityEngine.Object) this.m_Animator != (UnityEngine.Object) null)
     {
@@ -514,10 +514,10 @@ public class Slots : Table, IEventPresenter
         new UISlotsLoader.LoaderFactory(this.SlotsType, (UISlotsTableView) null, this.m_Animator, this.Slot).Instantiate(string.Empty, (Action<IUISplash>) (_Splash =>
         {
           UISlotsLoader uiSlotsLoader = _Splash as UISlotsLoader;
-          if (ExtensionUINode.IsNotNULL((UINode) uiSlotsLoader))
+          if (ExtensionUINode.IsNotNULL(uiSlotsLoader))
             uiSlotsLoader.ShowSplashScreen(this, (Action) (() =>
             {
-              if (!ExtensionUINode.IsNotNULL((UINode) this))
+              if (!ExtensionUINode.IsNotNULL(this))
                 return;
               this.QuitToMenu(false, false, (string) null, (string) null, (Action<bool>) null, new MultiviewSlot?(), true);
             }));
@@ -550,16 +550,16 @@ public class Slots : Table, IEventPresenter
       if (slotsTableInfo == null || this.Player == (PlayerInfo) null)
         return;
       long amount = (long) this.Player.DAmount;
-      long num = !ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar) ? slotsTableInfo.Category.MinBet : this.m_ControlBar.Bet;
+      long betAmount = !ExtensionUINode.IsNotNULL(this.m_ControlBar) ? slotsTableInfo.Category.MinBet : this.m_ControlBar.Bet;
       // Free and second-chance spins cost nothing, so a zero stake skips the balance check.
-      this.m_LastBet = _SpinType != SlotsSpinType.FREE_SPIN && _SpinType != SlotsSpinType.SECOND_CHANCE_SPIN ? num * (long) this.BetMultiplier : 0L;
+      this.m_LastBet = _SpinType != SlotsSpinType.FREE_SPIN && _SpinType != SlotsSpinType.SECOND_CHANCE_SPIN ? betAmount * (long) this.BetMultiplier : 0L;
       // When the balance can't cover the stake the spin is refused, automatic spin is turned off,
       // and the buy-chips dialog opens.
       if (amount < this.m_LastBet)
       {
-        if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+        if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
         {
-          this.m_ControlBar.Bet = num;
+          this.m_ControlBar.Bet = betAmount;
           this.m_ControlBar.AutoSpin = false;
           this.m_ControlBar.UpdateButtonsStates();
           this.m_ControlBar.SpinButton.SetActive(true, 0.0f);
@@ -576,11 +576,11 @@ public class Slots : Table, IEventPresenter
           this.m_SlotsView.SetBonusReels();
         else
           this.m_SlotsView.SetRegularReels();
-        if (ExtensionUINode.IsNotNULL((UINode) this.m_BetTutorial))
+        if (ExtensionUINode.IsNotNULL(this.m_BetTutorial))
           this.m_BetTutorial.Hide();
-        if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+        if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
         {
-          this.m_ControlBar.Bet = num;
+          this.m_ControlBar.Bet = betAmount;
           // The stake is taken from the displayed balance straight away, and the balance is locked
           // until ProcessPayout shows the server's figure.
           this.m_ControlBar.RemoveBalance(this.m_LastBet, false);
@@ -592,7 +592,7 @@ public class Slots : Table, IEventPresenter
         }
         // Game events are delayed while the spin runs and are released in NextState's idle branch.
         EventManager.Instance.StartDelayEvents(EventManager.GameEventTypes);
-        if (!ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+        if (!ExtensionUINode.IsNotNULL(this.m_SlotsView))
           return;
         this.m_SlotsView.StartSpin((Action) (() =>
         {
@@ -601,10 +601,10 @@ public class Slots : Table, IEventPresenter
           long dealId = this.DealID;
           Action<string> emergencyStop = (Action<string>) (_Message =>
           {
-            if (!ExtensionUINode.IsNotNULL((UINode) this) || dealId != this.DealID)
+            if (!ExtensionUINode.IsNotNULL(this) || dealId != this.DealID)
               return;
             this.EmergencyStopSpin();
-            Print.LogError((object) string.Format("SPIN FAILED : {0}", (object) _Message));
+            Print.LogError(string.Format("SPIN FAILED : {0}", _Message));
             UIDialogText.Instantiate("spin_failed", Language.Get("ERROR", false, (string) null), Language.Get("SLOTS_DIALOG_SPIN_FAILED_TEXT", false, (string) null), true, UIDialog.BehaviourType.HideIfHidden, false);
           });
           // Free and second-chance spins ask the server to advance with SlotsNext instead of
@@ -612,7 +612,7 @@ public class Slots : Table, IEventPresenter
           if (this.IsFreeSpin || this.IsSecondChanceSpin)
             GameClient.instance.Send((Packet) new SlotsNext(slotsTableInfo.ID, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
           else
-            GameClient.instance.Send((Packet) new SlotsBet(slotsTableInfo.ID, num, this.IsAutoSpin, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
+            GameClient.instance.Send((Packet) new SlotsBet(slotsTableInfo.ID, betAmount, this.IsAutoSpin, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
         }));
       }
     }
@@ -648,14 +648,14 @@ public class Slots : Table, IEventPresenter
       Action _Finished = (Action) (() =>
       {
         this.CanStop = false;
-        if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar) && ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar.SpinButton))
+        if (ExtensionUINode.IsNotNULL(this.m_ControlBar) && ExtensionUINode.IsNotNULL(this.m_ControlBar.SpinButton))
         {
           this.m_ControlBar.SpinButton.SetSpin(!this.FreeSpinEnabled && !this.SecondChanceSpinEnabled && !this.AutoSpinEnabled, 0.0f);
           this.m_ControlBar.SpinButton.SetActive(false, 0.0f);
         }
         this.OnSpinFinished(_SpinInfo);
       });
-      if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+      if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       {
         // A live spin stops the reels on the result. Without one, as on table refresh, the result
         // is set directly.
@@ -673,9 +673,9 @@ public class Slots : Table, IEventPresenter
   {
     if (!this.IsSpinning || !this.CanStop)
       return;
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       this.m_SlotsView.ManualStopSpin();
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (!ExtensionUINode.IsNotNULL(this.m_ControlBar))
       return;
     this.m_ControlBar.SpinButton.SetActive(false, 0.0f);
     this.m_ControlBar.SpinButton.SetSpin(!this.FreeSpinEnabled && !this.SecondChanceSpinEnabled && !this.AutoSpinEnabled, 0.0f);
@@ -693,15 +693,15 @@ public class Slots : Table, IEventPresenter
     this.m_ExtraFreeSpins = 0;
     if (this.m_JackpotWinnersInfo != null)
       this.m_JackpotWinnersInfo.Clear();
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsLogo))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsLogo))
       this.m_SlotsLogo.FreeSpin = 0;
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
     {
       this.m_ControlBar.AutoSpin = false;
       // The stake deducted in Spin is added back to the displayed balance.
       this.m_ControlBar.AddBalance(this.m_LastBet, true);
     }
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (!ExtensionUINode.IsNotNULL(this.m_SlotsView))
       return;
     // AutoSpin was set to false just above, so this always takes the values 40 and 5.
     this.m_SlotsView.StopSpin(this.m_ControlBar.AutoSpin ? 20 : 40, this.m_ControlBar.AutoSpin ? 0 : 5, (Action) (() => this.OnSpinFinished((SlotsSpinInfo) null)));
@@ -709,7 +709,7 @@ public class Slots : Table, IEventPresenter
 
   public void Paytable()
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_PaytableWindow))
+    if (!ExtensionUINode.IsNotNULL(this.m_PaytableWindow))
       return;
     this.m_PaytableWindow.Show(0.2f);
     StatisticManager.LogSlotsPaytableClicked(this.SlotsType, this.CategoryID, this.m_PaytableWindow.CurrentPageIndex);
@@ -736,16 +736,16 @@ public class Slots : Table, IEventPresenter
     if (slotsTableInfo == null)
       return;
     SlotsCategory category = slotsTableInfo.Category;
-    if (category == null | !ExtensionUINode.IsNotNULL((UINode) this.m_BetTutorial) || (!ExtensionUINode.IsNotNULL((UINode) this.m_SlotsJackpot) || category.Bets == null))
+    if (category == null | !ExtensionUINode.IsNotNULL(this.m_BetTutorial) || (!ExtensionUINode.IsNotNULL(this.m_SlotsJackpot) || category.Bets == null))
       return;
     SlotsBetInfo slotsBetInfo = ((IEnumerable<SlotsBetInfo>) category.Bets).FirstOrDefault<SlotsBetInfo>((Func<SlotsBetInfo, bool>) (_Info => (long) _Info.Amount == _Bet));
     if (slotsBetInfo == null)
       return;
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       this.m_SlotsView.HideLines(0.0f, (Action) null);
     this.m_BetTutorial.Show(slotsBetInfo.Stars, (Action) (() =>
     {
-      if (!ExtensionUINode.IsNotNULL((UINode) this) || !ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView) || this.IsSpinning)
+      if (!ExtensionUINode.IsNotNULL(this) || !ExtensionUINode.IsNotNULL(this.m_SlotsView) || this.IsSpinning)
         return;
       this.m_SlotsView.ShowDetailedLines();
     }));
@@ -808,7 +808,7 @@ public class Slots : Table, IEventPresenter
     // no line data.
     if (string.IsNullOrEmpty(_LineID))
     {
-      Print.LogError((object) string.Format("[SlotsTypeInfo] Color for _LineID == {0} not found", (object) _LineID));
+      Print.LogError(string.Format("[SlotsTypeInfo] Color for _LineID == {0} not found", _LineID));
       return new SlotsLineColor();
     }
     if (this.m_TypeInfo.LineDatas != null && this.m_TypeInfo.LineDatas.Length > 0)
@@ -816,14 +816,14 @@ public class Slots : Table, IEventPresenter
       LineData lineData = ((IEnumerable<LineData>) this.m_TypeInfo.LineDatas).FirstOrDefault<LineData>((Func<LineData, bool>) (_LineData => _LineData.ID == _LineID));
       if (lineData == null)
       {
-        Print.LogError((object) string.Format("[SlotsTypeInfo] Color for _LineID == {0} not found", (object) _LineID));
+        Print.LogError(string.Format("[SlotsTypeInfo] Color for _LineID == {0} not found", _LineID));
         return new SlotsLineColor();
       }
       return lineData.Color;
     }
     if ((UnityEngine.Object) this.m_LineColors != (UnityEngine.Object) null && this.m_LineColors.Length > _LineIndex && _LineIndex >= 0)
       return this.m_LineColors[_LineIndex];
-    Print.LogError((object) string.Format("[SlotsTypeInfo] Color for _LineIndex == {0} not found", (object) _LineIndex));
+    Print.LogError(string.Format("[SlotsTypeInfo] Color for _LineIndex == {0} not found", _LineIndex));
     return new SlotsLineColor();
   }
 
@@ -845,7 +845,7 @@ public class Slots : Table, IEventPresenter
       UIProcessing.DestroyInstance();
     }), (Action<string>) (_Error =>
     {
-      Print.LogError((object) ("Couldn't observe table after leaving: " + _Error));
+      Print.LogError("Couldn't observe table after leaving: " + _Error);
       UIProcessing.DestroyInstance();
       this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, (string) null), false);
     }), (Action) (() =>
@@ -880,7 +880,7 @@ public class Slots : Table, IEventPresenter
         this.NewRound((SlotsRound) new SlotsRoundPause(this, _Args));
         break;
       default:
-        Print.LogWarning((object) string.Format("Slots round '{0}' doesn't supported.", (object) _Args.RoundType));
+        Print.LogWarning(string.Format("Slots round '{0}' doesn't supported.", _Args.RoundType));
         break;
     }
   }
@@ -959,7 +959,7 @@ public class Slots : Table, IEventPresenter
       if (this.IsSpinning)
       {
         slotsTableInfo.InvokeRoundArgs();
-        if (!ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+        if (!ExtensionUINode.IsNotNULL(this.m_SlotsView))
           return;
         this.m_SlotsView.StopSpin(this.IsAutoSpin, slotsTableInfo.SpinInfo != null && slotsTableInfo.SpinInfo.FreeSpin, slotsTableInfo.SpinInfo == null ? (SlotsReelInfo[]) null : slotsTableInfo.SpinInfo.ReelInfos, slotsTableInfo.SpinInfo == null ? (SlotsJackpotStarsInfo) null : slotsTableInfo.SpinInfo.JackpotStarsInfo, (Action) (() => this.OnSpinFinished(slotsTableInfo.SpinInfo)));
       }
@@ -1008,7 +1008,7 @@ public class Slots : Table, IEventPresenter
       _SlotsTableInfo.InvokeRoundArgs();
     if (this.Player != (PlayerInfo) null)
       this.SetBalance((long) this.Player.DAmount, true);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (!ExtensionUINode.IsNotNULL(this.m_ControlBar))
       return;
     if (_SpinInfo != null)
       this.m_ControlBar.Bet = _SpinInfo.Bet;
@@ -1030,7 +1030,7 @@ public class Slots : Table, IEventPresenter
       // A poll reply is ignored when data arrived from a spin within the last 20 s, or while
       // effects are queued. Either case would let an older snapshot replace newer figures on
       // screen.
-      if (!ExtensionUINode.IsNotNULL((UINode) this) || (double) Time.time - (double) this.m_JackpotRefreshTime <= 20.0 || this.m_Processes != null && this.m_Processes.Count > 0)
+      if (!ExtensionUINode.IsNotNULL(this) || (double) Time.time - (double) this.m_JackpotRefreshTime <= 20.0 || this.m_Processes != null && this.m_Processes.Count > 0)
         return;
       this.m_JackpotRefreshTime = Time.time;
       this.UpdateJackpot(_JackpotInfo);
@@ -1040,20 +1040,20 @@ public class Slots : Table, IEventPresenter
 
   public void EnableJackpot(bool _Enable)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsJackpot))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsJackpot))
       this.m_SlotsJackpot.SetEnabled(_Enable);
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_PaytableWindow))
+    if (ExtensionUINode.IsNotNULL(this.m_PaytableWindow))
       this.m_PaytableWindow.SetJackpotPageEnabled(_Enable);
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       this.m_SlotsView.Shifted = _Enable;
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_BetTutorial))
+    if (!ExtensionUINode.IsNotNULL(this.m_BetTutorial))
       return;
     this.m_BetTutorial.SetEnabled(_Enable);
   }
 
   private void UpdateJackpot(SlotsJackpotInfo _JackpotInfo)
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_SlotsJackpot) || _JackpotInfo == null)
+    if (!ExtensionUINode.IsNotNULL(this.m_SlotsJackpot) || _JackpotInfo == null)
       return;
     this.m_SlotsJackpot.SetJackpot(_JackpotInfo);
   }
@@ -1130,7 +1130,7 @@ public class Slots : Table, IEventPresenter
       this.m_Spell = false;
       this.StopBonusEntrySound();
       this.PlayBonusAmbianceSound();
-      if (!ExtensionUINode.IsNotNULL((UINode) bonus))
+      if (!ExtensionUINode.IsNotNULL(bonus))
         return;
       bonus.CreateContent((Action) null);
     }));
@@ -1156,7 +1156,7 @@ public class Slots : Table, IEventPresenter
 
   private void ToggleBonus(bool _Value)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_BonusView))
+    if (ExtensionUINode.IsNotNULL(this.m_BonusView))
     {
       if (!_Value)
         this.m_BonusView.RemoveAllNodes();
@@ -1180,7 +1180,7 @@ public class Slots : Table, IEventPresenter
           return;
         _Finished();
       }));
-      if (ExtensionUINode.IsNotNULL((UINode) uiSlotsWindow))
+      if (ExtensionUINode.IsNotNULL(uiSlotsWindow))
       {
         this.HidePaytable(true);
         uiSlotsWindow.Show(0.2f);
@@ -1202,11 +1202,11 @@ public class Slots : Table, IEventPresenter
 
   private SoundStore InstantiateSoundStore()
   {
-    UnityEngine.Object original = ResourceManager.Load(string.Format("Prefabs/SlotsSoundStore_{0}", (object) this.SlotsType));
+    UnityEngine.Object original = ResourceManager.Load(string.Format("Prefabs/SlotsSoundStore_{0}", this.SlotsType));
     if (original == (UnityEngine.Object) null)
     {
       // The message shows the path pattern, not the resolved path.
-      Print.LogError((object) string.Format("Can't load prefab at path '{0}'", (object) "Prefabs/SlotsSoundStore_{0}"));
+      Print.LogError(string.Format("Can't load prefab at path '{0}'", "Prefabs/SlotsSoundStore_{0}"));
       return (SoundStore) null;
     }
     GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(original);
@@ -1265,17 +1265,17 @@ public class Slots : Table, IEventPresenter
       return string.Empty;
     // The total stake is the per-line bet times BetMultiplier. The payout is compared with it as a
     // whole-number percentage. For example, a 100 stake with a 2500 payout gives 2500.
-    long num = _SpinInfo.Bet * (long) this.BetMultiplier;
-    if (_Thresholds != null && num > 0L)
+    long totalStake = _SpinInfo.Bet * (long) this.BetMultiplier;
+    if (_Thresholds != null && totalStake > 0L)
     {
-      int num1 = (int) ((float) _SpinInfo.Payout / (float) num * 100f);
+      int payoutPercent = (int) ((float) _SpinInfo.Payout / (float) totalStake * 100f);
       // Super and huge wins need a percentage strictly above their threshold, while a big win also
       // triggers at exactly its threshold. A threshold of 0 disables its tier.
-      if (_Thresholds.SuperWin > 0 && num1 > _Thresholds.SuperWin)
+      if (_Thresholds.SuperWin > 0 && payoutPercent > _Thresholds.SuperWin)
         return "super_win_fx";
-      if (_Thresholds.HugeWin > 0 && num1 > _Thresholds.HugeWin)
+      if (_Thresholds.HugeWin > 0 && payoutPercent > _Thresholds.HugeWin)
         return "huge_win_fx";
-      if (_Thresholds.BigWin > 0 && num1 >= _Thresholds.BigWin)
+      if (_Thresholds.BigWin > 0 && payoutPercent >= _Thresholds.BigWin)
         return "big_win_fx";
     }
     // With no tier reached, the longest winning line picks the effect. Lines of 4 or 5 symbols
@@ -1300,15 +1300,15 @@ public class Slots : Table, IEventPresenter
       // is capped at the next tier's amount. For example, with a stake of 1000 and thresholds
       // 1000/2500/5000, a payout of 30000 gives {25000, 50000?30000...}: 10000 is big, so the list
       // is min(30000,25000)=25000, then min(30000,50000)=30000, with no super step.
-      double num1 = (double) _Bet / 100.0;
-      long num2 = (long) (num1 * (double) _Thresholds.BigWin);
-      long num3 = (long) (num1 * (double) _Thresholds.HugeWin);
-      long num4 = (long) (num1 * (double) _Thresholds.SuperWin);
-      if (_Thresholds.BigWin > 0 && _Payout >= num2)
-        longList.Add(_Payout <= num3 ? _Payout : num3);
-      if (_Thresholds.HugeWin > 0 && _Payout > num3)
-        longList.Add(_Payout <= num4 ? _Payout : num4);
-      if (_Thresholds.SuperWin > 0 && _Payout > num4)
+      double onePercentOfBet = (double) _Bet / 100.0;
+      long bigWinAmount = (long) (onePercentOfBet * (double) _Thresholds.BigWin);
+      long hugeWinAmount = (long) (onePercentOfBet * (double) _Thresholds.HugeWin);
+      long superWinAmount = (long) (onePercentOfBet * (double) _Thresholds.SuperWin);
+      if (_Thresholds.BigWin > 0 && _Payout >= bigWinAmount)
+        longList.Add(_Payout <= hugeWinAmount ? _Payout : hugeWinAmount);
+      if (_Thresholds.HugeWin > 0 && _Payout > hugeWinAmount)
+        longList.Add(_Payout <= superWinAmount ? _Payout : superWinAmount);
+      if (_Thresholds.SuperWin > 0 && _Payout > superWinAmount)
         longList.Add(_Payout);
       // A payout below every threshold still yields one value so the win effect has something to
       // count to.
@@ -1320,7 +1320,7 @@ public class Slots : Table, IEventPresenter
 
   private void ProcessPayout(SlotsSpinInfo _SpinInfo)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
     {
       this.m_ControlBar.SetWin(_SpinInfo != null ? _SpinInfo.Payout : 0L);
       this.m_ControlBar.SetBalanceLocked(false);
@@ -1331,7 +1331,7 @@ public class Slots : Table, IEventPresenter
 
   private void ProcessLines(SlotsSpinInfo _SlotsSpin)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView) && _SlotsSpin != null)
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView) && _SlotsSpin != null)
     {
       this.m_SlotsView.SetLines(_SlotsSpin.LineInfos);
       this.m_SlotsView.ShowShortLines(2.6f);
@@ -1341,7 +1341,7 @@ public class Slots : Table, IEventPresenter
 
   private void ProcessHideLines()
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       this.m_SlotsView.HideLines(0.25f, new Action(this.NextProcess));
     else
       this.NextProcess();
@@ -1349,7 +1349,7 @@ public class Slots : Table, IEventPresenter
 
   private void ProcessRestoreLastWin(SlotsSpinInfo _SpinInfo)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
     {
       this.m_ControlBar.SetWin(_SpinInfo.Payout);
       if (_SpinInfo.Payout > 0L)
@@ -1364,18 +1364,18 @@ public class Slots : Table, IEventPresenter
     {
       this.m_SlotsView.ShowJackpotStar((Action) (() =>
       {
-        if (ExtensionUINode.IsNULL((UINode) this.m_SlotsJackpot) || ExtensionUINode.IsNULL((UINode) this.m_SlotsJackpot.Payouts))
+        if (ExtensionUINode.IsNULL(this.m_SlotsJackpot) || ExtensionUINode.IsNULL(this.m_SlotsJackpot.Payouts))
           return;
         this.m_SlotsJackpot.Payouts.IgnoreEvents = true;
         this.m_SlotsJackpot.Payouts.Toggle(new bool?(false), false);
       }), (Func<Vector2?>) (() =>
       {
-        if (ExtensionUINode.IsNULL((UINode) this.m_SlotsJackpot) || ExtensionUINode.IsNULL((UINode) this.m_SlotsJackpot.StarRank) || ExtensionUINode.IsNULL((UINode) this.m_SlotsJackpot.StarRank.Star))
+        if (ExtensionUINode.IsNULL(this.m_SlotsJackpot) || ExtensionUINode.IsNULL(this.m_SlotsJackpot.StarRank) || ExtensionUINode.IsNULL(this.m_SlotsJackpot.StarRank.Star))
           return new Vector2?();
         return new Vector2?(this.m_SlotsJackpot.StarRank.Star.RectInWCS.center);
       }), (Action) (() => this.UpdateJackpot(_JackpotInfo)), (Action) (() =>
       {
-        if (!ExtensionUINode.IsNotNULL((UINode) this.m_SlotsJackpot) || !ExtensionUINode.IsNotNULL((UINode) this.m_SlotsJackpot.Payouts))
+        if (!ExtensionUINode.IsNotNULL(this.m_SlotsJackpot) || !ExtensionUINode.IsNotNULL(this.m_SlotsJackpot.Payouts))
           return;
         this.m_SlotsJackpot.Payouts.IgnoreEvents = false;
       }));
@@ -1385,7 +1385,7 @@ public class Slots : Table, IEventPresenter
 
   private void ProcessFreeSpinsStarted()
   {
-    if (ExtensionUINode.IsNULL((UINode) this.m_SlotsLogo) || this.m_ExtraFreeSpins <= 0)
+    if (ExtensionUINode.IsNULL(this.m_SlotsLogo) || this.m_ExtraFreeSpins <= 0)
     {
       this.NextProcess();
     }
@@ -1406,7 +1406,7 @@ public class Slots : Table, IEventPresenter
       }));
       this.m_SlotsView.PlayItemFX('#', "slots_freespins_fx", new Action(this.PlayFreeSpinsSound), (Action) (() =>
       {
-        if (!ExtensionUINode.IsNotNULL((UINode) window))
+        if (!ExtensionUINode.IsNotNULL(window))
           return;
         this.HidePaytable(true);
         window.Show(0.2f);
@@ -1441,16 +1441,16 @@ public class Slots : Table, IEventPresenter
   private void ProcessFreeSpinsCount(SlotsFreeSpinRoundEventArgs _FreeSpinArgs)
   {
     int _Count = _FreeSpinArgs != null ? _FreeSpinArgs.Count : 0;
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       this.m_SlotsView.FreeSpinsCountChanged(_Count, (Action) (() =>
       {
-        if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsLogo))
+        if (ExtensionUINode.IsNotNULL(this.m_SlotsLogo))
           this.m_SlotsLogo.FreeSpin = _FreeSpinArgs != null ? _FreeSpinArgs.Count : 0;
         this.NextProcess();
       }));
     else
     {
-      if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsLogo))
+      if (ExtensionUINode.IsNotNULL(this.m_SlotsLogo))
         this.m_SlotsLogo.FreeSpin = _FreeSpinArgs != null ? _FreeSpinArgs.Count : 0;
       this.NextProcess();
     }
@@ -1499,7 +1499,7 @@ public class Slots : Table, IEventPresenter
     else
       this.ShowJackpotWinners(_Args.Ranks, _Args.Count, (Action) (() =>
       {
-        if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsJackpot))
+        if (ExtensionUINode.IsNotNULL(this.m_SlotsJackpot))
           this.m_SlotsJackpot.Toggle(new bool?(false));
         // The jackpot display is refreshed from the winners data only when no own jackpot is
         // waiting. The waiting one is newer and is shown later.
@@ -1517,17 +1517,17 @@ public class Slots : Table, IEventPresenter
     if (this.TableInfo != null)
       GameClient.instance.Send((Packet) new SlotsNext(this.TableInfo.ID, this.DealID, (Action) (() =>
       {
-        if (!ExtensionUINode.IsNotNULL((UINode) this))
+        if (!ExtensionUINode.IsNotNULL(this))
           return;
         this.NextProcess(_Delay);
       }), (Action<string>) (_Error =>
       {
-        if (!ExtensionUINode.IsNotNULL((UINode) this))
+        if (!ExtensionUINode.IsNotNULL(this))
           return;
         this.NextProcess(_Delay);
       }), (Action) (() =>
       {
-        if (!ExtensionUINode.IsNotNULL((UINode) this))
+        if (!ExtensionUINode.IsNotNULL(this))
           return;
         this.NextProcess(_Delay);
       })));
@@ -1537,7 +1537,7 @@ public class Slots : Table, IEventPresenter
 
   private void StartSecondChance(SlotsSecondChanceRoundEventArgs _SecondChanceRoundArgs)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView) && _SecondChanceRoundArgs != null)
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView) && _SecondChanceRoundArgs != null)
       this.m_SlotsView.StartSecondChance(_SecondChanceRoundArgs, new Action(this.NextProcess));
     else
       this.NextProcess();
@@ -1545,7 +1545,7 @@ public class Slots : Table, IEventPresenter
 
   private void FinishSecondChance(SlotsSpinInfo _SpinInfo)
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView))
+    if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
       this.m_SlotsView.FinishSecondChance(_SpinInfo, new Action(this.NextProcess));
     else
       this.NextProcess();
@@ -1667,9 +1667,9 @@ public class Slots : Table, IEventPresenter
     else
     {
       EventManager.Instance.StopDelayEvents(EventManager.GameEventTypes);
-      if (ExtensionUINode.IsNotNULL((UINode) this.m_SlotsView) && !this.FreeSpinEnabled && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled))
+      if (ExtensionUINode.IsNotNULL(this.m_SlotsView) && !this.FreeSpinEnabled && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled))
         this.m_SlotsView.ShowDetailedLines();
-      if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+      if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
       {
         bool _Spinning = this.CanSpin && !this.FreeSpinEnabled && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled);
         this.m_ControlBar.UpdateButtonsStates();
@@ -1692,7 +1692,7 @@ public class Slots : Table, IEventPresenter
 
   private void SetBalance(long _Amount, bool _Deferred = false)
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+    if (!ExtensionUINode.IsNotNULL(this.m_ControlBar))
       return;
     if (_Deferred)
       this.m_ControlBar.SetBalanceDeferred(_Amount);
@@ -1717,8 +1717,8 @@ public class Slots : Table, IEventPresenter
     // The control bar is refreshed once spinning becomes possible again, for example when a new
     // round arrives.
     if (!this.CanSpin)
-      yield return (object) new WaitUntil((Func<bool>) (() => this.CanSpin));
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_ControlBar))
+      yield return new WaitUntil((Func<bool>) (() => this.CanSpin));
+    if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
     {
       bool _Spinning = this.CanSpin && !this.FreeSpinEnabled && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled);
       this.m_ControlBar.UpdateButtonsStates();
@@ -1730,14 +1730,14 @@ public class Slots : Table, IEventPresenter
   private IEnumerator SpinDelayRoutine(float _Delay, SlotsSpinType _SpinType)
   {
     if (!this.CanSpin)
-      yield return (object) new WaitUntil((Func<bool>) (() => this.CanSpin));
+      yield return new WaitUntil((Func<bool>) (() => this.CanSpin));
     // Automatic spins wait for every dialog to close, and in multiview mode 1 they also wait until
     // this slot is in view. m_Spell stays set during that wait.
-    yield return (object) new WaitWhile((Func<bool>) (() => DialogManager.instance.IsAnyDialogActive));
+    yield return new WaitWhile((Func<bool>) (() => DialogManager.instance.IsAnyDialogActive));
     if (Account.instance.EnableMultiview && AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && (MultiviewManager.Instance.CurrentSlot != this.Slot && MultiviewManager.Instance.CurrentSlot != MultiviewSlot.ALL))
     {
       this.m_Spell = true;
-      yield return (object) new WaitUntil((Func<bool>) (() =>
+      yield return new WaitUntil((Func<bool>) (() =>
       {
         if (MultiviewManager.Instance.CurrentSlot != this.Slot)
           return MultiviewManager.Instance.CurrentSlot == MultiviewSlot.ALL;
@@ -1745,7 +1745,7 @@ public class Slots : Table, IEventPresenter
       }));
       this.m_Spell = false;
     }
-    yield return (object) new WaitForSeconds(_Delay);
+    yield return new WaitForSeconds(_Delay);
     this.Spin(_SpinType);
   }
 
@@ -1756,10 +1756,10 @@ public class Slots : Table, IEventPresenter
 
   private SlotsLinesColors GetColors(int _Count)
   {
-    string path = "Lines/LinesColors_" + (object) _Count;
+    string path = "Lines/LinesColors_" + _Count;
     SlotsLinesColors slotsLinesColors = Resources.Load<SlotsLinesColors>(path);
     if (slotsLinesColors == (UnityEngine.Object) null)
-      Print.LogError((object) string.Format("[SlotsTypeInfo] There is no '{0}.asset'", (object) path));
+      Print.LogError(string.Format("[SlotsTypeInfo] There is no '{0}.asset'", path));
     return slotsLinesColors;
   }
 
@@ -1801,16 +1801,16 @@ public class Slots : Table, IEventPresenter
   {
     if (_LineDatas == null || _LineDatas.Length == 0)
     {
-      Print.LogError((object) "[SlotsTypeInfo] LinesInfo is null or empty");
+      Print.LogError("[SlotsTypeInfo] LinesInfo is null or empty");
     }
     else
     {
-      SlotsLinesColors[] array = Resources.LoadAll<SlotsLinesColors>("Lines/");
-      if (array != null && array.Length > 0)
+      SlotsLinesColors[] colorSets = Resources.LoadAll<SlotsLinesColors>("Lines/");
+      if (colorSets != null && colorSets.Length > 0)
       {
         // Colour sets are sorted by size so the smallest one that covers every line is picked.
-        Array.Sort<SlotsLinesColors>(array, (Comparison<SlotsLinesColors>) ((_A, _B) => _A.Length.CompareTo(_B.Length)));
-        foreach (SlotsLinesColors colors in array)
+        Array.Sort<SlotsLinesColors>(colorSets, (Comparison<SlotsLinesColors>) ((_A, _B) => _A.Length.CompareTo(_B.Length)));
+        foreach (SlotsLinesColors colors in colorSets)
         {
           if (_LineDatas.Length <= colors.Length)
           {
@@ -1820,7 +1820,7 @@ public class Slots : Table, IEventPresenter
           }
         }
       }
-      Print.LogError((object) string.Format("[SlotsTypeInfo] There is no colors for {0} lines.", (object) _LineDatas.Length));
+      Print.LogError(string.Format("[SlotsTypeInfo] There is no colors for {0} lines.", _LineDatas.Length));
     }
   }
 
@@ -1828,15 +1828,15 @@ public class Slots : Table, IEventPresenter
   {
     if (_Count == 0)
     {
-      Print.LogError((object) "[SlotsTypeInfo] Lines Count is zero");
+      Print.LogError("[SlotsTypeInfo] Lines Count is zero");
     }
     else
     {
-      SlotsLinesColors[] array = Resources.LoadAll<SlotsLinesColors>("Lines/");
-      if (array != null && array.Length > 0)
+      SlotsLinesColors[] colorSets = Resources.LoadAll<SlotsLinesColors>("Lines/");
+      if (colorSets != null && colorSets.Length > 0)
       {
-        Array.Sort<SlotsLinesColors>(array, (Comparison<SlotsLinesColors>) ((_A, _B) => _A.Length.CompareTo(_B.Length)));
-        foreach (SlotsLinesColors slotsLinesColors in array)
+        Array.Sort<SlotsLinesColors>(colorSets, (Comparison<SlotsLinesColors>) ((_A, _B) => _A.Length.CompareTo(_B.Length)));
+        foreach (SlotsLinesColors slotsLinesColors in colorSets)
         {
           if (_Count <= slotsLinesColors.Length)
           {
@@ -1845,13 +1845,13 @@ public class Slots : Table, IEventPresenter
           }
         }
       }
-      Print.LogError((object) string.Format("[SlotsTypeInfo] There is no colors for {0} lines.", (object) _Count));
+      Print.LogError(string.Format("[SlotsTypeInfo] There is no colors for {0} lines.", _Count));
     }
   }
 
   private void HidePaytable(bool _Instant)
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_PaytableWindow))
+    if (!ExtensionUINode.IsNotNULL(this.m_PaytableWindow))
       return;
     if (_Instant)
       this.m_PaytableWindow.Hide(0.0f);
