@@ -62,11 +62,11 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			// Normalized horizontal distance from the tracked table's centre to this title's
 			// centre, doubled and capped at the title width. Example: width 800, offset 100 gives
 			// 200/800 = 0.25.
-			float num = Mathf.Clamp01(Mathf.Min(Mathf.Abs(CurrentTable.RectInWCS.center.x - RectInWCS.center.x) * 2f, RectInWCS.width) / RectInWCS.width);
+			float offsetRatio = Mathf.Clamp01(Mathf.Min(Mathf.Abs(CurrentTable.RectInWCS.center.x - RectInWCS.center.x) * 2f, RectInWCS.width) / RectInWCS.width);
 			// Fades out twice as fast as the offset grows, so the title is fully transparent once
-			// the table is a quarter of the width away. Example: num 0.25 gives alpha 0.5, num 0.5
+			// the table is a quarter of the width away. Example: offsetRatio 0.25 gives alpha 0.5, offsetRatio 0.5
 			// or more gives 0.
-			float alpha = Mathf.Max(0f, 1f - num * 2f);
+			float alpha = Mathf.Max(0f, 1f - offsetRatio * 2f);
 			if (ExtensionUINode.IsNotNULL(m_Subtitle))
 			{
 				m_Title.Alpha = alpha;
@@ -75,21 +75,21 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			{
 				m_Subtitle.Alpha = alpha;
 			}
-			float num2 = CurrentTable.RectInWCS.center.x - RectInWCS.center.x;
-			float num3 = m_Title.RectInWCS.center.x - RectInWCS.center.x;
+			float tableOffset = CurrentTable.RectInWCS.center.x - RectInWCS.center.x;
+			float titleOffset = m_Title.RectInWCS.center.x - RectInWCS.center.x;
 			// Repositions only when the title or the table is more than 50 units off centre, so a
 			// roughly centred table leaves the text where it is.
-			if (Mathf.Abs(num3) > 50f || Mathf.Abs(num2) > 50f)
+			if (Mathf.Abs(titleOffset) > 50f || Mathf.Abs(tableOffset) > 50f)
 			{
 				if (ExtensionUINode.IsNotNULL(m_Title))
 				{
 					// Pins the title's right edge 50 units inside the table's right edge, on the
 					// side given by the sign of the table's offset.
-					m_Title.transform.position = new Vector3(CurrentTable.transform.position.x + CurrentTable.RectInLCS.width * 0.5f - 50f * Mathf.Sign(num2) - m_Title.RectInLCS.width * 0.5f, m_Title.transform.position.y, m_Title.transform.position.z);
+					m_Title.transform.position = new Vector3(CurrentTable.transform.position.x + CurrentTable.RectInLCS.width * 0.5f - 50f * Mathf.Sign(tableOffset) - m_Title.RectInLCS.width * 0.5f, m_Title.transform.position.y, m_Title.transform.position.z);
 				}
 				if (ExtensionUINode.IsNotNULL(m_Subtitle))
 				{
-					m_Subtitle.transform.position = new Vector3(CurrentTable.transform.position.x + CurrentTable.RectInLCS.width * 0.5f - 50f * Mathf.Sign(num2) - m_Subtitle.RectInLCS.width * 0.5f, m_Subtitle.transform.position.y, m_Subtitle.transform.position.z);
+					m_Subtitle.transform.position = new Vector3(CurrentTable.transform.position.x + CurrentTable.RectInLCS.width * 0.5f - 50f * Mathf.Sign(tableOffset) - m_Subtitle.RectInLCS.width * 0.5f, m_Subtitle.transform.position.y, m_Subtitle.transform.position.z);
 				}
 			}
 			// Runs every frame after the fade so the text and vertical layout follow whichever
@@ -107,14 +107,14 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			// The subtitle is shown only when it has text, and the title is centred alone in that
 			// case.
 			m_Subtitle.gameObject.SetActive(!string.IsNullOrEmpty(m_Subtitle.Text));
-			float num = (RectInLCS.height - m_Title.Rect.height) * 0.5f;
+			float titleY = (RectInLCS.height - m_Title.Rect.height) * 0.5f;
 			if (!string.IsNullOrEmpty(m_Subtitle.Text))
 			{
 				// Centres the title and subtitle as a block with a 4-unit gap. Example: height 82,
 				// title 30, subtitle 20 gives a title y of 14.
-				num = (RectInLCS.height - m_Subtitle.Rect.height - m_Title.Rect.height - 4f) * 0.5f;
+				titleY = (RectInLCS.height - m_Subtitle.Rect.height - m_Title.Rect.height - 4f) * 0.5f;
 			}
-			m_Title.RectInLCS = new Rect(m_Title.RectInLCS.x, num, m_Title.RectInLCS.width, m_Title.RectInLCS.height);
+			m_Title.RectInLCS = new Rect(m_Title.RectInLCS.x, titleY, m_Title.RectInLCS.width, m_Title.RectInLCS.height);
 		}
 
 		private void SetTitles()
@@ -129,12 +129,12 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			// since they read this node's rect.
 			Create(_Rect);
 			m_GetTable = _GetTable;
-			float y = UIRender.GetStyle("lobby_friends_title_top_menu").CalcSize(Title, _Rect.width, true).y;
+			float titleHeight = UIRender.GetStyle("lobby_friends_title_top_menu").CalcSize(Title, _Rect.width, true).y;
 			// The text width leaves 204 on the left for the logo and its separator and about 200
 			// on the right for the back button.
-			m_Title = UIText.Create(this, "table_friends_title", new Rect(204f, 0f, _Rect.width - 400f - 8f, y), Title, UIRender.GetStyle("lobby_friends_title_top_menu"), false, default(int?));
-			float y2 = UIRender.GetStyle("lobby_friends_subtitle_top_menu").CalcSize(Subtitle, _Rect.width, true).y;
-			m_Subtitle = UIText.Create(this, "table_friends_subtitle", new Rect(204f, y, _Rect.width - 400f - 8f, y2), Subtitle, UIRender.GetStyle("lobby_friends_subtitle_top_menu"), false, default(int?));
+			m_Title = UIText.Create(this, "table_friends_title", new Rect(204f, 0f, _Rect.width - 400f - 8f, titleHeight), Title, UIRender.GetStyle("lobby_friends_title_top_menu"), false, default(int?));
+			float subtitleHeight = UIRender.GetStyle("lobby_friends_subtitle_top_menu").CalcSize(Subtitle, _Rect.width, true).y;
+			m_Subtitle = UIText.Create(this, "table_friends_subtitle", new Rect(204f, titleHeight, _Rect.width - 400f - 8f, subtitleHeight), Subtitle, UIRender.GetStyle("lobby_friends_subtitle_top_menu"), false, default(int?));
 			UpdatePositions();
 		}
 	}
@@ -272,16 +272,16 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 				// otherwise focus goes to the right slot first, then the left.
 				if (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode2)
 				{
-					MultiviewNode viewInSlot = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_LEFT);
-					MultiviewNode viewInSlot2 = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_RIGHT);
-					if (MenuUtils.IsTable(viewInSlot) && MenuUtils.IsTable(viewInSlot2))
+					MultiviewNode leftView = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_LEFT);
+					MultiviewNode rightView = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_RIGHT);
+					if (MenuUtils.IsTable(leftView) && MenuUtils.IsTable(rightView))
 					{
-						if ((viewInSlot as Table).IsTemporal && (viewInSlot2 as Table).IsTemporal)
+						if ((leftView as Table).IsTemporal && (rightView as Table).IsTemporal)
 						{
 							UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("ERROR_TOO_MANY_TABLES"));
 							StatisticManager.LogErrorMessage("ERROR_TOO_MANY_TABLES");
 						}
-						else if (!(viewInSlot2 as Table).IsTemporal)
+						else if (!(rightView as Table).IsTemporal)
 						{
 							MultiviewManager.Instance.SwitchToView(MultiviewSlot.BOTTOM_RIGHT);
 						}
@@ -457,17 +457,17 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			rectInLCS.yMin = uINode.RectInLCS.yMin + 2f + 21f;
 			rectInLCS.height = uINode.RectInLCS.height - 2f;
 			rectInLCS.width = uINode.RectInLCS.width - 43f - 2f;
-			Rect rectInLCS2 = new Rect(rectInLCS.x - 10f, rectInLCS.y - 10f, rectInLCS.width + 20f, rectInLCS.height + 20f);
+			Rect frameRect = new Rect(rectInLCS.x - 10f, rectInLCS.y - 10f, rectInLCS.width + 20f, rectInLCS.height + 20f);
 			UIPlayerAvatar.Create(uINode, friend.Nick + ".avatar", rectInLCS, friend, friend.Online);
-			UIImage.Create(uINode, friend.Nick + ".frame", rectInLCS2, style_state, style, false);
+			UIImage.Create(uINode, friend.Nick + ".frame", frameRect, style_state, style, false);
 			// The friend is captured per iteration, so each button selects its own player.
 			UIButton.Create(uINode, friend.Nick + ".button", rectInLCS, string.Empty, true, UIStyle.none, delegate
 			{
 				Controller.SelectFriend(friend);
 			});
-			UIStyle style2 = UIRender.GetStyle("lobby_control_panel_tips");
+			UIStyle nickStyle = UIRender.GetStyle("lobby_control_panel_tips");
 			Rect rect = new Rect(3f, uINode.RectInLCS.height + 7f + 21f, 120f, 41f);
-			UIPlayerNick.Create(uINode, friend.Nick + ".nickname", rect, friend, style2);
+			UIPlayerNick.Create(uINode, friend.Nick + ".nickname", rect, friend, nickStyle);
 		}
 		m_FriendsList.Movable.ApplyBoundChildRectToSelf();
 	}
@@ -509,8 +509,8 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 	protected virtual void Initialize(PlayerInfo _SelectedFriend, bool _Switch)
 	{
 		CreateBackground();
-		float num = 450f;
-		float num2 = 60f;
+		float listHeight = 450f;
+		float topBandHeight = 60f;
 		UINode uINode = this;
 		Vector2 zero = Vector2.zero;
 		if (Account.instance.EnableMultiview)
@@ -522,7 +522,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			zero = -uINode.Rect.position;
 		}
 		// Puts the 450-high list midway between a 60-unit top band and the 145-unit control panel.
-		m_TableList = UITableList.Create(uINode, "table_list", new Rect(zero.x, zero.y + num2 + (RectInLCS.height - 145f - num2 - num) * 0.5f, RectInLCS.width, num), Controller);
+		m_TableList = UITableList.Create(uINode, "table_list", new Rect(zero.x, zero.y + topBandHeight + (RectInLCS.height - 145f - topBandHeight - listHeight) * 0.5f, RectInLCS.width, listHeight), Controller);
 		TouchOffset = UICamera.ScreenRectOffset;
 		m_TableList.TouchOffset = UICamera.ScreenRectOffset;
 		m_TableList.TablesView.TouchOffset = UICamera.ScreenRectOffset;
@@ -640,8 +640,8 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		UIImage.Create(m_ControlPanel, "background", backgroundRect, UIRender.GetStyle("lobby_panel_spot")).IgnoreEvents = true;
 		UIImage.Create(m_ControlPanel, "tile", backgroundRect, UIRender.GetStyle("button_tile_2")).IgnoreEvents = true;
 		Rect playerInfoRect = new Rect(21f, 16f, 214f, 91f);
-		Rect backgroundRect2 = new RectOffset(5, 5, 5, 5).Add(playerInfoRect);
-		UIButton.Create(m_ControlPanel, "profile_button", backgroundRect2, string.Empty, UIRender.GetStyle("lobby_control_button_tablesforme"), delegate
+		Rect profileButtonRect = new RectOffset(5, 5, 5, 5).Add(playerInfoRect);
+		UIButton.Create(m_ControlPanel, "profile_button", profileButtonRect, string.Empty, UIRender.GetStyle("lobby_control_button_tablesforme"), delegate
 		{
 			ToggleFriendsTables(false);
 			UpdateValuesToDefault();
@@ -650,11 +650,11 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		uINode.IgnoreEvents = true;
 		UIPlayerProfileLite.Create(uINode, "player_info", playerInfoRect, Account.instance.Info, PlayerInfo.PropertyFlag.Nick | PlayerInfo.PropertyFlag.Amount | PlayerInfo.PropertyFlag.Coins);
 		UIStyle style = UIRender.GetStyle("lobby_control_separator");
-		float num = style.SpriteSize.width;
+		float separatorWidth = style.SpriteSize.width;
 		// The friends strip starts after the 240-wide profile area and its separator, and stops
 		// 150 short of the right edge where the friends toggle sits.
-		float num2 = 240f + num;
-		Rect rect = new Rect(num2, 0f, m_ControlPanel.Rect.width - num2 - 150f, 145f);
+		float friendsX = 240f + separatorWidth;
+		Rect rect = new Rect(friendsX, 0f, m_ControlPanel.Rect.width - friendsX - 150f, 145f);
 		m_FriendsNode = UINode.Create(m_ControlPanel, "friends_node", rect);
 		m_FriendsList = UIDraggable.Create(m_FriendsNode, "friends_draggable", m_FriendsNode.RectInLCS, new Vector2(1f, 0f), UIDraggable.DraggableBehavior.None);
 		m_FriendsList.EnableAttribute(UIAttributeClipping.ID);
@@ -662,8 +662,8 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		m_ToggleFriendLabel = UIText.Create(m_ControlPanel, "control_friends_label", new Rect(m_ControlPanel.RectInLCS.width - 150f, 114f, 140f, 29f), (!Controller.ShowFriends) ? Language.Get("LOBBY_FRIENDS") : Language.Get("LOBBY_ALL"), UIRender.GetStyle("lobby_control_panel_tips"));
 		UIText.Create(m_ControlPanel, "control_tables_for_you_label", new Rect(13f, 114f, 231f, 29f), TableForYouString, UIRender.GetStyle("lobby_control_panel_tips"));
 		m_BetsLabel = UIText.Create(m_ControlPanel, "control_table_bets_label", new Rect(m_ControlPanel.RectInLCS.center.x - 45f, 114f, 200f, 29f), BuyInWheelTitle, UIRender.GetStyle("lobby_control_panel_tips"));
-		UIImage.Create(m_ControlPanel, "lobby_control_spearator_1", new Rect(240f, 9f, num, 106f), style);
-		UIImage.Create(m_ControlPanel, "lobby_control_spearator_2", new Rect(m_ControlPanel.RectInLCS.width - 150f, 9f, num, 106f), style);
+		UIImage.Create(m_ControlPanel, "lobby_control_spearator_1", new Rect(240f, 9f, separatorWidth, 106f), style);
+		UIImage.Create(m_ControlPanel, "lobby_control_spearator_2", new Rect(m_ControlPanel.RectInLCS.width - 150f, 9f, separatorWidth, 106f), style);
 		UIResizableNode.Create(m_ControlPanel, "ResizableNode", backgroundRect, delegate(UINode _Node)
 		{
 			UIFrame.Create(_Node, "frame", frameStyle.AddPaddingToRect(_Node.RectInLCS), frameStyle);
