@@ -143,10 +143,10 @@ public abstract class UIDialogNotificationContent : UINode
 		{
 			UINode uINode = UINode.Create(_Parent, "texts", _Rect);
 			// Rows share the height evenly; an empty array divides by zero and creates no rows.
-			float num = uINode.RectInLCS.height / (float)_TextContent.Length;
+			float rowHeight = uINode.RectInLCS.height / (float)_TextContent.Length;
 			for (int i = 0; i < _TextContent.Length; i++)
 			{
-				UIText.Create(uINode, "text_content_" + i, new Rect(0f, (float)i * num, uINode.RectInLCS.width, num), _TextContent[i].Value, _TextContent[i].Key);
+				UIText.Create(uINode, "text_content_" + i, new Rect(0f, (float)i * rowHeight, uINode.RectInLCS.width, rowHeight), _TextContent[i].Value, _TextContent[i].Key);
 			}
 			return _Rect;
 		};
@@ -154,38 +154,38 @@ public abstract class UIDialogNotificationContent : UINode
 
 	public static Func<UINode, Rect, Rect> CreateTexts(string _Value, string _Text, bool _YellowValue)
 	{
-		KeyValuePair<UIStyle, string>[] obj = new KeyValuePair<UIStyle, string>[2]
+		KeyValuePair<UIStyle, string>[] texts = new KeyValuePair<UIStyle, string>[2]
 		{
 			new KeyValuePair<UIStyle, string>((!_YellowValue) ? UIRender.GetStyle("notification_value") : UIRender.GetStyle("notification_value_yellow"), _Value),
 			new KeyValuePair<UIStyle, string>(UIRender.GetStyle("notification_text"), _Text)
 		};
-		return CreateTexts(obj);
+		return CreateTexts(texts);
 	}
 
 	protected Rect CreateButtons(UINode _Group, Rect _Rect, UIContentButton[] _Buttons)
 	{
 		UINode uINode = UINode.Create(_Group, "buttons", _Rect);
-		float num = 80f;
-		float num2 = 280f;
-		float num3 = 15f;
-		float num4 = uINode.RectInLCS.width;
-		float num5 = 0f;
+		float buttonHeight = 80f;
+		float buttonWidth = 280f;
+		float buttonGap = 15f;
+		float totalWidth = uINode.RectInLCS.width;
+		float startX = 0f;
 		// Spare width after fixed 280-wide buttons with 15-unit gaps: 2 buttons in 700 leave 700 -
 		// 575 = 125, offset 62.5 to centre. With no spare width, buttons shrink to fit.
-		float num6 = num4 - (num2 * (float)_Buttons.Length + num3 * (float)(_Buttons.Length - 1));
-		if (num6 > 0f)
+		float spareWidth = totalWidth - (buttonWidth * (float)_Buttons.Length + buttonGap * (float)(_Buttons.Length - 1));
+		if (spareWidth > 0f)
 		{
-			num5 += num6 / 2f;
+			startX += spareWidth / 2f;
 		}
 		else
 		{
-			num2 = (num4 - num3 * (float)(_Buttons.Length - 1)) / (float)_Buttons.Length;
+			buttonWidth = (totalWidth - buttonGap * (float)(_Buttons.Length - 1)) / (float)_Buttons.Length;
 		}
 		for (int j = 0; j < _Buttons.Length; j++)
 		{
 			// Copies the loop index so each click handler keeps its own button.
 			int index = j;
-			UIButton.Create(uINode, "button", UIContentButton.GetButtonRect(new Rect(num5 + (float)j * (num2 + num3), uINode.RectInLCS.height - num, num2, num)), true, false, false, _Buttons[j].Text.ToUpperInvariant(), ExtensionButtonType.ToStyle(_Buttons[j].Type), delegate
+			UIButton.Create(uINode, "button", UIContentButton.GetButtonRect(new Rect(startX + (float)j * (buttonWidth + buttonGap), uINode.RectInLCS.height - buttonHeight, buttonWidth, buttonHeight)), true, false, false, _Buttons[j].Text.ToUpperInvariant(), ExtensionButtonType.ToStyle(_Buttons[j].Type), delegate
 			{
 				if (_Buttons[index].Delegate != null)
 				{
