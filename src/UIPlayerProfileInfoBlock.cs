@@ -16,13 +16,13 @@ public class UIPlayerProfileInfoBlock : UINode
 
 		// The header is editable only outside a table and in the wide layout; this flag gates the
 		// status editing, the picture button and the account nick style.
-		bool flag = _Table.IsNULL() && !_IsNarrow;
-		UINode statusGroup = UIPlayerStatus.Create(this, "status", new Rect(0f, -2f, _Rect.width, 42f), _Info, 15f, flag);
+		bool isEditable = _Table.IsNULL() && !_IsNarrow;
+		UINode statusGroup = UIPlayerStatus.Create(this, "status", new Rect(0f, -2f, _Rect.width, 42f), _Info, 15f, isEditable);
 
 		// Square avatar side: 100 when narrow, 128 otherwise; the nick and details columns start
 		// from this width.
-		float num = _IsNarrow ? 100f : 128f;
-		UINode uINode = UINode.Create(this, "avatar_node", new Rect(2f, statusGroup.Rect.yMax + 10f, num, num), false);
+		float avatarSize = _IsNarrow ? 100f : 128f;
+		UINode uINode = UINode.Create(this, "avatar_node", new Rect(2f, statusGroup.Rect.yMax + 10f, avatarSize, avatarSize), false);
 		UIPlayerAvatar.Create(uINode, "avatar", uINode.RectInLCS, _Info, false);
 		UIResizableNode.Create(uINode, "ResizableNode", uINode.RectInLCS, delegate(UINode _Node)
 		{
@@ -30,7 +30,7 @@ public class UIPlayerProfileInfoBlock : UINode
 			UIFrame.Create(_Node, "avatar_frame", style.AddPaddingToRect(uINode.RectInLCS, UIStyleStateType.Normal), style);
 		});
 
-		if (_Info.IsAccount && flag)
+		if (_Info.IsAccount && isEditable)
 		{
 			UIButton.Create(uINode, "change_picture", uINode.RectInLCS, delegate(UINode _Parent)
 			{
@@ -45,8 +45,8 @@ public class UIPlayerProfileInfoBlock : UINode
 		}
 
 		// The gift button appears for the account itself or for anyone seen at a table.
-		bool flag2 = _Info.IsAccount || _Table.IsNotNULL();
-		if (flag2)
+		bool showGift = _Info.IsAccount || _Table.IsNotNULL();
+		if (showGift)
 		{
 			UIPlayerGift.Create(this, "gift", new Rect(uINode.Rect.xMax - 40f, uINode.Rect.center.y - 40f, 80f, 80f), () => _Info.Gift, delegate
 			{
@@ -85,17 +85,17 @@ public class UIPlayerProfileInfoBlock : UINode
 
 		// Text column start: avatar width plus 40 when the gift button overlaps the avatar edge,
 		// else 15; e.g. wide with gift gives 128 + 40 = 168.
-		float num2 = num + (float)(flag2 ? 40 : 15);
+		float textX = avatarSize + (float)(showGift ? 40 : 15);
 
-		UIPlayerNick.Create(this, "nick", new Rect(num2, uINode.Rect.yMin - (float)(_IsNarrow ? 6 : 4), _Rect.width - num2, (float)(_IsNarrow ? 30 : 40)), _Info, (_Info.IsAccount && flag) ? UIRender.GetStyle("profile_account_name") : UIRender.GetStyle("menu_friend_profile_name"), _Info.IsAccount && flag, null);
+		UIPlayerNick.Create(this, "nick", new Rect(textX, uINode.Rect.yMin - (float)(_IsNarrow ? 6 : 4), _Rect.width - textX, (float)(_IsNarrow ? 30 : 40)), _Info, (_Info.IsAccount && isEditable) ? UIRender.GetStyle("profile_account_name") : UIRender.GetStyle("menu_friend_profile_name"), _Info.IsAccount && isEditable, null);
 
-		float num3 = (float)(_IsNarrow ? 22 : 26);
-		float num4 = 5f;
+		float rowHeight = (float)(_IsNarrow ? 22 : 26);
+		float rowGap = 5f;
 		// Three detail rows plus three gaps: wide gives 3*26 + 3*5 = 93, narrow 3*22 + 15 = 81.
-		float num5 = 3f * num3 + num4 * 3f;
+		float detailsHeight = 3f * rowHeight + rowGap * 3f;
 
 		// The details block is anchored to the bottom of the header, nudged down 4 when narrow and
 		// up 4 when wide.
-		UIPlayerProfileInfo.Create(this, "details", new Rect(num2, _Rect.height - num5 + (float)(_IsNarrow ? 4 : -4), _Rect.width - num2, num5), _Info, !_IsNarrow, (!_IsNarrow) ? 28f : 22f, num3, num4);
+		UIPlayerProfileInfo.Create(this, "details", new Rect(textX, _Rect.height - detailsHeight + (float)(_IsNarrow ? 4 : -4), _Rect.width - textX, detailsHeight), _Info, !_IsNarrow, (!_IsNarrow) ? 28f : 22f, rowHeight, rowGap);
 	}
 }
