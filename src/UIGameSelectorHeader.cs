@@ -176,8 +176,8 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 		{
 			// Height is applied as a uniform scale of the full-height text. Non-HD minimum 22 / 40
 			// gives 0.55.
-			float num = value / this.TitleMaxHeight;
-			this.m_TitlePivot.transform.localScale = new Vector3(num, num, 1f);
+			float scale = value / this.TitleMaxHeight;
+			this.m_TitlePivot.transform.localScale = new Vector3(scale, scale, 1f);
 		}
 	}
 
@@ -239,38 +239,38 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 		UIButton uibutton = UIButton.Create(this, "background", this.RectInLCS, string.Empty, UIRender.GetStyle("casino_game_top_bg"), _Action, null);
 		// Widens the touch area by the node's vertical offset.
 		uibutton.TouchOffset = new RectOffs(0f, 0f, -base.Offset.y, 0f);
-		UIImage uiimage = UIImage.Create(this, "pattern", this.RectInLCS, UIRender.GetStyle("button_tile_2"), false);
-		uiimage.IgnoreEvents = true;
-		UIImage uiimage2 = UIImage.Create(this, "shine", this.RectInLCS, UIRender.GetStyle("button_shine"), false);
-		uiimage2.IgnoreEvents = true;
-		UIImage uiimage3 = UIImage.Create(this, "separator", new Rect(0f, this.RectInLCS.height, this.RectInLCS.width, (float)((!AppConfig.IS_HD) ? 4 : 2)), UIRender.GetStyle("chat_block_separator"), false);
+		UIImage patternImage = UIImage.Create(this, "pattern", this.RectInLCS, UIRender.GetStyle("button_tile_2"), false);
+		patternImage.IgnoreEvents = true;
+		UIImage shineImage = UIImage.Create(this, "shine", this.RectInLCS, UIRender.GetStyle("button_shine"), false);
+		shineImage.IgnoreEvents = true;
+		UIImage separatorImage = UIImage.Create(this, "separator", new Rect(0f, this.RectInLCS.height, this.RectInLCS.width, (float)((!AppConfig.IS_HD) ? 4 : 2)), UIRender.GetStyle("chat_block_separator"), false);
 		// Tracks how much width is reserved at the left. The logo rect reserves the same width on
 		// the right so it stays centred.
-		float num = 0f;
+		float sideInset = 0f;
 		if (!this.m_HideIcon)
 		{
 			UIStyle activeIconStyle = this.ActiveIconStyle;
-			float num2 = this.IconHOffset + _IconOffset;
+			float iconX = this.IconHOffset + _IconOffset;
 			if (activeIconStyle != null && activeIconStyle != UIStyle.none)
 			{
-				UISize spriteSize = activeIconStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
-				Rect rect = new Rect(num2, (this.RectInLCS.height - spriteSize.height) / 2f, spriteSize.width, spriteSize.height);
+				UISize activeIconSize = activeIconStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
+				Rect rect = new Rect(iconX, (this.RectInLCS.height - activeIconSize.height) / 2f, activeIconSize.width, activeIconSize.height);
 				this.m_Icon = UIImage.Create(this, "icon", rect, activeIconStyle, false);
 				this.m_Icon.IgnoreEvents = true;
-				num = rect.xMax;
+				sideInset = rect.xMax;
 			}
 			UIStyle defaultIconStyle = this.DefaultIconStyle;
 			if (defaultIconStyle != null && defaultIconStyle != UIStyle.none)
 			{
-				UISize spriteSize2 = defaultIconStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
+				UISize defaultIconSize = defaultIconStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None);
 				// The pivot is placed at the icon's centre so DefaultIconScale shrinks it around
 				// its middle.
-				this.m_DefaultIconPivot = UINode.Create(this, "icon_pivot", new Rect(num2 + spriteSize2.width / 2f, this.RectInLCS.height / 2f, 0f, 0f), false);
-				this.m_DefaultIcon = UIImage.Create(this.m_DefaultIconPivot, "default_icon", new Rect(-spriteSize2.width / 2f, -spriteSize2.height / 2f, spriteSize2.width, spriteSize2.height), defaultIconStyle, false);
+				this.m_DefaultIconPivot = UINode.Create(this, "icon_pivot", new Rect(iconX + defaultIconSize.width / 2f, this.RectInLCS.height / 2f, 0f, 0f), false);
+				this.m_DefaultIcon = UIImage.Create(this.m_DefaultIconPivot, "default_icon", new Rect(-defaultIconSize.width / 2f, -defaultIconSize.height / 2f, defaultIconSize.width, defaultIconSize.height), defaultIconStyle, false);
 				this.m_DefaultIcon.gameObject.SetActive(false);
 				// When a default icon exists, its width sets the reservation in place of the
 				// active icon's.
-				num = num2 + spriteSize2.width;
+				sideInset = iconX + defaultIconSize.width;
 			}
 		}
 		UIStyle logoStyle = this.LogoStyle;
@@ -279,19 +279,19 @@ public class UIGameSelectorHeader : UIGameSelectorItem
 			this.m_Burger = UIGameSelectorBurger.Create(this, "burger", new Rect(this.RectInLCS.xMax - (float)((!AppConfig.IS_HD) ? 40 : 20), this.RectInLCS.center.y, 0f, 0f));
 			// Reserves the burger's side. Non-HD needs 40 + 22/2 = 51, then +2 gives 53, so a logo
 			// is W - 106 wide.
-			num = Math.Max(num, (float)((!AppConfig.IS_HD) ? 40 : 20) + this.m_Burger.WIDTH / 2f);
+			sideInset = Math.Max(sideInset, (float)((!AppConfig.IS_HD) ? 40 : 20) + this.m_Burger.WIDTH / 2f);
 		}
-		num += 2f;
-		Rect rect2 = new Rect(num, 0f, this.RectInLCS.width - num * 2f, this.RectInLCS.height - this.TitleMinHeight);
+		sideInset += 2f;
+		Rect logoRect = new Rect(sideInset, 0f, this.RectInLCS.width - sideInset * 2f, this.RectInLCS.height - this.TitleMinHeight);
 		if (logoStyle != null && logoStyle != UIStyle.none)
 		{
-			this.m_Logo = UIImage.Create(this, "logo", rect2, logoStyle, false);
+			this.m_Logo = UIImage.Create(this, "logo", logoRect, logoStyle, false);
 			this.m_Logo.IgnoreEvents = true;
 		}
 		this.m_TitlePivot = UINode.Create(this, "title_pivot", new Rect(this.RectInLCS.width / 2f, this.RectInLCS.height, 0f, 0f), false);
 		this.m_TitlePivot.IgnoreEvents = true;
 		int? maxLength = null;
-		this.m_Title = UIText.Create(this.m_TitlePivot, "title", new Rect(-rect2.width / 2f, -this.TitleMaxHeight, rect2.width, this.TitleMaxHeight), this.TitleText, (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_game_title_selected") : UIRender.GetStyle("casino_game_title_selected_hd"), false, maxLength);
+		this.m_Title = UIText.Create(this.m_TitlePivot, "title", new Rect(-logoRect.width / 2f, -this.TitleMaxHeight, logoRect.width, this.TitleMaxHeight), this.TitleText, (!AppConfig.IS_HD) ? UIRender.GetStyle("casino_game_title_selected") : UIRender.GetStyle("casino_game_title_selected_hd"), false, maxLength);
 		this.m_Title.DisablePixelPerfect();
 		this.m_Title.EnableAttribute(this.m_TitleColor = new UIAttributeColor(this.m_Title));
 		this.m_TitleColor.Value = this.DefaultTitleColor;
