@@ -113,21 +113,21 @@ public class MenuRegister : MultiviewNode
 		UIText.Create(this.m_MoveGroup, "title", rect, Language.Get("LOGIN_REGISTER_TITLE", false, null), UIRender.GetStyle("menu_login_title"), false, null);
 		// Top of the three-line field image; the password and confirm fields sit 55 and 104 below
 		// it, so all three fit inside its 156 height.
-		float num = 155f;
-		UIImage.Create(this.m_MoveGroup, "fields_image", new Rect(this.RectInLCS.width * 0.5f - 242f, num, 481f, 156f), UIRender.GetStyle("textfield_three_lines"), false);
-		this.m_LoginField = UITextField.Create(this.m_MoveGroup, "login", new Rect(this.RectInLCS.width * 0.5f - 242f, num, 480f, 53f), this.m_Login, Language.Get("LOGIN_EMAIL", false, null), UIRender.GetStyle("textfield_email"), 255, true, UIKeyboardType.Email, true, false);
+		float fieldsTop = 155f;
+		UIImage.Create(this.m_MoveGroup, "fields_image", new Rect(this.RectInLCS.width * 0.5f - 242f, fieldsTop, 481f, 156f), UIRender.GetStyle("textfield_three_lines"), false);
+		this.m_LoginField = UITextField.Create(this.m_MoveGroup, "login", new Rect(this.RectInLCS.width * 0.5f - 242f, fieldsTop, 480f, 53f), this.m_Login, Language.Get("LOGIN_EMAIL", false, null), UIRender.GetStyle("textfield_email"), 255, true, UIKeyboardType.Email, true, false);
 		this.m_LoginField.TextChanged += delegate(string _Text)
 		{
 			this.m_Login = _Text;
 			this.UpdateRegisterCondition();
 		};
-		this.m_PassField = UIPassField.Create(this.m_MoveGroup, "password", new Rect(this.RectInLCS.width * 0.5f - 242f, num + 55f, 480f, 49f), this.m_Password, Language.Get("LOGIN_PASSWORD", false, null), UIRender.GetStyle("textfield_password"), 255, true, UIKeyboardType.Password);
+		this.m_PassField = UIPassField.Create(this.m_MoveGroup, "password", new Rect(this.RectInLCS.width * 0.5f - 242f, fieldsTop + 55f, 480f, 49f), this.m_Password, Language.Get("LOGIN_PASSWORD", false, null), UIRender.GetStyle("textfield_password"), 255, true, UIKeyboardType.Password);
 		this.m_PassField.TextChanged += delegate(string _Text)
 		{
 			this.m_Password = _Text;
 			this.UpdateRegisterCondition();
 		};
-		this.m_ConfirmField = UIPassField.Create(this.m_MoveGroup, "confirm", new Rect(this.RectInLCS.width * 0.5f - 242f, num + 104f, 480f, 50f), this.m_Confirm, Language.Get("LOGIN_CONFIRM_PASSWORD", false, null), UIRender.GetStyle("textfield_password"), 255, true, UIKeyboardType.Password);
+		this.m_ConfirmField = UIPassField.Create(this.m_MoveGroup, "confirm", new Rect(this.RectInLCS.width * 0.5f - 242f, fieldsTop + 104f, 480f, 50f), this.m_Confirm, Language.Get("LOGIN_CONFIRM_PASSWORD", false, null), UIRender.GetStyle("textfield_password"), 255, true, UIKeyboardType.Password);
 		this.m_ConfirmField.TextChanged += delegate(string _Text)
 		{
 			this.m_Confirm = _Text;
@@ -184,12 +184,12 @@ public class MenuRegister : MultiviewNode
 			}
 		}, UIButtonHoverModificator.AppearingEffect, null);
 		this.m_RegisterButton.BecomeFocusController(this.m_MoveGroup.UniqueID);
-		// num + 22 places the error box level with the fields, to the left of them (centre minus
+		// fieldsTop + 22 places the error box level with the fields, to the left of them (centre minus
 		// 473, 227 wide).
-		this.m_ErrorGroup = UINode.Create(this.m_MoveGroup, "error_group", new Rect(this.RectInLCS.width * 0.5f - 473f, num + 22f, 227f, 142f), false);
+		this.m_ErrorGroup = UINode.Create(this.m_MoveGroup, "error_group", new Rect(this.RectInLCS.width * 0.5f - 473f, fieldsTop + 22f, 227f, 142f), false);
 		UIStyle style = UIRender.GetStyle("error_icon");
-		UIImage.Create(this.m_ErrorGroup, "error_icon", new Rect(0f, 0f, num + 12f, style.SpriteSize.height), style, false);
-		this.m_ErrorText = UIText.Create(this.m_ErrorGroup, "error_label", new Rect(0f, style.SpriteSize.height, num + 12f, 142f - style.SpriteSize.height), string.Empty, UIRender.GetStyle("error_label"), false, null);
+		UIImage.Create(this.m_ErrorGroup, "error_icon", new Rect(0f, 0f, fieldsTop + 12f, style.SpriteSize.height), style, false);
+		this.m_ErrorText = UIText.Create(this.m_ErrorGroup, "error_label", new Rect(0f, style.SpriteSize.height, fieldsTop + 12f, 142f - style.SpriteSize.height), string.Empty, UIRender.GetStyle("error_label"), false, null);
 		// Runs after m_RegisterButton exists, so the initial disabled state is applied; runs
 		// before it do nothing because of the null check.
 		this.UpdateRegisterCondition();
@@ -261,12 +261,12 @@ public class MenuRegister : MultiviewNode
 	{
 		// Only checks that the fields are non-empty and the e-mail is valid; equality of the
 		// passwords is checked on press.
-		bool flag = !string.IsNullOrEmpty(this.m_Login) && !string.IsNullOrEmpty(this.m_Password) && !string.IsNullOrEmpty(this.m_Confirm) && Utility.IsEmailAddressValid(this.m_Login);
+		bool canRegister = !string.IsNullOrEmpty(this.m_Login) && !string.IsNullOrEmpty(this.m_Password) && !string.IsNullOrEmpty(this.m_Confirm) && Utility.IsEmailAddressValid(this.m_Login);
 		if (!this.m_RegisterButton.IsNULL())
 		{
-			this.m_RegisterButton.Condition = flag;
+			this.m_RegisterButton.Condition = canRegister;
 			// A disabled button is drawn at 70% alpha.
-			this.m_RegisterButton.Color = ((!flag) ? new Color(1f, 1f, 1f, 0.7f) : Color.white);
+			this.m_RegisterButton.Color = ((!canRegister) ? new Color(1f, 1f, 1f, 0.7f) : Color.white);
 		}
 	}
 
