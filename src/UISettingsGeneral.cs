@@ -85,13 +85,13 @@ public class UISettingsGeneral : UINode
 			UINode.Create(uINode, "empty", new Rect(0f, 0f, 740f, 30f));
 			if (AppConfig.GAMES_ID.Contains(GameID.ROULETTE))
 			{
-				UINode uINode2 = UINode.Create(uINode, "voice_volume", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
-				Rect _rect3 = new Rect(0f, 0f, 254f, 68f);
-				Rect _rect4 = new Rect(_layoutArea.xMax - 540f - 42f, 14f, 486f, 38f);
-				UIText.Create(uINode2, "voice_label", _rect3, Language.Get("SETTINGS_GENERAL_VOICE_VOLUME"), UIRender.GetStyle("settings_param_label"));
+				UINode voiceRow = UINode.Create(uINode, "voice_volume", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
+				Rect voiceLabelRect = new Rect(0f, 0f, 254f, 68f);
+				Rect voiceSliderRect = new Rect(_layoutArea.xMax - 540f - 42f, 14f, 486f, 38f);
+				UIText.Create(voiceRow, "voice_label", voiceLabelRect, Language.Get("SETTINGS_GENERAL_VOICE_VOLUME"), UIRender.GetStyle("settings_param_label"));
 				// Sets volume live while dragging. The sample voice plays only on completion, so
 				// dragging does not retrigger it.
-				UISlider uISlider = CreateSlider(uINode2, _rect4, delegate(double _Value)
+				UISlider uISlider = CreateSlider(voiceRow, voiceSliderRect, delegate(double _Value)
 				{
 					SoundManager.instance.VoiceVol = (float)_Value;
 				}, SoundManager.instance.VoiceVol);
@@ -102,29 +102,29 @@ public class UISettingsGeneral : UINode
 				};
 			}
 			UINode slider = UINode.Create(uINode, "effect_volume", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
-			Rect _rect = new Rect(0f, 0f, 254f, 68f);
+			Rect effectLabelRect = new Rect(0f, 0f, 254f, 68f);
 			// Sits 52 units further left than the voice slider so the check images beside it stay
 			// inside the row.
 			Rect rect = new Rect(_layoutArea.xMax - 52f - 486f - 42f, 14f, 486f, 39f);
-			UIText.Create(slider, "effect_label", _rect, Language.Get("SETTINGS_GENERAL_EFFECT_VOLUME"), UIRender.GetStyle("settings_param_label"));
-			UISlider uISlider2 = CreateSlider(slider, rect, delegate(double _Value)
+			UIText.Create(slider, "effect_label", effectLabelRect, Language.Get("SETTINGS_GENERAL_EFFECT_VOLUME"), UIRender.GetStyle("settings_param_label"));
+			UISlider effectSlider = CreateSlider(slider, rect, delegate(double _Value)
 			{
 				SoundManager.instance.EffectVol = (float)_Value;
 			}, SoundManager.instance.EffectVol);
-			uISlider2.OnChangeCompleted = delegate(double _Value)
+			effectSlider.OnChangeCompleted = delegate(double _Value)
 			{
 				SoundManager.instance.EffectVol = (float)_Value;
 				SoundManager.instance.PlaySfx2D("SoundSettingsSample");
 			};
 			if (AppConfig.SUPPORT_MULTIVIEW)
 			{
-				UINode uINode3 = UINode.Create(uINode, "screen_toggle", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
-				Rect _rect5 = new Rect(0f, 0f, 254f, 68f);
-				Rect _rect6 = new Rect(_layoutArea.xMax - 370f - 42f, 10f, 144f, 44f);
-				UIText.Create(uINode3, "enable_multiple_screens_label", _rect5, Language.Get("SETTINGS_GENERAL_MULTI_SCREENS_ENABLE"), UIRender.GetStyle("settings_param_label"));
+				UINode multiviewRow = UINode.Create(uINode, "screen_toggle", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
+				Rect multiviewLabelRect = new Rect(0f, 0f, 254f, 68f);
+				Rect multiviewToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 10f, 144f, 44f);
+				UIText.Create(multiviewRow, "enable_multiple_screens_label", multiviewLabelRect, Language.Get("SETTINGS_GENERAL_MULTI_SCREENS_ENABLE"), UIRender.GetStyle("settings_param_label"));
 				// Returning false keeps the toggle unchanged. Switching is refused while tables
 				// are being played because applying it restarts the app.
-				m_Multiview = UIUtils.CreateToggle(uINode3, _rect6, Account.instance.EnableMultiview, delegate(bool _Value)
+				m_Multiview = UIUtils.CreateToggle(multiviewRow, multiviewToggleRect, Account.instance.EnableMultiview, delegate(bool _Value)
 				{
 					if (TableManager.Instance.HasPlayingTables())
 					{
@@ -136,17 +136,17 @@ public class UISettingsGeneral : UINode
 					GameManager.instance.RestartApp();
 					return true;
 				}, out m_TurnMultiviewOnButton);
-				Rect rect2 = new Rect(_layoutArea.xMax - 370f - 42f + 144f + 10f, 10f, 210f, 44f);
+				Rect restrictionRect = new Rect(_layoutArea.xMax - 370f - 42f + 144f + 10f, 10f, 210f, 44f);
 				// Clamp the restriction label so it never runs past the right edge of the layout
 				// area.
-				rect2.width = Mathf.Min(rect2.width, _layoutArea.xMax - rect2.x);
-				m_MultiviewRestrictionText = UIText.Create(uINode3, "multiple_Screen_restriction_label", rect2, Language.Get("MULTIVIEW_RESTRICTION_LABEL"), UIRender.GetStyle("settings_level_restriction"));
-				float num = 30f;
-				float num2 = _rect6.xMax + num;
+				restrictionRect.width = Mathf.Min(restrictionRect.width, _layoutArea.xMax - restrictionRect.x);
+				m_MultiviewRestrictionText = UIText.Create(multiviewRow, "multiple_Screen_restriction_label", restrictionRect, Language.Get("MULTIVIEW_RESTRICTION_LABEL"), UIRender.GetStyle("settings_level_restriction"));
+				float helpGap = 30f;
+				float helpX = multiviewToggleRect.xMax + helpGap;
 				// Example: if xMax is 1000, the toggle ends at 1000-412+144 = 732, so the help
 				// button starts at 762 and is 1000-42-762-30 = 166 wide.
-				Rect _Rect7 = new Rect(num2, _rect6.y, _layoutArea.xMax - 42f - num2 - num, 44f);
-				m_MultiviewHelpButton = UIButton.Create(uINode3, "button_ok", _Rect7, true, true, false, Language.Get("MULTI_TUTORIAL_HELP_BUTTON"), ExtensionButtonType.ToStyle(UIContentButton.ButtonType.NeutralRadial), new Action(delegate
+				Rect helpRect = new Rect(helpX, multiviewToggleRect.y, _layoutArea.xMax - 42f - helpX - helpGap, 44f);
+				m_MultiviewHelpButton = UIButton.Create(multiviewRow, "button_ok", helpRect, true, true, false, Language.Get("MULTI_TUTORIAL_HELP_BUTTON"), ExtensionButtonType.ToStyle(UIContentButton.ButtonType.NeutralRadial), new Action(delegate
 				{
 					if (TableManager.Instance.HasPlayingTables())
 					{
@@ -162,15 +162,15 @@ public class UISettingsGeneral : UINode
 				// it, but the rows may not exist yet at that point.
 				UpdateMultiviewButton();
 			}
-			UINode uINode4 = UINode.Create(uINode, "language_selector", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
-			Rect _rect2 = new Rect(0f, 0f, 254f, 68f);
-			Rect _rect7 = new Rect(_layoutArea.xMax - 540f - 42f, 0f, 150f, 68f);
-			Rect _rect22 = new Rect(_layoutArea.xMax - 370f - 42f, 10f, 290f, 48f);
-			UIText.Create(uINode4, "language_label", _rect2, Language.Get("SETTINGS_GENERAL_LANGUAGE"), UIRender.GetStyle("settings_param_label"));
+			UINode languageRow = UINode.Create(uINode, "language_selector", new Rect(42f, 0f, _layoutArea.xMax - 42f, 68f));
+			Rect languageLabelRect = new Rect(0f, 0f, 254f, 68f);
+			Rect languageNameRect = new Rect(_layoutArea.xMax - 540f - 42f, 0f, 150f, 68f);
+			Rect languageButtonRect = new Rect(_layoutArea.xMax - 370f - 42f, 10f, 290f, 48f);
+			UIText.Create(languageRow, "language_label", languageLabelRect, Language.Get("SETTINGS_GENERAL_LANGUAGE"), UIRender.GetStyle("settings_param_label"));
 			UIStyle uIStyle = new UIStyle(UIRender.GetStyle("settings_param_label"));
 			uIStyle.Alignment = TextAnchor.MiddleRight;
-			UIText.Create(uINode4, "language_text", _rect7, Language.GetLocalizedName(Language.Current), uIStyle);
-			UIButton.Create(uINode4, "button_language", _rect22, true, false, false, Language.Get("LANGUAGE_SELECT"), ExtensionButtonType.ToStyle(UIContentButton.ButtonType.NeutralRadial), delegate
+			UIText.Create(languageRow, "language_text", languageNameRect, Language.GetLocalizedName(Language.Current), uIStyle);
+			UIButton.Create(languageRow, "button_language", languageButtonRect, true, false, false, Language.Get("LANGUAGE_SELECT"), ExtensionButtonType.ToStyle(UIContentButton.ButtonType.NeutralRadial), delegate
 			{
 				// Changing language is blocked during play, like multiview, because it changes the
 				// whole UI.
@@ -184,51 +184,51 @@ public class UISettingsGeneral : UINode
 					UIDialogLanguageList.Instantiate();
 				}
 			}, UIButtonHoverModificator.AppearingEffect);
-			UINode uINode5 = UINode.Create(uINode, "chat_block", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-			Rect _rect8 = new Rect(0f, 10f, 254f, 68f);
-			Rect _rect9 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-			UIText.Create(uINode5, "enable_gift_label", _rect8, Language.Get("SETTINGS_GENERAL_BLOCK_CHAT"), UIRender.GetStyle("settings_param_label"));
-			UIUtils.CreateToggle(uINode5, _rect9, Account.instance.EnableBlockChat, delegate(bool _Value)
+			UINode blockChatRow = UINode.Create(uINode, "chat_block", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+			Rect blockChatLabelRect = new Rect(0f, 10f, 254f, 68f);
+			Rect blockChatToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+			UIText.Create(blockChatRow, "enable_gift_label", blockChatLabelRect, Language.Get("SETTINGS_GENERAL_BLOCK_CHAT"), UIRender.GetStyle("settings_param_label"));
+			UIUtils.CreateToggle(blockChatRow, blockChatToggleRect, Account.instance.EnableBlockChat, delegate(bool _Value)
 			{
 				Account.instance.EnableBlockChat = _Value;
 				return true;
 			});
-			UINode uINode6 = UINode.Create(uINode, "friends_statuses", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-			Rect _rect10 = new Rect(0f, 10f, 254f, 68f);
-			Rect _rect11 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-			UIText.Create(uINode6, "enable_friend_statuses_label", _rect10, Language.Get("SETTINGS_FRIENDS_STATUSES_ENABLE"), UIRender.GetStyle("settings_param_label"));
-			UIUtils.CreateToggle(uINode6, _rect11, Account.instance.EnableFriendsOnlineStatuses, delegate(bool _Value)
+			UINode friendsStatusesRow = UINode.Create(uINode, "friends_statuses", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+			Rect friendsStatusesLabelRect = new Rect(0f, 10f, 254f, 68f);
+			Rect friendsStatusesToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+			UIText.Create(friendsStatusesRow, "enable_friend_statuses_label", friendsStatusesLabelRect, Language.Get("SETTINGS_FRIENDS_STATUSES_ENABLE"), UIRender.GetStyle("settings_param_label"));
+			UIUtils.CreateToggle(friendsStatusesRow, friendsStatusesToggleRect, Account.instance.EnableFriendsOnlineStatuses, delegate(bool _Value)
 			{
 				Account.instance.EnableFriendsOnlineStatuses = _Value;
 				return true;
 			});
-			UINode uINode7 = UINode.Create(uINode, "gift_enabled", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-			Rect _rect12 = new Rect(0f, 10f, 254f, 68f);
-			Rect _rect13 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-			UIText.Create(uINode7, "enablegift_label", _rect12, Language.Get("SETTINGS_GIFTS_GIFT_ENABLE"), UIRender.GetStyle("settings_param_label"));
-			UIUtils.CreateToggle(uINode7, _rect13, Account.instance.EnableGifts, delegate(bool _Value)
+			UINode giftsRow = UINode.Create(uINode, "gift_enabled", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+			Rect giftsLabelRect = new Rect(0f, 10f, 254f, 68f);
+			Rect giftsToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+			UIText.Create(giftsRow, "enablegift_label", giftsLabelRect, Language.Get("SETTINGS_GIFTS_GIFT_ENABLE"), UIRender.GetStyle("settings_param_label"));
+			UIUtils.CreateToggle(giftsRow, giftsToggleRect, Account.instance.EnableGifts, delegate(bool _Value)
 			{
 				Account.instance.EnableGifts = _Value;
 				return true;
 			});
 			if (AppConfig.SUPPORT_VIP)
 			{
-				UINode uINode8 = UINode.Create(uINode, "vip_skin_enabled", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-				Rect _rect14 = new Rect(0f, 10f, 254f, 68f);
-				Rect _rect15 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-				UIText.Create(uINode8, "enablevipskin_label", _rect14, Language.Get("SETTINGS_VIP_SKIN_ENABLE"), UIRender.GetStyle("settings_param_label"));
+				UINode vipSkinRow = UINode.Create(uINode, "vip_skin_enabled", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+				Rect vipSkinLabelRect = new Rect(0f, 10f, 254f, 68f);
+				Rect vipPlaceholderRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+				UIText.Create(vipSkinRow, "enablevipskin_label", vipSkinLabelRect, Language.Get("SETTINGS_VIP_SKIN_ENABLE"), UIRender.GetStyle("settings_param_label"));
 				// Only a placeholder is created here; UpdateVipButton fills it with a toggle that
 				// is rebuilt whenever VIP state changes.
-				m_VipNodePlaceholder = UINode.Create(uINode8, "vip_placeholder", _rect15);
+				m_VipNodePlaceholder = UINode.Create(vipSkinRow, "vip_placeholder", vipPlaceholderRect);
 				UpdateVipButton();
 			}
 			if (SystemInfo.supportsVibration)
 			{
-				UINode uINode9 = UINode.Create(uINode, "chat_block", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-				Rect _rect16 = new Rect(0f, 10f, 254f, 68f);
-				Rect _rect17 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-				UIText.Create(uINode9, "enable_gift_label", _rect16, Language.Get("SETTINGS_GENERAL_VIBRATION"), UIRender.GetStyle("settings_param_label"));
-				UIUtils.CreateToggle(uINode9, _rect17, Account.instance.EnableVibration, delegate(bool _Value)
+				UINode vibrationRow = UINode.Create(uINode, "chat_block", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+				Rect vibrationLabelRect = new Rect(0f, 10f, 254f, 68f);
+				Rect vibrationToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+				UIText.Create(vibrationRow, "enable_gift_label", vibrationLabelRect, Language.Get("SETTINGS_GENERAL_VIBRATION"), UIRender.GetStyle("settings_param_label"));
+				UIUtils.CreateToggle(vibrationRow, vibrationToggleRect, Account.instance.EnableVibration, delegate(bool _Value)
 				{
 					Account.instance.EnableVibration = _Value;
 					return true;
@@ -236,21 +236,21 @@ public class UISettingsGeneral : UINode
 			}
 			if (SpeechManager.instance != null && SpeechManager.instance.IsAvailable())
 			{
-				UINode uINode10 = UINode.Create(uINode, "voise_enabled", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-				Rect _rect18 = new Rect(0f, 10f, 254f, 68f);
-				Rect _rect19 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-				UIText.Create(uINode10, "vr_toggle_label", _rect18, Language.Get("SETTINGS_VOICE_RECOGNITION_ENABLE"), UIRender.GetStyle("settings_param_label"));
-				UIUtils.CreateToggle(uINode10, _rect19, Account.instance.EnableSpeechKit, delegate(bool _Value)
+				UINode speechRow = UINode.Create(uINode, "voise_enabled", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+				Rect speechLabelRect = new Rect(0f, 10f, 254f, 68f);
+				Rect speechToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+				UIText.Create(speechRow, "vr_toggle_label", speechLabelRect, Language.Get("SETTINGS_VOICE_RECOGNITION_ENABLE"), UIRender.GetStyle("settings_param_label"));
+				UIUtils.CreateToggle(speechRow, speechToggleRect, Account.instance.EnableSpeechKit, delegate(bool _Value)
 				{
 					Account.instance.EnableSpeechKit = _Value;
 					return true;
 				});
 			}
-			UINode uINode11 = UINode.Create(uINode, "decline_friends_requests", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
-			Rect _rect20 = new Rect(0f, 10f, 254f, 68f);
-			Rect _rect21 = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
-			UIText.Create(uINode11, "decline_friends_requests", _rect20, Language.Get("SETTINGS_DECLINE_FRIENDS_REQUESTS"), UIRender.GetStyle("settings_param_label"));
-			UIUtils.CreateToggle(uINode11, _rect21, Account.instance.DeclineFriendsRequests, delegate(bool _Value)
+			UINode declineRequestsRow = UINode.Create(uINode, "decline_friends_requests", new Rect(42f, 0f, _layoutArea.xMax - 42f, Mathf.Max(68f, 44f)));
+			Rect declineRequestsLabelRect = new Rect(0f, 10f, 254f, 68f);
+			Rect declineRequestsToggleRect = new Rect(_layoutArea.xMax - 370f - 42f, 21f, 144f, 44f);
+			UIText.Create(declineRequestsRow, "decline_friends_requests", declineRequestsLabelRect, Language.Get("SETTINGS_DECLINE_FRIENDS_REQUESTS"), UIRender.GetStyle("settings_param_label"));
+			UIUtils.CreateToggle(declineRequestsRow, declineRequestsToggleRect, Account.instance.DeclineFriendsRequests, delegate(bool _Value)
 			{
 				Account.instance.DeclineFriendsRequests = _Value;
 				return true;
@@ -349,19 +349,19 @@ public class UISettingsGeneral : UINode
 	/// </summary>
 	private void UpdateMultiviewButton()
 	{
-		bool flag = Account.instance.Info.Level >= RemoteConfig.MultiscreenLevelRestriction;
+		bool levelAllowsMultiview = Account.instance.Info.Level >= RemoteConfig.MultiscreenLevelRestriction;
 		if (ExtensionUINode.IsNotNULL(m_Multiview))
 		{
-			m_Multiview.SetAlpha((!flag) ? 0.5f : 1f);
-			m_Multiview.IgnoreEvents = !flag;
+			m_Multiview.SetAlpha((!levelAllowsMultiview) ? 0.5f : 1f);
+			m_Multiview.IgnoreEvents = !levelAllowsMultiview;
 		}
 		if (ExtensionUINode.IsNotNULL(m_MultiviewRestrictionText))
 		{
-			m_MultiviewRestrictionText.gameObject.SetActive(!flag);
+			m_MultiviewRestrictionText.gameObject.SetActive(!levelAllowsMultiview);
 		}
 		if (ExtensionUINode.IsNotNULL(m_MultiviewHelpButton))
 		{
-			m_MultiviewHelpButton.gameObject.SetActive(flag);
+			m_MultiviewHelpButton.gameObject.SetActive(levelAllowsMultiview);
 		}
 	}
 
