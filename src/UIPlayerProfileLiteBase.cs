@@ -173,7 +173,7 @@ public class UIPlayerProfileLiteBase : UINode
     {
         // Rows use the width left of the square avatar area.
         float width = RectInLCS.width - RectInLCS.height;
-        float num = 0f;
+        float rowsHeight = 0f;
         // The previous rows are removed before they are rebuilt, so repeated rebuilds do not pile
         // up.
         if (m_Property.IsNotNULL())
@@ -192,37 +192,37 @@ public class UIPlayerProfileLiteBase : UINode
             return;
         }
         m_Property = Create(this, "data", new Rect(0f, 0f, 0f, 0f));
-        foreach (KeyValuePair<PlayerInfo.PropertyFlag, UIStyle> current3 in m_Props)
+        foreach (KeyValuePair<PlayerInfo.PropertyFlag, UIStyle> property in m_Props)
         {
-            switch (current3.Key)
+            switch (property.Key)
             {
                 case PlayerInfo.PropertyFlag.Nick:
                 {
                     this.m_Nick = this.m_Player.Nick;
-                    CreatePropertyLabel(this.m_Property, "name", ref num, width, this.m_Nick, current3.Value);
+                    CreatePropertyLabel(this.m_Property, "name", ref rowsHeight, width, this.m_Nick, property.Value);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.Amount:
                 {
                     double amount = this.m_Amount = this.m_Player.Amount;
-                    CreatePropertyLabel(this.m_Property, "amount", ref num, width, Utility.ToDisplayCurrencyString(amount, true, false, false, true, false), current3.Value);
+                    CreatePropertyLabel(this.m_Property, "amount", ref rowsHeight, width, Utility.ToDisplayCurrencyString(amount, true, false, false, true, false), property.Value);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.Coins:
                 {
                     double gold = this.m_Gold = this.m_Player.Gold;
-                    CreatePropertyLabel(this.m_Property, "coins", ref num, width, Language.Format("PROFILE_COINS_OF_PLAYER", Utility.CashToCompactString(gold)), current3.Value);
+                    CreatePropertyLabel(this.m_Property, "coins", ref rowsHeight, width, Language.Format("PROFILE_COINS_OF_PLAYER", Utility.CashToCompactString(gold)), property.Value);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.Level:
                 {
-                    int num2 = this.m_Level = this.m_Player.Level;
-                    CreatePropertyLabel(this.m_Property, "level", ref num, width, Language.Format("PROFILE_LEVEL_OF_PLAYER", num2.ToString("N", Utility.CurrencyFormatInfo)), current3.Value);
+                    int playerLevel = this.m_Level = this.m_Player.Level;
+                    CreatePropertyLabel(this.m_Property, "level", ref rowsHeight, width, Language.Format("PROFILE_LEVEL_OF_PLAYER", playerLevel.ToString("N", Utility.CurrencyFormatInfo)), property.Value);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.LastMessageDate:
                 {
-                    string _Text = string.Empty;
+                    string dateText = string.Empty;
                     if (m_GetLastMessageDate != null)
                     {
                         m_LastMessageDate = m_GetLastMessageDate();
@@ -230,10 +230,10 @@ public class UIPlayerProfileLiteBase : UINode
                         // server time minus the last message date in UTC.
                         if (m_GetLastMessageDate() != default(DateTime))
                         {
-                            _Text = ExtensionTImeSpan.ToWords(Utility.DateTimeFromUnixMilliseconds(GameClient.instance.ServerTime) - this.m_LastMessageDate.ToUniversalTime());
+                            dateText = ExtensionTImeSpan.ToWords(Utility.DateTimeFromUnixMilliseconds(GameClient.instance.ServerTime) - this.m_LastMessageDate.ToUniversalTime());
                         }
                     }
-                    CreatePropertyLabel(m_Property, "last_message_date", ref num, width, _Text, current3.Value);
+                    CreatePropertyLabel(m_Property, "last_message_date", ref rowsHeight, width, dateText, property.Value);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.Status:
@@ -241,52 +241,52 @@ public class UIPlayerProfileLiteBase : UINode
                     this.m_State = this.m_Player.GetState();
                     this.m_TableID = this.m_Player.InGameTableID;
                     this.m_LastLogin = this.m_Player.LastLogin;
-                    UIStyle uIStyle = new UIStyle(current3.Value);
+                    UIStyle uIStyle = new UIStyle(property.Value);
                     // A support account always uses the Offline colour and an official support
                     // label, whatever its state.
                     uIStyle.FontColor = PlayerInfo.StateToColor(this.m_Player.UseSupportStatus ? PlayerInfo.State.Offline : this.m_State);
-                    string _Text2;
+                    string stateText;
                     if (this.m_Player.UseSupportStatus)
                     {
-                        _Text2 = Language.Get("OFFICIAL_SUPPORT");
+                        stateText = Language.Get("OFFICIAL_SUPPORT");
                     }
                     else if (this.m_State == PlayerInfo.State.InGame && this.m_Player.InGameTable != null)
                     {
-                        _Text2 = Account.instance.GetTitleByGameID(this.m_Player.InGameTable.GameID);
+                        stateText = Account.instance.GetTitleByGameID(this.m_Player.InGameTable.GameID);
                     }
                     else if (this.m_State == PlayerInfo.State.Offline)
                     {
-                        _Text2 = PlayerInfo.LastLoginToString(this.m_LastLogin);
+                        stateText = PlayerInfo.LastLoginToString(this.m_LastLogin);
                     }
                     else
                     {
-                        _Text2 = PlayerInfo.StateToString(this.m_State);
+                        stateText = PlayerInfo.StateToString(this.m_State);
                     }
-                    CreatePropertyLabel(this.m_Property, "state", ref num, width, _Text2, uIStyle);
+                    CreatePropertyLabel(this.m_Property, "state", ref rowsHeight, width, stateText, uIStyle);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.Id:
                 {
                     this.m_Id = this.m_Player.ID;
-                    CreatePropertyLabel(m_Property, "id", ref num, width, "ID:" + m_Player.ID, current3.Value);
+                    CreatePropertyLabel(m_Property, "id", ref rowsHeight, width, "ID:" + m_Player.ID, property.Value);
                     break;
                 }
                 case PlayerInfo.PropertyFlag.Location:
                 {
                     m_Location = m_Player.Location;
-                    CreatePropertyLabel(m_Property, "location", ref num, width, Language.Get("PROFILE_LOCATION") + " " + m_Player.Location, current3.Value);
+                    CreatePropertyLabel(m_Property, "location", ref rowsHeight, width, Language.Get("PROFILE_LOCATION") + " " + m_Player.Location, property.Value);
                     break;
                 }
                 default:
                 {
-                    Print.LogWarning("Unknown PlayerInfo.PropertyFlag value: " + current3.Key.ToString());
+                    Print.LogWarning("Unknown PlayerInfo.PropertyFlag value: " + property.Key.ToString());
                     break;
                 }
             }
         }
         // The rows are centred vertically to the right of the avatar; e.g. height 60 with rows 40
         // gives y = 10.
-        m_Property.Rect = new Rect(RectInLCS.height, (RectInLCS.height - num) * 0.5f, width, num);
+        m_Property.Rect = new Rect(RectInLCS.height, (RectInLCS.height - rowsHeight) * 0.5f, width, rowsHeight);
     }
 
     protected delegate UIPlayerProfileLiteBase CrtDelegate(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, Dictionary<PlayerInfo.PropertyFlag, UIStyle> _Props, bool _Online, float _Padding, Func<DateTime> _GetLastMessageDate);
