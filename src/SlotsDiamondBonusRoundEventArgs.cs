@@ -20,30 +20,30 @@ public class SlotsDiamondBonusRoundEventArgs : SlotsBonusRoundEventArgs
 		XElement xElement = _Node.SelectSingleElement("BONUS", null);
 		if (xElement != null)
 		{
-			XElement[] array = xElement.SelectElements("STAGE", null).ToArray<XElement>();
-			int num = 0;
-			if ((int)array.Length > 0)
+			XElement[] stages = xElement.SelectElements("STAGE", null).ToArray<XElement>();
+			int failCount = 0;
+			if (stages.Length > 0)
 			{
-				XElement xElement1 = array[0];
-				num = xElement1.GetIntAttr("CHOICE", 0);
+				XElement failStage = stages[0];
+				failCount = failStage.GetIntAttr("CHOICE", 0);
 				this.FailsStageRewardInfos = (
-					from _Element in xElement1.SelectElements("UNIT", null)
+					from _Element in failStage.SelectElements("UNIT", null)
 					select new SlotsRewardInfo(_Element.GetLongAttr("VALUE", (long)0), 0, 0)).ToArray<SlotsRewardInfo>();
 			}
-			if ((int)array.Length > 1)
+			if (stages.Length > 1)
 			{
-				XElement xElement2 = array[1];
-				XElement[] xElementArray = xElement2.SelectElements("UNIT", null).ToArray<XElement>();
-				this.GemsReveals = (int)xElementArray.Length;
-				this.GemsFailConut = num;
+				XElement gemsStage = stages[1];
+				XElement[] gemUnits = gemsStage.SelectElements("UNIT", null).ToArray<XElement>();
+				this.GemsReveals = gemUnits.Length;
+				this.GemsFailConut = failCount;
 				int gemsReveals = this.GemsReveals;
 				// ToArray runs the query once, in document order. Reveals counts down from
 				// GemsReveals-1 to 0. Fails starts at CHOICE and drops by one on each zero-value
 				// unit. For CHOICE 3 and values 5,0,7 this gives reveals 2,1,0 and fails 3,2,2.
 				this.GemsRewardInfos = (
-					from _Element in xElement2.SelectElements("UNIT", null)
+					from _Element in gemsStage.SelectElements("UNIT", null)
 					let _Value = _Element.GetLongAttr("VALUE", (long)0)
-					select new SlotsRewardInfoDiamondRushGems(_Value, --gemsReveals, (_Value > 0 ? num : --num))).ToArray<SlotsRewardInfoDiamondRushGems>();
+					select new SlotsRewardInfoDiamondRushGems(_Value, --gemsReveals, (_Value > 0 ? failCount : --failCount))).ToArray<SlotsRewardInfoDiamondRushGems>();
 			}
 		}
 		// A missing BONUS or missing stages leave empty arrays, never null.
