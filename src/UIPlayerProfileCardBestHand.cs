@@ -34,22 +34,22 @@ public abstract class UIPlayerProfileCardBestHand : UIPlayerProfileBestHand {
 		if (m_CardCreate == null) {
 			return;
 		}
-		bool flag = _Cards != null && _Cards.Length > 0;
+		bool hasCards = _Cards != null && _Cards.Length > 0;
 		// Null or empty cards draw m_Default placeholder cards, passed to the creator as null
 		// CardInfo. A default of 0 draws none.
-		int num = flag ? _Cards.Length : m_Default;
+		int cardCount = hasCards ? _Cards.Length : m_Default;
 		// Spread per card shrinks as the count grows. Example: with 5 cards the step is 10
 		// degrees, so the angles run 20, 10, 0, -10, -20.
-		float num2 = 25f / num + 5f;
-		float num3 = num2 * (num - 1) / 2f;
+		float angleStep = 25f / cardCount + 5f;
+		float angle = angleStep * (cardCount - 1) / 2f;
 		UnityEngine.Vector3 lossyScale = base.transform.lossyScale;
-		for (int i = 0; i < num; i++) {
-			UINode uINode = m_CardCreate.Invoke(m_CardsRoot, CalcCardRect(), flag ? _Cards[i] : ((CardInfo)null));
+		for (int i = 0; i < cardCount; i++) {
+			UINode uINode = m_CardCreate.Invoke(m_CardsRoot, CalcCardRect(), hasCards ? _Cards[i] : null);
 			UnityEngine.Vector3 position = uINode.gameObject.transform.position;
 			// Each card turns about a pivot m_Radius below its centre. The offsets are scaled by
 			// lossyScale because the rotation works in world space.
-			uINode.gameObject.transform.RotateAround(new UnityEngine.Vector3(position.x + uINode.Rect.width / 2f * lossyScale.x, position.y + uINode.Rect.height / 2f * lossyScale.y + m_Radius * lossyScale.y, position.z), UnityEngine.Vector3.back, num3);
-			num3 -= num2;
+			uINode.gameObject.transform.RotateAround(new UnityEngine.Vector3(position.x + uINode.Rect.width / 2f * lossyScale.x, position.y + uINode.Rect.height / 2f * lossyScale.y + m_Radius * lossyScale.y, position.z), UnityEngine.Vector3.back, angle);
+			angle -= angleStep;
 		}
 	}
 
