@@ -113,12 +113,12 @@ public class UIGameSelectorBurger : UINode
 		{
 			// Values outside [0, 1] are clamped, and near-equal values are ignored so the bars are
 			// not rebuilt every frame.
-			float num = Mathf.Clamp01(value);
-			if (Mathf.Approximately(num, this.m_Phase))
+			float phase = Mathf.Clamp01(value);
+			if (Mathf.Approximately(phase, this.m_Phase))
 			{
 				return;
 			}
-			this.m_Phase = num;
+			this.m_Phase = phase;
 			this.ProcessPhase();
 		}
 	}
@@ -133,10 +133,10 @@ public class UIGameSelectorBurger : UINode
 			// Bars are spaced one pitch apart around the centre. Non-HD pitch is 3+2+2 = 7, so
 			// bars sit at y -7, 0, 7. Each shadow sits (3+2)/2 = 2.5 further on, at -4.5, 2.5,
 			// 9.5.
-			float num = (float)(i - 1) * (this.LINE_HEIGHT + this.SHADOW_HEIGHT + this.DISTANCE_Y);
-			float num2 = num + (this.LINE_HEIGHT + this.SHADOW_HEIGHT) / 2f;
-			this.m_LineStartPositions[i] = new Vector2(0f, num);
-			this.m_ShadowStartPositions[i] = new Vector2(0f, num2);
+			float lineY = (float)(i - 1) * (this.LINE_HEIGHT + this.SHADOW_HEIGHT + this.DISTANCE_Y);
+			float shadowY = lineY + (this.LINE_HEIGHT + this.SHADOW_HEIGHT) / 2f;
+			this.m_LineStartPositions[i] = new Vector2(0f, lineY);
+			this.m_ShadowStartPositions[i] = new Vector2(0f, shadowY);
 		}
 		this.m_LineEndPositions[0] = this.m_LineStartPositions[1];
 		this.m_LineEndPositions[1] = this.m_LineStartPositions[1];
