@@ -328,18 +328,18 @@ public class GUIHistory : MonoBehaviour
         }
         else
         {
-            int num = Cell.TypeToInt(_Cell);
+            int number = Cell.TypeToInt(_Cell);
             // Numbers 1 to 18 are low and 19 to 36 are high.
-            if (num <= 18)
+            if (number <= 18)
             {
                 m_LowQty++;
             }
-            else if (num > 18)
+            else if (number > 18)
             {
                 m_HighQty++;
             }
 
-            if (num % 2 == 0)
+            if (number % 2 == 0)
             {
                 m_EvensQty++;
             }
