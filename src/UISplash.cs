@@ -139,14 +139,14 @@ public abstract class UISplash : UINode
 		if (m_TargetProgress >= 0f)
 		{
 			float num = m_TargetProgress - m_Progress;
-			float num2 = Mathf.Sign(num) * m_Speed;
+			float velocity = Mathf.Sign(num) * m_Speed;
 			// Inside the slowdown range, speed falls linearly toward zero as the target gets
 			// closer.
 			if (m_SlowDownRange > 0f && Mathf.Abs(num) < m_SlowDownRange)
-				num2 = Mathf.Sign(num) * Mathf.Lerp(0f, m_Speed, Mathf.Abs(num) / m_SlowDownRange);
+				velocity = Mathf.Sign(num) * Mathf.Lerp(0f, m_Speed, Mathf.Abs(num) / m_SlowDownRange);
 			// Clamping at the target prevents overshoot, which lets the equality check below
 			// succeed.
-			m_Progress = Mathf.Clamp(m_Progress + num2 * Time.deltaTime, (num < 0f) ? m_TargetProgress : 0f, (num > 0f) ? m_TargetProgress : 1f);
+			m_Progress = Mathf.Clamp(m_Progress + velocity * Time.deltaTime, (num < 0f) ? m_TargetProgress : 0f, (num > 0f) ? m_TargetProgress : 1f);
 			if (m_Progress == m_TargetProgress || (m_Finishing && m_Progress == m_FinalProgress))
 			{
 				m_TargetProgress = -1f;
