@@ -97,14 +97,14 @@ public class UIPlayerProfileStatistics : UINode
 			return;
 		}
 		Rect rect = new Rect(0f, _OffsetY, _IconSize, _IconSize);
-		int num = 0;
+		int iconCount = 0;
 		using (IEnumerator<GameInfo> enumerator = source.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				GameInfo info = enumerator.Current;
 				// The counter stops after four icons.
-				if (num++ >= 4)
+				if (iconCount++ >= 4)
 				{
 					break;
 				}
@@ -131,14 +131,14 @@ public class UIPlayerProfileStatistics : UINode
 	private void CreateGameStats(bool _ShowLocation, bool _ShowIcons, float _HeaderWidth, float _TextHeight, float _TextOffset)
 	{
 		// The location row shows only for the account when asked, giving 4 rows instead of 3.
-		int num = (m_Player.IsAccount && _ShowLocation) ? 4 : 3;
+		int rowCount = (m_Player.IsAccount && _ShowLocation) ? 4 : 3;
 		// Stack height: rows times the text height plus the gaps between them; e.g. 3 rows of 20
 		// with offset 5 give 70.
-		float num2 = (float)num * _TextHeight + (float)(num - 1) * _TextOffset;
+		float statsHeight = (float)rowCount * _TextHeight + (float)(rowCount - 1) * _TextOffset;
 
 		// With icons, the stats are aligned to the bottom so the icons sit above them; without
 		// icons they start at the top.
-		Rect rect = new Rect(RectInLCS.x, _ShowIcons ? (RectInLCS.yMax - num2) : RectInLCS.yMin, RectInLCS.width, _TextHeight);
+		Rect rect = new Rect(RectInLCS.x, _ShowIcons ? (RectInLCS.yMax - statsHeight) : RectInLCS.yMin, RectInLCS.width, _TextHeight);
 
 		this.m_AppsNode = CreateStatValue(rect, _HeaderWidth, Language.Get("GAMES_PLAYED"), GetGamesText(m_Apps = m_Player.GamesPlayedInApp)); rect.y += rect.height;
 		this.m_BestWinNode = CreateStatValue(rect, _HeaderWidth, Language.Get("BEST_AMOUNT"), GetBestWinText(m_BestWin = m_Player.BestWinInApp)); rect.y += rect.height;
