@@ -322,17 +322,17 @@ public class MenuTournaments : MultiviewNode
 			m_TnContent.Remove(-1f);
 		}
 		// In HD the content starts 64 units lower.
-		float num = (AppConfig.IS_HD ? 64 : 0);
-		Rect rect = new Rect(0f, num, RectInLCS.width, RectInLCS.height);
+		float contentY = (AppConfig.IS_HD ? 64 : 0);
+		Rect rect = new Rect(0f, contentY, RectInLCS.width, RectInLCS.height);
 		m_TnContent = UINode.Create(this, "TnContent", rect, false);
-		Rect rect2 = new Rect(10f, 10f, RectInLCS.width - 20f, 76f);
-		UINode uinode = UINode.Create(m_TnContent, "top_panel", rect2, false);
+		Rect topPanelRect = new Rect(10f, 10f, RectInLCS.width - 20f, 76f);
+		UINode uinode = UINode.Create(m_TnContent, "top_panel", topPanelRect, false);
 		UIImage.Create(uinode, "top_panel_img", uinode.RectInLCS, UIRender.GetStyle("tournaments_top_panel"), false);
 		UIText.Create(uinode, "top_panel_label", uinode.RectInLCS, Language.Get("TOURNAMENTS_MAIN_CAPTION"), UIRender.GetStyle("tournaments_top_panel_label"), false, null);
 		if (Account.instance.EnableMultiview && !AppConfig.IS_HD)
 		{
-			UINode uinode2 = UINode.Create(uinode, "multi_view_button_node", new Rect(0f, -10f, RectInLCS.width, RectInLCS.height), false);
-			UIMultiviewButton.Create(uinode2, "multi_view_button", new Rect(uinode.RectInLCS.width - 118f, -23f, 120f, 120f), UIRender.GetStyle("screens_button"), UIButtonHoverModificator.AppearingEffect, true, false);
+			UINode multiviewButtonNode = UINode.Create(uinode, "multi_view_button_node", new Rect(0f, -10f, RectInLCS.width, RectInLCS.height), false);
+			UIMultiviewButton.Create(multiviewButtonNode, "multi_view_button", new Rect(uinode.RectInLCS.width - 118f, -23f, 120f, 120f), UIRender.GetStyle("screens_button"), UIButtonHoverModificator.AppearingEffect, true, false);
 		}
 		this.CreateTournamentsButtons(m_TnContent);
 		if (!AppConfig.IS_HD)
