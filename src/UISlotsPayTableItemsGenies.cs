@@ -11,10 +11,10 @@ public class UISlotsPayTableItemsGenies : UISlotsPayTableItemsBase
         // Setup
         base.Create(_Rect, _SlotsType, _PayoutInfo);
 
-        var rect1 = new Rect(0.0f, 0.0f, RectInLCS.width, RectInLCS.height * 0.58f);
+        var highItemsRect = new Rect(0.0f, 0.0f, RectInLCS.width, RectInLCS.height * 0.58f);
         // The low block starts 10 below the high block and takes the remaining height, e.g. height
         // 500 gives 290 and 200.
-        var rect2 = new Rect(0.0f, rect1.height + 10.0f, RectInLCS.width, RectInLCS.height - rect1.height - 10.0f);
+        var lowItemsRect = new Rect(0.0f, highItemsRect.height + 10.0f, RectInLCS.width, RectInLCS.height - highItemsRect.height - 10.0f);
 
         var itemInfo = new UISlotsPayTableItemsBase.PaytableItemInfo []
         {
@@ -34,7 +34,7 @@ public class UISlotsPayTableItemsGenies : UISlotsPayTableItemsBase
             CreatePayTableItem(_PayoutInfo, 'd', 1.0f),
             CreatePayTableItem(_PayoutInfo, 'e', 1.0f),
         }.Where(_Item => _Item != null).ToArray();
-        CreateHighItemsViews(rect1, itemInfo);
-        CreateLowItemsViews(rect2, itemSymbols);
+        CreateHighItemsViews(highItemsRect, itemInfo);
+        CreateLowItemsViews(lowItemsRect, itemSymbols);
     }
 }

@@ -11,9 +11,9 @@ public class UISlotsPayTableItemsGrandFinal : UISlotsPayTableItemsBase
         // Setup
         base.Create(_Rect, _SlotsType, _PayoutInfo);
 
-        var rect1 = new Rect(0.0f, 0.0f, RectInLCS.width, RectInLCS.height * 0.65f);
+        var highItemsRect = new Rect(0.0f, 0.0f, RectInLCS.width, RectInLCS.height * 0.65f);
         // Low block: remaining height minus the 10-unit gap, e.g. 400 gives 260 and 130.
-        var rect2 = new Rect(0.0f, rect1.height + 10.0f, RectInLCS.width, RectInLCS.height - rect1.height - 10.0f);
+        var lowItemsRect = new Rect(0.0f, highItemsRect.height + 10.0f, RectInLCS.width, RectInLCS.height - highItemsRect.height - 10.0f);
 
         var itemInfo = new UISlotsPayTableItemsBase.PaytableItemInfo []
         {
@@ -33,7 +33,7 @@ public class UISlotsPayTableItemsGrandFinal : UISlotsPayTableItemsBase
             CreatePayTableItem(_PayoutInfo, 'd', 1.0f),
             CreatePayTableItem(_PayoutInfo, 'e', 1.0f),
         }.Where(_Item => _Item != null).ToArray();
-        CreateHighItemsViews(rect1, itemInfo);
-        CreateLowItemsViews(rect2, itemSymbols);
+        CreateHighItemsViews(highItemsRect, itemInfo);
+        CreateLowItemsViews(lowItemsRect, itemSymbols);
     }
 }
