@@ -329,11 +329,10 @@ public static class SlotsUtils
 	{
 		List<string> result = new List<string>();
 		string slotsSymbols = SlotsUtils.GetSlotsSymbols(_SlotsType, _Common);
-		string array = slotsSymbols;
 		char c;
-		for(int i = 0; i < array.Length; ++i)
+		for(int i = 0; i < slotsSymbols.Length; ++i)
 		{
-			c = array[i];
+			c = slotsSymbols[i];
 			result.Add(SlotsUtils.GetItemStyleName(_SlotsType, new SlotsItemInfo(c)));
 		}
 		return result.ToArray();
