@@ -181,7 +181,7 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 	protected override void CreateBackground()
 	{
 		// With no controller, friends are treated as hidden and the lobby background shows.
-		bool flag = (this.Controller == null ? false : this.Controller.ShowFriends);
+		bool showFriends = (this.Controller == null ? false : this.Controller.ShowFriends);
 		Texture2D texture2D = ResourceManager.Load<Texture2D>("Backgrounds/lobby_background", true);
 		if (texture2D != null)
 		{
@@ -189,17 +189,17 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 			uINode.EnableAttribute(UIAttributeMask.ID, true);
 			float width = (float)texture2D.width;
 			float height = (float)texture2D.height;
-			float width1 = width / height;
+			float widthToHeight = width / height;
 			// Screen-tall background whose width keeps the texture's aspect ratio. For example, a
 			// 2048x1024 texture on a 768-high screen is 1536 wide. It starts 45 left of the screen
 			// edge.
-			this.m_LobbyBackground = UITextureImage.Create(uINode, "background", new Rect(uINode.RectInLCS.x - 45f, uINode.RectInLCS.y, uINode.RectInLCS.height * width1, uINode.RectInLCS.height), texture2D, UIScaleMode.StretchToFill, UIReflectType.None, true);
-			this.m_LobbyBackground.gameObject.SetActive(!flag);
+			this.m_LobbyBackground = UITextureImage.Create(uINode, "background", new Rect(uINode.RectInLCS.x - 45f, uINode.RectInLCS.y, uINode.RectInLCS.height * widthToHeight, uINode.RectInLCS.height), texture2D, UIScaleMode.StretchToFill, UIReflectType.None, true);
+			this.m_LobbyBackground.gameObject.SetActive(!showFriends);
 			// Place the background for the current scroll before any list update arrives.
 			this.ParallaxBackground();
 		}
 		this.m_FriendsBackground = UIUtils.CreateBackground(this, UIUtils.EBackroundType.Lobby);
-		this.m_FriendsBackground.gameObject.SetActive(flag);
+		this.m_FriendsBackground.gameObject.SetActive(showFriends);
 	}
 
 	protected override void CreateFilterPanel(UINode _Panel)
