@@ -284,9 +284,9 @@ public class UIGameSelectorItemButton : UIGameSelectorItem
         {
             return Language.Get("MORE_GAMES_NEW_GAME_LABEL").ToUpperInvariant();
         }
-        int num = this.GetNewEventsCount(_GameID);
+        int newEventsCount = this.GetNewEventsCount(_GameID);
         // A zero count returns null rather than "0".
-        return (num != 0) ? num.ToString() : null;
+        return (newEventsCount != 0) ? newEventsCount.ToString() : null;
     }
 
     /// <summary>
