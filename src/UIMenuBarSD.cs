@@ -97,8 +97,8 @@ public class UIMenuBarSD : UIMenuBar
         {
             // Title width is capped at 354; below that it grows with screen width, e.g. width 1024
             // gives 1024 - 960 + 287 = 351, width 960 gives 287.
-            float num = Mathf.Min(354f, UICamera.width - 960f + 287f);
-            UIButton.Create(this, "menu_title", new Rect((UICamera.width - num) * 0.5f, 25f, num, 50f), true, true, false, _Title, UIRender.GetStyle("menu_title"), MenuMain.Instantiate);
+            float titleWidth = Mathf.Min(354f, UICamera.width - 960f + 287f);
+            UIButton.Create(this, "menu_title", new Rect((UICamera.width - titleWidth) * 0.5f, 25f, titleWidth, 50f), true, true, false, _Title, UIRender.GetStyle("menu_title"), MenuMain.Instantiate);
             return;
         }
         // The logo and online counter are shown only for a single-game build; with several game
