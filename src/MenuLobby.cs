@@ -522,7 +522,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 			zero = -uINode.Rect.position;
 		}
 		// Puts the 450-high list midway between a 60-unit top band and the 145-unit control panel.
-		m_TableList = UITableList.Create(uINode, "table_list", new Rect(zero.x, zero.y + topBandHeight + (RectInLCS.height - 145f - topBandHeight - listHeight) * 0.5f, RectInLCS.width, listHeight), Controller);
+		m_TableList = UITableList.Create(uINode, "table_list", new Rect(zero.x, zero.y + topBandHeight + (RectInLCS.height - CONTROL_PANEL_HEIGHT - topBandHeight - listHeight) * 0.5f, RectInLCS.width, listHeight), Controller);
 		TouchOffset = UICamera.ScreenRectOffset;
 		m_TableList.TouchOffset = UICamera.ScreenRectOffset;
 		m_TableList.TablesView.TouchOffset = UICamera.ScreenRectOffset;
@@ -566,32 +566,32 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		UIImage.Create(m_FilterPanel, "background", backgroundRect, UIRender.GetStyle("lobby_panel_spot"));
 		UIImage.Create(m_FilterPanel, "tile", backgroundRect, UIRender.GetStyle("button_tile_2"));
 		// The 57-unit left inset makes room for the popup menu button and its separator.
-		m_CommonFilterPanel = UINode.Create(m_FilterPanel, "common_filter_panel", new RectOffs(57f, 0f, 0f, 0f).Add(backgroundRect));
+		m_CommonFilterPanel = UINode.Create(m_FilterPanel, "common_filter_panel", new RectOffs(POPUP_BUTTON_WIDTH, 0f, 0f, 0f).Add(backgroundRect));
 		CreateFilterPanel(m_CommonFilterPanel);
-		m_FriendsFilterPanel = UINode.Create(m_FilterPanel, "friends_filter_panel", new RectOffs(57f, 0f, 0f, 0f).Add(backgroundRect));
+		m_FriendsFilterPanel = UINode.Create(m_FilterPanel, "friends_filter_panel", new RectOffs(POPUP_BUTTON_WIDTH, 0f, 0f, 0f).Add(backgroundRect));
 		CreateFriendFilterMenu(m_FriendsFilterPanel);
-		UIUtils.CreateVertBorderSeparator(m_FilterPanel, new Rect(backgroundRect.x + 57f, backgroundRect.y, 4f, backgroundRect.height));
+		UIUtils.CreateVertBorderSeparator(m_FilterPanel, new Rect(backgroundRect.x + POPUP_BUTTON_WIDTH, backgroundRect.y, SEPARATOR_WIDTH, backgroundRect.height));
 		UIResizableNode.Create(m_FilterPanel, "ResizableNode", backgroundRect, delegate(UINode _Node)
 		{
 			UIFrame.Create(_Node, "frame", frameStyle.AddPaddingToRect(_Node.RectInLCS), frameStyle);
 		});
-		UIPopupButtons popupButtons = UIPopupButtons.Create(m_FilterPanel, "popup_buttons", (UINode _Group, Action _Action) => UIButton.Create(_Group, "main_button", new Rect(backgroundRect.x, backgroundRect.y, 57f, backgroundRect.height), string.Empty, UIRender.GetStyle("game_panel_popup_buttons"), _Action, UIButtonHoverModificator.AppearingEffect), delegate(UINode _Group)
+		UIPopupButtons popupButtons = UIPopupButtons.Create(m_FilterPanel, "popup_buttons", (UINode _Group, Action _Action) => UIButton.Create(_Group, "main_button", new Rect(backgroundRect.x, backgroundRect.y, POPUP_BUTTON_WIDTH, backgroundRect.height), string.Empty, UIRender.GetStyle("game_panel_popup_buttons"), _Action, UIButtonHoverModificator.AppearingEffect), delegate(UINode _Group)
 		{
-			UINode icon = UIImage.Create(_Group, "icon", new Rect(backgroundRect.x, backgroundRect.y + 20f, 57f, backgroundRect.height), UIRender.GetStyle("game_menu_icon"));
+			UINode icon = UIImage.Create(_Group, "icon", new Rect(backgroundRect.x, backgroundRect.y + 20f, POPUP_BUTTON_WIDTH, backgroundRect.height), UIRender.GetStyle("game_menu_icon"));
 			icon.IgnoreEvents = true;
 			return icon;
 		}, Slot, null, backgroundRect.y, true);
-		UIBadge.Create(m_FilterPanel, "panel_count_store", new Vector2(backgroundRect.x + 57f - 3f, 21f), popupButtons.GetFullBadgeCount, () => (!popupButtons.IsMinorBadge()) ? UIBadge.StateType.MAJOR : UIBadge.StateType.MINOR, TextAnchor.MiddleRight, null, null, 0.8f, 0.2f);
+		UIBadge.Create(m_FilterPanel, "panel_count_store", new Vector2(backgroundRect.x + POPUP_BUTTON_WIDTH - 3f, 21f), popupButtons.GetFullBadgeCount, () => (!popupButtons.IsMinorBadge()) ? UIBadge.StateType.MAJOR : UIBadge.StateType.MINOR, TextAnchor.MiddleRight, null, null, 0.8f, 0.2f);
 	}
 
 	private void CreateFriendFilterMenu(UINode _Panel)
 	{
 		UIImage.Create(_Panel, "logo_image", new Rect(0f, 0f, 200f, _Panel.RectInLCS.height), LogoStyle, false);
-		UIUtils.CreateVertBorderSeparator(_Panel, new Rect(200f, 0f, 4f, _Panel.RectInLCS.height));
+		UIUtils.CreateVertBorderSeparator(_Panel, new Rect(200f, 0f, SEPARATOR_WIDTH, _Panel.RectInLCS.height));
 		UILobbyFriendsTitle.Create(_Panel, "friends_title_curr", _Panel.RectInLCS, () => m_TableList.CurrentTable);
 		UILobbyFriendsTitle.Create(_Panel, "friends_title_prev", _Panel.RectInLCS, () => m_TableList.NextTable);
 		CreateBackButton(_Panel, new Rect(_Panel.RectInLCS.width - 200f, 0f, 200f, _Panel.RectInLCS.height));
-		UIUtils.CreateVertBorderSeparator(_Panel, new Rect(_Panel.RectInLCS.width - 200f - 4f, 0f, 4f, _Panel.RectInLCS.height));
+		UIUtils.CreateVertBorderSeparator(_Panel, new Rect(_Panel.RectInLCS.width - 200f - SEPARATOR_WIDTH, 0f, SEPARATOR_WIDTH, _Panel.RectInLCS.height));
 	}
 
 	protected virtual void UpdateValuesToDefault()
@@ -632,7 +632,7 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 
 	private void CreateControl()
 	{
-		m_ControlPanel = UINode.Create(this, "control_panel", new Rect(0f, RectInLCS.height - 145f, RectInLCS.width, 145f));
+		m_ControlPanel = UINode.Create(this, "control_panel", new Rect(0f, RectInLCS.height - CONTROL_PANEL_HEIGHT, RectInLCS.width, CONTROL_PANEL_HEIGHT));
 		UIStyle frameStyle = UIRender.GetStyle("button_frame_shadow");
 		RectOffset padding = frameStyle.Padding;
 		// The background is 133 high inside the 145-high panel, minus the frame padding.
@@ -653,17 +653,17 @@ public abstract class MenuLobby : MultiviewNode, IUIFriendsFilter, IUITableDispl
 		float separatorWidth = style.SpriteSize.width;
 		// The friends strip starts after the 240-wide profile area and its separator, and stops
 		// 150 short of the right edge where the friends toggle sits.
-		float friendsX = 240f + separatorWidth;
-		Rect rect = new Rect(friendsX, 0f, m_ControlPanel.Rect.width - friendsX - 150f, 145f);
+		float friendsX = CONTROL_PANEL_PROFILE_WIDTH + separatorWidth;
+		Rect rect = new Rect(friendsX, 0f, m_ControlPanel.Rect.width - friendsX - CONTROL_PANEL_FRIENDS_BUTTON_WIDTH, CONTROL_PANEL_HEIGHT);
 		m_FriendsNode = UINode.Create(m_ControlPanel, "friends_node", rect);
 		m_FriendsList = UIDraggable.Create(m_FriendsNode, "friends_draggable", m_FriendsNode.RectInLCS, new Vector2(1f, 0f), UIDraggable.DraggableBehavior.None);
 		m_FriendsList.EnableAttribute(UIAttributeClipping.ID);
-		m_ToggleFriend = UIToggle.Create(m_ControlPanel, "lobby_control_friends_toggle", new Rect(m_ControlPanel.RectInLCS.width - 150f, 9f, 140f, 108f), Controller.ShowFriends, string.Empty, true, UIRender.GetStyle("lobby_control_friends_button"), ToggleFriendsTables, UIButtonHoverModificator.AppearingEffect);
-		m_ToggleFriendLabel = UIText.Create(m_ControlPanel, "control_friends_label", new Rect(m_ControlPanel.RectInLCS.width - 150f, 114f, 140f, 29f), (!Controller.ShowFriends) ? Language.Get("LOBBY_FRIENDS") : Language.Get("LOBBY_ALL"), UIRender.GetStyle("lobby_control_panel_tips"));
+		m_ToggleFriend = UIToggle.Create(m_ControlPanel, "lobby_control_friends_toggle", new Rect(m_ControlPanel.RectInLCS.width - CONTROL_PANEL_FRIENDS_BUTTON_WIDTH, 9f, 140f, 108f), Controller.ShowFriends, string.Empty, true, UIRender.GetStyle("lobby_control_friends_button"), ToggleFriendsTables, UIButtonHoverModificator.AppearingEffect);
+		m_ToggleFriendLabel = UIText.Create(m_ControlPanel, "control_friends_label", new Rect(m_ControlPanel.RectInLCS.width - CONTROL_PANEL_FRIENDS_BUTTON_WIDTH, 114f, 140f, 29f), (!Controller.ShowFriends) ? Language.Get("LOBBY_FRIENDS") : Language.Get("LOBBY_ALL"), UIRender.GetStyle("lobby_control_panel_tips"));
 		UIText.Create(m_ControlPanel, "control_tables_for_you_label", new Rect(13f, 114f, 231f, 29f), TableForYouString, UIRender.GetStyle("lobby_control_panel_tips"));
 		m_BetsLabel = UIText.Create(m_ControlPanel, "control_table_bets_label", new Rect(m_ControlPanel.RectInLCS.center.x - 45f, 114f, 200f, 29f), BuyInWheelTitle, UIRender.GetStyle("lobby_control_panel_tips"));
-		UIImage.Create(m_ControlPanel, "lobby_control_spearator_1", new Rect(240f, 9f, separatorWidth, 106f), style);
-		UIImage.Create(m_ControlPanel, "lobby_control_spearator_2", new Rect(m_ControlPanel.RectInLCS.width - 150f, 9f, separatorWidth, 106f), style);
+		UIImage.Create(m_ControlPanel, "lobby_control_spearator_1", new Rect(CONTROL_PANEL_PROFILE_WIDTH, 9f, separatorWidth, 106f), style);
+		UIImage.Create(m_ControlPanel, "lobby_control_spearator_2", new Rect(m_ControlPanel.RectInLCS.width - CONTROL_PANEL_FRIENDS_BUTTON_WIDTH, 9f, separatorWidth, 106f), style);
 		UIResizableNode.Create(m_ControlPanel, "ResizableNode", backgroundRect, delegate(UINode _Node)
 		{
 			UIFrame.Create(_Node, "frame", frameStyle.AddPaddingToRect(_Node.RectInLCS), frameStyle);
