@@ -401,7 +401,7 @@ public class Slots : Table, IEventPresenter
     this.m_JackpotWinnersInfo = new Queue<SlotsJackpotWinnersEventArgs>();
     this.m_Processes = new Queue<Action>();
     this.m_JackpotRefreshTime = Time.time;
-    this.m_JackpotNextRefreshTime = Time.time + 20f;
+    this.m_JackpotNextRefreshTime = Time.time + JACKPOT_REFRESH_FREQUENCY;
     float downsampleScale = ScreenshotManager.Instance.CalcDownsampleTextureScale(1);
     int width = Mathf.FloorToInt(UICamera.ScreenRect.width * downsampleScale);
     int height = Mathf.FloorToInt(UICamera.ScreenRect.height * downsampleScale);
@@ -1024,13 +1024,13 @@ public class Slots : Table, IEventPresenter
   {
     // The next poll is scheduled before sending so DoUpdate does not fire one every frame while a
     // reply is pending.
-    this.m_JackpotNextRefreshTime = Time.time + 20f;
+    this.m_JackpotNextRefreshTime = Time.time + JACKPOT_REFRESH_FREQUENCY;
     GameClient.instance.Send((Packet) new SlotsJackpotStats(this.CategoryID, this.SlotsType, (Action<SlotsJackpotInfo>) (_JackpotInfo =>
     {
       // A poll reply is ignored when data arrived from a spin within the last 20 s, or while
       // effects are queued. Either case would let an older snapshot replace newer figures on
       // screen.
-      if (!ExtensionUINode.IsNotNULL(this) || (double) Time.time - (double) this.m_JackpotRefreshTime <= 20.0 || this.m_Processes != null && this.m_Processes.Count > 0)
+      if (!ExtensionUINode.IsNotNULL(this) || (double) Time.time - (double) this.m_JackpotRefreshTime <= JACKPOT_REFRESH_FREQUENCY || this.m_Processes != null && this.m_Processes.Count > 0)
         return;
       this.m_JackpotRefreshTime = Time.time;
       this.UpdateJackpot(_JackpotInfo);
@@ -1084,7 +1084,7 @@ public class Slots : Table, IEventPresenter
         // Lines shown with no bonus, jackpot, extra free spins or automatic spin pending get the
         // short 0.6 s pause before the queue moves on. Anything else gets 2.6 s so the player can
         // read the paylines first.
-        float _Delay = this.m_BonusArgs == null && this.m_JackpotInfo == null && (this.m_ExtraFreeSpins <= 0 && !this.FreeSpinEnabled) && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled) ? 0.6f : 2.6f;
+        float _Delay = this.m_BonusArgs == null && this.m_JackpotInfo == null && (this.m_ExtraFreeSpins <= 0 && !this.FreeSpinEnabled) && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled) ? MIN_SHOW_LINES_TIME : MAX_SHOW_LINES_TIME;
         this.NextProcess(_Delay);
       }));
     // The spin type is cleared only after the queue is built, because the branches above depend on
