@@ -59,8 +59,8 @@ internal class UIMessages : UINode
 			// The chat column starts right of the thread list (THREADS_WIDTH 290) and loses a
 			// further THREADS_SEPARATOR 5 of width. For a 1000 wide content it is 705 wide,
 			// starting at x+290.
-			float x = rectInLCS.x + 290f;
-			return new UnityEngine.Rect(x, m_Content.RectInLCS.y, m_Content.RectInLCS.width - 295f, m_Content.RectInLCS.height);
+			float x = rectInLCS.x + THREADS_WIDTH;
+			return new UnityEngine.Rect(x, m_Content.RectInLCS.y, m_Content.RectInLCS.width - (THREADS_WIDTH + THREADS_SEPARATOR), m_Content.RectInLCS.height);
 		}
 	}
 
@@ -264,7 +264,7 @@ internal class UIMessages : UINode
 		if (m_ThreadView.IsNULL())
 		{
 			UnityEngine.Rect rectInLCS = m_Content.RectInLCS;
-			m_ThreadView = UIObjectsList.Create(m_Content, "threads_view", new UnityEngine.Rect(rectInLCS.x, rectInLCS.y, 290f, rectInLCS.height), FindThreads, CreateThread, new UIObjectsList.SingleSelector(false, FinishSelectThread), "table_cell_toggle", "table_cell_empty", true, UIDraggable.DraggableBehavior.None, true);
+			m_ThreadView = UIObjectsList.Create(m_Content, "threads_view", new UnityEngine.Rect(rectInLCS.x, rectInLCS.y, THREADS_WIDTH, rectInLCS.height), FindThreads, CreateThread, new UIObjectsList.SingleSelector(false, FinishSelectThread), "table_cell_toggle", "table_cell_empty", true, UIDraggable.DraggableBehavior.None, true);
 			m_ThreadView.EnableAttribute(UIAttributeClipping.ID, true);
 			m_ThreadView.SearchAgainUsingLastQuery(true);
 			m_ThreadView.BecomeFocusController(UniqueID);
