@@ -57,36 +57,36 @@ public abstract class UIDialogNotificationContent : UINode
 		_Rect.height = 0f;
 		if (CreateTitleNode != null)
 		{
-			Rect _Rect2 = new Rect(_Rect.x, _Rect.y, _Rect.width, 300f);
-			_Rect2 = CreateTitleNode(_Rect2);
-			_Rect.height += _Rect2.height;
+			Rect titleRect = new Rect(_Rect.x, _Rect.y, _Rect.width, 300f);
+			titleRect = CreateTitleNode(titleRect);
+			_Rect.height += titleRect.height;
 		}
 		if (CreateInnerContentNode != null)
 		{
-			Rect _Rect3 = new Rect(_Rect.x, _Rect.y + _Rect.height, _Rect.width, 300f);
-			_Rect3 = CreateInnerContentNode(_Rect3);
-			_Rect.height += _Rect3.height;
+			Rect innerContentRect = new Rect(_Rect.x, _Rect.y + _Rect.height, _Rect.width, 300f);
+			innerContentRect = CreateInnerContentNode(innerContentRect);
+			_Rect.height += innerContentRect.height;
 		}
 		if (CreateBannerNode != null)
 		{
 			// The banner sits at a fixed y of -13, above the content top, and adds no height, so
 			// the inner content is expected to leave room for it.
-			Rect arg = new Rect(_Rect.x, -13f, _Rect.width, 110f);
-			CreateBannerNode(arg);
+			Rect bannerRect = new Rect(_Rect.x, -13f, _Rect.width, 110f);
+			CreateBannerNode(bannerRect);
 		}
 		if (CreateTextsNode != null)
 		{
 			// 80 is only a suggested height; the builder's returned rect decides how much space is
 			// used.
-			Rect _Rect4 = new Rect(_Rect.x, _Rect.y + _Rect.height + 10f, _Rect.width, 80f);
-			_Rect4 = CreateTextsNode(_Rect4);
-			_Rect.height += 10f + _Rect4.height;
+			Rect textsRect = new Rect(_Rect.x, _Rect.y + _Rect.height + 10f, _Rect.width, 80f);
+			textsRect = CreateTextsNode(textsRect);
+			_Rect.height += 10f + textsRect.height;
 		}
 		if (CreateButtonsNode != null)
 		{
-			Rect _Rect5 = new Rect(_Rect.x, _Rect.y + _Rect.height, _Rect.width, 87f);
-			_Rect5 = CreateButtonsNode(_Rect5);
-			_Rect.height += _Rect5.height;
+			Rect buttonsRect = new Rect(_Rect.x, _Rect.y + _Rect.height, _Rect.width, 87f);
+			buttonsRect = CreateButtonsNode(buttonsRect);
+			_Rect.height += buttonsRect.height;
 		}
 		// Padding is added back so the node's final size matches the stacked content.
 		_Rect = ContentOffset.Add(_Rect);
@@ -99,29 +99,29 @@ public abstract class UIDialogNotificationContent : UINode
 		{
 			UINode uINode = UINode.Create(_Parent, "root", _Rect);
 			// Background extends 4 units past each edge of the frame.
-			Rect _RectInLCS = new RectOffset(-4, -4, -4, -4).Add(uINode.RectInLCS);
-			UIImage.Create(uINode, "background", _RectInLCS, UIRender.GetStyle("notification_content_background"));
+			Rect backgroundRect = new RectOffset(-4, -4, -4, -4).Add(uINode.RectInLCS);
+			UIImage.Create(uINode, "background", backgroundRect, UIRender.GetStyle("notification_content_background"));
 			UIImage.Create(uINode, "glow", uINode.RectInLCS, UIRender.GetStyle("notification_glow"));
 			UIImage.Create(uINode, "inner_frame", uINode.RectInLCS, UIRender.GetStyle("menu_inner_frame"));
 			if (_Content != null)
 			{
-				_Content(uINode, _RectInLCS);
+				_Content(uINode, backgroundRect);
 			}
-			Rect _RectInLCS2 = new RectOffs(20f, -20f, 40f, 0f).Add(uINode.RectInLCS);
+			Rect iconRect = new RectOffs(20f, -20f, 40f, 0f).Add(uINode.RectInLCS);
 			// Icon is capped to the requested size but never larger than the area, then centred in
 			// it.
-			UISize self = ((!_IconSize.HasValue) ? new UISize(_RectInLCS2.width, _RectInLCS2.height) : new UISize(Mathf.Min(_RectInLCS2.width, _IconSize.Value.width), Mathf.Min(_RectInLCS2.height, _IconSize.Value.height)));
-			_RectInLCS2 = new Rect(_RectInLCS2.x + (_RectInLCS2.width - self.width) * 0.5f, _RectInLCS2.y + (_RectInLCS2.height - self.height) * 0.5f, self.width, self.height);
+			UISize self = ((!_IconSize.HasValue) ? new UISize(iconRect.width, iconRect.height) : new UISize(Mathf.Min(iconRect.width, _IconSize.Value.width), Mathf.Min(iconRect.height, _IconSize.Value.height)));
+			iconRect = new Rect(iconRect.x + (iconRect.width - self.width) * 0.5f, iconRect.y + (iconRect.height - self.height) * 0.5f, self.width, self.height);
 			UINode iconImage = null;
 			// Styles with a sprite request load their image over the web; others use a local
 			// image.
 			if (_IconStyle != null && _IconStyle.StateNormal.SpriteRequest != null)
 			{
-				iconImage = UIWebImage.Create(uINode, "icon", _RectInLCS2, _IconStyle);
+				iconImage = UIWebImage.Create(uINode, "icon", iconRect, _IconStyle);
 			}
 			else
 			{
-				iconImage = UIImage.Create(uINode, "icon", _RectInLCS2, _IconStyle);
+				iconImage = UIImage.Create(uINode, "icon", iconRect, _IconStyle);
 			}
 			if (_IconBorder)
 			{
@@ -165,8 +165,8 @@ public abstract class UIDialogNotificationContent : UINode
 	protected Rect CreateButtons(UINode _Group, Rect _Rect, UIContentButton[] _Buttons)
 	{
 		UINode uINode = UINode.Create(_Group, "buttons", _Rect);
-		float buttonHeight = 80f;
-		float buttonWidth = 280f;
+		float buttonHeight = BUTTON_HEIGHT;
+		float buttonWidth = BUTTON_WIDTH;
 		float buttonGap = 15f;
 		float totalWidth = uINode.RectInLCS.width;
 		float startX = 0f;
@@ -217,17 +217,17 @@ public abstract class UIDialogNotificationContent : UINode
 		UIStyle uIStyle = UIRender.GetStyle("notification_large_title");
 		// Title starts below the left banner style's top border, so the border art is not
 		// overlapped.
-		Rect _RectInLCS = new Rect(30f, GetLeftBannerStyle(_BannerColor).Border.top, uINode.Rect.width - 60f, 72f);
+		Rect titleRect = new Rect(30f, GetLeftBannerStyle(_BannerColor).Border.top, uINode.Rect.width - 60f, 72f);
 		if (!string.IsNullOrEmpty(_SubTitle))
 		{
 			// With a subtitle, the subtitle takes the title's rect raised by 40, and the title is
 			// shortened by 32 at the bottom and uses the smaller style.
-			Rect _RectInLCS2 = new RectOffset(0, 0, -40, 0).Add(_RectInLCS);
-			_UITextSubTitle = UIText.Create(uINode, "subtitle", _RectInLCS2, _SubTitle, _SubTitleStyle ?? UIRender.GetStyle("notification_subtitle"));
+			Rect subtitleRect = new RectOffset(0, 0, -40, 0).Add(titleRect);
+			_UITextSubTitle = UIText.Create(uINode, "subtitle", subtitleRect, _SubTitle, _SubTitleStyle ?? UIRender.GetStyle("notification_subtitle"));
 			uIStyle = UIRender.GetStyle("notification_title");
-			_RectInLCS = new RectOffset(0, 0, 0, -32).Add(_RectInLCS);
+			titleRect = new RectOffset(0, 0, 0, -32).Add(titleRect);
 		}
-		_UITextTitle = UIText.Create(uINode, "title", _RectInLCS, _Title, _TitleStyle ?? uIStyle);
+		_UITextTitle = UIText.Create(uINode, "title", titleRect, _Title, _TitleStyle ?? uIStyle);
 	}
 
 	private UIStyle GetLeftBannerStyle(BannerColor _BannerColor)
