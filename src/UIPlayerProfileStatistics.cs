@@ -83,9 +83,9 @@ public class UIPlayerProfileStatistics : UINode
 		// Played apps are drawn opaque, others half transparent.
 		if ((m_Player.IsAccount && _GameID == AppConfig.APP_ID) || m_Player.LaunchedApps.Contains(_GameID))
 		{
-			return 1f;
+			return PLAYING_APP_ALPHA;
 		}
-		return 0.5f;
+		return NON_PLAYING_APP_ALPHA;
 	}
 
 	private void CreateAppIcons(float _IconSize, float _OffsetY)
@@ -104,7 +104,7 @@ public class UIPlayerProfileStatistics : UINode
 			{
 				GameInfo info = enumerator.Current;
 				// The counter stops after four icons.
-				if (iconCount++ >= 4)
+				if (iconCount++ >= MAX_COUNT_APPS)
 				{
 					break;
 				}
