@@ -38,8 +38,8 @@ public class UIMenuBarSD : UIMenuBar
     {
         base.Create(new Rect(0f, 0f, UICamera.viewPort.width, UICamera.viewPort.height));
         m_SelectedMenu = _SelectedMenu;
-        UIImage.Create(this, "panel_frame_left", new Rect(12f, 12f, PANEL_LEFT_WIDTH, 76f), UIRender.GetStyle("frame"));
-        UIImage.Create(this, "panel_frame_right", new Rect(UICamera.width - PANEL_RIGHT_WIDTH - 12f, 12f, PANEL_RIGHT_WIDTH, 76f), UIRender.GetStyle("frame"));
+        UIImage.Create(this, "panel_frame_left", new Rect(PANEL_OFFSET_X, PANEL_OFFSET_Y, PANEL_LEFT_WIDTH, PANEL_HEIGHT), UIRender.GetStyle("frame"));
+        UIImage.Create(this, "panel_frame_right", new Rect(UICamera.width - PANEL_RIGHT_WIDTH - PANEL_OFFSET_X, PANEL_OFFSET_Y, PANEL_RIGHT_WIDTH, PANEL_HEIGHT), UIRender.GetStyle("frame"));
         UINode uINode = UINode.Create(this, "buttons", RectInLCS);
         // Parallel optimize strategy is set before any button is added to this node.
         uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
@@ -53,12 +53,12 @@ public class UIMenuBarSD : UIMenuBar
             return uIButton;
         }, delegate (UINode _Group)
         {
-            UINode uINode2 = UIImage.Create(_Group, "main_button", new Rect(0f, imageY + 20f, 120f, 120f), UIRender.GetStyle("menu_bar_button_events"));
-            uINode2.Color = SelectColorForTopBar(MenuKind.MAIN);
+            UINode iconImage = UIImage.Create(_Group, "main_button", new Rect(0f, imageY + 20f, 120f, 120f), UIRender.GetStyle("menu_bar_button_events"));
+            iconImage.Color = SelectColorForTopBar(MenuKind.MAIN);
             // The icon ignores events so clicks reach the main_button created by the first
             // delegate.
-            uINode2.IgnoreEvents = true;
-            return uINode2;
+            iconImage.IgnoreEvents = true;
+            return iconImage;
         }, _Slot, new System.Collections.Generic.Dictionary<ServerEventType, PopupShowType>
         {
             { ServerEventType.Message, PopupShowType.IF_HAVE_BADGE },
