@@ -13,7 +13,7 @@ public class SlotsBetEventArgs : GameEventArgs
 	{
 		// Missing attributes default to 0. PlayerInfo stays null when there is no PLAYER child.
 		this.DealID = _Node.GetIntAttr("DEAL_ID", 0);
-		this.Amount = _Node.GetLongAttr("AMOUNT", (long)0);
+		this.Amount = _Node.GetLongAttr("AMOUNT", 0L);
 		XElement xElement = _Node.SelectSingleElement("PLAYER", null);
 		if (xElement != null)
 		{

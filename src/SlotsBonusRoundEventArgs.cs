@@ -22,8 +22,8 @@ public class SlotsBonusRoundEventArgs : SlotsRoundEventArgs
 		if (xElement != null)
 		{
 			this.Seed = xElement.GetIntAttr("SEED", 0);
-			this.InitialPayout = xElement.GetLongAttr("INITIAL_PAYOUT", (long)0);
-			this.Payout = xElement.GetLongAttr("PAYOUT", (long)0);
+			this.InitialPayout = xElement.GetLongAttr("INITIAL_PAYOUT", 0L);
+			this.Payout = xElement.GetLongAttr("PAYOUT", 0L);
 			this.Reveals = xElement.GetIntAttr("REVEALS_LEFT", 0);
 			// Enum.Parse throws when BONUS_TYPE is missing or names no SlotsBonusType member.
 			this.BonusType = (SlotsBonusType)Enum.Parse(typeof(SlotsBonusType), xElement.GetStrAttr("BONUS_TYPE"));

@@ -28,7 +28,7 @@ public class SlotsDiamondBonusRoundEventArgs : SlotsBonusRoundEventArgs
 				failCount = failStage.GetIntAttr("CHOICE", 0);
 				this.FailsStageRewardInfos = (
 					from _Element in failStage.SelectElements("UNIT", null)
-					select new SlotsRewardInfo(_Element.GetLongAttr("VALUE", (long)0), 0, 0)).ToArray<SlotsRewardInfo>();
+					select new SlotsRewardInfo(_Element.GetLongAttr("VALUE", 0L), 0, 0)).ToArray<SlotsRewardInfo>();
 			}
 			if (stages.Length > 1)
 			{
@@ -42,7 +42,7 @@ public class SlotsDiamondBonusRoundEventArgs : SlotsBonusRoundEventArgs
 				// unit. For CHOICE 3 and values 5,0,7 this gives reveals 2,1,0 and fails 3,2,2.
 				this.GemsRewardInfos = (
 					from _Element in gemsStage.SelectElements("UNIT", null)
-					let _Value = _Element.GetLongAttr("VALUE", (long)0)
+					let _Value = _Element.GetLongAttr("VALUE", 0L)
 					select new SlotsRewardInfoDiamondRushGems(_Value, --gemsReveals, (_Value > 0 ? failCount : --failCount))).ToArray<SlotsRewardInfoDiamondRushGems>();
 			}
 		}

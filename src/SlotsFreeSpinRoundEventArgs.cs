@@ -21,11 +21,11 @@ public class SlotsFreeSpinRoundEventArgs : SlotsRoundEventArgs
 		XElement xElement = _Node.SelectSingleElement("FREE_SPIN", null);
 		if (xElement != null)
 		{
-			this.Bet = xElement.GetLongAttr("BASE_BET", (long)0);
+			this.Bet = xElement.GetLongAttr("BASE_BET", 0L);
 			this.Count = xElement.GetIntAttr("LEFT", 0);
 			this.ExtraFreeSpins = xElement.GetIntAttr("EXTRA_FREE_SPINS", 0);
 			this.Series = xElement.GetIntAttr("SERIES", 0);
-			this.TotalPayout = xElement.GetLongAttr("TOTAL_PAYOUT", (long)0);
+			this.TotalPayout = xElement.GetLongAttr("TOTAL_PAYOUT", 0L);
 		}
 	}
 
