@@ -12,15 +12,15 @@ public class SlotsResultRoundEventArgs : SlotsRoundEventArgs
 	/// </summary>
 	public SlotsResultRoundEventArgs(ulong _TableID, ulong _EventID, XElement _Node) : base(_TableID, _EventID, _Node)
 	{
-		XElement xElement = _Node.SelectSingleElement("SPIN", null);
-		if (xElement != null)
+		XElement spin = _Node.SelectSingleElement("SPIN", null);
+		if (spin != null)
 		{
-			this.SpinInfo = new SlotsSpinInfo(xElement);
+			this.SpinInfo = new SlotsSpinInfo(spin);
 		}
-		XElement xElement1 = _Node.SelectSingleElement("JACKPOT", null);
-		if (xElement1 != null)
+		XElement jackpot = _Node.SelectSingleElement("JACKPOT", null);
+		if (jackpot != null)
 		{
-			this.JackpotInfo = new SlotsJackpotInfo(xElement1);
+			this.JackpotInfo = new SlotsJackpotInfo(jackpot);
 		}
 	}
 
