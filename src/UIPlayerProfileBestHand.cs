@@ -17,7 +17,7 @@ public abstract class UIPlayerProfileBestHand : UINode {
 		if (!ExtensionUINode.IsNotNULL(m_ValueLabel)) {
 			return;
 		}
-		Print.LogWarning((object)"UIPlayerProfileChipsBestHand: Update value");
+		Print.LogWarning("UIPlayerProfileChipsBestHand: Update value");
 		m_ValueLabel.Rect = CalcValueRect(_Value, m_ValueLabel.Style);
 		m_ValueLabel.Text = _Value;
 	}

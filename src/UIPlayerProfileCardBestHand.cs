@@ -21,7 +21,7 @@ public abstract class UIPlayerProfileCardBestHand : UIPlayerProfileBestHand {
 		if (!ExtensionUINode.IsNotNULL(m_CardsRoot)) {
 			return;
 		}
-		Print.LogWarning((object)"UIPlayerProfileCardBestHand: Update cards");
+		Print.LogWarning("UIPlayerProfileCardBestHand: Update cards");
 		m_CardsRoot.RemoveAllNodes();
 		CreateCards(_Cards);
 	}
