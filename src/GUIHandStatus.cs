@@ -458,8 +458,7 @@ public class GUIHandStatus : UINode
 			return new Vector3(-100f, -100f, 0f);
 		}
 		Vector3 worldPoint = this.m_State.Hand.GetHandStatusPos(this.BannerInRightCardCorner());
-		Vector3 result = this.m_Bj.GUICamera.WorldToUIPoint(worldPoint);
-		return result;
+		return this.m_Bj.GUICamera.WorldToUIPoint(worldPoint);
 	}
 
 	private bool BannerInRightCardCorner()

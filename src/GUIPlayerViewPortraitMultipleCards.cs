@@ -482,7 +482,6 @@ public class GUIPlayerViewPortraitMultipleCards : GUIPlayerViewPortraitPoker
 
         // Example with 3 cards: index 2 gives x = 2*25+170 = 220 and y = 1*10+92 = 102. Indexes 0
         // and 1 share y = 92.
-        Rect _result = new Rect(_Index * _cardXOffset + 170, (Mathf.Max(0, _Index - 1)) * _cardYOffset + 92, 84, 112);
-        return _result;
+        return new Rect(_Index * _cardXOffset + 170, (Mathf.Max(0, _Index - 1)) * _cardYOffset + 92, 84, 112);
     }
 }

@@ -317,7 +317,6 @@ public abstract class GUIPlayersAnimatorBase<TTable> : UINode
         var height = m_ChairButtonSize;
         var center = GetButtonPosition(_Place);
 
-        var rect   = new Rect(center.x - 0.5f * width, center.y - 0.5f * height, width, height);
-        return rect;
+        return new Rect(center.x - 0.5f * width, center.y - 0.5f * height, width, height);
     }
 }

@@ -35,8 +35,7 @@ public class UIDialogAchievementReward
         return (_Parent, _Rect, _Close) =>
         {
             UIAchievementReward.Create(_Parent, "inner_root", _Rect, _Descr);
-            var rect = _Rect;
-            return rect;
+            return _Rect;
         };
     }
 
