@@ -228,44 +228,44 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 	/// </summary>
 	private void ParallaxBackground()
 	{
-		float single = 0f;
-		float width = 0f;
-		float single1 = 0f;
-		float xMax = 0f;
+		float viewWidth = 0f;
+		float contentWidth = 0f;
+		float contentXMin = 0f;
+		float contentXMax = 0f;
 		if (this.m_TableList != null && this.m_TableList.TablesView != null)
 		{
 			UIDraggable tablesView = this.m_TableList.TablesView;
-			single = tablesView.RectInLCS.width;
-			width = tablesView.Movable.RectInLCS.width;
-			single1 = tablesView.Movable.Rect.xMin;
-			xMax = tablesView.Movable.Rect.xMax;
+			viewWidth = tablesView.RectInLCS.width;
+			contentWidth = tablesView.Movable.RectInLCS.width;
+			contentXMin = tablesView.Movable.Rect.xMin;
+			contentXMax = tablesView.Movable.Rect.xMax;
 		}
-		float single2 = width - single;
+		float scrollRange = contentWidth - viewWidth;
 		// Scroll fraction: 0 at the left end and 1 at the right end. When the content is not wider
 		// than the view it is 0.5. For example, view 1000, content 3000 and xMin -1000 give 0.5.
-		float single3 = (width > single ? -single1 / single2 : 0.5f);
-		float single4 = single1 / single;
-		float single5 = (single - xMax) / single;
-		float single6 = 0f;
+		float scrollFraction = (contentWidth > viewWidth ? -contentXMin / scrollRange : 0.5f);
+		float leftOverscroll = contentXMin / viewWidth;
+		float rightOverscroll = (viewWidth - contentXMax) / viewWidth;
+		float overscrollOffset = 0f;
 		// The content is dragged past its left end. This pushes the background right by up to 45,
 		// eased by the overscroll fraction.
-		if (single4 > 0f && single3 < 0f)
+		if (leftOverscroll > 0f && scrollFraction < 0f)
 		{
-			single6 = BACKGROUND_OVERHEAD * EaseFunction.EaseOutQuad.Get(Mathf.Clamp01(single4));
+			overscrollOffset = BACKGROUND_OVERHEAD * EaseFunction.EaseOutQuad.Get(Mathf.Clamp01(leftOverscroll));
 		}
-		else if (single5 > 0f && single3 > 1f)
+		else if (rightOverscroll > 0f && scrollFraction > 1f)
 		{
 			// The content is dragged past its right end. This pushes the background left by up to
 			// 45.
-			single6 = -BACKGROUND_OVERHEAD * EaseFunction.EaseOutQuad.Get(Mathf.Clamp01(single5));
+			overscrollOffset = -BACKGROUND_OVERHEAD * EaseFunction.EaseOutQuad.Get(Mathf.Clamp01(rightOverscroll));
 		}
 		if (this.m_LobbyBackground != null)
 		{
 			// Travel range is chosen so fraction 0 gives offset -45 and fraction 1 leaves the
 			// right overhead. With screen 1024 and background 1536, the range is -422 and offsets
 			// run from -45 to -467.
-			float width1 = (UICamera.ScreenRect.width - this.m_LobbyBackground.RectInLCS.width) + BACKGROUND_OVERHEAD * 2f;
-			this.m_LobbyBackground.Offset = new Vector2(width1 * Mathf.Clamp01(single3) + single6 - BACKGROUND_OVERHEAD, 0f);
+			float travelRange = (UICamera.ScreenRect.width - this.m_LobbyBackground.RectInLCS.width) + BACKGROUND_OVERHEAD * 2f;
+			this.m_LobbyBackground.Offset = new Vector2(travelRange * Mathf.Clamp01(scrollFraction) + overscrollOffset - BACKGROUND_OVERHEAD, 0f);
 		}
 	}
 
@@ -285,10 +285,10 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 		// The UV scale falls from 1 to 0.35 over the whole phase, and the UV offset reaches 0.325
 		// by phase 0.8. At phase 1 the window spans 0.325..0.675, which is centered because (1 -
 		// 0.35) / 2 = 0.325.
-		float single = Utility.Remap01(this.Phase, 0f, 0.8f, false);
-		float single1 = Mathf.Lerp(1f, 0.35f, this.Phase);
-		float single2 = Mathf.Lerp(0f, 0.325f, single);
-		this.m_LobbyBackground.UVMatrix = new Matrix4x4?(Matrix4x4.TRS(new Vector3(single2, single2), Quaternion.identity, new Vector3(single1, single1)));
+		float offsetPhase = Utility.Remap01(this.Phase, 0f, 0.8f, false);
+		float uvScale = Mathf.Lerp(1f, 0.35f, this.Phase);
+		float uvOffset = Mathf.Lerp(0f, 0.325f, offsetPhase);
+		this.m_LobbyBackground.UVMatrix = new Matrix4x4?(Matrix4x4.TRS(new Vector3(uvOffset, uvOffset), Quaternion.identity, new Vector3(uvScale, uvScale)));
 		// The tint reaches grey by phase 0.4 and is shared by both backgrounds.
 		Color color = Color.Lerp(Color.white, Color.grey, Utility.Remap01(this.Phase, 0f, 0.4f, false));
 		this.m_LobbyBackground.Color = color;
@@ -303,12 +303,12 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 		}
 		// The control panel slides from its resting place to below the screen during the first 20%
 		// of the phase.
-		float single = Utility.Remap01(this.Phase, 0f, 0.2f, false);
-		float height = UICamera.viewPort.height - this.m_ControlPanel.RectInLCS.height;
-		float height1 = UICamera.ScreenRect.height;
-		Vector2 mOffset = this.m_ControlPanel.Offset;
-		mOffset.y = Mathf.Lerp(height, height1, single);
-		this.m_ControlPanel.Offset = mOffset;
+		float slidePhase = Utility.Remap01(this.Phase, 0f, 0.2f, false);
+		float shownY = UICamera.viewPort.height - this.m_ControlPanel.RectInLCS.height;
+		float hiddenY = UICamera.ScreenRect.height;
+		Vector2 offset = this.m_ControlPanel.Offset;
+		offset.y = Mathf.Lerp(shownY, hiddenY, slidePhase);
+		this.m_ControlPanel.Offset = offset;
 	}
 
 	private void AnimateFilterPanel()
@@ -318,10 +318,10 @@ public class MenuLobbySlots : MenuLobby, IUISlotsTableFilter
 			return;
 		}
 		// The filter panel slides up by its own height during the first 20% of the phase.
-		float single = Utility.Remap01(this.Phase, 0f, 0.2f, false);
-		Vector2 mOffset = this.m_FilterPanel.Offset;
-		mOffset.y = Mathf.Lerp(0f, -this.m_FilterPanel.RectInLCS.height, single);
-		this.m_FilterPanel.Offset = mOffset;
+		float slidePhase = Utility.Remap01(this.Phase, 0f, 0.2f, false);
+		Vector2 offset = this.m_FilterPanel.Offset;
+		offset.y = Mathf.Lerp(0f, -this.m_FilterPanel.RectInLCS.height, slidePhase);
+		this.m_FilterPanel.Offset = offset;
 	}
 
 	public void UpdateCategory(string _CategoryID, bool _Instant)
