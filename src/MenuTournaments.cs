@@ -157,21 +157,21 @@ public class MenuTournaments : MultiviewNode
 		}
 		else
 		{
-			MultiviewNode viewInSlot = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_LEFT);
-			MultiviewNode viewInSlot2 = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_RIGHT);
-			if (MenuUtils.IsTable(viewInSlot) && MenuUtils.IsTable(viewInSlot2))
+			MultiviewNode leftView = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_LEFT);
+			MultiviewNode rightView = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_RIGHT);
+			if (MenuUtils.IsTable(leftView) && MenuUtils.IsTable(rightView))
 			{
-				Table table2 = viewInSlot as Table;
-				Table table3 = viewInSlot2 as Table;
+				Table leftTable = leftView as Table;
+				Table rightTable = rightView as Table;
 				// When both bottom slots hold non-temporal tables there is no slot to free, so an
 				// error is shown and logged.
-				if (!table2.IsTemporal && !table3.IsTemporal)
+				if (!leftTable.IsTemporal && !rightTable.IsTemporal)
 				{
 					UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("ERROR_TOO_MANY_TABLES"), true, UIDialog.BehaviourType.HideIfHidden, false);
 					StatisticManager.LogErrorMessage("ERROR_TOO_MANY_TABLES");
 					return;
 				}
-				if (CanSwitchTable(table2, _Type, _GameID.Value))
+				if (CanSwitchTable(leftTable, _Type, _GameID.Value))
 				{
 					if (_Switch)
 					{
@@ -179,7 +179,7 @@ public class MenuTournaments : MultiviewNode
 					}
 					return;
 				}
-				if (CanSwitchTable(table3, _Type, _GameID.Value))
+				if (CanSwitchTable(rightTable, _Type, _GameID.Value))
 				{
 					if (_Switch)
 					{
@@ -232,9 +232,9 @@ public class MenuTournaments : MultiviewNode
 		}
 		case Project.MultiviewMode.Mode2:
 		{
-			MultiviewNode viewInSlot2 = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_LEFT);
-			MultiviewNode viewInSlot3 = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_RIGHT);
-			return !MenuUtils.IsTable(viewInSlot2) || !MenuUtils.IsTable(viewInSlot3);
+			MultiviewNode leftView = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_LEFT);
+			MultiviewNode rightView = MultiviewManager.Instance.GetViewInSlot(MultiviewSlot.BOTTOM_RIGHT);
+			return !MenuUtils.IsTable(leftView) || !MenuUtils.IsTable(rightView);
 		}
 		}
 		return true;
