@@ -52,16 +52,16 @@ public class UISettingsPush : UINode
 	private void CreateView(Rect _Area)
 	{
 		UINode uINode = UILinkedList.Create(null, "settings_list", new Rect(0f, 0f, 740f, 0f), UILinkedList.Direction.Vertical);
-		Rect _rect = new Rect(0f, 10f, 260f, 68f);
-		Rect _rect2 = new Rect(_rect.xMax + 30f, 21f, 144f, 44f);
+		Rect labelRect = new Rect(0f, 10f, 260f, 68f);
+		Rect toggleRect = new Rect(labelRect.xMax + 30f, 21f, 144f, 44f);
 		// The description column takes the rest of the width to the right of the toggle, keeping
 		// an 80-unit margin.
-		Rect _rect3 = new Rect(_rect2.xMax + 30f, 10f, _Area.xMax - _rect2.xMax - 80f, 68f);
+		Rect descriptionRect = new Rect(toggleRect.xMax + 30f, 10f, _Area.xMax - toggleRect.xMax - 80f, 68f);
 		UINode.Create(uINode, "empty", new Rect(0f, 0f, 740f, 30f));
-		float _x = 42f;
-		UINode uINode2 = UINode.Create(uINode, "daily_bonus", new Rect(42f, 0f, _Area.xMax - _x, Mathf.Max(68f, 44f)));
-		UIText.Create(uINode2, "daily_bonus_label", _rect, Language.Get("SETTINGS_PUSH_DAILY_BONUS"), UIRender.GetStyle("settings_param_label_right"));
-		UIUtils.CreateToggle(uINode2, _rect2, m_PushSettings.ReceiveDailyBonus, delegate(bool _Value)
+		float rowX = 42f;
+		UINode dailyBonusRow = UINode.Create(uINode, "daily_bonus", new Rect(42f, 0f, _Area.xMax - rowX, Mathf.Max(68f, 44f)));
+		UIText.Create(dailyBonusRow, "daily_bonus_label", labelRect, Language.Get("SETTINGS_PUSH_DAILY_BONUS"), UIRender.GetStyle("settings_param_label_right"));
+		UIUtils.CreateToggle(dailyBonusRow, toggleRect, m_PushSettings.ReceiveDailyBonus, delegate(bool _Value)
 		{
 			// The toggle flips immediately. The stored settings are replaced only when the server
 			// replies, and no error callback is passed here.
@@ -71,10 +71,10 @@ public class UISettingsPush : UINode
 			}));
 			return true;
 		});
-		UIText.Create(uINode2, "daily_bonus_desc", _rect3, Language.Get("SETTINGS_PUSH_DAILY_BONUS_DESC"), UIRender.GetStyle("settings_param_description"));
-		UINode uINode3 = UINode.Create(uINode, "gifts", new Rect(42f, 0f, _Area.xMax - _x, Mathf.Max(68f, 44f)));
-		UIText.Create(uINode3, "gifts_label", _rect, Language.Get("SETTINGS_PUSH_FRIENDS_ACTIONS"), UIRender.GetStyle("settings_param_label_right"));
-		UIUtils.CreateToggle(uINode3, _rect2, m_PushSettings.ReceiveGifts, delegate(bool _Value)
+		UIText.Create(dailyBonusRow, "daily_bonus_desc", descriptionRect, Language.Get("SETTINGS_PUSH_DAILY_BONUS_DESC"), UIRender.GetStyle("settings_param_description"));
+		UINode giftsRow = UINode.Create(uINode, "gifts", new Rect(42f, 0f, _Area.xMax - rowX, Mathf.Max(68f, 44f)));
+		UIText.Create(giftsRow, "gifts_label", labelRect, Language.Get("SETTINGS_PUSH_FRIENDS_ACTIONS"), UIRender.GetStyle("settings_param_label_right"));
+		UIUtils.CreateToggle(giftsRow, toggleRect, m_PushSettings.ReceiveGifts, delegate(bool _Value)
 		{
 			GameClient.instance.Send(new UpdateSettings(PushType.Gifts, _Value, delegate(PushSettings _Response)
 			{
@@ -82,10 +82,10 @@ public class UISettingsPush : UINode
 			}));
 			return true;
 		});
-		UIText.Create(uINode3, "gifts_desc", _rect3, Language.Get("SETTINGS_PUSH_FRIENDS_ACTIONS_DESC"), UIRender.GetStyle("settings_param_description"));
-		UINode uINode4 = UINode.Create(uINode, "friends_actions", new Rect(42f, 0f, _Area.xMax - _x, Mathf.Max(68f, 44f)));
-		UIText.Create(uINode4, "friends_actions_label", _rect, Language.Get("SETTINGS_PUSH_NEW_FRIENDS"), UIRender.GetStyle("settings_param_label_right"));
-		UIUtils.CreateToggle(uINode4, _rect2, m_PushSettings.ReceiveFriendsActivity, delegate(bool _Value)
+		UIText.Create(giftsRow, "gifts_desc", descriptionRect, Language.Get("SETTINGS_PUSH_FRIENDS_ACTIONS_DESC"), UIRender.GetStyle("settings_param_description"));
+		UINode friendsActionsRow = UINode.Create(uINode, "friends_actions", new Rect(42f, 0f, _Area.xMax - rowX, Mathf.Max(68f, 44f)));
+		UIText.Create(friendsActionsRow, "friends_actions_label", labelRect, Language.Get("SETTINGS_PUSH_NEW_FRIENDS"), UIRender.GetStyle("settings_param_label_right"));
+		UIUtils.CreateToggle(friendsActionsRow, toggleRect, m_PushSettings.ReceiveFriendsActivity, delegate(bool _Value)
 		{
 			GameClient.instance.Send(new UpdateSettings(PushType.Friends, _Value, delegate(PushSettings _Response)
 			{
@@ -93,10 +93,10 @@ public class UISettingsPush : UINode
 			}));
 			return true;
 		});
-		UIText.Create(uINode4, "friends_actions_desc", _rect3, Language.Get("SETTINGS_PUSH_NEW_FRIENDS_DESC"), UIRender.GetStyle("settings_param_description"));
-		UINode uINode5 = UINode.Create(uINode, "invites", new Rect(42f, 0f, _Area.xMax - _x, Mathf.Max(68f, 44f)));
-		UIText.Create(uINode5, "invites_label", _rect, Language.Get("SETTINGS_PUSH_INVITE"), UIRender.GetStyle("settings_param_label_right"));
-		UIUtils.CreateToggle(uINode5, _rect2, m_PushSettings.ReceiveInvites, delegate(bool _Value)
+		UIText.Create(friendsActionsRow, "friends_actions_desc", descriptionRect, Language.Get("SETTINGS_PUSH_NEW_FRIENDS_DESC"), UIRender.GetStyle("settings_param_description"));
+		UINode invitesRow = UINode.Create(uINode, "invites", new Rect(42f, 0f, _Area.xMax - rowX, Mathf.Max(68f, 44f)));
+		UIText.Create(invitesRow, "invites_label", labelRect, Language.Get("SETTINGS_PUSH_INVITE"), UIRender.GetStyle("settings_param_label_right"));
+		UIUtils.CreateToggle(invitesRow, toggleRect, m_PushSettings.ReceiveInvites, delegate(bool _Value)
 		{
 			GameClient.instance.Send(new UpdateSettings(PushType.Invites, _Value, delegate(PushSettings _Response)
 			{
@@ -104,10 +104,10 @@ public class UISettingsPush : UINode
 			}));
 			return true;
 		});
-		UIText.Create(uINode5, "invites_desc", _rect3, Language.Get("SETTINGS_PUSH_INVITE_DESC"), UIRender.GetStyle("settings_param_description"));
-		UINode uINode6 = UINode.Create(uINode, "messages", new Rect(42f, 0f, _Area.xMax - _x, Mathf.Max(68f, 44f)));
-		UIText.Create(uINode6, "messages_label", _rect, Language.Get("SETTINGS_PUSH_MESSAGES"), UIRender.GetStyle("settings_param_label_right"));
-		UIUtils.CreateToggle(uINode6, _rect2, m_PushSettings.ReceiveMessages, delegate(bool _Value)
+		UIText.Create(invitesRow, "invites_desc", descriptionRect, Language.Get("SETTINGS_PUSH_INVITE_DESC"), UIRender.GetStyle("settings_param_description"));
+		UINode messagesRow = UINode.Create(uINode, "messages", new Rect(42f, 0f, _Area.xMax - rowX, Mathf.Max(68f, 44f)));
+		UIText.Create(messagesRow, "messages_label", labelRect, Language.Get("SETTINGS_PUSH_MESSAGES"), UIRender.GetStyle("settings_param_label_right"));
+		UIUtils.CreateToggle(messagesRow, toggleRect, m_PushSettings.ReceiveMessages, delegate(bool _Value)
 		{
 			GameClient.instance.Send(new UpdateSettings(PushType.Messages, _Value, delegate(PushSettings _Response)
 			{
@@ -115,8 +115,8 @@ public class UISettingsPush : UINode
 			}));
 			return true;
 		});
-		UIText.Create(uINode6, "messages_desc", _rect3, Language.Get("SETTINGS_PUSH_MESSAGES_DESC"), UIRender.GetStyle("settings_param_description"));
-		UINode.Create(uINode, "empty", new Rect(0f, 0f, _Area.xMax - _x, 30f));
+		UIText.Create(messagesRow, "messages_desc", descriptionRect, Language.Get("SETTINGS_PUSH_MESSAGES_DESC"), UIRender.GetStyle("settings_param_description"));
+		UINode.Create(uINode, "empty", new Rect(0f, 0f, _Area.xMax - rowX, 30f));
 		// Same rule as the general page: scroll only when the content, less its 60 units of
 		// padding, is taller than the area. The list is not centred here.
 		if (uINode.RectInLCS.height - 60f > _Area.height)
