@@ -146,16 +146,16 @@ public class UIGameSelectorBurger : UINode
 		this.m_ShadowEndPositions[2] = this.m_ShadowStartPositions[2];
 		for (int j = 0; j < 3; j++)
 		{
-			UINode uinode = UIImage.Create(this, "shadow_" + j, new Rect(0f, 0f, this.WIDTH, this.SHADOW_HEIGHT), UIRender.GetStyle("white_pattern"), false);
+			UINode shadow = UIImage.Create(this, "shadow_" + j, new Rect(0f, 0f, this.WIDTH, this.SHADOW_HEIGHT), UIRender.GetStyle("white_pattern"), false);
 			// Re-centres the image on the node origin so the rotation in ProcessPhase turns it
 			// about its middle.
-			uinode.RectInLCS = new Rect(-uinode.RectInLCS.size / 2f, uinode.RectInLCS.size);
-			uinode.Alpha = 0.15f;
-			this.m_Shadows[j] = uinode;
-			UINode uinode2 = UIImage.Create(this, "line_" + j, new Rect(0f, 0f, this.WIDTH, this.LINE_HEIGHT), UIRender.GetStyle("white_pattern"), false);
-			uinode2.RectInLCS = new Rect(-uinode2.RectInLCS.size / 2f, uinode2.RectInLCS.size);
-			uinode2.Color = Color.black;
-			this.m_Lines[j] = uinode2;
+			shadow.RectInLCS = new Rect(-shadow.RectInLCS.size / 2f, shadow.RectInLCS.size);
+			shadow.Alpha = 0.15f;
+			this.m_Shadows[j] = shadow;
+			UINode line = UIImage.Create(this, "line_" + j, new Rect(0f, 0f, this.WIDTH, this.LINE_HEIGHT), UIRender.GetStyle("white_pattern"), false);
+			line.RectInLCS = new Rect(-line.RectInLCS.size / 2f, line.RectInLCS.size);
+			line.Color = Color.black;
+			this.m_Lines[j] = line;
 		}
 		this.ProcessPhase();
 	}

@@ -91,14 +91,14 @@ public class UILobbySplash : UINode
     UIStyle uIStyle = UIRender.GetStyle("lobby_poker_anim_pro_text");
     uIStyle.FontSize = 72;
     UIText.Create(uINode, "pro_text", new Rect(uINode.RectInLCS.center.x - 225f, uINode.RectInLCS.center.y - 65f, 450f, 80f), Language.Get("LOBBY_TABLE_PRO_CATEGORIES").ToUpperInvariant(), uIStyle);
-    float x = uIImage.Rect.xMin + 11.5f;
-    float y2 = uIImage.Rect.yMin + 25f;
-    UINode uINode2 = UIImage.Create(uINode, "glow_star", new Rect(x - 100f, y2 - 100f, 200f, 200f), UIRender.GetStyle("lobby_poker_anim_glow_star"));
-    uINode2.Offset += uINode2.Rect.size / 2f;
-    uINode2.RectInLCS = new Rect(-uINode2.Rect.size / 2f, uINode2.Rect.size);
-    UINode uINode3 = UIImage.Create(uINode, "star", new Rect(x - 35f, y2 - 35f, 70f, 70f), UIRender.GetStyle("lobby_poker_anim_star"));
-    uINode3.Offset += uINode3.Rect.size / 2f;
-    uINode3.RectInLCS = new Rect(-uINode3.Rect.size / 2f, uINode3.Rect.size);
+    float starX = uIImage.Rect.xMin + 11.5f;
+    float starY = uIImage.Rect.yMin + 25f;
+    UINode glowStarImage = UIImage.Create(uINode, "glow_star", new Rect(starX - 100f, starY - 100f, 200f, 200f), UIRender.GetStyle("lobby_poker_anim_glow_star"));
+    glowStarImage.Offset += glowStarImage.Rect.size / 2f;
+    glowStarImage.RectInLCS = new Rect(-glowStarImage.Rect.size / 2f, glowStarImage.Rect.size);
+    UINode starImage = UIImage.Create(uINode, "star", new Rect(starX - 35f, starY - 35f, 70f, 70f), UIRender.GetStyle("lobby_poker_anim_star"));
+    starImage.Offset += starImage.Rect.size / 2f;
+    starImage.RectInLCS = new Rect(-starImage.Rect.size / 2f, starImage.Rect.size);
   }
 
   private IEnumerator BlurAnimation(bool _Short, System.Action _SwitchColor)
