@@ -240,9 +240,9 @@ public class GUIControlBarHD : GUIControlBar
         m_SpinRightArrow.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
         m_SpinRightArrowCenter = UINode.Create(m_SpinRightArrow, "right_arrow_center", new Rect(-10f, -13f, 0f, 0f), false);
         UIImage.Create(m_SpinRightArrowCenter, "left_arrow", new Rect(-10f, -13f, 20f, 26f), UIRender.GetStyle("game_control_button_spin_arrow_hd"), false).DisablePixelPerfect();
-        UINode _Node2 = UINode.Create(m_SpinButton, "ball_node", new Rect(_Center.x - 2f, _Center.y - 13f, 0f, 0f), false);
-        _Node2.transform.localEulerAngles = new Vector3(0f, 0f, -16f);
-        m_SpinButtonBall = UIImage.Create(_Node2, "ball", new Rect(0f, 0f, 3f, 3f), UIRender.GetStyle("game_control_button_spin_ball"), false);
+        UINode _BallNode = UINode.Create(m_SpinButton, "ball_node", new Rect(_Center.x - 2f, _Center.y - 13f, 0f, 0f), false);
+        _BallNode.transform.localEulerAngles = new Vector3(0f, 0f, -16f);
+        m_SpinButtonBall = UIImage.Create(_BallNode, "ball", new Rect(0f, 0f, 3f, 3f), UIRender.GetStyle("game_control_button_spin_ball"), false);
         ((UIImage)m_SpinButtonBall).DisablePixelPerfect();
         m_SpinButtonBallGlow = UINode.Create(m_SpinButtonBall, "glow_pivot", new Rect(1f, 1f, 0f, 0f), false);
         UIImage.Create(m_SpinButtonBallGlow, "glow", new Rect(-12f, -12f, 24f, 24f), UIRender.GetStyle("game_control_button_spin_ball_slow"), false).DisablePixelPerfect();

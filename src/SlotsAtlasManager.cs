@@ -177,10 +177,10 @@ public class SlotsAtlasManager : SingleAtlas
 		}
 
 		// Halves the height once more after blurring.
-		RenderTexture _RenderTexture2 = RenderTexture.GetTemporary(_Width, _Height / 2);
-		Graphics.Blit(_RenderTexture, _RenderTexture2);
+		RenderTexture _HalfHeightTexture = RenderTexture.GetTemporary(_Width, _Height / 2);
+		Graphics.Blit(_RenderTexture, _HalfHeightTexture);
 		RenderTexture.ReleaseTemporary(_RenderTexture);
-		_RenderTexture = _RenderTexture2;
+		_RenderTexture = _HalfHeightTexture;
 
 		_RenderTexture.ToTexture2D(m_MotionBlur, false);
 		RenderTexture.ReleaseTemporary(_RenderTexture);

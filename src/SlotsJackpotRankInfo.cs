@@ -44,12 +44,12 @@ public class SlotsJackpotRankInfo
 		{
 			for (int _Index = 0; _Index < _RankInfos.Length - 1; _Index++)
 			{
-				int _Index2 = _Index + 1;
+				int _NextIndex = _Index + 1;
 				SlotsJackpotRankInfo _Rank = _RankInfos[_Index];
-				SlotsJackpotRankInfo _Rank2 = _RankInfos[_Index2];
-				if (_Rank != null && _Rank2 != null && _Rank2.Rank - _Rank.Rank > 1)
+				SlotsJackpotRankInfo _NextRank = _RankInfos[_NextIndex];
+				if (_Rank != null && _NextRank != null && _NextRank.Rank - _Rank.Rank > 1)
 				{
-					_RankGaps[_Index] = _Rank2.Rank - _Rank.Rank - 1;
+					_RankGaps[_Index] = _NextRank.Rank - _Rank.Rank - 1;
 				}
 			}
 

@@ -69,7 +69,7 @@ public class UIStoreItemShowcaseView : UINode
 		Create(_Rect);
 
 		// Negative top inset lets the card grow 3 px upward while the bottom shrinks by 10.
-		Rect _Rect2 = new RectOffset(5, 5, -3, 10).Add(this.RectInLCS);
+		Rect _CardRect = new RectOffset(5, 5, -3, 10).Add(this.RectInLCS);
 
 		UINode _Tier = UINode.Create(this, "normal", this.RectInLCS, false);
 		UINode _ActiveTier = UINode.Create(this, "active", this.RectInLCS, false);
@@ -82,14 +82,14 @@ public class UIStoreItemShowcaseView : UINode
 		// The two halves overlap by half the right frame's left border, so the seam falls inside
 		// the border art; e.g. a 160 wide rect with a 20 border gives a left part of 70 starting
 		// at x and a right part of 90 starting at x+70.
-		Rect _LeftFrameRect = new Rect(_Rect2.x, _Rect2.y, _Rect2.width * 0.5f - _FrameRightStyle.Border.left * 0.5f, _Rect2.height);
-		Rect _RightFrameRect = new Rect(_Rect2.x + _Rect2.width * 0.5f - _FrameRightStyle.Border.left * 0.5f, _Rect2.y, (_Rect2.width + _FrameRightStyle.Border.left) * 0.5f, _Rect2.height);
+		Rect _LeftFrameRect = new Rect(_CardRect.x, _CardRect.y, _CardRect.width * 0.5f - _FrameRightStyle.Border.left * 0.5f, _CardRect.height);
+		Rect _RightFrameRect = new Rect(_CardRect.x + _CardRect.width * 0.5f - _FrameRightStyle.Border.left * 0.5f, _CardRect.y, (_CardRect.width + _FrameRightStyle.Border.left) * 0.5f, _CardRect.height);
 
-		Rect _Rect3 = _FrameLeftStyle.RemovePaddingFromRect(_LeftFrameRect);
-		Rect _Rect4 = _FrameRightStyle.RemovePaddingFromRect(_RightFrameRect);
+		Rect _LeftInnerRect = _FrameLeftStyle.RemovePaddingFromRect(_LeftFrameRect);
+		Rect _RightInnerRect = _FrameRightStyle.RemovePaddingFromRect(_RightFrameRect);
 
 		// One background spans both halves, using the left half's height for the whole card.
-		Rect _BackgroundRect = new Rect(_Rect3.x, _Rect3.y, _Rect3.width + _Rect4.width, _Rect3.height);
+		Rect _BackgroundRect = new Rect(_LeftInnerRect.x, _LeftInnerRect.y, _LeftInnerRect.width + _RightInnerRect.width, _LeftInnerRect.height);
 
 		UIImage.Create(_Tier, "back", _BackgroundRect, _Item.Skin.FrameBack);
 
