@@ -181,7 +181,7 @@ public class Slots : Table, IEventPresenter
     {
       if (this.Session != null)
         return this.Session.Table as SlotsTableInfo;
-      return (SlotsTableInfo) null;
+      return null;
     }
   }
 
@@ -324,8 +324,8 @@ public class Slots : Table, IEventPresenter
   {
     // A pending leave request tells the table manager while the view is detached.
     if (this.LeaveRequest)
-      TableManager.Instance.Leave(this.Session.Table, (Action) null);
-    if ((UnityEngine.Object) this.SoundStore != (UnityEngine.Object) null)
+      TableManager.Instance.Leave(this.Session.Table, null);
+    if (this.SoundStore != null)
       this.SoundStore.Enabled = false;
     base.OnDetachView();
   }
@@ -357,12 +357,12 @@ public class Slots : Table, IEventPresenter
     EventSink.ConnectionState -= new ConnectionStateEventHandler(this.EventSink_ConnectionState);
     EventSink.SlotsPlayerJoin -= new SlotsPlayerJoinEventHandler(this.EventSink_SlotsPlayerJoin);
     EventSink.SlotsPlayerLeave -= new SlotsPlayerLeaveEventHandler(this.EventSink_SlotsPlayerLeave);
-    EventManager.Instance.UnregisterPresenter((IEventPresenter) this);
+    EventManager.Instance.UnregisterPresenter(this);
     EventManager.Instance.StopDelayEvents(EventManager.GameEventTypes);
-    if ((UnityEngine.Object) this.m_SlotsCamera != (UnityEngine.Object) null)
+    if (this.m_SlotsCamera != null)
       this.m_SlotsCamera.Remove(-1f);
     // Passing a null round stops the active round without starting another.
-    this.NewRound((SlotsRound) null);
+    this.NewRound(null);
   }
 
   public override void SetLayer(int _Layer)
@@ -397,7 +397,7 @@ public class Slots : Table, IEventPresenter
     this.m_Initialized = true;
     this.Initialize(_GameID);
     this.TouchOffset = UICamera.ScreenRectOffset;
-    this.m_Animator = !ExtensionUINode.IsNotNULL(_SlotsLoader) ? (SlotsLobbyAnimator) null : _SlotsLoader.Animator;
+    this.m_Animator = !ExtensionUINode.IsNotNULL(_SlotsLoader) ? null : _SlotsLoader.Animator;
     this.m_JackpotWinnersInfo = new Queue<SlotsJackpotWinnersEventArgs>();
     this.m_Processes = new Queue<Action>();
     this.m_JackpotRefreshTime = Time.time;
@@ -409,20 +409,20 @@ public class Slots : Table, IEventPresenter
     SlotsTableInfo slotsTableInfo = _State as SlotsTableInfo;
     // A table without type info gets an empty one, so line and colour lookups later never see
     // null.
-    this.m_TypeInfo = (!(slotsTableInfo != null) || slotsTableInfo.TypeInfo == null ? new SlotsTypeInfo((System.Xml.Linq.XElement) null) : slotsTableInfo.TypeInfo);
+    this.m_TypeInfo = (!(slotsTableInfo != null) || slotsTableInfo.TypeInfo == null ? new SlotsTypeInfo(null) : slotsTableInfo.TypeInfo);
     this.LoadLinesColors(this.m_TypeInfo.LineDatas);
     this.Session = _Session;
     this.State = _State;
     this.SoundStore = this.InstantiateSoundStore();
     // The first player listed on the table is taken as the local seat.
-    this.Player = this.TableInfo == null || this.TableInfo.Players == null ? (PlayerInfo) null : this.TableInfo.Players.FirstOrDefault<PlayerInfo>();
+    this.Player = this.TableInfo == null || this.TableInfo.Players == null ? null : this.TableInfo.Players.FirstOrDefault<PlayerInfo>();
   }
 
   public void CreateView()
   {
     // The jackpot area is laid out only when the table already has jackpot data.
-    this.m_SlotsView = UISlotsView.Create((UINode) this, UICamera.ScreenRect, this, this.m_TypeInfo, SlotsUtils.GetColumnCount(), SlotsUtils.GetRowCount(), this.SlotsTableInfo != null && this.SlotsTableInfo.JackpotInfo != null);
-    this.m_BonusView = UINode.Create((UINode) this, "bonus_view", UICamera.ScreenRect, false);
+    this.m_SlotsView = UISlotsView.Create(this, UICamera.ScreenRect, this, this.m_TypeInfo, SlotsUtils.GetColumnCount(), SlotsUtils.GetRowCount(), this.SlotsTableInfo != null && this.SlotsTableInfo.JackpotInfo != null);
+    this.m_BonusView = UINode.Create(this, "bonus_view", UICamera.ScreenRect, false);
     this.m_BonusView.gameObject.SetActive(false);
     if (Account.instance.EnableMultiview)
     {
@@ -430,9 +430,9 @@ public class Slots : Table, IEventPresenter
       this.m_SlotsCamera = gameObject.AddComponent<SlotsCamera>();
       this.m_SlotsCamera.Init(this);
     }
-    this.m_WindowNode = UINode.Create((UINode) this, "window_node", UICamera.ScreenRect, false);
+    this.m_WindowNode = UINode.Create(this, "window_node", UICamera.ScreenRect, false);
     this.m_SlotsLogo = UISlotsLogo.Create(this.m_SlotsView.LogoNode, this.m_SlotsView.LogoNode.RectInLCS, this.SlotsType);
-    this.m_ControlBar = GUIControlBarSlots.Create(this.m_SlotsView.ControlNode, this.m_SlotsView.ControlNode.RectInLCS, this, this.SlotsTableInfo != null && this.SlotsTableInfo.Category != null && this.SlotsTableInfo.Category.Bets != null ? this.SlotsTableInfo.Category.Bets.Select<SlotsBetInfo, long>((Func<SlotsBetInfo, long>) (_Bet => _Bet.Amount)).ToArray<long>() : (long[]) null, this.SlotsSoundStore);
+    this.m_ControlBar = GUIControlBarSlots.Create(this.m_SlotsView.ControlNode, this.m_SlotsView.ControlNode.RectInLCS, this, this.SlotsTableInfo != null && this.SlotsTableInfo.Category != null && this.SlotsTableInfo.Category.Bets != null ? this.SlotsTableInfo.Category.Bets.Select<SlotsBetInfo, long>(_Bet => _Bet.Amount).ToArray<long>() : null, this.SlotsSoundStore);
     UISlotsSwipePanel.Create(this.m_SlotsView.ReelsNode, "reels_swipe_panel", this.m_SlotsView.ReelsNode.RectInLCS, UISlotsSwipePanel.SwipeType.Down, (Action) (() =>
     {
       // Swiping starts only a regular spin, and not while free, second-chance, automatic or
@@ -448,10 +448,10 @@ public class Slots : Table, IEventPresenter
     float jackpotBottomMargin = !AppConfig.IS_HD ? 90.0f : 80.0f;
     float jackpotHeight = this.RectInLCS.height - jackpotTop - jackpotBottomMargin;
     Rect jackpotNodeRect = this.m_SlotsView.JackpotNode.RectInLCS;
-    UINode uiNode = UINode.Create((UINode) this.m_SlotsView.JackpotNode, "jackpot_pivot", new Rect(jackpotNodeRect.xMax - 10f, jackpotTop, 0.0f, 0.0f), false);
+    UINode uiNode = UINode.Create(this.m_SlotsView.JackpotNode, "jackpot_pivot", new Rect(jackpotNodeRect.xMax - 10f, jackpotTop, 0.0f, 0.0f), false);
     uiNode.RectInLCS = new Rect(-200f, 0.0f, 200f, jackpotHeight / jackpotScale);
     uiNode.transform.localScale = new Vector3(jackpotScale, jackpotScale, 1f);
-    this.m_SlotsJackpot = UISlotsJackpot.Create(uiNode, "jackpot", new Rect(0.0f, 0.0f, 200f, 200f), new Rect(0.0f, 0.0f, 200f, uiNode.RectInLCS.height), (Action<bool, bool>) ((_ShowStars, _ShowPayouts) => StatisticManager.LogSlotsJackotTableStateChanging(this.SlotsType, this.CategoryID, _ShowStars, _ShowPayouts)));
+    this.m_SlotsJackpot = UISlotsJackpot.Create(uiNode, "jackpot", new Rect(0.0f, 0.0f, 200f, 200f), new Rect(0.0f, 0.0f, 200f, uiNode.RectInLCS.height), (_ShowStars, _ShowPayouts) => StatisticManager.LogSlotsJackotTableStateChanging(this.SlotsType, this.CategoryID, _ShowStars, _ShowPayouts));
     this.m_BetTutorial = UISlotsBetTutorial.Create(this.m_SlotsView.TutorialNode, "raise_bet_tutorial", this.m_SlotsView.TutorialNode.RectInLCS, this.m_SlotsJackpot, this.m_SlotsView.GetReel(this.m_SlotsView.ReelsCount - 1), this.m_SlotsView.JackpotStarStyle, this.SlotsSoundStore);
     GUISlotsMenuBar.Create(this.m_SlotsView.MenuNode, this.m_SlotsView.MenuNode.RectInLCS, this);
     SlotsTableInfo state = this.State as SlotsTableInfo;
@@ -472,9 +472,9 @@ public class Slots : Table, IEventPresenter
     this.m_PlayerReady = true;
     // A non-account player, or no player at all, watches only. Spin then opens the join flow
     // instead of betting.
-    this.Spectate = this.Player == (PlayerInfo) null || !this.Player.IsAccount;
+    this.Spectate = this.Player == null || !this.Player.IsAccount;
     this.PlayAmbiance();
-    EventManager.Instance.RegisterPresenter((IEventPresenter) this);
+    EventManager.Instance.RegisterPresenter(this);
     // Play may come after a spin result has already filled the queue. The chain is started here
     // only when it isn't running yet.
     if (this.m_ProcessesRunning)
@@ -501,17 +501,17 @@ public class Slots : Table, IEventPresenter
   {
     if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
       this.m_ControlBar.AutoSpin = false;
-    if ((UnityEngine.Object) this.m_Animator != (UnityEngine.Object) null)
+    if (this.m_Animator != null)
     {
       MultiviewManager.Instance.SwitchToView(this.Slot, true);
-      this.CreateLeaveDialog(Language.Get(this.DialogLeaveTableTitleKey, false, (string) null), Language.Get(this.DialogLeaveTableTextKey, false, (string) null), (Action<bool>) (_Quit =>
+      this.CreateLeaveDialog(Language.Get(this.DialogLeaveTableTitleKey, false, null), Language.Get(this.DialogLeaveTableTextKey, false, null), (Action<bool>) (_Quit =>
       {
         if (!_Quit)
           return;
         if (this.m_Processes != null)
           this.m_Processes.Clear();
         this.SlotsSoundStore.Enabled = false;
-        new UISlotsLoader.LoaderFactory(this.SlotsType, (UISlotsTableView) null, this.m_Animator, this.Slot).Instantiate(string.Empty, (Action<IUISplash>) (_Splash =>
+        new UISlotsLoader.LoaderFactory(this.SlotsType, null, this.m_Animator, this.Slot).Instantiate(string.Empty, (Action<IUISplash>) (_Splash =>
         {
           UISlotsLoader uiSlotsLoader = _Splash as UISlotsLoader;
           if (ExtensionUINode.IsNotNULL(uiSlotsLoader))
@@ -519,35 +519,35 @@ public class Slots : Table, IEventPresenter
             {
               if (!ExtensionUINode.IsNotNULL(this))
                 return;
-              this.QuitToMenu(false, false, (string) null, (string) null, (Action<bool>) null, new MultiviewSlot?(), true);
+              this.QuitToMenu(false, false, null, null, null, new MultiviewSlot?(), true);
             }));
           else
-            this.QuitToMenu(false, false, (string) null, (string) null, (Action<bool>) null, new MultiviewSlot?(), true);
+            this.QuitToMenu(false, false, null, null, null, new MultiviewSlot?(), true);
         }));
       }));
     }
     else
-      this.QuitToMenu(false, !this.Spectate, (string) null, (string) null, (Action<bool>) null, new MultiviewSlot?(), true);
+      this.QuitToMenu(false, !this.Spectate, null, null, null, new MultiviewSlot?(), true);
   }
 
   public void Standup()
   {
     UIProcessing.Instantiate();
-    GameClient.instance.Send((Packet) new StandupSlots(this.Session.Table.ID, new Action(UIProcessing.DestroyInstance), (Action<string>) (_Error => UIProcessing.DestroyInstance()), new Action(UIProcessing.DestroyInstance)));
+    GameClient.instance.Send(new StandupSlots(this.Session.Table.ID, new Action(UIProcessing.DestroyInstance), _Error => UIProcessing.DestroyInstance(), new Action(UIProcessing.DestroyInstance)));
   }
 
   public void Spin(SlotsSpinType _SpinType)
   {
     if (this.Spectate)
     {
-      TableManager.Instance.Play((TableInfo) this.Session.Table, new int?(), (Action) null, new ExternalApp.Location?(), true, (IUISplashFactory) null);
+      TableManager.Instance.Play(this.Session.Table, new int?(), null, new ExternalApp.Location?(), true, null);
     }
     else
     {
       if (this.IsSpinning || !this.CanSpin)
         return;
       SlotsTableInfo slotsTableInfo = this.SlotsTableInfo;
-      if (slotsTableInfo == null || this.Player == (PlayerInfo) null)
+      if (slotsTableInfo == null || this.Player == null)
         return;
       long amount = (long) this.Player.DAmount;
       long betAmount = !ExtensionUINode.IsNotNULL(this.m_ControlBar) ? slotsTableInfo.Category.MinBet : this.m_ControlBar.Bet;
@@ -565,7 +565,7 @@ public class Slots : Table, IEventPresenter
           this.m_ControlBar.SpinButton.SetActive(true, 0.0f);
           this.m_ControlBar.SpinButton.SetSpin(true, 0.0f);
         }
-        this.ShowDialogChipsBuyInGame(this.m_LastBet, (Action) null, (Action) null);
+        this.ShowDialogChipsBuyInGame(this.m_LastBet, null, null);
       }
       else
       {
@@ -605,14 +605,14 @@ public class Slots : Table, IEventPresenter
               return;
             this.EmergencyStopSpin();
             Print.LogError(string.Format("SPIN FAILED : {0}", _Message));
-            UIDialogText.Instantiate("spin_failed", Language.Get("ERROR", false, (string) null), Language.Get("SLOTS_DIALOG_SPIN_FAILED_TEXT", false, (string) null), true, UIDialog.BehaviourType.HideIfHidden, false);
+            UIDialogText.Instantiate("spin_failed", Language.Get("ERROR", false, null), Language.Get("SLOTS_DIALOG_SPIN_FAILED_TEXT", false, null), true, UIDialog.BehaviourType.HideIfHidden, false);
           });
           // Free and second-chance spins ask the server to advance with SlotsNext instead of
           // placing a new bet.
           if (this.IsFreeSpin || this.IsSecondChanceSpin)
-            GameClient.instance.Send((Packet) new SlotsNext(slotsTableInfo.ID, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
+            GameClient.instance.Send(new SlotsNext(slotsTableInfo.ID, dealId, null, emergencyStop, () => emergencyStop("Spin cancelled")));
           else
-            GameClient.instance.Send((Packet) new SlotsBet(slotsTableInfo.ID, betAmount, this.IsAutoSpin, dealId, (Action) null, emergencyStop, (Action) (() => emergencyStop("Spin cancelled"))));
+            GameClient.instance.Send(new SlotsBet(slotsTableInfo.ID, betAmount, this.IsAutoSpin, dealId, null, emergencyStop, () => emergencyStop("Spin cancelled")));
         }));
       }
     }
@@ -620,8 +620,8 @@ public class Slots : Table, IEventPresenter
 
   public void Setup(SlotsResultRoundEventArgs _SpinArgs)
   {
-    SlotsSpinInfo _SpinInfo = (SlotsSpinInfo) null;
-    SlotsJackpotInfo _JackpotInfo = (SlotsJackpotInfo) null;
+    SlotsSpinInfo _SpinInfo = null;
+    SlotsJackpotInfo _JackpotInfo = null;
     if (_SpinArgs != null)
     {
       _SpinInfo = _SpinArgs.SpinInfo;
@@ -636,7 +636,7 @@ public class Slots : Table, IEventPresenter
     // EmergencyStopSpin.
     if (_SpinInfo == null)
     {
-      this.SetupJackpot(_JackpotInfo, (SlotsJackpotStarsInfo) null);
+      this.SetupJackpot(_JackpotInfo, null);
       this.EmergencyStopSpin();
     }
     else
@@ -687,9 +687,9 @@ public class Slots : Table, IEventPresenter
       return;
     // Every pending bonus, free-spin, jackpot and winner item is dropped so nothing from the
     // failed spin is shown afterwards.
-    this.m_BonusArgs = (SlotsBonusRoundEventArgs) null;
-    this.m_FreeSpinArgs = (SlotsFreeSpinRoundEventArgs) null;
-    this.m_JackpotInfo = (SlotsJackpotInfo) null;
+    this.m_BonusArgs = null;
+    this.m_FreeSpinArgs = null;
+    this.m_JackpotInfo = null;
     this.m_ExtraFreeSpins = 0;
     if (this.m_JackpotWinnersInfo != null)
       this.m_JackpotWinnersInfo.Clear();
@@ -704,7 +704,7 @@ public class Slots : Table, IEventPresenter
     if (!ExtensionUINode.IsNotNULL(this.m_SlotsView))
       return;
     // AutoSpin was set to false just above, so this always takes the values 40 and 5.
-    this.m_SlotsView.StopSpin(this.m_ControlBar.AutoSpin ? 20 : 40, this.m_ControlBar.AutoSpin ? 0 : 5, (Action) (() => this.OnSpinFinished((SlotsSpinInfo) null)));
+    this.m_SlotsView.StopSpin(this.m_ControlBar.AutoSpin ? 20 : 40, this.m_ControlBar.AutoSpin ? 0 : 5, () => this.OnSpinFinished(null));
   }
 
   public void Paytable()
@@ -738,11 +738,11 @@ public class Slots : Table, IEventPresenter
     SlotsCategory category = slotsTableInfo.Category;
     if (category == null | !ExtensionUINode.IsNotNULL(this.m_BetTutorial) || (!ExtensionUINode.IsNotNULL(this.m_SlotsJackpot) || category.Bets == null))
       return;
-    SlotsBetInfo slotsBetInfo = ((IEnumerable<SlotsBetInfo>) category.Bets).FirstOrDefault<SlotsBetInfo>((Func<SlotsBetInfo, bool>) (_Info => (long) _Info.Amount == _Bet));
+    SlotsBetInfo slotsBetInfo = ((IEnumerable<SlotsBetInfo>) category.Bets).FirstOrDefault<SlotsBetInfo>(_Info => (long) _Info.Amount == _Bet);
     if (slotsBetInfo == null)
       return;
     if (ExtensionUINode.IsNotNULL(this.m_SlotsView))
-      this.m_SlotsView.HideLines(0.0f, (Action) null);
+      this.m_SlotsView.HideLines(0.0f, null);
     this.m_BetTutorial.Show(slotsBetInfo.Stars, (Action) (() =>
     {
       if (!ExtensionUINode.IsNotNULL(this) || !ExtensionUINode.IsNotNULL(this.m_SlotsView) || this.IsSpinning)
@@ -775,24 +775,24 @@ public class Slots : Table, IEventPresenter
 
   public override UINode GetGiftView(ulong _PlayerID)
   {
-    return (UINode) null;
+    return null;
   }
 
   public override GUIPlayerChatView.BaloonStyle GetBaloonStyle(PlayerBase _Player)
   {
-    return (GUIPlayerChatView.BaloonStyle) null;
+    return null;
   }
 
   public override double GetPlayerAmount(PlayerInfo _PlayerInfo)
   {
-    if (this.Player != (PlayerInfo) null && _PlayerInfo != (PlayerInfo) null && _PlayerInfo.ID == this.Player.ID)
+    if (this.Player != null && _PlayerInfo != null && _PlayerInfo.ID == this.Player.ID)
       return this.Player.DAmount;
     return 0.0;
   }
 
   public override bool CanInvitePlayer(PlayerInfo _Player)
   {
-    if (_Player != (PlayerInfo) null)
+    if (_Player != null)
       return !_Player.InGameTables.Any<TableInfo>((Func<TableInfo, bool>) (_Table =>
       {
         if (_Table is SlotsTableInfo && ((SlotsTableInfo) _Table).SlotsType == this.SlotsType)
@@ -813,7 +813,7 @@ public class Slots : Table, IEventPresenter
     }
     if (this.m_TypeInfo.LineDatas != null && this.m_TypeInfo.LineDatas.Length > 0)
     {
-      LineData lineData = ((IEnumerable<LineData>) this.m_TypeInfo.LineDatas).FirstOrDefault<LineData>((Func<LineData, bool>) (_LineData => _LineData.ID == _LineID));
+      LineData lineData = ((IEnumerable<LineData>) this.m_TypeInfo.LineDatas).FirstOrDefault<LineData>(_LineData => _LineData.ID == _LineID);
       if (lineData == null)
       {
         Print.LogError(string.Format("[SlotsTypeInfo] Color for _LineID == {0} not found", _LineID));
@@ -821,7 +821,7 @@ public class Slots : Table, IEventPresenter
       }
       return lineData.Color;
     }
-    if ((UnityEngine.Object) this.m_LineColors != (UnityEngine.Object) null && this.m_LineColors.Length > _LineIndex && _LineIndex >= 0)
+    if (this.m_LineColors != null && this.m_LineColors.Length > _LineIndex && _LineIndex >= 0)
       return this.m_LineColors[_LineIndex];
     Print.LogError(string.Format("[SlotsTypeInfo] Color for _LineIndex == {0} not found", _LineIndex));
     return new SlotsLineColor();
@@ -829,9 +829,9 @@ public class Slots : Table, IEventPresenter
 
   private void EventSink_SlotsPlayerLeave(SlotsPlayerLeaveEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args) || this.Player == (PlayerInfo) null || _Args.PlayerID != this.Player.ID)
+    if (!ExtensionTable.CheckEvent(this, _Args) || this.Player == null || _Args.PlayerID != this.Player.ID)
       return;
-    this.Player = (PlayerInfo) null;
+    this.Player = null;
     this.Spectate = true;
     this.SetBalance(0L, false);
     // After leaving from the table itself the player goes back to watching it. Failing to observe
@@ -839,7 +839,7 @@ public class Slots : Table, IEventPresenter
     if (!_Args.FromTable)
       return;
     UIProcessing.Instantiate();
-    GameClient.instance.Send((Packet) new ObserveSlotsTable(this.Session.Table.ID, false, new int?(), (Action<TableInfo>) (_Table =>
+    GameClient.instance.Send(new ObserveSlotsTable(this.Session.Table.ID, false, new int?(), (Action<TableInfo>) (_Table =>
     {
       this.RefreshTable(_Table as SlotsTableInfo);
       UIProcessing.DestroyInstance();
@@ -847,37 +847,37 @@ public class Slots : Table, IEventPresenter
     {
       Print.LogError("Couldn't observe table after leaving: " + _Error);
       UIProcessing.DestroyInstance();
-      this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, (string) null), false);
+      this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, null), false);
     }), (Action) (() =>
     {
       UIProcessing.DestroyInstance();
-      this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, (string) null), false);
+      this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, null), false);
     })));
   }
 
   private void EventSink_SlotsPlayerJoin(SlotsPlayerJoinEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
     this.Player = _Args.PlayerInfo;
-    this.Spectate = this.Player == (PlayerInfo) null || !this.Player.IsAccount;
-    this.SetBalance(this.Player != (PlayerInfo) null ? (long) this.Player.DAmount : 0L, false);
+    this.Spectate = this.Player == null || !this.Player.IsAccount;
+    this.SetBalance(this.Player != null ? (long) this.Player.DAmount : 0L, false);
   }
 
   private void EventSink_SlotsRound(SlotsRoundEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
     switch (_Args.RoundType)
     {
       case SlotsRoundType.IDLE:
-        this.NewRound((SlotsRound) new SlotsRoundIdle(this, _Args));
+        this.NewRound(new SlotsRoundIdle(this, _Args));
         break;
       case SlotsRoundType.SPIN:
-        this.NewRound((SlotsRound) new SlotsRoundSpin(this, _Args));
+        this.NewRound(new SlotsRoundSpin(this, _Args));
         break;
       case SlotsRoundType.PAUSE:
-        this.NewRound((SlotsRound) new SlotsRoundPause(this, _Args));
+        this.NewRound(new SlotsRoundPause(this, _Args));
         break;
       default:
         Print.LogWarning(string.Format("Slots round '{0}' doesn't supported.", _Args.RoundType));
@@ -887,35 +887,35 @@ public class Slots : Table, IEventPresenter
 
   private void EventSink_SlotsResultRound(SlotsResultRoundEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
-    this.NewRound((SlotsRound) new SlotsRoundResult(this, _Args));
+    this.NewRound(new SlotsRoundResult(this, _Args));
   }
 
   private void EventSink_SlotsBonusRound(SlotsBonusRoundEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
-    this.NewRound((SlotsRound) new SlotsRoundBonus(this, _Args));
+    this.NewRound(new SlotsRoundBonus(this, _Args));
   }
 
   private void EventSink_SlotsSecondChanceRound(SlotsSecondChanceRoundEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
-    this.NewRound((SlotsRound) new SlotsRoundSecondChance(this, _Args));
+    this.NewRound(new SlotsRoundSecondChance(this, _Args));
   }
 
   private void EventSink_SlotsFreeSpinRound(SlotsFreeSpinRoundEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
-    this.NewRound((SlotsRound) new SlotsRoundFreeSpin(this, _Args));
+    this.NewRound(new SlotsRoundFreeSpin(this, _Args));
   }
 
   private void EventSink_SlotsJackpotWinners(SlotsJackpotWinnersEventArgs _Args)
   {
-    if (!ExtensionTable.CheckEvent((Table) this, (GameEventArgs) _Args))
+    if (!ExtensionTable.CheckEvent(this, _Args))
       return;
     // The jackpot being held for display is swapped for the next one only when the IDs match, so
     // the winners entry and the own-jackpot ordering in NextState compare the same IDs.
@@ -930,7 +930,7 @@ public class Slots : Table, IEventPresenter
   {
     if (!this.m_Initialized || !_Args.State)
       return;
-    SlotsTableInfo slotsTableInfo = (SlotsTableInfo) null;
+    SlotsTableInfo slotsTableInfo = null;
     if (_Args.Tables != null)
     {
       foreach (TableInfo table in _Args.Tables)
@@ -946,13 +946,13 @@ public class Slots : Table, IEventPresenter
     // the table is closed with an error.
     if (slotsTableInfo == null)
     {
-      this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, (string) null), false);
+      this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_SLOT", false, null), false);
     }
     else
     {
       // After a reconnect the session takes the server's copy of the table, and events buffered
       // under the old connection are discarded.
-      this.Session.Table = (TableInfo) slotsTableInfo;
+      this.Session.Table = slotsTableInfo;
       EventBuffer.CleanListenTable(this.Session.Table.ID);
       // A spin in progress is finished using the result stored on the server table. Otherwise the
       // whole table is rebuilt.
@@ -961,7 +961,7 @@ public class Slots : Table, IEventPresenter
         slotsTableInfo.InvokeRoundArgs();
         if (!ExtensionUINode.IsNotNULL(this.m_SlotsView))
           return;
-        this.m_SlotsView.StopSpin(this.IsAutoSpin, slotsTableInfo.SpinInfo != null && slotsTableInfo.SpinInfo.FreeSpin, slotsTableInfo.SpinInfo == null ? (SlotsReelInfo[]) null : slotsTableInfo.SpinInfo.ReelInfos, slotsTableInfo.SpinInfo == null ? (SlotsJackpotStarsInfo) null : slotsTableInfo.SpinInfo.JackpotStarsInfo, (Action) (() => this.OnSpinFinished(slotsTableInfo.SpinInfo)));
+        this.m_SlotsView.StopSpin(this.IsAutoSpin, slotsTableInfo.SpinInfo != null && slotsTableInfo.SpinInfo.FreeSpin, slotsTableInfo.SpinInfo == null ? null : slotsTableInfo.SpinInfo.ReelInfos, slotsTableInfo.SpinInfo == null ? null : slotsTableInfo.SpinInfo.JackpotStarsInfo, () => this.OnSpinFinished(slotsTableInfo.SpinInfo));
       }
       else
         this.RefreshTable(slotsTableInfo);
@@ -996,8 +996,8 @@ public class Slots : Table, IEventPresenter
 
   private void RefreshTable(SlotsTableInfo _SlotsTableInfo)
   {
-    SlotsSpinInfo _SpinInfo = (SlotsSpinInfo) null;
-    SlotsJackpotInfo _JackpotInfo = (SlotsJackpotInfo) null;
+    SlotsSpinInfo _SpinInfo = null;
+    SlotsJackpotInfo _JackpotInfo = null;
     if (_SlotsTableInfo != null)
     {
       _SpinInfo = _SlotsTableInfo.SpinInfo;
@@ -1006,7 +1006,7 @@ public class Slots : Table, IEventPresenter
     this.Setup(_SpinInfo, _JackpotInfo);
     if (_SlotsTableInfo != null)
       _SlotsTableInfo.InvokeRoundArgs();
-    if (this.Player != (PlayerInfo) null)
+    if (this.Player != null)
       this.SetBalance((long) this.Player.DAmount, true);
     if (!ExtensionUINode.IsNotNULL(this.m_ControlBar))
       return;
@@ -1025,7 +1025,7 @@ public class Slots : Table, IEventPresenter
     // The next poll is scheduled before sending so DoUpdate does not fire one every frame while a
     // reply is pending.
     this.m_JackpotNextRefreshTime = Time.time + JACKPOT_REFRESH_FREQUENCY;
-    GameClient.instance.Send((Packet) new SlotsJackpotStats(this.CategoryID, this.SlotsType, (Action<SlotsJackpotInfo>) (_JackpotInfo =>
+    GameClient.instance.Send(new SlotsJackpotStats(this.CategoryID, this.SlotsType, (Action<SlotsJackpotInfo>) (_JackpotInfo =>
     {
       // A poll reply is ignored when data arrived from a spin within the last 20 s, or while
       // effects are queued. Either case would let an older snapshot replace newer figures on
@@ -1035,7 +1035,7 @@ public class Slots : Table, IEventPresenter
       this.m_JackpotRefreshTime = Time.time;
       this.UpdateJackpot(_JackpotInfo);
       this.EnableJackpot(_JackpotInfo != null);
-    }), (Action<string>) null, (Action) null));
+    }), null, null));
   }
 
   public void EnableJackpot(bool _Enable)
@@ -1068,16 +1068,16 @@ public class Slots : Table, IEventPresenter
     // The second-chance finish has to run before the reel effects so the replaced reels are
     // settled when their effects play.
     if (this.IsSecondChanceSpin)
-      this.m_Processes.Enqueue((Action) (() => this.FinishSecondChance(_SpinInfo)));
-    this.m_Processes.Enqueue((Action) (() => this.ProcessReelFX(_SpinInfo)));
+      this.m_Processes.Enqueue(() => this.FinishSecondChance(_SpinInfo));
+    this.m_Processes.Enqueue(() => this.ProcessReelFX(_SpinInfo));
     // This is read before m_SpinType is reset below. A live spin gets combination effects, and a
     // restored table result only gets its last win put back.
     if (this.IsSpinning)
-      this.m_Processes.Enqueue((Action) (() => this.ProcessCombinationFX(_SpinInfo)));
+      this.m_Processes.Enqueue(() => this.ProcessCombinationFX(_SpinInfo));
     else
-      this.m_Processes.Enqueue((Action) (() => this.ProcessRestoreLastWin(_SpinInfo)));
-    this.m_Processes.Enqueue((Action) (() => this.ProcessLines(_SpinInfo)));
-    this.m_Processes.Enqueue((Action) (() => this.ProcessPayout(_SpinInfo)));
+      this.m_Processes.Enqueue(() => this.ProcessRestoreLastWin(_SpinInfo));
+    this.m_Processes.Enqueue(() => this.ProcessLines(_SpinInfo));
+    this.m_Processes.Enqueue(() => this.ProcessPayout(_SpinInfo));
     if (_SpinInfo != null && _SpinInfo.LineInfos != null && _SpinInfo.LineInfos.Length > 0)
       this.m_Processes.Enqueue((Action) (() =>
       {
@@ -1099,21 +1099,21 @@ public class Slots : Table, IEventPresenter
 
   private void RegularBonus(SlotsBonusRoundEventArgs _BonusArgs, Action _Finished)
   {
-    UISlotsBonus bonus = (UISlotsBonus) null;
+    UISlotsBonus bonus = null;
     UISlotsRegularBonusWindow bonusWindow = UISlotsRegularBonusWindow.Create(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, _BonusArgs.BonusType, (Action) (() =>
     {
       this.PlayBonusEntrySound();
       // m_Spell marks a full-screen sequence in progress. TimeToEndOfWarningPhase reports it to
       // multiview.
       this.m_Spell = true;
-      MultiviewManager.Instance.WarningViewSlot((Table) this);
+      MultiviewManager.Instance.WarningViewSlot(this);
       bonus = UISlotsBonus.Create(this.m_BonusView, "bonus", UICamera.ScreenRectOffset.Remove(this.m_BonusView.RectInLCS), _BonusArgs, this.SlotsSoundStore, this.m_BlurTexture, (Action) (() =>
       {
-        UISlotsPayoutWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, Language.Get("SLOTS_CONGRATULATIONS", false, (string) null), SlotsUtils.GetBonusRewardSubtitle(_BonusArgs.BonusType), _BonusArgs.Payout, (Action) (() =>
+        UISlotsPayoutWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, Language.Get("SLOTS_CONGRATULATIONS", false, null), SlotsUtils.GetBonusRewardSubtitle(_BonusArgs.BonusType), _BonusArgs.Payout, (Action) (() =>
         {
           this.PlayRewardSound();
           this.m_Spell = true;
-          MultiviewManager.Instance.WarningViewSlot((Table) this);
+          MultiviewManager.Instance.WarningViewSlot(this);
           this.ToggleBonus(false);
         }), (Action) (() =>
         {
@@ -1132,7 +1132,7 @@ public class Slots : Table, IEventPresenter
       this.PlayBonusAmbianceSound();
       if (!ExtensionUINode.IsNotNULL(bonus))
         return;
-      bonus.CreateContent((Action) null);
+      bonus.CreateContent(null);
     }));
     this.HidePaytable(true);
     bonusWindow.Show(0.2f);
@@ -1141,17 +1141,17 @@ public class Slots : Table, IEventPresenter
   private void OverlayBonus(SlotsBonusRoundEventArgs _BonusArgs, Action _Finished)
   {
     this.ToggleBonus(true);
-    if ((UnityEngine.Object) this.SlotsSoundStore != (UnityEngine.Object) null)
+    if (this.SlotsSoundStore != null)
       this.SlotsSoundStore.PlayOverlayBonusEntrySound();
     this.m_Spell = true;
-    MultiviewManager.Instance.WarningViewSlot((Table) this);
+    MultiviewManager.Instance.WarningViewSlot(this);
     UISlotsBonus uiSlotsBonus = UISlotsBonus.Create(this.m_BonusView, "bonus", this.m_BonusView.RectInLCS, this.m_SlotsView.ReelsRect, this.m_SlotsView.GetReelsItems(SlotsUtils.GetBonusSymbol(_BonusArgs.BonusType)), _BonusArgs, this.SlotsSoundStore, this.m_BlurTexture, (Action) (() =>
     {
       this.m_Spell = false;
       this.NextProcess();
     }));
     // The overlay bonus resumes the chain through its own callback and never calls _Finished.
-    uiSlotsBonus.CreateContent((Action) null);
+    uiSlotsBonus.CreateContent(null);
   }
 
   private void ToggleBonus(bool _Value)
@@ -1169,10 +1169,10 @@ public class Slots : Table, IEventPresenter
     // No winners, or a window that failed to create, still calls _Finished so the chain goes on.
     if (_Count > 0)
     {
-      UISlotsWindow uiSlotsWindow = UISlotsFXWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, (Func<UINode, UISlotsFX>) (_Group => UISlotsJackpotFX.Create(_Group, "jackpot_fx", _Group.RectInLCS, _Ranks, _Count, this.SoundStore as SlotsSoundStore)), (Action) (() =>
+      UISlotsWindow uiSlotsWindow = UISlotsFXWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, _Group => UISlotsJackpotFX.Create(_Group, "jackpot_fx", _Group.RectInLCS, _Ranks, _Count, this.SoundStore as SlotsSoundStore), (Action) (() =>
       {
         this.m_Spell = true;
-        MultiviewManager.Instance.WarningViewSlot((Table) this);
+        MultiviewManager.Instance.WarningViewSlot(this);
       }), (Action) (() =>
       {
         this.m_Spell = false;
@@ -1203,16 +1203,16 @@ public class Slots : Table, IEventPresenter
   private SoundStore InstantiateSoundStore()
   {
     UnityEngine.Object original = ResourceManager.Load(string.Format("Prefabs/SlotsSoundStore_{0}", this.SlotsType));
-    if (original == (UnityEngine.Object) null)
+    if (original == null)
     {
       // The message shows the path pattern, not the resolved path.
       Print.LogError(string.Format("Can't load prefab at path '{0}'", "Prefabs/SlotsSoundStore_{0}"));
-      return (SoundStore) null;
+      return null;
     }
     GameObject gameObject = (GameObject) UnityEngine.Object.Instantiate(original);
     gameObject.transform.parent = this.transform;
     SoundStore component = gameObject.GetComponent<SlotsSoundStore>();
-    component.Initialize((Table) this, this.Slot);
+    component.Initialize(this, this.Slot);
     return component;
   }
 
@@ -1280,7 +1280,7 @@ public class Slots : Table, IEventPresenter
     }
     // With no tier reached, the longest winning line picks the effect. Lines of 4 or 5 symbols
     // have one, and anything else has none.
-    switch (((IEnumerable<SlotsLineInfo>) _SpinInfo.LineInfos).Select<SlotsLineInfo, int>((Func<SlotsLineInfo, int>) (_Line => _Line.Length)).Max())
+    switch (((IEnumerable<SlotsLineInfo>) _SpinInfo.LineInfos).Select<SlotsLineInfo, int>(_Line => _Line.Length).Max())
     {
       case 4:
         return "four_of_a_kind_fx";
@@ -1324,7 +1324,7 @@ public class Slots : Table, IEventPresenter
     {
       this.m_ControlBar.SetWin(_SpinInfo != null ? _SpinInfo.Payout : 0L);
       this.m_ControlBar.SetBalanceLocked(false);
-      this.SetBalance(this.Player != (PlayerInfo) null ? (long) this.Player.DAmount : 0L, false);
+      this.SetBalance(this.Player != null ? (long) this.Player.DAmount : 0L, false);
     }
     this.NextProcess();
   }
@@ -1373,7 +1373,7 @@ public class Slots : Table, IEventPresenter
         if (ExtensionUINode.IsNULL(this.m_SlotsJackpot) || ExtensionUINode.IsNULL(this.m_SlotsJackpot.StarRank) || ExtensionUINode.IsNULL(this.m_SlotsJackpot.StarRank.Star))
           return new Vector2?();
         return new Vector2?(this.m_SlotsJackpot.StarRank.Star.RectInWCS.center);
-      }), (Action) (() => this.UpdateJackpot(_JackpotInfo)), (Action) (() =>
+      }), () => this.UpdateJackpot(_JackpotInfo), (Action) (() =>
       {
         if (!ExtensionUINode.IsNotNULL(this.m_SlotsJackpot) || !ExtensionUINode.IsNotNULL(this.m_SlotsJackpot.Payouts))
           return;
@@ -1397,7 +1397,7 @@ public class Slots : Table, IEventPresenter
       {
         this.PlayFreeSpinsEntrySound();
         this.m_Spell = true;
-        MultiviewManager.Instance.WarningViewSlot((Table) this);
+        MultiviewManager.Instance.WarningViewSlot(this);
       }), (Action) (() =>
       {
         this.m_ExtraFreeSpins = 0;
@@ -1423,11 +1423,11 @@ public class Slots : Table, IEventPresenter
     }
     else
     {
-      UISlotsWindow uiSlotsWindow = UISlotsPayoutWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, Language.Get("SLOTS_CONGRATULATIONS", false, (string) null), Language.Numeric("SLOTS_FREE_SPINS_FINISHED_SUBTITLE", _FreeSpinArgs.Series), _FreeSpinArgs.TotalPayout, (Action) (() =>
+      UISlotsWindow uiSlotsWindow = UISlotsPayoutWindow.Instantiate(this.m_WindowNode, this.m_WindowNode.RectInLCS, this.m_BlurTexture, Language.Get("SLOTS_CONGRATULATIONS", false, null), Language.Numeric("SLOTS_FREE_SPINS_FINISHED_SUBTITLE", _FreeSpinArgs.Series), _FreeSpinArgs.TotalPayout, (Action) (() =>
       {
         this.PlayRewardSound();
         this.m_Spell = true;
-        MultiviewManager.Instance.WarningViewSlot((Table) this);
+        MultiviewManager.Instance.WarningViewSlot(this);
       }), (Action) (() =>
       {
         this.m_Spell = false;
@@ -1515,7 +1515,7 @@ public class Slots : Table, IEventPresenter
   private void ProcessBonusFinished(float _Delay)
   {
     if (this.TableInfo != null)
-      GameClient.instance.Send((Packet) new SlotsNext(this.TableInfo.ID, this.DealID, (Action) (() =>
+      GameClient.instance.Send(new SlotsNext(this.TableInfo.ID, this.DealID, (Action) (() =>
       {
         if (!ExtensionUINode.IsNotNULL(this))
           return;
@@ -1558,7 +1558,7 @@ public class Slots : Table, IEventPresenter
   /// </summary>
   private void NextProcess()
   {
-    Action action = (Action) null;
+    Action action = null;
     if (this.m_Processes != null && this.m_Processes.Count > 0)
       action = this.m_Processes.Dequeue();
     if (action != null)
@@ -1601,18 +1601,18 @@ public class Slots : Table, IEventPresenter
     {
       SlotsBonusRoundEventArgs bonusArgs = this.m_BonusArgs;
       // The stored args are cleared before queuing so the same bonus is never queued twice.
-      this.m_BonusArgs = (SlotsBonusRoundEventArgs) null;
+      this.m_BonusArgs = null;
       this.m_Processes.Enqueue(new Action(this.ProcessHideLines));
       if (SlotsUtils.IsRegularBonus(bonusArgs.BonusType))
       {
-        this.m_Processes.Enqueue((Action) (() => this.ProcessRegularBonusFX(bonusArgs)));
-        this.m_Processes.Enqueue((Action) (() => this.ProcessRegularBonus(bonusArgs)));
+        this.m_Processes.Enqueue(() => this.ProcessRegularBonusFX(bonusArgs));
+        this.m_Processes.Enqueue(() => this.ProcessRegularBonus(bonusArgs));
       }
       else
-        this.m_Processes.Enqueue((Action) (() => this.ProcessOverlayBonus(bonusArgs)));
+        this.m_Processes.Enqueue(() => this.ProcessOverlayBonus(bonusArgs));
       // Once the bonus is shown the server is told to move on with SlotsNext. The chain resumes
       // 1.5 s later whether the send succeeds, fails or is cancelled.
-      this.m_Processes.Enqueue((Action) (() => this.ProcessBonusFinished(1.5f)));
+      this.m_Processes.Enqueue(() => this.ProcessBonusFinished(1.5f));
       if (this.m_ProcessesRunning)
         return;
       this.NextProcess();
@@ -1628,9 +1628,9 @@ public class Slots : Table, IEventPresenter
     else if (this.m_FreeSpinArgs != null)
     {
       SlotsFreeSpinRoundEventArgs freeSpinArgs = this.m_FreeSpinArgs;
-      this.m_FreeSpinArgs = (SlotsFreeSpinRoundEventArgs) null;
-      this.m_Processes.Enqueue((Action) (() => this.ProcessFreeSpinsFinished(freeSpinArgs)));
-      this.m_Processes.Enqueue((Action) (() => this.ProcessFreeSpinsCount(freeSpinArgs)));
+      this.m_FreeSpinArgs = null;
+      this.m_Processes.Enqueue(() => this.ProcessFreeSpinsFinished(freeSpinArgs));
+      this.m_Processes.Enqueue(() => this.ProcessFreeSpinsCount(freeSpinArgs));
       if (this.m_ProcessesRunning)
         return;
       this.NextProcess();
@@ -1638,7 +1638,7 @@ public class Slots : Table, IEventPresenter
     else if (this.m_JackpotWinnersInfo != null && this.m_JackpotWinnersInfo.Count > 0 && (this.m_JackpotWinnersInfo.Peek() != null && (this.m_JackpotInfo == null || this.m_JackpotInfo.ID > this.m_JackpotWinnersInfo.Peek().JackpotID)))
     {
       SlotsJackpotWinnersEventArgs jackpotWinnersInfo = this.m_JackpotWinnersInfo.Dequeue();
-      this.m_Processes.Enqueue((Action) (() => this.ProcessJackpotWinners(jackpotWinnersInfo)));
+      this.m_Processes.Enqueue(() => this.ProcessJackpotWinners(jackpotWinnersInfo));
       if (this.m_ProcessesRunning)
         return;
       this.NextProcess();
@@ -1646,11 +1646,11 @@ public class Slots : Table, IEventPresenter
     else if (this.m_JackpotInfo != null)
     {
       SlotsJackpotInfo jackpotInfo = this.m_JackpotInfo;
-      this.m_JackpotInfo = (SlotsJackpotInfo) null;
+      this.m_JackpotInfo = null;
       this.m_Processes.Enqueue(new Action(this.ProcessHideLines));
-      this.m_Processes.Enqueue((Action) (() => this.ProcessJackpot(jackpotInfo)));
+      this.m_Processes.Enqueue(() => this.ProcessJackpot(jackpotInfo));
       // A 1 s pause follows the jackpot star before the chain ends.
-      this.m_Processes.Enqueue((Action) (() => this.NextProcess(1f)));
+      this.m_Processes.Enqueue(() => this.NextProcess(1f));
       if (this.m_ProcessesRunning)
         return;
       this.NextProcess();
@@ -1658,8 +1658,8 @@ public class Slots : Table, IEventPresenter
     else if (this.m_SecondChanceArgs != null)
     {
       SlotsSecondChanceRoundEventArgs secondChanceArgs = this.m_SecondChanceArgs;
-      this.m_SecondChanceArgs = (SlotsSecondChanceRoundEventArgs) null;
-      this.m_Processes.Enqueue((Action) (() => this.StartSecondChance(secondChanceArgs)));
+      this.m_SecondChanceArgs = null;
+      this.m_Processes.Enqueue(() => this.StartSecondChance(secondChanceArgs));
       if (this.m_ProcessesRunning)
         return;
       this.NextProcess();
@@ -1678,7 +1678,7 @@ public class Slots : Table, IEventPresenter
       }
       this.OnHandEndedForSwitchToMTT();
       this.StartCoroutine(this.UpdateControlRoutine());
-      this.SetBalance(this.Player != (PlayerInfo) null ? (long) this.Player.DAmount : 0L, false);
+      this.SetBalance(this.Player != null ? (long) this.Player.DAmount : 0L, false);
       // Free spins take precedence over second-chance spins, and both take precedence over
       // automatic spins.
       if (this.FreeSpinEnabled)
@@ -1717,7 +1717,7 @@ public class Slots : Table, IEventPresenter
     // The control bar is refreshed once spinning becomes possible again, for example when a new
     // round arrives.
     if (!this.CanSpin)
-      yield return new WaitUntil((Func<bool>) (() => this.CanSpin));
+      yield return new WaitUntil(() => this.CanSpin);
     if (ExtensionUINode.IsNotNULL(this.m_ControlBar))
     {
       bool _Spinning = this.CanSpin && !this.FreeSpinEnabled && (!this.SecondChanceSpinEnabled && !this.AutoSpinEnabled);
@@ -1730,10 +1730,10 @@ public class Slots : Table, IEventPresenter
   private IEnumerator SpinDelayRoutine(float _Delay, SlotsSpinType _SpinType)
   {
     if (!this.CanSpin)
-      yield return new WaitUntil((Func<bool>) (() => this.CanSpin));
+      yield return new WaitUntil(() => this.CanSpin);
     // Automatic spins wait for every dialog to close, and in multiview mode 1 they also wait until
     // this slot is in view. m_Spell stays set during that wait.
-    yield return new WaitWhile((Func<bool>) (() => DialogManager.instance.IsAnyDialogActive));
+    yield return new WaitWhile(() => DialogManager.instance.IsAnyDialogActive);
     if (Account.instance.EnableMultiview && AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && (MultiviewManager.Instance.CurrentSlot != this.Slot && MultiviewManager.Instance.CurrentSlot != MultiviewSlot.ALL))
     {
       this.m_Spell = true;
@@ -1758,7 +1758,7 @@ public class Slots : Table, IEventPresenter
   {
     string path = "Lines/LinesColors_" + _Count;
     SlotsLinesColors slotsLinesColors = Resources.Load<SlotsLinesColors>(path);
-    if (slotsLinesColors == (UnityEngine.Object) null)
+    if (slotsLinesColors == null)
       Print.LogError(string.Format("[SlotsTypeInfo] There is no '{0}.asset'", path));
     return slotsLinesColors;
   }
@@ -1774,7 +1774,7 @@ public class Slots : Table, IEventPresenter
       // An asset with exactly as many colours as lines is tried first. The smallest larger set is
       // the fallback.
       SlotsLinesColors colors = this.GetColors(_LineDatas.Length);
-      if ((UnityEngine.Object) colors == (UnityEngine.Object) null)
+      if (colors == null)
       {
         this.LoadApproximateLinesColors(_LineDatas);
       }
@@ -1792,7 +1792,7 @@ public class Slots : Table, IEventPresenter
     // count. The arguments are passed as rows, then columns, so the names are swapped at the call.
     int _Count = Mathf.FloorToInt(Mathf.Pow((float) _ColumnCount, (float) _RowCount));
     this.m_LineColors = this.GetColors(_Count);
-    if (!((UnityEngine.Object) this.m_LineColors == (UnityEngine.Object) null))
+    if (!(this.m_LineColors == null))
       return;
     this.LoadApproximateLinesColors(_Count);
   }
@@ -1809,7 +1809,7 @@ public class Slots : Table, IEventPresenter
       if (colorSets != null && colorSets.Length > 0)
       {
         // Colour sets are sorted by size so the smallest one that covers every line is picked.
-        Array.Sort<SlotsLinesColors>(colorSets, (Comparison<SlotsLinesColors>) ((_A, _B) => _A.Length.CompareTo(_B.Length)));
+        Array.Sort<SlotsLinesColors>(colorSets, (_A, _B) => _A.Length.CompareTo(_B.Length));
         foreach (SlotsLinesColors colors in colorSets)
         {
           if (_LineDatas.Length <= colors.Length)
@@ -1835,7 +1835,7 @@ public class Slots : Table, IEventPresenter
       SlotsLinesColors[] colorSets = Resources.LoadAll<SlotsLinesColors>("Lines/");
       if (colorSets != null && colorSets.Length > 0)
       {
-        Array.Sort<SlotsLinesColors>(colorSets, (Comparison<SlotsLinesColors>) ((_A, _B) => _A.Length.CompareTo(_B.Length)));
+        Array.Sort<SlotsLinesColors>(colorSets, (_A, _B) => _A.Length.CompareTo(_B.Length));
         foreach (SlotsLinesColors slotsLinesColors in colorSets)
         {
           if (_Count <= slotsLinesColors.Length)
@@ -1861,70 +1861,70 @@ public class Slots : Table, IEventPresenter
 
   private void PlayAmbiance()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayAmbianceSound();
   }
 
   private void PlayFreeSpinsSound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayFreeSpinsSound();
   }
 
   private void PlayBonusSound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayBonusSound();
   }
 
   private void PlayBonusEntrySound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayBonusEntrySound();
   }
 
   private void PlayOverlayBonusEntrySound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayOverlayBonusEntrySound();
   }
 
   private void StopBonusEntrySound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.StopBonusEntrySound();
   }
 
   private void PlayAmbienceSound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayAmbianceSound();
   }
 
   private void PlayBonusAmbianceSound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayBonusAmbianceSound();
   }
 
   private void PlayFreeSpinsEntrySound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayFreeSpinsEntrySound();
   }
 
   private void PlayRewardSound()
   {
-    if ((UnityEngine.Object) this.SlotsSoundStore == (UnityEngine.Object) null)
+    if (this.SlotsSoundStore == null)
       return;
     this.SlotsSoundStore.PlayRewardSound();
   }
