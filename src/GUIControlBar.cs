@@ -349,7 +349,7 @@ public abstract class GUIControlBar : UINode
 	protected void Spin()
 	{
 		// The click is logged even when tutorial mode then suppresses the spin.
-		StatisticManager.LogUIButtonClick((!this.m_Roulette.IsTournament) ? "roulette_ready_button" : "roulette_ready_button_tournament", (Dictionary<string, object>)null);
+		StatisticManager.LogUIButtonClick((!this.m_Roulette.IsTournament) ? "roulette_ready_button" : "roulette_ready_button_tournament", null);
 		if (this.m_Roulette.TutorialMode)
 		{
 			return;
@@ -409,7 +409,7 @@ public abstract class GUIControlBar : UINode
 	{
 		if (RemoteConfig.LogPokerTableButton)
 		{
-			StatisticManager.LogUIButtonClick("table_button_chat", (Dictionary<string, object>)null);
+			StatisticManager.LogUIButtonClick("table_button_chat", null);
 		}
 		this.m_Roulette.ShowChat(null);
 	}
@@ -465,7 +465,7 @@ public abstract class GUIControlBar : UINode
 		}
 		if (RemoteConfig.LogPokerTableButton)
 		{
-			StatisticManager.LogUIButtonClick("table_button_screenshot", (Dictionary<string, object>)null);
+			StatisticManager.LogUIButtonClick("table_button_screenshot", null);
 		}
 		// Enable with a captured texture opens the dialog and turns capture off; Enable without
 		// one only raises Request so a capture is taken later (see ShouldMakeScreenshot). Disable

@@ -172,7 +172,7 @@ public abstract class GUIPlayersAnimatorBase<TTable> : UINode
     
     private void InviteToTable()
     {
-        UIDialogTableInvite.Instantiate((Table)(SceneTable)m_Table);
+        UIDialogTableInvite.Instantiate((SceneTable)m_Table);
     }
 
     private void ClampViewRect(UINode _View, Rect _Rect)

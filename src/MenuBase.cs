@@ -130,7 +130,7 @@ public abstract class MenuBase : MultiviewNode
 			{
 				m_DialogPanel = UIDialogModal.Instantiate(
 					"MENU_BAR_DIALOG",
-					(UINodeObserver)MultiviewManager.Instance.CurrentView,
+					MultiviewManager.Instance.CurrentView,
 					_DialogSize.HasValue ? _DialogSize.Value : UIDialogModal.DEFAULT_SIZE,
 					_Rect => _CreateContent(_Rect, true));
 			}

@@ -271,7 +271,7 @@ public class MenuLogin : MultiviewNode
 		});
 		_LoginPromise.OnSuccess(LoginCheckUpdate);
 		_LoginPromise.OnSuccess(LoginSuccess);
-		((Promise)_LoginPromise).OnSuccess(() =>
+		_LoginPromise.OnSuccess(() =>
 		{
 			Print.Log("Login success");
 		});

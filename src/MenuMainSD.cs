@@ -26,7 +26,7 @@ public class MenuMainSD : MenuMain
 		// leaving room for the side columns, and starts 25 below the vertical offset.
 		get { return transform.TransformRect(new UnityEngine.Rect(RectInLCS.x + 320.0f, RectInLCS.y + HorizontalOffsetForView + 25.0f, RectInLCS.width - 670.0f, 492.0f)); }
 	}
-	protected override UnityEngine.Rect? LobbyButtonRect { get { return m_LobbyButton.IsNotNULL() ? (UnityEngine.Rect?)m_LobbyButton.RectInWCS : null; } }
+	protected override UnityEngine.Rect? LobbyButtonRect { get { return m_LobbyButton.IsNotNULL() ? m_LobbyButton.RectInWCS : null; } }
 
 	protected override UnityEngine.Rect SaleBannerRect {
 		// Falls back to an empty rect if LobbyCenterRect has no value.
@@ -218,7 +218,7 @@ public class MenuMainSD : MenuMain
 		{
 			// The cast picks the Create overload that takes an Action.
 			return UITournamentButtonMTT.Create(m_TournamentRegion.Root, "tournament",
-				m_TournamentRegion.Root.transform.InverseTransformRect(LobbyCenterRect.Value), (Action)null, _Info as MTTTournamentInfo, true);
+				m_TournamentRegion.Root.transform.InverseTransformRect(LobbyCenterRect.Value), null, _Info as MTTTournamentInfo, true);
 		}
 
 		if (_Info is RouletteSitNGoInfo)

@@ -28,7 +28,7 @@ public static class UIDialogStoreItem
                 {
                     return UIStoreItem.Create(__Frame, "store_item_page", __FrameRect,
                         __BuyButton, __SecondButton, __Title, close, __Select, __ItemType, __Amount).Rect;
-                }, __CanClose ? close : (System.Action)null);
+                }, __CanClose ? close : null);
             }, __CanClose, null, __Priority, __BehaviourType, null, 3.0f);
     }
 }

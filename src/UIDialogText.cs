@@ -26,17 +26,17 @@ public static class UIDialogText
 		// This predicate always allows auto-hide. It is passed only when _CanAutoHide is set, and
 		// null is passed otherwise.
 		Func<bool> func = () => true;
-		dialog = UIDialogModal.Instantiate(_ID, _Size, (UIDialogModal.CreateContentMethod)delegate(Rect _DialogRect)
+		dialog = UIDialogModal.Instantiate(_ID, _Size, delegate(Rect _DialogRect)
 		{
-			UIWindowFrame.CreateContentMethod arg12 = (UIWindowFrame.CreateContentMethod)delegate(UINode _Frame, Rect _FrameRect)
+			UIWindowFrame.CreateContentMethod arg12 = delegate(UINode _Frame, Rect _FrameRect)
 			{
 				UITextPage uITextPage = UITextPage.Create(_Frame, "text_page", _FrameRect, UIContentStyle.Modal, _Title, _Message, _Buttons, close);
 				return uITextPage.Rect;
 			};
 			// When _CanClose is false, the frame gets no close action. The text page's buttons
 			// still receive close.
-			return UIWindowFrame.Create((UINode)null, "window", _DialogRect, arg12, _CanClose ? close : null);
-		}, _CanClose, (Action)null, _Priority, _BehaviourType, _CanAutoHide ? func : null, 3f);
+			return UIWindowFrame.Create(null, "window", _DialogRect, arg12, _CanClose ? close : null);
+		}, _CanClose, null, _Priority, _BehaviourType, _CanAutoHide ? func : null, 3f);
 		return dialog;
 	}
 

@@ -9,8 +9,8 @@ public abstract class UIPlayerProfileBestHand : UINode {
 	protected void Create(UnityEngine.Rect _Rect, string _Title, float _TextHeight, string _Value, UIStyle _ValueStyle) {
 		base.Create(_Rect);
 		m_TextHeight = _TextHeight;
-		UIText.Create((UINode)this, "header", new UnityEngine.Rect(0f, 0f, _Rect.width, _TextHeight), _Title.ToUpperInvariant(), UIRender.GetStyle("profile_best_hand_text_up"), false, default(System.Nullable<int>));
-		m_ValueLabel = UILabel.Create((UINode)this, "value", CalcValueRect(_Value, _ValueStyle), _Value, _ValueStyle, false, default(System.Nullable<int>));
+		UIText.Create(this, "header", new UnityEngine.Rect(0f, 0f, _Rect.width, _TextHeight), _Title.ToUpperInvariant(), UIRender.GetStyle("profile_best_hand_text_up"), false, default(System.Nullable<int>));
+		m_ValueLabel = UILabel.Create(this, "value", CalcValueRect(_Value, _ValueStyle), _Value, _ValueStyle, false, default(System.Nullable<int>));
 	}
 
 	protected void SetValue(string _Value) {

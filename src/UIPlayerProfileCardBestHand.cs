@@ -13,7 +13,7 @@ public abstract class UIPlayerProfileCardBestHand : UIPlayerProfileBestHand {
 		m_Radius = _Radius;
 		m_CardCreate = _Create;
 		// Height leaves room for the header above and for the value, with its padding, below.
-		m_CardsRoot = UINode.Create((UINode)this, "root", new UnityEngine.Rect(0f, _TextHeight, _Rect.width, _Rect.height - 2f * _TextHeight - _ValueStyle.Padding.vertical), false);
+		m_CardsRoot = UINode.Create(this, "root", new UnityEngine.Rect(0f, _TextHeight, _Rect.width, _Rect.height - 2f * _TextHeight - _ValueStyle.Padding.vertical), false);
 		CreateCards(_Cards);
 	}
 

@@ -146,7 +146,7 @@ public class UISlotsBonusUnicornBonus : UISlotsBonus
         rules.Open();
         yield return new WaitForSeconds(0.45f);
 
-        ((UISlotsBonus)m_FirstStage).CreateContent((System.Action)null);
+        m_FirstStage.CreateContent(null);
 
         yield return new WaitForSeconds(0.75f);
 
@@ -180,7 +180,7 @@ public class UISlotsBonusUnicornBonus : UISlotsBonus
             // removed. Without a second stage, the bonus ends here.
             if (m_SecondStage.IsNotNULL())
             {
-                ((UISlotsBonus)m_SecondStage).CreateContent((System.Action)null);
+                m_SecondStage.CreateContent(null);
                 if (m_FirstStage.IsNotNULL())
                 {
                     m_FirstStage.Remove();

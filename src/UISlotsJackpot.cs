@@ -305,7 +305,7 @@ public class UISlotsJackpot : UINode
 
     private void CreateThumb()
     {
-        m_Thumb = UIButton.Create(this, "thumb", new Rect(m_MinRect.x, m_MinRect.yMax, m_MinRect.width, FrameStyle.Padding.bottom), string.Empty, UIStyle.none, (System.Action) null);
+        m_Thumb = UIButton.Create(this, "thumb", new Rect(m_MinRect.x, m_MinRect.yMax, m_MinRect.width, FrameStyle.Padding.bottom), string.Empty, UIStyle.none, null);
         UpdateThumbTouchOffset();
 
         m_Thumb.TouchDown += TouchDown;

@@ -205,7 +205,7 @@ public class UIStoreBase : UINode
 		Rect _Rect = _GlobalBanner
 			? new Rect(-32, -14, RectInLCS.width + 32.0f + 32.0f, 64)
 			: new Rect(-11, 4, (_LastItem.ContainerView.RectInWCS.xMax - _FirstItem.ContainerView.RectInWCS.x) / transform.lossyScale.x + 22, 64);
-		m_GlobalBanner = UIStoreSaleBanner.Create(_GlobalBanner ? (UINode)this : _FirstItem.ContainerView, "sale_banner", _Rect, _Appearance[m_ItemType], m_ItemType);
+		m_GlobalBanner = UIStoreSaleBanner.Create(_GlobalBanner ? this : _FirstItem.ContainerView, "sale_banner", _Rect, _Appearance[m_ItemType], m_ItemType);
 	}
 
 	/// <summary>

@@ -48,7 +48,7 @@ public class UIStoreButton : UIButton {
 
     private void Create(Rect _Rect, string _Text, UIStyle _TextStyle, Action _Action, UIButtonHoverModificator _HoverModifier, bool _IsHD) {
         m_IsHD = _IsHD;
-        this.Create(_Rect, (Action<UINode>)null, _Text, delegate(UINode _Node) {
+        this.Create(_Rect, null, _Text, delegate(UINode _Node) {
             Rect iconRect = _Node.RectInLCS;
             if (m_IsHD) {
                 iconRect = new Rect(_Node.RectInLCS.x, _Node.RectInLCS.y - 5f, _Node.RectInLCS.width, _Node.RectInLCS.height);
