@@ -882,7 +882,7 @@ public abstract class GUIPlayerView : UINode
         {
             if (this.Player.Info.IsAccount && this.Table.FastActionsPanel.IsNotNULL())
             {
-                this.Table.FastActionsPanel.Show(this.transform.TransformPoint((UnityEngine.Vector2)_Group.RectInLCS.center));
+                this.Table.FastActionsPanel.Show(this.transform.TransformPoint(_Group.RectInLCS.center));
             }
             else
             {
@@ -895,7 +895,7 @@ public abstract class GUIPlayerView : UINode
         {
             if (this.Player.Info.IsAccount && this.Table.FastActionsPanel.IsNotNULL())
             {
-                this.Table.FastActionsPanel.Show(this.transform.TransformPoint((UnityEngine.Vector2)_Group.RectInLCS.center));
+                this.Table.FastActionsPanel.Show(this.transform.TransformPoint(_Group.RectInLCS.center));
             }
         };
         return button;

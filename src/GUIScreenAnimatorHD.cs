@@ -90,7 +90,7 @@ public class GUITCPokerScreenAnimatorHD : GUIScreenAnimator<TCPokerScreenMode, G
 			// With no settings object the layout defaults to LeftChat.
 			if (TCPokerSettings.Instance == null) return TCPokerScreenMode.LeftChat;
 
-			int value = (int)TCPokerSettings.Instance.TableScreenMode;
+			int value = TCPokerSettings.Instance.TableScreenMode;
 			// Unknown or out-of-range stored values fall back to LeftChat instead of casting to an
 			// undefined mode.
 			return Enum.IsDefined(typeof(TCPokerScreenMode), value) ? (TCPokerScreenMode)value : TCPokerScreenMode.LeftChat;

@@ -1313,7 +1313,7 @@ public class GUITutorial : UINode
         if (!m_FakeChips.ContainsKey(_Cell))
         {
             m_FakeChips[_Cell] = new List<Chip>();
-            l_Shadow = (GameObject)GameObject.Instantiate(m_Roulette.ChipStore.ChipShadow, Vector3.zero, m_Roulette.ChipStore.ChipShadow.transform.rotation);
+            l_Shadow = GameObject.Instantiate(m_Roulette.ChipStore.ChipShadow, Vector3.zero, m_Roulette.ChipStore.ChipShadow.transform.rotation);
 
             m_Roulette.PlayPlaceFirstChipSfx();
         }

@@ -60,9 +60,9 @@ public class MenuMainHD : MenuMain, IUILobbyView
 	/// Null while no lobby has been built yet, or after UpdateLobby removed the old grid and before
 	/// it creates the new one.
 	/// </summary>
-	protected override Rect? LobbyCenterRect { get { return m_CenterNode.IsNotNULL() ? (Rect?)m_CenterNode.RectInWCS : null; } }
+	protected override Rect? LobbyCenterRect { get { return m_CenterNode.IsNotNULL() ? m_CenterNode.RectInWCS : null; } }
 
-	protected override Rect? LobbyButtonRect { get { return m_TournamentButton.IsNotNULL() ? (Rect?)m_TournamentButton.RectInWCS : null; } }
+	protected override Rect? LobbyButtonRect { get { return m_TournamentButton.IsNotNULL() ? m_TournamentButton.RectInWCS : null; } }
 
 	#endregion
 	//============================================================================//
@@ -160,7 +160,7 @@ public class MenuMainHD : MenuMain, IUILobbyView
 		// the top is MenuOffset + (125 + 20) * 2 - 10, which gives MenuOffset + 280.
 		m_MiniButtonsContainer = UISingleRowMiniButtons.Create(m_MenuContentNode, "mini_buttons",
 			new Rect(UICamera.width - RightColumnWidth - ColumnMargin - 5.0f, MenuOffset + (PlayNowButtonHeight + MiniButtonsOffset) * 2.0f - MiniButtonsMargin, RightColumnWidth + 10.0f, RightColumnWidth / 2.0f + MiniButtonsMargin * 2),
-			(RightColumnWidth - MiniButtonsMargin * 2) / 2.0f, (int)MiniButtonsMargin);
+			(RightColumnWidth - MiniButtonsMargin * 2) / 2.0f, MiniButtonsMargin);
 	}
 
 	private void OnCurrentGameChanged(GameID _GameID)

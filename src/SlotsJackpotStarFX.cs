@@ -47,7 +47,7 @@ public class SlotsJackpotStarFX : SlotsItemFX
         var a = (Vector2)m_Source.position;
         var b = (Vector2)m_Target.position;
         
-        var current = (Vector2)Vector2.Lerp(a, b, Phase);
+        var current = Vector2.Lerp(a, b, Phase);
         
         m_Object.position = m_Object.position.SetXY(current);
     }

@@ -75,7 +75,7 @@ public class UIMeshText : UICustomText
 			GameObject prefab;
 			if (!m_Prefabs.TryGetValue(hunk.Hunk, out prefab) || prefab == null)
 				continue;
-			GameObject glyph = (GameObject)Instantiate(prefab);
+			GameObject glyph = Instantiate(prefab);
 			glyph.name = hunk.Hunk;
 			glyph.SetLayer(gameObject.layer, true);
 			glyph.transform.parent = transform;

@@ -28,7 +28,7 @@ public class UIParticleAnimator : UINode
 			return;
 		}
 
-		m_Effect = (GameObject)Instantiate(prefab);
+		m_Effect = Instantiate(prefab);
 		m_Effect.transform.SetParent(transform, false);
 		m_Effect.transform.localPosition = new Vector3(RectInLCS.center.x, RectInLCS.center.y, 0f);
 		m_Effect.SetLayer(gameObject.layer, true);

@@ -105,7 +105,7 @@ public class UISlotsPrizeRanks : UINode
 
 		if (m_OnToggle != null)
 		{
-			m_OnToggle((bool)m_Toggle);
+			m_OnToggle(m_Toggle);
 		}
 	}
 

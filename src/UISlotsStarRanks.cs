@@ -65,7 +65,7 @@ public class UISlotsStarRanks : UINode
 		m_Rows.Clear();
 
 		SlotsJackpotRankInfo own = null;
-		Dictionary<int, int> gaps = SlotsJackpotRankInfo.GetRankGaps(_RankInfos, _PlayersCount > 0 ? (int?)_PlayersCount : null);
+		Dictionary<int, int> gaps = SlotsJackpotRankInfo.GetRankGaps(_RankInfos, _PlayersCount > 0 ? _PlayersCount : null);
 		float y = 0f;
 		if (_RankInfos != null)
 		{
