@@ -52,7 +52,7 @@ public class UISlotsLineCap : UINode
 		set
 		{
 			// Reference comparison, so any user-defined equality on styles is bypassed.
-			if ((object)value == (object)m_Style)
+			if (value == m_Style)
 			{
 				return;
 			}
