@@ -53,14 +53,14 @@ public static class UIDialogText
 	/// </summary>
 	public static UIDialogModal Instantiate(string _ID, string _Title, string _Message, Action _Delegate, bool _CanClose = true, bool _CanAutoHide = false)
 	{
-		UIContentButton[] array = new UIContentButton[1] {
+		UIContentButton[] buttons = new UIContentButton[1] {
 			new UIContentButton
 			{
 				Text = Language.Get("GENERAL_OK"),
 				Delegate = _Delegate
 			}
 		};
-		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, array, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
+		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, buttons, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
 	}
 
 	/// <summary>
@@ -68,24 +68,24 @@ public static class UIDialogText
 	/// </summary>
 	public static UIDialogModal Instantiate(string _ID, string _Title, string _Message, bool _CanClose = true, UIDialog.BehaviourType _BehaviourType = UIDialog.BehaviourType.HideIfHidden, bool _CanAutoHide = false)
 	{
-		UIContentButton[] array = new UIContentButton[1] {
+		UIContentButton[] buttons = new UIContentButton[1] {
 			new UIContentButton
 			{
 				Text = Language.Get("GENERAL_OK")
 			}
 		};
-		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, array, _CanClose, UIPriority.Dialog, _BehaviourType, _CanAutoHide);
+		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, buttons, _CanClose, UIPriority.Dialog, _BehaviourType, _CanAutoHide);
 	}
 
 	public static UIDialogModal Instantiate(string _ID, string _Title, string _Message, UISize _Size, bool _CanClose = true, bool _CanAutoHide = false)
 	{
-		UIContentButton[] array = new UIContentButton[1] {
+		UIContentButton[] buttons = new UIContentButton[1] {
 			new UIContentButton
 			{
 				Text = Language.Get("GENERAL_OK")
 			}
 		};
-		return Instantiate(_ID, _Size, _Title, _Message, array, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
+		return Instantiate(_ID, _Size, _Title, _Message, buttons, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
 	}
 
 	/// <summary>
