@@ -91,41 +91,41 @@ public class UIPlayerProfileLiteBase : UINode
     /// </summary>
     protected static UIPlayerProfileLiteBase CreateWithProps(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Profile, PlayerInfo.PropertyFlag _PropFlags, CrtDelegate _Crt, float _Padding = 0, Func<DateTime> _GetLastMessageDate = default(Func<DateTime>))
     {
-        Dictionary<PlayerInfo.PropertyFlag, UIStyle> dictionary = new Dictionary<PlayerInfo.PropertyFlag, UIStyle>();
+        Dictionary<PlayerInfo.PropertyFlag, UIStyle> propertyStyles = new Dictionary<PlayerInfo.PropertyFlag, UIStyle>();
         if ((_PropFlags & PlayerInfo.PropertyFlag.Nick) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Nick, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_name_hd") : UIRender.GetStyle("lite_profile_name"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Nick, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_name_hd") : UIRender.GetStyle("lite_profile_name"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.Amount) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Amount, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_money_hd") : UIRender.GetStyle("lite_profile_money"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Amount, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_money_hd") : UIRender.GetStyle("lite_profile_money"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.Coins) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Coins, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_coins_hd") : UIRender.GetStyle("lite_profile_coins"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Coins, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_coins_hd") : UIRender.GetStyle("lite_profile_coins"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.Level) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Level, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_level_hd") : UIRender.GetStyle("lite_profile_level"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Level, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_level_hd") : UIRender.GetStyle("lite_profile_level"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.Id) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Id, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_id_hd") : UIRender.GetStyle("lite_profile_id"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Id, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_id_hd") : UIRender.GetStyle("lite_profile_id"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.Location) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Location, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_location_hd") : UIRender.GetStyle("lite_profile_location"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Location, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_location_hd") : UIRender.GetStyle("lite_profile_location"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.Status) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.Status, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_status_hd") : UIRender.GetStyle("lite_profile_status"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.Status, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_status_hd") : UIRender.GetStyle("lite_profile_status"));
         }
         if ((_PropFlags & PlayerInfo.PropertyFlag.LastMessageDate) != PlayerInfo.PropertyFlag.None)
         {
-            dictionary.Add(PlayerInfo.PropertyFlag.LastMessageDate, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_last_message_hd") : UIRender.GetStyle("lite_profile_last_message"));
+            propertyStyles.Add(PlayerInfo.PropertyFlag.LastMessageDate, AppConfig.IS_HD ? UIRender.GetStyle("lite_profile_last_message_hd") : UIRender.GetStyle("lite_profile_last_message"));
         }
-        bool _Online = (_PropFlags & PlayerInfo.PropertyFlag.Online) != 0;
-        return _Crt(_Group, _ID, _Rect, _Profile, dictionary, _Online, _Padding, _GetLastMessageDate);
+        bool _Online = (_PropFlags & PlayerInfo.PropertyFlag.Online) != PlayerInfo.PropertyFlag.None;
+        return _Crt(_Group, _ID, _Rect, _Profile, propertyStyles, _Online, _Padding, _GetLastMessageDate);
     }
 
     /// <summary>
