@@ -26,17 +26,17 @@ public static class UIDialogText
 		// This predicate always allows auto-hide. It is passed only when _CanAutoHide is set, and
 		// null is passed otherwise.
 		Func<bool> func = () => true;
-		dialog = UIDialogModal.Instantiate(_ID, _Size, (UIDialogModal.CreateContentMethod)delegate(Rect _DialogRect)
+		dialog = UIDialogModal.Instantiate(_ID, _Size, delegate(Rect _DialogRect)
 		{
-			UIWindowFrame.CreateContentMethod arg12 = (UIWindowFrame.CreateContentMethod)delegate(UINode _Frame, Rect _FrameRect)
+			UIWindowFrame.CreateContentMethod arg12 = delegate(UINode _Frame, Rect _FrameRect)
 			{
 				UITextPage uITextPage = UITextPage.Create(_Frame, "text_page", _FrameRect, UIContentStyle.Modal, _Title, _Message, _Buttons, close);
 				return uITextPage.Rect;
 			};
 			// When _CanClose is false, the frame gets no close action. The text page's buttons
 			// still receive close.
-			return UIWindowFrame.Create((UINode)null, "window", _DialogRect, arg12, _CanClose ? close : null);
-		}, _CanClose, (Action)null, _Priority, _BehaviourType, _CanAutoHide ? func : null, 3f);
+			return UIWindowFrame.Create(null, "window", _DialogRect, arg12, _CanClose ? close : null);
+		}, _CanClose, null, _Priority, _BehaviourType, _CanAutoHide ? func : null, 3f);
 		return dialog;
 	}
 
@@ -53,14 +53,14 @@ public static class UIDialogText
 	/// </summary>
 	public static UIDialogModal Instantiate(string _ID, string _Title, string _Message, Action _Delegate, bool _CanClose = true, bool _CanAutoHide = false)
 	{
-		UIContentButton[] array = new UIContentButton[1] {
+		UIContentButton[] buttons = new UIContentButton[1] {
 			new UIContentButton
 			{
 				Text = Language.Get("GENERAL_OK"),
 				Delegate = _Delegate
 			}
 		};
-		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, array, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
+		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, buttons, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
 	}
 
 	/// <summary>
@@ -68,24 +68,24 @@ public static class UIDialogText
 	/// </summary>
 	public static UIDialogModal Instantiate(string _ID, string _Title, string _Message, bool _CanClose = true, UIDialog.BehaviourType _BehaviourType = UIDialog.BehaviourType.HideIfHidden, bool _CanAutoHide = false)
 	{
-		UIContentButton[] array = new UIContentButton[1] {
+		UIContentButton[] buttons = new UIContentButton[1] {
 			new UIContentButton
 			{
 				Text = Language.Get("GENERAL_OK")
 			}
 		};
-		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, array, _CanClose, UIPriority.Dialog, _BehaviourType, _CanAutoHide);
+		return Instantiate(_ID, new UISize(740f, 100f), _Title, _Message, buttons, _CanClose, UIPriority.Dialog, _BehaviourType, _CanAutoHide);
 	}
 
 	public static UIDialogModal Instantiate(string _ID, string _Title, string _Message, UISize _Size, bool _CanClose = true, bool _CanAutoHide = false)
 	{
-		UIContentButton[] array = new UIContentButton[1] {
+		UIContentButton[] buttons = new UIContentButton[1] {
 			new UIContentButton
 			{
 				Text = Language.Get("GENERAL_OK")
 			}
 		};
-		return Instantiate(_ID, _Size, _Title, _Message, array, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
+		return Instantiate(_ID, _Size, _Title, _Message, buttons, _CanClose, UIPriority.Dialog, UIDialog.BehaviourType.HideIfHidden, _CanAutoHide);
 	}
 
 	/// <summary>
