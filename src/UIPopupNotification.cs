@@ -50,7 +50,7 @@ public class UIPopupNotification : UINode
 	/// HD uses a 4 unit border on each side, other builds 6; the horizontal total, 8 or 12, is
 	/// added to every background width.
 	/// </summary>
-	protected RectOffset BackOffset => (!(AppConfig.IS_HD ? true : false)) ? new RectOffset(6, 6, 6, 6) : new RectOffset(4, 4, 4, 4);
+	protected RectOffset BackOffset => (!AppConfig.IS_HD) ? new RectOffset(6, 6, 6, 6) : new RectOffset(4, 4, 4, 4);
 
 	private RectOffset InlineIconOffset => (!AppConfig.IS_HD) ? new RectOffset(1, 1, 1, 1) : new RectOffset(1, 1, 1, 2);
 
