@@ -55,8 +55,7 @@ public abstract class GUIPlayerViewDefault : GUIPlayerView
             float shift = Mathf.Clamp01(m_GiftViewShiftPhase) * 92f * 0.5f;
             // LEFT places the box left of x = 0 and RIGHT past ViewRect.xMax; y is centred on
             // GiftViewOffs.
-            Rect rect = Orientation == PlayerViewOrientation.LEFT ? new Rect(-46f - shift, GiftViewOffs - 46f, 92f, 92f) : new Rect(ViewRect.xMax - 46f + shift, GiftViewOffs - 46f, 92f, 92f);
-            return rect;
+            return Orientation == PlayerViewOrientation.LEFT ? new Rect(-46f - shift, GiftViewOffs - 46f, 92f, 92f) : new Rect(ViewRect.xMax - 46f + shift, GiftViewOffs - 46f, 92f, 92f);
         }
     }
 

@@ -154,7 +154,7 @@ public class UIPopupNotification : UINode
 			StartCoroutine(Coroutines.ColorLerp(m_ResultText, new Color(1f, 1f, 1f, 0f), Color.white, 0.3f));
 			// Starts from the current background width minus padding, because
 			// ResizeBackroundWidthCoroutine adds the padding back.
-			StartCoroutine(ResizeBackroundWidthCoroutine(m_Back.Rect.width - (float)BackOffset.horizontal, m_ResultSize, 0.3f));
+			StartCoroutine(ResizeBackroundWidthCoroutine(m_Back.Rect.width - BackOffset.horizontal, m_ResultSize, 0.3f));
 			yield return new WaitForSeconds(0.3f);
 			// These are not null-checked; they exist whenever m_ResultText does, since
 			// CreateResult creates all three together.
@@ -279,7 +279,7 @@ public class UIPopupNotification : UINode
 			float time = 0.1f;
 			yield return new WaitForSeconds(0.15f);
 			// Widens back to the parent width, the reverse of the intro.
-			StartCoroutine(ResizeBackroundWidthCoroutine(m_Back.Rect.width - (float)BackOffset.horizontal, m_ParentRect.width, time + 0.15f));
+			StartCoroutine(ResizeBackroundWidthCoroutine(m_Back.Rect.width - BackOffset.horizontal, m_ParentRect.width, time + 0.15f));
 			if (ExtensionUINode.IsNotNULL(m_AvatarNode))
 			{
 				StartCoroutine(Coroutines.ColorLerp(m_AvatarNode, Color.white, new Color(1f, 1f, 1f, 0f), time));
@@ -319,10 +319,10 @@ public class UIPopupNotification : UINode
 		{
 			// _From and _To are content widths; the backgrounds get the padding added, the button
 			// does not.
-			m_Back.Rect = new Rect(m_Back.Rect.x, m_Back.Rect.y, Mathf.Lerp(_From, _To, _Time) + (float)BackOffset.horizontal, m_Back.Rect.height);
+			m_Back.Rect = new Rect(m_Back.Rect.x, m_Back.Rect.y, Mathf.Lerp(_From, _To, _Time) + BackOffset.horizontal, m_Back.Rect.height);
 			if (ExtensionUINode.IsNotNULL(m_Back2))
 			{
-				m_Back2.Rect = new Rect(m_Back2.Rect.x, m_Back2.Rect.y, Mathf.Lerp(_From, _To, _Time) + (float)BackOffset.horizontal, m_Back2.Rect.height);
+				m_Back2.Rect = new Rect(m_Back2.Rect.x, m_Back2.Rect.y, Mathf.Lerp(_From, _To, _Time) + BackOffset.horizontal, m_Back2.Rect.height);
 			}
 			m_Button.Rect = new Rect(m_Button.Rect.x, m_Button.Rect.y, Mathf.Lerp(_From, _To, _Time), m_Button.Rect.height);
 		}, _Duration, _Delay);
@@ -356,7 +356,7 @@ public class UIPopupNotification : UINode
 		// m_DefaultSize is the content width without the background padding; the background adds
 		// BackOffset.horizontal and the button stays at exactly this width.
 		m_DefaultSize = _Offset;
-		m_Back.Rect = new Rect(m_Back.Rect.x, m_Back.Rect.y, m_DefaultSize + (float)BackOffset.horizontal, m_Back.Rect.height);
+		m_Back.Rect = new Rect(m_Back.Rect.x, m_Back.Rect.y, m_DefaultSize + BackOffset.horizontal, m_Back.Rect.height);
 		if (ExtensionUINode.IsNotNULL(m_Back2))
 		{
 			m_Back2.Rect = m_Back.Rect;
