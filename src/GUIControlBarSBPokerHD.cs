@@ -157,10 +157,10 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		m_ToggleButtons = UINode.Create(this, "toggle_buttons", m_ScreenAnimator.GetRectForCurrentMode(GUISBPokerScreenAnimatorHD.ButtonType.ToggleButtons));
 		// The background is offset 4 units at the top and -2 at the bottom of the node rect, and
 		// ignores events so clicks reach the buttons above it.
-		UIImage uIImage = UIImage.Create(m_MiscButtons, "misc_buttons_bg", new RectOffset(0, 0, 4, -2).Add(m_MiscButtons.RectInLCS), UIRender.GetStyle("bcc_control_button_2_misc_hd"));
-		uIImage.IgnoreEvents = true;
-		UIImage uIImage2 = UIImage.Create(m_ToggleButtons, "toggle_buttons_bg", new RectOffset(0, 0, 4, -2).Add(m_ToggleButtons.RectInLCS), UIRender.GetStyle("bcc_control_button_2_misc_hd"));
-		uIImage2.IgnoreEvents = true;
+		UIImage miscButtonsBackground = UIImage.Create(m_MiscButtons, "misc_buttons_bg", new RectOffset(0, 0, 4, -2).Add(m_MiscButtons.RectInLCS), UIRender.GetStyle("bcc_control_button_2_misc_hd"));
+		miscButtonsBackground.IgnoreEvents = true;
+		UIImage toggleButtonsBackground = UIImage.Create(m_ToggleButtons, "toggle_buttons_bg", new RectOffset(0, 0, 4, -2).Add(m_ToggleButtons.RectInLCS), UIRender.GetStyle("bcc_control_button_2_misc_hd"));
+		toggleButtonsBackground.IgnoreEvents = true;
 		CreateMiscButtons();
 		CreateToggleButtons();
 		// On chat close the animator goes back to m_PrevScreenMode, which OnOpenChat saved;
@@ -170,16 +170,16 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 			m_ScreenAnimator.ChangedMode(m_PrevScreenMode, _SaveInPrefs: true);
 		}, ChatResolver);
 		ChatButton = m_Chat.Chat;
-		UINode uINode = UINode.Create(this, "menu_node", m_ScreenAnimator.GetRectForCurrentMode(GUISBPokerScreenAnimatorHD.ButtonType.MenuButtons));
-		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+		UINode menuNode = UINode.Create(this, "menu_node", m_ScreenAnimator.GetRectForCurrentMode(GUISBPokerScreenAnimatorHD.ButtonType.MenuButtons));
+		menuNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		// The standup button sits at y 44 with height 48, so it overlaps the leave button by 4
 		// units.
-		UIControlBarButton2.Create(uINode, "leave_button", new Rect(0f, 0f, uINode.RectInLCS.width, 48f), Language.Get("GAME_MENU_LEAVE"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, delegate()
+		UIControlBarButton2.Create(menuNode, "leave_button", new Rect(0f, 0f, menuNode.RectInLCS.width, 48f), Language.Get("GAME_MENU_LEAVE"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, delegate()
 		{
 			m_Table.QuitToMenu(false, m_Table.IsNotNULL() && !m_Table.Spectate);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
-		UIControlBarButton2.Create(uINode, "standup_button", new Rect(0f, 44f, uINode.RectInLCS.width, 48f), Language.Get("GAME_MENU_STANDUP"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, StandupResolver, null, m_Table.StandupFromTable, UIButtonHoverModificator.BelowTextAppearingEffect);
-		m_ScreenAnimator.AddControl(GUISBPokerScreenAnimatorHD.ButtonType.MenuButtons, uINode);
+		UIControlBarButton2.Create(menuNode, "standup_button", new Rect(0f, 44f, menuNode.RectInLCS.width, 48f), Language.Get("GAME_MENU_STANDUP"), UIStyle.none, ControlButtonActiveStyle, ControlButtonInactiveStyle, StandupResolver, null, m_Table.StandupFromTable, UIButtonHoverModificator.BelowTextAppearingEffect);
+		m_ScreenAnimator.AddControl(GUISBPokerScreenAnimatorHD.ButtonType.MenuButtons, menuNode);
 		m_ScreenAnimator.AddControl(GUISBPokerScreenAnimatorHD.ButtonType.Chat, ChatButton);
 		// Each slot drives its own controls; ControlButton4 carries both Confirm and Bet, and
 		// ControlButton3 both Repeat and Split, so paired buttons move together.
@@ -200,30 +200,30 @@ public class GUIControlBarSBPokerHD : GUIControlBarSBPoker
 		// Five equal columns across the node inset by 4 on each vertical side; each button is
 		// vertically centred at MiscButtonSize height. For a width of 200 each column is 40 wide.
 		Rect rect = new RectOffset(0, 0, -4, -4).Add(m_MiscButtons.Rect);
-		int num = 5;
-		float num2 = rect.width / (float)num;
-		Rect rect2 = new Rect(0f, (rect.height - MiscButtonSize.height) * 0.5f, num2, MiscButtonSize.height);
-		UIControlBarButton2.Create(m_MiscButtons, "paytables", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("bcc_control_button_misc_paytable_hd"), UIRender.GetStyle("bcc_control_button_misc_paytable_inactive_hd"), () => !TutorialIsPlaying(), null, delegate ()
+		int columnCount = 5;
+		float columnWidth = rect.width / (float)columnCount;
+		Rect buttonRect = new Rect(0f, (rect.height - MiscButtonSize.height) * 0.5f, columnWidth, MiscButtonSize.height);
+		UIControlBarButton2.Create(m_MiscButtons, "paytables", buttonRect, string.Empty, UIStyle.none, UIRender.GetStyle("bcc_control_button_misc_paytable_hd"), UIRender.GetStyle("bcc_control_button_misc_paytable_inactive_hd"), () => !TutorialIsPlaying(), null, delegate ()
 		{
 			UIDialogSBPokerPaytable.Instantiate(m_Table);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
-		rect2.x += num2;
+		buttonRect.x += columnWidth;
 		// Declared before assignment so the click delegate can read the button's own centre for
 		// the screenshot effect.
 		UIControlBarButton2 screenshotButton = null;
-		screenshotButton = UIControlBarButton2.Create(m_MiscButtons, "screenshot", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_screenshot_hd"), UIRender.GetStyle("game_control_button_misc_screenshot_inactive_hd"), () => ScreenshotResolver() && !TutorialIsPlaying(), null, delegate()
+		screenshotButton = UIControlBarButton2.Create(m_MiscButtons, "screenshot", buttonRect, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_screenshot_hd"), UIRender.GetStyle("game_control_button_misc_screenshot_inactive_hd"), () => ScreenshotResolver() && !TutorialIsPlaying(), null, delegate()
 		{
 			TakeScreenshot(screenshotButton.RectInWCS.center);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
-		rect2.x += num2;
-		UIControlBarButton2.Create(m_MiscButtons, "lock_chat", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_lockchat_hd"), UIRender.GetStyle("game_control_button_misc_lockchat_inactive_hd"), () => !TutorialIsPlaying(), null, delegate()
+		buttonRect.x += columnWidth;
+		UIControlBarButton2.Create(m_MiscButtons, "lock_chat", buttonRect, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_lockchat_hd"), UIRender.GetStyle("game_control_button_misc_lockchat_inactive_hd"), () => !TutorialIsPlaying(), null, delegate()
 		{
 			UIDialogChatBlock.Instantiate(false, m_Table);
 		}, UIButtonHoverModificator.BelowTextAppearingEffect);
-		rect2.x += num2;
-		UIControlBarButton2.Create(m_MiscButtons, "layout_btn", rect2, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_layout_hd"), UIRender.GetStyle("game_control_button_misc_layout_inactive_hd"), () => !TutorialIsPlaying(), null, OnChangeLayoutClick, UIButtonHoverModificator.BelowTextAppearingEffect);
-		rect2.x += num2;
-		CombinationButton = UIControlBarButton2.Create(m_MiscButtons, "combinations", rect2, string.Empty, UIRender.GetStyle("blackjack_control_button_misc_paytable_hd"), UIStyle.none, UIStyle.none, () => true, null, OnCombinationsClick, UIButtonHoverModificator.BelowTextAppearingEffect);
+		buttonRect.x += columnWidth;
+		UIControlBarButton2.Create(m_MiscButtons, "layout_btn", buttonRect, string.Empty, UIStyle.none, UIRender.GetStyle("game_control_button_misc_layout_hd"), UIRender.GetStyle("game_control_button_misc_layout_inactive_hd"), () => !TutorialIsPlaying(), null, OnChangeLayoutClick, UIButtonHoverModificator.BelowTextAppearingEffect);
+		buttonRect.x += columnWidth;
+		CombinationButton = UIControlBarButton2.Create(m_MiscButtons, "combinations", buttonRect, string.Empty, UIRender.GetStyle("blackjack_control_button_misc_paytable_hd"), UIStyle.none, UIStyle.none, () => true, null, OnCombinationsClick, UIButtonHoverModificator.BelowTextAppearingEffect);
 	}
 
 	private bool ChatResolver()

@@ -86,24 +86,24 @@ public class GUIControlBarSBPokerSD : GUIControlBarSBPoker
 	{
 		base.Create(_Table);
 		float spriteHeight = ControlButtonActiveStyle.GetSpriteSize(UIStyleStateType.Normal, UISuffix.None).height;
-		UISize uISize = new UISize(76f, spriteHeight);
-		Rect rect = new Rect(0f, (float)UICamera.height - spriteHeight, uISize.width, uISize.height);
-		Rect rect2 = new Rect((float)UICamera.width - uISize.width, rect.y, uISize.width, uISize.height);
-		// Space between the left and right 76-wide corner buttons, equal to rect2.xMin -
+		UISize cornerButtonSize = new UISize(76f, spriteHeight);
+		Rect rect = new Rect(0f, UICamera.height - spriteHeight, cornerButtonSize.width, cornerButtonSize.height);
+		Rect chatRect = new Rect(UICamera.width - cornerButtonSize.width, rect.y, cornerButtonSize.width, cornerButtonSize.height);
+		// Space between the left and right 76-wide corner buttons, equal to chatRect.xMin -
 		// rect.xMax.
-		float num = (float)Screen.width - rect.xMax - ((float)Screen.width - rect2.xMin);
+		float middleWidth = (float)Screen.width - rect.xMax - ((float)Screen.width - chatRect.xMin);
 		// A 140-unit gap stays in the middle; the rest is split among four buttons. With 1024
 		// width: 1024 - 152 = 872, (872 - 140) / 4 = 183.
-		float num2 = (num - 140f) / 4f;
-		m_L2 = new Rect(rect.xMax, (float)UICamera.height - spriteHeight, num2, spriteHeight);
-		m_L1 = new Rect(m_L2.xMax, (float)UICamera.height - spriteHeight, num2, spriteHeight);
+		float buttonWidth = (middleWidth - 140f) / 4f;
+		m_L2 = new Rect(rect.xMax, UICamera.height - spriteHeight, buttonWidth, spriteHeight);
+		m_L1 = new Rect(m_L2.xMax, UICamera.height - spriteHeight, buttonWidth, spriteHeight);
 		// R1 starts after the 140-unit middle gap.
-		m_R1 = new Rect(m_L1.xMax + 140f, (float)UICamera.height - spriteHeight, num2, spriteHeight);
-		m_R2 = new Rect(m_R1.xMax, (float)UICamera.height - spriteHeight, num2, spriteHeight);
+		m_R1 = new Rect(m_L1.xMax + 140f, UICamera.height - spriteHeight, buttonWidth, spriteHeight);
+		m_R2 = new Rect(m_R1.xMax, UICamera.height - spriteHeight, buttonWidth, spriteHeight);
 		m_BetButtons = UINode.Create(this, "dec_buttons", RectInLCS);
 		m_BetButtons.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		CreateButtons();
-		ChatButton = UIControlBarButton2.Create(m_BetButtons, "chat", rect2, string.Empty, UIRender.GetStyle("bcc_control_button_chat"), ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, OpenChat, UIButtonHoverModificator.BelowTextAppearingEffect);
+		ChatButton = UIControlBarButton2.Create(m_BetButtons, "chat", chatRect, string.Empty, UIRender.GetStyle("bcc_control_button_chat"), ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, OpenChat, UIButtonHoverModificator.BelowTextAppearingEffect);
 		ChatButton.SetAlpha(0.85f);
 		CombinationButton = UIControlBarButton2.Create(m_BetButtons, "combinations_button", rect, string.Empty, UIRender.GetStyle("blackjack_control_button_help"), ControlButtonActiveStyle, ControlButtonInactiveStyle, () => true, null, OnCombinationsButtonClick, UIButtonHoverModificator.BelowTextAppearingEffect);
 		CombinationButton.SetAlpha(0.85f);
