@@ -210,9 +210,9 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			m_MoneyChangedLabel.Remove(-1f);
 		}
 		m_MoneyChangedLabel = UILabel.Create(m_PlayerView, "money_diff", default(Rect), string.Empty, style, false, null);
-		float num = style.CalcScreenWidth(text);
-		float num2 = 28f;
-		m_MoneyChangedLabel.RectInLCS = new Rect(-num * 0.5f, -num2 * 0.5f, num, num2);
+		float labelWidth = style.CalcScreenWidth(text);
+		float labelHeight = 28f;
+		m_MoneyChangedLabel.RectInLCS = new Rect(-labelWidth * 0.5f, -labelHeight * 0.5f, labelWidth, labelHeight);
 		m_MoneyChangedLabel.Text = text;
 		m_MoneyChangedLabel.Offset = new Vector2(base.ViewRect.width * 0.75f, base.ViewRect.yMax - 20f);
 		// The label drifts up to the view's top over 2.4 seconds and is removed on completion.
@@ -299,12 +299,12 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		}
 		this.m_PlayerCards[_Position].SetCard(_Card);
 		// The cast is null for roots that are a plain UINode, so no animation plays there.
-		UIAnimator uIAnimator = this.m_PlayerCardsRoot as UIAnimator;
-		if (uIAnimator.IsNotNULL())
+		UIAnimator cardsAnimator = this.m_PlayerCardsRoot as UIAnimator;
+		if (cardsAnimator.IsNotNULL())
 		{
 			// The start and end callbacks lock and unlock the table's card combination, and set
 			// PlayingAnimation, for as long as the flip runs.
-			uIAnimator.Play(UIRender.GetAnimation("party_three_card"), delegate
+			cardsAnimator.Play(UIRender.GetAnimation("party_three_card"), delegate
 			{
 				this.PlayingAnimation = true;
 				Table.LockCardCombination(true);
@@ -391,14 +391,14 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		this.CreatePocketCards();
 		// Three Card and Pocket Pair parties use an animator root so that FlipCard can play its
 		// flip animation. The last card in those parties is created with the special flags.
-		bool flag = Table.PartyType == PokerPartyType.ThreeCard || Table.PartyType == PokerPartyType.PocketPair;
-		this.m_PlayerCardsRoot = ((!flag) ? UINode.Create(this.m_ContentNode, "player_cards", base.ViewRect, false) : UIAnimator.Create(this.m_ContentNode, "player_cards", base.ViewRect));
+		bool hasFlipAnimation = Table.PartyType == PokerPartyType.ThreeCard || Table.PartyType == PokerPartyType.PocketPair;
+		this.m_PlayerCardsRoot = ((!hasFlipAnimation) ? UINode.Create(this.m_ContentNode, "player_cards", base.ViewRect, false) : UIAnimator.Create(this.m_ContentNode, "player_cards", base.ViewRect));
 		for (int i = 0; i < this.CardsNumber; i++)
 		{
-			bool flag2 = flag && i == this.CardsNumber - 1;
-			UIPokerCard uIPokerCard = UIPokerCard.Create(this.m_PlayerCardsRoot, string.Format("poker_card_{0:00}", i + 1), this.GetCardRect(i), (!Table.IsParty) ? null : UIRender.GetStyle("party_card_back"), flag2, flag2 || Table.PartyType == PokerPartyType.Swap);
-			uIPokerCard.gameObject.SetActive(false);
-			this.m_PlayerCards.Add(uIPokerCard);
+			bool isLastFlipCard = hasFlipAnimation && i == this.CardsNumber - 1;
+			UIPokerCard card = UIPokerCard.Create(this.m_PlayerCardsRoot, string.Format("poker_card_{0:00}", i + 1), this.GetCardRect(i), (!Table.IsParty) ? null : UIRender.GetStyle("party_card_back"), isLastFlipCard, isLastFlipCard || Table.PartyType == PokerPartyType.Swap);
+			card.gameObject.SetActive(false);
+			this.m_PlayerCards.Add(card);
 		}
 		this.m_PlayerCardsShown = false;
 	}
@@ -449,10 +449,10 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			// in, the seat is halfway between the start rect and the new place's offset.
 			if (Table.TimeProvider.Time - this.m_StartMovingTime < 0.3f)
 			{
-				float num = (Table.TimeProvider.Time - this.m_StartMovingTime) / 0.3f;
-				float num2 = (this.m_NewPlace.Offset.x - this.m_StartMovingRect.x) * num;
-				float num3 = (this.m_NewPlace.Offset.y - this.m_StartMovingRect.y) * num;
-				base.Rect = new Rect(this.m_StartMovingRect.x + num2, this.m_StartMovingRect.y + num3, base.Rect.width, base.Rect.height);
+				float moveProgress = (Table.TimeProvider.Time - this.m_StartMovingTime) / 0.3f;
+				float offsetX = (this.m_NewPlace.Offset.x - this.m_StartMovingRect.x) * moveProgress;
+				float offsetY = (this.m_NewPlace.Offset.y - this.m_StartMovingRect.y) * moveProgress;
+				base.Rect = new Rect(this.m_StartMovingRect.x + offsetX, this.m_StartMovingRect.y + offsetY, base.Rect.width, base.Rect.height);
 			}
 			else
 			{
@@ -468,11 +468,11 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			if (playerPoker.Stake > 0.0)
 			{
 				string text = Utility.ToDisplayCurrencyString(playerPoker.Stake, true, false, false, true, false);
-				Vector2 vector = this.m_StakeLabel.Style.CalcScreenSize(text, 0f, true);
-				float num4 = this.m_StakeLabel.Style.CalcWidth(text);
+				Vector2 textSize = this.m_StakeLabel.Style.CalcScreenSize(text, 0f, true);
+				float textWidth = this.m_StakeLabel.Style.CalcWidth(text);
 				// The label grows away from the cards, leftward from the anchor when the cards are
 				// on the left. For example, text 60 wide starts at x = -60.
-				this.m_StakeLabel.Rect = new Rect((!this.Place.PositionConfig.IsCardsRightSide) ? (-num4) : 0f, this.m_StakeLabel.Rect.y, vector.x, this.m_StakeLabel.Rect.height);
+				this.m_StakeLabel.Rect = new Rect((!this.Place.PositionConfig.IsCardsRightSide) ? (-textWidth) : 0f, this.m_StakeLabel.Rect.y, textSize.x, this.m_StakeLabel.Rect.height);
 				this.m_StakeLabel.gameObject.SetActive(true);
 				this.m_StakeLabel.Text = text;
 			}
