@@ -150,10 +150,10 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 	{
 		get
 		{
-			int num = 300;
+			int controlHeight = 300;
 			if (this.Poker.IsNotNULL() && (this.Poker.ScreenMode == PokerBase.ScreenModeType.LeftChat || this.Poker.ScreenMode == PokerBase.ScreenModeType.DownChat || this.Poker.ScreenMode == PokerBase.ScreenModeType.RightChat))
 			{
-				num = 200;
+				controlHeight = 200;
 			}
 			Rect rect = this.RaiseRect;
 			// The live raise button's rect is preferred over the animator's rect for the current
@@ -162,7 +162,7 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 			{
 				rect = this.ButtonRaise.Rect;
 			}
-			return new Rect(rect.center.x - 70f, rect.y - (float)num, 140f, (float)num);
+			return new Rect(rect.center.x - 70f, rect.y - (float)controlHeight, 140f, (float)controlHeight);
 		}
 	}
 
@@ -221,9 +221,9 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 		if (this.RaiseControlSlider.IsNotNULL())
 		{
 			float height = this.RaiseControlSlider.Rect.height;
-			float num = this.RaiseControlRect.height + UIRaiseBet.AllinButtonExtension;
-			float num2 = height - num;
-			this.RaiseControlSlider.Rect = new Rect(this.RaiseControlSlider.Rect.x, this.RaiseControlSlider.Rect.y + num2, this.RaiseControlSlider.Rect.width, num);
+			float sliderHeight = this.RaiseControlRect.height + UIRaiseBet.AllinButtonExtension;
+			float yShift = height - sliderHeight;
+			this.RaiseControlSlider.Rect = new Rect(this.RaiseControlSlider.Rect.x, this.RaiseControlSlider.Rect.y + yShift, this.RaiseControlSlider.Rect.width, sliderHeight);
 		}
 	}
 
@@ -275,23 +275,23 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 		{
 			if (this.ManualPlayer != null && (this.ManualPlayer.Phase == PokerPlayerPhase.DoingStake || this.ManualPlayer.Phase == PokerPlayerPhase.StandBy))
 			{
-				long num = _Args.TotalBetAmount;
-				long num2 = (long)this.ManualPlayer.Stake;
+				long totalBet = _Args.TotalBetAmount;
+				long stake = (long)this.ManualPlayer.Stake;
 				// The amount to call is the table's total bet minus what the manual player already
 				// staked, never negative. Example: total 400, stake 150, money 100 gives 250, then
 				// capped to 100.
-				long num3 = (num <= num2) ? 0L : (num - num2);
-				if (num3 > (long)this.ManualPlayer.Money)
+				long callAmount = (totalBet <= stake) ? 0L : (totalBet - stake);
+				if (callAmount > (long)this.ManualPlayer.Money)
 				{
-					num3 = (long)this.ManualPlayer.Money;
+					callAmount = (long)this.ManualPlayer.Money;
 				}
-				this.UpdateActionButtonLabels(num3);
+				this.UpdateActionButtonLabels(callAmount);
 				// Only a button already in toggle (pre-set) mode is reworked here. A text-mode
 				// call button is left to the instant-action code.
 				if ((this.ButtonCall.CurrentType & GUIPokerScreenButton.ButtonType.Toggle) != GUIPokerScreenButton.ButtonType.Text)
 				{
 					GUIPokerScreenButton.ButtonType buttonType = GUIPokerScreenButton.ButtonType.Toggle;
-					if (num3 == 0L)
+					if (callAmount == 0L)
 					{
 						buttonType |= GUIPokerScreenButton.ButtonType.Disabled;
 					}
@@ -299,7 +299,7 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 					// When the amount to call changes, an armed pre-set call is cancelled so it
 					// cannot commit chips at a price the player never saw. The button is then
 					// locked briefly.
-					if (this.m_LastBet != num3)
+					if (this.m_LastBet != callAmount)
 					{
 						if (this.ButtonCall.Toggled)
 						{
@@ -312,7 +312,7 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 				}
 				// This is stored even when the button is not a toggle, so the next event compares
 				// against the latest amount.
-				this.m_LastBet = num3;
+				this.m_LastBet = callAmount;
 				return;
 			}
 			// A player who is neither staking nor standing by gets plain labels with no amount.
