@@ -67,17 +67,16 @@ public class SBPokerCellsManager : CellsManager
 		// Names look like "<type>_<place>", e.g. "ante1_2" gives FIRST at place 2; only the one
 		// character after the first underscore is read, so places are 0 to 9.
 		string text = _Transform.name;
-		string text2 = text.Substring(0, text.IndexOf("_"));
-		string s = text.Substring(text.IndexOf("_") + 1, 1);
+		string typeName = text.Substring(0, text.IndexOf("_"));
+		string placeText = text.Substring(text.IndexOf("_") + 1, 1);
 		SBPokerBetType _Type;
 		int _Place;
 		// Transforms whose names do not parse produce no cell.
-		if (TryParseBetType(text2, out _Type) && int.TryParse(s, out _Place))
+		if (TryParseBetType(typeName, out _Type) && int.TryParse(placeText, out _Place))
 		{
-			SBPokerCell sBPokerCell = _Transform.gameObject.AddComponent<SBPokerCell>();
-			// The literal 5 is the same limit as CHIP_STACK_LIMIT.
-			sBPokerCell.Init(m_ChipsFactory, _ChipExchanger, 5, m_ChipScale, m_CellStyle, _Type, _Place);
-			return sBPokerCell;
+			SBPokerCell cell = _Transform.gameObject.AddComponent<SBPokerCell>();
+			cell.Init(m_ChipsFactory, _ChipExchanger, CHIP_STACK_LIMIT, m_ChipScale, m_CellStyle, _Type, _Place);
+			return cell;
 		}
 		return null;
 	}
