@@ -783,16 +783,16 @@ public class PokerTutorial : PokerBase, IEventPresenter
 			m_PlaceSmith.HideChair();
 			if (AppConfig.IS_HD)
 			{
-				string text1 = Language.Format(
+				string johnEnteredText = Language.Format(
 					"POKER_CHAT_PLAYER_ENTERED_GAME",
 					DateTime.Now.ToString("HH:mm"),
 					m_PlayerViewJohn.Player.Info.Nick);
-				AddChatText(new ChatText{ Text = text1, Date = DateTime.Now });
-				string text2 = Language.Format(
+				AddChatText(new ChatText{ Text = johnEnteredText, Date = DateTime.Now });
+				string smithEnteredText = Language.Format(
 					"POKER_CHAT_PLAYER_ENTERED_GAME",
 					DateTime.Now.ToString("HH:mm"),
 					m_PlayerViewSmith.Player.Info.Nick);
-				AddChatText(new ChatText{ Text = text2, Date = DateTime.Now });
+				AddChatText(new ChatText{ Text = smithEnteredText, Date = DateTime.Now });
 			}
 
 			for (int i = 0; i < BALLON_ANIM_FRAMES_COUNT; i++)

@@ -43,13 +43,13 @@ public class SBPokerCell : ChipsSystem.Cell
 	public void Init(ChipsFactory _ChipsFactory, IChipExchanger _ChipExchanger, int _StackLimit, float _ChipScale, CellStyle _Style, SBPokerBetType _Type, int _Place)
 	{
 		// The prefab must have "Pos" and "Win" children; "Pos" sets where the bet stack sits.
-		Transform transform = base.transform.Find("Pos");
-		Transform transform2 = base.transform.Find("Win");
-		foreach (Transform item in transform2)
+		Transform posTransform = base.transform.Find("Pos");
+		Transform winTransform = base.transform.Find("Win");
+		foreach (Transform item in winTransform)
 		{
 			m_WinStackPositions.Add(item);
 		}
-		Init(_ChipsFactory, GetComponentInChildren<MeshRenderer>(), transform.position, transform.rotation, _ChipExchanger, _StackLimit, _ChipScale, _Style);
+		Init(_ChipsFactory, GetComponentInChildren<MeshRenderer>(), posTransform.position, posTransform.rotation, _ChipExchanger, _StackLimit, _ChipScale, _Style);
 		m_Place = _Place;
 		m_Type = _Type;
 	}

@@ -21,9 +21,9 @@ public class SBPokerTableSetup : MonoBehaviour
 	{
 		// Each child of PlayerPlacesConfig becomes one place, in child order, so the order of the
 		// children defines the place index.
-		int num = transform.Find( "PlayerPlacesConfig" ).childCount;
-		PlayerPlaces = new PlayerPlaceConfig[num];
-		for( int i=0; i<num; ++i )
+		int placeCount = transform.Find( "PlayerPlacesConfig" ).childCount;
+		PlayerPlaces = new PlayerPlaceConfig[placeCount];
+		for( int i=0; i<placeCount; ++i )
 			PlayerPlaces[ i ] = new PlayerPlaceConfig( transform.Find( "PlayerPlacesConfig" ).GetChild( i ) );
 		// Find returns null for a missing child, and GetComponent then throws, so the prefab must
 		// hold these exact names.

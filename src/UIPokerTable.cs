@@ -20,9 +20,9 @@ public class UIPokerTable : UINode
 
     public static UIPokerTable Create(UINode _Group, string _ID, Rect _Rect, UIStyle _Style)
     {
-        var obj = UITools.CreateObject<UIPokerTable>(_Group, _ID);
-        obj.Create(_Rect, _Style);
-        return obj;
+        var table = UITools.CreateObject<UIPokerTable>(_Group, _ID);
+        table.Create(_Rect, _Style);
+        return table;
     }
 
     /// <summary>

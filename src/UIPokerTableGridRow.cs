@@ -9,9 +9,9 @@ public class UIPokerTableGridRow : UIBaseTableGridRow
 
     public static UIPokerTableGridRow Create(UINode _Group, string _ID, Rect _Rect, TableInfo _Table, UITableGrid _TableGrid, Action<UIBaseTableGridRow> _SelectAction = null)
     {
-        var obj = UITools.CreateObject<UIPokerTableGridRow>(_Group, _ID);
-        obj.Create(_Rect, _Table, _SelectAction, _TableGrid);
-        return obj;
+        var row = UITools.CreateObject<UIPokerTableGridRow>(_Group, _ID);
+        row.Create(_Rect, _Table, _SelectAction, _TableGrid);
+        return row;
     }
     
     PokerTableInfo m_TableInfo;
