@@ -65,7 +65,7 @@ public class SBPokerDealerPayoutAction : GameAction
 	public override void Start()
 	{
 		List<SBPokerCell> _Cells = new List<SBPokerCell>();
-		List<GameAction> list = new List<GameAction>();
+		List<GameAction> payActions = new List<GameAction>();
 		PayoutInfo[] payoutInfo = m_PayoutInfo;
 		for (int i = 0; i < payoutInfo.Length; i++)
 		{
@@ -74,22 +74,22 @@ public class SBPokerDealerPayoutAction : GameAction
 			// not change the difference.
 			long _CurrentBet = _PayoutInfo.Cell.ChipStack.GetTotalCostByOwner(m_Player);
 			// A missing amount counts as 0, which collects the whole bet.
-			long num = ((_PayoutInfo.GetAmount != null) ? _PayoutInfo.GetAmount() : 0);
+			long payout = ((_PayoutInfo.GetAmount != null) ? _PayoutInfo.GetAmount() : 0);
 			// E.g. bet 100 and payout 250 pays 150; payout 0 collects; payout 100 leaves the stack
 			// untouched.
-			long num2 = num - _CurrentBet;
-			if (num2 > 0)
+			long difference = payout - _CurrentBet;
+			if (difference > 0)
 			{
-				SBPokerDealerPayChipsAction item = new SBPokerDealerPayChipsAction(num2, m_Dealer, m_DealerTrays, m_Player, _PayoutInfo.Cell, delegate(PlayerAvatar _Player, ChipStack _Stack)
+				SBPokerDealerPayChipsAction payAction = new SBPokerDealerPayChipsAction(difference, m_Dealer, m_DealerTrays, m_Player, _PayoutInfo.Cell, delegate(PlayerAvatar _Player, ChipStack _Stack)
 				{
 					if (m_OnWonStack != null)
 					{
 						m_OnWonStack(_Player, _PayoutInfo.Cell, _Stack);
 					}
 				});
-				list.Add(item);
+				payActions.Add(payAction);
 			}
-			else if (num2 < 0)
+			else if (difference < 0)
 			{
 				_Cells.Add(_PayoutInfo.Cell);
 			}
@@ -97,12 +97,12 @@ public class SBPokerDealerPayoutAction : GameAction
 		// One store action gathers all losing cells, queued before any payment.
 		if (_Cells.Count > 0)
 		{
-			SBPokerDealerStoreChipsAction item2 = new SBPokerDealerStoreChipsAction(m_Dealer, m_DealerTrays, m_Player, _Cells.ToArray(), m_OnChipsInHandSound, m_OnPickupChipsSound);
-			Pool.Add(item2);
+			SBPokerDealerStoreChipsAction storeAction = new SBPokerDealerStoreChipsAction(m_Dealer, m_DealerTrays, m_Player, _Cells.ToArray(), m_OnChipsInHandSound, m_OnPickupChipsSound);
+			Pool.Add(storeAction);
 		}
-		foreach (GameAction item3 in list)
+		foreach (GameAction payAction in payActions)
 		{
-			Pool.Add(item3);
+			Pool.Add(payAction);
 		}
 		// Queues the sub-actions and finishes at once; Update, Stop and Abort have nothing to do.
 		Pop();

@@ -84,11 +84,11 @@ public class SBPokerDealerStoreChipsAction : DealerStoreChipsAction<SBPokerDeale
 	{
 		// Lift grows with distance and is capped: 0.5 units away gives 1.25, beyond 1.08 units it
 		// stays 2.7.
-		float num = Vector3.Magnitude(_From - _To);
-		float num2 = Mathf.Min(10f * num * 0.25f, 2.7f);
+		float distance = Vector3.Magnitude(_From - _To);
+		float lift = Mathf.Min(10f * distance * 0.25f, 2.7f);
 		CubicHermiteSpline cubicHermiteSpline = new CubicHermiteSpline(new Vector3[2] { _From, _To }, new Vector3[2]
 		{
-			new Vector3(0f, num2, 0f),
+			new Vector3(0f, lift, 0f),
 			new Vector3(0f, 0f, 0f)
 		});
 		// Resampled with 10 steps so the hand moves at a steady speed along the curve.
