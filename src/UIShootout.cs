@@ -67,32 +67,32 @@ public class UIShootout : UIDialogNotificationContent
 
   private string GetTitle()
   {
-    return Language.Get("TOURNAMENTS_SHOOT_CAPTION", false, (string) null).ToUpperInvariant();
+    return Language.Get("TOURNAMENTS_SHOOT_CAPTION", false, null).ToUpperInvariant();
   }
 
   private Rect CreateInnerFrameContent(Rect _Rect)
   {
     // Fixed height of 425 covers the strips ending at 401 plus the 20-high page dots row below
     // them.
-    _Rect.height = (float) 425;
+    _Rect.height = 425f;
     this.m_Root = UINode.Create((UINode) this, "inner_frame", _Rect, false);
     UIUtils.CreateInnerFrame(this.m_Root, this.m_Root.RectInLCS);
     // Left edge that centres a 777-wide strip on the frame centre.
     float x = this.m_Root.RectInLCS.center.x - 388.5f;
-    Rect _Rect1 = new Rect(x, 82f, 777f, (float) 85);
+    Rect _Rect1 = new Rect(x, 82f, 777f, 85f);
     UIImage.Create(this.m_Root, "top", _Rect1, UIRender.GetStyle("background_transparent_top"), false);
-    UIImage.Create(this.m_Root, "middle", new Rect(x, 169f, 777f, (float) 30), UIRender.GetStyle("background_transparent_middle"), false);
-    UIImage.Create(this.m_Root, "bottom", new Rect(x, 201f, 777f, (float) 200), UIRender.GetStyle("background_transparent_bottom"), false);
+    UIImage.Create(this.m_Root, "middle", new Rect(x, 169f, 777f, 30f), UIRender.GetStyle("background_transparent_middle"), false);
+    UIImage.Create(this.m_Root, "bottom", new Rect(x, 201f, 777f, 200f), UIRender.GetStyle("background_transparent_bottom"), false);
     // Description quotes the first-place award of the last entry, the highest round since
     // ShootoutTypes is sorted by DeskType. Throws if ShootoutTypes is empty.
     float nBuyInPlace = TournamentManager.Instance.ShootoutTypes.Last<KeyValuePair<DeskType, ShootoutTournamentDeskType>>().Value.PlaceAward[0];
     UIText.Create(this.m_Root, "description", _Rect1, Language.Format("TOURNAMENTS_SHOOT_DESCRIPTION", new object[1]
     {
-      (object) Utility.ToDisplayCurrencyString((double) nBuyInPlace, false, false, true, true, false)
+      Utility.ToDisplayCurrencyString((double) nBuyInPlace, false, false, true, true, false)
     }).ToUpperInvariant(), UIRender.GetStyle("shootout_description"), false, new int?());
     float left = x;
     // Draggable is created first as an argument so the dots can bind to it; it only moves along x.
-    UIPageDots.Create(this.m_Root, "drag_dots", new Rect(left, 401f, 777f, (float) 20), this.m_Drag = UIDraggable.Create(this.m_Root, "drag_content", new Rect(left, 169f, 777f, 232f), new Vector2(1f, 0.0f), UIDraggable.DraggableBehavior.Auto));
+    UIPageDots.Create(this.m_Root, "drag_dots", new Rect(left, 401f, 777f, 20f), this.m_Drag = UIDraggable.Create(this.m_Root, "drag_content", new Rect(left, 169f, 777f, 232f), new Vector2(1f, 0.0f), UIDraggable.DraggableBehavior.Auto));
     // Clipping hides the page that is scrolled out of view.
     this.m_Drag.EnableAttribute(UIAttributeClipping.ID, true);
     this.m_Page1 = this.CreateFirstPage(this.m_Drag, new Rect(0.0f, 0.0f, 777f, 232f));
@@ -116,7 +116,7 @@ public class UIShootout : UIDialogNotificationContent
     SortedDictionary<DeskType, ShootoutTournamentDeskType> shootoutTypes = TournamentManager.Instance.ShootoutTypes;
     DeskType shootOutRound = Account.instance.Info.ShootOutRound;
     // Column centres: 127 from the left, the page centre, and 127 from the right.
-    List<float> numList = new List<float>()
+    List<float> columnCentres = new List<float>()
     {
       127f,
       uiNode.RectInLCS.center.x,
@@ -124,41 +124,41 @@ public class UIShootout : UIDialogNotificationContent
     };
     // Column width is the smaller of twice the edge margin and the gap between centres, so columns
     // never overlap; with width 777: min(254, 388.5 - 127 = 261.5) = 254.
-    float width = Mathf.Min(numList[0] * 2f, numList[1] - numList[0]);
-    float num1 = width / 2f;
+    float width = Mathf.Min(columnCentres[0] * 2f, columnCentres[1] - columnCentres[0]);
+    float halfWidth = width / 2f;
     // Left edges of the columns, each centre minus half the width.
     List<float> nPosX = new List<float>()
     {
-      numList[0] - num1,
-      numList[1] - num1,
-      numList[2] - num1
+      columnCentres[0] - halfWidth,
+      columnCentres[1] - halfWidth,
+      columnCentres[2] - halfWidth
     };
-    UIStyle style1 = UIRender.GetStyle("shootout_row_round_yellow");
+    UIStyle captionStyle = UIRender.GetStyle("shootout_row_round_yellow");
     using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         ShootoutTournamentDeskType current = enumerator.Current;
-        UIText.Create(uiNode, "column_caption", new Rect(nPosX[current.Round - 1], 0.0f, width, (float) 30), Language.Format("TOURNAMENTS_SHOOT_ROUND", new object[1]{(object)current.Round}).ToUpperInvariant(), style1, false, new int?());
+        UIText.Create(uiNode, "column_caption", new Rect(nPosX[current.Round - 1], 0.0f, width, 30f), Language.Format("TOURNAMENTS_SHOOT_ROUND", new object[1]{current.Round}).ToUpperInvariant(), captionStyle, false, new int?());
       }
     }
-    UIStyle style2 = UIRender.GetStyle("shootout_row_white");
-    string upperInvariant1 = Language.Get("TOURNAMENTS_SHOOT_WINNER_GETS", false, (string) null).ToUpperInvariant();
+    UIStyle winnerGetsStyle = UIRender.GetStyle("shootout_row_white");
+    string winnerGetsText = Language.Get("TOURNAMENTS_SHOOT_WINNER_GETS", false, null).ToUpperInvariant();
     using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         ShootoutTournamentDeskType current = enumerator.Current;
-        UIText.Create(uiNode, "winner_gets", new Rect(nPosX[current.Round - 1], 45f, width, (float) 30), upperInvariant1, style2, false, new int?()).Alpha = 0.8f;
+        UIText.Create(uiNode, "winner_gets", new Rect(nPosX[current.Round - 1], 45f, width, 30f), winnerGetsText, winnerGetsStyle, false, new int?()).Alpha = 0.8f;
       }
     }
-    UIStyle style3 = UIRender.GetStyle("shootout_row_white");
+    UIStyle valueStyle = UIRender.GetStyle("shootout_row_white");
     using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         ShootoutTournamentDeskType current = enumerator.Current;
-        UIText.Create(uiNode, "value", new Rect(nPosX[current.Round - 1], 80f, width, (float) 30), current.PlaceAwardText(0), style3, false, new int?());
+        UIText.Create(uiNode, "value", new Rect(nPosX[current.Round - 1], 80f, width, 30f), current.PlaceAwardText(0), valueStyle, false, new int?());
       }
     }
     using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
@@ -166,68 +166,67 @@ public class UIShootout : UIDialogNotificationContent
       while (enumerator.MoveNext())
       {
         ShootoutTournamentDeskType current = enumerator.Current;
-        string str;
-        UIStyle style4;
+        string description;
+        UIStyle descriptionStyle;
         // Rounds are ordered by DeskType: rounds before the player's current one are passed, later
         // ones show their gold cost.
         if (current.Type < shootOutRound)
         {
-          str = "✓ " + Language.Get("TOURNAMENTS_SHOOT_PASSED", false, (string) null);
-          style4 = UIRender.GetStyle("shootout_round_completed");
+          description = "✓ " + Language.Get("TOURNAMENTS_SHOOT_PASSED", false, null);
+          descriptionStyle = UIRender.GetStyle("shootout_round_completed");
         }
         else if (current.Type > shootOutRound)
         {
-          str = Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}_DESC", (object) current.Round), new object[1]
+          description = Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}_DESC", current.Round), new object[1]
           {
-            (object) current.GoldBuyIn
+            current.GoldBuyIn
           });
-          style4 = UIRender.GetStyle("shootout_round_descr");
+          descriptionStyle = UIRender.GetStyle("shootout_round_descr");
         }
         else if (current.Type == DeskType.SHOOTOUT_ROUND_1)
         {
-          str = Language.Format("TOURNAMENTS_SHOOT_ROUND_1_DESC", new object[1]
+          description = Language.Format("TOURNAMENTS_SHOOT_ROUND_1_DESC", new object[1]
           {
-            (object) Utility.ToDisplayCurrencyString((double) current.BuyIn, true, false, false, true, false)
+            Utility.ToDisplayCurrencyString((double) current.BuyIn, true, false, false, true, false)
           });
-          style4 = UIRender.GetStyle("shootout_round_descr");
+          descriptionStyle = UIRender.GetStyle("shootout_round_descr");
         }
         else
         {
-          str = Language.Get("OFFERWALL_STORE_PAGE_TITLE", false, (string) null);
-          style4 = UIRender.GetStyle("shootout_round_descr");
+          description = Language.Get("OFFERWALL_STORE_PAGE_TITLE", false, null);
+          descriptionStyle = UIRender.GetStyle("shootout_round_descr");
         }
-        string upperInvariant2 = str.ToUpperInvariant();
-        UIText.Create(uiNode, "round_descr", new Rect(nPosX[current.Round - 1], 182f, width, 40f), upperInvariant2, style4, false, new int?());
+        UIText.Create(uiNode, "round_descr", new Rect(nPosX[current.Round - 1], 182f, width, 40f), description.ToUpperInvariant(), descriptionStyle, false, new int?());
       }
     }
-    float width1 = 190f;
-    float num2 = width1 / 2f;
+    float buttonWidth = 190f;
+    float halfButtonWidth = buttonWidth / 2f;
     using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         ShootoutTournamentDeskType type = enumerator.Current;
         DeskType board = type.Type;
-        UIStyle uiStyle;
+        UIStyle buttonStyle;
         // Button style follows the same passed, current or later split as the descriptions.
         if (type.Type < shootOutRound)
-          uiStyle = UIContentButton.ButtonType.DisabledRadial.ToStyle();
+          buttonStyle = UIContentButton.ButtonType.DisabledRadial.ToStyle();
         else if (type.Type > shootOutRound)
-          uiStyle = UIContentButton.ButtonType.AttentionRadial.ToStyle();
+          buttonStyle = UIContentButton.ButtonType.AttentionRadial.ToStyle();
         else
-          uiStyle = UIContentButton.ButtonType.PositiveRadial.ToStyle();
+          buttonStyle = UIContentButton.ButtonType.PositiveRadial.ToStyle();
         // Buttons of passed rounds still have the play action but ignore input, so they cannot
         // start a round.
         if (type.Type < shootOutRound)
-          ((UINode) UIButton.Create(uiNode, "button_play", new Rect(numList[type.Round - 1] - num2, 122f, width1, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", (object) type.Round), new object[1]
+          ((UINode) UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
           {
-            (object) type.Round
-          }).ToUpperInvariant(), uiStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect)).IgnoreEvents = true;
+            type.Round
+          }).ToUpperInvariant(), buttonStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect)).IgnoreEvents = true;
         else
-          UIButton.Create(uiNode, "button_play", new Rect(numList[type.Round - 1] - num2, 122f, width1, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", (object) type.Round), new object[1]
+          UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
           {
-            (object) type.Round
-          }).ToUpperInvariant(), uiStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect);
+            type.Round
+          }).ToUpperInvariant(), buttonStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect);
       }
     }
     return uiNode;
@@ -245,18 +244,18 @@ public class UIShootout : UIDialogNotificationContent
     nPosX.Add(nPosX[0] + 182f + 30f);
     nPosX.Add(nPosX[1] + 182f);
     nPosX.Add(nPosX[2] + 182f);
-    UIStyle style1 = UIRender.GetStyle("shootout_row_white_page2");
-    UIText.Create(uiNode, "column_caption_0", new Rect(nPosX[0], 0.0f, 160f, (float) 30), Language.Get("TOURNAMENTS_PLACE_WINNER", false, (string) null).ToUpperInvariant(), style1, false, new int?()).Alpha = 0.7f;
-    UIStyle style2 = UIRender.GetStyle("shootout_row_round_yellow_page2");
+    UIStyle rowStyle = UIRender.GetStyle("shootout_row_white_page2");
+    UIText.Create(uiNode, "column_caption_0", new Rect(nPosX[0], 0.0f, 160f, 30f), Language.Get("TOURNAMENTS_PLACE_WINNER", false, null).ToUpperInvariant(), rowStyle, false, new int?()).Alpha = 0.7f;
+    UIStyle roundCaptionStyle = UIRender.GetStyle("shootout_row_round_yellow_page2");
     using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
         ShootoutTournamentDeskType current = enumerator.Current;
-        UIText.Create(uiNode, "column_caption", new Rect(nPosX[current.Round], 0.0f, 160f, (float) 30), Language.Format("TOURNAMENTS_SHOOT_ROUND", new object[1]
+        UIText.Create(uiNode, "column_caption", new Rect(nPosX[current.Round], 0.0f, 160f, 30f), Language.Format("TOURNAMENTS_SHOOT_ROUND", new object[1]
         {
-          (object) current.Round
-        }).ToUpperInvariant(), style2, false, new int?());
+          current.Round
+        }).ToUpperInvariant(), roundCaptionStyle, false, new int?());
       }
     }
     // Row tops start at 42 and step 37 (30 high plus 7 gap): 42, 79, 116, 153, 190.
@@ -267,17 +266,17 @@ public class UIShootout : UIDialogNotificationContent
     // Always five places; PlaceAward must have at least five entries per round or indexing throws.
     for (int nIndex = 0; nIndex < 5; ++nIndex)
     {
-      UIText.Create(uiNode, string.Format("column_0_row_{0}", (object) nIndex), new Rect(nPosX[0], nPosY[nIndex], 160f, (float) 30), Language.Format("TOURNAMENTS_PLACE", new object[1]
+      UIText.Create(uiNode, string.Format("column_0_row_{0}", nIndex), new Rect(nPosX[0], nPosY[nIndex], 160f, 30f), Language.Format("TOURNAMENTS_PLACE", new object[1]
       {
-        (object) (nIndex + 1)
-      }).ToUpperInvariant(), style1, false, new int?()).Alpha = 0.7f;
+        nIndex + 1
+      }).ToUpperInvariant(), rowStyle, false, new int?()).Alpha = 0.7f;
       using (SortedDictionary<DeskType, ShootoutTournamentDeskType>.ValueCollection.Enumerator enumerator = shootoutTypes.Values.GetEnumerator())
       {
         while (enumerator.MoveNext())
         {
           ShootoutTournamentDeskType current = enumerator.Current;
           // Negative awards show as zero.
-          UIText.Create(uiNode, "column", new Rect(nPosX[current.Round], nPosY[nIndex], 160f, (float) 30), Utility.ToDisplayCurrencyString((double) Mathf.Max(current.PlaceAward[nIndex], 0.0f), false, false, true, true, false), style1, false, new int?());
+          UIText.Create(uiNode, "column", new Rect(nPosX[current.Round], nPosY[nIndex], 160f, 30f), Utility.ToDisplayCurrencyString((double) Mathf.Max(current.PlaceAward[nIndex], 0.0f), false, false, true, true, false), rowStyle, false, new int?());
         }
       }
     }
@@ -310,16 +309,16 @@ public class UIShootout : UIDialogNotificationContent
       if (this.m_Drag.Target.IsNULL() || this.m_Drag.Target.IsEqual(this.m_Page1))
       {
         nTarget = this.m_Page2;
-        float num = 33f;
-        float width = this.m_Root.RectInLCS.center.x + 388.5f - num - 5f;
-        nIcon = UIImage.Create(this.m_HelpButton, "help_button", new Rect(width, 96f, num, num), UIRender.GetStyle("help_icon2"));
+        float iconSize = 33f;
+        float iconX = this.m_Root.RectInLCS.center.x + 388.5f - iconSize - 5f;
+        nIcon = UIImage.Create(this.m_HelpButton, "help_button", new Rect(iconX, 96f, iconSize, iconSize), UIRender.GetStyle("help_icon2"));
       }
       else if (this.m_Drag.Target.IsEqual(this.m_Page2))
       {
         nTarget = this.m_Page1;
-        float num = 27f;
-        float width = this.m_Root.RectInLCS.center.x + 388.5f - num - 8f;
-        nIcon = UIImage.Create(this.m_HelpButton, "help_button", new Rect(width, 98f, num, num), UIRender.GetStyle("shootout_close_button"));
+        float iconSize = 27f;
+        float iconX = this.m_Root.RectInLCS.center.x + 388.5f - iconSize - 8f;
+        nIcon = UIImage.Create(this.m_HelpButton, "help_button", new Rect(iconX, 98f, iconSize, iconSize), UIRender.GetStyle("shootout_close_button"));
       }
       // No icon when the target is neither page.
       if (!nIcon.IsNotNULL())
@@ -338,19 +337,19 @@ public class UIShootout : UIDialogNotificationContent
 
   private Rect CreateTexts(Rect _Rect)
   {
-    _Rect.height = (float) 45;
+    _Rect.height = 45f;
     _Rect = new RectOffset(15, 15, 0, 0).Remove(_Rect);
     List<string> strings = new List<string>();
     strings.Add(Language.Format("DIALOG_CHIPS_BALANCE", new object[1]
     {
-      (object) Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true, false)
+      Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true, false)
     }).ToUpperInvariant());
     double gold = Account.instance.Info.Gold;
     // Gold line only when the player holds some gold.
     if (gold > 0.0)
       strings.Add(Language.Format("SHOP_COINS_PRICE", new object[1]
       {
-        (object) gold
+        gold
       }).ToUpperInvariant());
     UITournamentRewardString.Create((UINode) this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), false);
     return _Rect;
