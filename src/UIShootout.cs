@@ -79,20 +79,19 @@ public class UIShootout : UIDialogNotificationContent
     UIUtils.CreateInnerFrame(this.m_Root, this.m_Root.RectInLCS);
     // Left edge that centres a 777-wide strip on the frame centre.
     float x = this.m_Root.RectInLCS.center.x - 388.5f;
-    Rect _Rect1 = new Rect(x, 82f, 777f, 85f);
-    UIImage.Create(this.m_Root, "top", _Rect1, UIRender.GetStyle("background_transparent_top"), false);
+    Rect topRect = new Rect(x, 82f, 777f, 85f);
+    UIImage.Create(this.m_Root, "top", topRect, UIRender.GetStyle("background_transparent_top"), false);
     UIImage.Create(this.m_Root, "middle", new Rect(x, 169f, 777f, 30f), UIRender.GetStyle("background_transparent_middle"), false);
     UIImage.Create(this.m_Root, "bottom", new Rect(x, 201f, 777f, 200f), UIRender.GetStyle("background_transparent_bottom"), false);
     // Description quotes the first-place award of the last entry, the highest round since
     // ShootoutTypes is sorted by DeskType. Throws if ShootoutTypes is empty.
     float nBuyInPlace = TournamentManager.Instance.ShootoutTypes.Last<KeyValuePair<DeskType, ShootoutTournamentDeskType>>().Value.PlaceAward[0];
-    UIText.Create(this.m_Root, "description", _Rect1, Language.Format("TOURNAMENTS_SHOOT_DESCRIPTION", new object[1]
+    UIText.Create(this.m_Root, "description", topRect, Language.Format("TOURNAMENTS_SHOOT_DESCRIPTION", new object[1]
     {
       Utility.ToDisplayCurrencyString((double) nBuyInPlace, false, false, true, true, false)
     }).ToUpperInvariant(), UIRender.GetStyle("shootout_description"), false, new int?());
-    float left = x;
     // Draggable is created first as an argument so the dots can bind to it; it only moves along x.
-    UIPageDots.Create(this.m_Root, "drag_dots", new Rect(left, 401f, 777f, 20f), this.m_Drag = UIDraggable.Create(this.m_Root, "drag_content", new Rect(left, 169f, 777f, 232f), new Vector2(1f, 0.0f), UIDraggable.DraggableBehavior.Auto));
+    UIPageDots.Create(this.m_Root, "drag_dots", new Rect(x, 401f, 777f, 20f), this.m_Drag = UIDraggable.Create(this.m_Root, "drag_content", new Rect(x, 169f, 777f, 232f), new Vector2(1f, 0.0f), UIDraggable.DraggableBehavior.Auto));
     // Clipping hides the page that is scrolled out of view.
     this.m_Drag.EnableAttribute(UIAttributeClipping.ID, true);
     this.m_Page1 = this.CreateFirstPage(this.m_Drag, new Rect(0.0f, 0.0f, 777f, 232f));
