@@ -30,12 +30,12 @@ public class UICardCombinations : UINode
     if (!this.m_CardCombinations.ContainsKey(_Combination))
       return;
     this.RevertToNormalState();
-    UICardCombination cardCombination1 = this.m_CardCombinations[_Combination];
+    UICardCombination chosenCombination = this.m_CardCombinations[_Combination];
     // Only rows other than the chosen one are dimmed; RoyalFlush and StraightFlush share one row,
     // so highlighting either lights that row.
-    foreach (UICardCombination cardCombination2 in this.m_CardCombinations.Values.Where<UICardCombination>((System.Func<UICardCombination, bool>) (_CardCombination => ExtensionUINode.IsNotEqual(_CardCombination, cardCombination1))))
-      cardCombination2.Dim();
-    cardCombination1.Highlight();
+    foreach (UICardCombination otherCombination in this.m_CardCombinations.Values.Where<UICardCombination>((System.Func<UICardCombination, bool>) (_CardCombination => ExtensionUINode.IsNotEqual(_CardCombination, chosenCombination))))
+      otherCombination.Dim();
+    chosenCombination.Highlight();
   }
 
   public void RevertToNormalState()

@@ -9,8 +9,8 @@ public class UIPartyTip
 	/// </summary>
 	public static void Instantiate(Rect _Rect, PokerPartyType _PartyType, bool _Upcoming, UITip.ArrowAlignment _ArrowAlignment = UITip.ArrowAlignment.Bottom, UINode _Observable = null, bool _Interactable = false, bool _Animated = false)
 	{
-		UIStyle uistyle = UIRender.GetStyle("tournaments_window_text_header");
-		UIStyle uistyle2 = UIRender.GetStyle("tournaments_window_text_body");
+		UIStyle headerStyle = UIRender.GetStyle("tournaments_window_text_header");
+		UIStyle bodyStyle = UIRender.GetStyle("tournaments_window_text_body");
 		string key = Language.Get("PARTY_HELP_TITLE", false, null).ToUpperInvariant();
 		// Titles are the keys, so a party title that uppercases to the general help title
 		// overwrites that general explanation.
@@ -19,11 +19,11 @@ public class UIPartyTip
 		PartyData partyData = TournamentManager.Instance.GetPartyData(_PartyType);
 		if (partyData != null)
 		{
-			string key2 = partyData.FullTitle.ToUpperInvariant();
+			string partyKey = partyData.FullTitle.ToUpperInvariant();
 			// When the party is upcoming, the rules-unavailable note replaces its description
 			// under the same uppercased title.
-			dictionary[key2] = ((!_Upcoming) ? partyData.FullDescription : Language.Get("PARTY_RULE_UNAVAILABLE", false, null));
+			dictionary[partyKey] = ((!_Upcoming) ? partyData.FullDescription : Language.Get("PARTY_RULE_UNAVAILABLE", false, null));
 		}
-		UITip.Instantiate(_Rect, dictionary, uistyle, uistyle2, _ArrowAlignment, _Observable, _Interactable, _Animated);
+		UITip.Instantiate(_Rect, dictionary, headerStyle, bodyStyle, _ArrowAlignment, _Observable, _Interactable, _Animated);
 	}
 }
