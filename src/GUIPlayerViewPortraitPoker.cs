@@ -36,8 +36,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			// Only left-oriented seats put the badge on the right edge of the view; the other
 			// orientations use x = 0, both at the vertical centre.
-			Rect result = (base.Orientation != PlayerViewOrientation.LEFT) ? new Rect(0f, base.ViewRect.center.y, 0f, 0f) : new Rect(base.ViewRect.xMax, base.ViewRect.center.y, 0f, 0f);
-			return result;
+			return (base.Orientation != PlayerViewOrientation.LEFT) ? new Rect(0f, base.ViewRect.center.y, 0f, 0f) : new Rect(base.ViewRect.xMax, base.ViewRect.center.y, 0f, 0f);
 		}
 	}
 	public bool PlayingAnimation
