@@ -164,7 +164,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			m_ChipStack.DeleteChips();
 			m_ChipStack.CreateChips(chipStyleFromValue);
 		}
-		Vector3 t = m_ChipStack.ChipTransform.InverseTransformPoint(m_PlayerView.RectInWCS.center);
+		Vector3 seatCentre = m_ChipStack.ChipTransform.InverseTransformPoint(m_PlayerView.RectInWCS.center);
 		Vector3 localPosition = m_ChipStack.ChipTransform.localPosition;
 		// An instant stake puts the chips straight at their rest position at full scale. Otherwise
 		// they fly in from the seat's centre, growing from scale 0.
@@ -174,7 +174,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		}
 		else
 		{
-			m_ChipStack.MoveChips(t, localPosition, 0f, 1f, true, false);
+			m_ChipStack.MoveChips(seatCentre, localPosition, 0f, 1f, true, false);
 		}
 	}
 	public void DeletePlayerStake()
