@@ -60,8 +60,7 @@ public class GUITutorialSBPoker : GUITutorialBase
 	private void InitPrefsCache()
 	{
 		// Must run after m_PlayerID is set, because the keys include the player ID.
-		TutorialStepType[] array = (TutorialStepType[])Enum.GetValues(typeof(TutorialStepType));
-		foreach (TutorialStepType tutorialStepType in array)
+		foreach (TutorialStepType tutorialStepType in (TutorialStepType[])Enum.GetValues(typeof(TutorialStepType)))
 		{
 			m_PrefsCache.Add(tutorialStepType, PlayerPrefsController.GetBool(StepTypeToKey(tutorialStepType)));
 		}
