@@ -94,6 +94,6 @@ public class UICardCombinations : UINode
   {
     // Shrinks each row by 1 at top and bottom for a 2-unit gap; even rows get the alternate
     // styling flag.
-    return UICardCombination.Create((UINode) this, "combination", new Rect(0.0f, (float) ((double) _Index * (double) _Height + 1.0), this.RectInLCS.width, (float) ((double) _Height - 1.0 - 1.0)), _Combination, this.m_CardFactoryMethod, _Index % 2 == 0, this.m_CardAspect, this.m_HorizontalSpacing);
+    return UICardCombination.Create(this, "combination", new Rect(0.0f, (float) ((double) _Index * (double) _Height + 1.0), this.RectInLCS.width, (float) ((double) _Height - 1.0 - 1.0)), _Combination, this.m_CardFactoryMethod, _Index % 2 == 0, this.m_CardAspect, this.m_HorizontalSpacing);
   }
 }

@@ -24,7 +24,7 @@ public class UIShootout : UIDialogNotificationContent
   {
     get
     {
-      return (System.Action<Rect>) (_Rect => this.CreateBanner((UINode) this, _Rect, this.GetBannerColor(), this.GetTitle(), (string) null));
+      return (System.Action<Rect>) (_Rect => this.CreateBanner(this, _Rect, this.GetBannerColor(), this.GetTitle(), null));
     }
   }
 
@@ -75,7 +75,7 @@ public class UIShootout : UIDialogNotificationContent
     // Fixed height of 425 covers the strips ending at 401 plus the 20-high page dots row below
     // them.
     _Rect.height = 425f;
-    this.m_Root = UINode.Create((UINode) this, "inner_frame", _Rect, false);
+    this.m_Root = UINode.Create(this, "inner_frame", _Rect, false);
     UIUtils.CreateInnerFrame(this.m_Root, this.m_Root.RectInLCS);
     // Left edge that centres a 777-wide strip on the frame centre.
     float x = this.m_Root.RectInLCS.center.x - 388.5f;
@@ -350,7 +350,7 @@ public class UIShootout : UIDialogNotificationContent
       {
         gold
       }).ToUpperInvariant());
-    UITournamentRewardString.Create((UINode) this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), false);
+    UITournamentRewardString.Create(this, "tournament_reward_string", _Rect, strings.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), false);
     return _Rect;
   }
 }
