@@ -228,7 +228,7 @@ public class UIPokerCard : UINode, ICombinationCard
         this.DisableHighlight();
         this.DisableDim();
     }
-    public void OpenCard(SoundStore _SoundStore = null, float _AnimationTime = 0.3f, float _Delay = 0f)
+    public void OpenCard(SoundStore _SoundStore = null, float _AnimationTime = CARD_ANIM_TIME, float _Delay = 0f)
     {
         if (!this.IsNotNULL())
         {
@@ -246,7 +246,7 @@ public class UIPokerCard : UINode, ICombinationCard
             base.StartCoroutine(this.OpenCardCoroutine(_SoundStore, _AnimationTime, _Delay));
         }
     }
-    public void CloseCard(SoundStore _SoundStore = null, float _AnimationTime = 0.3f, float _Delay = 0f)
+    public void CloseCard(SoundStore _SoundStore = null, float _AnimationTime = CARD_ANIM_TIME, float _Delay = 0f)
     {
         if (!this.IsNotNULL())
         {
@@ -262,7 +262,7 @@ public class UIPokerCard : UINode, ICombinationCard
             base.StartCoroutine(this.CloseCardCoroutine(_SoundStore, _AnimationTime, _Delay, true));
         }
     }
-    public void ChangeCard(CardInfo _Card, SoundStore _SoundStore = null, float _AnimationTime = 0.3f, float _Delay = 0f)
+    public void ChangeCard(CardInfo _Card, SoundStore _SoundStore = null, float _AnimationTime = CARD_ANIM_TIME, float _Delay = 0f)
     {
         base.gameObject.SetActive(true);
         base.StopAllCoroutines();
@@ -301,7 +301,7 @@ public class UIPokerCard : UINode, ICombinationCard
         float startY = this.m_Content.transform.localPosition.y;
         // Negative y raises the card here; content that is already lifted does not move in this
         // phase.
-        float endY = -10f;
+        float endY = -MOVE_UP_DISTANCE;
         while (t < duration)
         {
             this.m_Content.transform.localPosition = this.m_Content.transform.localPosition.SetY(EaseFunction.EaseInOut.Get(startY, endY, t / duration));
