@@ -46,7 +46,7 @@ public class SBPokerDealerStoreChipsAction : DealerStoreChipsAction<SBPokerDeale
 			if (_Phase > 0.6f && !startGrip)
 			{
 				startGrip = true;
-				_Dealer.SetGripLoseChipsWeight(0.25f, 0.4f);
+				_Dealer.SetGripLoseChipsWeight(MAX_CHIP_HOLD_WEIGHT, 0.4f);
 			}
 		}, delegate
 		{
