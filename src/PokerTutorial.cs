@@ -748,9 +748,9 @@ public class PokerTutorial : PokerBase, IEventPresenter
 				// per frame, which undoes the narrowing in Step15. In SD it also moves left by the
 				// same amount so its right edge stays put.
 				m_Balloon.Rect = new Rect(
-					m_Balloon.Rect.x - ((AppConfig.IS_HD) ? 0f : 100f / BALLON_ANIM_FRAMES_COUNT),
+					m_Balloon.Rect.x - ((AppConfig.IS_HD) ? 0f : BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT),
 					m_Balloon.Rect.y,
-					m_Balloon.Rect.width + 100f / BALLON_ANIM_FRAMES_COUNT,
+					m_Balloon.Rect.width + BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT,
 					m_Balloon.Rect.height);
 				yield return new WaitForEndOfFrame();
 			}
@@ -800,9 +800,9 @@ public class PokerTutorial : PokerBase, IEventPresenter
 				// The balloon narrows by 100 over 15 frames to make room for the opponents who
 				// have just sat down. In SD it also moves right so its right edge stays put.
 				m_Balloon.Rect = new Rect(
-					m_Balloon.Rect.x + ((AppConfig.IS_HD) ? 0f : 100f / BALLON_ANIM_FRAMES_COUNT),
+					m_Balloon.Rect.x + ((AppConfig.IS_HD) ? 0f : BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT),
 					m_Balloon.Rect.y,
-					m_Balloon.Rect.width - 100f / BALLON_ANIM_FRAMES_COUNT,
+					m_Balloon.Rect.width - BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT,
 					m_Balloon.Rect.height);
 				yield return new WaitForEndOfFrame();
 			}
