@@ -79,10 +79,10 @@ public class UIShootout : UIDialogNotificationContent
     UIUtils.CreateInnerFrame(this.m_Root, this.m_Root.RectInLCS);
     // Left edge that centres a 777-wide strip on the frame centre.
     float x = this.m_Root.RectInLCS.center.x - 388.5f;
-    Rect topRect = new Rect(x, 82f, 777f, 85f);
+    Rect topRect = new Rect(x, BG_POS_Y, BG_WIDTH, 85f);
     UIImage.Create(this.m_Root, "top", topRect, UIRender.GetStyle("background_transparent_top"), false);
-    UIImage.Create(this.m_Root, "middle", new Rect(x, 169f, 777f, 30f), UIRender.GetStyle("background_transparent_middle"), false);
-    UIImage.Create(this.m_Root, "bottom", new Rect(x, 201f, 777f, 200f), UIRender.GetStyle("background_transparent_bottom"), false);
+    UIImage.Create(this.m_Root, "middle", new Rect(x, 169f, BG_WIDTH, 30f), UIRender.GetStyle("background_transparent_middle"), false);
+    UIImage.Create(this.m_Root, "bottom", new Rect(x, 201f, BG_WIDTH, 200f), UIRender.GetStyle("background_transparent_bottom"), false);
     // Description quotes the first-place award of the last entry, the highest round since
     // ShootoutTypes is sorted by DeskType. Throws if ShootoutTypes is empty.
     float nBuyInPlace = TournamentManager.Instance.ShootoutTypes.Last<KeyValuePair<DeskType, ShootoutTournamentDeskType>>().Value.PlaceAward[0];
