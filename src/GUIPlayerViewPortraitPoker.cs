@@ -104,8 +104,8 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			// The sticker offset scales with VIP level, where a scale of 1.3 gives the full
 			// offset. For example, a scale of 1.15 gives half the offset and 1 gives none.
-			float d = (StickersManager.GetScaleForVipLevel(base.Player.Info.VipLevel) - 1f) / 0.3f;
-			return new Rect(base.AvatarRect.position + Place.PositionConfig.StickerOffset * d, base.AvatarRect.size);
+			float offsetFactor = (StickersManager.GetScaleForVipLevel(base.Player.Info.VipLevel) - 1f) / 0.3f;
+			return new Rect(base.AvatarRect.position + Place.PositionConfig.StickerOffset * offsetFactor, base.AvatarRect.size);
 		}
 	}
 	public void ShowDim()
