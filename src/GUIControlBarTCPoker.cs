@@ -309,30 +309,30 @@ public abstract class GUIControlBarTCPoker : UINode
 		// Outside the Decision round the bet set shows (repeat, confirm); in the Decision round
 		// the play/fold set shows. The two flags are exact opposites until the spectate check
 		// clears both.
-		bool toggle1 = RoundResolver(TCPokerRoundEventArgs.RoundType.Decision) == false;
-		bool toggle2 = RoundResolver(TCPokerRoundEventArgs.RoundType.Decision) == true;
+		bool showBetButtons = RoundResolver(TCPokerRoundEventArgs.RoundType.Decision) == false;
+		bool showDecisionButtons = RoundResolver(TCPokerRoundEventArgs.RoundType.Decision) == true;
 
 		// HideButtons sets m_Player to null and then calls UpdateButtons. InGame counts a null
 		// m_Player as not in game, so the spectate rule clears both flags.
 		if(HideButtonsIfSpectate == true)
 		{
-			toggle1 &= m_Player.InGame();
-			toggle2 &= m_Player.InGame();
+			showBetButtons &= m_Player.InGame();
+			showDecisionButtons &= m_Player.InGame();
 		}
 
 		// Double and clean stay visible in both rounds. They are hidden only when the spectate
 		// rule clears both flags.
-		DoubleButton.gameObject.SetActive(toggle1 || toggle2);
-		CleanButton.gameObject.SetActive(toggle1 || toggle2);
+		DoubleButton.gameObject.SetActive(showBetButtons || showDecisionButtons);
+		CleanButton.gameObject.SetActive(showBetButtons || showDecisionButtons);
 
 		// Repeat and fold share RightButtonRect1, and confirm and play share RightButtonRect2.
-		// Only one button of each pair is active at a time, because toggle1 and toggle2 never both
-		// hold.
-		RepeatButton.gameObject.SetActive(toggle1);
-		FoldButton.gameObject.SetActive(toggle2);
+		// Only one button of each pair is active at a time, because showBetButtons and
+		// showDecisionButtons never both hold.
+		RepeatButton.gameObject.SetActive(showBetButtons);
+		FoldButton.gameObject.SetActive(showDecisionButtons);
 
-		ConfirmButton.gameObject.SetActive(toggle1);
-		PlayButton.gameObject.SetActive(toggle2);
+		ConfirmButton.gameObject.SetActive(showBetButtons);
+		PlayButton.gameObject.SetActive(showDecisionButtons);
 	}
 
 	private bool DoubleButtonResolver()
