@@ -509,40 +509,40 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		// highlighted.
 		if (!this.Settings.EnableCardHints && _DoDim)
 		{
-			foreach (UIPokerCard current in this.m_PlayerCards)
+			foreach (UIPokerCard card in this.m_PlayerCards)
 			{
-				if (!_HighlightCards.Contains(current.Card))
+				if (!_HighlightCards.Contains(card.Card))
 				{
-					if (!_CombinationCards.Contains(current.Card))
+					if (!_CombinationCards.Contains(card.Card))
 					{
-						current.EnableDim();
+						card.EnableDim();
 					}
 				}
 			}
 		}
 		else
 		{
-			foreach (UIPokerCard current2 in this.m_PlayerCards)
+			foreach (UIPokerCard card in this.m_PlayerCards)
 			{
-				if (_HighlightCards.Contains(current2.Card))
+				if (_HighlightCards.Contains(card.Card))
 				{
-					current2.EnableHighlight();
+					card.EnableHighlight();
 					// Matched cards are removed from the caller's lists, so after this runs those
 					// lists hold only the cards no seat card matched.
-					_HighlightCards.Remove(current2.Card);
+					_HighlightCards.Remove(card.Card);
 				}
 				else
 				{
 					// With dimming off, every card that is not highlighted gets reset instead of
 					// dimmed.
-					if (!_DoDim || _CombinationCards.Contains(current2.Card))
+					if (!_DoDim || _CombinationCards.Contains(card.Card))
 					{
-						current2.DisableDim();
-						current2.DisableHighlight();
-						_CombinationCards.Remove(current2.Card);
+						card.DisableDim();
+						card.DisableHighlight();
+						_CombinationCards.Remove(card.Card);
 						continue;
 					}
-					current2.EnableDim();
+					card.EnableDim();
 				}
 			}
 		}

@@ -370,11 +370,11 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 			return;
 		}
 		GUIPokerScreenButton.ButtonType buttonType = GUIPokerScreenButton.ButtonType.Text;
-		GUIPokerScreenButton.ButtonType buttonType2 = buttonType | GUIPokerScreenButton.ButtonType.Disabled;
+		GUIPokerScreenButton.ButtonType disabledButtonType = buttonType | GUIPokerScreenButton.ButtonType.Disabled;
 		this.ButtonFold.CurrentType = buttonType;
-		this.ButtonCheck.CurrentType = ((!_StakeConfig.Check) ? buttonType2 : buttonType);
-		this.ButtonCall.CurrentType = ((_StakeConfig.Call <= 0L) ? buttonType2 : buttonType);
-		(this.ButtonRaise as GUIPokerScreenButton).CurrentType = ((_StakeConfig.Raise <= 0L && _StakeConfig.Bet <= 0L) ? buttonType2 : buttonType);
+		this.ButtonCheck.CurrentType = ((!_StakeConfig.Check) ? disabledButtonType : buttonType);
+		this.ButtonCall.CurrentType = ((_StakeConfig.Call <= 0L) ? disabledButtonType : buttonType);
+		(this.ButtonRaise as GUIPokerScreenButton).CurrentType = ((_StakeConfig.Raise <= 0L && _StakeConfig.Bet <= 0L) ? disabledButtonType : buttonType);
 	}
 
 	/// <summary>
