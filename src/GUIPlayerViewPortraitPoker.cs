@@ -124,21 +124,21 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	}
 	public void FoldCards()
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			if (current.IsNotNULL())
+			if (card.IsNotNULL())
 			{
-				current.EnableFolding();
+				card.EnableFolding();
 			}
 		}
 	}
 	public void UnfoldCards()
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			if (current.IsNotNULL())
+			if (card.IsNotNULL())
 			{
-				current.DisableFolding();
+				card.DisableFolding();
 			}
 		}
 	}
@@ -265,10 +265,10 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	}
 	public void ResetPlayerCardsHighlight()
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			current.DisableHighlight();
-			current.DisableDim();
+			card.DisableHighlight();
+			card.DisableDim();
 		}
 	}
 	public void StartRebase(UIPokerPlace _NewPlace, bool _Created)
@@ -326,11 +326,11 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	}
 	public void HidePlayerCards(List<CardInfo> _Cards)
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			if (_Cards.Contains(current.Card))
+			if (_Cards.Contains(card.Card))
 			{
-				current.gameObject.SetActive(false);
+				card.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -660,9 +660,9 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	protected virtual void OnDeletePlayerCards()
 	{
 		this.m_PlayerCardsShown = false;
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			current.gameObject.SetActive(false);
+			card.gameObject.SetActive(false);
 		}
 	}
 }
