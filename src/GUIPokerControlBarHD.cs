@@ -271,7 +271,7 @@ public class GUIPokerControlBarHD : GUIPokerControlBar
 	/// </summary>
 	protected void EventSink_CommonStake(CommonActionEventArgs _Args)
 	{
-		if (this.Poker.CheckEvent(_Args) && _Args.Status == 2)
+		if (this.Poker.CheckEvent(_Args) && _Args.Status == CommonActionEventArgs.STATUS_DONE)
 		{
 			if (this.ManualPlayer != null && (this.ManualPlayer.Phase == PokerPlayerPhase.DoingStake || this.ManualPlayer.Phase == PokerPlayerPhase.StandBy))
 			{

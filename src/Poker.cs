@@ -772,11 +772,11 @@ public class Poker : PokerEventBased
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 1 && IsMyPlace(_Args.Who) && ShouldHideDialogs())
+        if (_Args.Status == CommonActionEventArgs.STATUS_REQUESTED && IsMyPlace(_Args.Who) && ShouldHideDialogs())
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 2 && IsMyPlace(_Args.Who))
+        if (_Args.Status == CommonActionEventArgs.STATUS_DONE && IsMyPlace(_Args.Who))
         {
             DialogManager.instance.Show();
         }
@@ -794,11 +794,11 @@ public class Poker : PokerEventBased
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 1 && IsMyPlace(_Args.Who) && ShouldHideDialogs())
+        if (_Args.Status == CommonActionEventArgs.STATUS_REQUESTED && IsMyPlace(_Args.Who) && ShouldHideDialogs())
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 2 && IsMyPlace(_Args.Who))
+        if (_Args.Status == CommonActionEventArgs.STATUS_DONE && IsMyPlace(_Args.Who))
         {
             DialogManager.instance.Show();
         }
@@ -816,11 +816,11 @@ public class Poker : PokerEventBased
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 1 && IsMyPlace(_Args.Who) && ShouldHideDialogs())
+        if (_Args.Status == CommonActionEventArgs.STATUS_REQUESTED && IsMyPlace(_Args.Who) && ShouldHideDialogs())
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 2 && IsMyPlace(_Args.Who))
+        if (_Args.Status == CommonActionEventArgs.STATUS_DONE && IsMyPlace(_Args.Who))
         {
             DialogManager.instance.Show();
         }
@@ -834,11 +834,11 @@ public class Poker : PokerEventBased
             return;
         }
 
-        if (_Args.Status == 1 && IsMyPlace(_Args.Who) && ShouldHideDialogs())
+        if (_Args.Status == CommonActionEventArgs.STATUS_REQUESTED && IsMyPlace(_Args.Who) && ShouldHideDialogs())
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 2 && IsMyPlace(_Args.Who))
+        if (_Args.Status == CommonActionEventArgs.STATUS_DONE && IsMyPlace(_Args.Who))
         {
             DialogManager.instance.Show();
             PlayerManualPoker manualPlayer = GetPlayer(_Args.Who) as PlayerManualPoker;
@@ -858,11 +858,11 @@ public class Poker : PokerEventBased
             return;
         }
 
-        if (_Args.Status == 1 && IsMyPlace(_Args.Who) && ShouldHideDialogs())
+        if (_Args.Status == CommonActionEventArgs.STATUS_REQUESTED && IsMyPlace(_Args.Who) && ShouldHideDialogs())
         {
             DialogManager.instance.Hide();
         }
-        if (_Args.Status == 2 && IsMyPlace(_Args.Who))
+        if (_Args.Status == CommonActionEventArgs.STATUS_DONE && IsMyPlace(_Args.Who))
         {
             DialogManager.instance.Show();
             PlayerManualPoker manualPlayer = GetPlayer(_Args.Who) as PlayerManualPoker;
@@ -882,7 +882,7 @@ public class Poker : PokerEventBased
             return;
         }
 
-        if (_Args.Status == 1 && IsMyPlace(_Args.Who) && ShouldHideDialogs())
+        if (_Args.Status == CommonActionEventArgs.STATUS_REQUESTED && IsMyPlace(_Args.Who) && ShouldHideDialogs())
         {
             DialogManager.instance.Hide();
         }
