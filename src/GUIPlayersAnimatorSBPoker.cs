@@ -16,9 +16,9 @@ public class GUIPlayersAnimatorSBPoker : GUIPlayersAnimatorBase<SBPoker>
 
 	public static GUIPlayersAnimatorSBPoker Instantiate(SBPoker _Table)
 	{
-		GUIPlayersAnimatorSBPoker gUIPlayersAnimatorSBPoker = UITools.CreateObject<GUIPlayersAnimatorSBPoker>(_Table, "PlayersAnimator");
-		gUIPlayersAnimatorSBPoker.Create(_Table);
-		return gUIPlayersAnimatorSBPoker;
+		GUIPlayersAnimatorSBPoker playersAnimator = UITools.CreateObject<GUIPlayersAnimatorSBPoker>(_Table, "PlayersAnimator");
+		playersAnimator.Create(_Table);
+		return playersAnimator;
 	}
 
 	public GUIPlayerView RegisterPlayer(PlayerSBPoker _Player)
@@ -33,9 +33,9 @@ public class GUIPlayersAnimatorSBPoker : GUIPlayersAnimatorBase<SBPoker>
 			Print.LogError($"Register player failed: player with index {_Player.PlaceIndex} already registered");
 			return null;
 		}
-		GUIPlayerView gUIPlayerView = CreatePlayerView(_Player);
-		AddPlayerView(gUIPlayerView);
-		return gUIPlayerView;
+		GUIPlayerView playerView = CreatePlayerView(_Player);
+		AddPlayerView(playerView);
+		return playerView;
 	}
 
 	public void UnregisterPlayer(PlayerSBPoker _Player)

@@ -155,9 +155,9 @@ public class GUISBPokerScreenAnimatorHD : GUIScreenAnimator<SBPokerScreenMode, G
 
 	public static GUISBPokerScreenAnimatorHD Instantiate(UINode _Group)
 	{
-		GUISBPokerScreenAnimatorHD gUISBPokerScreenAnimatorHD = UITools.CreateObject<GUISBPokerScreenAnimatorHD>(_Group, "ScreenAnimator");
-		gUISBPokerScreenAnimatorHD.Create(UICamera.viewPort);
-		return gUISBPokerScreenAnimatorHD;
+		GUISBPokerScreenAnimatorHD screenAnimator = UITools.CreateObject<GUISBPokerScreenAnimatorHD>(_Group, "ScreenAnimator");
+		screenAnimator.Create(UICamera.viewPort);
+		return screenAnimator;
 	}
 
 	/// <summary>

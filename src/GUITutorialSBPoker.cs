@@ -30,9 +30,9 @@ public class GUITutorialSBPoker : GUITutorialBase
 
 	public static GUITutorialSBPoker Instantiate(SBPoker _Table)
 	{
-		GUITutorialSBPoker gUITutorialSBPoker = UITools.CreateObject<GUITutorialSBPoker>(_Table, "Tutorial");
-		gUITutorialSBPoker.Create(_Table);
-		return gUITutorialSBPoker;
+		GUITutorialSBPoker tutorial = UITools.CreateObject<GUITutorialSBPoker>(_Table, "Tutorial");
+		tutorial.Create(_Table);
+		return tutorial;
 	}
 
 	private void Create(SBPoker _Table)

@@ -9,9 +9,9 @@ public class UIPlayerProfilePokerBestHand : UIPlayerProfileCardBestHand
     private GameID m_GameID;
     public static UIPlayerProfilePokerBestHand Create(UINode _Group, string _ID, Rect _Rect, PlayerInfo _Player, float _TextHeight, Vector2 _CardSize, float _Radius, GameID _GameID)
     {
-        UIPlayerProfilePokerBestHand uIPlayerProfilePokerBestHand = UITools.CreateObject<UIPlayerProfilePokerBestHand>(_Group, _ID);
-        uIPlayerProfilePokerBestHand.Create(_Rect, _Player, _TextHeight, _CardSize, _Radius, _GameID);
-        return uIPlayerProfilePokerBestHand;
+        UIPlayerProfilePokerBestHand bestHand = UITools.CreateObject<UIPlayerProfilePokerBestHand>(_Group, _ID);
+        bestHand.Create(_Rect, _Player, _TextHeight, _CardSize, _Radius, _GameID);
+        return bestHand;
     }
     /// <summary>
     /// Polls the player's stats every frame; with no player set, the panel stays as created.

@@ -26,9 +26,9 @@ public class UIPokerActionInfoBar : UINode
     }
     public static UIPokerActionInfoBar Instantiate(UINode _Group, bool _Check, long _Call, long _Raise)
     {
-        UIPokerActionInfoBar uIPokerActionInfoBar = UITools.CreateObject<UIPokerActionInfoBar>(_Group, "PokerActionInfoBar");
-        uIPokerActionInfoBar.Create(_Group, _Check, _Call, _Raise);
-        return uIPokerActionInfoBar;
+        UIPokerActionInfoBar infoBar = UITools.CreateObject<UIPokerActionInfoBar>(_Group, "PokerActionInfoBar");
+        infoBar.Create(_Group, _Check, _Call, _Raise);
+        return infoBar;
     }
     public void Create(UINode _Group, bool _Check, long _Call, long _Raise)
     {

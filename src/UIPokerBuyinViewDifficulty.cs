@@ -26,9 +26,9 @@ public class UIPokerBuyinViewDifficulty : UIBuyinView
     }
     public static UIPokerBuyinViewDifficulty Create(UINode _Group, string _ID, Rect _Rect, UIBuyInWheel _Wheel, PokerTableDifficulty _Difficulty, bool _IsHD)
     {
-        UIPokerBuyinViewDifficulty uIPokerBuyinViewDifficulty = UITools.CreateObject<UIPokerBuyinViewDifficulty>(_Group, _ID);
-        uIPokerBuyinViewDifficulty.Create(_Rect, _Wheel, _Difficulty, _IsHD);
-        return uIPokerBuyinViewDifficulty;
+        UIPokerBuyinViewDifficulty buyinView = UITools.CreateObject<UIPokerBuyinViewDifficulty>(_Group, _ID);
+        buyinView.Create(_Rect, _Wheel, _Difficulty, _IsHD);
+        return buyinView;
     }
     private void Create(Rect _Rect, UIBuyInWheel _Wheel, PokerTableDifficulty _Difficulty, bool _IsHD)
     {

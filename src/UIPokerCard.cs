@@ -37,9 +37,9 @@ public class UIPokerCard : UINode, ICombinationCard
     }
     public static UIPokerCard Create(UINode _Group, string _ID, Rect _Rect, UIStyle _BackStyle = null, bool _Shine = false, bool _SkinnedMesh = false)
     {
-        UIPokerCard uIPokerCard = UITools.CreateObject<UIPokerCard>(_Group, _ID);
-        uIPokerCard.Create(_Rect, _BackStyle, _Shine, _SkinnedMesh);
-        return uIPokerCard;
+        UIPokerCard card = UITools.CreateObject<UIPokerCard>(_Group, _ID);
+        card.Create(_Rect, _BackStyle, _Shine, _SkinnedMesh);
+        return card;
     }
     public void Create(Rect _Rect, UIStyle _BackStyle, bool _Shine, bool _SkinnedMesh)
     {
@@ -113,10 +113,10 @@ public class UIPokerCard : UINode, ICombinationCard
         {
             return;
         }
-        UIShineImage uIShineImage = this.m_Card as UIShineImage;
-        if (uIShineImage.IsNotNULL())
+        UIShineImage shineImage = this.m_Card as UIShineImage;
+        if (shineImage.IsNotNULL())
         {
-            uIShineImage.Shine(_Duration);
+            shineImage.Shine(_Duration);
         }
     }
     public void EnableHighlight()
