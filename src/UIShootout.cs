@@ -217,10 +217,10 @@ public class UIShootout : UIDialogNotificationContent
         // Buttons of passed rounds still have the play action but ignore input, so they cannot
         // start a round.
         if (type.Type < shootOutRound)
-          ((UINode) UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
+          UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
           {
             type.Round
-          }).ToUpperInvariant(), buttonStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect)).IgnoreEvents = true;
+          }).ToUpperInvariant(), buttonStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect).IgnoreEvents = true;
         else
           UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
           {
@@ -296,12 +296,12 @@ public class UIShootout : UIDialogNotificationContent
     if (this.m_HelpButton.IsNotNULL())
       this.m_HelpButton.Remove(-1f);
     this.m_HelpButton = UINode.Create(this.m_Root, "help_button", this.m_Root.RectInLCS);
-    UINode nTarget = (UINode) null;
-    UINode nIcon = (UINode) null;
+    UINode nTarget = null;
+    UINode nIcon = null;
     // On page 1, or before any page is set, the icon is a help sign that leads to page 2; on page
     // 2 it is a close sign that leads back. nTarget is captured by the button and changes on each
     // call.
-    System.Action nCreateIcon = (System.Action) (() =>
+    System.Action nCreateIcon = () =>
     {
       if (nIcon.IsNotNULL())
         nIcon.Remove(-1f);
@@ -324,7 +324,7 @@ public class UIShootout : UIDialogNotificationContent
         return;
       // Icon lets clicks pass through to the invisible 60x60 button beneath it.
       nIcon.IgnoreEvents = true;
-    });
+    };
     UIButton.Create(this.m_HelpButton, "button", new Rect(this.m_Root.RectInLCS.center.x + 388.5f - 60f, 82f, 60f, 60f), (string) null, (UIStyle) null, (System.Action) (() =>
     {
       // Icon is redrawn right after the move so it matches the new page before the drag finishes.
