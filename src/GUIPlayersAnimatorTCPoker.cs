@@ -11,7 +11,7 @@ public class GUIPlayersAnimatorTCPoker : GUIPlayersAnimatorBase<TCPoker>
 	public static GUIPlayersAnimatorTCPoker Instantiate(
 		TCPoker						_TCPoker)
 	{
-		GUIPlayersAnimatorTCPoker animator = (GUIPlayersAnimatorTCPoker)UITools.CreateObject<GUIPlayersAnimatorTCPoker>(_TCPoker, "PlayersAnimator");
+		GUIPlayersAnimatorTCPoker animator = UITools.CreateObject<GUIPlayersAnimatorTCPoker>(_TCPoker, "PlayersAnimator");
 		animator.Create(_TCPoker);
 		
 		return animator;

@@ -12,7 +12,7 @@ public class GUIPokerRaiseScreenButton : GUIPokerScreenButton
     public static GUIPokerRaiseScreenButton Create(UINode _Group, string _ID, Rect _Rect, string _Text, UIStyle _ControlImageStyle = null)
     {
         GUIPokerRaiseScreenButton result = UITools.CreateObject<GUIPokerRaiseScreenButton>(_Group, _ID);
-        result.Create(_Group, _ID, _Rect, GUIPokerScreenButton.ButtonType.Text, (System.Action)null, (System.Action<bool>)null, _Text, string.Empty, (UIStyle)null, _ControlImageStyle);
+        result.Create(_Group, _ID, _Rect, GUIPokerScreenButton.ButtonType.Text, null, null, _Text, string.Empty, null, _ControlImageStyle);
         return result;
     }
 

@@ -261,7 +261,7 @@ public class PlayerManualSBPoker : PlayerSBPoker {
 			if (!PlayerInfo.BetSet.HasPositiveBets())
                 if (!Table.MinBetAvailable(this, SBPokerBetType.ANT)) { //he hasnt any bets...
 					_HasMoneyForBet = false;
-					Table.ShowDialogChipsBuyInGame((Action)null, null); //...and no money - only buy option available
+					Table.ShowDialogChipsBuyInGame(null, null); //...and no money - only buy option available
 				}
 
 			// Auto-repeat does nothing unless saved last bets fit the available money.

@@ -258,7 +258,7 @@ public class PlayerManualTCPoker : PlayerTCPoker {
 			if (!TCPokerPlayerInfo.BetSet.HasPositiveBets())
                 if (!Table.MinBetAvailable(this, TCPokerBetType.ANT)) { //he hasnt any bets...
 					_HasMoneyForBet = false;
-					Table.ShowDialogChipsBuyInGame((Action)null, null); //...and no money - only buy option available
+					Table.ShowDialogChipsBuyInGame(null, null); //...and no money - only buy option available
 				}
 
 			// Auto-repeat does nothing unless saved last bets fit the available money.

@@ -65,7 +65,7 @@ public class UIAdvancedHelpOmaha : UIAdvancedHelp
       new CardInfo(CardSuite.Clubs, CardValue.Three),
       new CardInfo(CardSuite.Spades, CardValue.Three),
       new CardInfo(CardSuite.Hearts, CardValue.Nine)
-    }, new bool[4]{ false, true, true, false }, (CardInfo[]) null, (bool[]) null);
+    }, new bool[4]{ false, true, true, false }, null, null);
     this.CreateCardRow(1, _Group, _Rect, Language.Get("OMAHA_QUICKHINT_ROUND_FLOP", false, null), labelStyle, separatorStyle, new CardInfo[4]
     {
       new CardInfo(CardSuite.Diamonds, CardValue.Seven),
@@ -113,13 +113,13 @@ public class UIAdvancedHelpOmaha : UIAdvancedHelp
     UIStyle moreInfoStyle = AppConfig.IS_HD ? UIRender.GetStyle("tutorial_help_more_info_hd") : UIRender.GetStyle("tutorial_help_more_info");
     // The button sits on this node and not inside the clipped content, so it is offset by
     // ContentOffset to line up with the content.
-    UIButton moreButton = UIButton.Create(this, "more", new UnityEngine.Rect((float) ((double) this.ContentOffset + (double) _Rect.center.x - (double) buttonSize.width / 2.0), this.RectInLCS.height - buttonSize.height - 20f, buttonSize.width, buttonSize.height), Language.Get("OMAHA_QUICKHINT_MORE_INFO", false, null), moreInfoStyle, (System.Action) (() =>
+    UIButton moreButton = UIButton.Create(this, "more", new UnityEngine.Rect((float) ((double) this.ContentOffset + (double) _Rect.center.x - (double) buttonSize.width / 2.0), this.RectInLCS.height - buttonSize.height - 20f, buttonSize.width, buttonSize.height), Language.Get("OMAHA_QUICKHINT_MORE_INFO", false, null), moreInfoStyle, () =>
     {
       MenuSettingsHelp.Instantiate(GameID.OMAHA, MenuSettingsHelp.Type.HELP, UISettingsHelpGarbetia.PageType.HELP_CENTER, false);
       if (this.m_Close == null)
         return;
       this.m_Close();
-    }), UIButtonHoverModificator.BelowTextAppearingEffect);
+    }, UIButtonHoverModificator.BelowTextAppearingEffect);
     UIAttributeColor buttonColor = new UIAttributeColor(moreButton);
     moreButton.EnableAttribute(buttonColor);
     this.m_ButtonColor = buttonColor;

@@ -33,7 +33,7 @@ public class UICardCombinations : UINode
     UICardCombination chosenCombination = this.m_CardCombinations[_Combination];
     // Only rows other than the chosen one are dimmed; RoyalFlush and StraightFlush share one row,
     // so highlighting either lights that row.
-    foreach (UICardCombination otherCombination in this.m_CardCombinations.Values.Where<UICardCombination>((System.Func<UICardCombination, bool>) (_CardCombination => ExtensionUINode.IsNotEqual(_CardCombination, chosenCombination))))
+    foreach (UICardCombination otherCombination in this.m_CardCombinations.Values.Where<UICardCombination>(_CardCombination => ExtensionUINode.IsNotEqual(_CardCombination, chosenCombination)))
       otherCombination.Dim();
     chosenCombination.Highlight();
   }

@@ -24,7 +24,7 @@ public class UIShootout : UIDialogNotificationContent
   {
     get
     {
-      return (System.Action<Rect>) (_Rect => this.CreateBanner(this, _Rect, this.GetBannerColor(), this.GetTitle(), null));
+      return _Rect => this.CreateBanner(this, _Rect, this.GetBannerColor(), this.GetTitle(), null);
     }
   }
 
@@ -48,7 +48,7 @@ public class UIShootout : UIDialogNotificationContent
   {
     get
     {
-      return (System.Func<Rect, Rect>) null;
+      return null;
     }
   }
 
@@ -220,12 +220,12 @@ public class UIShootout : UIDialogNotificationContent
           UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
           {
             type.Round
-          }).ToUpperInvariant(), buttonStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect).IgnoreEvents = true;
+          }).ToUpperInvariant(), buttonStyle, () => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close), UIButtonHoverModificator.AppearingEffect).IgnoreEvents = true;
         else
           UIButton.Create(uiNode, "button_play", new Rect(columnCentres[type.Round - 1] - halfButtonWidth, 122f, buttonWidth, 45f), true, true, false, Language.Format(Utility.StringFormat("TOURNAMENTS_SHOOT_ROUND_{0}", type.Round), new object[1]
           {
             type.Round
-          }).ToUpperInvariant(), buttonStyle, (System.Action) (() => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close)), UIButtonHoverModificator.AppearingEffect);
+          }).ToUpperInvariant(), buttonStyle, () => TableManager.Instance.PlayShootout(GameID.POKER, board, this.m_Close), UIButtonHoverModificator.AppearingEffect);
       }
     }
     return uiNode;
@@ -325,12 +325,12 @@ public class UIShootout : UIDialogNotificationContent
       // Icon lets clicks pass through to the invisible 60x60 button beneath it.
       nIcon.IgnoreEvents = true;
     };
-    UIButton.Create(this.m_HelpButton, "button", new Rect(this.m_Root.RectInLCS.center.x + 388.5f - 60f, 82f, 60f, 60f), (string) null, (UIStyle) null, (System.Action) (() =>
+    UIButton.Create(this.m_HelpButton, "button", new Rect(this.m_Root.RectInLCS.center.x + 388.5f - 60f, 82f, 60f, 60f), null, null, () =>
     {
       // Icon is redrawn right after the move so it matches the new page before the drag finishes.
       this.m_Drag.MoveTo(nTarget, false);
       nCreateIcon();
-    }), (UIButtonHoverModificator) null);
+    }, null);
     nCreateIcon();
   }
 

@@ -25,7 +25,7 @@ namespace Network.Packets
         /// "RESERVE -d7 -p3", and desk 7 with no place gives "RESERVE -d7".
         /// </summary>
         public PokerReserve(ulong _DeskId, int? _Place, Action _Success, Action<string> _Failed, Action _Cancel)
-            : base(string.Format("RESERVE -d{0}", _DeskId) + (_Place == null ? string.Empty : string.Format(" -p{0}", _Place)), (Action)null, _Failed, _Cancel, true)
+            : base(string.Format("RESERVE -d{0}", _DeskId) + (_Place == null ? string.Empty : string.Format(" -p{0}", _Place)), null, _Failed, _Cancel, true)
         {
             // The base gets a null success action and Success is set here instead, so a null
             // _Success is skipped rather than invoked.
@@ -71,7 +71,7 @@ namespace Network.Packets
         private ulong m_StartTableID;
 
         public ShowPokerTablesBase(string _Command, Action<TableInfo[], ulong> _Success, Action<string> _Failed)
-            : base(_Command, (Action)null, _Failed, (Action)null, true)
+            : base(_Command, null, _Failed, null, true)
         {
             // The delegate reads the fields when it is invoked, not when it is built, so it sees
             // the values ResponseParser stored.
@@ -289,7 +289,7 @@ namespace Network.Packets
         /// the caller.
         /// </summary>
         public SitOutPoker(ulong _TableID, Action<int> _Success, Action<string> _Failed, Action _Cancel)
-            : base(string.Format("SITOUT -d{0}", _TableID), (Action)null, _Failed, _Cancel, true)
+            : base(string.Format("SITOUT -d{0}", _TableID), null, _Failed, _Cancel, true)
         {
             Success = delegate { if (_Success != null) { _Success(m_Timeout); } };
         }
@@ -340,7 +340,7 @@ namespace Network.Packets
         /// No failure or cancel handler is passed, so only a successful reply reaches the caller.
         /// </summary>
         public StandupPoker(ulong _TableID, Action _Success)
-            : base(string.Format("STANDUP -d{0}", _TableID), _Success, (Action)null, (Action)null, true)
+            : base(string.Format("STANDUP -d{0}", _TableID), _Success, (Action)null, null, true)
         {
         }
     }
