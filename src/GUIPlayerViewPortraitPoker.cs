@@ -36,8 +36,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			// Only left-oriented seats put the badge on the right edge of the view; the other
 			// orientations use x = 0, both at the vertical centre.
-			Rect result = (base.Orientation != PlayerViewOrientation.LEFT) ? new Rect(0f, base.ViewRect.center.y, 0f, 0f) : new Rect(base.ViewRect.xMax, base.ViewRect.center.y, 0f, 0f);
-			return result;
+			return (base.Orientation != PlayerViewOrientation.LEFT) ? new Rect(0f, base.ViewRect.center.y, 0f, 0f) : new Rect(base.ViewRect.xMax, base.ViewRect.center.y, 0f, 0f);
 		}
 	}
 	public bool PlayingAnimation
@@ -105,8 +104,8 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		{
 			// The sticker offset scales with VIP level, where a scale of 1.3 gives the full
 			// offset. For example, a scale of 1.15 gives half the offset and 1 gives none.
-			float d = (StickersManager.GetScaleForVipLevel(base.Player.Info.VipLevel) - 1f) / 0.3f;
-			return new Rect(base.AvatarRect.position + Place.PositionConfig.StickerOffset * d, base.AvatarRect.size);
+			float offsetFactor = (StickersManager.GetScaleForVipLevel(base.Player.Info.VipLevel) - 1f) / 0.3f;
+			return new Rect(base.AvatarRect.position + Place.PositionConfig.StickerOffset * offsetFactor, base.AvatarRect.size);
 		}
 	}
 	public void ShowDim()
@@ -125,21 +124,21 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	}
 	public void FoldCards()
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			if (current.IsNotNULL())
+			if (card.IsNotNULL())
 			{
-				current.EnableFolding();
+				card.EnableFolding();
 			}
 		}
 	}
 	public void UnfoldCards()
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			if (current.IsNotNULL())
+			if (card.IsNotNULL())
 			{
-				current.DisableFolding();
+				card.DisableFolding();
 			}
 		}
 	}
@@ -165,7 +164,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			m_ChipStack.DeleteChips();
 			m_ChipStack.CreateChips(chipStyleFromValue);
 		}
-		Vector3 t = m_ChipStack.ChipTransform.InverseTransformPoint(m_PlayerView.RectInWCS.center);
+		Vector3 seatCentre = m_ChipStack.ChipTransform.InverseTransformPoint(m_PlayerView.RectInWCS.center);
 		Vector3 localPosition = m_ChipStack.ChipTransform.localPosition;
 		// An instant stake puts the chips straight at their rest position at full scale. Otherwise
 		// they fly in from the seat's centre, growing from scale 0.
@@ -175,7 +174,7 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		}
 		else
 		{
-			m_ChipStack.MoveChips(t, localPosition, 0f, 1f, true, false);
+			m_ChipStack.MoveChips(seatCentre, localPosition, 0f, 1f, true, false);
 		}
 	}
 	public void DeletePlayerStake()
@@ -210,9 +209,9 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			m_MoneyChangedLabel.Remove(-1f);
 		}
 		m_MoneyChangedLabel = UILabel.Create(m_PlayerView, "money_diff", default(Rect), string.Empty, style, false, null);
-		float num = style.CalcScreenWidth(text);
-		float num2 = 28f;
-		m_MoneyChangedLabel.RectInLCS = new Rect(-num * 0.5f, -num2 * 0.5f, num, num2);
+		float labelWidth = style.CalcScreenWidth(text);
+		float labelHeight = 28f;
+		m_MoneyChangedLabel.RectInLCS = new Rect(-labelWidth * 0.5f, -labelHeight * 0.5f, labelWidth, labelHeight);
 		m_MoneyChangedLabel.Text = text;
 		m_MoneyChangedLabel.Offset = new Vector2(base.ViewRect.width * 0.75f, base.ViewRect.yMax - 20f);
 		// The label drifts up to the view's top over 2.4 seconds and is removed on completion.
@@ -266,10 +265,10 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	}
 	public void ResetPlayerCardsHighlight()
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			current.DisableHighlight();
-			current.DisableDim();
+			card.DisableHighlight();
+			card.DisableDim();
 		}
 	}
 	public void StartRebase(UIPokerPlace _NewPlace, bool _Created)
@@ -299,12 +298,12 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		}
 		this.m_PlayerCards[_Position].SetCard(_Card);
 		// The cast is null for roots that are a plain UINode, so no animation plays there.
-		UIAnimator uIAnimator = this.m_PlayerCardsRoot as UIAnimator;
-		if (uIAnimator.IsNotNULL())
+		UIAnimator cardsAnimator = this.m_PlayerCardsRoot as UIAnimator;
+		if (cardsAnimator.IsNotNULL())
 		{
 			// The start and end callbacks lock and unlock the table's card combination, and set
 			// PlayingAnimation, for as long as the flip runs.
-			uIAnimator.Play(UIRender.GetAnimation("party_three_card"), delegate
+			cardsAnimator.Play(UIRender.GetAnimation("party_three_card"), delegate
 			{
 				this.PlayingAnimation = true;
 				Table.LockCardCombination(true);
@@ -327,11 +326,11 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	}
 	public void HidePlayerCards(List<CardInfo> _Cards)
 	{
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			if (_Cards.Contains(current.Card))
+			if (_Cards.Contains(card.Card))
 			{
-				current.gameObject.SetActive(false);
+				card.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -391,14 +390,14 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		this.CreatePocketCards();
 		// Three Card and Pocket Pair parties use an animator root so that FlipCard can play its
 		// flip animation. The last card in those parties is created with the special flags.
-		bool flag = Table.PartyType == PokerPartyType.ThreeCard || Table.PartyType == PokerPartyType.PocketPair;
-		this.m_PlayerCardsRoot = ((!flag) ? UINode.Create(this.m_ContentNode, "player_cards", base.ViewRect, false) : UIAnimator.Create(this.m_ContentNode, "player_cards", base.ViewRect));
+		bool hasFlipAnimation = Table.PartyType == PokerPartyType.ThreeCard || Table.PartyType == PokerPartyType.PocketPair;
+		this.m_PlayerCardsRoot = ((!hasFlipAnimation) ? UINode.Create(this.m_ContentNode, "player_cards", base.ViewRect, false) : UIAnimator.Create(this.m_ContentNode, "player_cards", base.ViewRect));
 		for (int i = 0; i < this.CardsNumber; i++)
 		{
-			bool flag2 = flag && i == this.CardsNumber - 1;
-			UIPokerCard uIPokerCard = UIPokerCard.Create(this.m_PlayerCardsRoot, string.Format("poker_card_{0:00}", i + 1), this.GetCardRect(i), (!Table.IsParty) ? null : UIRender.GetStyle("party_card_back"), flag2, flag2 || Table.PartyType == PokerPartyType.Swap);
-			uIPokerCard.gameObject.SetActive(false);
-			this.m_PlayerCards.Add(uIPokerCard);
+			bool isLastFlipCard = hasFlipAnimation && i == this.CardsNumber - 1;
+			UIPokerCard card = UIPokerCard.Create(this.m_PlayerCardsRoot, string.Format("poker_card_{0:00}", i + 1), this.GetCardRect(i), (!Table.IsParty) ? null : UIRender.GetStyle("party_card_back"), isLastFlipCard, isLastFlipCard || Table.PartyType == PokerPartyType.Swap);
+			card.gameObject.SetActive(false);
+			this.m_PlayerCards.Add(card);
 		}
 		this.m_PlayerCardsShown = false;
 	}
@@ -449,10 +448,10 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			// in, the seat is halfway between the start rect and the new place's offset.
 			if (Table.TimeProvider.Time - this.m_StartMovingTime < 0.3f)
 			{
-				float num = (Table.TimeProvider.Time - this.m_StartMovingTime) / 0.3f;
-				float num2 = (this.m_NewPlace.Offset.x - this.m_StartMovingRect.x) * num;
-				float num3 = (this.m_NewPlace.Offset.y - this.m_StartMovingRect.y) * num;
-				base.Rect = new Rect(this.m_StartMovingRect.x + num2, this.m_StartMovingRect.y + num3, base.Rect.width, base.Rect.height);
+				float moveProgress = (Table.TimeProvider.Time - this.m_StartMovingTime) / 0.3f;
+				float offsetX = (this.m_NewPlace.Offset.x - this.m_StartMovingRect.x) * moveProgress;
+				float offsetY = (this.m_NewPlace.Offset.y - this.m_StartMovingRect.y) * moveProgress;
+				base.Rect = new Rect(this.m_StartMovingRect.x + offsetX, this.m_StartMovingRect.y + offsetY, base.Rect.width, base.Rect.height);
 			}
 			else
 			{
@@ -468,11 +467,11 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 			if (playerPoker.Stake > 0.0)
 			{
 				string text = Utility.ToDisplayCurrencyString(playerPoker.Stake, true, false, false, true, false);
-				Vector2 vector = this.m_StakeLabel.Style.CalcScreenSize(text, 0f, true);
-				float num4 = this.m_StakeLabel.Style.CalcWidth(text);
+				Vector2 textSize = this.m_StakeLabel.Style.CalcScreenSize(text, 0f, true);
+				float textWidth = this.m_StakeLabel.Style.CalcWidth(text);
 				// The label grows away from the cards, leftward from the anchor when the cards are
 				// on the left. For example, text 60 wide starts at x = -60.
-				this.m_StakeLabel.Rect = new Rect((!this.Place.PositionConfig.IsCardsRightSide) ? (-num4) : 0f, this.m_StakeLabel.Rect.y, vector.x, this.m_StakeLabel.Rect.height);
+				this.m_StakeLabel.Rect = new Rect((!this.Place.PositionConfig.IsCardsRightSide) ? (-textWidth) : 0f, this.m_StakeLabel.Rect.y, textSize.x, this.m_StakeLabel.Rect.height);
 				this.m_StakeLabel.gameObject.SetActive(true);
 				this.m_StakeLabel.Text = text;
 			}
@@ -510,40 +509,40 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		// highlighted.
 		if (!this.Settings.EnableCardHints && _DoDim)
 		{
-			foreach (UIPokerCard current in this.m_PlayerCards)
+			foreach (UIPokerCard card in this.m_PlayerCards)
 			{
-				if (!_HighlightCards.Contains(current.Card))
+				if (!_HighlightCards.Contains(card.Card))
 				{
-					if (!_CombinationCards.Contains(current.Card))
+					if (!_CombinationCards.Contains(card.Card))
 					{
-						current.EnableDim();
+						card.EnableDim();
 					}
 				}
 			}
 		}
 		else
 		{
-			foreach (UIPokerCard current2 in this.m_PlayerCards)
+			foreach (UIPokerCard card in this.m_PlayerCards)
 			{
-				if (_HighlightCards.Contains(current2.Card))
+				if (_HighlightCards.Contains(card.Card))
 				{
-					current2.EnableHighlight();
+					card.EnableHighlight();
 					// Matched cards are removed from the caller's lists, so after this runs those
 					// lists hold only the cards no seat card matched.
-					_HighlightCards.Remove(current2.Card);
+					_HighlightCards.Remove(card.Card);
 				}
 				else
 				{
 					// With dimming off, every card that is not highlighted gets reset instead of
 					// dimmed.
-					if (!_DoDim || _CombinationCards.Contains(current2.Card))
+					if (!_DoDim || _CombinationCards.Contains(card.Card))
 					{
-						current2.DisableDim();
-						current2.DisableHighlight();
-						_CombinationCards.Remove(current2.Card);
+						card.DisableDim();
+						card.DisableHighlight();
+						_CombinationCards.Remove(card.Card);
 						continue;
 					}
-					current2.EnableDim();
+					card.EnableDim();
 				}
 			}
 		}
@@ -661,9 +660,9 @@ public abstract class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 	protected virtual void OnDeletePlayerCards()
 	{
 		this.m_PlayerCardsShown = false;
-		foreach (UIPokerCard current in m_PlayerCards)
+		foreach (UIPokerCard card in m_PlayerCards)
 		{
-			current.gameObject.SetActive(false);
+			card.gameObject.SetActive(false);
 		}
 	}
 }

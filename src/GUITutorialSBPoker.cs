@@ -30,9 +30,9 @@ public class GUITutorialSBPoker : GUITutorialBase
 
 	public static GUITutorialSBPoker Instantiate(SBPoker _Table)
 	{
-		GUITutorialSBPoker gUITutorialSBPoker = UITools.CreateObject<GUITutorialSBPoker>(_Table, "Tutorial");
-		gUITutorialSBPoker.Create(_Table);
-		return gUITutorialSBPoker;
+		GUITutorialSBPoker tutorial = UITools.CreateObject<GUITutorialSBPoker>(_Table, "Tutorial");
+		tutorial.Create(_Table);
+		return tutorial;
 	}
 
 	private void Create(SBPoker _Table)
@@ -60,8 +60,7 @@ public class GUITutorialSBPoker : GUITutorialBase
 	private void InitPrefsCache()
 	{
 		// Must run after m_PlayerID is set, because the keys include the player ID.
-		TutorialStepType[] array = (TutorialStepType[])Enum.GetValues(typeof(TutorialStepType));
-		foreach (TutorialStepType tutorialStepType in array)
+		foreach (TutorialStepType tutorialStepType in (TutorialStepType[])Enum.GetValues(typeof(TutorialStepType)))
 		{
 			m_PrefsCache.Add(tutorialStepType, PlayerPrefsController.GetBool(StepTypeToKey(tutorialStepType)));
 		}

@@ -748,9 +748,9 @@ public class PokerTutorial : PokerBase, IEventPresenter
 				// per frame, which undoes the narrowing in Step15. In SD it also moves left by the
 				// same amount so its right edge stays put.
 				m_Balloon.Rect = new Rect(
-					m_Balloon.Rect.x - ((AppConfig.IS_HD) ? 0f : 100f / BALLON_ANIM_FRAMES_COUNT),
+					m_Balloon.Rect.x - ((AppConfig.IS_HD) ? 0f : BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT),
 					m_Balloon.Rect.y,
-					m_Balloon.Rect.width + 100f / BALLON_ANIM_FRAMES_COUNT,
+					m_Balloon.Rect.width + BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT,
 					m_Balloon.Rect.height);
 				yield return new WaitForEndOfFrame();
 			}
@@ -783,16 +783,16 @@ public class PokerTutorial : PokerBase, IEventPresenter
 			m_PlaceSmith.HideChair();
 			if (AppConfig.IS_HD)
 			{
-				string text1 = Language.Format(
+				string johnEnteredText = Language.Format(
 					"POKER_CHAT_PLAYER_ENTERED_GAME",
 					DateTime.Now.ToString("HH:mm"),
 					m_PlayerViewJohn.Player.Info.Nick);
-				AddChatText(new ChatText{ Text = text1, Date = DateTime.Now });
-				string text2 = Language.Format(
+				AddChatText(new ChatText{ Text = johnEnteredText, Date = DateTime.Now });
+				string smithEnteredText = Language.Format(
 					"POKER_CHAT_PLAYER_ENTERED_GAME",
 					DateTime.Now.ToString("HH:mm"),
 					m_PlayerViewSmith.Player.Info.Nick);
-				AddChatText(new ChatText{ Text = text2, Date = DateTime.Now });
+				AddChatText(new ChatText{ Text = smithEnteredText, Date = DateTime.Now });
 			}
 
 			for (int i = 0; i < BALLON_ANIM_FRAMES_COUNT; i++)
@@ -800,9 +800,9 @@ public class PokerTutorial : PokerBase, IEventPresenter
 				// The balloon narrows by 100 over 15 frames to make room for the opponents who
 				// have just sat down. In SD it also moves right so its right edge stays put.
 				m_Balloon.Rect = new Rect(
-					m_Balloon.Rect.x + ((AppConfig.IS_HD) ? 0f : 100f / BALLON_ANIM_FRAMES_COUNT),
+					m_Balloon.Rect.x + ((AppConfig.IS_HD) ? 0f : BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT),
 					m_Balloon.Rect.y,
-					m_Balloon.Rect.width - 100f / BALLON_ANIM_FRAMES_COUNT,
+					m_Balloon.Rect.width - BALLOON_ANIM_WIDTH_DIFF / BALLON_ANIM_FRAMES_COUNT,
 					m_Balloon.Rect.height);
 				yield return new WaitForEndOfFrame();
 			}

@@ -30,12 +30,12 @@ public class UICardCombinations : UINode
     if (!this.m_CardCombinations.ContainsKey(_Combination))
       return;
     this.RevertToNormalState();
-    UICardCombination cardCombination1 = this.m_CardCombinations[_Combination];
+    UICardCombination chosenCombination = this.m_CardCombinations[_Combination];
     // Only rows other than the chosen one are dimmed; RoyalFlush and StraightFlush share one row,
     // so highlighting either lights that row.
-    foreach (UICardCombination cardCombination2 in this.m_CardCombinations.Values.Where<UICardCombination>((System.Func<UICardCombination, bool>) (_CardCombination => ExtensionUINode.IsNotEqual(_CardCombination, cardCombination1))))
-      cardCombination2.Dim();
-    cardCombination1.Highlight();
+    foreach (UICardCombination otherCombination in this.m_CardCombinations.Values.Where<UICardCombination>(_CardCombination => ExtensionUINode.IsNotEqual(_CardCombination, chosenCombination)))
+      otherCombination.Dim();
+    chosenCombination.Highlight();
   }
 
   public void RevertToNormalState()
@@ -94,6 +94,6 @@ public class UICardCombinations : UINode
   {
     // Shrinks each row by 1 at top and bottom for a 2-unit gap; even rows get the alternate
     // styling flag.
-    return UICardCombination.Create((UINode) this, "combination", new Rect(0.0f, (float) ((double) _Index * (double) _Height + 1.0), this.RectInLCS.width, (float) ((double) _Height - 1.0 - 1.0)), _Combination, this.m_CardFactoryMethod, _Index % 2 == 0, this.m_CardAspect, this.m_HorizontalSpacing);
+    return UICardCombination.Create(this, "combination", new Rect(0.0f, (float) ((double) _Index * (double) _Height + 1.0), this.RectInLCS.width, (float) ((double) _Height - 1.0 - 1.0)), _Combination, this.m_CardFactoryMethod, _Index % 2 == 0, this.m_CardAspect, this.m_HorizontalSpacing);
   }
 }
