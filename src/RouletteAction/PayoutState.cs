@@ -55,7 +55,7 @@ namespace RouletteAction
             this.Roulette.GUICamera.SwitchToView(ViewModeRoulette.PERSPECTIVE);
             this.Roulette.ChipAnimator.Clear();
             this.m_BetChips.RemoveAll((Chip _Chip) => (UnityEngine.Object)_Chip == null);
-            int num = 0;
+            int straightWinChipCount = 0;
 
             foreach (Chip item in this.m_BetChips)
             {
@@ -70,45 +70,45 @@ namespace RouletteAction
                 // This counts winning chips that sit straight on the result number, so the marker
                 // can be raised above their stack.
                 if (item.Wins > 0L && (item.Cell as Cell).Types.Length == 1 && this.Roulette.Result == (item.Cell as Cell).Types[0])
-                    num++;
+                    straightWinChipCount++;
             }
 
             // Each straight winning chip lifts the marker by 0.04 units, so three such chips give
             // 0.12. This keeps the marker from sinking into the stack.
-            this.m_WeightHeight = (float)num * 0.04f;
+            this.m_WeightHeight = (float)straightWinChipCount * 0.04f;
             this.Roulette.ChipAnimator.Sort();
             float pauseSec = 2f;
             this.m_SubState.Add(new PauseState(this.StartTime, this.StartTime + pauseSec));
-            int num2 = 0;
+            int groupCount = 0;
 
             for (int i = 0; i < this.Roulette.ChipAnimator.Groups.Count; i++)
             {
-                num2++;
+                groupCount++;
             }
 
             // The lose move starts later on non-American tables, 2.25 s plus 0.75 s versus 1.25 s
             // plus 0.75 s. That gap leaves time for the marker's extra stop on the announce track.
-            float seconds2 = (this.Roulette.Session.Table as RouletteTableInfo).Type != RouletteType.American ? 2.25f : 1.25f;
-            float num3 = 0.75f;
-            seconds2 += num3;
-            float num4 = 0f;
+            float loseMoveDelay = (this.Roulette.Session.Table as RouletteTableInfo).Type != RouletteType.American ? 2.25f : 1.25f;
+            float weightStartDelay = 0.75f;
+            loseMoveDelay += weightStartDelay;
+            float winPayoutsDuration = 0f;
             // This is the absolute time the bank group starts moving. It is also the blink end
             // time passed to the marker when any groups exist.
-            float num5 = this.StartTime + seconds2;
-            Dictionary<ulong, double> d2 = new Dictionary<ulong, double>();
+            float bankMoveStartTime = this.StartTime + loseMoveDelay;
+            Dictionary<ulong, double> payoutsByPlayer = new Dictionary<ulong, double>();
             bool isActualPlayerWins =false;
             bool isBetExist = false;
 
             foreach (RouletteBetInfo rouletteBetInfo in this.Bets)
             {
-                if (!d2.ContainsKey(rouletteBetInfo.PlayerID))
+                if (!payoutsByPlayer.ContainsKey(rouletteBetInfo.PlayerID))
                 {
-                    d2.Add(rouletteBetInfo.PlayerID, 0.0);
+                    payoutsByPlayer.Add(rouletteBetInfo.PlayerID, 0.0);
                 }
 
                 // Payouts are summed per player across all bets. A player whose bets all lost
                 // stays in the map with 0, so a later loop still sees them.
-                d2[rouletteBetInfo.PlayerID] += rouletteBetInfo.Payout;
+                payoutsByPlayer[rouletteBetInfo.PlayerID] += rouletteBetInfo.Payout;
 
                 // When spectating, every bet counts as the viewer's own for the no-win dealer
                 // message.
@@ -126,19 +126,19 @@ namespace RouletteAction
             double value;
             // If the account placed no bets, TryGetValue leaves value at 0.0. That 0 triggers the
             // zero last-win update in the bank group callback.
-            d2.TryGetValue(Account.instance.ID, out value);
+            payoutsByPlayer.TryGetValue(Account.instance.ID, out value);
 
             float maxDelay = 1f;
 
             // Each owned group's payout starts only after all earlier winners have finished,
-            // because num4 adds up their durations. Winners are therefore paid one after another.
+            // because winPayoutsDuration adds up their durations. Winners are therefore paid one after another.
             for (int i = 0; i < (this.Roulette.ChipAnimator.Groups.Count); i++)
             {
                 if (this.Roulette.ChipAnimator.Groups[i].Owner == null)
                 {
                     this.Roulette.ChipAnimator.Groups[i].m_MaxRowCount = 2;
-                    float endTime = num5 + maxDelay;
-                    this.m_SubState.Add(new PayoutState.PayoutSubState(this.Roulette, num5, endTime, this.Roulette.ChipAnimator.Groups[i], false, delegate (ChipAnimator.Group _Group)
+                    float endTime = bankMoveStartTime + maxDelay;
+                    this.m_SubState.Add(new PayoutState.PayoutSubState(this.Roulette, bankMoveStartTime, endTime, this.Roulette.ChipAnimator.Groups[i], false, delegate (ChipAnimator.Group _Group)
                     {
                         _Group.MoveLoseChipsOut();
 
@@ -161,57 +161,57 @@ namespace RouletteAction
                     continue;
                 }
 
-                float num8 = StartTime + seconds2 + maxDelay + num4;
-                float num9;
+                float winStartTime = StartTime + loseMoveDelay + maxDelay + winPayoutsDuration;
+                float winStopTime;
 
                 this.m_SubState.Add(
                     new PayoutState.PayoutWinChips(
                         this.Roulette,
-                        num8,
+                        winStartTime,
                         this.Bets,
                         this.Roulette.ChipAnimator.Groups[i],
                         this.Players.FirstOrDefault((PlayerInfo p) => p.ID == this.Roulette.ChipAnimator.Groups[i].Owner.Info.ID),
-                        out num9));
+                        out winStopTime));
 
-                // num9 is the absolute stop time from the constructor, so num9 minus num8 is that
+                // winStopTime is the absolute stop time from the constructor, so winStopTime minus winStartTime is that
                 // group's duration.
-                num4 += num9 - num8;
+                winPayoutsDuration += winStopTime - winStartTime;
             }
 
             // The bank chips are pushed into the bank only after every winner's payout has
-            // finished, plus the 0.7 s move time and 0.5 s of slack. For example, with seconds2 of
-            // 3 and num4 of 4, this gives 0.5 + 4 + 1 + 3 + 0.7 = 9.2 s.
-            float num10 = 0.5f + num4 + maxDelay + seconds2 + moveChipsInBankTime;
+            // finished, plus the 0.7 s move time and 0.5 s of slack. For example, with loseMoveDelay of
+            // 3 and winPayoutsDuration of 4, this gives 0.5 + 4 + 1 + 3 + 0.7 = 9.2 s.
+            float bankPushDelay = 0.5f + winPayoutsDuration + maxDelay + loseMoveDelay + moveChipsInBankTime;
 
             for (int i = 0; i < this.Roulette.ChipAnimator.Groups.Count; i++)
             {
                 if (this.Roulette.ChipAnimator.Groups[i].Owner == null)
                 {
-                    float num11 = this.StartTime + num10;
-                    float num12 = num11 + maxDelay;
-                    this.m_SubState.Add(new PayoutState.PushChipsCascadeState(this.Roulette, num11, num12, this.Roulette.ChipAnimator.Groups[i]));
+                    float pushStartTime = this.StartTime + bankPushDelay;
+                    float pushStopTime = pushStartTime + maxDelay;
+                    this.m_SubState.Add(new PayoutState.PushChipsCascadeState(this.Roulette, pushStartTime, pushStopTime, this.Roulette.ChipAnimator.Groups[i]));
                 }
             }
 
             // One extra second after the bank cascade gives the stop time for the whole phase. The
             // weight animation and the payout time callback both use this value.
-            num10 += 1f;
-            this.StopTime = this.StartTime + num10;
+            bankPushDelay += 1f;
+            this.StopTime = this.StartTime + bankPushDelay;
             // m_IsWin decides whether the camera view change takes a screenshot. A winning account
             // gets its screenshot from the win cascade instead.
-            this.m_IsWin = (d2.ContainsKey(Account.instance.ID) && d2[Account.instance.ID] > 0.0);
+            this.m_IsWin = (payoutsByPlayer.ContainsKey(Account.instance.ID) && payoutsByPlayer[Account.instance.ID] > 0.0);
             // Total bets are refreshed once the first payout window has started, before any chips
             // reach the trays.
-            this.m_SubState.Add(new PayoutState.CheckTotalBetState(this.Roulette, this.StartTime + maxDelay + num4, this.StopTime, this.Players, this.Bets));
+            this.m_SubState.Add(new PayoutState.CheckTotalBetState(this.Roulette, this.StartTime + maxDelay + winPayoutsDuration, this.StopTime, this.Players, this.Bets));
 
             this.m_WeightState.Add(
                 new PayoutState.WeightAnimationState(
                     this.Roulette,
-                    this.StartTime + num3,
+                    this.StartTime + weightStartDelay,
                     this.StopTime,
                     this.m_WeightHeight,
                     this.Roulette.Weight,
-                    this.Roulette.ChipAnimator.Groups.Count == 0 ? this.StopTime - repeatBetsTime : num5));
+                    this.Roulette.ChipAnimator.Groups.Count == 0 ? this.StopTime - repeatBetsTime : bankMoveStartTime));
 
             // Both pools start at the phase start. Each sub-state runs by its own absolute start
             // and stop times.
@@ -225,7 +225,7 @@ namespace RouletteAction
                     this.Roulette.GUIInfoBar.EnableWinPanel(value);
                 }
 
-                foreach (KeyValuePair<ulong, double> keyValuePair in d2)
+                foreach (KeyValuePair<ulong, double> keyValuePair in payoutsByPlayer)
                 {
                     PlayerRoulette playerRouletteAnim = this.Roulette.GetPlayerByID(keyValuePair.Key) as PlayerRoulette;
 
@@ -308,11 +308,11 @@ namespace RouletteAction
 
         private static long CalcWinAmount(PlayerInfo _Player, RouletteBetInfo[] _Bets)
         {
-            long num = 0L;
+            long winAmount = 0L;
 
             if (_Bets == null || (_Player == null))
             {
-                return num;
+                return winAmount;
             }
 
             foreach (RouletteBetInfo rouletteBetInfo in _Bets)
@@ -321,20 +321,20 @@ namespace RouletteAction
                 {
                     // This counts net profit, Payout minus Amount, over the player's winning bets
                     // only. Fractions are truncated by the cast to long.
-                    num += (long)(rouletteBetInfo.Payout - rouletteBetInfo.Amount);
+                    winAmount += (long)(rouletteBetInfo.Payout - rouletteBetInfo.Amount);
                 }
             }
 
-            return num;
+            return winAmount;
         }
 
         private static long CalcWinBet(PlayerInfo _Player, RouletteBetInfo[] _Bets)
         {
-            long num = 0L;
+            long winBet = 0L;
 
             if (_Bets == null || _Player == null)
             {
-                return num;
+                return winBet;
             }
 
             foreach (RouletteBetInfo rouletteBetInfo in _Bets)
@@ -342,11 +342,11 @@ namespace RouletteAction
                 if (rouletteBetInfo.PlayerID == _Player.ID)
                 {
                     // This sums the stakes of the player's winning bets only. Losing stakes add 0.
-                    num += (rouletteBetInfo.Payout > 0.0) ? (long)rouletteBetInfo.Amount : 0L;
+                    winBet += (rouletteBetInfo.Payout > 0.0) ? (long)rouletteBetInfo.Amount : 0L;
                 }
             }
 
-            return num;
+            return winBet;
         }
 
         private class WeightAnimationState : IState
@@ -453,29 +453,29 @@ namespace RouletteAction
                 // start time.
                 if (!Mathf.Approximately(this.m_StartSpellCellsTime, 0f) && _Time >= this.m_StopSpellTime - SPELL_BLINK_RATE)
                 {
-                    float num = (this.m_StopSpellTime - _Time) / SPELL_BLINK_RATE;
+                    float fadePhase = (this.m_StopSpellTime - _Time) / SPELL_BLINK_RATE;
 
                     // This exact zero is reached only if the update lands exactly on the stop
                     // time. Otherwise the cells stay lit at a small fraction.
-                    if (num == 0f)
+                    if (fadePhase == 0f)
                     {
                         this.Roulette.Tablo.ResetActiveCells();
                     }
                     else
                     {
-                        this.Roulette.Tablo.SpellChancesAndSingleCellWithType(this.Roulette.Result, num);
+                        this.Roulette.Tablo.SpellChancesAndSingleCellWithType(this.Roulette.Result, fadePhase);
                     }
                 }
                 else if (!Mathf.Approximately(this.m_StartSpellCellsTime, 0f))
                 {
                     // Each blink cycle lasts 0.4 s and t makes a triangle wave from 0 to 1 and
                     // back. After 2.5 cycles, which is 1 s, the cells stay fully lit.
-                    float num2 = (_Time - this.m_StartSpellCellsTime) / (SPELL_BLINK_RATE * 2f);
-                    float num3 = Mathf.Repeat(_Time - this.m_StartSpellCellsTime, SPELL_BLINK_RATE * 2f);
-                    float t = num3 / SPELL_BLINK_RATE;
+                    float blinkCycles = (_Time - this.m_StartSpellCellsTime) / (SPELL_BLINK_RATE * 2f);
+                    float cycleTime = Mathf.Repeat(_Time - this.m_StartSpellCellsTime, SPELL_BLINK_RATE * 2f);
+                    float t = cycleTime / SPELL_BLINK_RATE;
                     t = ((t > 1f) ? (2f - t) : t);
 
-                    if (num2 >= 2.5f)
+                    if (blinkCycles >= 2.5f)
                     {
                         t = 1f;
                     }
@@ -491,10 +491,10 @@ namespace RouletteAction
                 float stopTime = startTime + WeightAnimationState.STAY_ANONCE_TIME;
                 // The guard against division by zero is dead while STAY_ANONCE_TIME is non-zero.
                 // The same holds in the other track updates.
-                float num = (stopTime != startTime) ? ((_Time - startTime) / (stopTime - startTime)) : 1f;
-                this.UpdateWeight(num, this.m_Weight.GetDefaultPos(), this.m_AnoncePos);
+                float phase = (stopTime != startTime) ? ((_Time - startTime) / (stopTime - startTime)) : 1f;
+                this.UpdateWeight(phase, this.m_Weight.GetDefaultPos(), this.m_AnoncePos);
 
-                if (num >= 1f)
+                if (phase >= 1f)
                 {
                     // The check runs before the track changes, so the sound plays once.
                     if (this.m_CurrTrack == PayoutState.WeightAnimationState.TrackMap.ANONCE)
@@ -512,11 +512,11 @@ namespace RouletteAction
                 // pauses 0.5 s on the announce spot.
                 float startTime = this.m_AnonceTrack ? (this.StartTime + WeightAnimationState.STAY_ANONCE_TIME + WeightAnimationState.STAY_ANONCE_TIME) : this.StartTime;
                 float stopTime = startTime + WeightAnimationState.STAY_ANONCE_TIME;
-                float num = (stopTime != startTime) ? ((_Time - startTime) / (stopTime - startTime)) : 1f;
+                float phase = (stopTime != startTime) ? ((_Time - startTime) / (stopTime - startTime)) : 1f;
                 Vector3 from = this.m_AnonceTrack ? this.m_AnoncePos : this.m_Weight.GetDefaultPos();
-                this.UpdateWeight(num, from, this.m_ResultPos);
+                this.UpdateWeight(phase, from, this.m_ResultPos);
 
-                if (num >= 1f)
+                if (phase >= 1f)
                 {
                     if (this.m_CurrTrack == PayoutState.WeightAnimationState.TrackMap.RESULT)
                     {
@@ -539,12 +539,12 @@ namespace RouletteAction
             {
                 // The return move to the default position takes the last 0.5 s before StopTime.
                 // Until then the negative phase pulls the Lerp back toward the result.
-                float num = this.StopTime - WeightAnimationState.STAY_ANONCE_TIME;
+                float startTime = this.StopTime - WeightAnimationState.STAY_ANONCE_TIME;
                 float stopTime = this.StopTime;
-                float num2 = (stopTime != num) ? ((_Time - num) / (stopTime - num)) : 1f;
-                this.UpdateWeight(num2, this.m_ResultPos, this.m_Weight.GetDefaultPos());
+                float phase = (stopTime != startTime) ? ((_Time - startTime) / (stopTime - startTime)) : 1f;
+                this.UpdateWeight(phase, this.m_ResultPos, this.m_Weight.GetDefaultPos());
 
-                if (num2 >= 1f && !this.IsPlaying)
+                if (phase >= 1f && !this.IsPlaying)
                 {
                     this.PLaySound();
                     this.IsPlaying = true;
@@ -871,17 +871,17 @@ namespace RouletteAction
 
             private float CalcPayoutDuration()
             {
-                float num = 1.5f;
+                float duration = 1.5f;
 
                 List<List<ChipType>> chipsLists = Roulette.ChipAnimator.SeparateByStacks(m_WinChipsTypeList);
                 // Only the account's payout time grows with its stack count, 0.5 s per stack.
                 // Others are always timed as one stack. For example, 4 stacks give 1.5 + 2 + 1 =
                 // 4.5 s.
-                int num2 = (Group.Owner != null) && (Group.Owner.Info.ID == Account.instance.ID) ? chipsLists.Count : 1;
+                int stackCount = (Group.Owner != null) && (Group.Owner.Info.ID == Account.instance.ID) ? chipsLists.Count : 1;
 
-                num += 0.5f * (float)num2;
-                num += 1f;
-                return num;
+                duration += 0.5f * (float)stackCount;
+                duration += 1f;
+                return duration;
             }
 
             private class WinCell
@@ -1015,25 +1015,25 @@ namespace RouletteAction
                     return;
                 }
 
-                float time2 = Mathf.Approximately(0f, StopTime - StartTime) ? 1f : (_Time - StartTime) / (StopTime - StartTime);
-                int num = -1;
+                float totalPhase = Mathf.Approximately(0f, StopTime - StartTime) ? 1f : (_Time - StartTime) / (StopTime - StartTime);
+                int stackIndex = -1;
                 float deltaTime = 0;
 
                 foreach (List<Chip> stack in m_Stacks)
                 {
-                    num++;
+                    stackIndex++;
                     // A single list uses a fixed 20-chip slot of 0.5 s. Otherwise each chip adds
                     // 25 ms to its stack's slot, and each later stack starts after the earlier
                     // slots.
-                    float num3 = 0.025f * (float)((m_Stacks.Count == 1) ? 20 : stack.Count);
-                    float num4 = StartTime + deltaTime;
-                    deltaTime += num3;
+                    float stackSlotTime = 0.025f * (float)((m_Stacks.Count == 1) ? 20 : stack.Count);
+                    float stackStartTime = StartTime + deltaTime;
+                    deltaTime += stackSlotTime;
                     const float pixelMaxSpeed = 5;
-                    float num5 = m_Stacks.Count > 1 ? (float)num / (float)(m_Stacks.Count - 1) : 0;
-                    num5 *= 0.2f;
-                    float num6 = 0.35f + num5;
+                    float stackOffset = m_Stacks.Count > 1 ? (float)stackIndex / (float)(m_Stacks.Count - 1) : 0;
+                    stackOffset *= 0.2f;
+                    float maxFlightShare = 0.35f + stackOffset;
                     const float speed0 = 0.1f;
-                    float num7 = speed0 + num5;
+                    float minFlightShare = speed0 + stackOffset;
 
                     for (int j = 0; j < stack.Count; j++)
                     {
@@ -1048,16 +1048,16 @@ namespace RouletteAction
                         // A chip's flight share runs from 0.1 to 0.35 of its slot, growing with
                         // distance over 5 units and offset for later stacks. Distances beyond 5
                         // units push it further.
-                        float num8 = num7 + (chip.Source - target).magnitude / pixelMaxSpeed * (num6 - num7);
-                        float num9 = num8 * num3;
-                        float num10 = (num3 - num9) / (float)stack.Count;
-                        float num11 = num4 + (float)j * num10;
-                        float num12 = num11 + num9;
-                        float time3 = Mathf.Approximately(0f, num12 - num11) ? 1f : (_Time - num11) / (num12 - num11);
+                        float flightShare = minFlightShare + (chip.Source - target).magnitude / pixelMaxSpeed * (maxFlightShare - minFlightShare);
+                        float flightTime = flightShare * stackSlotTime;
+                        float chipInterval = (stackSlotTime - flightTime) / (float)stack.Count;
+                        float chipStartTime = stackStartTime + (float)j * chipInterval;
+                        float chipStopTime = chipStartTime + flightTime;
+                        float chipPhase = Mathf.Approximately(0f, chipStopTime - chipStartTime) ? 1f : (_Time - chipStartTime) / (chipStopTime - chipStartTime);
 
                         // A hidden payout chip is shown on its first active frame, and the stack
                         // counter drops by one.
-                        if (time3 > 0f && chip.Invisible)
+                        if (chipPhase > 0f && chip.Invisible)
                         {
                             chip.Enable(true);
                             chip.LabelDisabled = false;
@@ -1065,15 +1065,15 @@ namespace RouletteAction
                             Group.RemoveChipFromActiveChipStacks();
                         }
 
-                        time3 = Mathf.Clamp01(time3);
-                        if (time3 > 0f)
+                        chipPhase = Mathf.Clamp01(chipPhase);
+                        if (chipPhase > 0f)
                         {
-                            UpdateChip(chip, time3, target);
+                            UpdateChip(chip, chipPhase, target);
                         }
                     }
                 }
 
-                if (time2 >= 1f)
+                if (totalPhase >= 1f)
                 {
                     Finish();
                 }
@@ -1135,8 +1135,7 @@ namespace RouletteAction
                         return Vector3.zero;
                     }
 
-                    Vector3 inputPos = guichipTray.GetInputPos(Group.Owner);
-                    return inputPos;
+                    return guichipTray.GetInputPos(Group.Owner);
                 }
                 else
                 {
