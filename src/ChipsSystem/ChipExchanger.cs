@@ -33,77 +33,77 @@ namespace ChipsSystem
 
 		/// <summary>
 		/// Works on the provider's categories reversed; slot j of every count list below matches
-		/// list[j], so the order must stay the same throughout.
+		/// categories[j], so the order must stay the same throughout.
 		/// </summary>
 		protected List<ChipType> ChangeChips(long _Amount, bool _MinimumStack, int _MaxChipsNum = 64)
 		{
-			List<long> list = new List<long>();
-			foreach (long item2 in m_Provider.ChipCategories())
+			List<long> categories = new List<long>();
+			foreach (long category in m_Provider.ChipCategories())
 			{
-				list.Add(item2);
+				categories.Add(category);
 			}
-			list.Reverse();
-			bool flag = false;
-			long num = 0L;
-			for (int i = 0; i < list.Count; i++)
+			categories.Reverse();
+			bool useFallback = false;
+			long maxCategory = 0L;
+			for (int i = 0; i < categories.Count; i++)
 			{
-				num = Math.Max(list[i], num);
+				maxCategory = Math.Max(categories[i], maxCategory);
 			}
 			// If even the largest chip repeated _MaxChipsNum times cannot reach the amount, the
 			// exact search is skipped. Example: largest 500, cap 3, amount 2000 goes to the
 			// fallback.
-			if (num * _MaxChipsNum < _Amount)
+			if (maxCategory * _MaxChipsNum < _Amount)
 			{
-				flag = true;
+				useFallback = true;
 			}
-			List<int> list2 = new List<int>();
-			List<ChipType> list3 = new List<ChipType>();
-			if (!flag)
+			List<int> counts = new List<int>();
+			List<ChipType> chips = new List<ChipType>();
+			if (!useFallback)
 			{
-				list2 = Change(_Amount, list, _MinimumStack, _MaxChipsNum);
-				long num2 = 0L;
-				foreach (int item in list2)
+				counts = Change(_Amount, categories, _MinimumStack, _MaxChipsNum);
+				long totalCount = 0L;
+				foreach (int item in counts)
 				{
-					num2 += item;
+					totalCount += item;
 				}
 				// An all-zero result for a positive amount means no exact split was found, so the
 				// fallback is used instead.
-				if (_Amount > 0 && num2 == 0)
+				if (_Amount > 0 && totalCount == 0)
 				{
-					flag = true;
+					useFallback = true;
 				}
 			}
-			if (flag)
+			if (useFallback)
 			{
-				list2 = ChangeWithCloseNotEmptyResult(_Amount, list);
+				counts = ChangeWithCloseNotEmptyResult(_Amount, categories);
 			}
-			int num3 = 0;
-			for (int j = 0; j < list2.Count; j++)
+			int chipCount = 0;
+			for (int j = 0; j < counts.Count; j++)
 			{
-				int num4 = list2[j];
-				if (num4 == 0)
+				int count = counts[j];
+				if (count == 0)
 				{
 					continue;
 				}
-				long chipCost = list[j];
+				long chipCost = categories[j];
 				ChipType chipTypeByCost = m_Provider.GetChipTypeByCost(chipCost);
 				// The output stops at _MaxChipsNum chips in total, so a capped result can be worth
 				// less than the amount.
-				for (int k = 0; k < num4; k++)
+				for (int k = 0; k < count; k++)
 				{
-					list3.Add(chipTypeByCost);
-					num3++;
-					if (num3 >= _MaxChipsNum)
+					chips.Add(chipTypeByCost);
+					chipCount++;
+					if (chipCount >= _MaxChipsNum)
 					{
 						break;
 					}
 				}
-				if (num3 >= _MaxChipsNum)
+				if (chipCount >= _MaxChipsNum)
 				{
 					break;
 				}
 			}
-			return list3;
+			return chips;
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace ChipsSystem
 		{
 			Dictionary<int, List<int>> avaibleValuesForMap = GetAvaibleValuesForMap(_Amount, _NominalList, true);
 			Dictionary<int, int> dictionary = new Dictionary<int, int>();
-			long num = 0L;
+			long total = 0L;
 			for (int i = 0; i < _NominalList.Count; i++)
 			{
 				if (avaibleValuesForMap[i].Count == 0)
@@ -124,24 +124,24 @@ namespace ChipsSystem
 				}
 				for (int j = 0; j < avaibleValuesForMap[i].Count; j++)
 				{
-					long num2 = num + avaibleValuesForMap[i][j] * _NominalList[i];
-					if (num2 <= _Amount)
+					long newTotal = total + avaibleValuesForMap[i][j] * _NominalList[i];
+					if (newTotal <= _Amount)
 					{
-						num = num2;
+						total = newTotal;
 						dictionary.Add(i, avaibleValuesForMap[i][j]);
 						break;
 					}
 				}
 			}
 			List<int> list = InitNominalList(dictionary);
-			int num3 = 0;
+			int totalCount = 0;
 			foreach (int item in list)
 			{
-				num3 += item;
+				totalCount += item;
 			}
 			// If nothing fits, one chip of the last denomination is returned so the result is
 			// never empty.
-			if (num3 == 0)
+			if (totalCount == 0)
 			{
 				list.Clear();
 				for (int k = 0; k < _NominalList.Count - 1; k++)
@@ -172,7 +172,7 @@ namespace ChipsSystem
 					break;
 				}
 			}
-			bool flag = false;
+			bool unresolved = false;
 			if (_ResultValues != null)
 			{
 				foreach (KeyValuePair<int, List<int>> _ResultValue in _ResultValues)
@@ -183,11 +183,11 @@ namespace ChipsSystem
 					}
 					else
 					{
-						flag = true;
+						unresolved = true;
 					}
 				}
 			}
-			if (flag)
+			if (unresolved)
 			{
 				dictionary = InitMap(_NominalList);
 			}
@@ -233,12 +233,12 @@ namespace ChipsSystem
 			List<int> list = new List<int>();
 			// The largest useful count is floor(amount / value), capped by _MaxChipsNum when
 			// positive. Example: 730 / 100 gives 7. A zero value gets only the count 0.
-			int num = ((_Vars[_VarIndex] != 0) ? UnityEngine.Mathf.FloorToInt(_Amount / _Vars[_VarIndex]) : 0);
+			int maxCount = ((_Vars[_VarIndex] != 0) ? UnityEngine.Mathf.FloorToInt(_Amount / _Vars[_VarIndex]) : 0);
 			if (_MaxChipsNum > 0)
 			{
-				num = UnityEngine.Mathf.Min(num, _MaxChipsNum);
+				maxCount = UnityEngine.Mathf.Min(maxCount, _MaxChipsNum);
 			}
-			for (int i = 0; i <= num; i++)
+			for (int i = 0; i <= maxCount; i++)
 			{
 				list.Add(i);
 			}
@@ -258,56 +258,56 @@ namespace ChipsSystem
 			{
 				return list[0];
 			}
-			long num = 0L;
+			long fixedSum = 0L;
 			for (int i = 0; i < _AvaibleIndicesMap.Count; i++)
 			{
 				if (i != _SelfIndex && _AvaibleIndicesMap[i].Count == 1)
 				{
-					num += _NominalList[i] * _AvaibleIndicesMap[i][0];
+					fixedSum += _NominalList[i] * _AvaibleIndicesMap[i][0];
 				}
 			}
-			if (num == _Amount)
+			if (fixedSum == _Amount)
 			{
 				return 0;
 			}
-			if (num > _Amount)
+			if (fixedSum > _Amount)
 			{
 				return -1;
 			}
-			for (int num2 = list.Count - 1; num2 >= 0; num2--)
+			for (int candidateIndex = list.Count - 1; candidateIndex >= 0; candidateIndex--)
 			{
-				long num3 = 0L;
+				long othersSum = 0L;
 				// This is a shallow copy; lists are replaced rather than mutated, so the caller's
 				// map stays unchanged.
 				Dictionary<int, List<int>> dictionary = new Dictionary<int, List<int>>(_AvaibleIndicesMap);
-				dictionary[_SelfIndex] = new List<int>(new int[1] { list[num2] });
+				dictionary[_SelfIndex] = new List<int>(new int[1] { list[candidateIndex] });
 				for (int j = 0; j < _AvaibleIndicesMap.Count; j++)
 				{
 					if (j == _SelfIndex)
 					{
 						continue;
 					}
-					int num4 = GetValidNominalNumForElement(j, _Amount, _NominalList, dictionary, _MaxChipsNum, out _ResultValues);
-					if (num4 < 0)
+					int otherCount = GetValidNominalNumForElement(j, _Amount, _NominalList, dictionary, _MaxChipsNum, out _ResultValues);
+					if (otherCount < 0)
 					{
-						num3 = -1L;
+						othersSum = -1L;
 						break;
 					}
-					num3 += _NominalList[j] * num4;
-					dictionary[j] = new List<int>(new int[1] { num4 });
+					othersSum += _NominalList[j] * otherCount;
+					dictionary[j] = new List<int>(new int[1] { otherCount });
 					// Stops this candidate early once the partial sum passes the amount.
-					if (_NominalList[_SelfIndex] * list[num2] + num3 > _Amount)
+					if (_NominalList[_SelfIndex] * list[candidateIndex] + othersSum > _Amount)
 					{
-						num3 = -1L;
+						othersSum = -1L;
 						break;
 					}
 				}
-				if (num3 >= 0)
+				if (othersSum >= 0)
 				{
-					if (_NominalList[_SelfIndex] * list[num2] + num3 == _Amount)
+					if (_NominalList[_SelfIndex] * list[candidateIndex] + othersSum == _Amount)
 					{
 						_ResultValues = dictionary;
-						return list[num2];
+						return list[candidateIndex];
 					}
 					continue;
 				}
