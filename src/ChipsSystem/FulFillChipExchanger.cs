@@ -20,9 +20,9 @@ namespace ChipsSystem
 
 		public override List<ChipType> Exchange(List<ChipType> _Chips, int _Limit = int.MaxValue)
 		{
-			List<ChipType> list = new List<ChipType>(_Chips);
-			List<ChipType> list2 = ClampChipsStack(list, _Limit);
-			return list2.GetRange(0, UnityEngine.Mathf.Min(_Limit, list2.Count));
+			List<ChipType> chips = new List<ChipType>(_Chips);
+			List<ChipType> clampedChips = ClampChipsStack(chips, _Limit);
+			return clampedChips.GetRange(0, UnityEngine.Mathf.Min(_Limit, clampedChips.Count));
 		}
 
 		/// <summary>
@@ -36,31 +36,31 @@ namespace ChipsSystem
 			{
 				return _Chips;
 			}
-			List<ChipType> list = new List<ChipType>
+			List<ChipType> tailChips = new List<ChipType>
 			{
 				_Chips[_Chips.Count - 1]
 			};
 			_Chips.RemoveAt(_Chips.Count - 1);
-			List<ChipType> list2 = new List<ChipType>(_Chips);
-			list2.Reverse();
-			foreach (ChipType item in list2)
+			List<ChipType> reversedChips = new List<ChipType>(_Chips);
+			reversedChips.Reverse();
+			foreach (ChipType item in reversedChips)
 			{
-				list.Add(item);
+				tailChips.Add(item);
 				_Chips.RemoveAt(_Chips.Count - 1);
 				// Capping at one chip fewer than the group makes an equal-value result a strict
 				// reduction.
-				List<ChipType> list3 = ChangeChips(list, _MinimumStack: true, list.Count - 1);
-				if (GetChipsAmount(list3) == GetChipsAmount(list) && list3.Count < list.Count)
+				List<ChipType> exchangedChips = ChangeChips(tailChips, _MinimumStack: true, tailChips.Count - 1);
+				if (GetChipsAmount(exchangedChips) == GetChipsAmount(tailChips) && exchangedChips.Count < tailChips.Count)
 				{
-					List<ChipType> list4 = new List<ChipType>(_Chips);
-					list4.AddRange(list3);
-					return ClampChipsStack(list4, _CountLimit);
+					List<ChipType> restackedChips = new List<ChipType>(_Chips);
+					restackedChips.AddRange(exchangedChips);
+					return ClampChipsStack(restackedChips, _CountLimit);
 				}
 			}
 			// If no group can be merged, the stack comes back in its original order and may still
 			// go over the limit; the caller then truncates it.
-			list.Reverse();
-			return list;
+			tailChips.Reverse();
+			return tailChips;
 		}
 	}
 }
