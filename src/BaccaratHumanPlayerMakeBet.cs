@@ -113,8 +113,8 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 		m_HandAction = m_PlayerHands.GetMakeBetAction(m_ChipsRoot.position, m_BetRequests.Select(GetTargetHandPosition), MoveHandFunction);
 		m_HandAction.SetChipsCountInHandFunction(() => m_AnimationChips.Count);
 		m_HandAction.SetChipsCountOnTableFunction(() => (m_CurrRequest != null) ? m_CurrRequest.ChipTypes.Count : 0);
-		m_HandAction.FadeInTime = 0.528f;
-		m_HandAction.FadeOutTime = 0.4f;
+		m_HandAction.FadeInTime = FADE_IN_TIME;
+		m_HandAction.FadeOutTime = FADE_OUT_TIME;
 		m_HandAction.HandMoved += OnHandMoved;
 		m_HandAction.ChipsStaged += OnChipsStaged;
 		m_HandAction.Ended += OnHandActionEnded;
@@ -195,8 +195,8 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 
 	private Transform CreateChipsInTray()
 	{
-		Transform transform = new GameObject().transform;
-		int num = 0;
+		Transform chipsRoot = new GameObject().transform;
+		int chipCount = 0;
 		// Every chip is first added to the tray end and then removed one by one below, so
 		// GetNextPos yields a fresh position for each chip in order.
 		foreach (BetRequest betRequest in m_BetRequests)
@@ -204,54 +204,54 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 			foreach (ChipType chipType in betRequest.ChipTypes)
 			{
 				m_ChipTray.AddChipInTheEnd(m_Player, chipType, true, false);
-				num++;
+				chipCount++;
 			}
 		}
 		// Left-handed walks requests and their chips back to front, so the row always runs from
 		// the hand outward.
-		int num2 = (!m_PlayerHands.LeftHanded) ? 0 : (m_BetRequests.Count - 1);
-		int num3 = (!m_PlayerHands.LeftHanded) ? 1 : (-1);
-		int num4 = 0;
-		for (int i = num2; i >= 0 && i < m_BetRequests.Count; i += num3)
+		int firstRequest = (!m_PlayerHands.LeftHanded) ? 0 : (m_BetRequests.Count - 1);
+		int step = (!m_PlayerHands.LeftHanded) ? 1 : (-1);
+		int chipIndex = 0;
+		for (int i = firstRequest; i >= 0 && i < m_BetRequests.Count; i += step)
 		{
-			BetRequest betRequest2 = m_BetRequests[i];
-			int num5 = (!m_PlayerHands.LeftHanded) ? 0 : (betRequest2.ChipTypes.Count - 1);
-			for (int j = num5; j >= 0 && j < betRequest2.ChipTypes.Count; j += num3)
+			BetRequest request = m_BetRequests[i];
+			int firstChip = (!m_PlayerHands.LeftHanded) ? 0 : (request.ChipTypes.Count - 1);
+			for (int j = firstChip; j >= 0 && j < request.ChipTypes.Count; j += step)
 			{
-				ChipType chipType2 = betRequest2.ChipTypes[j];
-				Chip chip = m_Store.CreateChip(m_Player, chipType2);
+				ChipType requestChipType = request.ChipTypes[j];
+				Chip chip = m_Store.CreateChip(m_Player, requestChipType);
 				m_AnimationChips.Add(chip);
 				chip.LabelDisabled = true;
-				m_ChipTray.RemoveChip(m_Player, chipType2, true);
+				m_ChipTray.RemoveChip(m_Player, requestChipType, true);
 				Matrix4x4 m = Matrix4x4.TRS(m_ChipTray.GetNextPos(), m_ChipSource.GetInputRot(), Vector3.one);
 				// The root takes the pose of the last chip placed, so all chip offsets are
 				// relative to it.
-				if (num4 == num - 1)
+				if (chipIndex == chipCount - 1)
 				{
-					transform.FromMatrix4x4(m);
+					chipsRoot.FromMatrix4x4(m);
 				}
 				chip.transform.FromMatrix4x4(m);
 				m_PrevParent = chip.transform.parent;
-				chip.transform.parent = transform;
+				chip.transform.parent = chipsRoot;
 				if (m_PlayerHands.LeftHanded)
 				{
 					// Left-handed rows extend backwards: with 5 chips, chip 0 sits at -4 widths
 					// and the last chip at 0.
-					chip.transform.localPosition = -Vector3.forward * (num - num4 - 1) * m_Baccarat.ChipWidth();
-					chip.transform.localEulerAngles = new Vector3(0f, 0f, betRequest2.Cell.GetInputRot().eulerAngles.y + ChipCreatorManager.ChipStack.GetChipAngle(betRequest2.ChipTypes.Count - 1 - j, betRequest2.ChipTypes.Count));
+					chip.transform.localPosition = -Vector3.forward * (chipCount - chipIndex - 1) * m_Baccarat.ChipWidth();
+					chip.transform.localEulerAngles = new Vector3(0f, 0f, request.Cell.GetInputRot().eulerAngles.y + ChipCreatorManager.ChipStack.GetChipAngle(request.ChipTypes.Count - 1 - j, request.ChipTypes.Count));
 				}
 				else
 				{
-					chip.transform.localPosition = Vector3.forward * num4 * m_Baccarat.ChipWidth();
-					chip.transform.localEulerAngles = new Vector3(0f, 0f, betRequest2.Cell.GetInputRot().eulerAngles.y + ChipCreatorManager.ChipStack.GetChipAngle(j, betRequest2.ChipTypes.Count));
+					chip.transform.localPosition = Vector3.forward * chipIndex * m_Baccarat.ChipWidth();
+					chip.transform.localEulerAngles = new Vector3(0f, 0f, request.Cell.GetInputRot().eulerAngles.y + ChipCreatorManager.ChipStack.GetChipAngle(j, request.ChipTypes.Count));
 				}
 				// Only the two end chips of the whole row keep a visible label.
-				chip.LabelDisabled = !(num4 == 0 || num4 == num - 1);
+				chip.LabelDisabled = !(chipIndex == 0 || chipIndex == chipCount - 1);
 				chip.UpdateLabelPos();
-				num4++;
+				chipIndex++;
 			}
 		}
-		return transform;
+		return chipsRoot;
 	}
 
 	private void PushChipsInBuffer()
@@ -263,34 +263,34 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 		}
 		// Takes the current request's chips from the end nearest the hand: the front for
 		// right-handed, the tail for left-handed (reversed back into request order).
-		int num = (m_PlayerHands.LeftHanded ? (m_AnimationChips.Count - m_CurrRequest.ChipTypes.Count) : 0);
-		List<Chip> list = m_AnimationChips.GetRange(num, m_CurrRequest.ChipTypes.Count);
+		int firstIndex = (m_PlayerHands.LeftHanded ? (m_AnimationChips.Count - m_CurrRequest.ChipTypes.Count) : 0);
+		List<Chip> requestChips = m_AnimationChips.GetRange(firstIndex, m_CurrRequest.ChipTypes.Count);
 		if (m_PlayerHands.LeftHanded)
 		{
-			list.Reverse();
+			requestChips.Reverse();
 		}
-		m_AnimationChips.RemoveRange(num, m_CurrRequest.ChipTypes.Count);
-		foreach (Chip item in list)
+		m_AnimationChips.RemoveRange(firstIndex, m_CurrRequest.ChipTypes.Count);
+		foreach (Chip item in requestChips)
 		{
 			item.transform.parent = m_PrevParent;
 		}
-		long chipsAmount = ChipMath.GetChipsAmount(m_ChipInfo, list);
+		long chipsAmount = ChipMath.GetChipsAmount(m_ChipInfo, requestChips);
 		// Any gap between the requested amount and the chips' face values goes onto the last chip,
 		// e.g. a 1250 bet from chips worth 1000 and 200 gives the last chip a cost of 250.
-		long num2 = m_CurrRequest.Amount - chipsAmount;
-		if (num2 != 0L && list.Count > 0)
+		long costGap = m_CurrRequest.Amount - chipsAmount;
+		if (costGap != 0L && requestChips.Count > 0)
 		{
-			Chip chip = list[list.Count - 1];
+			Chip chip = requestChips[requestChips.Count - 1];
 			if (ExtentionChip.Valid(chip))
 			{
-				chip.Cost += num2;
+				chip.Cost += costGap;
 			}
 		}
-		foreach (Chip item2 in list)
+		foreach (Chip requestChip in requestChips)
 		{
-			m_CurrRequest.Cell.AddChip(m_Player.PlaceIndex, item2);
+			m_CurrRequest.Cell.AddChip(m_Player.PlaceIndex, requestChip);
 		}
-		HandleAddedChip(list);
+		HandleAddedChip(requestChips);
 	}
 
 	private void HandleAddedChip(List<Chip> _Chips)
@@ -314,8 +314,8 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 	{
 		// Triangle weight: 0 at both ends, 1 at phase 0.5, so the hand lifts to the full top
 		// offset midway.
-		float num = 1f - Mathf.Abs((_Phase - 0.5f) * 2f);
-		return Vector3.Lerp(_Start, _Target, _Phase) + m_TopOffset * num;
+		float lift = 1f - Mathf.Abs((_Phase - 0.5f) * 2f);
+		return Vector3.Lerp(_Start, _Target, _Phase) + m_TopOffset * lift;
 	}
 
 	private Vector3 GetTargetHandPosition(BetRequest _BetRequest)
@@ -328,18 +328,18 @@ public class BaccaratHumanPlayerMakeBet : GameActions.GameAction
 	{
 		m_ChipsRoot.position = _Position;
 		m_ChipsRoot.rotation = Quaternion.Lerp(m_StartRot, m_TargetRot, _Phase);
-		Vector3 vector = Vector3.Lerp(m_StartLocalChipsOffset, m_TargetLocalChipsOffset, _Phase);
+		Vector3 chipsOffset = Vector3.Lerp(m_StartLocalChipsOffset, m_TargetLocalChipsOffset, _Phase);
 		for (int i = 0; i < m_AnimationChips.Count; i++)
 		{
 			if (m_PlayerHands.LeftHanded)
 			{
 				// Offsets shift by the current count so the remaining row stays anchored as chips
 				// leave from the tail.
-				m_AnimationChips[i].transform.localPosition = vector + Vector3.forward * i * m_Baccarat.ChipWidth() - Vector3.forward * m_AnimationChips.Count * m_Baccarat.ChipWidth();
+				m_AnimationChips[i].transform.localPosition = chipsOffset + Vector3.forward * i * m_Baccarat.ChipWidth() - Vector3.forward * m_AnimationChips.Count * m_Baccarat.ChipWidth();
 			}
 			else
 			{
-				m_AnimationChips[i].transform.localPosition = vector + Vector3.forward * i * m_Baccarat.ChipWidth();
+				m_AnimationChips[i].transform.localPosition = chipsOffset + Vector3.forward * i * m_Baccarat.ChipWidth();
 			}
 			if (!m_AnimationChips[i].LabelDisabled)
 			{

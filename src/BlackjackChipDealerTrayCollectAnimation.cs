@@ -56,41 +56,41 @@ public class BlackjackChipDealerTrayCollectAnimation : GameActions.GameAction
 		m_Chips.Reverse();
 		m_SourceRotations = new System.Collections.Generic.Dictionary<Chip, UnityEngine.Quaternion>();
 		m_Heights = new System.Collections.Generic.Dictionary<Chip, float>();
-		foreach (Chip m_Chip in m_Chips)
+		foreach (Chip chip in m_Chips)
 		{
 			// Targets come from predicted stack heights, since the chips are only added to the
 			// trays when they land.
-			DealerTray predictedTray = GetPredictedTray(m_Chip.Type);
+			DealerTray predictedTray = GetPredictedTray(chip.Type);
 			if (predictedTray == null)
 			{
-				Print.LogError("Null dealer tray for type: " + m_Chip.Type);
+				Print.LogError("Null dealer tray for type: " + chip.Type);
 				continue;
 			}
-			m_Chip.Source = m_Chip.transform.position;
-			m_Chip.Target = predictedTray.GetPredictedNextPos();
+			chip.Source = chip.transform.position;
+			chip.Target = predictedTray.GetPredictedNextPos();
 			AddPredictedChip(predictedTray);
-			if (!m_SourceRotations.ContainsKey(m_Chip))
+			if (!m_SourceRotations.ContainsKey(chip))
 			{
-				m_SourceRotations.Add(m_Chip, m_Chip.transform.rotation);
+				m_SourceRotations.Add(chip, chip.transform.rotation);
 			}
-			if (!m_Heights.ContainsKey(m_Chip))
+			if (!m_Heights.ContainsKey(chip))
 			{
-				m_Heights.Add(m_Chip, UnityEngine.Random.Range(0.15f, 1f));
+				m_Heights.Add(chip, UnityEngine.Random.Range(0.15f, 1f));
 			}
-			m_Chip.UpdateLabelPos();
-			m_Chip.SetText(m_Chip.Cost);
-			m_Chip.LabelDisabled = false;
+			chip.UpdateLabelPos();
+			chip.SetText(chip.Cost);
+			chip.LabelDisabled = false;
 		}
 		// Shrinks both times by the same factor so the shoot-to-offset ratio holds; e.g. 20 chips
 		// give 20*0.175+0.125 = 3.625 s, scale 2/3.625, so shoot is about 0.166 s and offset about
 		// 0.097 s.
-		float num = TotalTime();
-		if (num > 2f)
+		float totalTime = TotalTime();
+		if (totalTime > MAX_ANIMATION_LEN)
 		{
-			float num2 = OffsetTime / ShootTime;
-			float num3 = 2f / num;
-			ShootTime *= num3;
-			OffsetTime = num2 * ShootTime;
+			float offsetRatio = OffsetTime / ShootTime;
+			float timeScale = MAX_ANIMATION_LEN / totalTime;
+			ShootTime *= timeScale;
+			OffsetTime = offsetRatio * ShootTime;
 		}
 		if (m_OnStart != null)
 		{
@@ -128,30 +128,30 @@ public class BlackjackChipDealerTrayCollectAnimation : GameActions.GameAction
 			{
 				continue;
 			}
-			float num = (float)i * OffsetTime;
-			float num2 = UnityEngine.Mathf.Max(0f, UnityEngine.Time.time - (m_StartTime + num));
-			if (num2 > 0f || _Stop)
+			float launchOffset = (float)i * OffsetTime;
+			float flightTime = UnityEngine.Mathf.Max(0f, UnityEngine.Time.time - (m_StartTime + launchOffset));
+			if (flightTime > 0f || _Stop)
 			{
 				chip.EnableShadow(false);
 			}
-			float num3 = ((!_Stop) ? UnityEngine.Mathf.Clamp01(num2 / ShootTime) : 1f);
+			float phase = ((!_Stop) ? UnityEngine.Mathf.Clamp01(flightTime / ShootTime) : 1f);
 			UnityEngine.Vector3 source = chip.Source;
 			// The arc runs on the ground plane; height is added back from the parabola below.
 			source.Set(source.x, 0f, source.z);
 			UnityEngine.Vector3 target = chip.Target;
 			target.Set(target.x, 0f, target.z);
-			UnityEngine.Vector3 vector = (target + source) / 2f;
-			UnityEngine.Vector3 vector2 = UnityEngine.Vector3.Lerp(source, target, num3);
-			float num4 = m_Heights[chip];
+			UnityEngine.Vector3 midpoint = (target + source) / 2f;
+			UnityEngine.Vector3 flatPosition = UnityEngine.Vector3.Lerp(source, target, phase);
+			float arcHeight = m_Heights[chip];
 			// Parabola through the midpoint at the chip's random height above its start y,
 			// reaching zero extra height at both ends.
-			float num5 = num4 / (source - vector).sqrMagnitude;
-			float num6 = (0f - num5) * (vector2 - vector).sqrMagnitude + num4 + chip.Source.y;
-			chip.transform.position = new UnityEngine.Vector3(vector2.x, num6, vector2.z);
-			chip.transform.rotation = UnityEngine.Quaternion.Lerp(m_SourceRotations[chip], GetInputRot(chip.Type), num3);
+			float arcCurve = arcHeight / (source - midpoint).sqrMagnitude;
+			float height = (0f - arcCurve) * (flatPosition - midpoint).sqrMagnitude + arcHeight + chip.Source.y;
+			chip.transform.position = new UnityEngine.Vector3(flatPosition.x, height, flatPosition.z);
+			chip.transform.rotation = UnityEngine.Quaternion.Lerp(m_SourceRotations[chip], GetInputRot(chip.Type), phase);
 			// On landing or stop the chip is pinned to its current pose and handed to a real tray,
 			// which may free another full stack of the same value.
-			if (_Stop || UnityEngine.Mathf.Approximately(1f, num3))
+			if (_Stop || UnityEngine.Mathf.Approximately(1f, phase))
 			{
 				chip.Source = chip.transform.position;
 				chip.Target = chip.Source;
@@ -185,33 +185,33 @@ public class BlackjackChipDealerTrayCollectAnimation : GameActions.GameAction
 
 	private void SetAnotherPredictedFree(DealerTray _Tray)
 	{
-		System.Collections.Generic.List<DealerTray> source = new System.Collections.Generic.List<DealerTray>();
+		System.Collections.Generic.List<DealerTray> fullTrays = new System.Collections.Generic.List<DealerTray>();
 		foreach (DealerTray mTray in m_Trays)
 		{
 			if (mTray != _Tray && mTray.Cost == _Tray.Cost && mTray.IsPredictedFull())
 			{
-				source.Add(mTray);
+				fullTrays.Add(mTray);
 			}
 		}
-		if (source.Any())
+		if (fullTrays.Any())
 		{
-			source.First().SetPredictedFree();
+			fullTrays.First().SetPredictedFree();
 		}
 	}
 
 	private void SetAnotherFree(DealerTray _Tray)
 	{
-		System.Collections.Generic.List<DealerTray> source = new System.Collections.Generic.List<DealerTray>();
+		System.Collections.Generic.List<DealerTray> fullTrays = new System.Collections.Generic.List<DealerTray>();
 		foreach (DealerTray mTray in m_Trays)
 		{
 			if (mTray != _Tray && mTray.Cost == _Tray.Cost && mTray.IsFull())
 			{
-				source.Add(mTray);
+				fullTrays.Add(mTray);
 			}
 		}
-		if (source.Any())
+		if (fullTrays.Any())
 		{
-			source.First().SetFree();
+			fullTrays.First().SetFree();
 		}
 	}
 

@@ -82,14 +82,14 @@ public class BlackjackChipDealerTrayPayAnimation : GameActions.GameAction
 		// is dropped here.
 		m_Types = ChipMath.ChangeChips(m_ChipInfo, (long)m_Amount, true, m_Dealer.ChipStackLimit);
 		m_StartTime = UnityEngine.Time.time;
-		float num = TotalTime();
+		float totalTime = TotalTime();
 		// Same proportional squeeze as the collect sweep, capped at 1 second.
-		if (num > 1f)
+		if (totalTime > MAX_ANIMATION_TIME)
 		{
-			float num2 = OffsetTime / ShootTime;
-			float num3 = 1f / num;
-			ShootTime *= num3;
-			OffsetTime = num2 * ShootTime;
+			float offsetRatio = OffsetTime / ShootTime;
+			float timeScale = MAX_ANIMATION_TIME / totalTime;
+			ShootTime *= timeScale;
+			OffsetTime = offsetRatio * ShootTime;
 		}
 		if (m_OnStart != null)
 		{
@@ -123,13 +123,13 @@ public class BlackjackChipDealerTrayPayAnimation : GameActions.GameAction
 		}
 		// Chips are created lazily as their launch slot comes due; stop creates all remaining ones
 		// at once.
-		int num = (_Stop ? m_Types.Count : UnityEngine.Mathf.FloorToInt((UnityEngine.Time.time - m_StartDelay - m_StartTime) / OffsetTime));
-		while (num >= m_Chips.Count && m_Chips.Count < m_Types.Count)
+		int dueSlot = (_Stop ? m_Types.Count : UnityEngine.Mathf.FloorToInt((UnityEngine.Time.time - m_StartDelay - m_StartTime) / OffsetTime));
+		while (dueSlot >= m_Chips.Count && m_Chips.Count < m_Types.Count)
 		{
 			Chip chip = m_Store.CreateChip(null, m_Types[m_Chips.Count], false);
 			// A chip created on exactly its due slot carries a fake cost so the running total
 			// matches the amount; e.g. amount 150, totals so far 100, chip 25 gives fake 25.
-			if (num == m_Chips.Count)
+			if (dueSlot == m_Chips.Count)
 			{
 				chip.FakeCost = (long)m_Amount - (chip.Cost + m_TotalCost);
 			}
@@ -166,40 +166,40 @@ public class BlackjackChipDealerTrayPayAnimation : GameActions.GameAction
 		}
 		for (int i = 0; i < m_Chips.Count; i++)
 		{
-			Chip chip2 = m_Chips[i];
-			float num2 = (float)i * OffsetTime;
-			float num3 = UnityEngine.Mathf.Max(0f, UnityEngine.Time.time - m_StartDelay - (m_StartTime + num2));
-			float num4 = ((!_Stop) ? UnityEngine.Mathf.Clamp01(num3 / ShootTime) : 1f);
-			UnityEngine.Vector3 source = chip2.Source;
+			Chip flyingChip = m_Chips[i];
+			float launchOffset = (float)i * OffsetTime;
+			float flightTime = UnityEngine.Mathf.Max(0f, UnityEngine.Time.time - m_StartDelay - (m_StartTime + launchOffset));
+			float phase = ((!_Stop) ? UnityEngine.Mathf.Clamp01(flightTime / ShootTime) : 1f);
+			UnityEngine.Vector3 source = flyingChip.Source;
 			source.Set(source.x, 0f, source.z);
-			UnityEngine.Vector3 target2 = chip2.Target;
-			target2.Set(target2.x, 0f, target2.z);
-			UnityEngine.Vector3 vector = (target2 + source) / 2f;
-			UnityEngine.Vector3 vector2 = UnityEngine.Vector3.Lerp(source, target2, num4);
-			float value = 0f;
-			m_Heights.TryGetValue(chip2, out value);
+			UnityEngine.Vector3 flatTarget = flyingChip.Target;
+			flatTarget.Set(flatTarget.x, 0f, flatTarget.z);
+			UnityEngine.Vector3 midpoint = (flatTarget + source) / 2f;
+			UnityEngine.Vector3 flatPosition = UnityEngine.Vector3.Lerp(source, flatTarget, phase);
+			float arcHeight = 0f;
+			m_Heights.TryGetValue(flyingChip, out arcHeight);
 			// The arc is measured from the target height here, unlike the collect sweep which
 			// measures from the source.
-			float num5 = value / (target2 - vector).sqrMagnitude;
-			float num6 = (0f - num5) * (vector2 - vector).sqrMagnitude + value + chip2.Target.y;
-			chip2.transform.position = new UnityEngine.Vector3(vector2.x, num6, vector2.z);
-			if (m_Rotations.TryGetValue(chip2, out var value2))
+			float arcCurve = arcHeight / (flatTarget - midpoint).sqrMagnitude;
+			float height = (0f - arcCurve) * (flatPosition - midpoint).sqrMagnitude + arcHeight + flyingChip.Target.y;
+			flyingChip.transform.position = new UnityEngine.Vector3(flatPosition.x, height, flatPosition.z);
+			if (m_Rotations.TryGetValue(flyingChip, out var rotations))
 			{
-				chip2.transform.rotation = UnityEngine.Quaternion.Lerp(value2.source, value2.target, num4);
+				flyingChip.transform.rotation = UnityEngine.Quaternion.Lerp(rotations.source, rotations.target, phase);
 			}
-			if (num4 >= 0.8f && m_BjDj != null && i == m_SoundCounter)
+			if (phase >= 0.8f && m_BjDj != null && i == m_SoundCounter)
 			{
 				m_SoundCounter++;
 			}
 			// Only the last chip, on landing, shows the whole amount.
-			if (UnityEngine.Mathf.Approximately(num4, 1f) && i == m_Types.Count - 1)
+			if (UnityEngine.Mathf.Approximately(phase, 1f) && i == m_Types.Count - 1)
 			{
-				chip2.SetText(m_Amount);
+				flyingChip.SetText(m_Amount);
 			}
 			if (_Stop)
 			{
-				chip2.Source = chip2.transform.position;
-				chip2.Target = chip2.Source;
+				flyingChip.Source = flyingChip.transform.position;
+				flyingChip.Target = flyingChip.Source;
 			}
 		}
 	}
