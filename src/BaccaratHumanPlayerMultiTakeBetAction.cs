@@ -60,17 +60,17 @@ public class BaccaratHumanPlayerMultiTakeBetAction : GameActions.GameAction
 		// from the top of each stack and utilized directly.
 		if (m_Player == null || !m_Player.InGame())
 		{
-			foreach (BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest request2 in m_Requests)
+			foreach (BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest request in m_Requests)
 			{
-				if (request2 == null || request2.Stack == null)
+				if (request == null || request.Stack == null)
 				{
 					continue;
 				}
-				List<Chip> generalList2 = request2.Stack.GetGeneralList();
-				int num = Mathf.Clamp(request2.RemoveNum, 0, generalList2.Count);
-				if (num > 0)
+				List<Chip> generalList = request.Stack.GetGeneralList();
+				int removeCount = Mathf.Clamp(request.RemoveNum, 0, generalList.Count);
+				if (removeCount > 0)
 				{
-					List<Chip> range = generalList2.GetRange(generalList2.Count - num, num);
+					List<Chip> range = generalList.GetRange(generalList.Count - removeCount, removeCount);
 					foreach (Chip chip in range)
 					{
 						if (ExtentionChip.Valid(chip))
@@ -87,31 +87,31 @@ public class BaccaratHumanPlayerMultiTakeBetAction : GameActions.GameAction
 			Pop();
 			return;
 		}
-		int num2 = 0;
-		List<BaccaratHumanPlayerTakeBetAction.TakeBetActionPass> list = new List<BaccaratHumanPlayerTakeBetAction.TakeBetActionPass>();
-		BaccaratHumanPlayerTakeBetAction.TakeBetActionPass item = new BaccaratHumanPlayerTakeBetAction.TakeBetActionPass(new List<BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest>(), null);
-		int num3 = 0;
+		int passChipCount = 0;
+		List<BaccaratHumanPlayerTakeBetAction.TakeBetActionPass> passes = new List<BaccaratHumanPlayerTakeBetAction.TakeBetActionPass>();
+		BaccaratHumanPlayerTakeBetAction.TakeBetActionPass pass = new BaccaratHumanPlayerTakeBetAction.TakeBetActionPass(new List<BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest>(), null);
+		int requestIndex = 0;
 		do
 		{
 			// Closes the current pass when the next request would push it past 12 chips or the
 			// list is exhausted. A single request larger than 12 still gets a pass of its own.
-			if (num3 >= m_Requests.Count || num2 + m_Requests[num3].RemoveNum > 12)
+			if (requestIndex >= m_Requests.Count || passChipCount + m_Requests[requestIndex].RemoveNum > MAX_CHIPS_IN_HAND)
 			{
-				list.Add(item);
-				item = new BaccaratHumanPlayerTakeBetAction.TakeBetActionPass(new List<BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest>(), null);
-				num2 = 0;
+				passes.Add(pass);
+				pass = new BaccaratHumanPlayerTakeBetAction.TakeBetActionPass(new List<BaccaratHumanPlayerTakeBetAction.RemoveChipsRequest>(), null);
+				passChipCount = 0;
 			}
-			if (num3 < m_Requests.Count)
+			if (requestIndex < m_Requests.Count)
 			{
-				num2 += m_Requests[num3].RemoveNum;
-				item.TakeRequests.Add(m_Requests[num3]);
-				num3++;
+				passChipCount += m_Requests[requestIndex].RemoveNum;
+				pass.TakeRequests.Add(m_Requests[requestIndex]);
+				requestIndex++;
 			}
 		}
-		while (num3 < m_Requests.Count || item.TakeRequests.Count > 0);
-		if (list.Count > 0)
+		while (requestIndex < m_Requests.Count || pass.TakeRequests.Count > 0);
+		if (passes.Count > 0)
 		{
-			BaccaratHumanPlayerTakeBetAction baccaratHumanPlayerTakeBetAction = new BaccaratHumanPlayerTakeBetAction(m_Player, m_Baccarat.DealerAnimator.GetPlayerHands(m_Player.PlaceIndex), list, m_Baccarat.GetPlayerTray(m_Player.PlaceIndex), m_DealerAnimator, m_Baccarat, null, m_OnTakeChips, delegate
+			BaccaratHumanPlayerTakeBetAction baccaratHumanPlayerTakeBetAction = new BaccaratHumanPlayerTakeBetAction(m_Player, m_Baccarat.DealerAnimator.GetPlayerHands(m_Player.PlaceIndex), passes, m_Baccarat.GetPlayerTray(m_Player.PlaceIndex), m_DealerAnimator, m_Baccarat, null, m_OnTakeChips, delegate
 			{
 				if (m_OnFinish != null)
 				{

@@ -108,16 +108,16 @@ public class GUIButtonBaccarat : MonoBehaviour
             AnimationClip clip = this.SpellAnimation.clip;
             // Staggers the pulse by chip type so chips pulse one after another. With a 1 s clip,
             // the third type starts 0.66 s into the cycle.
-            int num1 = (int) (this.m_ChipType - 1);
+            int staggerIndex = (int) (this.m_ChipType - 1);
             float length = clip.length;
-            float num2 = 0.33f * length * (float) num1;
+            float staggerOffset = 0.33f * length * (float) staggerIndex;
             // One cycle covers the clip, four stagger steps and a 1 s pause. A 1 s clip gives 1 +
             // 1.32 + 1 = 3.32 s.
-            float num3 = length + length * 0.33f * 4f + 1f;
-            float num4 = Mathf.Repeat(Time.time - this.m_StartSpellTime, num3);
+            float cycleLength = length + length * 0.33f * 4f + 1f;
+            float cycleTime = Mathf.Repeat(Time.time - this.m_StartSpellTime, cycleLength);
             // Before its offset or after its clip ends, the chip holds the first or last frame.
-            float num5 = Mathf.Clamp01((float) (((double) num4 - (double) num2) / (double) length));
-            clip.SampleAnimation(this.m_Spell, num5 * length);
+            float clipPhase = Mathf.Clamp01((float) (((double) cycleTime - (double) staggerOffset) / (double) length));
+            clip.SampleAnimation(this.m_Spell, clipPhase * length);
         }
         // A press held past the delay starts a drag even if the finger never moves.
         if (this.m_TouchDownPressed && (double) this.m_TouchDownTime + 0.200000002980232 < (double) Time.time)
@@ -184,12 +184,12 @@ public class GUIButtonBaccarat : MonoBehaviour
     {
         if (!this.m_TouchDownPressed)
             return;
-        Vector2 vector2 = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _Event.Position);
+        Vector2 touchPoint = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _Event.Position);
         // Screen distance is turned into UI units before it is compared with the drag threshold.
-        float magnitude = (this.m_TouchDownPoint - vector2).magnitude * UICamera.pixelSize;
+        float magnitude = (this.m_TouchDownPoint - touchPoint).magnitude * UICamera.pixelSize;
         // The reference point moves every event, so only a single large step starts a drag; slow
         // movement never adds up to one.
-        this.m_TouchDownPoint = vector2;
+        this.m_TouchDownPoint = touchPoint;
         if ((double) magnitude <= (double) GUIBaccaratTabloControl.DragChipInertion)
             return;
         this.StartDrag();
@@ -201,20 +201,20 @@ public class GUIButtonBaccarat : MonoBehaviour
     /// </summary>
     private void CheckScale()
     {
-        float num = 1f;
+        float scale = 1f;
         if (this.m_TouchDownPressed)
-            num = 1.3f;
+            scale = 1.3f;
         else if (!this.m_StopSpell)
-            num = 1.2f;
-        this.transform.localScale = num * Vector3.one;
+            scale = 1.2f;
+        this.transform.localScale = scale * Vector3.one;
     }
 
     private bool Pressed(Vector2 _ScreenPos)
     {
-        Vector2 vector2 = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _ScreenPos);
+        Vector2 screenPoint = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _ScreenPos);
         // Objects on the objects layer can block the ray, so a chip covered by table objects does
         // not count as pressed.
-        CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) vector2), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
+        CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) screenPoint), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
         if (_Info != null && _Info.Layer == this.m_Bcc.LayerButton)
         {
             GUIButtonBaccarat component = _Info.Collision.gameObject.GetComponent<GUIButtonBaccarat>();
