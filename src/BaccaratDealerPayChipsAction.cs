@@ -70,13 +70,13 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
       BaccaratDealerMovePayChipsAction action = new BaccaratDealerMovePayChipsAction(this.m_Bcc, this.m_Player, this.m_CellType, this.m_ChipsBuffer, this.m_Amount, this.m_Instant, new Action(this.OnMoveWinChipsStarted), new Action(this.OnMoveWinChipsFinished));
       // The move action is queued in the pool here; it runs later, using m_ChipsBuffer as it is
       // filled by this action.
-      Pool.Add((GameActions.GameAction) action);
+      Pool.Add(action);
       DealerTray dealerTray = this.m_Bcc.GetDealerTray(this.GetDealerTrayIndex());
       // Tray height is forced to 15 once the chips are taken; the difference from the current
       // height minus the chips taken is faded. For example, height 20 with 3 chips gives 2, fading
       // 2 chips out; height 10 with 3 gives -8, fading 8 in.
-      int num = dealerTray.Height - 15 - this.m_AmountChipTypes.Count;
-      this.m_FadeChipsAnim = new BaccaratDealerPayChipsAction.FadeChipsAnim(this.m_Bcc, this.m_Player, this.m_ChipStore, dealerTray, Mathf.Abs(num), num < 0);
+      int heightExcess = dealerTray.Height - CHIPS_NUM_IN_TRAY - this.m_AmountChipTypes.Count;
+      this.m_FadeChipsAnim = new BaccaratDealerPayChipsAction.FadeChipsAnim(this.m_Bcc, this.m_Player, this.m_ChipStore, dealerTray, Mathf.Abs(heightExcess), heightExcess < 0);
       this.m_Bcc.Dealer.TakeChipsFromTray(this.m_AmountChipTypes.Count, this.GetHandIndex(), this.GetDealerTrayIndex(), new Action(this.OnTakeChips), new Action(this.OnStageChips), this.m_Instant, (Action) null, (Action) null);
       this.SetHandWeight();
     }
@@ -114,7 +114,7 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
     this.m_ChipsTaked = true;
     // The tray height is clamped here, and then the chips are created at once so they are in the
     // hand on the same frame.
-    this.m_Bcc.GetDealerTray(this.GetDealerTrayIndex()).SetHeight(15);
+    this.m_Bcc.GetDealerTray(this.GetDealerTrayIndex()).SetHeight(CHIPS_NUM_IN_TRAY);
     this.InternalUpdate(false);
   }
 
@@ -159,10 +159,10 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
         this.m_FadeStarted = Time.time;
       // Stop forces the fade to its end, so the fading chips are always removed and the tray
       // height is always adjusted.
-      float _Phase = _Stop ? 1f : Mathf.Clamp01((Time.time - this.m_FadeStarted) / 0.4f);
+      float _Phase = _Stop ? 1f : Mathf.Clamp01((Time.time - this.m_FadeStarted) / FADE_CHIPS_TIME);
       this.m_FadeChipsAnim.Update(_Phase);
       if (this.m_FadeChipsAnim.Finished)
-        this.m_FadeChipsAnim = (BaccaratDealerPayChipsAction.FadeChipsAnim) null;
+        this.m_FadeChipsAnim = null;
     }
     if (!_Stop)
       return;
@@ -199,9 +199,9 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
     ChipType _ChipType = ChipType.Blue;
     if (this.m_AmountChipTypes.Count > 0)
       _ChipType = this.m_AmountChipTypes[this.m_AmountChipTypes.Count - 1];
-    int num1 = this.m_Player.PlaceIndex > 2 ? 0 : length - 1;
-    int num2 = this.m_Player.PlaceIndex > 2 ? 1 : -1;
-    for (int index = num1; index >= 0 && index < length; index += num2)
+    int firstTray = this.m_Player.PlaceIndex > 2 ? 0 : length - 1;
+    int step = this.m_Player.PlaceIndex > 2 ? 1 : -1;
+    for (int index = firstTray; index >= 0 && index < length; index += step)
     {
       if (this.m_Bcc.GetDealerTray(index).ChipType == _ChipType)
         return index;
@@ -253,7 +253,7 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
         if (!this.m_Appear)
           this.m_DealerTray.SetHeight(this.m_DealerTray.Height - this.m_Count);
         this.m_FadingChips = new List<Chip>();
-        for (int index2 = 0; index2 < this.m_Count; ++index2)
+        for (int index = 0; index < this.m_Count; ++index)
         {
           Chip chip = this.m_ChipStore.CreateChip(this.m_Player, this.m_DealerTray.ChipType, false);
           chip.Invisible = false;
@@ -262,7 +262,7 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
           chip.transform.position = this.m_DealerTray.GetPredictedNextPos() - this.m_Bcc.ChipWidth() * Vector3.forward * 0.5f;
           chip.transform.rotation = this.m_DealerTray.GetPredictedNextRot();
           // Only the last fading chip keeps its label.
-          if (index2 < this.m_Count - 1)
+          if (index < this.m_Count - 1)
             chip.LabelDisabled = true;
           this.m_ChipStore.SetFakeMaterial(chip);
           // Alpha starts at 0 when appearing and at 1 when disappearing; the transparent queue
@@ -272,9 +272,9 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
           this.m_FadingChips.Add(chip);
         }
       }
-      for (int index2 = 0; index2 < this.m_FadingChips.Count; ++index2)
+      for (int index = 0; index < this.m_FadingChips.Count; ++index)
       {
-        Chip mFadingChip = this.m_FadingChips[index2];
+        Chip mFadingChip = this.m_FadingChips[index];
         if (!((UnityEngine.Object) mFadingChip == (UnityEngine.Object) null))
         {
           mFadingChip.GetComponent<Renderer>().material.SetFloat("_Alpha", this.m_Appear ? _Phase : 1f - _Phase);
@@ -290,9 +290,9 @@ public class BaccaratDealerPayChipsAction : GameActions.GameAction
       // Clean-up happens only at phase 1, which the owning action guarantees on stop.
       if (!Mathf.Approximately(_Phase, 1f))
         return;
-      for (int index2 = 0; index2 < this.m_FadingChips.Count; ++index2)
+      for (int index = 0; index < this.m_FadingChips.Count; ++index)
       {
-        Chip mFadingChip = this.m_FadingChips[index2];
+        Chip mFadingChip = this.m_FadingChips[index];
         if (mFadingChip.Valid())
           mFadingChip.Utilize();
       }
