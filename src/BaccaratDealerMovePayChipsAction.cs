@@ -160,13 +160,13 @@ public class BaccaratDealerMovePayChipsAction : GameActions.GameAction
       return;
     // The factor never drops below 0.9, so the rise begins almost at full weight and reaches 1
     // after 0.2 s, ending the rise phase.
-    float num = Mathf.Max(0.9f, Mathf.Clamp01((Time.time - this.m_RiseLayerTime) / 0.2f));
+    float riseFactor = Mathf.Max(0.9f, Mathf.Clamp01((Time.time - this.m_RiseLayerTime) / RISE_LAYER_TIME));
     this.m_Bcc.Dealer.SetPayChipsShortWeight(BaccaratDealer.CalcHandLayerWeight(this.m_ChipsBuffer.Count + 1, this.m_Bcc.DealerAnimator.ChipStackLimit));
-    this.m_Bcc.Dealer.SetLHandMoveChipsWeight(BaccaratDealer.CalcHandLayerWeight(this.m_ChipsBuffer.Count + 1, this.m_Bcc.DealerAnimator.ChipStackLimit) * num);
+    this.m_Bcc.Dealer.SetLHandMoveChipsWeight(BaccaratDealer.CalcHandLayerWeight(this.m_ChipsBuffer.Count + 1, this.m_Bcc.DealerAnimator.ChipStackLimit) * riseFactor);
     // The right hand uses Count + 1.5 against Count + 1 for the left, so with 4 chips the weights
     // come from 5.5 and 5.
-    this.m_Bcc.Dealer.SetRHandMoveChipsWeight(BaccaratDealer.CalcHandLayerWeight(this.m_ChipsBuffer.Count + 1.5f, this.m_Bcc.DealerAnimator.ChipStackLimit) * num);
-    if ((double) num < 1.0)
+    this.m_Bcc.Dealer.SetRHandMoveChipsWeight(BaccaratDealer.CalcHandLayerWeight(this.m_ChipsBuffer.Count + 1.5f, this.m_Bcc.DealerAnimator.ChipStackLimit) * riseFactor);
+    if ((double) riseFactor < 1.0)
       return;
     this.m_RiseLayerTime = -1f;
   }
@@ -179,12 +179,12 @@ public class BaccaratDealerMovePayChipsAction : GameActions.GameAction
   {
     if ((double) this.m_ResetLayerTime <= 0.0)
       return;
-    float num1 = Mathf.Clamp01((Time.time - this.m_ResetLayerTime) / 0.2f);
-    float num2 = this.m_RHandWeight - this.m_RHandWeight * num1;
-    float num3 = this.m_LHandWeight - this.m_LHandWeight * num1;
-    this.m_Bcc.Dealer.SetLHandMoveChipsWeight(num3);
-    this.m_Bcc.Dealer.SetRHandMoveChipsWeight(num2);
-    if ((double) num1 < 1.0)
+    float resetPhase = Mathf.Clamp01((Time.time - this.m_ResetLayerTime) / RESET_LAYER_TIME);
+    float rHandWeight = this.m_RHandWeight - this.m_RHandWeight * resetPhase;
+    float lHandWeight = this.m_LHandWeight - this.m_LHandWeight * resetPhase;
+    this.m_Bcc.Dealer.SetLHandMoveChipsWeight(lHandWeight);
+    this.m_Bcc.Dealer.SetRHandMoveChipsWeight(rHandWeight);
+    if ((double) resetPhase < 1.0)
       return;
     this.m_ResetLayerTime = -1f;
     this.Pop();

@@ -109,7 +109,7 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
     // The prefab is unparented while it is sampled so the child poses are in world space; the
     // parent is put back afterwards.
     Transform parent = this.m_DropChipsPrefab.parent;
-    this.m_DropChipsPrefab.parent = (Transform) null;
+    this.m_DropChipsPrefab.parent = null;
     this.m_DropChipsPrefab.GetComponent<Animation>().clip.SampleAnimation(this.m_DropChipsPrefab.gameObject, num2 * this.m_DropChipsPrefab.GetComponent<Animation>().clip.length);
     for (int _Counter = 0; _Counter < this.m_ChipsStack.Count; ++_Counter)
     {
@@ -150,7 +150,7 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
     if (_Depth == _Counter)
       return _Root;
     if (_Root.childCount == 0)
-      return (Transform) null;
+      return null;
     return this.GetChild(_Root.GetChild(0), _Depth, _Counter + 1);
   }
 }

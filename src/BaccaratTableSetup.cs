@@ -142,28 +142,28 @@ public class BaccaratTableSetup : MonoBehaviour
     private void InitCardPlaces()
     {
         CardPlaces = new Dictionary<int, Transform>();
-        var transform = base.transform.Find("CardPlaces");
+        var cardPlacesRoot = base.transform.Find("CardPlaces");
         // Builds seven anchors, 0 to 6: 0 to 2 are PLAYER cards 01 to 03, 3 to 5 are BANK cards 01
         // to 03, and 6 is named Card_BANK_01, the same as 3.
         for (var i = 0; i <= 3 * 2; i++)
         {
             var cardOwner = i < 3 ? BaccaratCardPlaceInfo.CardOwner.PLAYER : BaccaratCardPlaceInfo.CardOwner.BANK;
-            var text = string.Format("Card_{0}_0{1}", cardOwner, i % 3 + 1);
-            var transform2 = transform.Find(text);
-            if (transform2 == null)
+            var placeName = string.Format("Card_{0}_0{1}", cardOwner, i % 3 + 1);
+            var cardPlace = cardPlacesRoot.Find(placeName);
+            if (cardPlace == null)
             {
-                Print.LogError("[BaccaratTableStup] does not found " + text);
+                Print.LogError("[BaccaratTableStup] does not found " + placeName);
             }
             // A missing anchor is still stored as null, so GetCardPlace can report the place
             // number instead of throwing here.
-            CardPlaces[i] = transform2;
+            CardPlaces[i] = cardPlace;
         }
-        var transform3 = transform.Find("Card_YELLOW");
-        if (transform3 == null)
+        var yellowCardPlace = cardPlacesRoot.Find("Card_YELLOW");
+        if (yellowCardPlace == null)
         {
             Print.LogError("[BaccaratTableStup] Card_YELLOW does not found ");
         }
-        YellowCardPlace = transform3;
+        YellowCardPlace = yellowCardPlace;
     }
 
     /// <summary>
