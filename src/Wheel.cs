@@ -13,8 +13,8 @@ public class Wheel : MonoBehaviour, ISample
 				return 0f;
 			}
 			// Difference between the target speed and the start speed in degrees per second,
-			// spread over the acceleration time; 57.29578 converts radians to degrees.
-			return (this.m_FinishWheelSpeed - this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f) / this.m_AccelerationTime;
+			// spread over the acceleration time; Mathf.Rad2Deg converts radians to degrees.
+			return (this.m_FinishWheelSpeed - this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * Mathf.Rad2Deg) / this.m_AccelerationTime;
 		}
 	}
 
@@ -28,7 +28,7 @@ public class Wheel : MonoBehaviour, ISample
 			}
 			// Distance covered during the acceleration phase, s = v0*t + a*t*t/2; for example v0 =
 			// 90 deg/s, a = 10, t = 2 gives 200 degrees.
-			return this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f * this.m_AccelerationTime + this.WheelAcceleration * this.m_AccelerationTime * this.m_AccelerationTime / 2f;
+			return this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * Mathf.Rad2Deg * this.m_AccelerationTime + this.WheelAcceleration * this.m_AccelerationTime * this.m_AccelerationTime / 2f;
 		}
 	}
 
@@ -78,16 +78,16 @@ public class Wheel : MonoBehaviour, ISample
 	public void Play(float _BeginTime, TrackListStore.TrackDesc _Track = null, float _FinishTime = -1f)
 	{
 		this.m_FinishTime = _FinishTime;
-		this.m_FinishWheelSpeed = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f;
+		this.m_FinishWheelSpeed = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * Mathf.Rad2Deg;
 		this.m_AccelerationTime = 0f;
 		if (this.m_Track == null)
 		{
 			// Time already spent since the drop, carried over so a restarted spin keeps the wheel
 			// angle continuous.
-			float num = this.m_CurrTime - this.m_DropTime;
+			float timeSinceDrop = this.m_CurrTime - this.m_DropTime;
 			if (_Track != null)
 			{
-				this.m_LoopTime = _BeginTime - num;
+				this.m_LoopTime = _BeginTime - timeSinceDrop;
 				this.m_DropTime = this.m_Roulette.Ball.DropTime;
 				if (this.m_FinishTime >= 0f)
 				{
@@ -99,7 +99,7 @@ public class Wheel : MonoBehaviour, ISample
 			}
 			else
 			{
-				this.m_DropTime = _BeginTime - num;
+				this.m_DropTime = _BeginTime - timeSinceDrop;
 			}
 		}
 		else
@@ -162,26 +162,26 @@ public class Wheel : MonoBehaviour, ISample
 		{
 			return;
 		}
-		float num = _Time - this.m_DropTime;
+		float timeSinceDrop = _Time - this.m_DropTime;
 		Vector3 eulerAngles = base.transform.eulerAngles;
 		if (this.m_Track == null)
 		{
-			eulerAngles.y = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f * num + this.m_Roulette.CurrentTrackDesc.StartWheelAngle;
+			eulerAngles.y = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * Mathf.Rad2Deg * timeSinceDrop + this.m_Roulette.CurrentTrackDesc.StartWheelAngle;
 		}
-		else if (num >= 0f)
+		else if (timeSinceDrop >= 0f)
 		{
 			// After the drop the angle is the spin up to the drop plus the track's own wheel
-			// curve, so both parts join at num = 0.
-			eulerAngles.y = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f * (this.m_DropTime - this.m_AccelerationTime - this.m_LoopTime) + this.AcceleratedWheelPath + this.m_Track.Track.ApproximateWheelAngle(num);
+			// curve, so both parts join at timeSinceDrop = 0.
+			eulerAngles.y = this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * Mathf.Rad2Deg * (this.m_DropTime - this.m_AccelerationTime - this.m_LoopTime) + this.AcceleratedWheelPath + this.m_Track.Track.ApproximateWheelAngle(timeSinceDrop);
 		}
 		else
 		{
 			// Before the drop: constant speed from the loop start, then acceleration during the
 			// last m_AccelerationTime seconds.
-			float num2 = _Time - (this.m_DropTime - this.m_AccelerationTime);
-			float num3 = Mathf.Clamp(num2, 0f, this.m_AccelerationTime);
-			float num4 = UnityEngine.Mathf.Clamp(_Time, this.m_LoopTime, this.m_DropTime - this.m_AccelerationTime);
-			eulerAngles.y = this.m_Roulette.CurrentTrackDesc.StartWheelAngle + this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * 57.29578f * (num4 - this.m_LoopTime + num3) + this.WheelAcceleration * num3 * num3 / 2f;
+			float accelerationElapsed = _Time - (this.m_DropTime - this.m_AccelerationTime);
+			float acceleratedTime = Mathf.Clamp(accelerationElapsed, 0f, this.m_AccelerationTime);
+			float constantSpeedTime = UnityEngine.Mathf.Clamp(_Time, this.m_LoopTime, this.m_DropTime - this.m_AccelerationTime);
+			eulerAngles.y = this.m_Roulette.CurrentTrackDesc.StartWheelAngle + this.m_Roulette.CurrentTrackDesc.WheelStartSpeed * Mathf.Rad2Deg * (constantSpeedTime - this.m_LoopTime + acceleratedTime) + this.WheelAcceleration * acceleratedTime * acceleratedTime / 2f;
 		}
 		if (this.m_Roulette.TrackReverse)
 		{
