@@ -284,47 +284,47 @@ namespace ChipsSystem
 			{
 				return;
 			}
-			List<BetInfo> list = new List<BetInfo>();
-			List<BetInfo> list2 = new List<BetInfo>();
+			List<BetInfo> newBets = new List<BetInfo>();
+			List<BetInfo> returnedBets = new List<BetInfo>();
 			foreach (KeyValuePair<Cell, long> item in _AmountByCell)
 			{
 				Cell _Cell = item.Key;
-				long num = _Cell.ChipStack.GetTotalCostByOwner(this) - item.Value;
-				if (num > 0)
+				long excessAmount = _Cell.ChipStack.GetTotalCostByOwner(this) - item.Value;
+				if (excessAmount > 0)
 				{
-					list2.Add(new BetInfo(_Cell, num));
+					returnedBets.Add(new BetInfo(_Cell, excessAmount));
 				}
-				else if (num < 0)
+				else if (excessAmount < 0)
 				{
-					list.Add(new BetInfo(_Cell, -num));
+					newBets.Add(new BetInfo(_Cell, -excessAmount));
 				}
 			}
 			// Returns to the tray are queued before new bets, so chips come back before they are
 			// spent again.
-			if (list2.Count > 0)
+			if (returnedBets.Count > 0)
 			{
 				if (UseHands)
 				{
-					ChipsStackToTrayHandAction action = new ChipsStackToTrayHandAction(this, m_Hands, m_Tray, list2.Select((BetInfo _BetInfo) => new StackActionInfo(_BetInfo.Cell.ChipStack, _BetInfo.Amount)).ToList(), GetInstantChecker(_Instant));
+					ChipsStackToTrayHandAction action = new ChipsStackToTrayHandAction(this, m_Hands, m_Tray, returnedBets.Select((BetInfo _BetInfo) => new StackActionInfo(_BetInfo.Cell.ChipStack, _BetInfo.Amount)).ToList(), GetInstantChecker(_Instant));
 					AddAction(action);
 				}
 				else
 				{
-					CancelBetsToTray(list2, _Instant);
+					CancelBetsToTray(returnedBets, _Instant);
 				}
 			}
-			if (list.Count <= 0)
+			if (newBets.Count <= 0)
 			{
 				return;
 			}
 			if (UseHands)
 			{
-				ChipsTrayToStackHandAction action2 = new ChipsTrayToStackHandAction(this, m_Hands, m_Tray, list.Select((BetInfo _BetInfo) => new StackActionInfo(_BetInfo.Cell.ChipStack, _BetInfo.Amount)).ToList(), GetInstantChecker(_Instant));
+				ChipsTrayToStackHandAction action2 = new ChipsTrayToStackHandAction(this, m_Hands, m_Tray, newBets.Select((BetInfo _BetInfo) => new StackActionInfo(_BetInfo.Cell.ChipStack, _BetInfo.Amount)).ToList(), GetInstantChecker(_Instant));
 				AddAction(action2);
 			}
 			else
 			{
-				CreateBetsFromTray(list, _Instant);
+				CreateBetsFromTray(newBets, _Instant);
 			}
 		}
 
