@@ -32,8 +32,8 @@ public abstract class UIBuyInWheel : UINode
     UIImage.Create(this.WheelNode, "wheel", this.WheelNode.RectInLCS, style, false);
     // Keeps the draggable strip clear of the end buttons; the HD and SD sprites need different
     // margins.
-    float num = this.m_IsHD ? this.WheelNode.RectInLCS.width - 68f : this.WheelNode.RectInLCS.width - 104f;
-    UnityEngine.Rect rect = new UnityEngine.Rect((float) (((double) this.WheelNode.RectInLCS.width - (double) num) * 0.5), 0.0f, num, this.WheelNode.RectInLCS.height);
+    float stripWidth = this.m_IsHD ? this.WheelNode.RectInLCS.width - 68f : this.WheelNode.RectInLCS.width - 104f;
+    UnityEngine.Rect rect = new UnityEngine.Rect((float) (((double) this.WheelNode.RectInLCS.width - (double) stripWidth) * 0.5), 0.0f, stripWidth, this.WheelNode.RectInLCS.height);
     // Extends the drag area half the wheel's height above and below, less 10, so vertical touches
     // near the wheel still drag it.
     this.Draggable = UIDraggable.Create(this.WheelNode, "draggable", UnityEngine.Rect.MinMaxRect(rect.xMin, rect.yMin - rect.height / 2f + 10f, rect.xMax, rect.yMax + rect.height / 2f - 10f), new UnityEngine.Vector2(1f, 0.0f), UIDraggable.DraggableBehavior.Auto);
@@ -114,12 +114,12 @@ public abstract class UIBuyInWheel : UINode
     UINode closestChild = this.Draggable.GetClosestChild((System.Func<UINode, bool>) null);
     if (!ExtensionUINode.IsNotNULL(closestChild))
       return;
-    int num = closestChild.UniqueID;
+    int closestID = closestChild.UniqueID;
     // Ticks only when the nearest item changes during an animated move; the instant snap stays
     // silent.
-    if (num != this.m_CurrentID && !_Instant)
+    if (closestID != this.m_CurrentID && !_Instant)
       SoundManager.instance.PlaySfx2D("WheelTick", -1f);
-    this.m_CurrentID = num;
+    this.m_CurrentID = closestID;
   }
 
   /// <summary>

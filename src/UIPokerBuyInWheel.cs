@@ -63,27 +63,27 @@ public class UIPokerBuyInWheel : UIBuyInWheelLobby, IUIPokerTableFilter
     {
         if (this.m_DeskSelectionType == PokerDeskSelectionType.Difficulty)
         {
-            float num = 0f;
+            float viewX = 0f;
             // One 129-wide view is made per enum value, laid side by side in declaration order.
             // OnMoveFinished and UpdateDifficulty rely on child index i matching the enum value
             // cast to int, so the enum must stay dense and zero-based.
-            PokerTableDifficulty[] array = (PokerTableDifficulty[])Enum.GetValues(typeof(PokerTableDifficulty));
-            for (int i = 0; i < array.Length; i++)
+            PokerTableDifficulty[] difficulties = (PokerTableDifficulty[])Enum.GetValues(typeof(PokerTableDifficulty));
+            for (int i = 0; i < difficulties.Length; i++)
             {
-                PokerTableDifficulty pokerTableDifficulty = array[i];
-                UIPokerBuyinViewDifficulty uIPokerBuyinViewDifficulty = UIPokerBuyinViewDifficulty.Create(this.Draggable.Movable, "difficulty", new Rect(num, 0f, 129f, this.Draggable.RectInLCS.height), this, pokerTableDifficulty, this.m_IsHD);
-                num += uIPokerBuyinViewDifficulty.RectInLCS.width;
+                PokerTableDifficulty pokerTableDifficulty = difficulties[i];
+                UIPokerBuyinViewDifficulty uIPokerBuyinViewDifficulty = UIPokerBuyinViewDifficulty.Create(this.Draggable.Movable, "difficulty", new Rect(viewX, 0f, 129f, this.Draggable.RectInLCS.height), this, pokerTableDifficulty, this.m_IsHD);
+                viewX += uIPokerBuyinViewDifficulty.RectInLCS.width;
             }
         }
         else if (this.m_DeskSelectionType == PokerDeskSelectionType.Category)
         {
-            float num2 = 0f;
+            float viewX = 0f;
             // Category views use the same 129-wide layout, one per category returned with a null
             // argument.
             foreach (PokerCategory current in this.Categories.GetCategories())
             {
-                UIBuyinViewInserts uIBuyinViewInserts = UIBuyinViewInserts.Create(this.Draggable.Movable, "insert", new Rect(num2, 0f, 129f, this.Draggable.RectInLCS.height), this, current, this.m_IsHD);
-                num2 += uIBuyinViewInserts.RectInLCS.width;
+                UIBuyinViewInserts uIBuyinViewInserts = UIBuyinViewInserts.Create(this.Draggable.Movable, "insert", new Rect(viewX, 0f, 129f, this.Draggable.RectInLCS.height), this, current, this.m_IsHD);
+                viewX += uIBuyinViewInserts.RectInLCS.width;
             }
         }
         // Centres the wheel on the first entry; an empty wheel is left as it is.
