@@ -151,14 +151,14 @@ public class ChipAnimator : ChipAnimatorBase
 
     public bool NeedToFadeChips()
     {
-      bool flag = false;
+      bool needToFade = false;
       foreach (Cell cell in this.m_Roulette.CellObjectsList)
       {
-        flag |= !cell.ThereAreOnlyOwnChips();
-        if (flag)
+        needToFade |= !cell.ThereAreOnlyOwnChips();
+        if (needToFade)
           break;
       }
-      this.LastNeedToFadeValue = flag;
+      this.LastNeedToFadeValue = needToFade;
       return this.LastNeedToFadeValue;
     }
 
@@ -766,8 +766,8 @@ public class ChipAnimator : ChipAnimatorBase
     /// </summary>
     public List<ChipType> ClampChipsStackFast(List<ChipType> _Chips, int _MaxStackNum, bool _TypedStacks)
     {
-      int num = !_TypedStacks ? this.GetStackNum(_Chips, -1) : this.GetStackNumByTypes(_Chips);
-      if (num <= _MaxStackNum || _MaxStackNum < 1)
+      int stackNum = !_TypedStacks ? this.GetStackNum(_Chips, -1) : this.GetStackNumByTypes(_Chips);
+      if (stackNum <= _MaxStackNum || _MaxStackNum < 1)
         return _Chips;
       Dictionary<ChipType, Dictionary<ChipType, float>> changeMap = this.GetActualChangeMap();
       Dictionary<ChipType, int> chipMap = this.GetChipMap(_Chips);
@@ -886,7 +886,7 @@ public class ChipAnimator : ChipAnimatorBase
     /// </summary>
     private void ReorderActiveCellChipsByOwnerInner(int _VisiblePlace)
     {
-      bool flag = this.NeedToFadeChips();
+      bool needToFade = this.NeedToFadeChips();
       foreach (Cell cell in this.m_Roulette.CellObjectsList)
       {
         foreach (Chip chip in cell.Chips.GetGeneralList())
@@ -898,7 +898,7 @@ public class ChipAnimator : ChipAnimatorBase
             chip.Enable(state);
           }
         }
-        if (flag)
+        if (needToFade)
         {
           if (_VisiblePlace < 0)
           {
@@ -1853,10 +1853,10 @@ public class ChipAnimator : ChipAnimatorBase
       {
         if (_StackIndex < 20)
         {
-          int num = 0;
+          int chipsNum = 0;
           for (int index = 0; index < _StackIndex; ++index)
-            num += this.m_StackChipsNumMap[index];
-          return num;
+            chipsNum += this.m_StackChipsNumMap[index];
+          return chipsNum;
         }
         int total = 0;
         for (int index = 0; index < 20; ++index)
@@ -1866,10 +1866,10 @@ public class ChipAnimator : ChipAnimatorBase
 
       private int GetChipsNum()
       {
-        int num = 0;
+        int chipsNum = 0;
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
-          num += stack.Chips.Count;
-        return num;
+          chipsNum += stack.Chips.Count;
+        return chipsNum;
       }
 
       private void MakeChipStacksFromChipsSource()
