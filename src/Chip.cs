@@ -31,9 +31,9 @@ public class Chip : MonoBehaviour
 		{
 			// Invalidate the cell only on a real change, so setting the same value again costs the
 			// cell no redraw.
-			bool flag = this.m_Cost != value;
+			bool costChanged = this.m_Cost != value;
 			this.m_Cost = value;
-			if (this.m_Cell != null && flag)
+			if (this.m_Cell != null && costChanged)
 			{
 				this.m_Cell.Invalidate();
 			}
@@ -221,7 +221,7 @@ public class Chip : MonoBehaviour
 	{
 		// Record the change before overwriting, so the cell is invalidated only when the state
 		// actually flips.
-		bool flag = this.m_Enabled != _Enable;
+		bool enabledChanged = this.m_Enabled != _Enable;
 		this.m_Enabled = _Enable;
 		if (!this.m_Enabled)
 		{
@@ -234,7 +234,7 @@ public class Chip : MonoBehaviour
 		{
 			base.gameObject.SetActive(true);
 		}
-		if (this.m_Cell != null && flag)
+		if (this.m_Cell != null && enabledChanged)
 		{
 			this.m_Cell.Invalidate();
 		}
@@ -298,9 +298,9 @@ public class Chip : MonoBehaviour
 		}
 		if (this.BindToTheCell)
 		{
-			float num = this.m_Cell.EnlargedPos.x - this.m_Cell.m_SmallPos.x;
+			float enlargeOffset = this.m_Cell.EnlargedPos.x - this.m_Cell.m_SmallPos.x;
 			float enlargePhase = this.m_Cell.m_EnlargePhase;
-			Vector3 b = this.m_Cell.m_SmallPos + new Vector3(num * enlargePhase, 0f, 0f);
+			Vector3 b = this.m_Cell.m_SmallPos + new Vector3(enlargeOffset * enlargePhase, 0f, 0f);
 			if (base.transform.position.x != b.x)
 			{
 				// Only x is taken from the cell; y and z come from the stored original position,

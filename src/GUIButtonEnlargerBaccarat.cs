@@ -70,8 +70,8 @@ public class GUIButtonEnlargerBaccarat : MonoBehaviour
 
     private bool Pressed(Vector2 _ScreenPos)
     {
-        Vector2 vector2 = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _ScreenPos);
-        CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) vector2), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
+        Vector2 screenPoint = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _ScreenPos);
+        CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) screenPoint), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
         if (_Info != null && _Info.Layer == this.m_Bcc.LayerButton)
         {
             GUIButtonEnlargerBaccarat component = _Info.Collision.gameObject.GetComponent<GUIButtonEnlargerBaccarat>();
