@@ -101,11 +101,11 @@ public class BlackjackChipLinearCollectAnimation : GameAction
         float totTime = TotalTime();
         if (totTime > MAX_ANIMATION_TIME)
         {
-            float multi = OffsetTime / ShootTime;
-            float mult1 = 1f / totTime;
+            float offsetRatio = OffsetTime / ShootTime;
+            float timeScale = MAX_ANIMATION_TIME / totTime;
 
-            ShootTime *= mult1;
-            OffsetTime = multi * ShootTime;
+            ShootTime *= timeScale;
+            OffsetTime = offsetRatio * ShootTime;
         }
 
         if (m_OnStart != null)
@@ -146,8 +146,8 @@ public class BlackjackChipLinearCollectAnimation : GameAction
 
             // Index count-1 leaves first, so each chip's start is staggered by its distance from
             // the end of the list.
-            float num = (m_Chips.Count - 1 - i) * OffsetTime;
-            float time = Mathf.Max(0f, Time.time - m_StartTimeDelay - (m_StartTime + num));
+            float launchOffset = (m_Chips.Count - 1 - i) * OffsetTime;
+            float time = Mathf.Max(0f, Time.time - m_StartTimeDelay - (m_StartTime + launchOffset));
 
             if (time > 0f || _Stop)
                 chip.EnableShadow(false);

@@ -72,11 +72,11 @@ public class BlackjackChipRainbowBetAnimation : GameAction
         float totTime = TotalTime();
         if (totTime > MAX_ANIMATION_LEN)
         {
-            float multi = OffsetTime/ShootTime;
-            float mult1 = 1f/totTime;
+            float offsetRatio = OffsetTime/ShootTime;
+            float timeScale = MAX_ANIMATION_LEN/totTime;
 
-            ShootTime *= mult1;
-            OffsetTime = multi*ShootTime;
+            ShootTime *= timeScale;
+            OffsetTime = offsetRatio*ShootTime;
         }
 
         if (m_OnStart != null)
@@ -144,8 +144,8 @@ public class BlackjackChipRainbowBetAnimation : GameAction
             if (chip == null || chip.InStore)
                 continue;
 
-            float num = i * OffsetTime;
-            float time = Mathf.Max(0f, Time.time - (m_StartTime + num));
+            float launchOffset = i * OffsetTime;
+            float time = Mathf.Max(0f, Time.time - (m_StartTime + launchOffset));
             float t = _Stop ? 1f : Mathf.Clamp01(time / ShootTime);
 
             // During the first 20% of t the chip moves to DrawPos. Source is moved along with it,
