@@ -123,7 +123,7 @@ public class BaccaratDealerMovePayChipsAction : GameActions.GameAction
         Transform chipsBones = this.GetChipsBones(index);
         if ((UnityEngine.Object) chipsBones == (UnityEngine.Object) null)
         {
-          Print.LogError((object) ("Cannot take bones with index i = " + index));
+          Print.LogError("Cannot take bones with index i = " + index);
           break;
         }
         Chip chip = this.m_ChipsBuffer.Get(index);

@@ -40,8 +40,8 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
   public override void Start()
   {
     this.m_ChipsStack = this.m_GetChipsStack();
-    this.m_BottomChip = (Chip) null;
-    Chip _Chip = (Chip) null;
+    this.m_BottomChip = null;
+    Chip _Chip = null;
     if (this.m_ChipsStack.Count > 0)
     {
       this.m_BottomChip = this.m_ChipsStack.Get(0);

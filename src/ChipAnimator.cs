@@ -76,16 +76,16 @@ public class ChipAnimator : ChipAnimatorBase
     {
       for (int index = 0; index < this.m_BankPayoutPlacesOwn.Length; ++index)
       {
-        this.m_BankPayoutPlacesOwn[index].Place = (Transform) null;
-        this.m_BankPayoutPlacesOwn[index] = (ChipAnimator.BankPlaceDesc) null;
+        this.m_BankPayoutPlacesOwn[index].Place = null;
+        this.m_BankPayoutPlacesOwn[index] = null;
       }
-      this.m_BankPayoutPlacesOwn = (ChipAnimator.BankPlaceDesc[]) null;
+      this.m_BankPayoutPlacesOwn = null;
       for (int index = 0; index < this.m_StaticChipsLabels.Length; ++index)
       {
-        this.m_StaticChipsLabels[index].Label = (Transform) null;
-        this.m_StaticChipsLabels[index] = (ChipAnimator.StaticChipsLabelDesc) null;
+        this.m_StaticChipsLabels[index].Label = null;
+        this.m_StaticChipsLabels[index] = null;
       }
-      this.m_StaticChipsLabels = (ChipAnimator.StaticChipsLabelDesc[]) null;
+      this.m_StaticChipsLabels = null;
     }
 
     private void Awake()
@@ -112,7 +112,7 @@ public class ChipAnimator : ChipAnimatorBase
       StringBuilder builder = new StringBuilder();
       foreach (ChipType chipType in _Chips)
         builder.Append(chipType + ", ");
-      Print.LogError((object) ((object) builder).ToString());
+      Print.LogError(builder.ToString());
     }
 
     private void LateUpdate()
@@ -195,7 +195,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     public void ClearGroup(PlayerInfo _Owner)
     {
-      ChipAnimator.Group group = (ChipAnimator.Group) null;
+      ChipAnimator.Group group = null;
       foreach (ChipAnimator.Group candidate in this.Groups)
       {
         if ((UnityEngine.Object) candidate.Owner != (UnityEngine.Object) null && candidate.Owner.Info.ID == _Owner.ID)
@@ -267,7 +267,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     public ChipAnimator.Group GetBestNonCompleteGroup()
     {
-      ChipAnimator.Group bestGroup = (ChipAnimator.Group) null;
+      ChipAnimator.Group bestGroup = null;
       using (List<ChipAnimator.Group>.Enumerator enumerator = this.m_Groups.GetEnumerator())
       {
         while (enumerator.MoveNext())
@@ -282,7 +282,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     public Vector3 GetOpponentsSpawnChipPlace(PlayerRoulette _Player)
     {
-      GUIChipTray _Tray = (GUIChipTray) null;
+      GUIChipTray _Tray = null;
       this.m_Roulette.GUIPlayersAnim.GetChipTray(_Player, ref _Tray);
       if ((UnityEngine.Object) _Tray == (UnityEngine.Object) null)
         return this.GetOpponentsPayoutPlace(_Player);
@@ -383,14 +383,14 @@ public class ChipAnimator : ChipAnimatorBase
     public ChipAnimator.AnimateBetDesc NextAnimatedBet()
     {
       if (this.m_AnimatedBetRequests.Count == 0)
-        return (ChipAnimator.AnimateBetDesc) null;
+        return null;
       return this.m_AnimatedBetRequests.Dequeue();
     }
 
     public ChipAnimator.Group NextChangeRequest()
     {
       if (this.m_ChangeRequests.Count == 0)
-        return (ChipAnimator.Group) null;
+        return null;
       ChipAnimator.AnimateBetDesc request = this.m_ChangeRequests.Dequeue();
       ChipAnimator.Group group = new ChipAnimator.Group();
       group.Owner = request.Owner;
@@ -1053,7 +1053,7 @@ public class ChipAnimator : ChipAnimatorBase
       {
         ChipAnimator.StaticChipsLabelDesc labelDesc = this.m_StaticChipsLabels[index];
         TextMesh textMesh = labelDesc.Label.GetComponent<TextMesh>();
-        textMesh.text = string.Format("<color={0}>{1}</color>", (object) OWN_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
+        textMesh.text = string.Format("<color={0}>{1}</color>", OWN_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
         // This sets the render queue on the shared material, so every renderer using that material
         // is affected.
         textMesh.GetComponent<Renderer>().sharedMaterial.renderQueue = 100;
@@ -1062,7 +1062,7 @@ public class ChipAnimator : ChipAnimatorBase
       {
         ChipAnimator.StaticChipsLabelDesc labelDesc = this.m_StaticChipsLabels[index];
         TextMesh textMesh = labelDesc.Label.GetComponent<TextMesh>();
-        textMesh.text = string.Format("<color={0}>{1}</color>", (object) OWN_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
+        textMesh.text = string.Format("<color={0}>{1}</color>", OWN_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
         textMesh.GetComponent<Renderer>().sharedMaterial.renderQueue = 100;
       }
       for (int index = 5; index < MAX_CHIPS_IN_STACK_NUM_IN_BANK; ++index)
@@ -1070,9 +1070,9 @@ public class ChipAnimator : ChipAnimatorBase
         ChipAnimator.StaticChipsLabelDesc labelDesc = this.m_StaticChipsLabels[index];
         TextMesh textMesh = labelDesc.Label.GetComponent<TextMesh>();
         if (!this.m_Roulette.Session.IsSingle)
-          textMesh.text = string.Format("<color={0}>{1}</color>", (object) OPP_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(ChipType.Purple)));
+          textMesh.text = string.Format("<color={0}>{1}</color>", OPP_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(ChipType.Purple)));
         else
-          textMesh.text = string.Format("<color={0}>{1}</color>", (object) OWN_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
+          textMesh.text = string.Format("<color={0}>{1}</color>", OWN_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
         textMesh.GetComponent<Renderer>().sharedMaterial.renderQueue = 100;
       }
     }
@@ -1206,7 +1206,7 @@ public class ChipAnimator : ChipAnimatorBase
 
       public void Link(Roulette _Roulette, ChipAnimator _ChipAnimator, long _Cost, Chip _chip, bool _WinChip = false)
       {
-        ChipAnimator.Stack stack = (ChipAnimator.Stack) null;
+        ChipAnimator.Stack stack = null;
         // One Stack per chip cost is created lazily. Its target index is the stack's current
         // count, so chips are laid out in link order.
         if (!this.Stacks.TryGetValue(_Cost, out stack))
@@ -1509,7 +1509,7 @@ public class ChipAnimator : ChipAnimatorBase
                   chip.Source = chip.transform.position;
                   if (this.Owner.Info.ID == Account.instance.ID)
                   {
-                    GUIChipTray tray = (GUIChipTray) null;
+                    GUIChipTray tray = null;
                     if (this.m_Roulette.GUIPlayersAnim.GetChipTray(this.Owner, ref tray) && (UnityEngine.Object) tray != (UnityEngine.Object) null)
                       chip.Target = tray.GetInputPos(this.Owner, ChipType.Unknown);
                   }
@@ -1660,7 +1660,7 @@ public class ChipAnimator : ChipAnimatorBase
         float baseY = ChipAnimatorBase.GetBaseY();
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
         {
-          Chip firstChip = (Chip) null;
+          Chip firstChip = null;
           using (List<Chip>.Enumerator enumerator = stack.Chips.GetEnumerator())
           {
             while (enumerator.MoveNext())
@@ -1668,11 +1668,11 @@ public class ChipAnimator : ChipAnimatorBase
               Chip current = enumerator.Current;
               if ((UnityEngine.Object) firstChip == (UnityEngine.Object) null)
                 firstChip = current;
-              if (!counters.Contains((object) current.Type))
-                counters[(object) current.Type] = (object) 0;
-              int count = (int) counters[(object) current.Type];
+              if (!counters.Contains(current.Type))
+                counters[current.Type] = 0;
+              int count = (int) counters[current.Type];
               current.Target = this.GetStackPos(current, new Vector3(firstChip.Target.x, baseY, firstChip.Target.z), count, _InverseStacks, _RowsUp);
-              counters[(object) current.Type] = (object) (count + 1);
+              counters[current.Type] = count + 1;
             }
           }
         }
@@ -1681,7 +1681,7 @@ public class ChipAnimator : ChipAnimatorBase
       private ChipAnimator.Group.ChipStackAnimationDesc GetChipStack(ChipCreatorManager.ChipStack _ChipStack)
       {
         if (_ChipStack == null)
-          return (ChipAnimator.Group.ChipStackAnimationDesc) null;
+          return null;
         using (List<ChipAnimator.Group.ChipStackAnimationDesc>.Enumerator enumerator = this.ChipStacks.GetEnumerator())
         {
           while (enumerator.MoveNext())
@@ -1691,7 +1691,7 @@ public class ChipAnimator : ChipAnimatorBase
               return current;
           }
         }
-        return (ChipAnimator.Group.ChipStackAnimationDesc) null;
+        return null;
       }
 
       private ChipAnimator.Stack GetStackOfType(ChipType _TargetType)
@@ -1704,7 +1704,7 @@ public class ChipAnimator : ChipAnimatorBase
               return stack;
           }
         }
-        return (ChipAnimator.Stack) null;
+        return null;
       }
 
       private void SortStacksByChipType()
@@ -1742,7 +1742,7 @@ public class ChipAnimator : ChipAnimatorBase
         this.SortStacksByChipType();
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
         {
-          Chip firstChip = (Chip) null;
+          Chip firstChip = null;
           foreach (Chip chip in stack.Chips)
           {
             if (!((UnityEngine.Object) chip == (UnityEngine.Object) null))
@@ -1781,7 +1781,7 @@ public class ChipAnimator : ChipAnimatorBase
       private void ReorderTargetByStack(bool _InverseStacks = false, bool _RowsUp = false)
       {
         float baseY = ChipAnimatorBase.GetBaseY();
-        Chip firstChip = (Chip) null;
+        Chip firstChip = null;
         int index = 0;
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
         {
@@ -1883,7 +1883,7 @@ public class ChipAnimator : ChipAnimatorBase
             Chip firstChip = chips[0];
             if (!((UnityEngine.Object) firstChip == (UnityEngine.Object) null))
             {
-              ChipCreatorManager.ChipStack chipStack = (ChipCreatorManager.ChipStack) null;
+              ChipCreatorManager.ChipStack chipStack = null;
               if (!this.LoseChips)
                 chipStack = this.m_Roulette.ChipStore.CreatePayoutStack(new Vector3(firstChip.Source.x, ChipAnimatorBase.GetBaseY(), firstChip.Source.z));
               else
@@ -1910,7 +1910,7 @@ public class ChipAnimator : ChipAnimatorBase
         List<List<ChipAnimator.Group.ChipStackAnimationDesc>> stackGroups = new List<List<ChipAnimator.Group.ChipStackAnimationDesc>>();
         foreach (ChipAnimator.Group.ChipStackAnimationDesc chipStackAnimationDesc1 in this.ChipStacks)
         {
-          List<ChipAnimator.Group.ChipStackAnimationDesc> stackGroup = (List<ChipAnimator.Group.ChipStackAnimationDesc>) null;
+          List<ChipAnimator.Group.ChipStackAnimationDesc> stackGroup = null;
           foreach (List<ChipAnimator.Group.ChipStackAnimationDesc> candidateGroup in stackGroups)
           {
             foreach (ChipAnimator.Group.ChipStackAnimationDesc chipStackAnimationDesc2 in candidateGroup)
@@ -1947,7 +1947,7 @@ public class ChipAnimator : ChipAnimatorBase
             Chip firstChip = chips[0];
             if (!((UnityEngine.Object) firstChip == (UnityEngine.Object) null))
             {
-              ChipCreatorManager.ChipStack chipStack = (ChipCreatorManager.ChipStack) null;
+              ChipCreatorManager.ChipStack chipStack = null;
               if (!this.LoseChips)
                 chipStack = this.m_Roulette.ChipStore.CreatePayoutStack(new Vector3(firstChip.Source.x, ChipAnimatorBase.GetBaseY(), firstChip.Source.z));
               else

@@ -50,7 +50,7 @@ public class GUIButtonBaccarat : MonoBehaviour
         get
         {
             if ((UnityEngine.Object) this.m_Spell == (UnityEngine.Object) null)
-                return (Animation) null;
+                return null;
             if ((UnityEngine.Object) this.m_SpellAnimation == (UnityEngine.Object) null)
                 this.m_SpellAnimation = this.m_Spell.GetComponent<Animation>();
             return this.m_SpellAnimation;

@@ -22,9 +22,9 @@ public abstract class UIBuyInWheel : UINode
     UIStyle style = this.m_IsHD ? UIRender.GetStyle("lobby_bets_wheel_hd") : UIRender.GetStyle("lobby_bets_wheel");
     // Only logs on a missing style; the next line still reads style.SpriteSize.
     if (style == null)
-      Print.LogError((object) "Can't get bets style!");
+      Print.LogError("Can't get bets style!");
     else if (style.StateNormal.ImageName == null)
-      Print.LogError((object) ("Bets style doesn't have a sprite! Spritename: " + style.StateNormal.ImageName));
+      Print.LogError("Bets style doesn't have a sprite! Spritename: " + style.StateNormal.ImageName);
     UnityEngine.Rect _Rect1 = new UnityEngine.Rect((float) (0.5 * ((double) this.RectInLCS.width - (double) style.SpriteSize.width)), (float) (0.5 * ((double) this.RectInLCS.height - (double) style.SpriteSize.height)), style.SpriteSize.width, style.SpriteSize.height);
     this.WheelNode = UINode.Create((UINode) this, "wheel", _Rect1, false);
     // Enlarges the touch area by 15 on every side.
