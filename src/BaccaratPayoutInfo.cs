@@ -38,8 +38,7 @@ public class BaccaratPayoutInfo
 
     public static BaccaratPayoutInfo Parse(XElement _Baccarat)
     {
-        var baccaratPayoutInfo = new BaccaratPayoutInfo(_Baccarat);
-        return baccaratPayoutInfo;
+        return new BaccaratPayoutInfo(_Baccarat);
     }
 
     /// <summary>

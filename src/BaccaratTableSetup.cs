@@ -120,8 +120,7 @@ public class BaccaratTableSetup : MonoBehaviour
         {
             Print.LogError("[BaccaratTableStup] config for place " + _Index + " not found");
         }
-        var playerPlaceConfig = new PlayerPlaceConfig(transform.Find("TrayPlace").GetComponent<PlayerChipTray>(), transform.Find("BccAvatarPlace"), transform.Find("BetZone"));
-        return playerPlaceConfig;
+        return new PlayerPlaceConfig(transform.Find("TrayPlace").GetComponent<PlayerChipTray>(), transform.Find("BccAvatarPlace"), transform.Find("BetZone"));
     }
 
     private void InitBalloonPoints()

@@ -288,7 +288,6 @@ public class BlackjackChipRainbowBetAnimation : GameAction
 
     private Chip CreateChip(ChipStoreBlackjack _Store, ChipType _ChipType)
     {
-        Chip chip = _Store.CreateChip(null, _ChipType, false);
-        return chip;
+        return _Store.CreateChip(null, _ChipType, false);
     }
 }

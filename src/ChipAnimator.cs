@@ -521,7 +521,7 @@ public class ChipAnimator : ChipAnimatorBase
       // further.
       if (_Chips.Count > _MaxStackNum * 20)
         return _Chips;
-      List<ChipType> chips = new List<ChipType>((IEnumerable<ChipType>) _Chips);
+      List<ChipType> chips = new List<ChipType>(_Chips);
       RouletteCategory category = (this.m_Roulette.Session.Table as RouletteTableInfo).Category;
       // Each pass breaks the highest-valued chip present into one chip of the next lower
       // denomination plus change. This raises the chip count until the budget of _MaxStackNum * 20
@@ -550,7 +550,7 @@ public class ChipAnimator : ChipAnimatorBase
         // kept. For example, a 100 chip next to a 25 chip becomes one 25 chip plus change worth
         // 75.
         List<ChipType> change = ChipMath.ChangeChips((IChipInfoData) this.m_Roulette, this.m_Roulette.GetChipCostByType(bigType) - this.m_Roulette.GetChipCostByType(smallType), true, 64);
-        chips.AddRange((IEnumerable<ChipType>) change);
+        chips.AddRange(change);
       }
       return chips;
     }
@@ -603,7 +603,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     private List<int> InitNominalList(Dictionary<int, int> _Map)
     {
-      List<int> list = new List<int>((IEnumerable<int>) new int[_Map.Count]);
+      List<int> list = new List<int>(new int[_Map.Count]);
       using (Dictionary<int, int>.Enumerator enumerator = _Map.GetEnumerator())
       {
         while (enumerator.MoveNext())
@@ -617,7 +617,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     private List<ChipType> GetChipTypesFromLow()
     {
-      return new List<ChipType>((IEnumerable<ChipType>) new ChipType[5]
+      return new List<ChipType>(new ChipType[5]
       {
         ChipType.Red,
         ChipType.Green,
@@ -817,7 +817,7 @@ public class ChipAnimator : ChipAnimatorBase
       List<ChipType> tail = new List<ChipType>();
       tail.Add(lastChip);
       _Chips.RemoveAt(_Chips.Count - 1);
-      List<ChipType> reversed = new List<ChipType>((IEnumerable<ChipType>) _Chips);
+      List<ChipType> reversed = new List<ChipType>(_Chips);
       reversed.Reverse();
       using (List<ChipType>.Enumerator enumerator = reversed.GetEnumerator())
       {
@@ -831,10 +831,9 @@ public class ChipAnimator : ChipAnimatorBase
           List<ChipType> changed = ChipMath.ChangeDownChips((IChipInfoData) this.m_Roulette, tail, true, tail.Count - 1);
           if (ChipMath.GetChipsAmount((IChipInfoData) this.m_Roulette, changed) == ChipMath.GetChipsAmount((IChipInfoData) this.m_Roulette, tail) && changed.Count < tail.Count)
           {
-            List<ChipType> merged = new List<ChipType>((IEnumerable<ChipType>) _Chips);
-            merged.AddRange((IEnumerable<ChipType>) changed);
-            List<ChipType> result = this.ClampChipsStack(merged, _MaxStackNum, -1);
-            return result;
+            List<ChipType> merged = new List<ChipType>(_Chips);
+            merged.AddRange(changed);
+            return this.ClampChipsStack(merged, _MaxStackNum, -1);
           }
         }
       }
@@ -1313,7 +1312,7 @@ public class ChipAnimator : ChipAnimatorBase
             // 10 at a time until it runs out. For example, 23 chips give final heights of 10, 10
             // and 3.
             if (current.ChipStack.Height > 10)
-              current.ChipStack.SetHeight(10, new List<int>((IEnumerable<int>) current.ChipStack.Colors).GetRange(0, 10).ToArray());
+              current.ChipStack.SetHeight(10, new List<int>(current.ChipStack.Colors).GetRange(0, 10).ToArray());
             if (current.FinalHeight != 0)
             {
               int height = 10;
@@ -1341,7 +1340,7 @@ public class ChipAnimator : ChipAnimatorBase
         bool done = false;
         while (!done)
         {
-          List<Chip> snapshot = new List<Chip>((IEnumerable<Chip>) chips);
+          List<Chip> snapshot = new List<Chip>(chips);
           bool found = false;
           using (List<Chip>.Enumerator enumerator = snapshot.GetEnumerator())
           {
@@ -1416,7 +1415,7 @@ public class ChipAnimator : ChipAnimatorBase
           {
             ChipAnimator.Group.ChipStackAnimationDesc current = enumerator.Current;
             if (current.ChipStack.Height > 10)
-              current.ChipStack.SetHeight(10, new List<int>((IEnumerable<int>) current.ChipStack.Colors).GetRange(0, 10).ToArray());
+              current.ChipStack.SetHeight(10, new List<int>(current.ChipStack.Colors).GetRange(0, 10).ToArray());
             if (current.FinalHeight != 0)
             {
               int height = 10;
@@ -1898,7 +1897,7 @@ public class ChipAnimator : ChipAnimatorBase
                 FinalHeight = chips.Count,
                 Owner = this.Owner
               });
-              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>(new Chip[1]
               {
                 chips[chips.Count - 1]
               }));
@@ -1962,7 +1961,7 @@ public class ChipAnimator : ChipAnimatorBase
                 FinalHeight = chips.Count,
                 Owner = this.Owner
               });
-              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>(new Chip[1]
               {
                 chips[chips.Count - 1]
               }));
@@ -1980,12 +1979,12 @@ public class ChipAnimator : ChipAnimatorBase
         List<Chip> chips = this.GetChips();
         chips.RemoveAll((Predicate<Chip>) (_Chip => (UnityEngine.Object) _Chip == (UnityEngine.Object) null));
         List<List<Chip>> stacks = new List<List<Chip>>();
-        List<Chip> chipsCopy = new List<Chip>((IEnumerable<Chip>) chips);
+        List<Chip> chipsCopy = new List<Chip>(chips);
         foreach (Chip chip in chipsCopy)
         {
           if (!((UnityEngine.Object) chip == (UnityEngine.Object) null) && Mathf.Approximately(chip.transform.position.y, ChipAnimatorBase.GetBaseY()))
           {
-            stacks.Add(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+            stacks.Add(new List<Chip>(new Chip[1]
             {
               chip
             }));
@@ -2007,14 +2006,14 @@ public class ChipAnimator : ChipAnimatorBase
       {
         List<Chip> chips = this.GetChips();
         List<List<Chip>> stacks = new List<List<Chip>>();
-        List<Chip> chipsCopy = new List<Chip>((IEnumerable<Chip>) chips);
+        List<Chip> chipsCopy = new List<Chip>(chips);
         foreach (Chip chip in chipsCopy)
         {
           // Grouping is done by target height. A chip targeted exactly at base height starts a
           // stack.
           if (Mathf.Approximately(chip.Target.y, ChipAnimatorBase.GetBaseY()))
           {
-            stacks.Add(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+            stacks.Add(new List<Chip>(new Chip[1]
             {
               chip
             }));
@@ -2036,7 +2035,7 @@ public class ChipAnimator : ChipAnimatorBase
       {
         List<Chip> chips = new List<Chip>();
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
-          chips.AddRange((IEnumerable<Chip>) stack.Chips);
+          chips.AddRange(stack.Chips);
         return chips;
       }
 

@@ -124,8 +124,7 @@ public abstract class GUIPlayerViewRouletteTournament : GUIPlayerView
 		{
 			// The node is a 92x92 square centred on the left edge or the right edge of the view,
 			// depending on orientation.
-			Rect _GiftViewRect = (Orientation == PlayerViewOrientation.LEFT) ? new Rect(-46, GiftViewOffs-46f, 92, 92) :  new Rect(ViewRect.xMax - 46, GiftViewOffs-46f, 92, 92);
-			return _GiftViewRect;
+			return (Orientation == PlayerViewOrientation.LEFT) ? new Rect(-46, GiftViewOffs-46f, 92, 92) :  new Rect(ViewRect.xMax - 46, GiftViewOffs-46f, 92, 92);
 		}
 	}
 
