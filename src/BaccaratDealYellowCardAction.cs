@@ -39,7 +39,7 @@ public class BaccaratDealYellowCardAction : GameActions.GameAction
 		m_Bcc.Dealer.DealYellowCard(m_CardHand.YellowCard, m_Instant, 
 			() =>
 		{
-			m_Bcc.TableSetup.BaccarjallaNohoose.SetYellowCard();
+			m_Bcc.TableSetup.BaccaratGameShoose.SetYellowCard();
 		
 			if (m_OnStart != null)
 			{
@@ -48,8 +48,8 @@ public class BaccaratDealYellowCardAction : GameActions.GameAction
 		}, 
 			() =>
 		{
-			m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard();
-			m_Bcc.TableSetup.BaccarjallaNohoose.ResetYellowCardNumber();
+			m_Bcc.TableSetup.BaccaratGameShoose.SetBackSpriteCard();
+			m_Bcc.TableSetup.BaccaratGameShoose.ResetYellowCardNumber();
 			
 		}, () => { Pop(); });
 	}

@@ -873,20 +873,20 @@ public class BaccaratDealer : Dealer
 				_OnShooseCardsTaked();
 			}
 			// The shoe shows as empty while it is carried, and the animated shoe takes its place.
-			m_Bcc.TableSetup.BaccarjallaNohoose.SetShooseCardsCount(0, 0);
+			m_Bcc.TableSetup.BaccaratGameShoose.SetShooseCardsCount(0, 0);
 			m_AnimShoose.SetActive(true);
 			m_AnimShoose.FaceCard = _ShuffleFaceCard;
-			m_Bcc.TableSetup.BaccarjallaNohoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
+			m_Bcc.TableSetup.BaccaratGameShoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
 			m_DealerFinshHoldBob.Add(delegate
 			{
-				m_Bcc.TableSetup.BaccarjallaNohoose.UnBindWithObject();
-				m_Bcc.TableSetup.BaccarjallaNohoose.StartMoveBobTo(0);
+				m_Bcc.TableSetup.BaccaratGameShoose.UnBindWithObject();
+				m_Bcc.TableSetup.BaccaratGameShoose.StartMoveBobTo(0);
 				m_DealerPushBob.Add(delegate
 				{
-					m_Bcc.TableSetup.BaccarjallaNohoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
+					m_Bcc.TableSetup.BaccaratGameShoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
 					m_DealerFinshHoldBob.Add(delegate
 					{
-						m_Bcc.TableSetup.BaccarjallaNohoose.UnBindWithObject();
+						m_Bcc.TableSetup.BaccaratGameShoose.UnBindWithObject();
 					});
 				});
 			});

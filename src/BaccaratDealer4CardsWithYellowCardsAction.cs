@@ -139,9 +139,9 @@ public class BaccaratDealer4CardsWithYellowCardsAction : GameAction
         // whenever the next card index equals m_YellowCardIndex.
         int startdeal = -1;
         if (deal.Yellow)
-            m_Bcc.Dealer.DealYellowCard(m_YellowCard, m_Instant, () => { if (startdeal + 1 == m_YellowCardIndex) { m_Bcc.TableSetup.BaccarjallaNohoose.SetYellowCard(); } }, () => {
-                m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard();
-                m_Bcc.TableSetup.BaccarjallaNohoose.ResetYellowCardNumber(); }, () =>{ _Index++; DealCards(_Index); if(m_YellowCard != null) { m_YellowCard.ViewInHand = true;} m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard(); });
+            m_Bcc.Dealer.DealYellowCard(m_YellowCard, m_Instant, () => { if (startdeal + 1 == m_YellowCardIndex) { m_Bcc.TableSetup.BaccaratGameShoose.SetYellowCard(); } }, () => {
+                m_Bcc.TableSetup.BaccaratGameShoose.SetBackSpriteCard();
+                m_Bcc.TableSetup.BaccaratGameShoose.ResetYellowCardNumber(); }, () =>{ _Index++; DealCards(_Index); if(m_YellowCard != null) { m_YellowCard.ViewInHand = true;} m_Bcc.TableSetup.BaccaratGameShoose.SetBackSpriteCard(); });
         else 
         // The four-card motion has no slot past the fourth card, so a marker at index 4 is left to
         // its own deal that follows; passed in, it would keep that motion from finishing.
@@ -159,8 +159,8 @@ public class BaccaratDealer4CardsWithYellowCardsAction : GameAction
 
                     
                 }
-                m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard(); if (startdeal + 1 == m_YellowCardIndex) { m_Bcc.TableSetup.BaccarjallaNohoose.SetYellowCard(); } },
-            (c, cardIndex) => { m_Bcc.TableSetup.BaccarjallaNohoose.SetBackSpriteCard(); startdeal = cardIndex; if (startdeal + 1 == m_YellowCardIndex) { m_Bcc.TableSetup.BaccarjallaNohoose.SetYellowCard(); } });
+                m_Bcc.TableSetup.BaccaratGameShoose.SetBackSpriteCard(); if (startdeal + 1 == m_YellowCardIndex) { m_Bcc.TableSetup.BaccaratGameShoose.SetYellowCard(); } },
+            (c, cardIndex) => { m_Bcc.TableSetup.BaccaratGameShoose.SetBackSpriteCard(); startdeal = cardIndex; if (startdeal + 1 == m_YellowCardIndex) { m_Bcc.TableSetup.BaccaratGameShoose.SetYellowCard(); } });
     }
 
     /// <summary>

@@ -595,7 +595,7 @@ public class BaccaratDealerAnimator : MonoBehaviour
             {
 
                 // The shoe display is reset only after the shuffle animation has finished.
-                m_Bcc.TableSetup.BaccarjallaNohoose.Reset(shoe, _Instant);
+                m_Bcc.TableSetup.BaccaratGameShoose.Reset(shoe, _Instant);
                 WaitForDecision();
                 _OnFinish?.Invoke();
             }
@@ -623,10 +623,10 @@ public class BaccaratDealerAnimator : MonoBehaviour
             if (!reseted)
             {
                 m_Bcc.TableSetup.DiscardCardsBox.Reset((m_Bcc.Session.Table as BaccaratTableInfo).Shoe, _DealCards.Length);
-                m_Bcc.TableSetup.BaccarjallaNohoose.Reset((m_Bcc.Session.Table as BaccaratTableInfo).Shoe);
+                m_Bcc.TableSetup.BaccaratGameShoose.Reset((m_Bcc.Session.Table as BaccaratTableInfo).Shoe);
                 if (m_DealerCardHand.YellowCard != null)
                 {
-                    m_Bcc.TableSetup.BaccarjallaNohoose.ResetYellowCardNumber();
+                    m_Bcc.TableSetup.BaccaratGameShoose.ResetYellowCardNumber();
                 }
 
                 reseted = true;

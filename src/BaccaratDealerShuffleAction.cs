@@ -90,7 +90,7 @@ public class BaccaratDealerShuffleAction : GameActions.GameAction
   /// </summary>
   private void OnShooseCardsStaged()
   {
-    this.m_Bcc.TableSetup.BaccarjallaNohoose.Reset(this.m_Shoe, true);
+    this.m_Bcc.TableSetup.BaccaratGameShoose.Reset(this.m_Shoe, true);
     this.m_CardHand.UtilizeYellowCard();
   }
 }

@@ -61,7 +61,7 @@ public class BaccaratTableSetup : MonoBehaviour
 
     public DiscardCardsBox DiscardCardsBox { get; private set; }
 
-    public GameShoose BaccarjallaNohoose { get; private set; }
+    public GameShoose BaccaratGameShoose { get; private set; }
 
     /// <summary>
     /// Child names must match the scene exactly; a missing child here throws, while missing card or
@@ -83,7 +83,7 @@ public class BaccaratTableSetup : MonoBehaviour
         TutorialShadow = transform.Find("TutorialShadow");
         DealersSoundPoint = transform.Find("DealersSoundPoint");
         DiscardCardsBox = transform.Find("DiscardBox").gameObject.GetComponent<DiscardCardsBox>();
-        BaccarjallaNohoose = transform.Find("BccShoose").gameObject.GetComponent<GameShoose>();
+        BaccaratGameShoose = transform.Find("BccShoose").gameObject.GetComponent<GameShoose>();
         // The player places, dealer trays, balloon points and card places are built before the
         // discard box and shoe are set up.
         InitPlayerPlaces();
@@ -93,7 +93,7 @@ public class BaccaratTableSetup : MonoBehaviour
         // Assumes the session table is already a parsed BaccaratTableInfo, because both boxes need
         // its shoe.
         DiscardCardsBox.Init(((BaccaratTableInfo)_Bcc.Session.Table).Shoe);
-        BaccarjallaNohoose.Init(((BaccaratTableInfo)_Bcc.Session.Table).Shoe);
+        BaccaratGameShoose.Init(((BaccaratTableInfo)_Bcc.Session.Table).Shoe);
     }
 
     private void InitDealerTrays()
@@ -175,9 +175,9 @@ public class BaccaratTableSetup : MonoBehaviour
         {
             DiscardCardsBox.OnDestroy();
         }
-        if (BaccarjallaNohoose != null)
+        if (BaccaratGameShoose != null)
         {
-            BaccarjallaNohoose.OnDestroy();
+            BaccaratGameShoose.OnDestroy();
         }
     }
 }

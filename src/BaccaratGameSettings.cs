@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public class BaccarjallaNoettings : BaseGameSettings
+public class BaccaratGameSettings : BaseGameSettings
 {
     /// <summary>
     /// Maps benchmark thresholds to the graphics level picked when the test deal scores at or above
