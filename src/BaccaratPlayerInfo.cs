@@ -24,17 +24,17 @@ public class BaccaratPlayerInfo : PlayerInfo
         // The server counts places from 1; the client counts from 0, so D_PLACE 3 becomes Place 2.
         Place = _Player.GetIntAttr("D_PLACE") - 1;
         Confirmed = _Player.GetBoolAttr("CONFIRMED");
-        var xelement = _Player.SelectSingleElement("BETS");
-        if (xelement != null)
+        var betsNode = _Player.SelectSingleElement("BETS");
+        if (betsNode != null)
         {
-            TotalBet = xelement.GetDoubleAttr("TOTAL_AMOUNT");
+            TotalBet = betsNode.GetDoubleAttr("TOTAL_AMOUNT");
             Bets = new[]
 			{
-				new BaccaratBetInfo(BccCellType.PLAYER, xelement.GetDoubleAttr("PLAYER")),
-				new BaccaratBetInfo(BccCellType.BANK, xelement.GetDoubleAttr("BANKER")),
-				new BaccaratBetInfo(BccCellType.TIE, xelement.GetDoubleAttr("TIE")),
-				new BaccaratBetInfo(BccCellType.PLAYERPAIR, xelement.GetDoubleAttr("PLAYER_PAIR")),
-				new BaccaratBetInfo(BccCellType.BANKPAIR, xelement.GetDoubleAttr("BANKER_PAIR"))
+				new BaccaratBetInfo(BccCellType.PLAYER, betsNode.GetDoubleAttr("PLAYER")),
+				new BaccaratBetInfo(BccCellType.BANK, betsNode.GetDoubleAttr("BANKER")),
+				new BaccaratBetInfo(BccCellType.TIE, betsNode.GetDoubleAttr("TIE")),
+				new BaccaratBetInfo(BccCellType.PLAYERPAIR, betsNode.GetDoubleAttr("PLAYER_PAIR")),
+				new BaccaratBetInfo(BccCellType.BANKPAIR, betsNode.GetDoubleAttr("BANKER_PAIR"))
 			};
         }
         else
@@ -43,21 +43,21 @@ public class BaccaratPlayerInfo : PlayerInfo
             ClearBets();
         }
         // Payouts stay null when the node is absent; callers must allow for that.
-        var xelement2 = _Player.SelectSingleElement("PAYOUT");
-        if (xelement2 != null)
+        var payoutNode = _Player.SelectSingleElement("PAYOUT");
+        if (payoutNode != null)
         {
-            var doubleAttr = xelement2.GetDoubleAttr("PLAYER");
-            var doubleAttr2 = xelement2.GetDoubleAttr("BANKER");
-            var doubleAttr3 = xelement2.GetDoubleAttr("TIE");
-            var doubleAttr4 = xelement2.GetDoubleAttr("PLAYER_PAIR");
-            var doubleAttr5 = xelement2.GetDoubleAttr("BANKER_PAIR");
+            var playerPayout = payoutNode.GetDoubleAttr("PLAYER");
+            var bankerPayout = payoutNode.GetDoubleAttr("BANKER");
+            var tiePayout = payoutNode.GetDoubleAttr("TIE");
+            var playerPairPayout = payoutNode.GetDoubleAttr("PLAYER_PAIR");
+            var bankerPairPayout = payoutNode.GetDoubleAttr("BANKER_PAIR");
             Payouts = new[]
             {
-                new BaccaratPayoutInfo(doubleAttr, BccCellType.PLAYER),
-                new BaccaratPayoutInfo(doubleAttr2, BccCellType.BANK),
-                new BaccaratPayoutInfo(doubleAttr3, BccCellType.TIE),
-                new BaccaratPayoutInfo(doubleAttr4, BccCellType.PLAYERPAIR),
-                new BaccaratPayoutInfo(doubleAttr5, BccCellType.BANKPAIR)
+                new BaccaratPayoutInfo(playerPayout, BccCellType.PLAYER),
+                new BaccaratPayoutInfo(bankerPayout, BccCellType.BANK),
+                new BaccaratPayoutInfo(tiePayout, BccCellType.TIE),
+                new BaccaratPayoutInfo(playerPairPayout, BccCellType.PLAYERPAIR),
+                new BaccaratPayoutInfo(bankerPairPayout, BccCellType.BANKPAIR)
             };
         }
     }

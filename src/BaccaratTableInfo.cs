@@ -44,36 +44,36 @@ public class BaccaratTableInfo : TableInfo
         Places = _Node.GetIntAttr("PLACES");
         YourBuyIn = _Node.GetDoubleAttr("YOUR_BUYIN");
         Shoe = ShoeInfo.ParseShoe(_Node.SelectSingleElement("SHOE"));
-        var xelement = _Node.SelectSingleElement("PLAYER_CARDS");
-        var xelement2 = _Node.SelectSingleElement("BANKER_CARDS");
-        if (xelement != null)
+        var playerCardsNode = _Node.SelectSingleElement("PLAYER_CARDS");
+        var bankerCardsNode = _Node.SelectSingleElement("BANKER_CARDS");
+        if (playerCardsNode != null)
         {
-            PlayerPair = xelement.GetIntAttr("PAIR") == 1;
+            PlayerPair = playerCardsNode.GetIntAttr("PAIR") == 1;
             // A missing VALUE gives -1, marking a hand with no total yet, so it is not mistaken
             // for a zero total.
-            PlayerValue = xelement.GetIntAttr("VALUE", -1);
+            PlayerValue = playerCardsNode.GetIntAttr("VALUE", -1);
         }
-        if (xelement2 != null)
+        if (bankerCardsNode != null)
         {
-            BankerPair = xelement2.GetIntAttr("PAIR") == 1;
-            BankerValue = xelement2.GetIntAttr("VALUE", -1);
+            BankerPair = bankerCardsNode.GetIntAttr("PAIR") == 1;
+            BankerValue = bankerCardsNode.GetIntAttr("VALUE", -1);
         }
-        var list = new List<BaccaratCardPlaceInfo>();
-        ParseCardPlaces(xelement, list);
-        ParseCardPlaces(xelement2, list);
-        CardPlaces = list.ToArray();
-        var xelement3 = _Node.SelectSingleElement("ROUND");
-        if (xelement3 != null)
+        var cardPlaces = new List<BaccaratCardPlaceInfo>();
+        ParseCardPlaces(playerCardsNode, cardPlaces);
+        ParseCardPlaces(bankerCardsNode, cardPlaces);
+        CardPlaces = cardPlaces.ToArray();
+        var roundNode = _Node.SelectSingleElement("ROUND");
+        if (roundNode != null)
         {
-            Round = ParseRoundType(xelement3.GetStrAttr("TYPE"));
+            Round = ParseRoundType(roundNode.GetStrAttr("TYPE"));
             // TIMEOUT and COUNTDOWN arrive in milliseconds; 2500 becomes 2.5 seconds.
-            Timeout = xelement3.GetIntAttr("TIMEOUT") / 1000f;
+            Timeout = roundNode.GetIntAttr("TIMEOUT") / 1000f;
             // Keeps an absolute fire time so Countdown goes on shrinking after parsing without any
             // further updates.
-            FireTime = DateTime.Now.AddSeconds(xelement3.GetIntAttr("COUNTDOWN") / 1000f);
+            FireTime = DateTime.Now.AddSeconds(roundNode.GetIntAttr("COUNTDOWN") / 1000f);
         }
-        var xelement4 = _Node.SelectSingleElement("STATS");
-        Stat = new BaccaratStatInfo(xelement4);
+        var statsNode = _Node.SelectSingleElement("STATS");
+        Stat = new BaccaratStatInfo(statsNode);
         ReservedPlaces = ReservedPlace.Parse(_Node.SelectElements("PLAYERS/PLAYER"));
         // Reserved place IDs are moved to the 0-based numbering, in the same way as D_PLACE.
         Array.ForEach(ReservedPlaces, delegate (ReservedPlace place)
