@@ -46,14 +46,14 @@ public class BaccaratDealerShuffleAction : GameActions.GameAction
         _Card = new CardInfo((CardSuite) random.Next(1, 4), (CardValue) random.Next(2, 15));
       this.m_Cards.Add(_Card);
     }
-    // Index (40 - 1) * 0.5 truncates to 19, the middle card; card2 is the first card.
-    CardInfo card1 = this.m_Cards[(int) ((double) (this.m_Cards.Count - 1) * 0.5)];
-    CardInfo card2 = this.m_Cards[0];
-    List<CardInfo> list = ((IEnumerable<CardInfo>) this.m_Cards).ToList<CardInfo>();
+    // Index (40 - 1) * 0.5 truncates to 19, the middle card; firstCard is the first card.
+    CardInfo middleCard = this.m_Cards[(int) ((double) (this.m_Cards.Count - 1) * 0.5)];
+    CardInfo firstCard = this.m_Cards[0];
+    List<CardInfo> reversedCards = this.m_Cards.ToList<CardInfo>();
     // The shuffle gets a reversed copy, and the middle and first picks are made before that
     // reversal.
-    list.Reverse();
-    this.m_Bcc.Dealer.DealerShuffleCards(list.ToArray(), this.m_CardHand.YellowCard, card1, card2, (Action) (() =>
+    reversedCards.Reverse();
+    this.m_Bcc.Dealer.DealerShuffleCards(reversedCards.ToArray(), this.m_CardHand.YellowCard, middleCard, firstCard, (Action) (() =>
     {
       if (this.m_OnStart == null)
         return;

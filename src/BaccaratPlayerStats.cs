@@ -8,10 +8,10 @@ public class BaccaratPlayerStats : PlayerStats
         : base(_PlayerStats)
     {
         // The best hand is present only when a COST element exists; otherwise BestHand stays null.
-        XElement xelement = _PlayerStats.SelectSingleElement("/COST");
-        if (xelement != null)
+        XElement costNode = _PlayerStats.SelectSingleElement("/COST");
+        if (costNode != null)
         {
-            this.BestHand = CardInfo.ParseAll(xelement.SelectElements("/CARD"));
+            this.BestHand = CardInfo.ParseAll(costNode.SelectElements("/CARD"));
         }
     }
 

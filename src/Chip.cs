@@ -344,10 +344,10 @@ public class Chip : MonoBehaviour
 				{
 					transform.localPosition = this.m_LabelDown;
 				}
-				Vector3 forward2 = transform.forward;
+				Vector3 labelForward = transform.forward;
 				// Flip the label about Y when it faces the camera, so the text reads the right way
 				// round.
-				if (Vector3.Dot(forward2, v) > 0f)
+				if (Vector3.Dot(labelForward, v) > 0f)
 				{
 					Vector3 localEulerAngles = transform.localEulerAngles;
 					Vector3 vector = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);

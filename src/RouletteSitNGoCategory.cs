@@ -35,12 +35,12 @@ public class RouletteSitNGoCategory : RouletteCategory, ITournamentCategory, ICa
 		TournamentFee = _Category.GetLongAttr("TN_FEE");
 		Money = _Category.GetLongAttr("MONEY");
 		Rounds = _Category.GetIntAttr("ROUNDS");
-		XElement xElement = _Category.SelectSingleElement("/REWARDS");
+		XElement rewardsNode = _Category.SelectSingleElement("/REWARDS");
 		// Index 0 is first place and index 1 is second; PlaceAward returns 0 for any other place.
 		m_PlaceAward = new long[2]
 		{
-			xElement.GetLongAttr("TN_FIRST"),
-			xElement.GetLongAttr("TN_SECOND")
+			rewardsNode.GetLongAttr("TN_FIRST"),
+			rewardsNode.GetLongAttr("TN_SECOND")
 		};
 	}
 
