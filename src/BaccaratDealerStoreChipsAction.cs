@@ -326,10 +326,10 @@ public class BaccaratDealerStoreChipsAction : GameActions.GameAction
 	{
 		m_Bcc.Dealer.Unfreeze();
 		
-		GameObject obj = m_Bcc.TableSetup.DealersSoundPoint.gameObject;
+		GameObject soundPoint = m_Bcc.TableSetup.DealersSoundPoint.gameObject;
 		
-		m_Bcc.SoundStore.CreakingChairBackward(obj);
-		m_Bcc.SoundStore.LongClothSound(obj);
+		m_Bcc.SoundStore.CreakingChairBackward(soundPoint);
+		m_Bcc.SoundStore.LongClothSound(soundPoint);
 
 		m_Bcc.Dealer.DealerDropChips(m_ChipsInHand.Count, m_TrayIndex, OnChipsStaged, m_Instant);
 	}

@@ -114,28 +114,28 @@ public class BaccaratTableSetup : MonoBehaviour
 
     private PlayerPlaceConfig InitPlayerPlace(int _Index)
     {
-        var transform = base.transform.Find("PlayerPlacesConfig").Find(_Index.ToString());
+        var placeConfig = base.transform.Find("PlayerPlacesConfig").Find(_Index.ToString());
         // The error is logged, but the next line still reads from the null transform and throws.
-        if (transform == null)
+        if (placeConfig == null)
         {
             Print.LogError("[BaccaratTableStup] config for place " + _Index + " not found");
         }
-        return new PlayerPlaceConfig(transform.Find("TrayPlace").GetComponent<PlayerChipTray>(), transform.Find("BccAvatarPlace"), transform.Find("BetZone"));
+        return new PlayerPlaceConfig(placeConfig.Find("TrayPlace").GetComponent<PlayerChipTray>(), placeConfig.Find("BccAvatarPlace"), placeConfig.Find("BetZone"));
     }
 
     private void InitBalloonPoints()
     {
         BalloonPoints = new Dictionary<BccCellType, Transform>();
-        var transform = base.transform.Find("BalloonPoints");
-        if (transform == null)
+        var balloonPointsRoot = base.transform.Find("BalloonPoints");
+        if (balloonPointsRoot == null)
         {
             Print.LogError("[BaccaratTableStup] config for balloon points not found");
         }
-        BalloonPoints.Add(BccCellType.TIE, transform.Find("TIE"));
-        BalloonPoints.Add(BccCellType.BANK, transform.Find("BANK"));
-        BalloonPoints.Add(BccCellType.BANKPAIR, transform.Find("BANKPAIR"));
-        BalloonPoints.Add(BccCellType.PLAYER, transform.Find("PLAYER"));
-        BalloonPoints.Add(BccCellType.PLAYERPAIR, transform.Find("PLAYERPAIR"));
+        BalloonPoints.Add(BccCellType.TIE, balloonPointsRoot.Find("TIE"));
+        BalloonPoints.Add(BccCellType.BANK, balloonPointsRoot.Find("BANK"));
+        BalloonPoints.Add(BccCellType.BANKPAIR, balloonPointsRoot.Find("BANKPAIR"));
+        BalloonPoints.Add(BccCellType.PLAYER, balloonPointsRoot.Find("PLAYER"));
+        BalloonPoints.Add(BccCellType.PLAYERPAIR, balloonPointsRoot.Find("PLAYERPAIR"));
     }
 
     private void InitCardPlaces()

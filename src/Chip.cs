@@ -314,8 +314,8 @@ public class Chip : MonoBehaviour
 	{
 		if (this.Label != null && !this.LabelDisabled)
 		{
-			Transform transform = this.Label.transform;
-			transform.localPosition = this.m_LabelUp;
+			Transform labelTransform = this.Label.transform;
+			labelTransform.localPosition = this.m_LabelUp;
 		}
 	}
 
@@ -328,7 +328,7 @@ public class Chip : MonoBehaviour
 		if (this.Label != null && !this.LabelDisabled)
 		{
 			Quaternion rotation = base.transform.rotation;
-			Transform transform = this.Label.transform;
+			Transform labelTransform = this.Label.transform;
 			// The label is repositioned only when the chip's rotation changed since the last call,
 			// to skip work on still chips.
 			if (rotation != this.m_LastRotation)
@@ -338,22 +338,22 @@ public class Chip : MonoBehaviour
 				// Put the label on the chip face that points toward the GUI camera.
 				if (Vector3.Dot(forward, v) > 0f)
 				{
-					transform.localPosition = this.m_LabelUp;
+					labelTransform.localPosition = this.m_LabelUp;
 				}
 				else
 				{
-					transform.localPosition = this.m_LabelDown;
+					labelTransform.localPosition = this.m_LabelDown;
 				}
-				Vector3 labelForward = transform.forward;
+				Vector3 labelForward = labelTransform.forward;
 				// Flip the label about Y when it faces the camera, so the text reads the right way
 				// round.
 				if (Vector3.Dot(labelForward, v) > 0f)
 				{
-					Vector3 localEulerAngles = transform.localEulerAngles;
-					Vector3 vector = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
-					if (transform.localEulerAngles != vector)
+					Vector3 localEulerAngles = labelTransform.localEulerAngles;
+					Vector3 flippedAngles = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
+					if (labelTransform.localEulerAngles != flippedAngles)
 					{
-						transform.localEulerAngles = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
+						labelTransform.localEulerAngles = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
 					}
 				}
 				this.m_LastRotation = rotation;
@@ -383,11 +383,11 @@ public class Chip : MonoBehaviour
 			this.Shadow.gameObject.SetActive(true);
 			return;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_ChipStore.ChipShadow, base.transform.position + new Vector3(0f, 0.02f, 0f), this.m_ChipStore.ChipShadow.transform.rotation);
+		GameObject shadow = UnityEngine.Object.Instantiate<GameObject>(this.m_ChipStore.ChipShadow, base.transform.position + new Vector3(0f, 0.02f, 0f), this.m_ChipStore.ChipShadow.transform.rotation);
 		// This sets the queue on the shared material, so it affects every renderer using that
 		// material, not just this shadow.
-		gameObject.GetComponent<Renderer>().sharedMaterial.renderQueue = 3001;
-		this.Shadow = gameObject;
+		shadow.GetComponent<Renderer>().sharedMaterial.renderQueue = 3001;
+		this.Shadow = shadow;
 		this.Shadow.transform.parent = base.transform;
 		// The spawn position is overwritten here; after parenting, the shadow sits at the chip's
 		// own origin.

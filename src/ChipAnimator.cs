@@ -90,19 +90,19 @@ public class ChipAnimator : ChipAnimatorBase
 
     private void Awake()
     {
-      Transform transform = this.transform.Find("PayoutBankPlaces");
+      Transform bankPlacesRoot = this.transform.Find("PayoutBankPlaces");
       List<ChipAnimator.BankPlaceDesc> ownPlaces = new List<ChipAnimator.BankPlaceDesc>();
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Red, transform.Find("own_red")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Green, transform.Find("own_green")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Blue, transform.Find("own_blue")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Yellow, transform.Find("own_yellow")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Purple, transform.Find("own_purple")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Red, bankPlacesRoot.Find("own_red")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Green, bankPlacesRoot.Find("own_green")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Blue, bankPlacesRoot.Find("own_blue")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Yellow, bankPlacesRoot.Find("own_yellow")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Purple, bankPlacesRoot.Find("own_purple")));
       List<ChipAnimator.BankPlaceDesc> oppPlaces = new List<ChipAnimator.BankPlaceDesc>();
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_0")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_1")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_2")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_3")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_4")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_0")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_1")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_2")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_3")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_4")));
       this.m_BankPayoutPlacesOwn = ownPlaces.ToArray();
       this.m_BankPayoutPlacesOpps = oppPlaces.ToArray();
     }
@@ -305,9 +305,9 @@ public class ChipAnimator : ChipAnimatorBase
     {
       if (_Index1 < 0 || _Index1 > this.OpponentsPayPlaces.Length - 1 || (_Index2 < 0 || _Index2 > this.OpponentsPayPlaces.Length - 1))
         return;
-      Transform transform = this.OpponentsPayPlaces[_Index1];
+      Transform swappedPlace = this.OpponentsPayPlaces[_Index1];
       this.OpponentsPayPlaces[_Index1] = this.OpponentsPayPlaces[_Index2];
-      this.OpponentsPayPlaces[_Index2] = transform;
+      this.OpponentsPayPlaces[_Index2] = swappedPlace;
     }
 
     public void RemoveChipsForPlayer(PlayerRoulette _Player)
