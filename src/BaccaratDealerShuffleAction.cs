@@ -37,7 +37,7 @@ public class BaccaratDealerShuffleAction : GameActions.GameAction
   {
     this.m_Cards = new List<CardInfo>();
     Random random = new Random();
-    for (int index = 0; index < 40; ++index)
+    for (int index = 0; index < COUNT_CARDS_IN_SHUFFLE; ++index)
     {
       CardInfo _Card;
       if (this.m_Bcc.TableSetup.DiscardCardsBox.Cards.Count > index)

@@ -60,7 +60,7 @@ public class GUIButtonEnlargerBaccarat : MonoBehaviour
 
     public void Enlarge()
     {
-        this.transform.localScale = 1.2f * Vector3.one;
+        this.transform.localScale = ENLARGE_FACTOR * Vector3.one;
     }
 
     public void Dislarge()

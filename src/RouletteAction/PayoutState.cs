@@ -871,7 +871,7 @@ namespace RouletteAction
 
             private float CalcPayoutDuration()
             {
-                float duration = 1.5f;
+                float duration = TIME_TO_MOVE_TO_TRAY;
 
                 List<List<ChipType>> chipsLists = Roulette.ChipAnimator.SeparateByStacks(m_WinChipsTypeList);
                 // Only the account's payout time grows with its stack count, 0.5 s per stack.
@@ -880,7 +880,7 @@ namespace RouletteAction
                 int stackCount = (Group.Owner != null) && (Group.Owner.Info.ID == Account.instance.ID) ? chipsLists.Count : 1;
 
                 duration += 0.5f * (float)stackCount;
-                duration += 1f;
+                duration += FINISH_PAYOUT_DELAY;
                 return duration;
             }
 
