@@ -93,9 +93,7 @@ public class GUIRouletteGameMenuHD : GUIRouletteGameMenu
         // Guards against state events that arrive before CreateView has built the buttons.
         if (m_QuitButtonActive.IsNotNULL() && m_QuitButtonDisabled.IsNotNULL())
         {
-            bool CanQuitV = CanQuit();
-
-            if (CanQuitV)
+            if (CanQuit())
             {
                 m_QuitButtonActive.gameObject.SetActive(true);
                 m_QuitButtonDisabled.gameObject.SetActive(false);
@@ -112,9 +110,7 @@ public class GUIRouletteGameMenuHD : GUIRouletteGameMenu
     {
         if (m_StandUpButtonActive.IsNotNULL() && m_StandUpButtonDisabled.IsNotNULL())
         {
-            bool CanStandUpV = CanStandUp();
-
-            if (CanStandUpV)
+            if (CanStandUp())
             {
                 m_StandUpButtonActive.gameObject.SetActive(true);
                 m_StandUpButtonDisabled.gameObject.SetActive(false);

@@ -401,8 +401,7 @@ public class PlayerManualBaccarat : PlayerBaccarat
     {
         _Error = string.Empty;
         _AvailableBet = 0;
-        bool isCompatible = m_Info.IsCompatible(_CellType);
-        if (!isCompatible)
+        if (!m_Info.IsCompatible(_CellType))
         {
             BccCellType incompatibleCellType = BccCellType.UNKNOWN;
             for (int i = 0; i < m_Info.Bets.Length; ++i)
