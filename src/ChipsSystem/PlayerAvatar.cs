@@ -197,8 +197,8 @@ namespace ChipsSystem
 				}
 				else
 				{
-					ChipsMoveExtendableAction action2 = new ChipsMoveExtendableAction(this, _Bet.Amount, m_Tray, _Bet.Cell.ChipStack, GetInstantChecker(_Instant), m_AnimParams.CreateBetFromTrayChipMoveDuration, EaseFunction.FromType(m_AnimParams.CreateBetFromTrayFunction), OnPlayChipToStackSound);
-					AddAction(action2);
+					ChipsMoveExtendableAction action = new ChipsMoveExtendableAction(this, _Bet.Amount, m_Tray, _Bet.Cell.ChipStack, GetInstantChecker(_Instant), m_AnimParams.CreateBetFromTrayChipMoveDuration, EaseFunction.FromType(m_AnimParams.CreateBetFromTrayFunction), OnPlayChipToStackSound);
+					AddAction(action);
 				}
 			}
 		}
@@ -235,8 +235,8 @@ namespace ChipsSystem
 				}
 				else
 				{
-					ChipsMoveExtendableAction action2 = new ChipsMoveExtendableAction(this, _Bet.Amount, _Bet.Cell.ChipStack, m_Tray, GetInstantChecker(_Instant), m_AnimParams.CancelBetFromTrayChipMoveDuration, EaseFunction.FromType(m_AnimParams.CancelBetFromTrayFunction), OnPlayChipToTraySound);
-					AddAction(action2);
+					ChipsMoveExtendableAction action = new ChipsMoveExtendableAction(this, _Bet.Amount, _Bet.Cell.ChipStack, m_Tray, GetInstantChecker(_Instant), m_AnimParams.CancelBetFromTrayChipMoveDuration, EaseFunction.FromType(m_AnimParams.CancelBetFromTrayFunction), OnPlayChipToTraySound);
+					AddAction(action);
 				}
 			}
 		}
@@ -267,8 +267,8 @@ namespace ChipsSystem
 				AddAction(new CallbackAction(_OnStart));
 				foreach (StackActionInfo _Stack in _Stacks)
 				{
-					ChipsMoveAction action2 = new ChipsMoveAction(this, _Stack.Amount, _Stack.ChipStack, m_Tray, GetInstantChecker(_Instant), null, null, OnPlayChipToTraySound);
-					AddAction(action2);
+					ChipsMoveAction action = new ChipsMoveAction(this, _Stack.Amount, _Stack.ChipStack, m_Tray, GetInstantChecker(_Instant), null, null, OnPlayChipToTraySound);
+					AddAction(action);
 				}
 				AddAction(new CallbackAction(_OnFinish));
 			}
@@ -319,8 +319,8 @@ namespace ChipsSystem
 			}
 			if (UseHands)
 			{
-				ChipsTrayToStackHandAction action2 = new ChipsTrayToStackHandAction(this, m_Hands, m_Tray, newBets.Select((BetInfo _BetInfo) => new StackActionInfo(_BetInfo.Cell.ChipStack, _BetInfo.Amount)).ToList(), GetInstantChecker(_Instant));
-				AddAction(action2);
+				ChipsTrayToStackHandAction action = new ChipsTrayToStackHandAction(this, m_Hands, m_Tray, newBets.Select((BetInfo _BetInfo) => new StackActionInfo(_BetInfo.Cell.ChipStack, _BetInfo.Amount)).ToList(), GetInstantChecker(_Instant));
+				AddAction(action);
 			}
 			else
 			{
