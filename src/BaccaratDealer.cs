@@ -960,15 +960,15 @@ public class BaccaratDealer : Dealer
 			// The cut card is placed but does not lower placeCardsCount, because it was counted
 			// separately above. Example: cards {0,1,2,3} plus the cut card at 3 gives a count of
 			// 4, and the cut card's stage leaves it at 4.
-			Card card2 = (cardIndex == _YellowCardNumber) ? _YellowCard : currCards[cardIndex];
-			card2.Place();
-			if (card2 != _YellowCard)
+			Card stagedCard = (cardIndex == _YellowCardNumber) ? _YellowCard : currCards[cardIndex];
+			stagedCard.Place();
+			if (stagedCard != _YellowCard)
 			{
 				placeCardsCount--;
 			}
 			if (_OnFinishDealCard != null)
 			{
-				_OnFinishDealCard(card2, cardIndex);
+				_OnFinishDealCard(stagedCard, cardIndex);
 			}
 			if (placeCardsCount == 0)
 			{
