@@ -51,11 +51,11 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
     // stack drops.
     if (this.m_BottomChip.Valid() && _Chip.Valid())
     {
-      TextMesh component = _Chip.Label.GetComponent<TextMesh>();
-      if ((UnityEngine.Object) component != (UnityEngine.Object) null && !_Chip.LabelDisabled)
+      TextMesh labelText = _Chip.Label.GetComponent<TextMesh>();
+      if ((UnityEngine.Object) labelText != (UnityEngine.Object) null && !_Chip.LabelDisabled)
       {
         this.m_BottomChip.LabelDisabled = false;
-        this.m_BottomChip.SetText(component.text);
+        this.m_BottomChip.SetText(labelText.text);
         this.m_BottomChip.UpdateLabelPos();
       }
     }

@@ -66,9 +66,9 @@ public class GUIButtonBaccarat : MonoBehaviour
 
     public void Init(Baccarat _Bcc, Material _SpellMaterial)
     {
-        MeshRenderer component = this.m_Spell.GetComponent<MeshRenderer>();
-        if ((UnityEngine.Object) component != (UnityEngine.Object) null)
-            component.sharedMaterial = _SpellMaterial;
+        MeshRenderer spellRenderer = this.m_Spell.GetComponent<MeshRenderer>();
+        if ((UnityEngine.Object) spellRenderer != (UnityEngine.Object) null)
+            spellRenderer.sharedMaterial = _SpellMaterial;
         this.m_Bcc = _Bcc;
         // These handlers are removed again in OnDestroy, so Init should run once per button to
         // avoid double subscriptions.
@@ -217,9 +217,9 @@ public class GUIButtonBaccarat : MonoBehaviour
         CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) screenPoint), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
         if (_Info != null && _Info.Layer == this.m_Bcc.LayerButton)
         {
-            GUIButtonBaccarat component = _Info.Collision.gameObject.GetComponent<GUIButtonBaccarat>();
+            GUIButtonBaccarat hitButton = _Info.Collision.gameObject.GetComponent<GUIButtonBaccarat>();
             // Another button on the same layer may be hit; only a hit on this instance counts.
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null && (UnityEngine.Object) component == (UnityEngine.Object) this)
+            if ((UnityEngine.Object) hitButton != (UnityEngine.Object) null && (UnityEngine.Object) hitButton == (UnityEngine.Object) this)
                 return true;
         }
         return false;

@@ -74,11 +74,11 @@ public class GUIButtonEnlargerBaccarat : MonoBehaviour
         CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) screenPoint), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
         if (_Info != null && _Info.Layer == this.m_Bcc.LayerButton)
         {
-            GUIButtonEnlargerBaccarat component = _Info.Collision.gameObject.GetComponent<GUIButtonEnlargerBaccarat>();
+            GUIButtonEnlargerBaccarat hitButton = _Info.Collision.gameObject.GetComponent<GUIButtonEnlargerBaccarat>();
 
             // Only a hit on this exact instance enlarges it; a hit on another enlarger shrinks
             // this one.
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null && (UnityEngine.Object) component == (UnityEngine.Object) this)
+            if ((UnityEngine.Object) hitButton != (UnityEngine.Object) null && (UnityEngine.Object) hitButton == (UnityEngine.Object) this)
                 return true;
         }
         return false;
