@@ -96,23 +96,23 @@ public class BaccaratDealerCardHand
         {
             return;
         }
-        Transform transform;
+        Transform cardPlace;
         // The yellow card is recognised by its suit rather than by lookup, because it is never
         // stored in the dictionary.
         if (_Card.Info != null && _Card.Info.Suite == CardSuite.Yellow)
         {
-            transform = m_YellowCardPlace;
+            cardPlace = m_YellowCardPlace;
         }
         else
         {
             var cardPlaceDesc = GetCardPlaceDesc(_Card);
             // A card that is not in the dictionary gives a null descriptor here, and reading its
             // Place then throws.
-            transform = GetCardPlace(cardPlaceDesc.Place);
+            cardPlace = GetCardPlace(cardPlaceDesc.Place);
         }
         _Card.transform.parent = m_CardRoot;
-        _Card.transform.position = transform.position;
-        _Card.transform.rotation = transform.rotation;
+        _Card.transform.position = cardPlace.position;
+        _Card.transform.rotation = cardPlace.rotation;
         // Turns the card 90 degrees about its local X axis after copying the anchor's rotation, so
         // the anchor's orientation alone does not give the final face.
         _Card.transform.rotation *= Quaternion.AngleAxis(90f, Vector3.right);
