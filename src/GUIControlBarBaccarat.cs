@@ -122,7 +122,7 @@ public abstract class GUIControlBarBaccarat : UINode
     private void HideNode(UINode _Node)
     {
         if (ExtensionUINode.IsNotNULL(_Node))
-            _Node.Offset = new Vector2(0f, (float) UICamera.height);
+            _Node.Offset = new Vector2(0f, UICamera.height);
     }
 
     private void ShowNode(UINode _Node)
