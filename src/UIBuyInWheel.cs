@@ -25,8 +25,8 @@ public abstract class UIBuyInWheel : UINode
       Print.LogError("Can't get bets style!");
     else if (style.StateNormal.ImageName == null)
       Print.LogError("Bets style doesn't have a sprite! Spritename: " + style.StateNormal.ImageName);
-    UnityEngine.Rect _Rect1 = new UnityEngine.Rect((float) (0.5 * ((double) this.RectInLCS.width - (double) style.SpriteSize.width)), (float) (0.5 * ((double) this.RectInLCS.height - (double) style.SpriteSize.height)), style.SpriteSize.width, style.SpriteSize.height);
-    this.WheelNode = UINode.Create((UINode) this, "wheel", _Rect1, false);
+    UnityEngine.Rect wheelRect = new UnityEngine.Rect((float) (0.5 * ((double) this.RectInLCS.width - (double) style.SpriteSize.width)), (float) (0.5 * ((double) this.RectInLCS.height - (double) style.SpriteSize.height)), style.SpriteSize.width, style.SpriteSize.height);
+    this.WheelNode = UINode.Create((UINode) this, "wheel", wheelRect, false);
     // Enlarges the touch area by 15 on every side.
     this.WheelNode.TouchOffset = new RectOffs(-15f, 15f, -15f, 15f);
     UIImage.Create(this.WheelNode, "wheel", this.WheelNode.RectInLCS, style, false);
@@ -44,11 +44,11 @@ public abstract class UIBuyInWheel : UINode
     this.CreateLabels();
     // Must follow CreateLabels so the movable bounds cover every label.
     this.Draggable.Movable.ApplyBoundChildRectToSelf();
-    UnityEngine.Vector2 vector2_1 = this.m_IsHD ? new UnityEngine.Vector2(46f, 32f) : new UnityEngine.Vector2(50f, 44f);
-    UnityEngine.Vector2 vector2_2 = this.m_IsHD ? new UnityEngine.Vector2(0.0f, 0.0f) : new UnityEngine.Vector2(5f, -3f);
-    UnityEngine.Vector2 vector2_3 = this.m_IsHD ? new UnityEngine.Vector2(0.0f, 0.0f) : new UnityEngine.Vector2(-4f, -3f);
+    UnityEngine.Vector2 buttonSize = this.m_IsHD ? new UnityEngine.Vector2(46f, 32f) : new UnityEngine.Vector2(50f, 44f);
+    UnityEngine.Vector2 leftButtonOffset = this.m_IsHD ? new UnityEngine.Vector2(0.0f, 0.0f) : new UnityEngine.Vector2(5f, -3f);
+    UnityEngine.Vector2 rightButtonOffset = this.m_IsHD ? new UnityEngine.Vector2(0.0f, 0.0f) : new UnityEngine.Vector2(-4f, -3f);
     // Both button rects grow by 15 on each vertical side, matching the wheel's touch offset.
-    UIButton.Create(this.WheelNode, "scroll_bets_left", new UnityEngine.Rect(vector2_2.x - 15f, (float) ((double) this.WheelNode.RectInLCS.height - (double) vector2_1.y + (double) vector2_2.y - 15.0), vector2_1.x + 15f, (float) ((double) vector2_1.y + 15.0 * 2.0)), string.Empty, true, this.m_IsHD ? UIRender.GetStyle("lobby_control_bets_wheel_button_left_hd") : UIRender.GetStyle("lobby_control_bets_wheel_button_left"), (System.Action) (() =>
+    UIButton.Create(this.WheelNode, "scroll_bets_left", new UnityEngine.Rect(leftButtonOffset.x - 15f, (float) ((double) this.WheelNode.RectInLCS.height - (double) buttonSize.y + (double) leftButtonOffset.y - 15.0), buttonSize.x + 15f, (float) ((double) buttonSize.y + 15.0 * 2.0)), string.Empty, true, this.m_IsHD ? UIRender.GetStyle("lobby_control_bets_wheel_button_left_hd") : UIRender.GetStyle("lobby_control_bets_wheel_button_left"), (System.Action) (() =>
     {
       List<UINode> childs = this.Draggable.Movable.GetChilds();
       // Starts at 1 so the first item has no left neighbour; nothing happens if the target is not
@@ -62,7 +62,7 @@ public abstract class UIBuyInWheel : UINode
         }
       }
     }), UIButtonHoverModificator.AppearingEffect, (UIStyle) null, (System.Action<UINode>) null);
-    UIButton.Create(this.WheelNode, "scroll_bets_right", new UnityEngine.Rect((float) ((double) this.WheelNode.RectInLCS.width - (double) vector2_1.x + (double) vector2_3.x), (float) ((double) this.WheelNode.RectInLCS.height - (double) vector2_1.y + (double) vector2_3.y - 15.0), vector2_1.x + 15f, (float) ((double) vector2_1.y + 15.0 * 2.0)), string.Empty, true, this.m_IsHD ? UIRender.GetStyle("lobby_control_bets_wheel_button_right_hd") : UIRender.GetStyle("lobby_control_bets_wheel_button_right"), (System.Action) (() =>
+    UIButton.Create(this.WheelNode, "scroll_bets_right", new UnityEngine.Rect((float) ((double) this.WheelNode.RectInLCS.width - (double) buttonSize.x + (double) rightButtonOffset.x), (float) ((double) this.WheelNode.RectInLCS.height - (double) buttonSize.y + (double) rightButtonOffset.y - 15.0), buttonSize.x + 15f, (float) ((double) buttonSize.y + 15.0 * 2.0)), string.Empty, true, this.m_IsHD ? UIRender.GetStyle("lobby_control_bets_wheel_button_right_hd") : UIRender.GetStyle("lobby_control_bets_wheel_button_right"), (System.Action) (() =>
     {
       List<UINode> childs = this.Draggable.Movable.GetChilds();
       // Stops before the last item, which has no right neighbour.
