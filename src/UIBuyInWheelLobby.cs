@@ -27,10 +27,10 @@ public abstract class UIBuyInWheelLobby : UIBuyInWheel, IUITableDisplay
     if (!_IsHD)
       this.m_TableInfo = UIText.Create(this.WheelNode, "canplay_label", new Rect(0.0f, -35f, this.WheelNode.RectInLCS.width, 34f), string.Empty, UIRender.GetStyle("lobby_canplay_label"), false, new int?());
     UIStyle style = UIRender.GetStyle("lobby_wheel_baloon");
-    Rect _Rect1 = new Rect(this.WheelNode.RectInLCS.center.x - style.SpriteSize.width * 0.5f, (float) (-(double) style.SpriteSize.height + 6.0), style.SpriteSize.width, style.SpriteSize.height);
+    Rect balloonRect = new Rect(this.WheelNode.RectInLCS.center.x - style.SpriteSize.width * 0.5f, (float) (-(double) style.SpriteSize.height + 6.0), style.SpriteSize.width, style.SpriteSize.height);
     if (_IsHD)
       return;
-    this.m_Baloon = UILabel.Create(this.WheelNode, "baloon", _Rect1, string.Empty, style, false, new int?());
+    this.m_Baloon = UILabel.Create(this.WheelNode, "baloon", balloonRect, string.Empty, style, false, new int?());
     ((Component) this.m_Baloon).gameObject.SetActive(false);
   }
 
