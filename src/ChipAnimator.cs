@@ -1907,14 +1907,14 @@ public class ChipAnimator : ChipAnimatorBase
         // Visual stacks whose destinations fall in one spot are grouped together. Every stack
         // after the first in a group gets FinalHeight 0, so only one remains after Finish.
         List<List<ChipAnimator.Group.ChipStackAnimationDesc>> stackGroups = new List<List<ChipAnimator.Group.ChipStackAnimationDesc>>();
-        foreach (ChipAnimator.Group.ChipStackAnimationDesc chipStackAnimationDesc1 in this.ChipStacks)
+        foreach (ChipAnimator.Group.ChipStackAnimationDesc stackDesc in this.ChipStacks)
         {
           List<ChipAnimator.Group.ChipStackAnimationDesc> stackGroup = null;
           foreach (List<ChipAnimator.Group.ChipStackAnimationDesc> candidateGroup in stackGroups)
           {
-            foreach (ChipAnimator.Group.ChipStackAnimationDesc chipStackAnimationDesc2 in candidateGroup)
+            foreach (ChipAnimator.Group.ChipStackAnimationDesc groupedDesc in candidateGroup)
             {
-              if (ChipAnimator.ChipsInOneStack(chipStackAnimationDesc1.Dst, chipStackAnimationDesc2.Dst))
+              if (ChipAnimator.ChipsInOneStack(stackDesc.Dst, groupedDesc.Dst))
               {
                 stackGroup = candidateGroup;
                 break;
@@ -1928,9 +1928,9 @@ public class ChipAnimator : ChipAnimatorBase
             stackGroup = new List<ChipAnimator.Group.ChipStackAnimationDesc>();
             stackGroups.Add(stackGroup);
           }
-          stackGroup.Add(chipStackAnimationDesc1);
+          stackGroup.Add(stackDesc);
           if (stackGroup.Count > 1)
-            chipStackAnimationDesc1.FinalHeight = 0;
+            stackDesc.FinalHeight = 0;
         }
         this.UpdateShadows();
       }
