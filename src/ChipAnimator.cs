@@ -397,7 +397,7 @@ public class ChipAnimator : ChipAnimatorBase
       group.Stacks = new Dictionary<long, ChipAnimator.Stack>();
       group.m_Roulette = this.m_Roulette;
       List<ChipType> chipTypes = new List<ChipType>();
-      chipTypes = request.CustomChips != null ? request.CustomChips : ChipMath.ChangeChips((IChipInfoData) this.m_Roulette, (long) request.BetAmount, true, 64);
+      chipTypes = request.CustomChips != null ? request.CustomChips : ChipMath.ChangeChips(this.m_Roulette, (long) request.BetAmount, true, 64);
       float heightOffset = (UnityEngine.Object) request.TargetCell == (UnityEngine.Object) null || !request.TopOfStack ? 0.0f : (float) request.TargetCell.Chips.Count * this.m_Roulette.ChipStore.ChipHeight();
       int chipIndex = 0;
       using (List<ChipType>.Enumerator enumerator = chipTypes.GetEnumerator())
@@ -549,7 +549,7 @@ public class ChipAnimator : ChipAnimatorBase
         // The change covers the big chip's cost minus the small chip's cost, so the total value is
         // kept. For example, a 100 chip next to a 25 chip becomes one 25 chip plus change worth
         // 75.
-        List<ChipType> change = ChipMath.ChangeChips((IChipInfoData) this.m_Roulette, this.m_Roulette.GetChipCostByType(bigType) - this.m_Roulette.GetChipCostByType(smallType), true, 64);
+        List<ChipType> change = ChipMath.ChangeChips(this.m_Roulette, this.m_Roulette.GetChipCostByType(bigType) - this.m_Roulette.GetChipCostByType(smallType), true, 64);
         chips.AddRange(change);
       }
       return chips;
@@ -828,8 +828,8 @@ public class ChipAnimator : ChipAnimatorBase
           _Chips.RemoveAt(_Chips.Count - 1);
           // The limit passed is tail.Count - 1, so a result only counts if it strictly shrinks the
           // tail. The amount check below rejects changes that lose value.
-          List<ChipType> changed = ChipMath.ChangeDownChips((IChipInfoData) this.m_Roulette, tail, true, tail.Count - 1);
-          if (ChipMath.GetChipsAmount((IChipInfoData) this.m_Roulette, changed) == ChipMath.GetChipsAmount((IChipInfoData) this.m_Roulette, tail) && changed.Count < tail.Count)
+          List<ChipType> changed = ChipMath.ChangeDownChips(this.m_Roulette, tail, true, tail.Count - 1);
+          if (ChipMath.GetChipsAmount(this.m_Roulette, changed) == ChipMath.GetChipsAmount(this.m_Roulette, tail) && changed.Count < tail.Count)
           {
             List<ChipType> merged = new List<ChipType>(_Chips);
             merged.AddRange(changed);
