@@ -127,7 +127,7 @@ public class UIBccStatBar : UIPopupElement
     /// </summary>
     protected override bool CanShow()
     {
-        if (((UINode)m_Bcc).IsNULL() || m_Bcc.Session == null)
+        if (m_Bcc.IsNULL() || m_Bcc.Session == null)
         {
             return false;
         }

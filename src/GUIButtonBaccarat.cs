@@ -39,7 +39,7 @@ public class GUIButtonBaccarat : MonoBehaviour
         get
         {
             // Buttons ignore input while the table is missing or in tutorial mode.
-            return ExtensionUINode.IsNotNULL((UINode) this.m_Bcc) && !this.m_Bcc.TutorialMode;
+            return ExtensionUINode.IsNotNULL(this.m_Bcc) && !this.m_Bcc.TutorialMode;
         }
     }
 

@@ -26,7 +26,7 @@ public abstract class UIBuyInWheel : UINode
     else if (style.StateNormal.ImageName == null)
       Print.LogError("Bets style doesn't have a sprite! Spritename: " + style.StateNormal.ImageName);
     UnityEngine.Rect wheelRect = new UnityEngine.Rect((float) (0.5 * ((double) this.RectInLCS.width - (double) style.SpriteSize.width)), (float) (0.5 * ((double) this.RectInLCS.height - (double) style.SpriteSize.height)), style.SpriteSize.width, style.SpriteSize.height);
-    this.WheelNode = UINode.Create((UINode) this, "wheel", wheelRect, false);
+    this.WheelNode = UINode.Create(this, "wheel", wheelRect, false);
     // Enlarges the touch area by 15 on every side.
     this.WheelNode.TouchOffset = new RectOffs(-15f, 15f, -15f, 15f);
     UIImage.Create(this.WheelNode, "wheel", this.WheelNode.RectInLCS, style, false);
@@ -88,7 +88,7 @@ public abstract class UIBuyInWheel : UINode
   /// </summary>
   protected override void DoDestroy()
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.Draggable))
+    if (ExtensionUINode.IsNotNULL(this.Draggable))
     {
       this.Draggable.OnBegin -= new UIDraggable.BeginEventHandler(this.OnMoveBegan);
       this.Draggable.OnFinish -= new UIDraggable.FinishEventHalder(this.OnMoveFinished);
@@ -109,7 +109,7 @@ public abstract class UIBuyInWheel : UINode
 
   protected virtual void OnMoveUpdate(bool _Instant, bool _Scrolled)
   {
-    if (!ExtensionUINode.IsNotNULL((UINode) this.Draggable))
+    if (!ExtensionUINode.IsNotNULL(this.Draggable))
       return;
     UINode closestChild = this.Draggable.GetClosestChild((System.Func<UINode, bool>) null);
     if (!ExtensionUINode.IsNotNULL(closestChild))
@@ -128,10 +128,10 @@ public abstract class UIBuyInWheel : UINode
   /// </summary>
   protected string GetCurrentWheelText()
   {
-    if (ExtensionUINode.IsNotNULL((UINode) this.Draggable))
+    if (ExtensionUINode.IsNotNULL(this.Draggable))
     {
       UINode closestChild = this.Draggable.GetClosestChild((System.Func<UINode, bool>) null);
-      if (closestChild is UIText uiText && ExtensionUINode.IsNotNULL((UINode) uiText))
+      if (closestChild is UIText uiText && ExtensionUINode.IsNotNULL(uiText))
         return uiText.Text;
       if (closestChild is UIBuyinView && ExtensionUINode.IsNotNULL(closestChild))
         return ((UIBuyinView) closestChild).CategoryName;

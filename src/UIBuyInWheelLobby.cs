@@ -31,34 +31,34 @@ public abstract class UIBuyInWheelLobby : UIBuyInWheel, IUITableDisplay
     if (_IsHD)
       return;
     this.m_Baloon = UILabel.Create(this.WheelNode, "baloon", balloonRect, string.Empty, style, false, new int?());
-    ((Component) this.m_Baloon).gameObject.SetActive(false);
+    this.m_Baloon.gameObject.SetActive(false);
   }
 
   protected override void OnMoveBegan(bool _Instant)
   {
     base.OnMoveBegan(_Instant);
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_TableInfo))
-      ((Component) this.m_TableInfo).gameObject.SetActive(false);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Baloon))
+    if (ExtensionUINode.IsNotNULL(this.m_TableInfo))
+      this.m_TableInfo.gameObject.SetActive(false);
+    if (!ExtensionUINode.IsNotNULL(this.m_Baloon))
       return;
     this.m_Baloon.Text = this.GetCurrentWheelText();
-    ((Component) this.m_Baloon).gameObject.SetActive(true);
+    this.m_Baloon.gameObject.SetActive(true);
   }
 
   protected override void OnMoveFinished(bool _Instant)
   {
     base.OnMoveFinished(_Instant);
-    if (ExtensionUINode.IsNotNULL((UINode) this.m_TableInfo))
-      ((Component) this.m_TableInfo).gameObject.SetActive(true);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Baloon))
+    if (ExtensionUINode.IsNotNULL(this.m_TableInfo))
+      this.m_TableInfo.gameObject.SetActive(true);
+    if (!ExtensionUINode.IsNotNULL(this.m_Baloon))
       return;
-    ((Component) this.m_Baloon).gameObject.SetActive(false);
+    this.m_Baloon.gameObject.SetActive(false);
   }
 
   protected override void OnMoveUpdate(bool _Instant, bool _Scrolled)
   {
     base.OnMoveUpdate(_Instant, _Scrolled);
-    if (!ExtensionUINode.IsNotNULL((UINode) this.m_Baloon))
+    if (!ExtensionUINode.IsNotNULL(this.m_Baloon))
       return;
     this.m_Baloon.Text = this.GetCurrentWheelText();
   }
