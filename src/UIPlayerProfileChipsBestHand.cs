@@ -27,7 +27,7 @@ public class UIPlayerProfileChipsBestHand : UIPlayerProfileBestHand {
 		Create(_Rect, Language.Get("BEST_AMOUNT_2"), _TextHeight, GetBestWinText(m_BestWin), UIRender.GetStyle("profile_best_win"));
 		// The image fills the rect with the header band removed from the top and the bottom band
 		// from the bottom, each widened by 7.
-		m_AmountImage = UIWebImage.Create((UINode)this, "image", new RectOffs(0f, 0f, m_TextHeight - 7f, -m_TextHeight - 7f).Add(RectInLCS), UIStyle.none, false, true, UIScaleMode.ScaleToFit, UIReflectType.None, UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT);
+		m_AmountImage = UIWebImage.Create(this, "image", new RectOffs(0f, 0f, m_TextHeight - 7f, -m_TextHeight - 7f).Add(RectInLCS), UIStyle.none, false, true, UIScaleMode.ScaleToFit, UIReflectType.None, UIWebImage.FadeAnimationType.FADE_IN_FADE_OUT);
 		SetAmount(m_BestWin);
 	}
 
