@@ -47,15 +47,15 @@ public class BaccaratPayoutInfo
     /// </summary>
     public static BaccaratPayoutInfo[] Clone(BaccaratPayoutInfo[] _Payouts)
     {
-        BaccaratPayoutInfo[] array = null;
+        BaccaratPayoutInfo[] clones = null;
         if (_Payouts != null)
         {
-            array = new BaccaratPayoutInfo[_Payouts.Length];
+            clones = new BaccaratPayoutInfo[_Payouts.Length];
             for (int i = 0; i < _Payouts.Length; i++)
             {
-                array[i] = _Payouts[i].Clone();
+                clones[i] = _Payouts[i].Clone();
             }
         }
-        return array;
+        return clones;
     }
 }

@@ -119,8 +119,8 @@ public class BaccaratTableInfo : TableInfo
         {
             return;
         }
-        var array = BaccaratCardPlaceInfo.ParseAll(_Node.SelectElements("CARD_PLACE"));
-        if (array == null || array.Length == 0)
+        var parsedPlaces = BaccaratCardPlaceInfo.ParseAll(_Node.SelectElements("CARD_PLACE"));
+        if (parsedPlaces == null || parsedPlaces.Length == 0)
         {
             return;
         }
@@ -130,7 +130,7 @@ public class BaccaratTableInfo : TableInfo
         {
             _BaccaratCardPlaceInfos = new List<BaccaratCardPlaceInfo>();
         }
-        _BaccaratCardPlaceInfos.AddRange(array);
+        _BaccaratCardPlaceInfos.AddRange(parsedPlaces);
     }
 
     private RoundType ParseRoundType(string _RoundType)
