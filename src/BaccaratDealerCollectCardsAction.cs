@@ -77,7 +77,7 @@ public class BaccaratDealerCollectCardsAction : GameActions.GameAction
 
   private void OnAllCardsStaged()
   {
-    this.m_Bcc.TableSetup.DiscardCardsBox.Reset(((BaccaratTableInfo) (object) this.m_Bcc.Session.Table).Shoe, 0);
+    this.m_Bcc.TableSetup.DiscardCardsBox.Reset(((BaccaratTableInfo) this.m_Bcc.Session.Table).Shoe, 0);
   }
 
   private void OnFinishMovingCardsOnTable()

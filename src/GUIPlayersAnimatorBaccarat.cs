@@ -204,8 +204,8 @@ public class GUIPlayersAnimatorBaccarat : GUIPlayersAnimatorBase<Baccarat>
 	private void UpdateViewFade()
 	{
 		// A null table state is read as state 0.
-		BaccaratTableSetupAnimator.TableState from = (BaccaratTableSetupAnimator.TableState)(Table.TableAnimator.TableStateFrom == null ? 0 : (int)(BaccaratTableSetupAnimator.TableState)(object)Table.TableAnimator.TableStateFrom);
-		BaccaratTableSetupAnimator.TableState to = (BaccaratTableSetupAnimator.TableState)(Table.TableAnimator.TableStateTo == null ? 0 : (int)(BaccaratTableSetupAnimator.TableState)(object)Table.TableAnimator.TableStateTo);
+		BaccaratTableSetupAnimator.TableState from = (BaccaratTableSetupAnimator.TableState)(Table.TableAnimator.TableStateFrom == null ? 0 : (int)(BaccaratTableSetupAnimator.TableState)Table.TableAnimator.TableStateFrom);
+		BaccaratTableSetupAnimator.TableState to = (BaccaratTableSetupAnimator.TableState)(Table.TableAnimator.TableStateTo == null ? 0 : (int)(BaccaratTableSetupAnimator.TableState)Table.TableAnimator.TableStateTo);
 
 		// Phase is 1 (fully visible) unless the BetPlace view is involved; holding BetPlace gives
 		// 0, hidden.
