@@ -10,7 +10,7 @@ public class UIPlayerProfileChipsBestHand : UIPlayerProfileBestHand {
 	}
 
 	void Update() {
-		if (m_Player == (PlayerInfo)null) {
+		if (m_Player == null) {
 			return;
 		}
 		if (m_BestWin == m_Player.BestWinInApp) {
