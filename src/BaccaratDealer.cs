@@ -873,20 +873,20 @@ public class BaccaratDealer : Dealer
 				_OnShooseCardsTaked();
 			}
 			// The shoe shows as empty while it is carried, and the animated shoe takes its place.
-			m_Bcc.TableSetup.BaccarjallaNohoose.SetShooseCardsCount(0, 0);
+			m_Bcc.TableSetup.BaccaratGameShoose.SetShooseCardsCount(0, 0);
 			m_AnimShoose.SetActive(true);
 			m_AnimShoose.FaceCard = _ShuffleFaceCard;
-			m_Bcc.TableSetup.BaccarjallaNohoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
+			m_Bcc.TableSetup.BaccaratGameShoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
 			m_DealerFinshHoldBob.Add(delegate
 			{
-				m_Bcc.TableSetup.BaccarjallaNohoose.UnBindWithObject();
-				m_Bcc.TableSetup.BaccarjallaNohoose.StartMoveBobTo(0);
+				m_Bcc.TableSetup.BaccaratGameShoose.UnBindWithObject();
+				m_Bcc.TableSetup.BaccaratGameShoose.StartMoveBobTo(0);
 				m_DealerPushBob.Add(delegate
 				{
-					m_Bcc.TableSetup.BaccarjallaNohoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
+					m_Bcc.TableSetup.BaccaratGameShoose.BindWithGameObject(m_AnimShoose.AnimBobPoint);
 					m_DealerFinshHoldBob.Add(delegate
 					{
-						m_Bcc.TableSetup.BaccarjallaNohoose.UnBindWithObject();
+						m_Bcc.TableSetup.BaccaratGameShoose.UnBindWithObject();
 					});
 				});
 			});
@@ -960,15 +960,15 @@ public class BaccaratDealer : Dealer
 			// The cut card is placed but does not lower placeCardsCount, because it was counted
 			// separately above. Example: cards {0,1,2,3} plus the cut card at 3 gives a count of
 			// 4, and the cut card's stage leaves it at 4.
-			Card card2 = (cardIndex == _YellowCardNumber) ? _YellowCard : currCards[cardIndex];
-			card2.Place();
-			if (card2 != _YellowCard)
+			Card stagedCard = (cardIndex == _YellowCardNumber) ? _YellowCard : currCards[cardIndex];
+			stagedCard.Place();
+			if (stagedCard != _YellowCard)
 			{
 				placeCardsCount--;
 			}
 			if (_OnFinishDealCard != null)
 			{
-				_OnFinishDealCard(card2, cardIndex);
+				_OnFinishDealCard(stagedCard, cardIndex);
 			}
 			if (placeCardsCount == 0)
 			{

@@ -40,8 +40,8 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
   public override void Start()
   {
     this.m_ChipsStack = this.m_GetChipsStack();
-    this.m_BottomChip = (Chip) null;
-    Chip _Chip = (Chip) null;
+    this.m_BottomChip = null;
+    Chip _Chip = null;
     if (this.m_ChipsStack.Count > 0)
     {
       this.m_BottomChip = this.m_ChipsStack.Get(0);
@@ -51,11 +51,11 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
     // stack drops.
     if (this.m_BottomChip.Valid() && _Chip.Valid())
     {
-      TextMesh component = _Chip.Label.GetComponent<TextMesh>();
-      if ((UnityEngine.Object) component != (UnityEngine.Object) null && !_Chip.LabelDisabled)
+      TextMesh labelText = _Chip.Label.GetComponent<TextMesh>();
+      if ((UnityEngine.Object) labelText != (UnityEngine.Object) null && !_Chip.LabelDisabled)
       {
         this.m_BottomChip.LabelDisabled = false;
-        this.m_BottomChip.SetText(component.text);
+        this.m_BottomChip.SetText(labelText.text);
         this.m_BottomChip.UpdateLabelPos();
       }
     }
@@ -109,7 +109,7 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
     // The prefab is unparented while it is sampled so the child poses are in world space; the
     // parent is put back afterwards.
     Transform parent = this.m_DropChipsPrefab.parent;
-    this.m_DropChipsPrefab.parent = (Transform) null;
+    this.m_DropChipsPrefab.parent = null;
     this.m_DropChipsPrefab.GetComponent<Animation>().clip.SampleAnimation(this.m_DropChipsPrefab.gameObject, num2 * this.m_DropChipsPrefab.GetComponent<Animation>().clip.length);
     for (int _Counter = 0; _Counter < this.m_ChipsStack.Count; ++_Counter)
     {
@@ -150,7 +150,7 @@ public class BaccaratDealerPutChipsAction : GameActions.GameAction
     if (_Depth == _Counter)
       return _Root;
     if (_Root.childCount == 0)
-      return (Transform) null;
+      return null;
     return this.GetChild(_Root.GetChild(0), _Depth, _Counter + 1);
   }
 }

@@ -61,7 +61,7 @@ public class BaccaratTableSetup : MonoBehaviour
 
     public DiscardCardsBox DiscardCardsBox { get; private set; }
 
-    public GameShoose BaccarjallaNohoose { get; private set; }
+    public GameShoose BaccaratGameShoose { get; private set; }
 
     /// <summary>
     /// Child names must match the scene exactly; a missing child here throws, while missing card or
@@ -83,7 +83,7 @@ public class BaccaratTableSetup : MonoBehaviour
         TutorialShadow = transform.Find("TutorialShadow");
         DealersSoundPoint = transform.Find("DealersSoundPoint");
         DiscardCardsBox = transform.Find("DiscardBox").gameObject.GetComponent<DiscardCardsBox>();
-        BaccarjallaNohoose = transform.Find("BccShoose").gameObject.GetComponent<GameShoose>();
+        BaccaratGameShoose = transform.Find("BccShoose").gameObject.GetComponent<GameShoose>();
         // The player places, dealer trays, balloon points and card places are built before the
         // discard box and shoe are set up.
         InitPlayerPlaces();
@@ -93,7 +93,7 @@ public class BaccaratTableSetup : MonoBehaviour
         // Assumes the session table is already a parsed BaccaratTableInfo, because both boxes need
         // its shoe.
         DiscardCardsBox.Init(((BaccaratTableInfo)_Bcc.Session.Table).Shoe);
-        BaccarjallaNohoose.Init(((BaccaratTableInfo)_Bcc.Session.Table).Shoe);
+        BaccaratGameShoose.Init(((BaccaratTableInfo)_Bcc.Session.Table).Shoe);
     }
 
     private void InitDealerTrays()
@@ -114,56 +114,55 @@ public class BaccaratTableSetup : MonoBehaviour
 
     private PlayerPlaceConfig InitPlayerPlace(int _Index)
     {
-        var transform = base.transform.Find("PlayerPlacesConfig").Find(_Index.ToString());
+        var placeConfig = base.transform.Find("PlayerPlacesConfig").Find(_Index.ToString());
         // The error is logged, but the next line still reads from the null transform and throws.
-        if (transform == null)
+        if (placeConfig == null)
         {
             Print.LogError("[BaccaratTableStup] config for place " + _Index + " not found");
         }
-        var playerPlaceConfig = new PlayerPlaceConfig(transform.Find("TrayPlace").GetComponent<PlayerChipTray>(), transform.Find("BccAvatarPlace"), transform.Find("BetZone"));
-        return playerPlaceConfig;
+        return new PlayerPlaceConfig(placeConfig.Find("TrayPlace").GetComponent<PlayerChipTray>(), placeConfig.Find("BccAvatarPlace"), placeConfig.Find("BetZone"));
     }
 
     private void InitBalloonPoints()
     {
         BalloonPoints = new Dictionary<BccCellType, Transform>();
-        var transform = base.transform.Find("BalloonPoints");
-        if (transform == null)
+        var balloonPointsRoot = base.transform.Find("BalloonPoints");
+        if (balloonPointsRoot == null)
         {
             Print.LogError("[BaccaratTableStup] config for balloon points not found");
         }
-        BalloonPoints.Add(BccCellType.TIE, transform.Find("TIE"));
-        BalloonPoints.Add(BccCellType.BANK, transform.Find("BANK"));
-        BalloonPoints.Add(BccCellType.BANKPAIR, transform.Find("BANKPAIR"));
-        BalloonPoints.Add(BccCellType.PLAYER, transform.Find("PLAYER"));
-        BalloonPoints.Add(BccCellType.PLAYERPAIR, transform.Find("PLAYERPAIR"));
+        BalloonPoints.Add(BccCellType.TIE, balloonPointsRoot.Find("TIE"));
+        BalloonPoints.Add(BccCellType.BANK, balloonPointsRoot.Find("BANK"));
+        BalloonPoints.Add(BccCellType.BANKPAIR, balloonPointsRoot.Find("BANKPAIR"));
+        BalloonPoints.Add(BccCellType.PLAYER, balloonPointsRoot.Find("PLAYER"));
+        BalloonPoints.Add(BccCellType.PLAYERPAIR, balloonPointsRoot.Find("PLAYERPAIR"));
     }
 
     private void InitCardPlaces()
     {
         CardPlaces = new Dictionary<int, Transform>();
-        var transform = base.transform.Find("CardPlaces");
+        var cardPlacesRoot = base.transform.Find("CardPlaces");
         // Builds seven anchors, 0 to 6: 0 to 2 are PLAYER cards 01 to 03, 3 to 5 are BANK cards 01
         // to 03, and 6 is named Card_BANK_01, the same as 3.
         for (var i = 0; i <= 3 * 2; i++)
         {
             var cardOwner = i < 3 ? BaccaratCardPlaceInfo.CardOwner.PLAYER : BaccaratCardPlaceInfo.CardOwner.BANK;
-            var text = string.Format("Card_{0}_0{1}", cardOwner, i % 3 + 1);
-            var transform2 = transform.Find(text);
-            if (transform2 == null)
+            var placeName = string.Format("Card_{0}_0{1}", cardOwner, i % 3 + 1);
+            var cardPlace = cardPlacesRoot.Find(placeName);
+            if (cardPlace == null)
             {
-                Print.LogError("[BaccaratTableStup] does not found " + text);
+                Print.LogError("[BaccaratTableStup] does not found " + placeName);
             }
             // A missing anchor is still stored as null, so GetCardPlace can report the place
             // number instead of throwing here.
-            CardPlaces[i] = transform2;
+            CardPlaces[i] = cardPlace;
         }
-        var transform3 = transform.Find("Card_YELLOW");
-        if (transform3 == null)
+        var yellowCardPlace = cardPlacesRoot.Find("Card_YELLOW");
+        if (yellowCardPlace == null)
         {
             Print.LogError("[BaccaratTableStup] Card_YELLOW does not found ");
         }
-        YellowCardPlace = transform3;
+        YellowCardPlace = yellowCardPlace;
     }
 
     /// <summary>
@@ -176,9 +175,9 @@ public class BaccaratTableSetup : MonoBehaviour
         {
             DiscardCardsBox.OnDestroy();
         }
-        if (BaccarjallaNohoose != null)
+        if (BaccaratGameShoose != null)
         {
-            BaccarjallaNohoose.OnDestroy();
+            BaccaratGameShoose.OnDestroy();
         }
     }
 }

@@ -31,9 +31,9 @@ public class Chip : MonoBehaviour
 		{
 			// Invalidate the cell only on a real change, so setting the same value again costs the
 			// cell no redraw.
-			bool flag = this.m_Cost != value;
+			bool costChanged = this.m_Cost != value;
 			this.m_Cost = value;
-			if (this.m_Cell != null && flag)
+			if (this.m_Cell != null && costChanged)
 			{
 				this.m_Cell.Invalidate();
 			}
@@ -221,7 +221,7 @@ public class Chip : MonoBehaviour
 	{
 		// Record the change before overwriting, so the cell is invalidated only when the state
 		// actually flips.
-		bool flag = this.m_Enabled != _Enable;
+		bool enabledChanged = this.m_Enabled != _Enable;
 		this.m_Enabled = _Enable;
 		if (!this.m_Enabled)
 		{
@@ -234,7 +234,7 @@ public class Chip : MonoBehaviour
 		{
 			base.gameObject.SetActive(true);
 		}
-		if (this.m_Cell != null && flag)
+		if (this.m_Cell != null && enabledChanged)
 		{
 			this.m_Cell.Invalidate();
 		}
@@ -298,9 +298,9 @@ public class Chip : MonoBehaviour
 		}
 		if (this.BindToTheCell)
 		{
-			float num = this.m_Cell.EnlargedPos.x - this.m_Cell.m_SmallPos.x;
+			float enlargeOffset = this.m_Cell.EnlargedPos.x - this.m_Cell.m_SmallPos.x;
 			float enlargePhase = this.m_Cell.m_EnlargePhase;
-			Vector3 b = this.m_Cell.m_SmallPos + new Vector3(num * enlargePhase, 0f, 0f);
+			Vector3 b = this.m_Cell.m_SmallPos + new Vector3(enlargeOffset * enlargePhase, 0f, 0f);
 			if (base.transform.position.x != b.x)
 			{
 				// Only x is taken from the cell; y and z come from the stored original position,
@@ -314,8 +314,8 @@ public class Chip : MonoBehaviour
 	{
 		if (this.Label != null && !this.LabelDisabled)
 		{
-			Transform transform = this.Label.transform;
-			transform.localPosition = this.m_LabelUp;
+			Transform labelTransform = this.Label.transform;
+			labelTransform.localPosition = this.m_LabelUp;
 		}
 	}
 
@@ -328,7 +328,7 @@ public class Chip : MonoBehaviour
 		if (this.Label != null && !this.LabelDisabled)
 		{
 			Quaternion rotation = base.transform.rotation;
-			Transform transform = this.Label.transform;
+			Transform labelTransform = this.Label.transform;
 			// The label is repositioned only when the chip's rotation changed since the last call,
 			// to skip work on still chips.
 			if (rotation != this.m_LastRotation)
@@ -338,22 +338,22 @@ public class Chip : MonoBehaviour
 				// Put the label on the chip face that points toward the GUI camera.
 				if (Vector3.Dot(forward, v) > 0f)
 				{
-					transform.localPosition = this.m_LabelUp;
+					labelTransform.localPosition = this.m_LabelUp;
 				}
 				else
 				{
-					transform.localPosition = this.m_LabelDown;
+					labelTransform.localPosition = this.m_LabelDown;
 				}
-				Vector3 forward2 = transform.forward;
+				Vector3 labelForward = labelTransform.forward;
 				// Flip the label about Y when it faces the camera, so the text reads the right way
 				// round.
-				if (Vector3.Dot(forward2, v) > 0f)
+				if (Vector3.Dot(labelForward, v) > 0f)
 				{
-					Vector3 localEulerAngles = transform.localEulerAngles;
-					Vector3 vector = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
-					if (transform.localEulerAngles != vector)
+					Vector3 localEulerAngles = labelTransform.localEulerAngles;
+					Vector3 flippedAngles = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
+					if (labelTransform.localEulerAngles != flippedAngles)
 					{
-						transform.localEulerAngles = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
+						labelTransform.localEulerAngles = new Vector3(localEulerAngles.x, Mathf.Abs(localEulerAngles.y - 180f), localEulerAngles.z);
 					}
 				}
 				this.m_LastRotation = rotation;
@@ -383,11 +383,11 @@ public class Chip : MonoBehaviour
 			this.Shadow.gameObject.SetActive(true);
 			return;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_ChipStore.ChipShadow, base.transform.position + new Vector3(0f, 0.02f, 0f), this.m_ChipStore.ChipShadow.transform.rotation);
+		GameObject shadow = UnityEngine.Object.Instantiate<GameObject>(this.m_ChipStore.ChipShadow, base.transform.position + new Vector3(0f, 0.02f, 0f), this.m_ChipStore.ChipShadow.transform.rotation);
 		// This sets the queue on the shared material, so it affects every renderer using that
 		// material, not just this shadow.
-		gameObject.GetComponent<Renderer>().sharedMaterial.renderQueue = 3001;
-		this.Shadow = gameObject;
+		shadow.GetComponent<Renderer>().sharedMaterial.renderQueue = 3001;
+		this.Shadow = shadow;
 		this.Shadow.transform.parent = base.transform;
 		// The spawn position is overwritten here; after parenting, the shadow sits at the chip's
 		// own origin.

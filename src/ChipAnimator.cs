@@ -76,33 +76,33 @@ public class ChipAnimator : ChipAnimatorBase
     {
       for (int index = 0; index < this.m_BankPayoutPlacesOwn.Length; ++index)
       {
-        this.m_BankPayoutPlacesOwn[index].Place = (Transform) null;
-        this.m_BankPayoutPlacesOwn[index] = (ChipAnimator.BankPlaceDesc) null;
+        this.m_BankPayoutPlacesOwn[index].Place = null;
+        this.m_BankPayoutPlacesOwn[index] = null;
       }
-      this.m_BankPayoutPlacesOwn = (ChipAnimator.BankPlaceDesc[]) null;
+      this.m_BankPayoutPlacesOwn = null;
       for (int index = 0; index < this.m_StaticChipsLabels.Length; ++index)
       {
-        this.m_StaticChipsLabels[index].Label = (Transform) null;
-        this.m_StaticChipsLabels[index] = (ChipAnimator.StaticChipsLabelDesc) null;
+        this.m_StaticChipsLabels[index].Label = null;
+        this.m_StaticChipsLabels[index] = null;
       }
-      this.m_StaticChipsLabels = (ChipAnimator.StaticChipsLabelDesc[]) null;
+      this.m_StaticChipsLabels = null;
     }
 
     private void Awake()
     {
-      Transform transform = this.transform.Find("PayoutBankPlaces");
+      Transform bankPlacesRoot = this.transform.Find("PayoutBankPlaces");
       List<ChipAnimator.BankPlaceDesc> ownPlaces = new List<ChipAnimator.BankPlaceDesc>();
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Red, transform.Find("own_red")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Green, transform.Find("own_green")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Blue, transform.Find("own_blue")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Yellow, transform.Find("own_yellow")));
-      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Purple, transform.Find("own_purple")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Red, bankPlacesRoot.Find("own_red")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Green, bankPlacesRoot.Find("own_green")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Blue, bankPlacesRoot.Find("own_blue")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Yellow, bankPlacesRoot.Find("own_yellow")));
+      ownPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Purple, bankPlacesRoot.Find("own_purple")));
       List<ChipAnimator.BankPlaceDesc> oppPlaces = new List<ChipAnimator.BankPlaceDesc>();
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_0")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_1")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_2")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_3")));
-      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, transform.Find("opp_4")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_0")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_1")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_2")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_3")));
+      oppPlaces.Add(new ChipAnimator.BankPlaceDesc(ChipType.Unknown, bankPlacesRoot.Find("opp_4")));
       this.m_BankPayoutPlacesOwn = ownPlaces.ToArray();
       this.m_BankPayoutPlacesOpps = oppPlaces.ToArray();
     }
@@ -112,7 +112,7 @@ public class ChipAnimator : ChipAnimatorBase
       StringBuilder builder = new StringBuilder();
       foreach (ChipType chipType in _Chips)
         builder.Append(chipType + ", ");
-      Print.LogError((object) ((object) builder).ToString());
+      Print.LogError(builder.ToString());
     }
 
     private void LateUpdate()
@@ -151,14 +151,14 @@ public class ChipAnimator : ChipAnimatorBase
 
     public bool NeedToFadeChips()
     {
-      bool flag = false;
+      bool needToFade = false;
       foreach (Cell cell in this.m_Roulette.CellObjectsList)
       {
-        flag |= !cell.ThereAreOnlyOwnChips();
-        if (flag)
+        needToFade |= !cell.ThereAreOnlyOwnChips();
+        if (needToFade)
           break;
       }
-      this.LastNeedToFadeValue = flag;
+      this.LastNeedToFadeValue = needToFade;
       return this.LastNeedToFadeValue;
     }
 
@@ -195,7 +195,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     public void ClearGroup(PlayerInfo _Owner)
     {
-      ChipAnimator.Group group = (ChipAnimator.Group) null;
+      ChipAnimator.Group group = null;
       foreach (ChipAnimator.Group candidate in this.Groups)
       {
         if ((UnityEngine.Object) candidate.Owner != (UnityEngine.Object) null && candidate.Owner.Info.ID == _Owner.ID)
@@ -267,7 +267,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     public ChipAnimator.Group GetBestNonCompleteGroup()
     {
-      ChipAnimator.Group bestGroup = (ChipAnimator.Group) null;
+      ChipAnimator.Group bestGroup = null;
       using (List<ChipAnimator.Group>.Enumerator enumerator = this.m_Groups.GetEnumerator())
       {
         while (enumerator.MoveNext())
@@ -282,7 +282,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     public Vector3 GetOpponentsSpawnChipPlace(PlayerRoulette _Player)
     {
-      GUIChipTray _Tray = (GUIChipTray) null;
+      GUIChipTray _Tray = null;
       this.m_Roulette.GUIPlayersAnim.GetChipTray(_Player, ref _Tray);
       if ((UnityEngine.Object) _Tray == (UnityEngine.Object) null)
         return this.GetOpponentsPayoutPlace(_Player);
@@ -305,9 +305,9 @@ public class ChipAnimator : ChipAnimatorBase
     {
       if (_Index1 < 0 || _Index1 > this.OpponentsPayPlaces.Length - 1 || (_Index2 < 0 || _Index2 > this.OpponentsPayPlaces.Length - 1))
         return;
-      Transform transform = this.OpponentsPayPlaces[_Index1];
+      Transform swappedPlace = this.OpponentsPayPlaces[_Index1];
       this.OpponentsPayPlaces[_Index1] = this.OpponentsPayPlaces[_Index2];
-      this.OpponentsPayPlaces[_Index2] = transform;
+      this.OpponentsPayPlaces[_Index2] = swappedPlace;
     }
 
     public void RemoveChipsForPlayer(PlayerRoulette _Player)
@@ -383,21 +383,21 @@ public class ChipAnimator : ChipAnimatorBase
     public ChipAnimator.AnimateBetDesc NextAnimatedBet()
     {
       if (this.m_AnimatedBetRequests.Count == 0)
-        return (ChipAnimator.AnimateBetDesc) null;
+        return null;
       return this.m_AnimatedBetRequests.Dequeue();
     }
 
     public ChipAnimator.Group NextChangeRequest()
     {
       if (this.m_ChangeRequests.Count == 0)
-        return (ChipAnimator.Group) null;
+        return null;
       ChipAnimator.AnimateBetDesc request = this.m_ChangeRequests.Dequeue();
       ChipAnimator.Group group = new ChipAnimator.Group();
       group.Owner = request.Owner;
       group.Stacks = new Dictionary<long, ChipAnimator.Stack>();
       group.m_Roulette = this.m_Roulette;
       List<ChipType> chipTypes = new List<ChipType>();
-      chipTypes = request.CustomChips != null ? request.CustomChips : ChipMath.ChangeChips((IChipInfoData) this.m_Roulette, (long) request.BetAmount, true, 64);
+      chipTypes = request.CustomChips != null ? request.CustomChips : ChipMath.ChangeChips(this.m_Roulette, (long) request.BetAmount, true, 64);
       float heightOffset = (UnityEngine.Object) request.TargetCell == (UnityEngine.Object) null || !request.TopOfStack ? 0.0f : (float) request.TargetCell.Chips.Count * this.m_Roulette.ChipStore.ChipHeight();
       int chipIndex = 0;
       using (List<ChipType>.Enumerator enumerator = chipTypes.GetEnumerator())
@@ -521,7 +521,7 @@ public class ChipAnimator : ChipAnimatorBase
       // further.
       if (_Chips.Count > _MaxStackNum * 20)
         return _Chips;
-      List<ChipType> chips = new List<ChipType>((IEnumerable<ChipType>) _Chips);
+      List<ChipType> chips = new List<ChipType>(_Chips);
       RouletteCategory category = (this.m_Roulette.Session.Table as RouletteTableInfo).Category;
       // Each pass breaks the highest-valued chip present into one chip of the next lower
       // denomination plus change. This raises the chip count until the budget of _MaxStackNum * 20
@@ -549,8 +549,8 @@ public class ChipAnimator : ChipAnimatorBase
         // The change covers the big chip's cost minus the small chip's cost, so the total value is
         // kept. For example, a 100 chip next to a 25 chip becomes one 25 chip plus change worth
         // 75.
-        List<ChipType> change = ChipMath.ChangeChips((IChipInfoData) this.m_Roulette, this.m_Roulette.GetChipCostByType(bigType) - this.m_Roulette.GetChipCostByType(smallType), true, 64);
-        chips.AddRange((IEnumerable<ChipType>) change);
+        List<ChipType> change = ChipMath.ChangeChips(this.m_Roulette, this.m_Roulette.GetChipCostByType(bigType) - this.m_Roulette.GetChipCostByType(smallType), true, 64);
+        chips.AddRange(change);
       }
       return chips;
     }
@@ -603,7 +603,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     private List<int> InitNominalList(Dictionary<int, int> _Map)
     {
-      List<int> list = new List<int>((IEnumerable<int>) new int[_Map.Count]);
+      List<int> list = new List<int>(new int[_Map.Count]);
       using (Dictionary<int, int>.Enumerator enumerator = _Map.GetEnumerator())
       {
         while (enumerator.MoveNext())
@@ -617,7 +617,7 @@ public class ChipAnimator : ChipAnimatorBase
 
     private List<ChipType> GetChipTypesFromLow()
     {
-      return new List<ChipType>((IEnumerable<ChipType>) new ChipType[5]
+      return new List<ChipType>(new ChipType[5]
       {
         ChipType.Red,
         ChipType.Green,
@@ -766,8 +766,8 @@ public class ChipAnimator : ChipAnimatorBase
     /// </summary>
     public List<ChipType> ClampChipsStackFast(List<ChipType> _Chips, int _MaxStackNum, bool _TypedStacks)
     {
-      int num = !_TypedStacks ? this.GetStackNum(_Chips, -1) : this.GetStackNumByTypes(_Chips);
-      if (num <= _MaxStackNum || _MaxStackNum < 1)
+      int stackNum = !_TypedStacks ? this.GetStackNum(_Chips, -1) : this.GetStackNumByTypes(_Chips);
+      if (stackNum <= _MaxStackNum || _MaxStackNum < 1)
         return _Chips;
       Dictionary<ChipType, Dictionary<ChipType, float>> changeMap = this.GetActualChangeMap();
       Dictionary<ChipType, int> chipMap = this.GetChipMap(_Chips);
@@ -817,7 +817,7 @@ public class ChipAnimator : ChipAnimatorBase
       List<ChipType> tail = new List<ChipType>();
       tail.Add(lastChip);
       _Chips.RemoveAt(_Chips.Count - 1);
-      List<ChipType> reversed = new List<ChipType>((IEnumerable<ChipType>) _Chips);
+      List<ChipType> reversed = new List<ChipType>(_Chips);
       reversed.Reverse();
       using (List<ChipType>.Enumerator enumerator = reversed.GetEnumerator())
       {
@@ -828,13 +828,12 @@ public class ChipAnimator : ChipAnimatorBase
           _Chips.RemoveAt(_Chips.Count - 1);
           // The limit passed is tail.Count - 1, so a result only counts if it strictly shrinks the
           // tail. The amount check below rejects changes that lose value.
-          List<ChipType> changed = ChipMath.ChangeDownChips((IChipInfoData) this.m_Roulette, tail, true, tail.Count - 1);
-          if (ChipMath.GetChipsAmount((IChipInfoData) this.m_Roulette, changed) == ChipMath.GetChipsAmount((IChipInfoData) this.m_Roulette, tail) && changed.Count < tail.Count)
+          List<ChipType> changed = ChipMath.ChangeDownChips(this.m_Roulette, tail, true, tail.Count - 1);
+          if (ChipMath.GetChipsAmount(this.m_Roulette, changed) == ChipMath.GetChipsAmount(this.m_Roulette, tail) && changed.Count < tail.Count)
           {
-            List<ChipType> merged = new List<ChipType>((IEnumerable<ChipType>) _Chips);
-            merged.AddRange((IEnumerable<ChipType>) changed);
-            List<ChipType> result = this.ClampChipsStack(merged, _MaxStackNum, -1);
-            return result;
+            List<ChipType> merged = new List<ChipType>(_Chips);
+            merged.AddRange(changed);
+            return this.ClampChipsStack(merged, _MaxStackNum, -1);
           }
         }
       }
@@ -886,7 +885,7 @@ public class ChipAnimator : ChipAnimatorBase
     /// </summary>
     private void ReorderActiveCellChipsByOwnerInner(int _VisiblePlace)
     {
-      bool flag = this.NeedToFadeChips();
+      bool needToFade = this.NeedToFadeChips();
       foreach (Cell cell in this.m_Roulette.CellObjectsList)
       {
         foreach (Chip chip in cell.Chips.GetGeneralList())
@@ -898,7 +897,7 @@ public class ChipAnimator : ChipAnimatorBase
             chip.Enable(state);
           }
         }
-        if (flag)
+        if (needToFade)
         {
           if (_VisiblePlace < 0)
           {
@@ -1053,7 +1052,7 @@ public class ChipAnimator : ChipAnimatorBase
       {
         ChipAnimator.StaticChipsLabelDesc labelDesc = this.m_StaticChipsLabels[index];
         TextMesh textMesh = labelDesc.Label.GetComponent<TextMesh>();
-        textMesh.text = string.Format("<color={0}>{1}</color>", (object) OWN_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
+        textMesh.text = string.Format("<color={0}>{1}</color>", OWN_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
         // This sets the render queue on the shared material, so every renderer using that material
         // is affected.
         textMesh.GetComponent<Renderer>().sharedMaterial.renderQueue = 100;
@@ -1062,7 +1061,7 @@ public class ChipAnimator : ChipAnimatorBase
       {
         ChipAnimator.StaticChipsLabelDesc labelDesc = this.m_StaticChipsLabels[index];
         TextMesh textMesh = labelDesc.Label.GetComponent<TextMesh>();
-        textMesh.text = string.Format("<color={0}>{1}</color>", (object) OWN_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
+        textMesh.text = string.Format("<color={0}>{1}</color>", OWN_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
         textMesh.GetComponent<Renderer>().sharedMaterial.renderQueue = 100;
       }
       for (int index = 5; index < MAX_CHIPS_IN_STACK_NUM_IN_BANK; ++index)
@@ -1070,9 +1069,9 @@ public class ChipAnimator : ChipAnimatorBase
         ChipAnimator.StaticChipsLabelDesc labelDesc = this.m_StaticChipsLabels[index];
         TextMesh textMesh = labelDesc.Label.GetComponent<TextMesh>();
         if (!this.m_Roulette.Session.IsSingle)
-          textMesh.text = string.Format("<color={0}>{1}</color>", (object) OPP_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(ChipType.Purple)));
+          textMesh.text = string.Format("<color={0}>{1}</color>", OPP_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(ChipType.Purple)));
         else
-          textMesh.text = string.Format("<color={0}>{1}</color>", (object) OWN_CHIPS_LABEL_COLOR, (object) Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
+          textMesh.text = string.Format("<color={0}>{1}</color>", OWN_CHIPS_LABEL_COLOR, Utility.CashToCompactString((double) this.m_Roulette.GetChipCostByType(labelDesc.ChipType)));
         textMesh.GetComponent<Renderer>().sharedMaterial.renderQueue = 100;
       }
     }
@@ -1206,7 +1205,7 @@ public class ChipAnimator : ChipAnimatorBase
 
       public void Link(Roulette _Roulette, ChipAnimator _ChipAnimator, long _Cost, Chip _chip, bool _WinChip = false)
       {
-        ChipAnimator.Stack stack = (ChipAnimator.Stack) null;
+        ChipAnimator.Stack stack = null;
         // One Stack per chip cost is created lazily. Its target index is the stack's current
         // count, so chips are laid out in link order.
         if (!this.Stacks.TryGetValue(_Cost, out stack))
@@ -1313,7 +1312,7 @@ public class ChipAnimator : ChipAnimatorBase
             // 10 at a time until it runs out. For example, 23 chips give final heights of 10, 10
             // and 3.
             if (current.ChipStack.Height > 10)
-              current.ChipStack.SetHeight(10, new List<int>((IEnumerable<int>) current.ChipStack.Colors).GetRange(0, 10).ToArray());
+              current.ChipStack.SetHeight(10, new List<int>(current.ChipStack.Colors).GetRange(0, 10).ToArray());
             if (current.FinalHeight != 0)
             {
               int height = 10;
@@ -1341,7 +1340,7 @@ public class ChipAnimator : ChipAnimatorBase
         bool done = false;
         while (!done)
         {
-          List<Chip> snapshot = new List<Chip>((IEnumerable<Chip>) chips);
+          List<Chip> snapshot = new List<Chip>(chips);
           bool found = false;
           using (List<Chip>.Enumerator enumerator = snapshot.GetEnumerator())
           {
@@ -1416,7 +1415,7 @@ public class ChipAnimator : ChipAnimatorBase
           {
             ChipAnimator.Group.ChipStackAnimationDesc current = enumerator.Current;
             if (current.ChipStack.Height > 10)
-              current.ChipStack.SetHeight(10, new List<int>((IEnumerable<int>) current.ChipStack.Colors).GetRange(0, 10).ToArray());
+              current.ChipStack.SetHeight(10, new List<int>(current.ChipStack.Colors).GetRange(0, 10).ToArray());
             if (current.FinalHeight != 0)
             {
               int height = 10;
@@ -1509,7 +1508,7 @@ public class ChipAnimator : ChipAnimatorBase
                   chip.Source = chip.transform.position;
                   if (this.Owner.Info.ID == Account.instance.ID)
                   {
-                    GUIChipTray tray = (GUIChipTray) null;
+                    GUIChipTray tray = null;
                     if (this.m_Roulette.GUIPlayersAnim.GetChipTray(this.Owner, ref tray) && (UnityEngine.Object) tray != (UnityEngine.Object) null)
                       chip.Target = tray.GetInputPos(this.Owner, ChipType.Unknown);
                   }
@@ -1660,7 +1659,7 @@ public class ChipAnimator : ChipAnimatorBase
         float baseY = ChipAnimatorBase.GetBaseY();
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
         {
-          Chip firstChip = (Chip) null;
+          Chip firstChip = null;
           using (List<Chip>.Enumerator enumerator = stack.Chips.GetEnumerator())
           {
             while (enumerator.MoveNext())
@@ -1668,11 +1667,11 @@ public class ChipAnimator : ChipAnimatorBase
               Chip current = enumerator.Current;
               if ((UnityEngine.Object) firstChip == (UnityEngine.Object) null)
                 firstChip = current;
-              if (!counters.Contains((object) current.Type))
-                counters[(object) current.Type] = (object) 0;
-              int count = (int) counters[(object) current.Type];
+              if (!counters.Contains(current.Type))
+                counters[current.Type] = 0;
+              int count = (int) counters[current.Type];
               current.Target = this.GetStackPos(current, new Vector3(firstChip.Target.x, baseY, firstChip.Target.z), count, _InverseStacks, _RowsUp);
-              counters[(object) current.Type] = (object) (count + 1);
+              counters[current.Type] = count + 1;
             }
           }
         }
@@ -1681,7 +1680,7 @@ public class ChipAnimator : ChipAnimatorBase
       private ChipAnimator.Group.ChipStackAnimationDesc GetChipStack(ChipCreatorManager.ChipStack _ChipStack)
       {
         if (_ChipStack == null)
-          return (ChipAnimator.Group.ChipStackAnimationDesc) null;
+          return null;
         using (List<ChipAnimator.Group.ChipStackAnimationDesc>.Enumerator enumerator = this.ChipStacks.GetEnumerator())
         {
           while (enumerator.MoveNext())
@@ -1691,7 +1690,7 @@ public class ChipAnimator : ChipAnimatorBase
               return current;
           }
         }
-        return (ChipAnimator.Group.ChipStackAnimationDesc) null;
+        return null;
       }
 
       private ChipAnimator.Stack GetStackOfType(ChipType _TargetType)
@@ -1704,7 +1703,7 @@ public class ChipAnimator : ChipAnimatorBase
               return stack;
           }
         }
-        return (ChipAnimator.Stack) null;
+        return null;
       }
 
       private void SortStacksByChipType()
@@ -1742,7 +1741,7 @@ public class ChipAnimator : ChipAnimatorBase
         this.SortStacksByChipType();
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
         {
-          Chip firstChip = (Chip) null;
+          Chip firstChip = null;
           foreach (Chip chip in stack.Chips)
           {
             if (!((UnityEngine.Object) chip == (UnityEngine.Object) null))
@@ -1781,7 +1780,7 @@ public class ChipAnimator : ChipAnimatorBase
       private void ReorderTargetByStack(bool _InverseStacks = false, bool _RowsUp = false)
       {
         float baseY = ChipAnimatorBase.GetBaseY();
-        Chip firstChip = (Chip) null;
+        Chip firstChip = null;
         int index = 0;
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
         {
@@ -1853,10 +1852,10 @@ public class ChipAnimator : ChipAnimatorBase
       {
         if (_StackIndex < 20)
         {
-          int num = 0;
+          int chipsNum = 0;
           for (int index = 0; index < _StackIndex; ++index)
-            num += this.m_StackChipsNumMap[index];
-          return num;
+            chipsNum += this.m_StackChipsNumMap[index];
+          return chipsNum;
         }
         int total = 0;
         for (int index = 0; index < 20; ++index)
@@ -1866,10 +1865,10 @@ public class ChipAnimator : ChipAnimatorBase
 
       private int GetChipsNum()
       {
-        int num = 0;
+        int chipsNum = 0;
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
-          num += stack.Chips.Count;
-        return num;
+          chipsNum += stack.Chips.Count;
+        return chipsNum;
       }
 
       private void MakeChipStacksFromChipsSource()
@@ -1883,7 +1882,7 @@ public class ChipAnimator : ChipAnimatorBase
             Chip firstChip = chips[0];
             if (!((UnityEngine.Object) firstChip == (UnityEngine.Object) null))
             {
-              ChipCreatorManager.ChipStack chipStack = (ChipCreatorManager.ChipStack) null;
+              ChipCreatorManager.ChipStack chipStack = null;
               if (!this.LoseChips)
                 chipStack = this.m_Roulette.ChipStore.CreatePayoutStack(new Vector3(firstChip.Source.x, ChipAnimatorBase.GetBaseY(), firstChip.Source.z));
               else
@@ -1898,7 +1897,7 @@ public class ChipAnimator : ChipAnimatorBase
                 FinalHeight = chips.Count,
                 Owner = this.Owner
               });
-              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>(new Chip[1]
               {
                 chips[chips.Count - 1]
               }));
@@ -1908,14 +1907,14 @@ public class ChipAnimator : ChipAnimatorBase
         // Visual stacks whose destinations fall in one spot are grouped together. Every stack
         // after the first in a group gets FinalHeight 0, so only one remains after Finish.
         List<List<ChipAnimator.Group.ChipStackAnimationDesc>> stackGroups = new List<List<ChipAnimator.Group.ChipStackAnimationDesc>>();
-        foreach (ChipAnimator.Group.ChipStackAnimationDesc chipStackAnimationDesc1 in this.ChipStacks)
+        foreach (ChipAnimator.Group.ChipStackAnimationDesc stackDesc in this.ChipStacks)
         {
-          List<ChipAnimator.Group.ChipStackAnimationDesc> stackGroup = (List<ChipAnimator.Group.ChipStackAnimationDesc>) null;
+          List<ChipAnimator.Group.ChipStackAnimationDesc> stackGroup = null;
           foreach (List<ChipAnimator.Group.ChipStackAnimationDesc> candidateGroup in stackGroups)
           {
-            foreach (ChipAnimator.Group.ChipStackAnimationDesc chipStackAnimationDesc2 in candidateGroup)
+            foreach (ChipAnimator.Group.ChipStackAnimationDesc groupedDesc in candidateGroup)
             {
-              if (ChipAnimator.ChipsInOneStack(chipStackAnimationDesc1.Dst, chipStackAnimationDesc2.Dst))
+              if (ChipAnimator.ChipsInOneStack(stackDesc.Dst, groupedDesc.Dst))
               {
                 stackGroup = candidateGroup;
                 break;
@@ -1929,9 +1928,9 @@ public class ChipAnimator : ChipAnimatorBase
             stackGroup = new List<ChipAnimator.Group.ChipStackAnimationDesc>();
             stackGroups.Add(stackGroup);
           }
-          stackGroup.Add(chipStackAnimationDesc1);
+          stackGroup.Add(stackDesc);
           if (stackGroup.Count > 1)
-            chipStackAnimationDesc1.FinalHeight = 0;
+            stackDesc.FinalHeight = 0;
         }
         this.UpdateShadows();
       }
@@ -1947,7 +1946,7 @@ public class ChipAnimator : ChipAnimatorBase
             Chip firstChip = chips[0];
             if (!((UnityEngine.Object) firstChip == (UnityEngine.Object) null))
             {
-              ChipCreatorManager.ChipStack chipStack = (ChipCreatorManager.ChipStack) null;
+              ChipCreatorManager.ChipStack chipStack = null;
               if (!this.LoseChips)
                 chipStack = this.m_Roulette.ChipStore.CreatePayoutStack(new Vector3(firstChip.Source.x, ChipAnimatorBase.GetBaseY(), firstChip.Source.z));
               else
@@ -1962,7 +1961,7 @@ public class ChipAnimator : ChipAnimatorBase
                 FinalHeight = chips.Count,
                 Owner = this.Owner
               });
-              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+              chipStack.Label = this.m_Roulette.ChipStore.GetLabel(new List<Chip>(new Chip[1]
               {
                 chips[chips.Count - 1]
               }));
@@ -1980,12 +1979,12 @@ public class ChipAnimator : ChipAnimatorBase
         List<Chip> chips = this.GetChips();
         chips.RemoveAll((Predicate<Chip>) (_Chip => (UnityEngine.Object) _Chip == (UnityEngine.Object) null));
         List<List<Chip>> stacks = new List<List<Chip>>();
-        List<Chip> chipsCopy = new List<Chip>((IEnumerable<Chip>) chips);
+        List<Chip> chipsCopy = new List<Chip>(chips);
         foreach (Chip chip in chipsCopy)
         {
           if (!((UnityEngine.Object) chip == (UnityEngine.Object) null) && Mathf.Approximately(chip.transform.position.y, ChipAnimatorBase.GetBaseY()))
           {
-            stacks.Add(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+            stacks.Add(new List<Chip>(new Chip[1]
             {
               chip
             }));
@@ -2007,14 +2006,14 @@ public class ChipAnimator : ChipAnimatorBase
       {
         List<Chip> chips = this.GetChips();
         List<List<Chip>> stacks = new List<List<Chip>>();
-        List<Chip> chipsCopy = new List<Chip>((IEnumerable<Chip>) chips);
+        List<Chip> chipsCopy = new List<Chip>(chips);
         foreach (Chip chip in chipsCopy)
         {
           // Grouping is done by target height. A chip targeted exactly at base height starts a
           // stack.
           if (Mathf.Approximately(chip.Target.y, ChipAnimatorBase.GetBaseY()))
           {
-            stacks.Add(new List<Chip>((IEnumerable<Chip>) new Chip[1]
+            stacks.Add(new List<Chip>(new Chip[1]
             {
               chip
             }));
@@ -2036,7 +2035,7 @@ public class ChipAnimator : ChipAnimatorBase
       {
         List<Chip> chips = new List<Chip>();
         foreach (ChipAnimator.Stack stack in this.Stacks.Values)
-          chips.AddRange((IEnumerable<Chip>) stack.Chips);
+          chips.AddRange(stack.Chips);
         return chips;
       }
 

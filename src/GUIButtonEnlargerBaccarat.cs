@@ -60,7 +60,7 @@ public class GUIButtonEnlargerBaccarat : MonoBehaviour
 
     public void Enlarge()
     {
-        this.transform.localScale = 1.2f * Vector3.one;
+        this.transform.localScale = ENLARGE_FACTOR * Vector3.one;
     }
 
     public void Dislarge()
@@ -70,15 +70,15 @@ public class GUIButtonEnlargerBaccarat : MonoBehaviour
 
     private bool Pressed(Vector2 _ScreenPos)
     {
-        Vector2 vector2 = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _ScreenPos);
-        CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) vector2), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
+        Vector2 screenPoint = (Vector2) UICamera.Camera.WorldToScreenPoint((Vector3) _ScreenPos);
+        CollisionManager.HitInfo _Info = CollisionManager.Raycast(this.m_Bcc.GUICamera.Camera.ScreenPointToRay((Vector3) screenPoint), Layers.GetFlags(this.m_Bcc.LayerButton), Layers.GetFlags(this.m_Bcc.ObjectsLayer));
         if (_Info != null && _Info.Layer == this.m_Bcc.LayerButton)
         {
-            GUIButtonEnlargerBaccarat component = _Info.Collision.gameObject.GetComponent<GUIButtonEnlargerBaccarat>();
+            GUIButtonEnlargerBaccarat hitButton = _Info.Collision.gameObject.GetComponent<GUIButtonEnlargerBaccarat>();
 
             // Only a hit on this exact instance enlarges it; a hit on another enlarger shrinks
             // this one.
-            if ((UnityEngine.Object) component != (UnityEngine.Object) null && (UnityEngine.Object) component == (UnityEngine.Object) this)
+            if ((UnityEngine.Object) hitButton != (UnityEngine.Object) null && (UnityEngine.Object) hitButton == (UnityEngine.Object) this)
                 return true;
         }
         return false;
