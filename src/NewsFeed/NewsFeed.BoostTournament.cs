@@ -16,9 +16,9 @@ namespace NewsFeed
         }
 
         /// <summary>
-        /// Places this banner in the feed group with key 9.
+        /// Places this banner in the boost banners' feed group.
         /// </summary>
-        public override int GroupId { get { return 9; } }
+        public override int GroupId { get { return (int) NewsFeed.GroupId.BoostBanner; } }
         public override string LogPlaceID { get { return "news_feed_boost"; } }
 
         public override bool HasPrevious { get { return false; } }

@@ -19,7 +19,7 @@ namespace NewsFeed
 
         public override int GroupId
         {
-            get { return 10; }
+            get { return (int) NewsFeed.GroupId.PartyBanner; }
         }
 
         public override string LogPlaceID

@@ -15,7 +15,7 @@ namespace NewsFeed
         {
         }
 
-        public override int GroupId { get { return 11; } }
+        public override int GroupId { get { return (int) NewsFeed.GroupId.RouletteSitNGoBanner; } }
 
         public override string LogPlaceID { get { return "news_feed_roulette_sitngo"; } }
         /// <summary>
