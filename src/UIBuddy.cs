@@ -70,9 +70,7 @@ public class UIBuddy : UINode
       }), UIButtonHoverModificator.AppearingEffect, (UIStyle) null);
     }
     top += cellHeight;
-    Rect rect = this.RectInLCS;
     // Height ends 15 below the buttons, measured from the top of the node's rect.
-    rect = new Rect(rect.x, rect.y, this.RectInLCS.width, top + 15f - this.RectInLCS.y);
-    this.RectInLCS = rect;
+    this.RectInLCS = new Rect(this.RectInLCS.x, this.RectInLCS.y, this.RectInLCS.width, top + 15f - this.RectInLCS.y);
   }
 }
