@@ -19,9 +19,9 @@ public class GUIDeskInfoTabletBets : GUIDeskInfoTablet
 		m_UITableBets = UITabloTableBets.Create(_Group, "bets_info", _Rect, m_Bets);
 	}
 
-	protected override void OnRendered()
+	protected override void DoDestroy()
 	{
-		// Once rendered, the live bets node is removed.
+		// The live bets node stays for the redraw on enable and goes with the tablet.
 		if(ExtensionUINode.IsNotNULL(m_UITableBets))
 			m_UITableBets.Remove(-1);
 	}

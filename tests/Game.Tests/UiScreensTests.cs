@@ -348,6 +348,23 @@ namespace Game.Tests
             Assert.Equal(1f - 1f / 64f, inset.width, 5);
         }
 
+        [Fact]
+        public void BetsTabletRedrawnOnEnableStillHoldsItsBets()
+        {
+            TestScreen.Create();
+            var board = new GameObject("board");
+            board.AddComponent<MeshRenderer>();
+            board.AddComponent<GUIDeskInfoTabletBets>().Init(new Bets(10, 500));
+            Engine.Run(2);
+
+            // Enabling again draws the tablet anew from its content.
+            board.SetActive(false);
+            board.SetActive(true);
+            UINode bets = Find<UINode>(GameObject.Find("tablo").GetComponent<UINode>(), "bets_info");
+            Assert.NotNull(bets);
+            Assert.Equal(3, Texts(bets).Count);
+        }
+
         #endregion
     }
 }
