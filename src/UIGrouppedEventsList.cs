@@ -85,6 +85,7 @@ public class UIGrouppedEventsList : UINode
 	private Dictionary<IGroupItem, ItemDescr> m_ItemsSetCache = new Dictionary<IGroupItem, ItemDescr>();
 
 	private Dictionary<int, UINode> m_HeaderDividersCache = new Dictionary<int, UINode>();
+	private Dictionary<int, Func<UINode, UINode>> m_ShowMoreCache = new Dictionary<int, Func<UINode, UINode>>();
 
 	private UIStyle m_ElementBody = UIRender.GetStyle("news_feed_background_body");
 	private UIStyle m_SingleElementBody = UIRender.GetStyle("news_feed_background_no_header_body");
@@ -165,6 +166,7 @@ public class UIGrouppedEventsList : UINode
 				descr.CreateHeader = (node) => CreateGroupHeader(node, groupId);
 			}
 			groups.Add(group.Key, descr);
+			m_ItemsCache[group.Key] = new List<ItemDescr>();
 		}
 
 		var draggable = UIDraggable.Create(this, "drag", RectInLCS, new Vector2(0.0f, 1.0f), UIDraggable.DraggableBehavior.None);
@@ -205,7 +207,7 @@ public class UIGrouppedEventsList : UINode
 
 			// The show-more view is built only when the layout asks for it, and it reads the
 			// group's settings at that moment.
-			groups[groupId].CreateShowMore = (_Node) =>
+			groups[groupId].CreateShowMore = m_ShowMoreCache[groupId] = (_Node) =>
             {
                 string showMoreText = m_Groups[groupId].ShowMoreText != null ? m_Groups[groupId].ShowMoreText.ToUpperInvariant() : null;
                 UINode additionalView = null;
@@ -357,11 +359,8 @@ public class UIGrouppedEventsList : UINode
 		foreach (KeyValuePair<int, List<ItemDescr>> cache in m_ItemsCache)
 		{
 			// Once the last item of a group has a node, or the group is empty, the show-more
-			// button is removed. It is never put back.
-			if (!cache.Value.Any() || cache.Value.Last().Node.IsNotNULL())
-			{
-				m_StackLayout.Groups[cache.Key].CreateShowMore = null;
-			}
+			// button is removed. It is put back when the group gets items without nodes.
+			m_StackLayout.Groups[cache.Key].CreateShowMore = !cache.Value.Any() || cache.Value.Last().Node.IsNotNULL() ? null : m_ShowMoreCache[cache.Key];
 		}
 		m_StackLayout.InvalidateLayout(_Animated);
 		CheckForHeaderUpdate();

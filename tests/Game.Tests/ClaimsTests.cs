@@ -104,6 +104,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NewsFeedGroupShownInFullOffersShowMoreAgainWhenItGetsMoreItems()
+        {
+            UINode root = CreateScreen();
+            var groups = new Dictionary<int, UIGrouppedEventsList.GroupDescr> { { 0, new UIGrouppedEventsList.GroupDescr { Position = 0, Name = "History", ShowMoreText = "More" } } };
+            var items = new List<UIGrouppedEventsList.IGroupItem> { new Event() };
+            UIGrouppedEventsList list = UIGrouppedEventsList.Create(root, "list", new Rect(0f, 0f, 600f, 700f), groups,
+                (_Width, _Item, _Index) => UINode.Create(null, "row", new Rect(0f, 0f, _Width, 40f)), items);
+            Assert.Null(Find<UIButton>(list, "show_more"));
+
+            list.SetItems(new List<UIGrouppedEventsList.IGroupItem>(items) { new Event(), new Event() }, true);
+            Engine.Run(5);
+            Tap(Find<UIButton>(list, "show_more"));
+            Assert.Equal(3, list.GetComponentsInChildren<UIGrouppedItem>().Length);
+        }
+
+        [Fact]
         public void QuestRowDropsItsClaimOnceTheClaimIsAnswered()
         {
             UINode root = CreateScreen("on CLAIMQUESTREWARD <R><R CODE=\"OK\" ID=\"{ID}\"/></R>");
