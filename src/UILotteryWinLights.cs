@@ -129,7 +129,7 @@ public class UILotteryWinLights : UINode
 		//ставим лампу
 		Vector2 Edge_Coeff = Vector2.zero;
 		// Lamps on the top and bottom rows shift right by half a column step. Side lamps shift up
-		// by half a row step and use a row step scaled by 1.2.
+		// by half a row step.
 		if ((_Row == 0) || (_Row == _RowNum))
 		{
 			Edge_Coeff.x += 0.5f * _ColDistance;
@@ -137,7 +137,6 @@ public class UILotteryWinLights : UINode
 		else
 		{
 			Edge_Coeff.y -= 0.5f * _RowDistance;
-			_RowDistance *= 1.2f;
 		}
 
 		Rect LampRectInner = new Rect(_LampRect.x + _Col * _ColDistance + Edge_Coeff.x, _LampRect.y + _Row * _RowDistance + Edge_Coeff.y,

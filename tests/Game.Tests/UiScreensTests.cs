@@ -164,6 +164,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LotteryWinLampsStayWithinTheRingOfTheirArea()
+        {
+            UINode root = TestScreen.Create();
+            UILotteryWinLights lights = UILotteryWinLights.Create(root, "lamps", new Rect(0f, 0f, 160f, 160f));
+
+            // The lamp area is the rect grown by half a lamp on each side: no lamp above its top row
+            // or below its bottom row.
+            foreach (UIImage lamp in lights.GetComponentsInChildren<UIImage>(true))
+                Assert.InRange(lamp.Rect.y + Mathf.RoundToInt(0.5f * lamp.Rect.width), 0f, 160.01f);
+        }
+
+        [Fact]
         public void RewardRowListsOnlyWhatTheRewardHolds()
         {
             var items = UIRewardNewsFeed.Describe(new RewardDescription { Gold = 3, WeeklyPoints = 20, Properties = new[] { "", "ring" } });
