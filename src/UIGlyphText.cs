@@ -198,8 +198,7 @@ public class UIGlyphText : UICustomText
         }
         _Width /= m_Scale;
         _Height /= m_Scale;
-        // Spacing is divided in place, so each call shrinks the stored spacing further.
-        m_Spacing /= m_Scale;
+        float _Spacing = m_Spacing / m_Scale;
 
         // 劃分對齊所在
         Vector2 _VerAlign = Alignment.GetPivot();
@@ -217,7 +216,7 @@ public class UIGlyphText : UICustomText
             RectOffset _Padding = _Image.ImageStyle.Padding;
             float _VerShift = (_Height - _Image.RectInLCS.height / m_Scale) * _VerAlign.y;
             _Image.Rect = new Rect(_Outer.x + _Padding.left / m_Scale, _Outer.y + _VerShift + _Padding.top / m_Scale, _Image.RectInLCS.width / m_Scale, _Image.RectInLCS.height / m_Scale);
-            _Outer.x += _Image.RectInLCS.width + _Padding.horizontal / m_Scale + m_Spacing;
+            _Outer.x += _Image.RectInLCS.width + _Padding.horizontal / m_Scale + _Spacing;
         }
     }
 }

@@ -84,6 +84,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GlyphTextKeepsItsSpacingWhenItsTextChanges()
+        {
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
+            // Factor 2 doubles the 40-wide glyphs and the 10 gap.
+            UIGlyphText text = UIGlyphText.Create(root, "glyphs", new Rect(0f, 0f, 400f, 100f), "12", false, TextAnchor.MiddleLeft, _Symbol => UIRender.GetStyle("multiview_lock"), "0123456789", 10f, 2f);
+
+            text.Text = "34";
+
+            Assert.Equal(100f, text.Glyhps[1].Rect.x - text.Glyhps[0].Rect.x, 1);
+        }
+
+        [Fact]
         public void RightToLeftTextIsReorderedForDisplay()
         {
             UINode root = TestScreen.Create(LINE_BREAK_RULES);
