@@ -175,7 +175,7 @@ public class UIGlyphText : UICustomText
         }
 
         // 計算大小
-        float _Width = m_Spacing * (m_Images.Count - 1);
+        float _Width = m_Spacing * (m_Images.Count(_Image => _Image.IsNotNULL() && _Image.gameObject.activeSelf) - 1);
         float _Height = 0;
         foreach (UIImage _Image in m_Images)
         {
@@ -209,7 +209,7 @@ public class UIGlyphText : UICustomText
         // 放置字母
         foreach (UIImage _Image in m_Images)
         {
-            if (_Image.IsNULL())
+            if (_Image.IsNULL() || !_Image.gameObject.activeSelf)
             {
                 continue;
             }

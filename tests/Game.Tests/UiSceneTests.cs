@@ -96,6 +96,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GlyphTextCentresOnlyTheGlyphsItShows()
+        {
+            UINode root = TestScreen.Create(LINE_BREAK_RULES);
+            UIGlyphText text = UIGlyphText.Create(root, "glyphs", new Rect(0f, 0f, 400f, 100f), "123", false, TextAnchor.MiddleCenter, _Symbol => UIRender.GetStyle("multiview_lock"), "0123456789", 10f);
+
+            // Two 40-wide glyphs and one 10 gap: 90 wide, centred in 400.
+            text.Text = "45";
+
+            Assert.Equal(155f, text.Glyhps[0].Rect.x, 1);
+        }
+
+        [Fact]
         public void RightToLeftTextIsReorderedForDisplay()
         {
             UINode root = TestScreen.Create(LINE_BREAK_RULES);
