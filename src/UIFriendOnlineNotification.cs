@@ -19,9 +19,7 @@ public class UIFriendOnlineNotification : UINode
 	{
 		base.Create(_Rect);
 
-		// The non-HD style is chosen when IS_HD is true and the HD style otherwise; this selection
-		// is kept exactly as it stands.
-		UIImage.Create(this, "background", this.RectInLCS, AppConfig.IS_HD ? UIRender.GetStyle("friend_online_notification_back") : UIRender.GetStyle("friend_online_notification_back_hd"), false);
+		UIImage.Create(this, "background", this.RectInLCS, AppConfig.IS_HD ? UIRender.GetStyle("friend_online_notification_back_hd") : UIRender.GetStyle("friend_online_notification_back"), false);
 
 		// Avatar is a square of the tile's height, inset by 2 on each side.
 		var avatarNode = UIPlayerAvatarMasked.Create(this, "avatar", new RectOffset(2, 2, 2, 2).Remove(new Rect(0, 0, this.RectInLCS.height, this.RectInLCS.height)),

@@ -210,6 +210,17 @@ namespace Game.Tests
             Assert.Equal(new[] { "first", "second" }, ended.ToArray());
         }
 
+        [Fact]
+        public void FriendOnlinePopupTakesTheBackgroundOfItsDefinition()
+        {
+            UINode root = TestScreen.Create();
+            UIFriendOnlineNotification popup = UIFriendOnlineNotification.Create(root, "popup", new Rect(10f, 0f, 148f, 42f), new PlayerInfo { ID = 7, Nick = "Ann" }, null);
+
+            // The project's settings make this build HD.
+            Assert.True(AppConfig.IS_HD);
+            Assert.Equal("friend_online_notification_back_hd", Find<UIImage>(popup, "background").ImageStyle.Name);
+        }
+
         static System.Collections.IEnumerator ShowBoth(UINotificationModal _First, UINotificationModal _Second)
         {
             yield return _First.Notify();
