@@ -265,10 +265,9 @@ public class Connector : MonoBehaviour
 		// Reopen the latch before Connect, since Connect may report failure synchronously and must
 		// be able to schedule the next attempt.
 		this.m_ConnectAfterDisconnet = true;
-		GameClient.instance.Connect(_ResolveServer);
-		// Cleared only after Connect returns, so any reconnect requested from inside Connect is
-		// ignored.
+		// Cleared before Connect, so a reconnect requested from inside Connect is scheduled.
 		this.m_Invoke = null;
+		GameClient.instance.Connect(_ResolveServer);
 		yield break;
 	}
 
